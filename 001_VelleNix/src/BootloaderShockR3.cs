@@ -1,0 +1,18 @@
+namespace VelleNix
+{
+    /// <summary>
+    /// BootloaderShockR3 devices use the same boardweaver files as the BootloaderBoardW devices.
+    /// This class is just wrapper to the BootloaderBoardW class.
+    /// </summary>
+    /// <seealso cref="VelleNix.BootloaderBoardW" />
+    internal class BootloaderShockR3 : BootloaderBoardW
+    {
+        /// <summary>
+        /// Only the name differs; all bootloader behaviour comes from BootloaderBoardW.
+        /// </summary>
+        public override string ToString()
+        {
+            return "BootloaderShockR3";
+        }
+    }
+}

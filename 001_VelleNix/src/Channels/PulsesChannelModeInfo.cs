@@ -1,0 +1,21 @@
+namespace VelleNix.Channels
+{
+    using System;
+
+    using VelleNix.Communications.OctPro;
+    using VelleNix.Units;
+
+    using MTCommon;
+
+    internal class PulsesChannelModeInfo : OctProChannelModeInfo
+    {
+        /// <summary>
+        /// Reads the first four bytes as an unsigned count in machine byte order; fewer than four
+        /// bytes throws.
+        /// </summary>
+        public override double ConvertToSensorReading(byte[] data)
+        {
+            return BitConverter.ToUInt32(data, 0);
+        }
+    }
+}

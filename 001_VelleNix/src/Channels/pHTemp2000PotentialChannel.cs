@@ -1,0 +1,20 @@
+namespace VelleNix.Channels
+{
+    /// <summary>
+    /// Class pHTemp2000PotentialChannel.
+    /// Implements the <see cref="VelleNix.Channels.PotentialChannel" />
+    /// </summary>
+    /// <seealso cref="VelleNix.Channels.PotentialChannel" />
+    internal class pHTemp2000PotentialChannel : PotentialChannel
+    {
+        #region Methods
+        protected override void InitializeProperties()
+        {
+            base.InitializeProperties();
+            // Set after the base initialization so this fixed 0.01 resolution overrides whatever
+            // the base assigns.
+            this.Resolution = 1e-2;
+        }
+        #endregion //Methods
+    }
+}

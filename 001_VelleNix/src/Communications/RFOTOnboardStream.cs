@@ -1,0 +1,8 @@
+namespace VelleNix.Communications {
+    internal class RFOTOnboardStream : USBOnboardStream {
+        /// <summary>
+        /// Reports itself as the RFOT HID device type.
+        /// </summary>
+        internal override USBDevice DeviceType => USBDevice.RFOT_HID;
+    }
+}

@@ -1,0 +1,14 @@
+namespace VelleNix.Communications
+{
+    internal class USBOnboardStream : USBHIDStreamBase
+    {
+        #region Properties
+
+        /// <summary>
+        /// This stream always reports IUSB, whatever serial number it was opened with.
+        /// </summary>
+        internal override USBDevice DeviceType => USBDevice.IUSB;
+
+        #endregion
+    }
+}

@@ -1,0 +1,17 @@
+namespace VelleNix.Configuration
+{
+    internal class CalibrationIDConfigParameter : GenericIntConfigParameter
+    {
+        internal override ConfigurationParameter Clone()
+        {
+            // Location, length and endian are carried over so the clone decodes the same bytes the
+            // same way.
+            var loc = Location;
+            var len = Length;
+            var endian = this.Endian;
+            CalibrationIDConfigParameter newParameter = new CalibrationIDConfigParameter(loc, len, endian);
+            newParameter.Update(GetConfigClone());
+            return newParameter;
+        }
+    }
+}

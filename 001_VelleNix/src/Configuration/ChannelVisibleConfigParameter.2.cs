@@ -1,0 +1,31 @@
+using System.Diagnostics.CodeAnalysis;
+using VelleNix.Interfaces;
+using VelleNix.Exceptions;
+using VelleNix.Models;
+using VelleNix.Devices;
+
+namespace VelleNix.Configuration
+{
+    /// <summary>
+    /// Device setting that shows or hides a channel; it is written with the channel-visible command
+    /// when the device configuration is applied.
+    /// </summary>
+    internal class ChannelVisibleConfigParameter : GenericConfigParameter
+    {
+        internal ChannelVisibleConfigParameter(int location, int length) : base(/* channel visible */"Show Channel", location, length)
+        {
+            _UpdateOn = UpdateOn.Configuration;
+            AssociatedCommand = COMCommand.WriteChannelVisible;
+        }
+
+        internal override ConfigurationParameter Clone()
+        {
+            var location = Location;
+            var dt = new ChannelVisibleConfigParameter(location, Length);
+            // Copies the current configuration so the clone can change without touching this
+            // instance.
+            dt.Update(GetConfigClone());
+            return dt;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using VelleNix.Properties;
+using MTCommon.Extensions;
+
+namespace VelleNix.Configuration
+{
+    internal class StartDelayConfigParameter : TimeConfigParameter
+    {
+        #region Constructor
+
+        /// <summary>
+        /// A positive startDelayTicks replaces ticksPerDay as the tick rate in the
+        /// TimeConfigParameter conversion.
+        /// </summary>
+        internal StartDelayConfigParameter(int location, int length, Endianness endian, int startDelayTicks, int ticksPerDay)
+            : base("Start Delay Time", location, length, endian, startDelayTicks, ticksPerDay)
+        {
+            this.AssociatedCommand = COMCommand.WriteStartDelay;
+            _UpdateOn = UpdateOn.Start;
+        }
+
+        #endregion Constructor
+
+        #region Clone Methods
+
+        internal override ConfigurationParameter Clone()
+        {
+            // Both tick rates and the byte order are copied so the clone decodes the same bytes to
+            // the same time.
+            var _clone = new StartDelayConfigParameter(this.Location, this.Length, this.Endian, this.StartDelayTicks, this.TicksPerDay);
+            _clone.Update(this.GetConfigClone());
+            return _clone;
+        }
+
+        #endregion Clone Methods
+    }
+}

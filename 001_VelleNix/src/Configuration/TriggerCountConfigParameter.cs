@@ -1,0 +1,16 @@
+#pragma warning disable 1591
+
+namespace VelleNix.Configuration
+{
+    public partial class TriggerCountConfigParameter
+        : GenericIntConfigParameter
+    {
+        internal override ConfigurationParameter Clone()
+        {
+            // Passing Length and Endian keeps the copy's width and byte order.
+            var configParam = new TriggerCountConfigParameter(Location, Length, Endian);
+            configParam.Update(GetConfigClone());
+            return configParam;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using VelleNix.Properties;
+using System.Drawing;
+
+namespace VelleNix
+{
+    /// <summary>
+    /// Current device with 16 channels.
+    /// </summary>
+    internal class CurrentX16 : CurrentMultichannelXDevice
+    {
+        /// <summary>
+        /// Initializes the name of the device.
+        /// </summary>
+        protected override void InitializeName()
+        {
+            // The base name is set first; the channel count set after it is what Complete2000Name
+            // appends.
+            base.InitializeName();
+
+            TotalChannels = 16;
+        }
+
+        /// <summary>
+        /// Initializes the icon for the device.
+        /// </summary>
+        protected override void InitializeIcon()
+        {
+            // The icon must match the sixteen-channel count set in InitializeName.
+            Icon = Resources.VoltProcessX16;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using VelleNix.Internal;
+
+namespace VelleNix.Definitions
+{
+    internal class BoardWGenericOffline : BoardWMiWiDeviceOffline
+    {
+        protected override void InitializeName()
+        {
+            Name = "Board W Sensor Generic";
+            Description = Strings.GenericBoardI2CDescription;
+        }
+
+        protected override void DefineChannels()
+        {
+            ReadingByteLength = 2;
+        }
+
+        /// <summary>
+        /// As in the online variant, b is ignored and HasAlarm is cleared without calling the base
+        /// alarm setup.
+        /// </summary>
+        protected override void InitializeAlarmFeatures(bool b)
+        {
+            Features.AlarmFeatures.HasAlarm = false;
+        }
+
+        protected override void InitializeDefaultEngineeringUnits()
+        {
+            Features.HasEngineeringUnits = false;
+        }
+    }
+}

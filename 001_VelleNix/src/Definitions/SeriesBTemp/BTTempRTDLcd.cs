@@ -1,0 +1,24 @@
+using VelleNix.Channels;
+using VelleNix.Properties;
+
+namespace VelleNix.Definitions.SeriesBTemp
+{
+    /// <summary>
+    /// A single RTD channel, so the reading length grows by that channel's bytes only.
+    /// </summary>
+    internal class BTTempRTDLcd : SeriesBTTempLcdDevice
+    {
+        protected override void InitializeName()
+        {
+            Name = Resources.BTTempRTDLcdName;
+            Description = Resources.BTempRTDDescription;
+        }
+
+        protected override void DefineChannels()
+        {
+            var channel = new BTempRTDChannel();
+            ReadingByteLength += channel.Length;
+            MeasurementChannels.Add(channel);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace DeviceComm
+{
+    /// <summary>
+    /// Declares nothing beyond PacketBase; only its type tells it apart.
+    /// </summary>
+    internal class RequestStatusPacket : PacketBase
+    { }
+}

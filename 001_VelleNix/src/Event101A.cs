@@ -1,0 +1,36 @@
+using VelleNix.Channels;
+using System.Diagnostics.CodeAnalysis;
+using VelleNix.Properties;
+
+namespace VelleNix
+{
+    internal class Event101A : Device_BoardR
+    {
+        protected override void InitializeName()
+        {
+            Name = "EverTemp640";
+            Description = "EverTemp640";
+        }
+
+        protected override void IntializeSupportedReadingRates()
+        {
+            LoadReadingRates(0.25);
+        }
+
+        protected override void InitializeRealtimeFeatures()
+        {
+            Features.RealTime = new RealTimeFeatures(900, 1, true);
+        }
+
+        protected override void DefineChannels()
+        {
+            var eventChannel = new EventChannel();
+            // Engineering units here follow the device's feature flag instead of being forced on.
+            eventChannel.HasEngineeringUnits = Features.HasEngineeringUnits;
+            ReadingByteLength = eventChannel.Length;
+            MeasurementChannels.Add(eventChannel);
+            // Readings are one event channel wide and no calibration bytes are stored.
+            CalibrationByteLength = 0;
+        }
+    }
+}

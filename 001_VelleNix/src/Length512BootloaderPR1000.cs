@@ -1,0 +1,19 @@
+namespace VelleNix
+{
+    /// <summary>
+    /// Bootloader for the Length512 variant of the PR1000.
+    /// </summary>
+    internal class Length512BootloaderPR1000 : BootloaderPR1000
+    {
+        /// <summary>
+        /// Returns the string representation of the object
+        /// </summary>
+        /// <returns>string</returns>
+        public override string ToString()
+        {
+            // Returned as the string form, which separates this variant from the other memory
+            // lengths.
+            return "Length512";
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using VelleNix.Cbor;
+using VelleNix.Channels;
+using VelleNix.Common;
+using VelleNix.Definitions;
+using VelleNix.Enums;
+
+namespace VelleNix
+{
+    internal class LoRaModule : Device_1000R
+    {
+        protected override void InitializeName()
+        {
+            Name = f.A(-1943397505);
+        }
+
+        protected override void InitializeIcon()
+        {
+            // This module has no icon; code showing device icons must accept null.
+            Icon = null;
+        }
+
+        #region Abstract Properties
+
+        internal override BootloaderBase Bootloader
+        {
+            // Each read of this property builds a new BootloaderLoRa, so callers never share one
+            // instance.
+            get { return new BootloaderLoRa(null); }
+        }
+
+        #endregion
+
+        #region Protected Methods
+
+        /// <summary>
+        /// No measurement channels, and base channels are not defined because base is not called.
+        /// </summary>
+        protected override void DefineChannels()
+        {
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.ComponentModel.Design.Serialization;
+
+namespace VelleNix
+{
+  internal sealed class MillivoltsThermocoupleInfo : ThermocoupleInfo
+  {
+    #region Instance
+
+    /// <summary>
+    /// Volatile stops the unlocked read from seeing a partly built object.
+    /// </summary>
+    private static volatile MillivoltsThermocoupleInfo instance;
+    private static object syncRoot = new Object();
+
+    internal static MillivoltsThermocoupleInfo Instance
+    {
+      get
+      {
+        if (instance == null)
+        {
+          lock (syncRoot)
+          {
+            // Checked again because another thread may have created it while this one waited.
+            if (instance == null)
+              instance = new MillivoltsThermocoupleInfo();
+          }
+        }
+        return instance;
+      }
+    }
+    #endregion Instance
+  }
+}

@@ -1,0 +1,29 @@
+using System;
+using VelleNix.Configuration;
+using System.Drawing;
+using VelleNix.Channels;
+using MTCommon;
+using VelleNix.Properties;
+
+using sint16 = System.Int16;
+using uint8 = System.Byte;
+using uint16 = System.UInt16;
+
+namespace VelleNix
+{
+	internal class PRTC210 : PRTC110
+	{
+		protected override void InitializeName() { base.InitializeName(); Name = "PRTC210"; }
+
+		protected override void InitializeIcon() => Icon = Resources.PRTC210;
+
+		protected override Channel InitializePressureChannel(int baseAddress)
+		{
+			// The value passed as baseAddress is used as the pressure channel type, not as an
+			// address.
+			int type = baseAddress;
+			return new PR2000Type4PressureChannel(type, Endianness.BigEndian);
+		}
+
+	}
+}

@@ -1,0 +1,21 @@
+#pragma warning disable 1591
+using VelleNix.Properties;
+
+namespace VelleNix
+{
+    internal class RTDTempX8 : RTDMultichannelXDevice
+    {
+        protected override void InitializeName()
+        {
+            base.InitializeName();
+            // The channel count must be set here because the shared Complete2000Name appends it to
+            // the name.
+            TotalChannels = 8;
+        }
+
+        protected override void InitializeIcon()
+        {
+            Icon = Resources.RTDTempX8;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace VelleNix
+{
+    internal class Shock101EB : Shock101
+    {
+        protected override void InitializeName()
+        {
+            // Appends to the base name, so the base call must come first.
+            base.InitializeName(); Name += "EB";
+        }
+
+        protected override void InitializeIcon()
+        {
+            Icon = VelleNix.Properties.Resources.Shock_EB;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+namespace VelleNix
+{
+    internal sealed class TypeCThermocoupleInfo : ThermocoupleInfo
+    {
+        /// <summary>
+        /// Volatile so a thread outside the lock never sees a reference to a partly constructed
+        /// instance during the double-checked creation.
+        /// </summary>
+        private static volatile TypeCThermocoupleInfo instance;
+        private static object lockobj = new object();
+
+        internal static TypeCThermocoupleInfo Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    lock (lockobj)
+                    {
+                        // Checked again under the lock because another thread may have created the
+                        // instance while this one waited.
+                        if (instance == null)
+                            instance = new TypeCThermocoupleInfo();
+                    }
+                }
+                return instance;
+            }
+        }
+    }
+}

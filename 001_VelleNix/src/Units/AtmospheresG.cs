@@ -1,0 +1,43 @@
+namespace VelleNix.Units
+{
+    /// <summary>
+    /// Defines the <see cref="AtmospheresG" />.
+    /// </summary>
+    public sealed class AtmospheresG : PressureG
+    {
+        #region Singleton Overrides
+
+        /// <summary>
+        /// The _instance.
+        /// </summary>
+        private static volatile AtmospheresG _instance;
+
+        /// <summary>
+        /// The _sync root.
+        /// </summary>
+        private static object _syncRoot = new object();
+
+        /// <summary>
+        /// Gets the Instance.
+        /// </summary>
+        public static AtmospheresG Instance
+        {
+            get
+            {
+                // The first null test skips the lock after creation. The second, under the lock,
+                // keeps a second instance from being built by a racing thread.
+                if (_instance == null)
+                {
+                    lock (_syncRoot)
+                    {
+                        if (_instance == null) _instance = new AtmospheresG();
+                    }
+                }
+
+                return _instance;
+            }
+        }
+
+        #endregion
+    }
+}

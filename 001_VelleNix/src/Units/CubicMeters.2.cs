@@ -1,0 +1,38 @@
+namespace VelleNix.Units
+{
+    /// <summary>
+    /// Provides a means to convert to or from this volume measurement.
+    /// </summary>
+    public sealed class CubicMeters : Volume
+    {
+        /// <summary>
+        /// Declared volatile so the double-checked lazy creation below publishes a fully built
+        /// object.
+        /// </summary>
+        private static volatile CubicMeters m_cubicMeters;
+        private static object syncRoot = new object();
+
+        /// <summary>
+        /// Gets the one and only instance of this class.
+        /// </summary>
+        /// <returns>The one and only instance of this class.</returns>
+        public static CubicMeters Instance
+        {
+            get
+            {
+                // Checked again inside the lock because another thread may have created the
+                // instance while this one waited.
+                if (m_cubicMeters == null)
+                {
+                    lock (syncRoot)
+                    {
+                        if (m_cubicMeters == null)
+                            m_cubicMeters = new CubicMeters();
+                    }
+                }
+
+                return m_cubicMeters;
+            }
+        }
+    }
+}

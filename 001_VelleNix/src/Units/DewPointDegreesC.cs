@@ -1,0 +1,29 @@
+namespace VelleNix.Units
+{
+    public sealed class DewPointDegreesC : DewPoint
+    {
+        private static volatile DewPointDegreesC instance;
+        private static object lockObject = new object();
+
+        public static DewPointDegreesC Instance
+        {
+            get
+            {
+                // Checked again under the lock so that only one instance is ever created when
+                // threads race.
+                if (instance == null)
+                {
+                    lock (lockObject)
+                    {
+                        if (instance == null)
+                        {
+                            instance = new DewPointDegreesC();
+                        }
+                    }
+                }
+
+                return instance;
+            }
+        }
+    }
+}

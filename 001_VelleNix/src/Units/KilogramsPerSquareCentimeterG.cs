@@ -1,0 +1,44 @@
+using System;
+
+namespace VelleNix.Units
+{
+    /// <summary>
+    /// KilogramsPerSquareCentimeterG
+    /// </summary>
+    public sealed class KilogramsPerSquareCentimeterG : PressureG
+    {
+        /// <summary>
+        /// Volatile pairs with the unlocked check so readers outside the lock never see a
+        /// half-initialised instance.
+        /// </summary>
+        private static volatile KilogramsPerSquareCentimeterG _instance;
+
+        private static object _syncRoot = new Object();
+
+        /// <summary>
+        /// Gets an instance of this Unit.
+        /// </summary>
+        public static KilogramsPerSquareCentimeterG Instance
+        {
+            get
+            {
+                // Skipping the lock after creation keeps repeated lookups of this shared unit
+                // cheap.
+                if (_instance == null)
+                {
+                    lock (_syncRoot)
+                    {
+                        // Threads that waited on the lock must not create a second instance, so it
+                        // is checked again.
+                        if (_instance == null)
+                        {
+                            _instance = new KilogramsPerSquareCentimeterG();
+                        }
+                    }
+                }
+
+                return _instance;
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace VelleNix.Units
+{
+    public sealed partial class TemperatureC : Temperature
+    {
+        #region Fields
+        /// <summary>
+        /// Built eagerly by the static initializer, so this getter needs no lock or null check.
+        /// </summary>
+        private static TemperatureC instance = new TemperatureC();
+
+        public static TemperatureC Instance
+        {
+            get { return instance; }
+        }
+        #endregion
+    }
+}

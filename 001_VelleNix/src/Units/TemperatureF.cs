@@ -1,0 +1,30 @@
+namespace VelleNix.Units
+{
+    public sealed partial class TemperatureF : Temperature
+    {
+        #region Fields
+        private static volatile TemperatureF instance;
+        private static object syncRoot = new System.Object();
+
+        /// <summary>
+        /// Lazy single instance. The re-check under the lock stops a waiting thread from
+        /// overwriting the one another thread already created.
+        /// </summary>
+        public static TemperatureF Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    lock (syncRoot)
+                    {
+                        if (instance == null) { instance = new TemperatureF(); }
+                    }
+                }
+
+                return instance;
+            }
+        }
+        #endregion
+    }
+}

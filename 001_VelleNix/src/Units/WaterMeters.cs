@@ -1,0 +1,32 @@
+using System;
+
+namespace VelleNix.Units
+{
+    public sealed partial class WaterMeters : WaterLevel
+    {
+        private static volatile WaterMeters _instance;
+        private static object _syncRoot = new Object();
+
+        /// <summary>
+        /// Lazy singleton. Both null checks are needed: the outer one avoids locking, and the inner
+        /// one prevents a duplicate instance.
+        /// </summary>
+        public static WaterMeters Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    lock (_syncRoot)
+                    {
+                        if (_instance == null)
+                        {
+                            _instance = new WaterMeters();
+                        }
+                    }
+                }
+                return _instance;
+            }
+        }
+    }
+}

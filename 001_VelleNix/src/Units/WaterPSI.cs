@@ -1,0 +1,30 @@
+namespace VelleNix.Units
+{
+    public sealed partial class WaterPSI : WaterLevel
+    {
+        /// <summary>
+        /// Volatile, so readers outside the lock see the instance only after its constructor has
+        /// finished.
+        /// </summary>
+        private static volatile WaterPSI instance;
+        private static readonly object syncRoot = new object();
+
+        public static WaterPSI Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    lock (syncRoot)
+                    {
+                        if (instance == null)
+                        {
+                            instance = new WaterPSI();
+                        }
+                    }
+                }
+                return instance;
+            }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+namespace VelleNix.Units
+{
+    public sealed partial class Watts : Power
+    {
+        private static volatile Watts instance;
+        private static readonly object syncRoot = new object();
+
+        public static Watts Instance
+        {
+            get
+            {
+                // The lock is taken only on first use. Later calls return the cached instance
+                // without locking.
+                if (instance == null)
+                {
+                    lock (syncRoot)
+                    {
+                        if (instance == null)
+                        {
+                            instance = new Watts();
+                        }
+                    }
+                }
+                return instance;
+            }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+namespace VelleNix.Units
+{
+    public sealed partial class pHMillivolts : pHVoltage
+    {
+        private static volatile pHMillivolts instance;
+        private static readonly object syncRoot = new object();
+
+        public static pHMillivolts Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    lock (syncRoot)
+                    {
+                        if (instance == null)
+                        {
+                            // Created once. pH conversions use this instance as the shared
+                            // millivolt scale.
+                            instance = new pHMillivolts();
+                        }
+                    }
+                }
+                return instance;
+            }
+        }
+    }
+}

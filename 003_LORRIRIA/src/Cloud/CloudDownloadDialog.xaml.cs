@@ -1,0 +1,19 @@
+using ObdaLio;
+using System.Windows;
+using LORRIRIA.Properties;
+
+namespace LORRIRIA.Cloud
+{
+    public partial class CloudDownloadDialog : IconlessWindow
+    {
+        #region Constructor(s)
+
+        public CloudDownloadDialog()
+        {
+            // Fixed-size window that sizes itself to its two buttons.
+            InitializeComponent();
+        }
+
+        #endregion Constructor(s)
+    }
+}

@@ -1,0 +1,36 @@
+using MTCommon;
+using System.Collections.ObjectModel;
+
+namespace LORRIRIA.Helper_Classes
+{
+    /// <summary>
+    /// Groups a named list of commands; CommandList has only a private setter and is never assigned
+    /// here, so it stays null.
+    /// </summary>
+    public class CommandsViewModel : NotifyPropertyChangedBase
+    {
+        private string _Name;
+        private Collection<CommandViewModel> _CommandList;
+
+        public string Name
+        {
+            get { return _Name; }
+            set
+            {
+                if (value == _Name)
+                {
+                    return;
+                }
+
+                _Name = value;
+                OnPropertyChanged("Name");
+            }
+        }
+
+        public Collection<CommandViewModel> CommandList
+        {
+            get { return _CommandList; }
+            private set { _CommandList = value; }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace LORRIRIA
+{
+    /// <summary>
+    /// Interaktionslogik für MTStartPage.xaml
+    /// </summary>
+    public partial class MTStartPage : Page
+    {
+    }
+}

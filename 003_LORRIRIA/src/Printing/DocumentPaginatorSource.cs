@@ -1,0 +1,20 @@
+using System.Windows.Documents;
+
+namespace LORRIRIA.Printing
+{
+    /// <summary>
+    /// Hands out the paginator it was given. Nothing is copied and no pagination happens here.
+    /// </summary>
+    public class DocumentPaginatorSource : System.Windows.Documents.IDocumentPaginatorSource
+    {
+        private DocumentPaginator _pag;
+        public DocumentPaginatorSource(DocumentPaginator pag)
+        {
+            _pag = pag;
+        }
+        public DocumentPaginator DocumentPaginator
+        {
+            get { return _pag; }
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using VelleNix;
+using VelleNix.Units;
+using MT;
+using LORRIRIA.Properties;
+using System;
+using System.Linq;
+
+namespace LORRIRIA.Reports.DSViewStates
+{
+    public abstract class SingleMathChannel : ViewStateMathChannel
+    {
+        public override int MaxAllowedChannels => 1;
+        /// <summary>
+        /// Null until a dataset is attached. GetSetLength then returns 0.
+        /// </summary>
+        public Dataset Dataset => _Datasets.FirstOrDefault();
+        
+        protected abstract void DoCalculation(int startIndex);
+
+        protected override int GetSetLength()
+        {
+            Dataset dataset = Dataset;
+            if (dataset == null)
+                return 0;
+
+            return dataset.Readings.Count;
+        }
+        protected override void OnDataPointAdded(Dataset sender, DataPointsAddedEventArgs e)
+        {
+            // Starts at the number of values already computed, so only the new readings are
+            // processed.
+            DoCalculation(_values.Count);
+        }
+        protected override void ClearAndRecalculate()
+        {
+            // Values, times and status are cleared together so that recalculating from 0 doesn't
+            // append a second copy.
+            _values.Clear();
+            times.Clear();
+            status.Clear();
+            DoCalculation(0);
+        }
+    }
+}

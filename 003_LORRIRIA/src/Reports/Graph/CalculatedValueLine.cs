@@ -1,0 +1,83 @@
+using ActiproSoftware.Windows.Controls.Grids.Data.Reporting;
+using LORRIRIA.Reports.DSViewStates;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Linq;
+
+namespace LORRIRIA.Reports.Graph
+{
+    public abstract partial class CalculatedValueLine : ValueLine
+    {
+        protected abstract double GetCalculatedValue();
+
+        /// <summary>
+        /// When a channel is checked or unchecked, visibility is recomputed. If the line is
+        /// visible, it takes that channel's unit and refreshes precision before recalculating. A
+        /// unit change only recalculates.
+        /// </summary>
+        protected void channel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            var channel = sender as ViewStateBase;
+            if (channel != null)
+            {
+                switch (e.PropertyName)
+                {
+                    case "IsChecked":
+                        UpdateCanBeVisible();
+                        if (IsVisible)
+                        {
+                            Unit = channel.Unit;
+                            UpdatePrecisionResolution();
+                            OnCalculationChanged();
+                        }
+                        break;
+
+                    case "Unit":
+                        UpdateCanBeVisible();
+                        if (IsVisible)
+                            OnCalculationChanged();
+                        break;
+                }
+            }
+        }
+
+        protected void channel_ViewPointsChanged(object sender, ViewPointsChangedEventArgs e)
+        {
+            OnCalculationChanged();
+        }
+
+        /// <summary>
+        /// Computes the value first, then pushes it to the display.
+        /// </summary>
+        protected void OnCalculationChanged()
+        {
+            double newValue = GetCalculatedValue();
+            OnDisplayValueChanged(newValue);
+        }
+
+        protected abstract void UpdateCanBeVisible();
+
+        /// <summary>
+        /// Hooks added children and unhooks removed ones, so removed channels stop driving updates.
+        /// On a Reset both lists are null and no handlers change.
+        /// </summary>
+        private void Children_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.NewItems != null)
+            {
+                foreach (ViewStateBase child in e.NewItems.OfType<ViewStateBase>())
+                {
+                    child.PropertyChanged += new PropertyChangedEventHandler(DefaultChannel_PropertyChanged);
+                }
+            }
+
+            if (e.OldItems != null)
+            {
+                foreach (ViewStateBase child in e.OldItems.OfType<ViewStateBase>())
+                {
+                    child.PropertyChanged -= new PropertyChangedEventHandler(DefaultChannel_PropertyChanged);
+                }
+            }
+        }
+    }
+}

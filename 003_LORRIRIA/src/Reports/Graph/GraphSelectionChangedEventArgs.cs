@@ -1,0 +1,12 @@
+using System;
+
+namespace LORRIRIA.Reports.Graph
+{
+    /// <summary>
+    /// Carries the position of the selected graph item to selection handlers.
+    /// </summary>
+    public class GraphSelectionChangedEventArgs : EventArgs
+    {
+        public int Index { get; private set; }
+    }
+}

@@ -1,0 +1,38 @@
+using ObdaLio.ViewModels;
+
+namespace LORRIRIA.Reports.Graph
+{
+    public class SingleChannelSelectValueLineVM : ChannelSelectValueLineVM
+    {
+        #region Fields
+
+        private SelectedItemVM2<DataGraphProvider> _selectedChannel;
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Expects a non-null value, because its Item is passed straight to the line's Channel. The
+        /// line must be a SingleChannelCalculatedValueLine.
+        /// </summary>
+        public SelectedItemVM2<DataGraphProvider> SelectedChannel
+        {
+            get
+            {
+                return _selectedChannel;
+            }
+            set
+            {
+                if (_selectedChannel == value)
+                    return;
+
+                _selectedChannel = value;
+                (Item as SingleChannelCalculatedValueLine).Channel = _selectedChannel.Item;
+                OnPropertyChanged("SelectedChannel");
+            }
+        }
+        
+        #endregion
+    }
+}

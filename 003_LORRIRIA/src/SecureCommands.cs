@@ -1,0 +1,121 @@
+using ActiproSoftware.Windows.Controls.Ribbon.Input;
+using ActiproSoftware.Windows.Controls.Ribbon;
+
+namespace LORRIRIA
+{
+    /// <summary>
+    /// Ribbon commands for the security features. Each one is created on first access and then
+    /// reused, so every ribbon control bound to it shares a single instance.
+    /// </summary>
+    public static class SecureCommands
+    {
+        static RibbonCommand sign;
+        public static RibbonCommand Sign
+        {
+            get
+            {
+                // Building the command only once also keeps the localization bindings below from
+                // being attached more than once.
+                if (sign == null) {
+                    sign = new RibbonCommand("SignReport", typeof(Ribbon),
+                        string.Empty, "pack://application:,,,/MT;component/Graphics/Tasks.PNG",
+                        "pack://application:,,,/MT;component/Graphics/Tasks.PNG", string.Empty);
+                    // HeaderText and ToolTipText come from the SecurityRes resources, but
+                    // Description comes from Resources. Moving one of these strings to another
+                    // resource table means changing this call to match.
+                    LocalizationHelpers.BindLocalizedStringToObject(sign, "HeaderText", "SecurityRes");
+                    LocalizationHelpers.BindLocalizedStringToObject(sign, "Description", "Resources");
+                    LocalizationHelpers.BindLocalizedStringToObject(sign, "ToolTipText", "SecurityRes");
+                }
+                return sign;
+            }
+        }
+
+        static RibbonCommand lockReport;
+        public static RibbonCommand Lock
+        {
+            get
+            {
+                if (lockReport == null) {
+                    lockReport = new RibbonCommand("Lock", typeof(Ribbon),
+                        string.Empty, "pack://application:,,,/MT;component/Graphics/Secure_Lock.png",
+                        "pack://application:,,,/MT;component/Graphics/Secure_Lock.png", string.Empty);
+                    LocalizationHelpers.BindLocalizedStringToObject(lockReport, "HeaderText", "SecurityRes");
+                    LocalizationHelpers.BindLocalizedStringToObject(lockReport, "Description", "Resources");
+                    LocalizationHelpers.BindLocalizedStringToObject(lockReport, "ToolTipText", "SecurityRes");
+                }
+                return lockReport;
+            }
+        }
+
+        static RibbonCommand unlockReport;
+        public static RibbonCommand Unlock
+        {
+            get
+            {
+                if (unlockReport == null) {
+                    unlockReport = new RibbonCommand("Unlock", typeof(Ribbon),
+                        string.Empty, "pack://application:,,,/MT;component/Graphics/Secure_Unlock.png",
+                        "pack://application:,,,/MT;component/Graphics/Secure_Unlock.png", string.Empty);
+                    LocalizationHelpers.BindLocalizedStringToObject(unlockReport, "HeaderText", "SecurityRes");
+                    LocalizationHelpers.BindLocalizedStringToObject(unlockReport, "Description", "Resources");
+                    LocalizationHelpers.BindLocalizedStringToObject(unlockReport, "ToolTipText", "SecurityRes");
+                }
+                return unlockReport;
+            }
+        }
+
+        static RibbonCommand changePassword;
+        public static RibbonCommand ChangePassword
+        {
+            get
+            {
+                if (changePassword == null) {
+                    changePassword = new RibbonCommand("ChangePassword", typeof(Ribbon),
+                        string.Empty, "pack://application:,,,/MT;component/Graphics/ChangePassword.png",
+                        "pack://application:,,,/MT;component/Graphics/ChangePassword.png", string.Empty);
+                    LocalizationHelpers.BindLocalizedStringToObject(changePassword, "HeaderText", "SecurityRes");
+                    LocalizationHelpers.BindLocalizedStringToObject(changePassword, "Description", "Resources");
+                    LocalizationHelpers.BindLocalizedStringToObject(changePassword, "ToolTipText", "SecurityRes");
+                }
+                return changePassword;
+            }
+        }
+
+        static RibbonCommand securitySettings;
+        public static RibbonCommand SecuritySettings
+        {
+            get
+            {
+                if (securitySettings == null)
+                {
+                    // No image paths are passed, so this command shows no icon, unlike the other
+                    // commands.
+                    securitySettings = new RibbonCommand("SecuritySettings", typeof(Ribbon),
+                        string.Empty, string.Empty, string.Empty, string.Empty);
+                    LocalizationHelpers.BindLocalizedStringToObject(securitySettings, "HeaderText", "SecurityRes");
+                    LocalizationHelpers.BindLocalizedStringToObject(securitySettings, "Description", "Resources");
+                    LocalizationHelpers.BindLocalizedStringToObject(securitySettings, "ToolTipText", "SecurityRes");
+                }
+                return securitySettings;
+            }
+        }
+
+        static RibbonCommand logOut;
+        public static RibbonCommand LogOut
+        {
+            get
+            {
+                if (logOut == null) {
+                    logOut = new RibbonCommand("LogOut", typeof(Ribbon),
+                        string.Empty, "pack://application:,,,/MT;component/Graphics/LogOut.png",
+                        "pack://application:,,,/MT;component/Graphics/LogOut.png", string.Empty);
+                    LocalizationHelpers.BindLocalizedStringToObject(logOut, "HeaderText", "SecurityRes");
+                    LocalizationHelpers.BindLocalizedStringToObject(logOut, "Description", "Resources");
+                    LocalizationHelpers.BindLocalizedStringToObject(logOut, "ToolTipText", "SecurityRes");
+                }
+                return logOut;
+            }
+        }
+    }
+}

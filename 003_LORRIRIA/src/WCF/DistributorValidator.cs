@@ -1,0 +1,36 @@
+using System.IdentityModel.Selectors;
+using System;
+using LORRIRIA.Properties;
+
+namespace LORRIRIA.WCF
+{
+    public class DistributorValidator : UserNamePasswordValidator
+    {
+        public override void Validate(string userName, string password)
+        {
+            if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(password))
+            {
+                throw new UnauthorizedAccessException(SecurityRes.BothUsernameAndPasswordRequired);
+            }
+
+            string privatePassword = Settings.Default.InteropPassword;
+
+            // An unset password is compared as empty. Empty passwords are rejected above, so with
+            // none configured no login can succeed.
+            if (string.IsNullOrEmpty(privatePassword))
+            {
+                privatePassword = string.Empty;
+            }
+            else
+            {
+                privatePassword = PasswordEncryption.Decrypt(privatePassword);
+            }
+
+            // Both values must match exactly, case included.
+            if (userName != Settings.Default.InteropUserName || password != privatePassword)
+            {
+                throw new UnauthorizedAccessException(String.Format(WCFRes.WrongCredentials));
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+namespace LORRIRIA.Wizards
+{
+    /// <summary>
+    /// Model the wizard needs
+    /// </summary>
+    internal sealed class CalcStepWizardInfoModel : WizardInfoModel
+    {
+        private List<EngineeringUnitModel> _displayUnits;
+
+        internal List<EngineeringUnitModel> DisplayUnits
+        {
+            get { return _displayUnits; }
+            set { _displayUnits = value; }
+        }
+    }
+
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VelleNix;
+using LORRIRIA.Properties;
+
+namespace LORRIRIA.Reports.DSViewStates
+{
+    [Serializable]
+    public class DSViewStateMaxChannel : DSViewStateMultiMathChannel
+    {
+        public DSViewStateMaxChannel()
+        {
+            Title = MathChannelRes.MaxChannelName;
+        }
+
+        public override string Description
+        {
+            get { return MathChannelRes.MaxChannelDesc; }
+        }
+
+        /// <summary>
+        /// Largest channel value at one instant: -2, 7 and 3 give 7. Enumerable.Max throws on an
+        /// empty list.
+        /// </summary>
+        protected override double DoCalculation(IList<double> values)
+        {
+            return values.Max();
+        }
+    }
+}

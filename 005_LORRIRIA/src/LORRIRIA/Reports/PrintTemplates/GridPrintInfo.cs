@@ -1,0 +1,7 @@
+namespace LORRIRIA.Reports.PrintTemplates
+{
+    public class GridPrintInfo
+    {
+        public bool IsAlarmsColumnVisible { get; set; }
+    }
+}
