@@ -747,7 +747,7 @@ namespace LORRIRIA
                 }
                 else
                 {
-                    using (StreamWriter outFile = new StreamWriter(Helpers.GetUNCPath(@"\\192.168.1.100\Library for Sharing\SocketDeviceManagerLogs\"), true))
+                    using (StreamWriter outFile = new StreamWriter(Helpers.GetUNCPath(LORRIRIA.Properties.Settings.Default.ServiceLogPath), true))
                     {
                         outFile.WriteLine(service);
                         outFile.Close();

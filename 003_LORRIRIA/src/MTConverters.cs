@@ -96,6 +96,11 @@ namespace LORRIRIA
                 return date.ToString(Helpers.GetDateTimeFormat()) + " " + VelleNix.MTTimeZone.GetSystemTimezoneAbbreviation();
             }
         }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return System.Windows.Data.Binding.DoNothing;
+        }
     }
 
     public sealed partial class MTDateToBoolConverter : System.Windows.Data.IValueConverter
@@ -125,6 +130,13 @@ namespace LORRIRIA
             // True means the date is one of the two "not set" sentinels, using the same test as
             // MTDateToValueConverter.
             return (date.ToUniversalTime() == VelleNix.Extensions.MTEPOCH || date.ToUniversalTime() == DateTimeExtensions.MinValueUTC) ? true : false;            
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // This is a one-way conversion, so edits in the target are never written back to the
+            // source.
+            return System.Windows.Data.Binding.DoNothing;
         }
     }
     

@@ -1,3 +1,5 @@
+[assembly: global::System.Data.Objects.DataClasses.EdmSchemaAttribute()]
+
 namespace LORRIRIA.Database
 {
     /// <KeyProperties>
@@ -267,6 +269,21 @@ namespace LORRIRIA.Database
 
     public partial class MTDBEntities : global::System.Data.Objects.ObjectContext
     {
+        /// <summary>
+        /// Initializes a new MTDBEntities object using the connection string found in the 'MTDBEntities' section of the application configuration file.
+        /// </summary>
+        public MTDBEntities(string connectionString) : 
+                base(connectionString, global::StringResolver.GetString(1311471463))
+        {
+        }
+        /// <summary>
+        /// Initialize a new MTDBEntities object.
+        /// </summary>
+        public MTDBEntities(global::System.Data.EntityClient.EntityConnection connection) : 
+                base(connection, global::StringResolver.GetString(1311471463))
+        {
+        }
+
         private global::System.Data.Objects.ObjectSet<Collection> _Collections;
         private global::System.Data.Objects.ObjectSet<DatasetViewState> _DatasetViewStates;
         private global::System.Data.Objects.ObjectSet<Report> _Reports;

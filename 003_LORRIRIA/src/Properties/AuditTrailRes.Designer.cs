@@ -659,5 +659,50 @@ namespace LORRIRIA.Properties {
                 return ResourceManager.GetString(global::gb.A(1023727576), resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Backed up report: {0}.
+        /// </summary>
+        internal static string BackedUpReportFormat {
+            get {
+                return ResourceManager.GetString("BackedUpReportFormat", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Backed up report to new location: {0}, {1}.
+        /// </summary>
+        internal static string BackedUpReportToNewLocationFormat {
+            get {
+                return ResourceManager.GetString("BackedUpReportToNewLocationFormat", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Ended real time duration devices: {0}.
+        /// </summary>
+        internal static string EndedRealTimeDurationDevicesFormat {
+            get {
+                return ResourceManager.GetString("EndedRealTimeDurationDevicesFormat", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Generated new graph from device: {0}.
+        /// </summary>
+        internal static string GeneratedNewGraphFromDevice {
+            get {
+                return ResourceManager.GetString("GeneratedNewGraphFromDevice", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to end real time for device: {0}, {1}.
+        /// </summary>
+        internal static string UnableToEndRealTimeForDeviceFormat {
+            get {
+                return ResourceManager.GetString("UnableToEndRealTimeForDeviceFormat", resourceCulture);
+            }
+        }
     }
 }

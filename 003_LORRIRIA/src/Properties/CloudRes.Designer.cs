@@ -305,5 +305,41 @@ namespace LORRIRIA.Properties {
                 return ResourceManager.GetString(global::gb.A(1023716670), resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Device incompatible with cloud.
+        /// </summary>
+        internal static string DeviceIncompatibleWithCloud {
+            get {
+                return ResourceManager.GetString("DeviceIncompatibleWithCloud", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Device not compatible with cloud and has units: {0}, {1}, {2}.
+        /// </summary>
+        internal static string DeviceNotCompatibleWithCloudAndHasUnits {
+            get {
+                return ResourceManager.GetString("DeviceNotCompatibleWithCloudAndHasUnits", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please referto cloud white paper.
+        /// </summary>
+        internal static string PleaseRefertoCloudWhitePaper {
+            get {
+                return ResourceManager.GetString("PleaseRefertoCloudWhitePaper", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Units label.
+        /// </summary>
+        internal static string UnitsLabel {
+            get {
+                return ResourceManager.GetString("UnitsLabel", resourceCulture);
+            }
+        }
     }
 }

@@ -11,6 +11,14 @@ namespace LORRIRIA.Properties {
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     internal partial class LineManagementRes {
         
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal LineManagementRes() {
+        }
+        
         /// <summary>
         /// Returns the cached ResourceManager instance used by this class.
         /// </summary>
@@ -57,6 +65,150 @@ namespace LORRIRIA.Properties {
         public static string FixedValueLineDesc {
             get {
                 return ResourceManager.GetString("FixedValueLineDesc", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add time marker.
+        /// </summary>
+        internal static string AddTimeMarker {
+            get {
+                return ResourceManager.GetString("AddTimeMarker", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Average default label.
+        /// </summary>
+        internal static string AverageDefaultLabel {
+            get {
+                return ResourceManager.GetString("AverageDefaultLabel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Line properties.
+        /// </summary>
+        internal static string LineProperties {
+            get {
+                return ResourceManager.GetString("LineProperties", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Manage lines title: {0}.
+        /// </summary>
+        internal static string ManageLinesTitleFormat {
+            get {
+                return ResourceManager.GetString("ManageLinesTitleFormat", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Manage time markers title: {0}.
+        /// </summary>
+        internal static string ManageTimeMarkersTitleFormat {
+            get {
+                return ResourceManager.GetString("ManageTimeMarkersTitleFormat", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Maximum default label.
+        /// </summary>
+        internal static string MaximumDefaultLabel {
+            get {
+                return ResourceManager.GetString("MaximumDefaultLabel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Mean kinetic temperature default label.
+        /// </summary>
+        internal static string MeanKineticTemperatureDefaultLabel {
+            get {
+                return ResourceManager.GetString("MeanKineticTemperatureDefaultLabel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Minimum default label.
+        /// </summary>
+        internal static string MinimumDefaultLabel {
+            get {
+                return ResourceManager.GetString("MinimumDefaultLabel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No line selected.
+        /// </summary>
+        internal static string NoLineSelected {
+            get {
+                return ResourceManager.GetString("NoLineSelected", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No lines added.
+        /// </summary>
+        internal static string NoLinesAdded {
+            get {
+                return ResourceManager.GetString("NoLinesAdded", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No marker selected.
+        /// </summary>
+        internal static string NoMarkerSelected {
+            get {
+                return ResourceManager.GetString("NoMarkerSelected", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No time markers added.
+        /// </summary>
+        internal static string NoTimeMarkersAdded {
+            get {
+                return ResourceManager.GetString("NoTimeMarkersAdded", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Time marker collection default text.
+        /// </summary>
+        internal static string TimeMarkerCollectionDefaultText {
+            get {
+                return ResourceManager.GetString("TimeMarkerCollectionDefaultText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Time marker desc.
+        /// </summary>
+        internal static string TimeMarkerDesc {
+            get {
+                return ResourceManager.GetString("TimeMarkerDesc", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Time marker name.
+        /// </summary>
+        internal static string TimeMarkerName {
+            get {
+                return ResourceManager.GetString("TimeMarkerName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Time markers.
+        /// </summary>
+        internal static string TimeMarkers {
+            get {
+                return ResourceManager.GetString("TimeMarkers", resourceCulture);
             }
         }
     }

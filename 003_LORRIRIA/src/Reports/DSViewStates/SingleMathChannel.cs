@@ -14,6 +14,13 @@ namespace LORRIRIA.Reports.DSViewStates
         /// Null until a dataset is attached. GetSetLength then returns 0.
         /// </summary>
         public Dataset Dataset => _Datasets.FirstOrDefault();
+        /// <summary>
+        /// Yields 0 when no channel is set, so check Dataset for null before relying on it.
+        /// </summary>
+        public int ChannelIndex
+        {
+            get { return channelIndices.FirstOrDefault(); }
+        }
         
         protected abstract void DoCalculation(int startIndex);
 

@@ -676,6 +676,15 @@ namespace LORRIRIA.Reports.Graph
             this._cursor.YTextMapping = this.GetCursorValueMappingString;
         }
 
+        /// <summary>
+        /// Updates the time labels of the graph based on the time type set
+        /// </summary>
+        public override void UpdateTimeFormat()
+        {
+            base.UpdateTimeFormat();
+            ForceUpdateTimeLabels();
+        }
+
         #endregion
     }
 }

@@ -113,6 +113,19 @@ namespace LORRIRIA.Reports.Grid
 				e.Content = this.deltaColumn.TimeSync.GetTimeSpanString( ((MTDataGridRow)e.Item).Time );
 		}
 
+		#region DragScroll by dragColumn
+		protected override void OnColumnHeaderDragDelta( System.Windows.Controls.Primitives.DragDeltaEventArgs e )
+		{
+			var mousePosition = Mouse.GetPosition( this );
+			var scroll = this.FindChild<ScrollViewer>();
+			if(mousePosition.X > this.RenderSize.Width - 50)
+				scroll.ScrollToHorizontalOffset( scroll.HorizontalOffset + 5 );
+			if(mousePosition.X < 50)
+				scroll.ScrollToHorizontalOffset( scroll.HorizontalOffset - 5 );
+			base.OnColumnHeaderDragDelta( e );
+		}
+		#endregion
+
 		#region Filtering predicate        
 		private void CollectionViewSource_Filter( object sender, FilterEventArgs e )
 		{

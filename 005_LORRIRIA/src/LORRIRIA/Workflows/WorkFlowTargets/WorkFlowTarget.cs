@@ -200,6 +200,11 @@ namespace LORRIRIA.Workflows.WorkFlowTargets
         private string _DeviceID;
 
         /// <summary>
+        /// Constructor
+        /// </summary>
+        public DeviceIDWorkFlowTarget(){}
+
+        /// <summary>
         /// A missing "DeviceID" entry leaves DeviceID null, and IsValid then reports false.
         /// </summary>
         public DeviceIDWorkFlowTarget(SerializationInfo info, StreamingContext context) : base(info, context)
