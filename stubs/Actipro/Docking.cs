@@ -1,0 +1,413 @@
+// Stand-in for Actipro Docking (ActiproSoftware.Windows.Controls.Docking: DockSite, DockingWindow,
+// DocumentWindow, TabbedMdiHost, Workspace, SplitContainer, Switcher, DockSiteLayoutSerializer), which
+// no registry here serves. The dock site holds its document windows in a tab control; opening, activating
+// and closing a window raise the dock site's events; the layout serializer saves the list of open windows.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Markup;
+using System.Windows.Media;
+using System.Xml.Linq;
+
+[assembly: XmlnsDefinition("http://schemas.actiprosoftware.com/winfx/xaml/docking", "ActiproSoftware.Windows.Controls.Docking")]
+[assembly: XmlnsPrefix("http://schemas.actiprosoftware.com/winfx/xaml/docking", "docking")]
+
+namespace ActiproSoftware.Windows.Controls.Docking
+{
+    public enum DockingMenuKind
+    {
+        OptionsMenu,
+        TabContextMenu,
+        TitleBarContextMenu,
+    }
+
+    public class DockingWindowEventArgs : RoutedEventArgs
+    {
+        public DockingWindowEventArgs(RoutedEvent routedEvent, DockingWindow window) : base(routedEvent, window)
+        {
+            Window = window;
+        }
+
+        public DockingWindow Window { get; }
+    }
+
+    public class DockingWindowsEventArgs : RoutedEventArgs
+    {
+        public DockingWindowsEventArgs(RoutedEvent routedEvent, IEnumerable<DockingWindow> windows) : base(routedEvent)
+        {
+            Windows = new ReadOnlyCollection<DockingWindow>(windows.ToList());
+        }
+
+        public ReadOnlyCollection<DockingWindow> Windows { get; }
+
+        public bool Cancel { get; set; }
+    }
+
+    public class DockingMenuEventArgs : RoutedEventArgs
+    {
+        public DockingMenuEventArgs(RoutedEvent routedEvent, DockingWindow window, DockingMenuKind kind, ContextMenu menu) : base(routedEvent, window)
+        {
+            Window = window;
+            Kind = kind;
+            Menu = menu;
+        }
+
+        public DockingWindow Window { get; }
+
+        public DockingMenuKind Kind { get; }
+
+        public ContextMenu Menu { get; }
+    }
+
+    public delegate void DockingWindowEventHandler(object sender, DockingWindowEventArgs e);
+
+    public delegate void DockingWindowsEventHandler(object sender, DockingWindowsEventArgs e);
+
+    public delegate void DockingMenuEventHandler(object sender, DockingMenuEventArgs e);
+
+    /// <summary>A window docked in a dock site; shown as a tab of the site's MDI host.</summary>
+    public abstract class DockingWindow : TabItem
+    {
+        protected DockingWindow()
+        {
+        }
+
+        protected DockingWindow(DockSite dockSite)
+        {
+            DockSite = dockSite;
+        }
+
+        public DockSite DockSite { get; internal set; }
+
+        public string Title
+        {
+            get => Header as string;
+            set => Header = value;
+        }
+
+        public ImageSource ImageSource { get; set; }
+
+        public bool IsOpen => DockSite != null && DockSite.IsOpen(this);
+
+        public bool IsActive => DockSite?.ActiveWindow == this;
+
+        public void Open()
+        {
+            DockSite?.OpenWindow(this);
+        }
+
+        /// <summary>Opens the window if need be and makes it the active one.</summary>
+        public void Activate()
+        {
+            Open();
+            DockSite?.ActivateWindow(this);
+        }
+
+        public void Close()
+        {
+            DockSite?.CloseWindows(new[] { this });
+        }
+
+        public void MoveToNewVerticalContainer()
+        {
+            DockSite?.MoveToNewContainer(this);
+        }
+    }
+
+    public class DocumentWindow : DockingWindow
+    {
+        public DocumentWindow()
+        {
+        }
+
+        public DocumentWindow(DockSite dockSite) : base(dockSite)
+        {
+        }
+
+        public DocumentWindow(DockSite dockSite, string name, string title, ImageSource imageSource, object content) : base(dockSite)
+        {
+            if (!string.IsNullOrEmpty(name))
+            {
+                Name = name;
+            }
+            Title = title;
+            ImageSource = imageSource;
+            Content = content;
+        }
+
+        public string FileName { get; set; }
+    }
+
+    /// <summary>The MDI area: a split container of tabbed containers.</summary>
+    public class TabbedMdiHost : Decorator
+    {
+        public TabbedMdiHost()
+        {
+            var container = new SplitContainer();
+            container.Children.Add(new TabbedMdiContainer());
+            container.ResizeSlots();
+            Child = container;
+        }
+
+        public new SplitContainer Child
+        {
+            get => (SplitContainer)base.Child;
+            private set => base.Child = value;
+        }
+
+        internal IEnumerable<TabbedMdiContainer> Containers => Child.Children.OfType<TabbedMdiContainer>();
+    }
+
+    /// <summary>One tab group of document windows.</summary>
+    public class TabbedMdiContainer : TabControl
+    {
+        public IEnumerable<DockingWindow> Windows => Items.OfType<DockingWindow>().ToList();
+    }
+
+    /// <summary>Lays its children out side by side in equal slots.</summary>
+    public class SplitContainer : Grid
+    {
+        /// <summary>Gives every child an equal share of the width again.</summary>
+        public void ResizeSlots()
+        {
+            ColumnDefinitions.Clear();
+            for (int i = 0; i < Children.Count; i++)
+            {
+                ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+                SetColumn(Children[i], i);
+            }
+        }
+    }
+
+    public class Workspace : ContentControl
+    {
+    }
+
+    /// <summary>The dock site's host: a workspace holding the MDI host.</summary>
+    public class DockHost : Decorator
+    {
+        internal DockHost()
+        {
+            MdiHost = new TabbedMdiHost();
+            Workspace = new Workspace { Content = MdiHost };
+            Child = Workspace;
+        }
+
+        public Workspace Workspace { get; }
+
+        public TabbedMdiHost MdiHost { get; }
+    }
+
+    /// <summary>The window switcher (Ctrl+Tab).</summary>
+    public class Switcher : Control
+    {
+    }
+
+    public class DockSite : Decorator
+    {
+        public static readonly RoutedEvent WindowActivatedEvent = EventManager.RegisterRoutedEvent(
+            nameof(WindowActivated), RoutingStrategy.Bubble, typeof(DockingWindowEventHandler), typeof(DockSite));
+
+        public static readonly RoutedEvent WindowOpenedEvent = EventManager.RegisterRoutedEvent(
+            nameof(WindowOpened), RoutingStrategy.Bubble, typeof(DockingWindowEventHandler), typeof(DockSite));
+
+        public static readonly RoutedEvent WindowClosedEvent = EventManager.RegisterRoutedEvent(
+            nameof(WindowClosed), RoutingStrategy.Bubble, typeof(DockingWindowEventHandler), typeof(DockSite));
+
+        public static readonly RoutedEvent WindowsClosingEvent = EventManager.RegisterRoutedEvent(
+            nameof(WindowsClosing), RoutingStrategy.Bubble, typeof(DockingWindowsEventHandler), typeof(DockSite));
+
+        public static readonly RoutedEvent MenuOpeningEvent = EventManager.RegisterRoutedEvent(
+            nameof(MenuOpening), RoutingStrategy.Bubble, typeof(DockingMenuEventHandler), typeof(DockSite));
+
+        private readonly List<DocumentWindow> documentWindows = new List<DocumentWindow>();
+        private DockingWindow activeWindow;
+
+        public DockSite()
+        {
+            PrimaryDockHost = new DockHost();
+            Child = PrimaryDockHost;
+            AddHandler(Selector.SelectionChangedEvent, new SelectionChangedEventHandler(Container_SelectionChanged));
+        }
+
+        public event DockingWindowEventHandler WindowActivated
+        {
+            add => AddHandler(WindowActivatedEvent, value);
+            remove => RemoveHandler(WindowActivatedEvent, value);
+        }
+
+        public event DockingWindowEventHandler WindowOpened
+        {
+            add => AddHandler(WindowOpenedEvent, value);
+            remove => RemoveHandler(WindowOpenedEvent, value);
+        }
+
+        public event DockingWindowEventHandler WindowClosed
+        {
+            add => AddHandler(WindowClosedEvent, value);
+            remove => RemoveHandler(WindowClosedEvent, value);
+        }
+
+        public event DockingWindowsEventHandler WindowsClosing
+        {
+            add => AddHandler(WindowsClosingEvent, value);
+            remove => RemoveHandler(WindowsClosingEvent, value);
+        }
+
+        public event DockingWindowsEventHandler WindowClosing
+        {
+            add => AddHandler(WindowsClosingEvent, value);
+            remove => RemoveHandler(WindowsClosingEvent, value);
+        }
+
+        public event DockingMenuEventHandler MenuOpening
+        {
+            add => AddHandler(MenuOpeningEvent, value);
+            remove => RemoveHandler(MenuOpeningEvent, value);
+        }
+
+        public DockHost PrimaryDockHost { get; }
+
+        private TabbedMdiHost Host => PrimaryDockHost.MdiHost;
+
+        public DockingWindow ActiveWindow
+        {
+            get => activeWindow;
+            set => value?.Activate();
+        }
+
+        /// <summary>The document windows registered with this site, open or not.</summary>
+        public IList<DocumentWindow> DocumentWindows => documentWindows.AsReadOnly();
+
+        /// <summary>The open document windows.</summary>
+        public IEnumerable<DocumentWindow> Documents => Host.Containers.SelectMany(c => c.Windows).OfType<DocumentWindow>().ToList();
+
+        internal bool IsOpen(DockingWindow window) => ContainerOf(window) != null;
+
+        private TabbedMdiContainer ContainerOf(DockingWindow window) => Host.Containers.FirstOrDefault(c => c.Items.Contains(window));
+
+        internal void OpenWindow(DockingWindow window)
+        {
+            window.DockSite = this;
+            if (window is DocumentWindow document && !documentWindows.Contains(document))
+            {
+                documentWindows.Add(document);
+            }
+            if (!IsOpen(window))
+            {
+                TabbedMdiContainer target = (activeWindow != null ? ContainerOf(activeWindow) : null) ?? Host.Containers.First();
+                target.Items.Add(window);
+                RaiseEvent(new DockingWindowEventArgs(WindowOpenedEvent, window));
+            }
+        }
+
+        internal void ActivateWindow(DockingWindow window)
+        {
+            TabbedMdiContainer container = ContainerOf(window);
+            if (container == null)
+            {
+                return;
+            }
+            container.SelectedItem = window;
+            if (activeWindow != window)
+            {
+                activeWindow = window;
+                RaiseEvent(new DockingWindowEventArgs(WindowActivatedEvent, window));
+            }
+        }
+
+        /// <summary>Puts window in a new tab group beside the others.</summary>
+        internal void MoveToNewContainer(DockingWindow window)
+        {
+            TabbedMdiContainer old = ContainerOf(window);
+            if (old == null)
+            {
+                return;
+            }
+            old.Items.Remove(window);
+            var container = new TabbedMdiContainer();
+            container.Items.Add(window);
+            SplitContainer split = Host.Child;
+            split.Children.Add(container);
+            if (old.Items.Count == 0 && split.Children.Count > 1)
+            {
+                split.Children.Remove(old);
+            }
+            split.ResizeSlots();
+            ActivateWindow(window);
+        }
+
+        internal void CloseWindows(IEnumerable<DockingWindow> windows)
+        {
+            var open = windows.Where(IsOpen).ToList();
+            if (open.Count == 0)
+            {
+                return;
+            }
+            var closing = new DockingWindowsEventArgs(WindowsClosingEvent, open);
+            RaiseEvent(closing);
+            if (closing.Cancel)
+            {
+                return;
+            }
+            foreach (DockingWindow window in open)
+            {
+                TabbedMdiContainer container = ContainerOf(window);
+                container.Items.Remove(window);
+                if (container.Items.Count == 0 && Host.Child.Children.Count > 1)
+                {
+                    Host.Child.Children.Remove(container);
+                    Host.Child.ResizeSlots();
+                }
+                if (window is DocumentWindow document)
+                {
+                    documentWindows.Remove(document);
+                }
+                if (activeWindow == window)
+                {
+                    activeWindow = null;
+                }
+                RaiseEvent(new DockingWindowEventArgs(WindowClosedEvent, window));
+            }
+        }
+
+        private void Container_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.OriginalSource is TabbedMdiContainer container && container.SelectedItem is DockingWindow window && activeWindow != window)
+            {
+                activeWindow = window;
+                RaiseEvent(new DockingWindowEventArgs(WindowActivatedEvent, window));
+            }
+        }
+    }
+}
+
+namespace ActiproSoftware.Windows.Controls.Docking.Serialization
+{
+    /// <summary>Saves the titles and names of the site's open windows as XML, and reads such a file back.</summary>
+    public class DockSiteLayoutSerializer
+    {
+        public void SaveToFile(string path, DockSite dockSite)
+        {
+            var layout = new XElement("DockSiteLayout",
+                dockSite.Documents.Select(w => new XElement("DocumentWindow", new XAttribute("Name", w.Name ?? string.Empty), new XAttribute("Title", w.Title ?? string.Empty))));
+            layout.Save(path);
+        }
+
+        /// <summary>Reads the layout; windows named in it that the site holds are opened again in that order.</summary>
+        public void LoadFromFile(string path, DockSite dockSite)
+        {
+            XElement layout = XElement.Load(path);
+            foreach (XElement saved in layout.Elements("DocumentWindow"))
+            {
+                string name = (string)saved.Attribute("Name");
+                DocumentWindow window = dockSite.DocumentWindows.FirstOrDefault(w => !string.IsNullOrEmpty(name) && w.Name == name);
+                window?.Open();
+            }
+        }
+    }
+}
