@@ -15,7 +15,6 @@ using LORRIRIA.Database;
 using LORRIRIA.Email;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Helper_Controls;
-using LORRIRIA.Helpers;
 using LORRIRIA.Plugins.SafetyTray;
 using LORRIRIA.Reports.Alarms;
 using LORRIRIA.Security;

@@ -318,7 +318,7 @@ namespace LORRIRIA
                 }
             }
 
-            StartWindow(this, EventArgs.Empty);
+            InitializeSecure();
         }
 
         /// <summary>

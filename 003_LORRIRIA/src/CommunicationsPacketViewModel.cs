@@ -13,7 +13,7 @@ namespace LORRIRIA
     /// Mirrors traffic on a CommStream as packets. Consecutive chunks in the same direction merge
     /// into the last open packet.
     /// </summary>
-    public class CommunicationsPacketViewModel : MTCommon.NotifyPropertyChangedBase, IDisposable
+    public class CommunicationsPacketViewModel : VelleNix.Helpers.NotifyPropertyChangedBase, IDisposable
     {
         /// <summary>
         /// Exposed only through the read-only wrapper, so the view cannot change the list.
@@ -204,7 +204,7 @@ namespace LORRIRIA
                 }
             }
 
-            CommunicationPacket packet = new CommunicationPacket(abytOutput, SerialDirection.PCReceive);
+            CommunicationPacket packet = new CommunicationPacket(DateTime.Now, abytOutput, SerialDirection.PCReceive, false);
             System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => _packets.Add(packet)));
         }
 
@@ -222,7 +222,7 @@ namespace LORRIRIA
                 }
             }
 
-            CommunicationPacket packet = new CommunicationPacket(abytOutput, SerialDirection.PCTransmit);
+            CommunicationPacket packet = new CommunicationPacket(DateTime.Now, abytOutput, SerialDirection.PCTransmit, false);
             System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => _packets.Add(packet)));
         }
 

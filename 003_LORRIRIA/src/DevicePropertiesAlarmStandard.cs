@@ -1,6 +1,6 @@
 using System;
 using VelleNix.Channels;
-using VelleNix.Device;
+using static VelleNix.Device;
 using ActiproSoftware.Windows.Controls.Editors;
 using System.Windows;
 using System.Windows.Controls;

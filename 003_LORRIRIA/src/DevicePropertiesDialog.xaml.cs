@@ -17,7 +17,6 @@ using VelleNix.Units;
 using LORRIRIA.Cloud;
 using LORRIRIA.Printing.DeviceProperties;
 using LORRIRIA.Security;
-using LORRIRIA.Security.AuditTrail;
 using LORRIRIA.Wizards;
 using MTCommon.Extensions;
 using ObdaLio;
@@ -186,17 +185,17 @@ namespace LORRIRIA
 			// The ID needs only the permission and, unless passive, every device connected and
 			// passing IsMine. Running or armed devices may still have their ID changed.
 			IsDeviceIdEditable = (Secure.CurrentUserHasPermission(UserPermissions.ModifyDeviceSettings) &&
-				(passiveApplySettings || devices.All(a => a.COMConnected && DeviceExtensions.IsMine(a))));
+				(passiveApplySettings || devices.All(a => a.COMConnected && a.IsMine())));
 			// Alarms add the rule that no device is armed, running or reading in real time, except
 			// a MiWiDevice, which is exempt from that state check.
-			AreAlarmsEditable = (Secure.CurrentUserHasPermission(UserPermissions.ModifyDeviceSettings) && devices.All(a => (passiveApplySettings || (a.COMConnected && DeviceExtensions.IsMine(a))) && (a is MiWiDevice || (!a.IsArmed && !a.IsRunning && !a.IsRealtimeReading))));
+			AreAlarmsEditable = (Secure.CurrentUserHasPermission(UserPermissions.ModifyDeviceSettings) && devices.All(a => (passiveApplySettings || (a.COMConnected && a.IsMine())) && (a is MiWiDevice || (!a.IsArmed && !a.IsRunning && !a.IsRealtimeReading))));
 
 			// General editing applies the same state check to every device type.
-			IsEditable = (Secure.CurrentUserHasPermission(UserPermissions.ModifyDeviceSettings)) && devices.All((a) => (passiveApplySettings || (a.COMConnected && DeviceExtensions.IsMine(a))) && !a.IsArmed && !a.IsRunning && !a.IsRealtimeReading);
+			IsEditable = (Secure.CurrentUserHasPermission(UserPermissions.ModifyDeviceSettings)) && devices.All((a) => (passiveApplySettings || (a.COMConnected && a.IsMine())) && !a.IsArmed && !a.IsRunning && !a.IsRealtimeReading);
 
 			CanCalibrate = Secure.CurrentUserHasPermission(UserPermissions.CalibrateDevice);
 			IsConnected = devices.All(a => a.COMConnected);
-			DisplayCalibrationDue = IsConnected && Settings.Default.CalIntervalEnabled;
+			DisplayCalibrationDue = IsConnected && Properties.Settings.Default.CalIntervalEnabled;
 			Templates = new ObservableCollection<DevTemplate>();
 
 			TriggerChannel = cloneDevice.Channels.FirstOrDefault(a => a.HasTrigger);

@@ -1,11 +1,9 @@
 using System.Collections.ObjectModel;
 using VelleNix;
 using VelleNix.Communications;
-using VelleNix.Recovery;
 using VelleNix.Units;
 using LORRIRIA;
 using System.Windows;
-using VelleNix.Firmware;
 
 namespace LORRIRIA
 {
@@ -13,7 +11,7 @@ namespace LORRIRIA
     /// Holds devices (USB & MiWi) that are connected,
     /// and COMPorts that are connected or potentially connected.
     /// </summary>
-    internal static class DevicesManager
+    internal static class DeviceManager
     {
         #region Fields
         /// <summary>
@@ -25,6 +23,15 @@ namespace LORRIRIA
         /// Information about the COMPorts.
         /// </summary>
         internal static ObservableCollection<ICOMStreamProvider> COMPorts = new ObservableCollection<ICOMStreamProvider>();
+
+        /// <summary>
+        /// The connected devices, as the batch start and the workflows watch them: the same
+        /// collection as Devices.
+        /// </summary>
+        internal static ObservableCollection<Device> AttachedDevices
+        {
+            get { return Devices; }
+        }
         #endregion
 
         /// <summary>

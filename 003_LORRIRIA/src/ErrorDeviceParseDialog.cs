@@ -1,7 +1,6 @@
 using System.Windows;
 using MTCommon.Extensions;
 using LORRIRIA.Helper_Classes;
-using MTCommon.LoggerUtility;
 using ObdaLio.Helpers;
 
 namespace LORRIRIA

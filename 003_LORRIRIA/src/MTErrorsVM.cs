@@ -1,7 +1,6 @@
 using VelleNix;
 using ObdaLio;
 using ObdaLio.Helpers;
-using LORRIRIA.Helpers;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.ViewModels;
 using System;

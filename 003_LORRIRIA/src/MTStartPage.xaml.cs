@@ -7,5 +7,9 @@ namespace LORRIRIA
     /// </summary>
     public partial class MTStartPage : Page
     {
+        public MTStartPage()
+        {
+            InitializeComponent();
+        }
     }
 }

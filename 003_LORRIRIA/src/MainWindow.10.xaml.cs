@@ -19,8 +19,8 @@ namespace LORRIRIA
 			// Makes WPF re-query every command's CanExecute, so buttons pick up the new locked
 			// state without waiting for input.
 			CommandManager.InvalidateRequerySuggested();
-			dg.Refresh(this);
-			dg.Refresh(ribbon);
+			ExtensionMethods.Refresh(this);
+			ExtensionMethods.Refresh(ribbon);
 
 			SetSuffix();
 		}

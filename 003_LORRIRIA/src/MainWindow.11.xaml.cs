@@ -16,7 +16,6 @@ using VelleNix;
 using VelleNix.Services;
 using LORRIRIA.Controls;
 using LORRIRIA.Controls.Charting;
-using ObdaLio.Elements;
 using LORRIRIA.Security;
 using LORRIRIA.UsageStatistics;
 using LORRIRIA.TempAlert;
@@ -29,6 +28,7 @@ using LORRIRIA.Reports.Graph;
 using LORRIRIA.Reports.Grid;
 using LORRIRIA.Reports.Statistics;
 using LORRIRIA.Reports.ViewModels;
+using LORRIRIA.Properties;
 
 using MTCommon.Extensions;
 using DataGridCellClipboardHandler = LORRIRIA.Controls.DataGridCellClipboardHandler;
@@ -353,18 +353,6 @@ namespace LORRIRIA
         public void AppendLogError(string titleText, Exception ex, string detailsText, [CallerMemberName] string callerMemberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
         {
             AppendLogError(new MTError(titleText, ex, detailsText, callerMemberName, sourceFilePath, sourceLineNumber));
-        }
-
-        /// <summary>
-        /// Appends the log error.
-        /// </summary>
-        /// <param name="error">The error.</param>
-        public void AppendLogError(MTError error)
-        {
-            // The error list is updated on the UI thread, so errors can be logged from worker
-            // threads such as the cloud task; Invoke waits until it is added.
-            Dispatcher.Invoke(() => LORRIRIA.Reports.ReportErrorVM.Instance.AppendLogError(error));
-            AppendLogMessage(error.GetFullMessage());
         }
 
         /// <summary>

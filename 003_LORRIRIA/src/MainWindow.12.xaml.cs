@@ -296,7 +296,7 @@ namespace LORRIRIA
                             existingKey = ((IHaveDatabaseKey)realtimeDataset.Dataset).DatabaseKey;
                         }
 
-                        IEnumerable<Dataset> datasets = global::j.GetDatasets(deviceContext.deviceInfo.SerialNumber, firstTimestamp, existingKey);
+                        IEnumerable<Dataset> datasets = DatabaseManager.GetDatasets(deviceContext.deviceInfo.SerialNumber, firstTimestamp, existingKey);
                         if (realtimeDataset != null)
                         {
                             // The live dataset is included so readings not yet stored also count
@@ -389,7 +389,7 @@ namespace LORRIRIA
             {
                 // A live dataset is removed only while the device reads in real time and the
                 // IsMine check fails. The device view is refreshed either way.
-                if (device.IsRealtimeReading && !global::dg.IsMine(device))
+                if (device.IsRealtimeReading && !global::ExtensionMethods.IsMine(device))
                 {
                     RealtimeDataset dataset = RealtimeAlarming.RealtimeDatasets.FirstOrDefault(IsDeviceDataset);
                     if (dataset != null)

@@ -988,9 +988,9 @@ namespace LORRIRIA
                 if (report != null)
                 {
                     MTReport currentReport = null;
-                    Boolean showGraph = Settings.Default.ShowGraphOnOpen;
-                    Boolean showGrid = Settings.Default.ShowGridOnOpen;
-                    Boolean showStats = Settings.Default.ShowStatisticsOnOpen;
+                    Boolean showGraph = Properties.Settings.Default.ShowGraphOnOpen;
+                    Boolean showGrid = Properties.Settings.Default.ShowGridOnOpen;
+                    Boolean showStats = Properties.Settings.Default.ShowStatisticsOnOpen;
 
                     // Graph, grid and statistics are built as a chain. Each later view wraps the
                     // previous one when one exists, otherwise it wraps the file report.
@@ -1991,7 +1991,7 @@ device.LoggerStatus == "Battery,"
                     // The dataset goes to the local database when its sample count is above the
                     // cloud sample limit, or when wallet sharing is on and the cloud storage limit
                     // has been reached. Otherwise it is saved to the cloud database.
-                    if (dataset.GetNumberOfSamplesAsLong() > Settings.Default.CloudSampleLimit || (App.LocalSettings.WalletShareEnabled && CloudHelper.CheckStorageCapacity() == CloudAccountMessageBox.StorageLimitHit))
+                    if (dataset.GetNumberOfSamplesAsLong() > Properties.Settings.Default.CloudSampleLimit || (App.LocalSettings.WalletShareEnabled && CloudHelper.CheckStorageCapacity() == CloudAccountMessageBox.StorageLimitHit))
                         dataset.SaveToLocalDatabase(device);
                     else
                         dataset.SaveToCloudDatabase();
@@ -2159,7 +2159,7 @@ device.LoggerStatus == "Battery,"
             foreach (Device device in Globals.Wallet.Devices)
             {
                 //part of case 11892 to modify btn based on settings
-                if (Settings.Default.DataCollector == true)
+                if (Properties.Settings.Default.DataCollector == true)
                 {
                     ribbonBackupReportButton.GalleryTopItemText = LORRIRIA.Properties.Resources.UploadReport;
                     ribbonBackupReportButton.IsEnabled = true;
@@ -2170,7 +2170,7 @@ device.LoggerStatus == "Battery,"
                     ribbonBackupReportButton.IsEnabled = true;
 
                     //part of case 13780 to modify btn based on settings
-                    if (Settings.Default.AutoBackup == true)
+                    if (Properties.Settings.Default.AutoBackup == true)
                     {
                         ribbonSaveBackupReportButton.GalleryTopItemText = LORRIRIA.Properties.Resources.DisableAutoBackupReport;
                         ribbonSaveBackupReportButton.IsEnabled = true;

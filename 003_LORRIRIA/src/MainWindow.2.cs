@@ -370,6 +370,8 @@ namespace LORRIRIA
             if (_isClosed)
                 return;
 
+            ErrorsVM.AddError(error);
+
             // BeginInvoke does not wait for the dialog to show. The log write below goes ahead
             // anyway.
             errorDlg.Dispatcher.BeginInvoke(new Action(() =>
@@ -405,10 +407,7 @@ namespace LORRIRIA
                 // AppendLogError, so it cannot try the same write again.
                 MTError logError = new MTError(LORRIRIA.Properties.ExceptionsRes.UnableToSaveNotificationLogColon + gb.A(1023700710) + luwe.GetInnerMessage(), luwe, null, string.Empty);
 
-                errorDlg.Dispatcher.BeginInvoke(new Action(() =>
-                {
-                    errorDlg.ErrorList.Push(logError);
-                }));
+                ErrorsVM.AddError(logError);
             }
         }
         #endregion
@@ -470,7 +469,7 @@ namespace LORRIRIA
             lock (addRemoveLock)
             {
                 //cloud logic needs to run on its own or else MDLs need to wait until kitchen sync is done syncing this device before it can disconnect
-                if (gm.IsCloudEnabled(device))
+                if (CloudExtensions.IsCloudEnabled(device))
                 {
                     // The upload is started before the membership check, so it also runs for
                     // devices no longer in the list.

@@ -13,7 +13,6 @@ using PRIRONOR.Cloud.API;
 using PRIRONOR.Cloud.Common.Models;
 using PRIRONOR.Cloud.Common.Models.Admin;
 using PRIRONOR.Cloud.Common.Models.User;
-using ObdaLio.Properties;
 using LORRIRIA.API.CloudAPI;
 using LORRIRIA.Log;
 using LORRIRIA.Localization;

@@ -447,12 +447,12 @@ namespace LORRIRIA
         }
 
         /// <summary>
-        /// This returns the shared device collection from SharedMethods rather than a window-owned
+        /// This returns the shared device collection from DeviceManager rather than a window-owned
         /// one.
         /// </summary>
         public ObservableCollection<VelleNix.Device> Devices
         {
-            get { return SharedMethods.Devices; }
+            get { return DeviceManager.Devices; }
         }
         #endregion
     }

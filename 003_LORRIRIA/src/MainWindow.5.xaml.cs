@@ -33,7 +33,6 @@ using LORRIRIA.Reports.Grid;
 using LORRIRIA.Security;
 using LORRIRIA.Updater;
 using LORRIRIA.Helper_Classes;
-using LORRIRIA.Helpers;
 using System.Windows.Threading;
 using Xceed.Wpf.Toolkit;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
@@ -510,7 +509,7 @@ namespace LORRIRIA
                     foreach (var file in e.Data.GetData(DataFormats.FileDrop) as string[])
                     {
                         if (FileAssociation.IsMTFF(file)
-                            || (Secure.IsEnabled && Secure.Legacy.LegacyFileParser.SupportedExtensions.Contains(System.IO.Path.GetExtension(file).ToUpper())))
+                            || (Secure.IsEnabled && Security.Legacy.LegacyFileParser.SupportedExtensions.Contains(System.IO.Path.GetExtension(file).ToUpper())))
                         {
                             _files.Add(file);
                             e.Handled = true;

@@ -174,7 +174,7 @@ namespace LORRIRIA
                 return;
 
             // Update the realtime dataset erases all datapoints from the database
-            DataHelper.UpdateRealtimeDatasetPoints(dataset.Dataset);
+            DatabaseManager.UpdateRealtimeDatasetPoints(dataset.Dataset);
             // The dataset is dropped from realtime monitoring after its stored points are updated.
             // Reports using it then get their cooling flags recalculated.
             RealtimeAlarming.RealtimeDatasets.Remove(dataset);
@@ -371,12 +371,12 @@ namespace LORRIRIA
             // same device are imported with a null directory.
             if (pair != null)
             {
-                directory = DataHelper.GetDatasetFolder(pair.SaveFolder);
+                directory = DatabaseManager.GetDatasetFolder(pair.SaveFolder);
                 RealtimeAlarming.InitialSaveLocations.Remove(pair);
             }
 
             // Import the dataset
-            DataHelper.ImportDataset(dataset, directory);
+            DatabaseManager.ImportDataset(dataset, directory);
             // Updated after the import, so the dataset already has its database record.
             DataAccess.Dataset.Update(dataset);
 
@@ -457,7 +457,7 @@ namespace LORRIRIA
             try
             {
                 // Load the report and pass it all the way down to OpenAndDisplayFile
-                MTReport report = DataHelper.LoadReport(reportID);
+                MTReport report = DatabaseManager.GetReport(reportID);
                 CheckDisplayReport(report);
             }
             catch (Exception error)

@@ -250,7 +250,7 @@ namespace LORRIRIA {
 
         #region Collections
         private void CreateCollection_Click(object sender, ExecuteRoutedEventArgs e) {
-            global::ReportDatabase.RPTRoot.Children.Add(new RPTCollectionDirectory { Name = LORRIRIA.Properties.Resources.NewCollection});
+            DatabaseManager.RPTRoot.Children.Add(new RPTCollectionDirectory { Name = LORRIRIA.Properties.Resources.NewCollection});
             e.Handled = true;
         }
         #endregion
@@ -384,7 +384,7 @@ namespace LORRIRIA {
 
                 try {
                     string path = fbd.SelectedPath;
-                    global::ReportDatabase.MassExport(path);
+                    DatabaseManager.MassExport(path);
                 } catch (Exception ex) {
                     System.Windows.MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.UnableToSaveToFolderFormat, ex.Message), LORRIRIA.Properties.Resources.UnableToSave);
                 }
@@ -403,7 +403,7 @@ namespace LORRIRIA {
                         continue;
                     var oldLoggedData = SerializerHelper.DeserializeFromDB((File.ReadAllBytes(file.FullName))) as OldLoggedData;
                     var newLoggedData = oldLoggedData.GetPopulatedDataset();
-                    global::ReportDatabase.ImportDataset(newLoggedData, null);
+                    DatabaseManager.ImportDataset(newLoggedData, null);
                 }
             }
         }

@@ -4,7 +4,6 @@ using VelleNix;
 using VelleNix.Definitions;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using PRIRONOR.Cloud.Common;
-using ObdaLio.Report;
 using LORRIRIA.Cloud;
 using System;
 using System.Collections.Generic;

@@ -6,31 +6,30 @@ using ActiproSoftware.Windows;
 using ActiproSoftware.Windows.Controls;
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Controls.Ribbon;
-using PRIRONOR.Cloud.API;
 using ActiproSoftware.Windows.Themes;
 using Window = System.Windows.Window;
 using Microsoft.VisualBasic;
-using DeviceCommunications;
-using DeviceCommunications.CO2;
-using DeviceCommunications.Log;
-using DeviceCommunications.Packets;
-using DeviceCommunications.Register;
-using DryCal;
-using MTConfiguration;
 using Microsoft.Win32;
 using ObdaLio;
-using MTDatagrid;
-using LORRIRIA.Charting;
-using MTInfrastructure;
 using LORRIRIA.Controls;
-using LORRIRIA.Converters;
-using Patterns;
 
 namespace LORRIRIA {
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
     public partial class MainWindow : RibbonWindow {
+        public MainWindow() {
+            InitializeComponent();
+            InitializeCommands();
+
+            // Shown in the notification area while the window is minimized there (MinimizeToTray).
+            trayIcon = new System.Windows.Forms.NotifyIcon {
+                Icon = System.Drawing.Icon.ExtractAssociatedIcon(System.Reflection.Assembly.GetEntryAssembly().Location),
+                Text = Title
+            };
+            trayIcon.MouseDoubleClick += trayIcon_MouseDoubleClick;
+        }
+
         #region Commands
         /// <summary>
         /// Binds every menu, ribbon and context command to its handlers on the main window.
@@ -60,12 +59,12 @@ namespace LORRIRIA {
             this.CommandBindings.Add(new CommandBinding( ApplicationCommands.SaveAsDB, miSaveAsDB_Click, SaveAs_CanExecute));
             this.CommandBindings.Add(new CommandBinding(ApplicationCommands.ImportFiles, miImportFiles_Click, Generic_CanExecute));
             this.CommandBindings.Add(new CommandBinding(ApplicationCommands.ImportFolders, miImportFolders_Click, Generic_CanExecute));
-            // Export, ExportToPDF and ExportToCSV have no Executed handler. These bindings only
-            // decide whether the command is enabled, and invoking the command runs no handler from
-            // this window.
+            // Export and ExportToPDF have no Executed handler. These bindings only decide whether
+            // the command is enabled, and invoking the command runs no handler from this window.
+            // ExportToCSV opens the report's save dialog, which offers CSV.
             this.CommandBindings.Add(new CommandBinding(ApplicationCommands.Export, null, GenericReportCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding( ApplicationCommands.ExportToPDF, null, GenericReportCommand_CanExecute));
-            this.CommandBindings.Add(new CommandBinding( ApplicationCommands.ExportToCSV, null, GenericReportCommand_CanExecute));
+            this.CommandBindings.Add(new CommandBinding( ApplicationCommands.ExportToCSV, miExportToCSV_Click, GenericReportCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding( System.Windows.Input.ApplicationCommands.Print, miPrint_Click, PrintCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding(ApplicationCommands.QuickPrint, miQuickPrint_Click, PrintCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding( System.Windows.Input.ApplicationCommands.PrintPreview, ShowPrintPreview, PrintCommand_CanExecute));

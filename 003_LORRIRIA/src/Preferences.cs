@@ -104,7 +104,7 @@ namespace LORRIRIA
 				SaveFile(unitsFile, units);
 
 				// Cleared before the rebuild so saved colours are applied to every category again.
-				Settings.Default.ResetCO2Color = false;
+				Properties.Settings.Default.ResetCO2Color = false;
 				ReloadUnits();
 			}
 		}
@@ -463,28 +463,28 @@ namespace LORRIRIA
 		/// <summary>
 		/// Read once when the type is first used. Later changes to the setting are not seen.
 		/// </summary>
-		internal static IEnumerable<BootCountWarnSettings> BootCountWarnSettings { get; } = JsonConvert.DeserializeObject<List<BootCountWarnSettings>>(Settings.Default.BootCountWarnSettings, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
+		internal static IEnumerable<BootCountWarnSettings> BootCountWarnSettings { get; } = JsonConvert.DeserializeObject<List<BootCountWarnSettings>>(Properties.Settings.Default.BootCountWarnSettings, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
 
 		static Preferences() 
 		{ 
 			// An empty PrefDir setting is replaced by a folder under LocalApplicationData and
 			// saved back. LoadFile creates the directory when it is missing.
-			PrefDir = Settings.Default.PrefDir;
+			PrefDir = Properties.Settings.Default.PrefDir;
 			if (string.IsNullOrWhiteSpace(PrefDir))
 			{
-				Settings.Default.PrefDir = PrefDir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\" + PrivateLabel.PrivateLabel.LabelingInformation.DirectoryRelativePath;
-				Settings.Default.Save();
+				Properties.Settings.Default.PrefDir = PrefDir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\" + PrivateLabel.PrivateLabel.LabelingInformation.DirectoryRelativePath;
+				Properties.Settings.Default.Save();
 
 				if (!Directory.Exists(PrefDir))
 				{
 					Directory.CreateDirectory(PrefDir);
 				}
 			}
-			if (string.IsNullOrWhiteSpace(Settings.Default.AlarmLogDir))
+			if (string.IsNullOrWhiteSpace(Properties.Settings.Default.AlarmLogDir))
 			{
 				// The alarm log directory defaults to a subfolder of PrefDir.
-				Settings.Default.AlarmLogDir = Path.Combine(PrefDir, logSubfolderName);
-				Settings.Default.Save();
+				Properties.Settings.Default.AlarmLogDir = Path.Combine(PrefDir, logSubfolderName);
+				Properties.Settings.Default.Save();
 			}
 
 			defaultUnits = new List<UnitItem>();
@@ -551,7 +551,7 @@ namespace LORRIRIA
 						units[i].Min = item.Min;
 						units[i].Max = item.Max;
 						//copy color value to unit
-						if (!Settings.Default.ResetCO2Color || (units[i].Name.Equals(((Percent.Instance).Type).GetDescription()) && item.Color.Color != Colors.Black))
+						if (!Properties.Settings.Default.ResetCO2Color || (units[i].Name.Equals(((Percent.Instance).Type).GetDescription()) && item.Color.Color != Colors.Black))
 						{
 							units[i].Color = item.Color;
 						}

@@ -2,8 +2,6 @@ using VelleNix;
 using VelleNix.Channels;
 using LORRIRIA.Alarming;
 using System.Collections.Generic;
-using Newtonsoft.Json.Linq;
-using Newtonsoft.Json;
 
 
 namespace LORRIRIA

@@ -204,7 +204,7 @@ namespace LORRIRIA
         /// </summary>
         private void CheckRemoveIgnoreOnDismiss(AlarmTriggeredViewModel alarm)
         {
-            if (Settings.Default.IgnoreNoReadingsAlarms)
+            if (Properties.Settings.Default.IgnoreNoReadingsAlarms)
             {
                 // Only met no-readings conditions add their devices; a device can be added more
                 // than once if several results share it.

@@ -42,7 +42,7 @@ namespace LORRIRIA
             lstRules.ItemsSource = Rules = Preferences.AlarmRules.DeepCopy();
             if (type == DialogType.RealtimeStart)
             {
-                Title = Resources.RealTimeSetup;
+                Title = Properties.Resources.RealTimeSetup;
                 tabParams.Visibility = Visibility.Visible;
                 btnClose.Visibility = Visibility.Hidden;
                 // The default start is two minutes ahead, so it passes the LostFocus rule.
@@ -181,12 +181,12 @@ namespace LORRIRIA
             {
                 if (disCount == currentDevices.Count)
                 {
-                    MessageBox.Show(Resources.AllDevicesDisconnected, Resources.DisconnectedDevices);
+                    MessageBox.Show(Properties.Resources.AllDevicesDisconnected, Properties.Resources.DisconnectedDevices);
                     return;
                 }
                 else
                 {
-                    if (MessageBox.Show(Resources.OneOrMoreDevicesDisconnectedStartAnywayConfirm, Resources.DisconnectedDevices, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+                    if (MessageBox.Show(Properties.Resources.OneOrMoreDevicesDisconnectedStartAnywayConfirm, Properties.Resources.DisconnectedDevices, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                     {
                         return;
                     }
@@ -199,13 +199,13 @@ namespace LORRIRIA
             // rejected.
             if (StartDate != DateTimeExtensions.MinValueUTC && StartDate <= DateTime.Now)
             {
-                MessageBox.Show(Resources.StartDateIsTooEarly);
+                MessageBox.Show(Properties.Resources.StartDateIsTooEarly);
                 return;
             }
 
             if (EndDate != DateTimeExtensions.MinValueUTC && EndDate <= DateTime.Now)
             {
-                MessageBox.Show(Resources.StopDateTooEarly);
+                MessageBox.Show(Properties.Resources.StopDateTooEarly);
                 return;
             }
 
@@ -213,7 +213,7 @@ namespace LORRIRIA
             {
                 if (EndDate != DateTime.MinValue && EndDate <= StartDate)
                 {
-                    MessageBox.Show(Resources.StopDateMustBeAfterStartDate);
+                    MessageBox.Show(Properties.Resources.StopDateMustBeAfterStartDate);
                     return;
                 }
             }
@@ -316,7 +316,7 @@ namespace LORRIRIA
         private void DeleteAlarmRule_Click(object sender, RoutedEventArgs e)
         {
             if (lstRules.SelectedItem == null ||
-                MessageBox.Show(AlarmRuleRes.ConfirmDeleteAlarmRule, Resources.AreYouSure, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+                MessageBox.Show(AlarmRuleRes.ConfirmDeleteAlarmRule, Properties.Resources.AreYouSure, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return;
             }
@@ -329,7 +329,7 @@ namespace LORRIRIA
                 btnMoveDown.IsEnabled = false;
             }
             Preferences.AlarmRules = Rules.DeepCopy();
-            dg.Refresh(lstRules);
+            ExtensionMethods.Refresh(lstRules);
             Secure.WriteToAuditTrail(String.Format(AuditTrailRes.AlarmRuleDeletedFormat, rule.Name));
         }
 
@@ -420,11 +420,11 @@ namespace LORRIRIA
         /// <param name="e">The <see cref="RoutedEventArgs"/> instance containing the event data.</param>
         private void btnClearAlarmRules_Click(object sender, RoutedEventArgs e)
         {
-            if (MessageBox.Show(AlarmRuleRes.ConfirmClearAllAlarmRules, Resources.AreYouSure, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+            if (MessageBox.Show(AlarmRuleRes.ConfirmClearAllAlarmRules, Properties.Resources.AreYouSure, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
                 Rules.Clear();
                 Preferences.AlarmRules = Rules.DeepCopy();
-                dg.Refresh(lstRules);
+                ExtensionMethods.Refresh(lstRules);
             }
         }
         private void lstRules_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -3,7 +3,6 @@ using VelleNix.Communications;
 using MTCommon;
 using MTCommon.Extensions;
 using ObdaLio;
-using LORRIRIA.Actipro.Resources;
 using LORRIRIA.Email;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.PreferenceUI;
@@ -130,11 +129,11 @@ namespace LORRIRIA
             // Preferences never share Contact instances.
             lstContacts.ItemsSource = contacts = Preferences.Contacts.DeepCopy();
 
-            txtPrefDir.Text = Settings.Default.PrefDir;
-            txtAlarmLogDir.Text = Settings.Default.AlarmLogDir;
+            txtPrefDir.Text = Properties.Settings.Default.PrefDir;
+            txtAlarmLogDir.Text = Properties.Settings.Default.AlarmLogDir;
 
-            var theme = Settings.Default.CurrentThemeName;
-            var themeAccent = Settings.Default.CurrentThemeAccent;
+            var theme = Properties.Settings.Default.CurrentThemeName;
+            var themeAccent = Properties.Settings.Default.CurrentThemeAccent;
 
             // Blank or "Auto" (what SaveSettings writes when no theme is selected) shows as
             // MetroLight with no accent. A stored VS2008Auto shows as MetroWhite, so the
@@ -153,13 +152,13 @@ namespace LORRIRIA
             comboTheme.SelectedValue = theme;
             comboThemeAccent.SelectedValue = themeAccent;
 
-            var password = Settings.Default.SMTPPassword;
+            var password = Properties.Settings.Default.SMTPPassword;
             // The stored password is decrypted only when PassE is set. Otherwise it is taken as
             // plain text. SaveSettings always writes it encrypted and sets PassE.
-            if (Settings.Default.PassE) password = password.Decrypt();
+            if (Properties.Settings.Default.PassE) password = password.Decrypt();
             txtSMTPPassword.Password = password;
 
-            var curCulture = Settings.Default.Culture;
+            var curCulture = Properties.Settings.Default.Culture;
             var configCulture = new CultureInfo(curCulture);
             // Cultures are matched on the two-letter language only, so a stored region variant
             // selects the first supported culture of that language. With no match, en-US is used.
@@ -188,23 +187,23 @@ namespace LORRIRIA
 
         private void SaveSettings()
         {
-            Settings.Default.AlarmLogDir = txtAlarmLogDir.Text;
-            Settings.Default.SMTPPassword = txtSMTPPassword.Password.Encrypt();
-            Settings.Default.PassE = true;
+            Properties.Settings.Default.AlarmLogDir = txtAlarmLogDir.Text;
+            Properties.Settings.Default.SMTPPassword = txtSMTPPassword.Password.Encrypt();
+            Properties.Settings.Default.PassE = true;
 
             var theme = comboTheme.SelectedValue?.ToString();
             if (string.IsNullOrWhiteSpace(theme))
             {
-                Settings.Default.CurrentTheme = -1;
-                Settings.Default.CurrentThemeName = "Auto";
-                Settings.Default.CurrentThemeAccent = string.Empty;
+                Properties.Settings.Default.CurrentTheme = -1;
+                Properties.Settings.Default.CurrentThemeName = "Auto";
+                Properties.Settings.Default.CurrentThemeAccent = string.Empty;
 
                 ThemeManager.CurrentTheme = "Auto";
             }
             else if (theme == Theme.VS2008Auto.Name)
             {
-                Settings.Default.CurrentThemeName = theme;
-                Settings.Default.CurrentThemeAccent = string.Empty;
+                Properties.Settings.Default.CurrentThemeName = theme;
+                Properties.Settings.Default.CurrentThemeAccent = string.Empty;
 
                 // The automatic themes are registered only once. This branch leaves
                 // ThemeManager.CurrentTheme and Settings.CurrentTheme untouched.
@@ -250,9 +249,9 @@ namespace LORRIRIA
                     ThemeManager.CurrentTheme = theme;
                 }
 
-                Settings.Default.CurrentThemeName = theme;
-                Settings.Default.CurrentThemeAccent = themeAccent;
-                Settings.Default.CurrentTheme = -1;
+                Properties.Settings.Default.CurrentThemeName = theme;
+                Properties.Settings.Default.CurrentThemeAccent = themeAccent;
+                Properties.Settings.Default.CurrentTheme = -1;
             }
 
 
@@ -261,7 +260,7 @@ namespace LORRIRIA
             // The culture is stored as an LCID. LoadSettings turns it back into a CultureInfo.
             var culture = comboLanguages.SelectedValue as CultureInfo;
             if (culture != null)
-                Settings.Default.Culture = culture.LCID;
+                Properties.Settings.Default.Culture = culture.LCID;
 
             CVM.SaveChanges();
             IVM.SaveChanges();
@@ -279,8 +278,8 @@ namespace LORRIRIA
 
             // One save covers all the assignments above. The alarm log path is updated only after
             // it.
-            Settings.Default.Save();
-            RealtimeAlarming.UpdateLogPath(Settings.Default.AlarmLogDir);
+            Properties.Settings.Default.Save();
+            RealtimeAlarming.UpdateLogPath(Properties.Settings.Default.AlarmLogDir);
         }
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
@@ -338,7 +337,7 @@ namespace LORRIRIA
                 // down.
                 if (MessageBox.Show(OptionsRes.ConfirmCloseAfterPreferencesFolderChanged, OptionsRes.PreferencesFolderChanged, MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
                 {
-                    Settings.Default.PrefDir = folder;
+                    Properties.Settings.Default.PrefDir = folder;
                     SaveSettings();
                     Application.Current.Shutdown();
                 }
@@ -362,7 +361,7 @@ namespace LORRIRIA
             // Reload drops unsaved Settings changes, including the password written by the test
             // button. Contacts, default flags, default statistics and graph resets are stored
             // immediately, so they are kept.
-            Settings.Default.Reload();
+            Properties.Settings.Default.Reload();
             CloudVM.Dispose();
         }
 
@@ -490,15 +489,15 @@ namespace LORRIRIA
                 // Each setting goes back to its declared default, read from the default's string
                 // form. The property names must match the setting names, or the lookup fails. The
                 // save happens at once, so Cancel doesn't undo it.
-                Settings.Default.Time24Hour = bool.Parse(Settings.Default.Properties["Time24Hour"].DefaultValue.ToString());
-                Settings.Default.TimeUTC = bool.Parse(Settings.Default.Properties["TimeUTC"].DefaultValue.ToString());
-                Settings.Default.TimeUTCAbbrev = bool.Parse(Settings.Default.Properties["TimeUTCAbbrev"].DefaultValue.ToString());
-                Settings.Default.GraphTitleNamingMethod = int.Parse(Settings.Default.Properties["GraphTitleNamingMethod"].DefaultValue.ToString());
-                Settings.Default.GraphNamingInclude = int.Parse(Settings.Default.Properties["GraphNamingInclude"].DefaultValue.ToString());
+                Properties.Settings.Default.Time24Hour = bool.Parse(Properties.Settings.Default.Properties["Time24Hour"].DefaultValue.ToString());
+                Properties.Settings.Default.TimeUTC = bool.Parse(Properties.Settings.Default.Properties["TimeUTC"].DefaultValue.ToString());
+                Properties.Settings.Default.TimeUTCAbbrev = bool.Parse(Properties.Settings.Default.Properties["TimeUTCAbbrev"].DefaultValue.ToString());
+                Properties.Settings.Default.GraphTitleNamingMethod = int.Parse(Properties.Settings.Default.Properties["GraphTitleNamingMethod"].DefaultValue.ToString());
+                Properties.Settings.Default.GraphNamingInclude = int.Parse(Properties.Settings.Default.Properties["GraphNamingInclude"].DefaultValue.ToString());
                 // The default must be a color name that Color.FromName recognizes.
-                Settings.Default.GridBG = Color.FromName(Settings.Default.Properties["GridBG"].DefaultValue.ToString());
-                Settings.Default.LineThickness = int.Parse(Settings.Default.Properties["LineThickness"].DefaultValue.ToString());
-                Settings.Default.Save();
+                Properties.Settings.Default.GridBG = Color.FromName(Properties.Settings.Default.Properties["GridBG"].DefaultValue.ToString());
+                Properties.Settings.Default.LineThickness = int.Parse(Properties.Settings.Default.Properties["LineThickness"].DefaultValue.ToString());
+                Properties.Settings.Default.Save();
             }
         }
 
@@ -512,10 +511,10 @@ namespace LORRIRIA
         private void btnTestEmailSettings_Click(object sender, RoutedEventArgs e)
         {
             //update the password here because if they haven't OK'd any prior changes to settings, it won't be done yet.
-            Settings.Default.SMTPPassword = txtSMTPPassword.Password.Encrypt();
+            Properties.Settings.Default.SMTPPassword = txtSMTPPassword.Password.Encrypt();
             // This write stays in memory whether or not the test is sent, until OK saves it or
             // Cancel reloads.
-            Settings.Default.PassE = true;
+            Properties.Settings.Default.PassE = true;
 
             // The cursor is captured before the prompt and restored in finally, even when sending
             // throws.
@@ -556,7 +555,7 @@ namespace LORRIRIA
             // Trailing backslashes and case are ignored, so "C:\Data\" and "c:\data" count as
             // unchanged. Setting the text in LoadSettings raises this with the stored value and
             // hides the warning.
-            if (!txtPrefDir.Text.TrimEnd('\\').Equals(Settings.Default.PrefDir.TrimEnd('\\'), StringComparison.InvariantCultureIgnoreCase))
+            if (!txtPrefDir.Text.TrimEnd('\\').Equals(Properties.Settings.Default.PrefDir.TrimEnd('\\'), StringComparison.InvariantCultureIgnoreCase))
             {
                 showPrefWarning = true;
                 lblPrefWarning.Visibility = Visibility.Visible;
@@ -617,9 +616,9 @@ namespace LORRIRIA
         {
             // Update Enabled Interfaces
             var enabledInterfaces = (SearchInterfaces)0;
-            if (Settings.Default.AllowSerialSearch)
+            if (Properties.Settings.Default.AllowSerialSearch)
                 enabledInterfaces |= SearchInterfaces.Serial;
-            if (Settings.Default.AllowUSBSearch)
+            if (Properties.Settings.Default.AllowUSBSearch)
                 enabledInterfaces |= SearchInterfaces.USB;
 
             CommManager.EnabledInterfaces = enabledInterfaces;

@@ -1,14 +1,14 @@
 using LORRIRIA.Reports;
 
-internal sealed class SqliteStore : SqliteStore<DataViewChildrenCollection>
+internal sealed class ChildrenCollectionRepository : LORRIRIA.DatabaseItemStore<DataViewChildrenCollection>
 {
     protected override DataViewChildrenCollection GetItemFromDatabase(long id)
     {
-        return MTDataInterface.GetDataViewChildrenCollection(id);
+        return LORRIRIA.DatabaseManager.GetDataViewChildrenCollection(id);
     }
 
     protected override long PutItemToDatabase(DataViewChildrenCollection item)
     {
-        return MTDataInterface.ImportDataViewChildrenCollection(item);
+        return LORRIRIA.DatabaseManager.ImportDataViewChildrenCollection(item);
     }
 }

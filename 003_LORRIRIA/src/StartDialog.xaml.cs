@@ -32,7 +32,7 @@ namespace LORRIRIA
             cbBatchWriteSettings.Visibility = isBatchStart ? Visibility.Visible : Visibility.Collapsed;
 
             // Create the reading rates list
-            var readingRates = currentDevice.SupportedReadingRates;
+            IEnumerable<VelleNix.Device.ReadingRateInfo> readingRates = currentDevice.SupportedReadingRates;
 
             // Check for a common reading rate amongst all devices
             foreach (VelleNix.Device device in currentDevices.Skip(1))
@@ -145,7 +145,7 @@ namespace LORRIRIA
                 // 900000 s shows as 10.
                 if (inSeconds > templateDevice.Features.MaxStartDelayInterval)
                 {
-                    MessageBox.Show(string.Format(Properties.StartDialogRes.StartDateDayLimitFormat, Math.Floor(templateDevice.Features.MaxStartDelayInterval / (24 * 60 * 60))), Properties.Resources.DateOutOfRange);
+                    MessageBox.Show(string.Format(Properties.StartDialogRes.StartDateDayLimitFormat, Math.Floor((double)templateDevice.Features.MaxStartDelayInterval / (24 * 60 * 60))), Properties.Resources.DateOutOfRange);
                     return;
                 }
 
@@ -215,7 +215,7 @@ namespace LORRIRIA
             if (templateDevice.Features.HasWraparound)
                 templateDevice.IsWrapEnabled = cbWrapEnabled.IsChecked ?? false;
 
-            var wirelessConfig = templateDevice.ConfigParameters[VelleNix.Configuration.ConfigTypes.SlowUpdateRate] as VelleNix.Configuration.MiWiWirelessStatusConfigParameter;
+            var wirelessConfig = templateDevice.ConfigParameters[VelleNix.Configuration.ConfigTypes.WirelessStatus] as VelleNix.Configuration.MiWiWirelessStatusConfigParameter;
             if (wirelessConfig != null)
             {
                 // The wireless update interval follows the chosen reading rate and the configured

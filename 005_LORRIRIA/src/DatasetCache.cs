@@ -1,4 +1,5 @@
 using VelleNix;
+using LORRIRIA;
 
 /// <summary>
 /// Dataset store backed by DatabaseManager, looked up and saved by numeric ID.

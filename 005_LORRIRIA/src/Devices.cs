@@ -1,4 +1,5 @@
-using VelleNix.Device;
+using VelleNix;
+using static VelleNix.Device;
 using System;
 using System.Collections.Generic;
 

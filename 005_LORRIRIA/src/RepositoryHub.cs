@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using LORRIRIA;
 using LORRIRIA.Database;
 using LORRIRIA.Reports;
 

@@ -154,7 +154,7 @@ internal static partial class SchemaUpgrader
 
                             command.Parameters.Add(new SQLiteParameter("@" + column.ColumnName,
                                 (DbType)TypeDescriptor.GetConverter(tmpParam.DbType).ConvertFrom(
-                                    column.DataType == typeof(byte[]) ? "Byte" : column.DataType.Name), column.ColumnName));
+                                    column.DataType == typeof(byte[]) ? "Binary" : column.DataType.Name), column.ColumnName));
 
                             tmpCount++;
                         }

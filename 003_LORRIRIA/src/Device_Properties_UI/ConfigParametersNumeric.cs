@@ -1,4 +1,3 @@
-using LORRIRIA.Communications;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Security;
 using VelleNix;

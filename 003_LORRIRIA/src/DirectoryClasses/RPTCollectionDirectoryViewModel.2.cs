@@ -42,7 +42,7 @@ namespace LORRIRIA.DirectoryClasses
                 // With no header found, a new one is imported into the folder and audited, and the
                 // node opens selected in edit mode so the user names it.
                 _header = new PhantomReport(Resources.NewCollection);
-                MTDB.ImportReport(_header, header);
+                DatabaseManager.ImportReport(_header, header);
                 Secure.WriteToAuditTrail(string.Format(AuditTrailRes.SavedReportToDBFormat, _header.Title));
                 IsInEditMode = true;
                 IsSelected = true;
@@ -83,7 +83,7 @@ namespace LORRIRIA.DirectoryClasses
                         Directory.Reports.Load();
                     }
                     _sets = new ObservableCollection<ReportDBPreviewViewModel>(
-                        MTDB.GetReportsFromDirectory(Directory).Where(a => a.Type != ReportType.Collection).Select(val =>
+                        DatabaseManager.GetReportsFromDirectory(Directory).Where(a => a.Type != ReportType.Collection).Select(val =>
                         {
                             var copy = val;
                             return new ReportDBPreviewViewModel(copy,_childCommands);

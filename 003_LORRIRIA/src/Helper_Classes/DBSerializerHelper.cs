@@ -23,19 +23,19 @@ namespace LORRIRIA.Helper_Classes
             // instead of throwing.
             if(o is ViewStateBase)
             {
-                return MTDB.ImportViewState(o as ViewStateBase);
+                return DatabaseManager.ImportViewState(o as ViewStateBase);
             }
             else if (o is MTReport)
             {
-                return MTDB.ImportReport(o as MTReport);
+                return DatabaseManager.ImportReport(o as MTReport);
             }
             else if (o is DataViewChildrenCollection)
             {
-                return MTDB.ImportDataViewChildrenCollection(o as DataViewChildrenCollection);
+                return DatabaseManager.ImportDataViewChildrenCollection(o as DataViewChildrenCollection);
             }
             else if(o is Dataset)
             {
-                return MTDB.ImportDataset(o as Dataset, null);
+                return DatabaseManager.ImportDataset(o as Dataset, null);
             }
             else if (o == null)
             {

@@ -1,4 +1,3 @@
-using LORRIRIA.Helpers;
 using System;
 using System.IO;
 using System.Windows;

@@ -158,7 +158,7 @@ namespace LORRIRIA.Helper_Classes
                     RPTDirectoryViewModel vm = w.SelectedDirectory as RPTDirectoryViewModel;
                     // If the selection is not a report directory view model, the report is saved
                     // into the report root.
-                    MTDB.RPTDirectory di = vm != null ? vm.Directory : MTDB.MTDB.RPTRoot;
+                    MTDB.RPTDirectory di = vm != null ? vm.Directory : DatabaseManager.RPTRoot;
 
                     a.Save(SaveDestination.Database, di);
                     Secure.WriteToAuditTrail(string.Format(LORRIRIA.Properties.AuditTrailRes.SavedReportToDBFormat, a.Title));
@@ -186,7 +186,7 @@ namespace LORRIRIA.Helper_Classes
                     unableToDelete.Add(set.GetFullString());
                     continue;
                 }
-                MTDB.Report[] referenced = MTDB.MTDB.GetReferencedReports(set).ToArray();
+                MTDB.Report[] referenced = DatabaseManager.GetReferencedReports(set).ToArray();
                 if (referenced.Length > 0)
                 {
                     string refstr = string.Empty;
@@ -216,12 +216,12 @@ namespace LORRIRIA.Helper_Classes
                     if (MessageBox.Show(LORRIRIA.Properties.Resources.ConfirmPermDeleteDatasets, LORRIRIA.Properties.Resources.AreYouSure, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                         return;
                     foreach (MTDB.Dataset set in delete)
-                        LORRIRIA.Database.MTDB.DeleteDataset(set);
+                        DatabaseManager.DeleteDataset(set);
                 }
                 else
                 {
                     foreach (MTDB.Dataset set in delete)
-                        LORRIRIA.Database.MTDB.MoveDataset(set, MTDB.MTDB.RecycleDSDirectory);
+                        DatabaseManager.MoveDataset(set, DatabaseManager.RecycleDSDirectory);
                 }
             }
         }
@@ -249,12 +249,12 @@ namespace LORRIRIA.Helper_Classes
                     if (MessageBox.Show(LORRIRIA.Properties.Resources.ConfirmPermDeleteReports, LORRIRIA.Properties.Resources.AreYouSure, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                         return;
                     foreach (MTDB.Report report in delete)
-                        LORRIRIA.Database.MTDB.DeleteReport(report);
+                        DatabaseManager.DeleteReport(report);
                 }
                 else
                 {
                     foreach (MTDB.Report report in delete)
-                        LORRIRIA.Database.MTDB.MoveReport(report, MTDB.MTDB.RecycleRPTDirectory);
+                        DatabaseManager.MoveReport(report, DatabaseManager.RecycleRPTDirectory);
                 }
             }
 

@@ -19,7 +19,7 @@ namespace LORRIRIA.Properties {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new CustomResourceManager("ActiproSoftware.Properties.ActiproEditorsRes", typeof(ActiproEditorsRes).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::VelleNix.CustomResourceManager("ActiproSoftware.Properties.ActiproEditorsRes", typeof(ActiproEditorsRes).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -21,7 +21,7 @@ namespace LORRIRIA.Properties {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::ObdaLio.CustomResourceManager(global::gb.A(1023716640), typeof(ColorsRes).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::VelleNix.CustomResourceManager(global::gb.A(1023716640), typeof(ColorsRes).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -158,5 +158,689 @@ namespace LORRIRIA {
             }
         }
 
+            /// <summary>
+        ///   Looks up a localized string similar to Claim.
+        /// </summary>
+        internal static string Device_Claim {
+            get {
+                return ResourceManager.GetString("Device_Claim", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Release.
+        /// </summary>
+        internal static string Device_Release {
+            get {
+                return ResourceManager.GetString("Device_Release", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Locate.
+        /// </summary>
+        internal static string Device_Locate {
+            get {
+                return ResourceManager.GetString("Device_Locate", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Default start.
+        /// </summary>
+        internal static string Device_DefaultStart {
+            get {
+                return ResourceManager.GetString("Device_DefaultStart", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Custom start.
+        /// </summary>
+        internal static string Device_CustomStart {
+            get {
+                return ResourceManager.GetString("Device_CustomStart", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Quick start.
+        /// </summary>
+        internal static string Device_QuickStart {
+            get {
+                return ResourceManager.GetString("Device_QuickStart", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Realtime start.
+        /// </summary>
+        internal static string Device_RealtimeStart {
+            get {
+                return ResourceManager.GetString("Device_RealtimeStart", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Batch start.
+        /// </summary>
+        internal static string Device_BatchStart {
+            get {
+                return ResourceManager.GetString("Device_BatchStart", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Stop.
+        /// </summary>
+        internal static string Device_Stop {
+            get {
+                return ResourceManager.GetString("Device_Stop", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Download.
+        /// </summary>
+        internal static string Device_Download {
+            get {
+                return ResourceManager.GetString("Device_Download", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Reset.
+        /// </summary>
+        internal static string Device_Reset {
+            get {
+                return ResourceManager.GetString("Device_Reset", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Properties.
+        /// </summary>
+        internal static string Device_Properties {
+            get {
+                return ResourceManager.GetString("Device_Properties", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Apply engineering unit.
+        /// </summary>
+        internal static string Device_ApplyEngineeringUnit {
+            get {
+                return ResourceManager.GetString("Device_ApplyEngineeringUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Lcd screenshot.
+        /// </summary>
+        internal static string Device_LCDScreenshot {
+            get {
+                return ResourceManager.GetString("Device_LCDScreenshot", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Program serial.
+        /// </summary>
+        internal static string Device_ProgramSerial {
+            get {
+                return ResourceManager.GetString("Device_ProgramSerial", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Update firmware manual.
+        /// </summary>
+        internal static string Device_UpdateFirmwareManual {
+            get {
+                return ResourceManager.GetString("Device_UpdateFirmwareManual", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Write pressure coefficients.
+        /// </summary>
+        internal static string Device_WritePressureCoefficients {
+            get {
+                return ResourceManager.GetString("Device_WritePressureCoefficients", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Cloud add device.
+        /// </summary>
+        internal static string Device_CloudAddDevice {
+            get {
+                return ResourceManager.GetString("Device_CloudAddDevice", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Cloud remove device.
+        /// </summary>
+        internal static string Device_CloudRemoveDevice {
+            get {
+                return ResourceManager.GetString("Device_CloudRemoveDevice", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Cloud view data.
+        /// </summary>
+        internal static string Device_CloudViewData {
+            get {
+                return ResourceManager.GetString("Device_CloudViewData", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Cloud download data.
+        /// </summary>
+        internal static string Device_CloudDownloadData {
+            get {
+                return ResourceManager.GetString("Device_CloudDownloadData", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Zero air.
+        /// </summary>
+        internal static string Device_ZeroAir {
+            get {
+                return ResourceManager.GetString("Device_ZeroAir", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Zero CO2.
+        /// </summary>
+        internal static string Device_ZeroCO2 {
+            get {
+                return ResourceManager.GetString("Device_ZeroCO2", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Perform battery passivation test.
+        /// </summary>
+        internal static string Device_PerformBatteryPassivationTest {
+            get {
+                return ResourceManager.GetString("Device_PerformBatteryPassivationTest", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Cursor select.
+        /// </summary>
+        internal static string Graph_CursorSelect {
+            get {
+                return ResourceManager.GetString("Graph_CursorSelect", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Box zoom.
+        /// </summary>
+        internal static string Graph_BoxZoom {
+            get {
+                return ResourceManager.GetString("Graph_BoxZoom", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Horizontal zoom.
+        /// </summary>
+        internal static string Graph_HorizontalZoom {
+            get {
+                return ResourceManager.GetString("Graph_HorizontalZoom", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Vertical zoom.
+        /// </summary>
+        internal static string Graph_VerticalZoom {
+            get {
+                return ResourceManager.GetString("Graph_VerticalZoom", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Zoom all.
+        /// </summary>
+        internal static string Graph_ZoomAll {
+            get {
+                return ResourceManager.GetString("Graph_ZoomAll", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Apply default background color.
+        /// </summary>
+        internal static string Graph_ApplyDefaultBackgroundColor {
+            get {
+                return ResourceManager.GetString("Graph_ApplyDefaultBackgroundColor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Apply background color.
+        /// </summary>
+        internal static string Graph_ApplyBackgroundColor {
+            get {
+                return ResourceManager.GetString("Graph_ApplyBackgroundColor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Apply unit.
+        /// </summary>
+        internal static string Graph_ApplyUnit {
+            get {
+                return ResourceManager.GetString("Graph_ApplyUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Apply default line color.
+        /// </summary>
+        internal static string Graph_ApplyDefaultLineColor {
+            get {
+                return ResourceManager.GetString("Graph_ApplyDefaultLineColor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Apply line color.
+        /// </summary>
+        internal static string Graph_ApplyLineColor {
+            get {
+                return ResourceManager.GetString("Graph_ApplyLineColor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Timeslice.
+        /// </summary>
+        internal static string Graph_Timeslice {
+            get {
+                return ResourceManager.GetString("Graph_Timeslice", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Timeslice select time scale.
+        /// </summary>
+        internal static string Graph_TimesliceSelectTimeScale {
+            get {
+                return ResourceManager.GetString("Graph_TimesliceSelectTimeScale", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Set scale.
+        /// </summary>
+        internal static string Graph_SetScale {
+            get {
+                return ResourceManager.GetString("Graph_SetScale", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Lock vertical.
+        /// </summary>
+        internal static string Graph_LockVertical {
+            get {
+                return ResourceManager.GetString("Graph_LockVertical", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Horizontal autoscroll.
+        /// </summary>
+        internal static string Graph_HorizontalAutoscroll {
+            get {
+                return ResourceManager.GetString("Graph_HorizontalAutoscroll", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Manage axes.
+        /// </summary>
+        internal static string Graph_ManageAxes {
+            get {
+                return ResourceManager.GetString("Graph_ManageAxes", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Apply channel grouping.
+        /// </summary>
+        internal static string Graph_ApplyChannelGrouping {
+            get {
+                return ResourceManager.GetString("Graph_ApplyChannelGrouping", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Manage value lines.
+        /// </summary>
+        internal static string Graph_ManageValueLines {
+            get {
+                return ResourceManager.GetString("Graph_ManageValueLines", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Manage time markers.
+        /// </summary>
+        internal static string Graph_ManageTimeMarkers {
+            get {
+                return ResourceManager.GetString("Graph_ManageTimeMarkers", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add graph annotation.
+        /// </summary>
+        internal static string Graph_AddGraphAnnotation {
+            get {
+                return ResourceManager.GetString("Graph_AddGraphAnnotation", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to New graph.
+        /// </summary>
+        internal static string Report_NewGraph {
+            get {
+                return ResourceManager.GetString("Report_NewGraph", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to New grid.
+        /// </summary>
+        internal static string Report_NewGrid {
+            get {
+                return ResourceManager.GetString("Report_NewGrid", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to New statistics.
+        /// </summary>
+        internal static string Report_NewStatistics {
+            get {
+                return ResourceManager.GetString("Report_NewStatistics", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Generate graph.
+        /// </summary>
+        internal static string Report_GenerateGraph {
+            get {
+                return ResourceManager.GetString("Report_GenerateGraph", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Generate grid.
+        /// </summary>
+        internal static string Report_GenerateGrid {
+            get {
+                return ResourceManager.GetString("Report_GenerateGrid", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Generate statistics.
+        /// </summary>
+        internal static string Report_GenerateStatistics {
+            get {
+                return ResourceManager.GetString("Report_GenerateStatistics", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Manage statistics.
+        /// </summary>
+        internal static string Report_ManageStatistics {
+            get {
+                return ResourceManager.GetString("Report_ManageStatistics", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Manage math channels.
+        /// </summary>
+        internal static string Report_ManageMathChannels {
+            get {
+                return ResourceManager.GetString("Report_ManageMathChannels", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Select like channels.
+        /// </summary>
+        internal static string Report_SelectLikeChannels {
+            get {
+                return ResourceManager.GetString("Report_SelectLikeChannels", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Report properties.
+        /// </summary>
+        internal static string Report_ReportProperties {
+            get {
+                return ResourceManager.GetString("Report_ReportProperties", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Export to excel.
+        /// </summary>
+        internal static string Report_ExportToExcel {
+            get {
+                return ResourceManager.GetString("Report_ExportToExcel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Export selected to excel.
+        /// </summary>
+        internal static string Report_ExportSelectedToExcel {
+            get {
+                return ResourceManager.GetString("Report_ExportSelectedToExcel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Set cooling flags.
+        /// </summary>
+        internal static string Report_SetCoolingFlags {
+            get {
+                return ResourceManager.GetString("Report_SetCoolingFlags", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Report device properties.
+        /// </summary>
+        internal static string Report_ReportDeviceProperties {
+            get {
+                return ResourceManager.GetString("Report_ReportDeviceProperties", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add point annotation.
+        /// </summary>
+        internal static string Report_AddPointAnnotation {
+            get {
+                return ResourceManager.GetString("Report_AddPointAnnotation", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Remove channel.
+        /// </summary>
+        internal static string Report_RemoveChannel {
+            get {
+                return ResourceManager.GetString("Report_RemoveChannel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Toggle channel visibility.
+        /// </summary>
+        internal static string Report_ToggleChannelVisibility {
+            get {
+                return ResourceManager.GetString("Report_ToggleChannelVisibility", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Save as MTFF.
+        /// </summary>
+        internal static string Application_SaveAsMTFF {
+            get {
+                return ResourceManager.GetString("Application_SaveAsMTFF", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Save as DB.
+        /// </summary>
+        internal static string Application_SaveAsDB {
+            get {
+                return ResourceManager.GetString("Application_SaveAsDB", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Import files.
+        /// </summary>
+        internal static string Application_ImportFiles {
+            get {
+                return ResourceManager.GetString("Application_ImportFiles", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Import folders.
+        /// </summary>
+        internal static string Application_ImportFolders {
+            get {
+                return ResourceManager.GetString("Application_ImportFolders", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Export.
+        /// </summary>
+        internal static string Application_Export {
+            get {
+                return ResourceManager.GetString("Application_Export", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Export to PDF.
+        /// </summary>
+        internal static string Application_ExportToPDF {
+            get {
+                return ResourceManager.GetString("Application_ExportToPDF", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Export to CSV.
+        /// </summary>
+        internal static string Application_ExportToCSV {
+            get {
+                return ResourceManager.GetString("Application_ExportToCSV", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Quick print.
+        /// </summary>
+        internal static string Application_QuickPrint {
+            get {
+                return ResourceManager.GetString("Application_QuickPrint", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Options.
+        /// </summary>
+        internal static string Application_Options {
+            get {
+                return ResourceManager.GetString("Application_Options", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Exit.
+        /// </summary>
+        internal static string Application_Exit {
+            get {
+                return ResourceManager.GetString("Application_Exit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Workflows.
+        /// </summary>
+        internal static string Application_Workflows {
+            get {
+                return ResourceManager.GetString("Application_Workflows", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Alarm rules.
+        /// </summary>
+        internal static string Application_AlarmRules {
+            get {
+                return ResourceManager.GetString("Application_AlarmRules", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Alarm log.
+        /// </summary>
+        internal static string Application_AlarmLog {
+            get {
+                return ResourceManager.GetString("Application_AlarmLog", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Engineering units.
+        /// </summary>
+        internal static string Application_EngineeringUnits {
+            get {
+                return ResourceManager.GetString("Application_EngineeringUnits", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Show communications monitor.
+        /// </summary>
+        internal static string Application_ShowCommunicationsMonitor {
+            get {
+                return ResourceManager.GetString("Application_ShowCommunicationsMonitor", resourceCulture);
+            }
+        }
+
     }
 }

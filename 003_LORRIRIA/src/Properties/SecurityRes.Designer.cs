@@ -761,5 +761,23 @@ namespace LORRIRIA.Properties {
             }
         }
 
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Temporary password for {0}: {1}.
+        /// </summary>
+        internal static string TemporaryPasswordEmailBodyFormat {
+            get {
+                return ResourceManager.GetString("TemporaryPasswordEmailBodyFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Temporary password.
+        /// </summary>
+        internal static string TemporaryPasswordEmailSubject {
+            get {
+                return ResourceManager.GetString("TemporaryPasswordEmailSubject", resourceCulture);
+            }
+        }
     }
 }

@@ -1,11 +1,6 @@
-using CircularDependencyTool;
 using VelleNix;
-using VelleNix.Services;
 using LORRIRIA.Alarming;
 using LORRIRIA.Properties;
-using LORRIRIA.Reports.Model;
-using LORRIRIA.Services;
-using LORRIRIA.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;

@@ -17,7 +17,6 @@ using VelleNix.Units;
 using VelleNix.Device;
 
 using MTCommon.Extensions;
-using LORRIRIA.Helpers;
 using LORRIRIA.Database;
 using LORRIRIA.FileFormat;
 using LORRIRIA.Helper_Classes;

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Windows.Controls;
 using MTCommon;
 using MTCommon.Extensions;
-using LORRIRIA.Disposables;
-using LORRIRIA.Disposables.DisposableUtils;
 using LORRIRIA.Reports.Grid;
 using System.Windows;
 using LORRIRIA.Security.Audit;

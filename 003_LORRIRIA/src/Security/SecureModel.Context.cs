@@ -1,3 +1,5 @@
+[assembly: global::System.Data.Objects.DataClasses.EdmRelationshipAttribute("SecureModel", "FK_User_0", "Group", global::System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(LORRIRIA.Security.Group), "User", global::System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(LORRIRIA.Security.User), true)]
+
 namespace LORRIRIA.Security
 {
     using System.Data.Objects;
@@ -9,6 +11,11 @@ namespace LORRIRIA.Security
     /// </summary>
     public class SecureEntities : ObjectContext
     {
+        public SecureEntities(string connectionString)
+            : base(connectionString, "SecureEntities")
+        {
+        }
+
     	private ObjectSet<Group> _Groups;
     	private ObjectSet<User> _Users;
         private ObjectSet<Property> _Properties;

@@ -1,7 +1,5 @@
 using MTCommon.Extensions;
 using LORRIRIA.Security;
-using LORRIRIA.SharedLogic.Events;
-using LORRIRIA.Threads;
 using System;
 using System.Linq;
 using System.Windows;

@@ -1,6 +1,6 @@
 namespace LORRIRIA
 {
-    using MTCommon;
+    using VelleNix.Helpers;
 
     /// <summary>
     /// Wraps one wireless base station for binding and updates its time since last contact once per
@@ -62,7 +62,7 @@ namespace LORRIRIA
             {
                 System.Collections.Generic.List<VelleNix.Device> devices = new System.Collections.Generic.List<VelleNix.Device>();
                 foreach (VelleNix.MiWiDevice device in
-                        System.Linq.Enumerable.OfType<VelleNix.MiWiDevice>((System.Collections.IEnumerable)MiWiDevices.Devices))
+                        System.Linq.Enumerable.OfType<VelleNix.MiWiDevice>((System.Collections.IEnumerable)DeviceManager.Devices))
                 {
                     // A logger is linked when its short address has the same high byte as the
                     // beacon's and its PAN ID also matches. For example, 0x1234 and 0x12FF both

@@ -14,6 +14,7 @@ using Annotation = LORRIRIA.Database.Annotation;
 using Dataset = LORRIRIA.Database.Dataset;
 using DatasetViewState = LORRIRIA.Database.DatasetViewState;
 using Directory = LORRIRIA.Database.Directory;
+using Property = LORRIRIA.Database.Property;
 using Report = LORRIRIA.Database.Report;
 
 namespace LORRIRIA

@@ -22,7 +22,7 @@ namespace LORRIRIA
         }
     }
 
-    public class DeviceListVM:MTCommon.NotifyPropertyChangedBase
+    public class DeviceListVM:VelleNix.Helpers.NotifyPropertyChangedBase
     {
         ObservableCollection<Device> _Devices;
         ObservableCollection<Device> _SelectedDevices;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using VelleNix.Device;
+using static VelleNix.Device;
 using System.Text.RegularExpressions;
 
 namespace LORRIRIA

@@ -27,7 +27,7 @@ namespace LORRIRIA
                 txtPassword.Focus();
             }
 
-            AppExtensions.Refresh(this);
+            ExtensionMethods.Refresh(this);
         }
 
         public SimplePasswordDialog(bool simpleInput, string caption) : this(simpleInput)

@@ -4,6 +4,11 @@ namespace LORRIRIA.Security.Audit
 
     public partial class AuditTrailEntities : ObjectContext
     {
+        public AuditTrailEntities(string connectionString)
+            : base(connectionString, "AuditTrailEntities")
+        {
+        }
+
         /// <summary>
         /// Each object set is created on first access and then reused for the life of the context.
         /// </summary>

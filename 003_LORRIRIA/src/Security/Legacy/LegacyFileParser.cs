@@ -46,7 +46,7 @@ namespace LORRIRIA.Security.Legacy
             List<double> minScaleList = new List<double>();
             List<double> maxScaleList = new List<double>();
             Dataset dataset = null;
-            Reports.CoolingFlagCollection coolingFlags = new Reports.CoolingFlagCollection();
+            Reports.CoolingFlagCollection coolingFlags = new Reports.CoolingFlagCollection(null);
             Signature signature = null;
 
             // load file setup
@@ -431,7 +431,8 @@ namespace LORRIRIA.Security.Legacy
 
             private static bool MatchHash(byte[] data, byte[] hash)
             {
-                HashVerifier verifier = new HashVerifier();
+                var verifier = new System.Security.Cryptography.SHA256Check();
+                verifier.Initialize();
                 return verifier.VerifyHash(data, hash);
             }
         }

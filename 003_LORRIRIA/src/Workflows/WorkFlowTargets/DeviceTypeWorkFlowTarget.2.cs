@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using VelleNix;
 
-using LORRIRIA.Helpers;
 using LORRIRIA.PrivateLabel;
 
 namespace LORRIRIA.Workflows.WorkFlowTargets

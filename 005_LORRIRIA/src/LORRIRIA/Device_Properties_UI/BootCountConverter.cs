@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Data;
 using System.Globalization;
-using VelleNix.Device;
 using VelleNix.Configuration;
 using LORRIRIA.Properties;
 

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Data;
 using System.Globalization;
-using VelleNix.Device;
+using VelleNix;
 using VelleNix.Configuration;
 using LORRIRIA.Properties;
 

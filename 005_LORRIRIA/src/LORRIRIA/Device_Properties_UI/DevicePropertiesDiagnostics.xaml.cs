@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using VelleNix.Device;
 using VelleNix.Configuration;
 using VelleNix.Configuration.PowerStatus;
 using LORRIRIA.Properties;

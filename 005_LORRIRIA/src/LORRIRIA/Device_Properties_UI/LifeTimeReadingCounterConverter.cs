@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Data;
 using System.Globalization;
-using VelleNix.Device;
 using VelleNix.Configuration;
 using LORRIRIA.Properties;
 
@@ -47,7 +46,7 @@ namespace LORRIRIA.Device_Properties_UI
             {
                 // A missing or differently typed total-measurements parameter falls through to
                 // zero.
-                TotalMeasurementsConfigParameter res = device.ConfigParameters[ConfigTypes.TotalMeasurements] as TotalMeasurementsConfigParameter;
+                TotalMeasurementsConfigParameter res = device.ConfigParameters[ConfigTypes.LifeTimeReadings] as TotalMeasurementsConfigParameter;
                 if (res != null)
                 {
                     return res.TotalMeasurements;

@@ -44,6 +44,14 @@ namespace LORRIRIA.Security
             ChangesAccepted = accepted;
         }
 
+        /// <summary>
+        /// A signature by the logged-in user, made now.
+        /// </summary>
+        public Signature(bool accepted, string comment)
+            : this(Secure.CurrentUser, accepted, comment, DateTime.Now)
+        {
+        }
+
         //Used for deserialization from the DB
         private Signature(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
         {

@@ -15,7 +15,7 @@ namespace LORRIRIA.Wireless
     /// <summary>
     /// Wireless diagnostics view model
     /// </summary>
-    internal sealed class WirelessDiagnosticsViewModel : MTCommon.NotifyPropertyChangedBase
+    internal sealed class WirelessDiagnosticsViewModel : VelleNix.Helpers.NotifyPropertyChangedBase
     {
         /// <summary>
         /// Gets or sets the manager
@@ -27,7 +27,7 @@ namespace LORRIRIA.Wireless
         /// Gets or sets the beacons
         /// </summary>
         /// <value>The beacons</value>
-        public ObservableCollection<BeaconVM> Beacons { get; private set; }
+        public ObservableCollection<BeaconViewModel> Beacons { get; private set; }
 
         /// <summary>
         /// Gets or sets the get beacons command
@@ -139,7 +139,7 @@ namespace LORRIRIA.Wireless
         /// Gets or sets the selected beacon
         /// </summary>
         /// <value>The selected beacon</value>
-        public BeaconVM SelectedBeacon
+        public BeaconViewModel SelectedBeacon
         {
             get { return selectedItem; }
             set
@@ -149,7 +149,7 @@ namespace LORRIRIA.Wireless
                 OnPropertyChanged("SelectedBeacon");
             }
         }
-        private BeaconVM selectedItem;
+        private BeaconViewModel selectedItem;
 
 
         /// <summary>
@@ -252,7 +252,7 @@ namespace LORRIRIA.Wireless
 
             // Beacons starts with one wrapper for each beacon already known; later changes reach
             // it only through the ListChanged handler below.
-            this.Beacons = new ObservableCollection<BeaconVM>(manager.NetworkBeacons.Select(i => new BeaconVM(i)));
+            this.Beacons = new ObservableCollection<BeaconViewModel>(manager.NetworkBeacons.Select(i => new BeaconViewModel(i)));
             this.Manager.NetworkBeacons.ListChanged += NetworkBeacons_ListChanged;
 
             this.GetBeaconsCommand = new RelayCommand(DoGetBeacons);
@@ -608,11 +608,11 @@ namespace LORRIRIA.Wireless
             // afterwards.
             foreach (var item in Manager.NetworkBeacons.ToArray())
             {
-                // A beacon counts as already shown when some BeaconVM holds it by ==, so each
+                // A beacon counts as already shown when some BeaconViewModel holds it by ==, so each
                 // beacon gets at most one wrapper.
                 if (this.Beacons.FirstOrDefault(i => i.Beacon == item) == null)
                 {
-                    Beacons.Add(new BeaconVM(item));
+                    Beacons.Add(new BeaconViewModel(item));
                 }
             }
 

@@ -9,7 +9,6 @@ namespace LORRIRIA.Reports.Graph
     using Microsoft.Research.DynamicDataDisplay.PointMarkers;
     using MTCommon;
     using LORRIRIA.Helper_Classes;
-    using LORRIRIA.Helpers;
     using LORRIRIA.Reports.DSViewStates;
     using LORRIRIA.Reports.EditGraph;
     using LORRIRIA.Reports.EditGraph.AnnotationContextMenuItems.RepeatAnnotationMenuItems;

@@ -1,0 +1,356 @@
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Printing;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using ActiproSoftware.Windows.Controls.Ribbon;
+using Microsoft.Research.DynamicDataDisplay;
+using Microsoft.Win32;
+using VelleNix;
+using LORRIRIA.Helper_Classes;
+using LORRIRIA.Printing;
+using LORRIRIA.Reports;
+using LORRIRIA.Security;
+
+namespace LORRIRIA
+{
+    /// <summary>
+    /// The handlers InitializeCommands binds: each hands the command to the logic the other
+    /// partials hold.
+    /// </summary>
+    public partial class MainWindow : RibbonWindow
+    {
+        #region File commands
+        private void miOpen_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            var dialog = new OpenFileDialog { Multiselect = true };
+            if (dialog.ShowDialog(this) == true)
+            {
+                UIOpenFile(dialog.FileNames);
+            }
+        }
+
+        private void miSave_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            UIResponseHelpers.UISave(CurrentReport);
+        }
+
+        private void miSaveAsMTFF_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            UIResponseHelpers.UISave(CurrentReport);
+        }
+
+        /// <summary>
+        /// The save dialog offers CSV among its file types.
+        /// </summary>
+        private void miExportToCSV_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            UIResponseHelpers.UISave(CurrentReport);
+        }
+
+        private void miSaveAsDB_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            UIResponseHelpers.UISaveToDatabase(CurrentReport, this);
+        }
+
+        private void miImportFiles_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            var dialog = new OpenFileDialog { Multiselect = true };
+            if (dialog.ShowDialog(this) == true)
+            {
+                Import(dialog.FileNames, Enumerable.Empty<string>());
+            }
+        }
+
+        private void miImportFolders_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            using (var dialog = new System.Windows.Forms.FolderBrowserDialog())
+            {
+                if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                {
+                    Import(Enumerable.Empty<string>(), new[] { dialog.SelectedPath });
+                }
+            }
+        }
+
+        private void menuExit_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            Close();
+        }
+        #endregion
+
+        #region Print commands
+        private void miPrint_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            var dialog = new PrintDialog();
+            if (dialog.ShowDialog() == true)
+            {
+                PrintCurrentReport(dialog);
+            }
+        }
+
+        private void miQuickPrint_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            // Straight to the default printer with its default settings.
+            PrintCurrentReport(new PrintDialog());
+        }
+
+        private void ShowPrintPreview(object sender, ExecutedRoutedEventArgs e)
+        {
+            var dialog = new PrintDialog();
+            using (var paginator = ReportPaginator.GetPaginator(CurrentReport, PrintHelper.GetPrintSize(dialog.PrintTicket)))
+            {
+                PrintHelper.PrintPreview(this, paginator);
+            }
+        }
+
+        private void PrintCurrentReport(PrintDialog dialog)
+        {
+            using (var paginator = ReportPaginator.GetPaginator(CurrentReport, PrintHelper.GetPrintSize(dialog.PrintTicket)))
+            {
+                dialog.PrintDocument(paginator, CurrentReport.Title);
+            }
+        }
+        #endregion
+
+        #region Graph commands
+        /// <summary>
+        /// The graph's mouse modes and zoom, with the same rule as the graph's own toolbar
+        /// commands: a graph that isn't locked, outside an expired trial.
+        /// </summary>
+        private void GraphMouseCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = IsCurrentReportOfType(ReportType.Graph) && !CurrentReport.IsLocked && !Secure.IsTrialExpired;
+        }
+
+        private void SetGraphMouseFunction(eMouseFunction function)
+        {
+            var graph = CurrentReport as LORRIRIA.Reports.Graph.MTGraph;
+            if (graph != null)
+                graph.MouseFunction = function;
+        }
+
+        private void CursorSelectCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            GraphMouseCommand_CanExecute(sender, e);
+        }
+
+        private void CursorSelectCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            SetGraphMouseFunction(eMouseFunction.Select);
+        }
+
+        private void BoxZoomCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            GraphMouseCommand_CanExecute(sender, e);
+        }
+
+        private void BoxZoomCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            SetGraphMouseFunction(eMouseFunction.DraggingZoom);
+        }
+
+        private void HorizonalZoomCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            GraphMouseCommand_CanExecute(sender, e);
+        }
+
+        private void HorizonalZoomCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            SetGraphMouseFunction(eMouseFunction.HorizontalZoom);
+        }
+
+        private void VerticalZoomCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            GraphMouseCommand_CanExecute(sender, e);
+        }
+
+        private void VerticalZoomCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            SetGraphMouseFunction(eMouseFunction.VerticalZoom);
+        }
+
+        private void ZoomAllCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            GraphMouseCommand_CanExecute(sender, e);
+        }
+
+        private void ZoomAllCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            (CurrentReport as LORRIRIA.Reports.Graph.MTGraph)?.ZoomAll();
+        }
+
+        private void SetScale_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = IsCurrentReportOfType(ReportType.Graph) && !CurrentReport.IsLocked && !CurrentReport.IsReadOnly && !Secure.IsTrialExpired;
+        }
+
+        private void SetScale_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            var graph = CurrentReport as LORRIRIA.Reports.Graph.MTGraph;
+            if (graph == null)
+                return;
+
+            new LORRIRIA.Reports.Graph.GraphScaleDialog(graph) { Owner = this }.ShowDialog();
+        }
+        #endregion
+
+        #region Tool commands
+        private void miOptions_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            new SettingsDialog { Owner = this }.ShowDialog();
+        }
+
+        private void ManageEngineeringUnits_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            var devices = new ObservableCollection<Device>(lstDevices.SelectedItems.Cast<Device>());
+            new EngineeringUnitsDialog(devices) { Owner = this }.ShowDialog();
+        }
+
+        private void ManageRealtimeAlarmRules_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            new RealtimeDialog(DialogType.AlarmRules, Devices) { Owner = this }.ShowDialog();
+        }
+
+        private void MonitorCommunications_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            new DirectCommunicationDialog { Owner = this }.Show();
+        }
+        #endregion
+
+        #region Device OnChange Events
+        /// <summary>
+        /// The add side of Device_LoggerRemoved: a device a provider reports joins Devices, on the
+        /// UI thread and under the same lock.
+        /// </summary>
+        private void Device_LoggerAttached(Device device)
+        {
+            if (_isClosed)
+                return;
+
+            if (!this.Dispatcher.CheckAccess())
+            {
+                this.Dispatcher.Invoke(new Action(() => Device_LoggerAttached(device)));
+                return;
+            }
+
+            lock (addRemoveLock)
+            {
+                if (!Devices.Contains(device))
+                {
+                    Devices.Add(device);
+                }
+            }
+        }
+        #endregion
+
+        #region Device commands
+        private void Claim_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            foreach (var device in lstDevices.SelectedItems.OfType<MiWiDevice>().Where(a => !a.IsMine()).ToList())
+            {
+                device.Claim();
+            }
+        }
+
+        private void Release_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            foreach (var device in lstDevices.SelectedItems.OfType<MiWiDevice>().Where(a => a.IsMine()).ToList())
+            {
+                device.Release();
+            }
+        }
+
+        private void DeviceProperties_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            new DevicePropertiesDialog(lstDevices.SelectedItems.Cast<Device>().ToArray(), false) { Owner = this }.ShowDialog();
+        }
+
+        private void cmiApplyEngineeringUnits_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            ManageEngineeringUnits_Click(sender, e);
+        }
+
+        private void Start_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            new StartDialog(lstDevices.SelectedItems.Cast<Device>().ToArray(), false) { Owner = this }.ShowDialog();
+        }
+
+        /// <summary>
+        /// Starts each selected device with the settings it already holds.
+        /// </summary>
+        private void QuickStart_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            foreach (var device in lstDevices.SelectedItems.Cast<Device>().ToList())
+            {
+                device.StartAsync();
+            }
+        }
+
+        private void BatchStart_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            var dialog = new StartDialog(lstDevices.SelectedItems.Cast<Device>().ToArray(), true) { Owner = this };
+            dialog.ShowDialog();
+        }
+
+        private void StartRealtime_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            var devices = new ObservableCollection<Device>(lstDevices.SelectedItems.Cast<Device>());
+            new RealtimeDialog(DialogType.RealtimeStart, devices) { Owner = this }.ShowDialog();
+        }
+
+        /// <summary>
+        /// Real time reading is stopped the way App stops it on an error; a logging device is
+        /// stopped on its own thread.
+        /// </summary>
+        private void Stop_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            foreach (var device in lstDevices.SelectedItems.Cast<Device>().ToList())
+            {
+                if (device.IsRealtimeReading)
+                {
+                    device.StopRealtime();
+                    RemoveRealtimeDataset(RealtimeAlarming.RealtimeDatasets.FirstOrDefault(a => a.Dataset.Device.Equals(device)));
+                }
+                else if (device.IsRunning || device.IsArmed)
+                {
+                    device.StopAsync();
+                }
+            }
+        }
+
+        /// <summary>
+        /// One download worker per selected device (workerDownload_DoWork), without stopping or
+        /// clearing the device.
+        /// </summary>
+        private void Download_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            foreach (var device in lstDevices.SelectedItems.Cast<Device>().ToList())
+            {
+                var worker = new BackgroundWorker();
+                worker.DoWork += workerDownload_DoWork;
+                worker.RunWorkerCompleted += workerDownload_RunWorkerCompleted;
+                busyThreads++;
+                worker.RunWorkerAsync(new object[] { device, Thread.CurrentThread.CurrentCulture, false, false });
+            }
+        }
+
+        private void Reset_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            foreach (var device in lstDevices.SelectedItems.Cast<Device>().ToList())
+            {
+                device.Reset();
+            }
+        }
+
+        private void LCDScreenshot_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            new LCDScreenshotDialog(lstDevices.SelectedItem as Device) { Owner = this }.ShowDialog();
+        }
+        #endregion
+    }
+}
