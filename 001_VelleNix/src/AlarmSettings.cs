@@ -4,6 +4,7 @@ namespace VelleNix
 	using System;
 	using VelleNix.Configuration;
 	using MTCommon;
+	using VelleNix.Helpers;
 
 	/// <summary>
 	/// Represents a device's Alarm settings.

@@ -1,5 +1,6 @@
 using System;
 using MTCommon;
+using VelleNix.Helpers;
 #pragma warning disable 1591
 
 namespace VelleNix

@@ -12,6 +12,11 @@ namespace VelleNix
     /// </summary>
     internal abstract class BoardRTriggerSettingsConfigParameter : TriggerSettingsConfigParameter
     {
+        internal BoardRTriggerSettingsConfigParameter(int location, int length, Channel[] channels)
+            : base(location, length, true, true, true, true, channels)
+        {
+        }
+
         #region Methods
         protected override void TranslateToParameter(byte[] b)
         {

@@ -181,6 +181,29 @@ namespace VelleNix
                 }
             }
         }
+
+        /// <summary>
+        /// Not used.
+        /// </summary>
+        /// <param name="location">Not used.</param>
+        /// <param name="newConfiguration">Not used.</param>
+        /// <returns>Not used.</returns>
+        protected override double TranslateSettingToParameter(int location, byte[] newConfiguration)
+        {
+            // Per-value translation is not used here. Whole channel blocks are handled in
+            // TranslateToBytes and TranslateToParameter.
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Not used.
+        /// </summary>
+        /// <param name="location">Not used.</param>
+        /// <param name="value">Not used.</param>
+        protected override void TranslateSettingToBytes(int location, double value)
+        {
+            throw new NotSupportedException();
+        }
         #endregion
 
         /// <summary>

@@ -386,6 +386,14 @@ namespace VelleNix
                 get { return MemoryMap.Length; }
             }
 
+            /// <summary>
+            /// Version of the firmware file, as <see cref="FileVersion"/> holds it.
+            /// </summary>
+            internal int Version
+            {
+                get { return (int)FileVersion; }
+            }
+
             private ModelInformation _supportedModel;
             /// <summary>
             /// Gets a information object that may be used to determine what type of device the firmware is made for.

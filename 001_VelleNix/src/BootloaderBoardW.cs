@@ -1,3 +1,4 @@
+using VelleNix.Communications;
 using System;
 using System.Collections.Generic;
 
@@ -5,6 +6,11 @@ namespace VelleNix
 {
     internal class BootloaderBoardW : Bootloader, ISupportHEXVersion
     {
+        internal BootloaderBoardW(CommStream stream)
+            : base(stream, 135168, 3072, 224, new Bootloader.ReservedLocation[0])
+        {
+        }
+
         public override string ToString() => "Board W " + (FirmwareInfo == null ? Loc.ReaderNotConnected : FirmwareInfo.Version.ToString("X8"));
 
         protected override byte[] GetCRCCalculationBytes()

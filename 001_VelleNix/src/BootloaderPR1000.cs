@@ -1,3 +1,4 @@
+using VelleNix.Communications;
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +10,20 @@ namespace VelleNix
     /// <seealso cref="VelleNix.Bootloader" />
     internal class BootloaderPR1000 : Bootloader
     {
+        /// <summary>
+        /// Program memory, packet length, reset response and reserved block of the PR1000 loader,
+        /// as BootloaderLoRa gives them for the same commands.
+        /// </summary>
+        internal BootloaderPR1000(CommStream stream)
+            : this(stream, 135168, 3072, 224, new Bootloader.ReservedLocation[] { new Bootloader.ReservedLocation(132096, 3072) })
+        {
+        }
+
+        internal BootloaderPR1000(CommStream stream, int progmemLengthBytes, int pktLengthBytes, byte expectedResponse, IEnumerable<ReservedLocation> reservedLocations)
+            : base(stream, progmemLengthBytes, pktLengthBytes, expectedResponse, reservedLocations)
+        {
+        }
+
         public override string ToString()
         {
             return "BootloaderHwcore";

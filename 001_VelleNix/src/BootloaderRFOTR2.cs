@@ -1,3 +1,4 @@
+using VelleNix.Communications;
 using System;
 using System.Collections.Generic;
 
@@ -8,6 +9,11 @@ namespace VelleNix
     /// </summary>
     internal class BootloaderRFOTR2 : Bootloader
     {
+        internal BootloaderRFOTR2(CommStream stream)
+            : base(stream, 135168, 3072, 224, new Bootloader.ReservedLocation[0])
+        {
+        }
+
         public override string ToString()
         {
             return "BootloaderPrsBle";

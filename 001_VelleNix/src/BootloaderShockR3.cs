@@ -1,3 +1,4 @@
+using VelleNix.Communications;
 namespace VelleNix
 {
     /// <summary>
@@ -7,6 +8,10 @@ namespace VelleNix
     /// <seealso cref="VelleNix.BootloaderBoardW" />
     internal class BootloaderShockR3 : BootloaderBoardW
     {
+        internal BootloaderShockR3(CommStream stream) : base(stream)
+        {
+        }
+
         /// <summary>
         /// Only the name differs; all bootloader behaviour comes from BootloaderBoardW.
         /// </summary>

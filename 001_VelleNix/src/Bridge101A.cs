@@ -5,6 +5,11 @@ namespace VelleNix
     /// </summary>
     internal class Bridge101A : Volt101A
     {
+        internal Bridge101A(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Only the name and description differ from Volt101A.
         /// </summary>

@@ -2,6 +2,7 @@ using VelleNix.Channels;
 using VelleNix.Configuration;
 using MTCommon.Extensions;
 using System;
+using MTCommon;
 
 namespace VelleNix
 {
@@ -11,6 +12,11 @@ namespace VelleNix
     /// </summary>
     internal class CalShiftAlarmSettingsParameter : AlarmSettingsParameter
     {
+        internal CalShiftAlarmSettingsParameter(int location, int length, Endianness endian, bool isWarningDevice, bool isDelayDevice, int ticksPerDay, int referenceShift, Channel referenceChannel)
+            : this(location, length, endian, isWarningDevice, isDelayDevice, false, ticksPerDay, referenceShift, referenceChannel)
+        {
+        }
+
         private int referenceShift;
         internal CalShiftAlarmSettingsParameter(int location, int length, Endianness endian, bool isWarningDevice, bool isDelayDevice, bool isCumulativeDelayDevice, int ticksPerDay, int referenceShift, Channel referenceChannel) : base(location, length, endian, isWarningDevice, isDelayDevice, isCumulativeDelayDevice, ticksPerDay, referenceChannel, false)
         {

@@ -10,6 +10,11 @@ namespace VelleNix
     /// </summary>
     internal partial class CalShiftBoardRTriggerSettingsConfigParameter : BoardRTriggerSettingsConfigParameter
     {
+        internal CalShiftBoardRTriggerSettingsConfigParameter(int location, int length, Channel[] channels)
+            : base(location, length, channels)
+        {
+        }
+
         internal override ConfigurationParameter Clone()
         {
             // The clone shares the same Channels instance, and its config is copied through

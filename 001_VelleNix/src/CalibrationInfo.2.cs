@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using VelleNix.Configuration;
+using VelleNix.Helpers;
 
 namespace VelleNix
 {

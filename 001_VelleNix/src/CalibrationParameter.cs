@@ -1,4 +1,5 @@
 using VelleNix.Configuration;
+using MTCommon;
 
 namespace VelleNix
 {

@@ -4,8 +4,11 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using VelleNix.Helpers;
+using MTCommon;
+using VelleNix.Configuration;
+using VelleNix.Units;
 
-namespace VelleNix
+namespace VelleNix.Channels
 {
     /// <summary>
     /// Abstract base class for all types of Channels.
@@ -73,8 +76,38 @@ namespace VelleNix
             Subtype = subtype;
         }
 
+        /// <summary>
+        /// name is the channel's description, localized when read.
+        /// </summary>
+        internal Channel(string name)
+            : this()
+        {
+            _description = name;
+        }
+
+        internal Channel(Endianness endian, CalCalc calCalc, string name)
+            : this(endian, calCalc)
+        {
+            _description = name;
+        }
+
+        internal Channel(Endianness endian, CalCalc calCalc, int subtype, string name)
+            : this(endian, calCalc, subtype)
+        {
+            _description = name;
+        }
+
         internal abstract double TranslateBytesToReading(Byte[] abytReadingBytes, Int32 Offset);
         internal abstract byte[] TranslateReadingToBytes(Byte[] abytReadingBytes, Double value, Int32 Offset);
+
+        /// <summary>
+        /// The calculator Calibrate and Decalibrate use; null leaves readings as they are.
+        /// </summary>
+        internal CalCalc CalCalc
+        {
+            get { return _calCalc; }
+            set { _calCalc = value; }
+        }
 
         /// <summary>
         /// Gets the channel's display color.
@@ -122,6 +155,12 @@ namespace VelleNix
             return value;
         }
 
+        internal virtual Range GetRange()
+        {
+            // Limits in sensor units; channels whose readings show in another unit override this.
+            return SensorRange;
+        }
+
         internal virtual double Round(double value)
         {
             // Snaps to the nearest multiple of the resolution: 23.47 with a resolution of 0.1
@@ -130,7 +169,7 @@ namespace VelleNix
             return Math.Round(value / _resolution, 0) * _resolution;
         }
 
-        internal double ConvertToDisplayUnit(double value)
+        internal virtual double ConvertToDisplayUnit(double value)
         {
             // Both units must be set before converting. When they share the same Base, the value
             // is returned without calling Convert.
@@ -140,7 +179,7 @@ namespace VelleNix
             return _sensorUnit.Convert(value, _displayUnit);
         }
 
-        internal double ConvertToSensorUnit(double value)
+        internal virtual double ConvertToSensorUnit(double value)
         {
             // This is the inverse of ConvertToDisplayUnit and uses the same Base shortcut.
             if (_sensorUnit.Base == _displayUnit.Base)
@@ -164,9 +203,9 @@ namespace VelleNix
         public CalibrationInfo Calibration { get; internal set; }
         
         /// <summary>
-        /// Gets or sets this <see cref="Channel"/>'s <see cref="sAlarmSettings"/>.
+        /// Gets or sets this <see cref="Channel"/>'s <see cref="AlarmSettings"/>.
         /// </summary>
-        public sAlarmSettings AlarmSettings
+        public AlarmSettings AlarmSettings
         {
             get
             {
@@ -265,7 +304,7 @@ namespace VelleNix
         /// <summary>
         /// Gets or sets a value indicating whether or not the <see cref="Channel"/> is enabled.
         /// </summary>
-        public bool Enabled
+        public virtual bool Enabled
         {
             get { return _enabled; }
             set 
@@ -310,9 +349,50 @@ namespace VelleNix
         {
             // The stored value is passed through LanguageSettings on every read instead of being
             // returned as is.
-            get { return LanguageSettings.GetLocalString(_description); }
+            // A numbered channel adds its Number, e.g. "Temperature 2".
+            get { return IsNumbered ? LanguageSettings.GetLocalString(_description) + " " + Number : LanguageSettings.GetLocalString(_description); }
             internal set { _description = value; }
         }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the <see cref="Description"/> carries the channel <see cref="Number"/>.
+        /// </summary>
+        internal bool IsNumbered { get; set; }
+
+        /// <summary>
+        /// Gets or sets the channel's number among channels of the same kind, starting at 1.
+        /// </summary>
+        internal int Number { get; set; }
+
+        /// <summary>
+        /// Replaces the description text and tells listeners that the description changed.
+        /// </summary>
+        protected void UpdateDescription(string description)
+        {
+            _description = description;
+            OnPropertyChanged("Description");
+        }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the channel only reports the device's own state
+        /// (battery, raw counts, reference temperature) rather than a measurement.
+        /// </summary>
+        internal bool IsDiagnostic { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the channel can have a trigger.
+        /// </summary>
+        internal bool HasTrigger { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the channel's input mode can be configured.
+        /// </summary>
+        internal bool HasConfigurableInput { get; set; }
+
+        /// <summary>
+        /// Gets a value that indicates if a <see cref="Channel"/> has a thermistor element.
+        /// </summary>
+        public bool HasThermistor { get; protected set; }
 
         /// <summary>
         /// Gets a value indicating the absolute range of the <see cref="Channel"/>.
@@ -406,12 +486,12 @@ namespace VelleNix
             set { _hasEngineeringUnits = value; }
         }
 
-        internal sEngineeringUnitSettings EngineeringUnitsSettings
+        internal EngineeringUnit EngineeringUnit
         {
             get 
             {
                 if (EngineeringUnitConfigParameter != null)
-                    return EngineeringUnitConfigParameter.Settings;
+                    return EngineeringUnitConfigParameter.Unit;
 
                 return null;
             }
@@ -420,7 +500,7 @@ namespace VelleNix
                 // With no parameter the value is silently dropped, whereas AlarmSettings throws in
                 // the same case.
                 if (EngineeringUnitConfigParameter != null)
-                    EngineeringUnitConfigParameter.Settings = value;
+                    EngineeringUnitConfigParameter.Unit = value;
             }
         }
 

@@ -151,7 +151,7 @@ namespace VelleNix
             //OctPro
             if (model == DeviceModel.OctProAnalog)
             {
-                return new Commands.CommandOctPro();
+                return new Commands.CommandOctPro(0x800);
             }
             else if (model == DeviceModel.DAQXP8 || model == DeviceModel.DAQXP16)
             {

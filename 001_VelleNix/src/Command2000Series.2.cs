@@ -1,7 +1,6 @@
 using VelleNix.Communications.MiWi;
 using VelleNix.Configuration;
 using VelleNix.Definitions;
-using VelleNix.Globalization;
 using System;
 
 namespace VelleNix

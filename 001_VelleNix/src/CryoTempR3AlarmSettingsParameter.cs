@@ -1,5 +1,6 @@
 using System;
 using MTCommon.Extensions;
+using VelleNix.Configuration;
 
 namespace VelleNix
 {
@@ -8,6 +9,11 @@ namespace VelleNix
     /// </summary>
     internal partial class CryoTempR3AlarmSettingsParameter : AlarmSettingsParameter
     {
+        internal CryoTempR3AlarmSettingsParameter(int location, int length, bool hasAlarmWarning, bool hasAlarmDelay, int ticksPerDay, Channels.Channel referenceChannel)
+            : base(location, length, Endianness.LittleEndian, hasAlarmWarning, hasAlarmDelay, false, ticksPerDay, referenceChannel, false)
+        {
+        }
+
         /// <summary>
         /// Reads a threshold with the reference channel's byte length, not this parameter's Length.
         /// The raw value is translated, then calibrated, then clamped to the channel's range.

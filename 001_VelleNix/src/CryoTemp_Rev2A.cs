@@ -1,14 +1,15 @@
+using VelleNix.Channels;
 using VelleNix.Helpers;
 
 namespace VelleNix
 {
     #region Class Information
 
-    internal class CryoTemp_Rev2A : Device_Special128
+    internal class CryoTemp : Device_Special128
     {
 
         //Create a new instance of the Device class.
-        internal CryoTemp_Rev2A(ModelInformation ModelInfo) : base(ModelInfo)
+        internal CryoTemp(ModelInformation ModelInfo) : base(ModelInfo)
         {
             Features.OperatingRange = new Range(-86.0d, 35.0d);
             MinPacketSize = 4096;
@@ -21,7 +22,7 @@ namespace VelleNix
         {
             // Bit 0 of the subtype's low byte picks the rate table: when set, the fastest rate on
             // offer is 10 minutes rather than 5.
-            if (Extensions.BitTest((byte) (ModelInformation.Subtype & 0xff), 0))
+            if (MTCommon.Extensions.BinaryExtensions.BitTest((byte) (ModelInformation.Subtype & 0xff), 0))
             {
                 //5 - 10 min rate
                 base.LoadReadingRates(1);
@@ -117,15 +118,13 @@ namespace VelleNix
             // The offset parameter is read at calibrationOffset + 4 and the gain parameter at
             // calibrationOffset. Parameters are added offset first, then gain; the 0d and 1d look
             // like their defaults.
-            MeasurementChannels[0].Calibration = new CalibrationInfo(calibrationOffset);
+            MeasurementChannels[0].Calibration = new CalibrationInfo(calibrationOffset, ConfigParameters);
             MeasurementChannels[0].Calibration.AddParameter(new IEEE(calibrationOffset + 4,
                 endian,
-                0d,
-                ConfigBytes));
+                0d));
             MeasurementChannels[0].Calibration.AddParameter(new IEEE(calibrationOffset,
                 endian,
-                1d,
-                ConfigBytes));
+                1d));
             // The calibration length is taken from the parameters added above, so it must be read
             // after both of them exist.
             CalibrationByteLength = MeasurementChannels[0].Calibration.ByteLength;
@@ -134,7 +133,7 @@ namespace VelleNix
         protected override void InitializeDefaultAlarmSettings()
         {
             // Ultra Low Temperature Recorder - Rev 2A
-            sAlarmSettings settings = MeasurementChannels[0].AlarmSettings;
+            AlarmSettings settings = MeasurementChannels[0].AlarmSettings;
             // The alarm defaults sit just outside the operating range set in the constructor (-86
             // to 35).
             settings.AlarmSetpoint.Low = -90.0d;

@@ -75,6 +75,11 @@ namespace VelleNix
     /// </example>
     class CurrentConsumptionTester : Process101A
     {
+        internal CurrentConsumptionTester(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Cached LED states. SetLEDs always sends both bits, so the other LED is resent from this
         /// cache when only one changes.

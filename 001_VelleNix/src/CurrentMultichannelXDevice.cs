@@ -5,6 +5,11 @@ namespace VelleNix
     /// </summary>
     abstract class CurrentMultichannelXDevice : QuadProcess2000
     {
+        internal CurrentMultichannelXDevice(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             // DefaultID and Name both start as "Cur". Complete2000Name then appends the channel

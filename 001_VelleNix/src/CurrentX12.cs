@@ -5,6 +5,11 @@ namespace VelleNix
     /// </summary>
     class CurrentX12 : CurrentMultichannelXDevice
     {
+        internal CurrentX12(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();

@@ -5,6 +5,11 @@ namespace VelleNix
     /// </summary>
     class CurrentX16 : CurrentMultichannelXDevice
     {
+        internal CurrentX16(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();

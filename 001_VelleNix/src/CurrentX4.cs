@@ -5,6 +5,11 @@ namespace VelleNix
     /// </summary>
     class CurrentX4 : CurrentMultichannelXDevice
     {
+        internal CurrentX4(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();

@@ -5,6 +5,11 @@ namespace VelleNix
     /// </summary>
     class CurrentX8 : CurrentMultichannelXDevice
     {
+        internal CurrentX8(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();

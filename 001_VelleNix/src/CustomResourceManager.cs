@@ -14,12 +14,17 @@ namespace VelleNix
     internal class CustomResourceManager : ResourceManager
     {
         /// <summary> Name of the base class field that caches the loaded resource sets. </summary>
-        private const string ResourceSetsFieldName = "RESOURCE_SETS_FIELD_NAME";
+        private const string ResourceSetsFieldName = "_resourceSets";
 
         /// <summary> Suffix that is stripped from a resource file name to find its culture part. </summary>
-        private const string ResourceFileSuffix = "RESOURCE_FILE_SUFFIX";
+        private const string ResourceFileSuffix = ".resources";
 
         private CultureInfo m_neutralCulture;
+
+        internal CustomResourceManager(string baseName, Assembly assembly)
+            : base(baseName, assembly)
+        {
+        }
 
         protected override ResourceSet InternalGetResourceSet(CultureInfo culture, bool createIfNotExists, bool tryParents)
         {

@@ -11,6 +11,11 @@ namespace VelleNix
     /// </summary>
     class DAQXP : OctProAnalog
     {
+        internal DAQXP(ModelInformation modelInformation, int channelCount)
+            : base(modelInformation, channelCount)
+        {
+        }
+
         private readonly int m_octProAnalogOffset;
         private readonly IEnumerable<Communications.OctPro.ChannelMode> m_supportedModes;
 

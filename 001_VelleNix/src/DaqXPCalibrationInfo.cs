@@ -8,13 +8,13 @@ namespace VelleNix
     class DaqXpCalibrationInfo : CalibrationInfo
     {
         /// <summary> The calibration date. </summary>
-        readonly Configuration.ConfigurationParameter<DateTime> m_calibrationDateParameter;
+        readonly Configuration.OctPro.ConfigurationParameter<DateTime> m_calibrationDateParameter;
 
         /// <param name="location"> The location. </param>
         /// <param name="parent"> The config parameters that the parameters for this class will come from. </param>
         /// <param name="calibrationDateParameter"> The calibration date. </param>
         internal DaqXpCalibrationInfo(int location, Configuration.ConfigParameterCollection parent,
-            Configuration.ConfigurationParameter<DateTime> calibrationDateParameter) : base(location, parent)
+            Configuration.OctPro.ConfigurationParameter<DateTime> calibrationDateParameter) : base(location, parent)
         {
             // The date parameter is held on its own and is not added to the base parameter list.
             // It is read and written only through CalibrationDate.

@@ -9,6 +9,7 @@ using VelleNix.Configuration;
 using MTCommon.Extensions;
 using VelleNix.Properties;
 using MTCommon;
+using VelleNix.Helpers;
 
 namespace VelleNix
 {
@@ -103,7 +104,7 @@ namespace VelleNix
         /// </value>
         internal IEnumerable<DeviceModel> CompatibleModels { get { return _compatibleModels; } }
 
-        internal virtual Bootloader Bootloader
+        internal virtual BootloaderBase Bootloader
         {
             get
             {
@@ -728,7 +729,7 @@ namespace VelleNix
         {
             get
             {
-                ushort id = ((StandardReadingRateConfigParameter)ConfigParameters[ConfigTypes.ReadingRate]).Value;
+                int id = ((StandardReadingRateConfigParameter)ConfigParameters[ConfigTypes.ReadingRate]).Value;
 
                 // The rate is looked up by its ID, not by the dictionary key. An ID with no match
                 // gives a placeholder rate of 0.0, so the getter never returns null.
@@ -743,7 +744,7 @@ namespace VelleNix
             {
                 if (((StandardReadingRateConfigParameter)ConfigParameters[ConfigTypes.ReadingRate]).Value != value.ID)
                 {
-                    ((StandardReadingRateConfigParameter)ConfigParameters[ConfigTypes.ReadingRate]).Value = (ushort)value.ID;
+                    ((StandardReadingRateConfigParameter)ConfigParameters[ConfigTypes.ReadingRate]).Value = value.ID;
                     OnPropertyChanged("ReadingRate");
                 }
             }

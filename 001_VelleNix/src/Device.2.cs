@@ -151,7 +151,7 @@ namespace VelleNix
         private readonly object _sync = new object();
 
         private ProgressData operationProgress = new ProgressData();
-        private DeviceStatus _statusFlags = new DeviceStatus();
+        private DeviceStatusFlags _statusFlags = new DeviceStatusFlags();
         private string opStatus = string.Empty;
 
         private ModelInformation _ModelInformation;

@@ -272,14 +272,14 @@ namespace VelleNix
             OnPropertyChanged(nameof(StatusFlags));
             switch (e.PropertyName)
             {
-                case nameof(DeviceStatus.PushbuttonEnabled):
+                case nameof(DeviceStatusFlags.PushbuttonEnabled):
                     OnPropertyChanged(nameof(IsPushbuttonEnabled));
                     break;
-                case nameof(DeviceStatus.WraparoundEnabled):
+                case nameof(DeviceStatusFlags.WraparoundEnabled):
                     OnPropertyChanged(nameof(IsWrapEnabled));
                     break;
-                case nameof(DeviceStatus.TriggerEdge):
-                    OnPropertyChanged(nameof(DeviceStatus.TriggerEdge));
+                case nameof(DeviceStatusFlags.TriggerEdge):
+                    OnPropertyChanged(nameof(DeviceStatusFlags.TriggerEdge));
                     OnPropertyChanged(nameof(TriggerSettings));
                     break;
             }

@@ -1,25 +1,19 @@
 using VelleNix.Communications;
-using VelleNix.Communications.BLE.Data;
-using VelleNix.Communications.MQTT;
-using VelleNix.Communications.RFPacketWrapper.MiWi;
 using VelleNix.Definitions;
-using VelleNix.Definitions.Series101A;
 using VelleNix.Definitions.Series101AR;
 using VelleNix.Definitions.Series1000;
 using VelleNix.Definitions.SeriesBTemp;
-using VelleNix.Log;
-using VelleNix.Processors.Interfaces;
-using VelleNix.Processors.JSON;
 using VelleNix.Properties;
 using MTCommon.Extensions;
 using System;
+using VelleNix.Helpers;
 
 namespace VelleNix
 {
     /// <summary>
     /// Device abstract base class
     /// </summary>
-	public abstract partial class Device : MTCommon.NotifyPropertyChangedBase, IDisposable, IEquatable<Device>
+	public abstract partial class Device : NotifyPropertyChangedBase, IDisposable, IEquatable<Device>
     {
         /// <summary>
         /// Constructor creates a new Logger

@@ -7,7 +7,6 @@ using System.Runtime.Serialization;
 using System.Threading;
 
 using VelleNix.Communications;
-using VelleNix.Communications.Protocol;
 using system = System;
 
 namespace VelleNix
@@ -376,7 +375,13 @@ namespace VelleNix
             /// <summary>
             /// Constructor, initializes with overridden values
             /// </summary>
+            /// <summary>
+            /// Bytes the bootloader answers a packet with.
+            /// </summary>
+            private const int _ResponseLength = 1;
+
             internal CommandBootloader()
+                : base(false)
             {
                 // These values apply only to bootloader packets. Retries configured here stack
                 // with the per-packet loop in SendMemoryMap.
@@ -687,6 +692,7 @@ namespace VelleNix
             /// <param name="hexParser">Structured information of the hex entries</param>
             /// <param name="iMemlength">Total length (in bytes) of the memory</param>
             internal MemoryMapper(HexParser hexParser, int iMemlength)
+                : base(new byte[iMemlength])
             {
                 this.Parser = hexParser;
                 int offset = 0;

@@ -7,6 +7,11 @@ namespace VelleNix
     // 2-byte signed value in range of -2.0 - 2.0
     internal class GainTypeA : CalibrationParameter
     {
+        internal GainTypeA(int location, Endianness endianness)
+            : base(location, 2, endianness, 1.0)
+        {
+        }
+
         /// <summary>
         /// Sign-magnitude format: bit 7 of the first byte is the sign, and the other 15 bits are
         /// the magnitude in 1/10000. So 0x80 0x64 gives -0.01. Decoded values are clamped to ±2,
@@ -55,6 +60,11 @@ namespace VelleNix
     // 11-bit signed value in range of -2.0 - 2.0
     internal class GainTypeB : CalibrationParameter
     {
+        internal GainTypeB(int location, Endianness endianness)
+            : base(location, 2, endianness, 1.0)
+        {
+        }
+
         /// <summary>
         /// Sign-magnitude over 11 bits in 1/1000. The first byte holds the sign and 7 high bits;
         /// the high nibble of the next configuration byte holds the low 4 bits. That byte's low
@@ -129,7 +139,7 @@ namespace VelleNix
         #region Constructors
 
         internal GainTypeC(int location, Endianness endianness)
-            : base(location, endianness, 1.0)
+            : base(location, 2, endianness, 1.0)
         {
             XORMask = 0x00;
         }
@@ -201,6 +211,11 @@ namespace VelleNix
     // Signed 8-bit value in range of 0.875 - 1.125
     internal class GainTypeE : CalibrationParameter
     {
+        internal GainTypeE(int location, Endianness endianness)
+            : base(location, 1, endianness, 1.0)
+        {
+        }
+
         #region Protected Methods
 
         /// <summary>

@@ -8,6 +8,15 @@ namespace VelleNix
     /// </summary>
     internal abstract partial class Device_1000R : Device_BoardR
     {
+        internal Device_1000R(ModelInformation modelInformation) : base(modelInformation)
+        {
+        }
+
+        internal Device_1000R(ModelInformation modelInformation, ModelInformation.SupportedRevisions supportedRevisions)
+            : base(modelInformation, supportedRevisions, false, true)
+        {
+        }
+
         #region Protected Methods
 
         /// <summary>
@@ -34,6 +43,20 @@ namespace VelleNix
         }
 
         #endregion
+
+        /// <summary>
+        /// Status shown while the passivation timer is started.
+        /// </summary>
+        private const string MSG_BGWORKER_WAKEUP = "Passivating";
+
+        /// <summary>
+        /// Command that starts the passivation timer for <paramref name="minutes"/> minutes; the
+        /// logger answers with one byte per minute.
+        /// </summary>
+        private static Command.CommandStruct StartPassivationTimerTimerCommand(int minutes)
+        {
+            return new Command.CommandStruct(new byte[] { 62, (byte)minutes }, minutes, 10, 1100, 3, true, true);
+        }
 
         /// <summary>
         /// Send command to tell recorder to start passification timer

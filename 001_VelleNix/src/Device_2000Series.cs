@@ -257,12 +257,12 @@ namespace VelleNix
                 ConfigParameters[ConfigTypes.TriggerCount] = new TriggerCountConfigParameter(30, 4, Endianness.LittleEndian);
             }
 
-            ConfigParameters[ConfigTypes.LaunchDateTimeZone] = new LaunchDateTimeZoneConfigParameter(38, 2, Endianness.LittleEndian, hasInternalClock: Features.HasInternalClock);
+            ConfigParameters[ConfigTypes.LaunchDateTimeZone] = new LaunchDateTimeZoneConfigParameter(38, 2, Endianness.LittleEndian, Features.HasInternalClock);
             // The clock, start date and stop date all count in whole seconds here (86400 / 86400 =
             // 1).
-            ConfigParameters[ConfigTypes.Clock] = new SystemTimeConfigParameter("Clock (Local)", 40, Features.TicksPerDay / 86400);
-            ConfigParameters[ConfigTypes.StartDate] = new StartDateConfigParameter(45, Features.TicksPerDay / 86400);
-            ConfigParameters[ConfigTypes.StopDate] = new StopDateConfigParameter(55, Features.TicksPerDay / 86400);
+            ConfigParameters[ConfigTypes.Clock] = new SystemTimeConfigParameter("Clock (Local)", 40, 4, Features.TicksPerDay / 86400);
+            ConfigParameters[ConfigTypes.StartDate] = new StartDateConfigParameter(45, 4, Features.TicksPerDay / 86400);
+            ConfigParameters[ConfigTypes.StopDate] = new StopDateConfigParameter(55, 4, Features.TicksPerDay / 86400);
             ConfigParameters[ConfigTypes.StopAddress] = new StopAddressConfigParameter(60, Endianness.LittleEndian);
             ConfigParameters[ConfigTypes.ReadingRate] = new ExtendedReadingRateConfigParameter(64);
             ConfigParameters[ConfigTypes.SerialNumber] = new SerialNumberConfigParameter(68, 4, Endianness.LittleEndian);
@@ -284,7 +284,7 @@ namespace VelleNix
             if (Features.RequiresCalibration)
             {
                 ConfigParameters[ConfigTypes.CalibrationID] = new CalibrationIDConfigParameter(128, 2, Endianness.LittleEndian);
-                ConfigParameters[ConfigTypes.CalibrationDate] = new CalibrationDateConfigParameter(130, 2, hasInternalClock: Features.HasInternalClock);
+                ConfigParameters[ConfigTypes.CalibrationDate] = new CalibrationDateConfigParameter(130, 2, Features.HasInternalClock);
             }
 
             if (Features.HasNameableChannels)
@@ -931,6 +931,34 @@ namespace VelleNix
         }
 
         /// <summary>
+        /// Starts (true) or stops (false) the logger's clock: bit 9 of the status word (the first
+        /// four configuration bytes, read by TranslateStatusFlags) is written back to the logger.
+        /// </summary>
+        private void ToggleClock(bool enable)
+        {
+            byte[] status = new byte[4];
+            Array.Copy(Configuration, 0, status, 0, 4);
+            status[1] = status[1].BitSet(1, enable);
+            if (!Stream.SendCommandCollectResponse(CommandSet.WriteEEPROMData(0, status)))
+            {
+                throw new TimeoutException(ExceptionsRes.UnableToToggleClock);
+            }
+        }
+
+        /// <summary>
+        /// Writes <paramref name="time"/> to the logger's clock.
+        /// </summary>
+        private void WriteClock(DateTime time)
+        {
+            SystemTimeConfigParameter clock = (SystemTimeConfigParameter)ConfigParameters[ConfigTypes.Clock].Clone();
+            clock.Value = time;
+            if (!Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(clock)))
+            {
+                throw new TimeoutException(ExceptionsRes.UnableToWriteClock);
+            }
+        }
+
+        /// <summary>
         /// Writes the device's TimeZoneConfigParameter.
         /// </summary>
         protected void WriteTimeZone()
@@ -991,7 +1019,7 @@ namespace VelleNix
 
             // Returns null rather than throwing when the logger isn't attached, isn't connected,
             // or sends an empty image.
-            if (CheckForDuplicate() != VelleNix.Device.DeviceStatus.DeviceAttached)
+            if (CheckForDuplicate() != DevicePingReturn.DeviceConnectedOK)
             {
                 return null;
             }
@@ -1041,7 +1069,7 @@ namespace VelleNix
 
         internal void SoftwareReset()
         {
-            if (CheckForDuplicate() != VelleNix.Device.DeviceStatus.DeviceAttached) { return; }
+            if (CheckForDuplicate() != DevicePingReturn.DeviceConnectedOK) { return; }
             if (COMConnected)
             {
                 // Configuration is enabled before the reset command is sent. Without an attached,

@@ -1,10 +1,8 @@
-using VelleNix.Calibration;
 using VelleNix.Channels;
 using VelleNix.Configuration;
 using VelleNix.Properties;
 using MTCommon;
 using MTCommon.Extensions;
-using MTCommon.Filter;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -124,6 +122,15 @@ namespace VelleNix
         #endregion
 
         #region Internal Methods
+        /// <summary>
+        ///   Initializes a new instance of the <code>Device_BoardR</code> class for a revision 3
+        ///   board, with the name settings the fields start with.
+        /// </summary>
+        internal Device_BoardR(ModelInformation modelInformation)
+            : this(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0), false, true)
+        {
+        }
+
         /// <summary>
         ///   Initializes a new instance of the <code>Device_BoardR</code> class.
         ///
@@ -400,6 +407,7 @@ namespace VelleNix
 
             if (Features.AlarmFeatures.HasAlarm)
             {
+                SetAlarmStatusParameter();
                 SetAlarmConfigParameter();
             }
 
@@ -413,7 +421,7 @@ namespace VelleNix
                 new HardwareRevisionConfigParameter(254);
 
             ConfigParameters[VelleNix.Configuration.ConfigTypes.EnhancedErrorCode] =
-                new VelleNix.Configuration.PowerStatus.EnhancedErrorCodeConfigParameter(217);
+                new VelleNix.Configuration.PowerStatus.EnhancedErrorCodeConfigParameter(217, 254 - 217);
         }
 
         /// <summary>
@@ -423,6 +431,14 @@ namespace VelleNix
         {
             ConfigParameters[VelleNix.Configuration.ConfigTypes.PowerStatus] =
                 new VelleNix.Configuration.BoardRPowerStatusConfigParameter(8);
+        }
+
+        /// <summary>
+        ///   Sets the alarm status config parameter of boards that keep one apart from the
+        ///   alarm settings; a Board R keeps it within the alarm settings.
+        /// </summary>
+        protected virtual void SetAlarmStatusParameter()
+        {
         }
 
         /// <summary>
@@ -442,7 +458,7 @@ namespace VelleNix
                 Features.AlarmFeatures.HasAlarmDelay,
                 Features.AlarmFeatures.HasCumulativeAlarmDelay,
                 Features.TicksPerDay,
-                calShift: 0,
+                0,
                 MeasurementChannels[0]);
         }
 
@@ -452,7 +468,7 @@ namespace VelleNix
         protected virtual void SetTriggerConfigParameter()
         {
             // Only channel 0 is covered by the trigger, and it is flagged to match.
-            ConfigParameters[VelleNix.Configuration.ConfigTypes.TriggerSetting] =
+            ConfigParameters[VelleNix.Configuration.ConfigTypes.TriggerSettings] =
                 new CalShiftBoardRTriggerSettingsConfigParameter(
                     198,
                     18,

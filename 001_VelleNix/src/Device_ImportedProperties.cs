@@ -1,11 +1,7 @@
 using System.Drawing;
-using VelleNix.Alarms;
 using VelleNix.Channels;
 using VelleNix.Communications;
 using VelleNix.Configuration;
-using VelleNix.Events;
-using VelleNix.Firmware;
-using VelleNix.Media;
 using VelleNix.Properties;
 using VelleNix.Units;
 using SyleLio;

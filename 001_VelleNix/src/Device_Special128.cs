@@ -1,7 +1,5 @@
-using VelleNix.Calibration;
 using VelleNix.Channels;
 using VelleNix.Configuration;
-using VelleNix.LowLevelProtocol;
 using VelleNix.Properties;
 using System.Collections.ObjectModel;
 
@@ -13,6 +11,10 @@ namespace VelleNix
     /// </summary>
     internal abstract class Device_Special128 : Device_Standard128
     {
+        internal Device_Special128(ModelInformation modelInformation) : base(modelInformation)
+        {
+        }
+
         public override string Status
         {
             get
@@ -82,6 +84,7 @@ namespace VelleNix
                 Endianness.BigEndian,
                 Features.AlarmFeatures.HasAlarmWarning,
                 Features.AlarmFeatures.HasAlarmDelay,
+                Features.AlarmFeatures.HasCumulativeAlarmDelay,
                 Features.TicksPerDay,
                 GetShift(),
                 MeasurementChannels[0]);

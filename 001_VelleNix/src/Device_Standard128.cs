@@ -1,5 +1,6 @@
 using VelleNix.Channels;
 using VelleNix.Configuration;
+using VelleNix.Properties;
 using System.Linq;
 
 namespace VelleNix
@@ -10,6 +11,10 @@ namespace VelleNix
     /// </summary>
     internal abstract class Device_Standard128 : Device
     {
+        internal Device_Standard128(ModelInformation modelInformation) : base(modelInformation)
+        {
+        }
+
         protected override void LoadConfigParameters()
         {
             if (Features.HasWraparound)
@@ -19,8 +24,8 @@ namespace VelleNix
             // clock field begins.
             ConfigParameters[ConfigTypes.Address] = new AddressConfigParameter(20 - AddressByteLength, AddressByteLength, Endianness.BigEndian);
 
-            if (Features.RealTimeClockType != RTCType.None)
-                ConfigParameters[ConfigTypes.Clock] = new ClockConfigParameter(20, 4, Endianness.BigEndian, Features.HasInternalClock, Features.RealTimeClockType);
+            if (Features.RealTimeClockType != RealTimeClockType.None)
+                ConfigParameters[ConfigTypes.Clock] = new ClockConfigParameter(Resources.Clock, 20, 4, Endianness.BigEndian, Features.HasInternalClock, Features.RealTimeClockType);
 
             if (Features.PushbuttonType == DevicePushbuttonType.StartStopTimed)
                 ConfigParameters[ConfigTypes.StartTimer] = new StartTimerConfigParameter(21, 3, Endianness.BigEndian, Features.StartDelayTicks, Features.TicksPerDay);

@@ -1,5 +1,6 @@
 using VelleNix.Channels;
 using VelleNix.Configuration;
+using VelleNix.Properties;
 using System.Linq;
 
 namespace VelleNix
@@ -14,7 +15,7 @@ namespace VelleNix
     {
       // Calibration values take 8 bytes, the size of one double.
       CalibrationByteLength = 8;
-      Features.OperatingRange = new MTCommon.Range(-40, 80);
+      Features.OperatingRange = new Range(-40, 80);
     }
     protected override void LoadConfigParameters()
     {
@@ -61,7 +62,7 @@ namespace VelleNix
       }
       else if (Features.DeviceType == SpecialDeviceType.RTD)
       {
-        ConfigParameters[ConfigTypes.RTDType] = new RTDTypeConfigParameter(57,
+        ConfigParameters[ConfigTypes.SpecialDeviceType] = new RTDTypeConfigParameter(57,
           1, MeasurementChannels.Where(o => o.HasRTD).ToArray());
       }
       else if (Features.DeviceType == SpecialDeviceType.PulseLockout)
@@ -74,7 +75,7 @@ namespace VelleNix
           WrapByteLength, Endianness.BigEndian);
       if (Features.RealTimeClockType != RealTimeClockType.None)
       {
-        ConfigParameters[ConfigTypes.Clock] = new ClockConfigParameter(60,
+        ConfigParameters[ConfigTypes.Clock] = new ClockConfigParameter(Resources.Clock, 60,
           4, Endianness.BigEndian, Features.HasInternalClock, Features.RealTimeClockType);
       }
       if (Features.PushbuttonType == DevicePushbuttonType.StartStopTimed)

@@ -4,6 +4,11 @@ namespace VelleNix
 {
   internal class DoublePrecisionCalibrationParameter : CalibrationParameter
   {
+    internal DoublePrecisionCalibrationParameter(int location, double defaultValue)
+        : base(location, sizeof(double), Endianness.LittleEndian, defaultValue)
+    {
+    }
+
     protected override void TranslateToParameter(byte[] lConfigBytes)
     {
       // The calibration value is read from the first 8 bytes in the machine's byte order.

@@ -33,7 +33,7 @@ namespace VelleNix
         protected override void DefineChannels()
         {
             // Only the low three bits of the subtype are passed to the channel.
-            Channels.Channel ch1 = new DallasTemperatureChannel(ModelInformation.Subtype & 0x07, Endianness.BigEndian, new CalCalcTwoPoint(), "°C");
+            Channels.Channel ch1 = new DallasTemperatureChannel((int)(ModelInformation.Subtype & 0x07), Endianness.BigEndian, new CalCalcTwoPoint(), "°C");
             ch1.SetSensorRange(-40, 80);
 
             ReadingByteLength = ch1.Length;

@@ -7,6 +7,11 @@ namespace VelleNix
     /// </summary>
     internal class EVVIRIORH : EVVIRIO
     {
+        internal EVVIRIORH(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Sets the names and descriptions for EVVIRIO RH
         /// </summary>

@@ -7,6 +7,11 @@ namespace VelleNix
 {
     internal class Event101 : Device_Standard64
     {
+        internal Event101(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "WeatherLog";

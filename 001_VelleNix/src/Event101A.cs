@@ -6,6 +6,11 @@ namespace VelleNix
 {
     internal class Event101A : Device_BoardR
     {
+        internal Event101A(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0), false, true)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "EverTemp640";

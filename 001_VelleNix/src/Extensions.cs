@@ -188,6 +188,14 @@ namespace VelleNix
             return retVal;
         }
 
+        /// <summary>
+        /// The characters of <paramref name="text"/> as ASCII bytes.
+        /// </summary>
+        internal static byte[] ToBytes(this string text)
+        {
+            return System.Text.Encoding.ASCII.GetBytes(text);
+        }
+
         internal static byte[] ToBytes(this DateTime time, bool absolute, Endianness endianness)
         {
             return time.ToBytes(absolute, endianness, 1);

@@ -1,4 +1,5 @@
 using MTCommon.Extensions;
+using MTCommon;
 
 namespace VelleNix
 {

@@ -1,4 +1,3 @@
-using VelleNix.ErrorHandling.Extensions;
 using System;
 
 using MTCommon.Extensions;
@@ -11,6 +10,11 @@ namespace VelleNix
     internal class GainTypeD
         : CalibrationParameter
     {
+        internal GainTypeD(int location, Endianness endianness)
+            : base(location, 2, endianness, 1.0)
+        {
+        }
+
         #region Methods
 
         /// <summary>

@@ -10,6 +10,16 @@ namespace VelleNix
     /// </summary>
     internal class HT140 : Device_1000R_HT
     {
+        internal HT140(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
+        internal HT140(ModelInformation modelInformation, ModelInformation.SupportedRevisions supportedRevisions)
+            : base(modelInformation, supportedRevisions)
+        {
+        }
+
         /// <summary>
         /// Gets whether this device has Trigger Settings.
         /// </summary>
@@ -47,7 +57,7 @@ namespace VelleNix
         {
             base.LoadConfigParameters();
             if (Features.TriggerFeatures.HasTrigger)
-                this.ConfigParameters[Configuration.ConfigTypes.TriggerCount] = new TriggerCountConfigParameter(202, 4, Endianness.LittleEndian);
+                this.ConfigParameters[VelleNix.Configuration.ConfigTypes.TriggerCount] = new TriggerCountConfigParameter(202, 4, Endianness.LittleEndian);
         }
 
         /// <summary>
@@ -56,7 +66,7 @@ namespace VelleNix
         protected override void SetTriggerConfigParameter()
         {
             // MeasurementChannels[0] must already exist, since only that channel is triggered.
-            ConfigParameters[ConfigTypes.CalAndShiftBoardRTriggerSettings] = new CalShiftBoardRTriggerSettingsConfigParameter(184, 18, new Channel[] { MeasurementChannels[0] });
+            ConfigParameters[ConfigTypes.TriggerSettings] = new CalShiftBoardRTriggerSettingsConfigParameter(184, 18, new Channel[] { MeasurementChannels[0] });
             MeasurementChannels[0].HasTrigger = true;
         }
 

@@ -6,8 +6,13 @@ namespace VelleNix
     /// </summary>
     internal class HiTemp150 : Temp1000S
     {
+        internal HiTemp150(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>Loads supported logging rates.</summary>
-        protected override void IntializeSupportedReadingRates() => LoadReadingRates();
+        protected override void IntializeSupportedReadingRates() => LoadReadingRates(0);
         /// <summary>Intializes the name of the device.</summary>
         protected override void InitializeName()
         {

@@ -4,6 +4,11 @@ namespace VelleNix
 {
     class IEEE : CalibrationParameter
     {
+        internal IEEE(int location, Endianness endianness, double defaultValue)
+            : base(location, sizeof(float), endianness, defaultValue)
+        {
+        }
+
         protected override void TranslateToParameter(byte[] buffer)
         {
             // Reverses the passed buffer in place for big-endian input.

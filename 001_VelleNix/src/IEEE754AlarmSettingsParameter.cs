@@ -1,5 +1,6 @@
 using System;
 using MTCommon.Extensions;
+using VelleNix.Configuration;
 
 namespace VelleNix
 {

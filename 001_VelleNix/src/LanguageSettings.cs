@@ -18,7 +18,7 @@ namespace VelleNix
             // defined Language.
             _rm = Thread.CurrentThread.CurrentCulture;
             Assembly a = Assembly.GetExecutingAssembly();
-            _manager = new ResourceManager("VelleNix.Resources.Translations", a);
+            _manager = new ResourceManager("VelleNix.Properties.Translations", a);
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace VelleNix
                 if (_rm.LCID != (int)value)
                 {
                     if (!Enum.IsDefined(typeof(Language), (int)value))
-                        throw new NotSupportedException(Resources.Translations.LanguageOrSubcultureNotSupported);
+                        throw new NotSupportedException(Properties.Translations.LanguageOrSubcultureNotSupported);
 
                     _rm = CultureInfo.GetCultureInfo((int)value);
 
@@ -42,7 +42,7 @@ namespace VelleNix
                     else
                         Thread.CurrentThread.CurrentCulture = CultureInfo.CreateSpecificCulture(_rm.Name);
 
-                    Resources.Translations.Culture = _rm;
+                    Properties.Translations.Culture = _rm;
                 }
             }
         }

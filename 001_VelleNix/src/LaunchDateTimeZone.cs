@@ -1,4 +1,6 @@
 using System;
+using MTCommon;
+using VelleNix.Configuration;
 
 namespace VelleNix
 {

@@ -1,3 +1,4 @@
+using VelleNix.Communications;
 namespace VelleNix
 {
     /// <summary>
@@ -6,6 +7,10 @@ namespace VelleNix
     /// </summary>
     internal class Length128BootloaderPR1000 : BootloaderPR1000
     {
+        internal Length128BootloaderPR1000(CommStream stream) : base(stream)
+        {
+        }
+
         /// <summary>
         /// Returns the string representation of the object
         /// </summary>

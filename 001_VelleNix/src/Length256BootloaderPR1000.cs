@@ -1,3 +1,4 @@
+using VelleNix.Communications;
 namespace VelleNix
 {
     /// <summary>
@@ -5,6 +6,10 @@ namespace VelleNix
     /// </summary>
     internal class Length256BootloaderPR1000 : BootloaderPR1000
     {
+        internal Length256BootloaderPR1000(CommStream stream) : base(stream)
+        {
+        }
+
         /// <summary>
         /// Returns the string representation of the object
         /// </summary>

@@ -1,5 +1,4 @@
 using VelleNix.Channels;
-using VelleNix.Data;
 using VelleNix.Properties;
 using MTCommon.Extensions;
 
@@ -7,6 +6,11 @@ namespace VelleNix
 {
     internal class Level1000 : Device_Standard64
     {
+        internal Level1000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "Level 1000";
@@ -25,13 +29,13 @@ namespace VelleNix
 
             // Subtype bits 5-7 go to the temperature channel and bits 0-4 to the level channel.
             // For example, subtype 0x65 gives 3 and 5.
-            Channel channel = new DallasTemperatureChannel((ModelInformation.Subtype >> 5) & 7, Endianness.BigEndian, twoPoint, "Temperature");
+            Channel channel = new DallasTemperatureChannel((int)((ModelInformation.Subtype >> 5) & 7), Endianness.BigEndian, twoPoint, "Temperature");
             channel.SetSensorRange(-40, 80);
             // Assigning here resets the reading length before the level channel's length is added.
             ReadingByteLength = channel.Length;
             MeasurementChannels.Add(channel);
 
-            channel = new Type4LevelChannel(ModelInformation.Subtype & 31);
+            channel = new Type4LevelChannel((int)(ModelInformation.Subtype & 31));
             ReadingByteLength += channel.Length;
             MeasurementChannels.Add(channel);
         }

@@ -5,6 +5,11 @@ namespace VelleNix
     /// </summary>
     internal class Level2000 : Level1000
     {
+        internal Level2000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             // Level1000's naming is not called here, so this method must set the name, description

@@ -1,13 +1,15 @@
-using VelleNix.Cbor;
 using VelleNix.Channels;
-using VelleNix.Common;
 using VelleNix.Definitions;
-using VelleNix.Enums;
 
 namespace VelleNix
 {
     internal class LoRaModule : Device_1000R
     {
+        internal LoRaModule(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(4, 0, 0))
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = f.A(-1943397505);

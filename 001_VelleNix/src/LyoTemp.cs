@@ -7,6 +7,11 @@ namespace VelleNix
     /// </summary>
     internal class LyoTemp : CryoTemp
     {
+        internal LyoTemp(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Abstract Method Overrides
 
         /// <summary>Initializes the name of the device.</summary>

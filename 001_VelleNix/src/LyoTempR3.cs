@@ -8,6 +8,11 @@ namespace VelleNix
     /// </summary>
     internal class LyoTempR3 : CryoTempR3
     {
+        internal LyoTempR3(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Abstract Method Overrides
 
         /// <summary>Initializes the name of the device.</summary>

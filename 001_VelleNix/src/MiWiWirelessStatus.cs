@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using VelleNix.Properties;
+using VelleNix.Configuration;
 
 namespace VelleNix
 {

@@ -1,3 +1,4 @@
+using System.Linq;
 using VelleNix.Channels;
 using VelleNix.Properties;
 
@@ -5,6 +6,11 @@ namespace VelleNix
 {
     internal partial class MicroRHTemp : MicroTemp
     {
+        internal MicroRHTemp(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Protected Methods
 
         protected override void InitializeName()

@@ -1,3 +1,4 @@
+using System.Linq;
 using VelleNix.Channels;
 using VelleNix.Configuration;
 using VelleNix.Properties;
@@ -6,6 +7,11 @@ namespace VelleNix
 {
     internal partial class MicroRHTempR3 : MicroTempR4
     {
+        internal MicroRHTempR3(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0))
+        {
+        }
+
         #region Protected Methods
 
         protected override void InitializeName()

@@ -28,7 +28,7 @@ namespace VelleNix
             // whatever the base set.
             if (ModelInformation.Revision.Major > 2)
             {
-                Features.OperatingRange = new MTCommon.Range(Features.OperatingRange.Minimum, 100);
+                Features.OperatingRange = new Range(Features.OperatingRange.Minimum, 100);
             }
         }
 

@@ -1,10 +1,10 @@
 using VelleNix.Channels;
-using VelleNix.Communication;
 using VelleNix.Configuration;
 using VelleNix.Definitions.Series1000;
 using VelleNix.Properties;
 using MTCommon.Extensions;
 using System;
+using System.Linq;
 
 namespace VelleNix
 {
@@ -12,12 +12,17 @@ namespace VelleNix
     {
         #region Constructors
 
+        internal MicroTempR4(ModelInformation modelInformation)
+            : this(modelInformation, new ModelInformation.SupportedRevisions(4, 0, 0))
+        {
+        }
+
         internal MicroTempR4(ModelInformation modelInformation, ModelInformation.SupportedRevisions supportedRevisions) : base(modelInformation, supportedRevisions)
         {
             // Odd major revisions get -40 to 100 and the PLUS suffix; even ones get -40 to 80.
             // Major 3 gives 100, and major 4 gives 80.
             double maxSensorRange = ModelInformation.Revision.Major % 2 != 0? 100 : 80;
-            Features.OperatingRange = new MTCommon.Range(-40, maxSensorRange);
+            Features.OperatingRange = new Range(-40, maxSensorRange);
             Features.HasWraparound = true;
             Features.TimestampByteLength = 8;
             Features.PushbuttonType = DevicePushbuttonType.None;
@@ -39,7 +44,7 @@ namespace VelleNix
             Name = "MicroTemp";
             if (ModelInformation.Revision.Major % 2 != 0)
             {
-                Name += ID.PLUS.ToDisplayString();
+                Name += "PLUS";
             }
             Description = "Micro T-";
             DefaultID = "MicroTemp-";
@@ -110,6 +115,15 @@ namespace VelleNix
 
     internal partial class MicroTempR4AlarmSettings : CalShiftAlarmSettingsParameter
     {
+        /// <summary>
+        /// Little-endian, as the rest of the revision-2 memory map; an alarm delay but no warning
+        /// or cumulative delay (MicroTemp's alarm features), and no calibration shift.
+        /// </summary>
+        internal MicroTempR4AlarmSettings(int location, int length, int ticksPerDay, Channel referenceChannel)
+            : base(location, length, Endianness.LittleEndian, false, true, false, ticksPerDay, 0, referenceChannel)
+        {
+        }
+
         /// <summary>
         /// The delay is stored as a 16-bit tick count, read in the machine's byte order by
         /// BitConverter. At 1440 ticks per day, 10 ticks give 10 × 60 = 600 seconds.

@@ -5,6 +5,14 @@ namespace VelleNix
 {
   internal sealed class MillivoltsThermocoupleInfo : ThermocoupleInfo
   {
+    /// <summary>
+    /// Plain millivolts over the ±75 mV input, the range thermocouple channels start with.
+    /// </summary>
+    private MillivoltsThermocoupleInfo()
+        : base(Configuration.ThermocoupleTypes.Millivolts, -75, 75, 0.0005, Units.TCMillivolts.Instance)
+    {
+    }
+
     #region Instance
 
     /// <summary>

@@ -785,6 +785,14 @@ namespace VelleNix
             /// <summary>
             /// Starts with a single range. More can be added through the List methods.
             /// </summary>
+            internal SupportedRevisions() : base()
+            {
+            }
+
+            internal SupportedRevisions(IEnumerable<SupportedRevision> revisions) : base(revisions)
+            {
+            }
+
             internal SupportedRevisions(int major, int minor, int max) : base()
             {
                 Add(new SupportedRevision(major, minor, max));

@@ -17,6 +17,16 @@ namespace VelleNix
         /// <param name="memoryConfig">memory configuration</param>
         /// <param name="subType">The device sub-type</param>
         /// <param name="protocol">protocol revision</param>
+        internal ModelInformation2000(byte[] modelInfoBytes)
+            : base(modelInfoBytes)
+        {
+        }
+
+        internal ModelInformation2000(Device.DeviceModel model, ModelRevision revision, uint subtype, uint memory)
+            : base(model, revision, subtype, memory)
+        {
+        }
+
         internal ModelInformation2000(Device.DeviceModel model, ModelRevision revision, uint memoryConfig, uint subType, DeviceProtocols protocol)
             : base(model, revision, memoryConfig, subType)
         {
@@ -138,7 +148,7 @@ namespace VelleNix
 
             // Equality is by the raw 16 bytes, so instances of any ModelInformation type compare
             // equal when their encodings match.
-            return ByteArrayHelper.ByteArraySequenceEqual(b.Bytes, Bytes);
+            return b.Bytes.IsEqualTo(Bytes);
         }
 
     }

@@ -15,6 +15,14 @@ namespace VelleNix
         /// <param name="major">A positive number defining the major version of the module.</param>
         /// <param name="minor">A positive number defining the minor version of the module.</param>
         /// <param name="letter">The revision letter of the module.</param>
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ModelRevision"/> class at revision 0.0 with no letter.
+        /// </summary>
+        internal ModelRevision()
+            : this(0, 0, RevisionLetter.None)
+        {
+        }
+
         internal ModelRevision(int major, int minor, RevisionLetter letter)
         {
             // No range check is done here. Values outside 0-255 are accepted but truncated by
@@ -45,6 +53,11 @@ namespace VelleNix
         /// </summary>
         /// <value>The revision letter of the module.</value>
         internal RevisionLetter Letter { get; private set; }
+
+        /// <summary>
+        /// Iteration of the model within its major revision: the minor revision.
+        /// </summary>
+        internal int Iteration => Minor;
 
         #endregion Properties
 

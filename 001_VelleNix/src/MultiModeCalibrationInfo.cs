@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using VelleNix.Communications;
 using VelleNix.Communications.OctPro;
 using MTCommon;
+using System.Collections.ObjectModel;
 
 #endregion
 

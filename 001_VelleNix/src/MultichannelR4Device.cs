@@ -10,6 +10,11 @@ namespace VelleNix
 {
     internal abstract class MultichannelR4Device : Device_2000Series
     {
+        internal MultichannelR4Device(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(new[] { new ModelInformation.SupportedRevision(4, 0, 2), new ModelInformation.SupportedRevision(5, 0, 0) }))
+        {
+        }
+
         #region Members
 
         private int _totalChannels;

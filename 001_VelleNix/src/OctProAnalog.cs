@@ -26,6 +26,10 @@ namespace VelleNix
 
         protected readonly int ChannelCount = 8;
 
+        internal OctProAnalog(ModelInformation modelInformation) : this(modelInformation, 8)
+        {
+        }
+
         /// <summary>
         /// channelCount replaces the default of eight and sets how many OctProChannels
         /// DefineChannels creates.
@@ -394,7 +398,7 @@ namespace VelleNix
 
             // The post-increment leaves the status at the given address and starts the per-channel
             // units one byte later.
-            ConfigParameters[ConfigTypes.EngineeringUnitStatus] = new Rev2EngineeringUnitStatusConfigParameter(engineeringStatusAddress++);
+            ConfigParameters[ConfigTypes.EngineeringUnitsStatus] = new Rev2EngineeringUnitStatusConfigParameter(engineeringStatusAddress++);
             ConfigParameters[ConfigTypes.AlarmSettings] = settings;
 
             for (int i = 0; i < Channels.Count; i++)
@@ -521,6 +525,14 @@ namespace VelleNix
             }
 
             translationReading.ChannelValues = new System.Collections.ObjectModel.ReadOnlyCollection<ReadingData>(list);
+        }
+
+        /// <summary>
+        /// Sets the supported reading rates, from 1 second up.
+        /// </summary>
+        protected override void IntializeSupportedReadingRates()
+        {
+            LoadReadingRates(1);
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using VelleNix.Channels;
-using VelleNix.Data;
 
 namespace VelleNix
 {
@@ -8,6 +7,11 @@ namespace VelleNix
     /// </summary>
     internal class OctProcess : QuadProcess
     {
+        internal OctProcess(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Name Initialization
         /// </summary>

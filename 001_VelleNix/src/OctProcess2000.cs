@@ -6,6 +6,11 @@ namespace VelleNix
     /// <seealso cref="VelleNix.QuadProcess2000" />
     internal class OctProcess2000 : QuadProcess2000
     {
+        internal OctProcess2000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Replaces the inherited name, sets eight channels and a model-specific default ID.
         /// </summary>

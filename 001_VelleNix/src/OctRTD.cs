@@ -8,6 +8,11 @@ namespace VelleNix
 {
     internal class OctRTD : QuadRTD
     {
+        internal OctRTD(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Same as the four-channel RTD model, with eight channels. DefaultID is set twice, and the
         /// final value is the one that takes effect.

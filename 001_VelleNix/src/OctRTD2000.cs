@@ -2,6 +2,11 @@ namespace VelleNix
 {
     internal class OctRTD2000 : QuadRTD2000
     {
+        internal OctRTD2000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Constants.OctRTD2000;

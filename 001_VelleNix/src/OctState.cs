@@ -4,6 +4,11 @@ namespace VelleNix
 {
     internal class OctState : QuadState
     {
+        internal OctState(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Constants.OctState;

@@ -6,6 +6,11 @@ namespace VelleNix
 {
     internal class OctTemp : QuadTemp
     {
+        internal OctTemp(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Constants.OctTemp;
@@ -49,6 +54,11 @@ namespace VelleNix
 
     internal class OctTemp2000: QuadTemp2000
     {
+        internal OctTemp2000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Constants.OctTemp;
@@ -60,6 +70,11 @@ namespace VelleNix
 
     internal class OctTemp2000V2 : OctTemp2000
     {
+        internal OctTemp2000V2(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();

@@ -2,11 +2,17 @@ using System;
 using System.Linq;
 
 using MTCommon.Extensions;
+using MTCommon;
 
 namespace VelleNix
 {
     internal class OffsetTempDallasC : CalibrationParameter
     {
+        internal OffsetTempDallasC(int location, int length, Endianness endianness)
+            : base(location, length, endianness, 0.0)
+        {
+        }
+
         // ONE BYTE INFO
         // SIGN  MANT
         // 1111  0000
@@ -102,6 +108,11 @@ namespace VelleNix
     /// </summary>
     internal class OffsetTypeA : CalibrationParameter
     {
+        internal OffsetTypeA(int location, Endianness endianness)
+            : base(location, 2, endianness, 0.0)
+        {
+        }
+
         // CURRENT OFFSET
         // SIGN  MANT   FILLER    SIGN  EXPON
         // 1111 1111   1111 1111  1111 1111
@@ -183,6 +194,11 @@ namespace VelleNix
     /// </summary>
     internal class OffsetTypeD : CalibrationParameter
     {
+        internal OffsetTypeD(int location, Endianness endianness)
+            : base(location, 2, endianness, 0.0)
+        {
+        }
+
         /// <summary>
         /// Turns bytes from a calibration format into a double
         /// </summary>

@@ -8,6 +8,11 @@ namespace VelleNix
     /// </summary>
     internal class OctVolt : QuadVolt
     {
+        internal OctVolt(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Constants.OctVolt;
@@ -42,6 +47,11 @@ namespace VelleNix
 
     internal class OctVolt2000 : QuadVolt2000
     {
+        internal OctVolt2000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Constants.OctVolt2000;

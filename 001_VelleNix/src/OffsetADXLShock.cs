@@ -1,6 +1,7 @@
 using System;
 using MTCommon.Extensions;
 using VelleNix;
+using MTCommon;
 
 namespace VelleNix
 {
@@ -36,7 +37,7 @@ namespace VelleNix
         /// <param name="format">The format index of supported formats for specific device.</param>
         /// <param name="factor">The conversion factor of the configured offset value.</param>
         internal OffsetADXLShock(int size, Endianness endian, int format, double factor)
-            : base(size, endian, 0)
+            : base(size, 2, endian, 0)
         {
             // The format selects the limit set in CalculateADXLLimits. Only formats 0-4, 7, 9 and
             // 10 are accepted there; any other format throws on decode.
@@ -73,7 +74,7 @@ namespace VelleNix
             {
                 // After the reversal bytes[0] is the high byte. The array passed in is reordered
                 // in place.
-                if (Endian == Endianness.Big)
+                if (Endian == Endianness.BigEndian)
                 {
                     Array.Reverse(bytes);
                 }
@@ -289,7 +290,7 @@ namespace VelleNix
 
                 // This mirrors the decoder, which reverses Big-endian input before reading
                 // bytes[0] as the high byte.
-                if (Endian == Endianness.Big)
+                if (Endian == Endianness.BigEndian)
                 {
                     Array.Reverse(tempBytes);
                 }

@@ -9,6 +9,11 @@ namespace VelleNix
     /// </summary>
     internal class OffsetTypeB : CalibrationParameter
     {
+        internal OffsetTypeB(int location, Endianness endianness)
+            : base(location, 2, endianness, 0.0)
+        {
+        }
+
         protected override void TranslateToParameter(byte[] Bytes)
         {
             // Byte 0 bits 0-2 hold the high mantissa bits and bit 3 its sign. Byte 1 holds the low

@@ -1,6 +1,7 @@
 using System;
 using MTCommon.Extensions;
 using VelleNix;
+using MTCommon;
 
 namespace VelleNix
 {
@@ -23,7 +24,7 @@ namespace VelleNix
         /// <param name="size">The length of the data array.</param>
         /// <param name="endian">The endianness of the logger.</param>
         internal OffsetTypeC(int size, Endianness endian)
-            : base(size, endian, 0)
+            : base(size, 2, endian, 0)
         {
             // Every byte is XORed with this mask on both read and write, so decoding and encoding
             // stay symmetric for any mask; 0 leaves bytes unchanged.

@@ -18,6 +18,11 @@ namespace VelleNix
     /// </summary>
     internal class OffsetTypeE : CalibrationParameter
     {
+        internal OffsetTypeE(int location, Endianness endianness)
+            : base(location, 1, endianness, 0.0)
+        {
+        }
+
         /// <summary>
         /// A method to translate bytes into a decimal value.
         /// </summary>

@@ -4,6 +4,11 @@ namespace VelleNix
 {
     internal class PR1000IS : PR140
     {
+        internal PR1000IS(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Constants.PR1000IS;

@@ -4,6 +4,14 @@ namespace VelleNix
 {
     internal class PR1000TriggerSettingsConfigParameter : RawBoardRTriggerSettingsConfigParameter
     {
+        /// <summary>
+        /// Two status bytes, four 4-byte setpoints and a 4-byte sample count: 22 bytes.
+        /// </summary>
+        internal PR1000TriggerSettingsConfigParameter(int location, Channels.Channel channel)
+            : base(location, 22, new[] { channel })
+        {
+        }
+
         internal override ConfigurationParameter Clone()
         {
             // The copy is built on the same location and first channel, then receives this

@@ -1,6 +1,5 @@
 using VelleNix.Channels;
 using VelleNix.Configuration;
-using VelleNix.Ports;
 using VelleNix.Properties;
 using MTCommon.Extensions;
 using System;
@@ -14,6 +13,16 @@ namespace VelleNix
     /// </summary>
     internal class PR140 : Device_1000R_HT, IPressureLinearisationDevice
     {
+        internal PR140(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
+        internal PR140(ModelInformation modelInformation, ModelInformation.SupportedRevisions supportedRevisions)
+            : base(modelInformation, supportedRevisions)
+        {
+        }
+
         #region "Protected Members"
         /// <summary>
         /// Defines the device specific calibration values
@@ -81,7 +90,7 @@ namespace VelleNix
             base.LoadConfigParameters();
 
             // This is set after the base load, so this entry replaces whatever the base put there.
-            ConfigParameters[ConfigTypes.Linearisation] = new Pressure140LinearisationConfigParameter();
+            ConfigParameters[ConfigTypes.Linearisation] = new Pressure140LinearisationConfigParameter(156);
         }
         #endregion
 
@@ -128,7 +137,7 @@ namespace VelleNix
 
         internal virtual ReadingValue GetCalibrationReading()
         {
-            if (CheckForDuplicate() != DuplicateStatus.None)
+            if (CheckForDuplicate() != DevicePingReturn.DeviceConnectedOK)
                 throw new DeviceException(ExceptionsRes.DeviceNotFound);
 
             Channel[] channels;

@@ -8,6 +8,11 @@ namespace VelleNix
 {
 	internal class PR2000 : Device_2000Series
 	{
+		internal PR2000(ModelInformation modelInformation)
+			: base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 1))
+		{
+		}
+
 		protected override void InitializeName() { Name = "PR-2000"; Description = "Pressure Logger"; DefaultID = "PR-XXXXXXXX"; }
 		protected override string GenerateFullName() => string.Format("{0} ({1} {2})", Name, MeasurementChannels[0].SensorRange.Maximum, MeasurementChannels[0].SensorUnit.Label);
 

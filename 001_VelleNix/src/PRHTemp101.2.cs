@@ -9,6 +9,11 @@ namespace VelleNix
 {
 	internal class PRHTemp101 : Device_Standard64
 	{
+		internal PRHTemp101(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
 		protected override void InitializeName() { Name = "PRHTemp101"; Description = "Pressure Humidity Temperature Logger"; DefaultID = "RHTEMPXXXXXXXX"; }
 		/// <summary>
 		/// The full name reads channel index 2, so the pressure channel must stay third in

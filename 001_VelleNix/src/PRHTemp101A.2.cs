@@ -13,6 +13,11 @@ namespace VelleNix
 {
 	internal class PRHTemp101A : RHTemp101A_r4
 	{
+		internal PRHTemp101A(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
 		protected override bool HasTriggerSettings => true;
 
 		protected override void InitializeName() { Name = "PRHTemp101A"; Description = "Pressure Humidity Temperature Logger"; }
@@ -23,7 +28,7 @@ namespace VelleNix
 			// The alarm attaches to channel index 2, so the base channel order must not change.
 			// Its size is 1 plus twice the channel length, plus 4 when alarm delay is supported. A
 			// 2-byte channel with delay gives 9.
-			ConfigParameters[ConfigTypes.Alarm] = MeasurementChannels[2].AlarmSettingsConfigParameter =
+			ConfigParameters[ConfigTypes.AlarmSettings] = MeasurementChannels[2].AlarmSettingsConfigParameter =
 					new CalShiftAlarmSettingsParameter(0xb8, 0x01 + (MeasurementChannels[2].Length * 2) + (Features.AlarmFeatures.HasAlarmDelay ? 4 : 0),
 															 Endianness.LittleEndian,
 															 Features.AlarmFeatures.HasAlarmWarning,
@@ -38,7 +43,7 @@ namespace VelleNix
 		{
 			// Only channel index 2 is covered by the trigger, and it is flagged below so both stay
 			// in agreement.
-			ConfigParameters[ConfigTypes.Trigger] = new RawBoardRTriggerSettingsConfigParameter(198, 18, new Channel[] { MeasurementChannels[2] });
+			ConfigParameters[ConfigTypes.TriggerSettings] = new RawBoardRTriggerSettingsConfigParameter(198, 18, new Channel[] { MeasurementChannels[2] });
 
 			MeasurementChannels[2].HasTrigger = true;
 		}

@@ -8,6 +8,11 @@ namespace VelleNix
 {
 	internal class PRHTemp2000 : RHTemp2000
 	{
+		internal PRHTemp2000(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
 		protected override void InitializeName() { Name = "PRHTemp2000"; Description = "Pressure Humidity Temperature Logger"; DefaultID = "PRHTemp101A"; }
 		/// <summary>
 		/// The full name reads channel index 2. A change in how many channels the base defines

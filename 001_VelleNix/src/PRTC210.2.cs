@@ -13,6 +13,11 @@ namespace VelleNix
 {
 	internal class PRTC210 : PRTC110
 	{
+		internal PRTC210(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
 		protected override void InitializeName() { base.InitializeName(); Name = "PRTC210"; }
 
 		protected override void InitializeIcon() => Icon = Resources.PRTC210;

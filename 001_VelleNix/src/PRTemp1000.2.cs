@@ -7,6 +7,11 @@ namespace VelleNix
 {
     class PRTemp1000 : Device_Standard64
     {
+        internal PRTemp1000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "PRTemp 1000";

@@ -13,6 +13,11 @@ namespace VelleNix
 {
 	internal class PRTemp1000IS : PRTemp1000
 	{
+        internal PRTemp1000IS(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// With no base call, every name field comes from here: Name, Description and DefaultID.
         /// </summary>

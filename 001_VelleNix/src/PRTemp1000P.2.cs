@@ -13,6 +13,11 @@ namespace VelleNix
 {
 	internal class PRTemp1000P : PRTemp1000
 	{
+		internal PRTemp1000P(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
 		/// <summary>
 		/// The base call keeps Description and DefaultID from PRTemp1000.
 		/// </summary>

@@ -13,6 +13,11 @@ namespace VelleNix
 {
 	internal class PRTemp101 : Temp101
 	{
+		internal PRTemp101(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
 		protected override void InitializeName() { Name = "PRTemp101"; Description = "Pressure Temperature Logger"; DefaultID = "PRTEMPXXXXXXXX"; }
 		
 		protected override void DefineChannels()

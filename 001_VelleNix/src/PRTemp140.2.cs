@@ -13,6 +13,16 @@ namespace VelleNix
 {
 	internal class PRTemp140 : PR140
 	{
+		internal PRTemp140(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
+		internal PRTemp140(ModelInformation modelInformation, ModelInformation.SupportedRevisions supportedRevisions)
+			: base(modelInformation, supportedRevisions)
+		{
+		}
+
 		protected override void InitializeName() { Name = "PRTemp140-SB"; Description = "Pressure Temperature Logger"; DefaultID = "PRTEMPXXXXXXXX"; }
 
 		protected override void DefineChannels()

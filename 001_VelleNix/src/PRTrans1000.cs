@@ -3,7 +3,6 @@ namespace VelleNix
     using System;
     using VelleNix.Channels;
     using VelleNix.Configuration;
-    using VelleNix.Ports;
     using VelleNix.Properties;
     using VelleNix.Units;
     using MTCommon;

@@ -6,6 +6,11 @@ namespace VelleNix
 {
     internal partial class PRTrans1000TriggerSettingsConfigParameter : TriggerSettingsConfigParameter
     {
+        internal PRTrans1000TriggerSettingsConfigParameter(int location, int length, Channel[] channels)
+            : base(location, length, true, true, true, true, channels)
+        {
+        }
+
         #region Overrides
 
         internal override Configuration.ConfigurationParameter Clone()

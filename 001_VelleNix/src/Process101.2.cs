@@ -10,6 +10,11 @@ namespace VelleNix
 {
     internal class Process101 : Device_Standard64
     {
+        internal Process101(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Overrides
 
         protected override void InitializeName()

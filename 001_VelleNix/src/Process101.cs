@@ -11,6 +11,11 @@ namespace VelleNix
     /// </summary>
     internal class Process101 : Device_Standard64
     {
+        internal Process101(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Initialize name and description.
         /// </summary>

@@ -6,6 +6,11 @@ namespace VelleNix
 {
     internal class Process101A : Device_BoardR
     {
+        internal Process101A(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 1), false, true)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "Process Products 101-A";

@@ -12,6 +12,11 @@ namespace VelleNix
     //-----------------------------------------------------------------------------
     class Pulse101 : Device_Standard64
     {
+        internal Pulse101(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         //-----------------------------------------------------------------------------
         /// <summary>
         /// Sets up the model name.
@@ -88,6 +93,11 @@ namespace VelleNix
     //-----------------------------------------------------------------------------
     class Pulse101A : Device_BoardR
     {
+        internal Pulse101A(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0), false, true)
+        {
+        }
+
         //-----------------------------------------------------------------------------
         /// <summary>Specifies the model name</summary>
         //-----------------------------------------------------------------------------

@@ -11,6 +11,11 @@ namespace VelleNix
     /// </summary>
     internal class QuadProcess : NoDisplay2000SeriesDevice
     {
+        internal QuadProcess(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Properties
 
         protected int TotalChannels { get; set; }

@@ -10,6 +10,11 @@ namespace VelleNix
     /// </summary>
     class QuadProcess2000 : MultichannelR4Device
     {
+        internal QuadProcess2000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Specifies the model name  
         /// </summary>

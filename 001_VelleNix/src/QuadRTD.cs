@@ -5,6 +5,11 @@ namespace VelleNix
 {
     internal class QuadRTD : NoDisplay2000SeriesDevice
     {
+        internal QuadRTD(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Protected Methods
 
         protected override void InitializeName()

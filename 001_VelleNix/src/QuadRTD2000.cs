@@ -9,6 +9,11 @@ namespace VelleNix
     /// </summary>
     class QuadRTD2000 : MultichannelR4Device
     {
+        internal QuadRTD2000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Specifies the model name  
         /// </summary>

@@ -7,6 +7,11 @@ namespace VelleNix
     /// </summary>
     class QuadState : NoDisplay2000SeriesDevice
     {
+        internal QuadState(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void IntializeSupportedReadingRates()
         {
             LoadReadingRates( 0.0 );

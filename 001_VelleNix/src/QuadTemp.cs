@@ -7,6 +7,11 @@ namespace VelleNix
     /// </summary>
     class QuadTemp : NoDisplay2000SeriesDevice
     {
+        internal QuadTemp(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Specifies the model name  
         /// </summary>
@@ -85,6 +90,11 @@ namespace VelleNix
     /// </summary>
     class QuadTemp2000V2 : QuadTemp2000
     {
+        internal QuadTemp2000V2(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();

@@ -5,6 +5,11 @@ namespace VelleNix
 {
     internal class QuadTemp2000 : MultichannelR4Device
     {
+        internal QuadTemp2000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Protected Methods
 
         /// <summary>

@@ -7,6 +7,11 @@ namespace VelleNix
 {
     internal class QuadVolt : NoDisplay2000SeriesDevice
     {
+        internal QuadVolt(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Protected Methods
 
         protected override void InitializeName()

@@ -8,6 +8,11 @@ namespace VelleNix
     /// </summary>
     class QuadVolt2000 : MultichannelR4Device
     {
+        internal QuadVolt2000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Specifies the model name  
         /// </summary>

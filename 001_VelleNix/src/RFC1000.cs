@@ -9,6 +9,11 @@ namespace VelleNix
     //-----------------------------------------------------------------------------
     class RFC1000 : MiWiDevice
     {
+        internal RFC1000(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0))
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "RFC1000";

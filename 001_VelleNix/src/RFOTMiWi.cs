@@ -12,6 +12,11 @@ namespace VelleNix
     /// </summary>
     class RFOTMiWi : MiWiDevice
     {
+        internal RFOTMiWi(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(new[] { new ModelInformation.SupportedRevision(5, 0, 0), new ModelInformation.SupportedRevision(6, 0, 0) }))
+        {
+        }
+
         /// <summary>
         /// Specifies the model name  
         /// </summary>
@@ -70,13 +75,18 @@ namespace VelleNix
     /// </summary>
     class RFOTOffline : MiWiDeviceOffline
     {
+        internal RFOTOffline(ModelInformation modelInformation)
+            : this(modelInformation, new ModelInformation.SupportedRevisions(new[] { new ModelInformation.SupportedRevision(5, 0, 0), new ModelInformation.SupportedRevision(6, 0, 0) }))
+        {
+        }
+
         internal RFOTOffline(ModelInformation info, ModelInformation.SupportedRevisions revs) : base(info, revs)
         {
             // Set after the base constructor, so these replace any icon, device type or operating
             // range set there.
             Icon = Resources.RFOT;
             Features.DeviceType = SpecialDeviceType.RTD;
-            Features.OperatingRange = new MTCommon.Range(-20.0, 100.0);
+            Features.OperatingRange = new Range(-20.0, 100.0);
         }
 
         /// <summary>
@@ -134,6 +144,11 @@ namespace VelleNix
 
     class RFOTR2 : RFOTMiWi
     {
+        internal RFOTR2(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void LoadConfigParameters()
         {
             base.LoadConfigParameters();
@@ -146,6 +161,11 @@ namespace VelleNix
 
     class RFOTR2Offline : RFOTOffline
     {
+        internal RFOTR2Offline(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         internal override BootloaderBase Bootloader
         {
             get
@@ -167,6 +187,11 @@ namespace VelleNix
 
     class RHTemp1000 : Temp1000
     {
+        internal RHTemp1000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "RHTemp1000";
@@ -218,6 +243,11 @@ namespace VelleNix
 
     class RHTemp1000IS : RHTemp1000
     {
+        internal RHTemp1000IS(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "RHTemp1000IS";
@@ -229,6 +259,11 @@ namespace VelleNix
 
     class RHTemp101A : Temp101A
     {
+        internal RHTemp101A(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "RHTemp101A";
@@ -240,7 +275,7 @@ namespace VelleNix
             // One object serves as both the config entry and the humidity channel's alarm setting.
             // Length is 1 + 2 × channel length, plus 4 with alarm delay; for a 2-byte channel that
             // gives 9 bytes with delay and 5 without.
-            ConfigParameters[ConfigTypes.RawAlarmSettings] = MeasurementChannels[1].AlarmSettingsConfigParameter =
+            ConfigParameters[ConfigTypes.AlarmSettings] = MeasurementChannels[1].AlarmSettingsConfigParameter =
                   new RawAlarmSettingsParameter( 0x00B8, 1 + MeasurementChannels[1].Length * 2 + ( Features.AlarmFeatures.HasAlarmDelay ? 4 : 0 ),
                       Endianness.LittleEndian,
                       Features.TicksPerDay, Features.AlarmFeatures.HasAlarmDelay, Features.AlarmFeatures.HasCumulativeAlarmDelay,
@@ -251,7 +286,7 @@ namespace VelleNix
         {
             // 24 − 6 gives an 18-byte block, and only the humidity channel (index 1) is listed as
             // having a trigger.
-            ConfigParameters[ConfigTypes.RawTriggerSettings] = new RawBoardRTriggerSettingsConfigParameter( 0x00C6, 24 - 6, new Channel[] { MeasurementChannels[1] } );
+            ConfigParameters[ConfigTypes.TriggerSettings] = new RawBoardRTriggerSettingsConfigParameter( 0x00C6, 24 - 6, new Channel[] { MeasurementChannels[1] } );
             MeasurementChannels[1].HasTrigger = true;
         }
 
@@ -270,6 +305,11 @@ namespace VelleNix
 
     class RHTemp110 : Temp110
     {
+        internal RHTemp110(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
 
         protected override void InitializeName()
         {

@@ -5,6 +5,11 @@ namespace VelleNix
     /// </summary>
     internal class RHTemp1000_1 : HT140
     {
+        internal RHTemp1000_1(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Protected Methods
 
         /// <summary>

@@ -5,6 +5,11 @@ namespace VelleNix
 {
     internal class RHTemp101 : Temp101
     {
+        internal RHTemp101(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Protected Methods
 
         protected override void InitializeName()

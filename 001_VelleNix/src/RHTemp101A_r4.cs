@@ -5,6 +5,11 @@ namespace VelleNix
 {
     internal class RHTemp101A_r4 : RHTemp101A
     {
+        internal RHTemp101A_r4(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Protected Methods
 
         protected override void DefineChannels()

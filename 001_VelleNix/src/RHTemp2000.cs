@@ -5,6 +5,11 @@ namespace VelleNix
 {
     internal class RHTemp2000 : Device_2000Series
     {
+        internal RHTemp2000(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 1))
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "RH-Temp 2k";

@@ -4,7 +4,13 @@ namespace VelleNix
     /// Four, Eight, Twelve and Sixteen Channel RTD-Temp
     /// </summary>
     internal abstract class RTDMultichannelXDevice : QuadRTD2000
-    {protected override void InitializeName()
+    {
+        internal RTDMultichannelXDevice(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
+        protected override void InitializeName()
         {
             // Only a prefix; Complete2000Name appends "x", the channel count and, with a display,
             // "A".
@@ -33,6 +39,11 @@ namespace VelleNix
     /// </summary>
     internal class RTDTempX4 : RTDMultichannelXDevice
     {
+        internal RTDTempX4(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             // The base call sets the shared prefix and default ID. Complete2000Name reads
@@ -52,6 +63,11 @@ namespace VelleNix
     /// </summary>
     internal class RTDTempX8 : RTDMultichannelXDevice
     {
+        internal RTDTempX8(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();
@@ -69,6 +85,11 @@ namespace VelleNix
     /// </summary>
     internal class RTDTempX12 : RTDMultichannelXDevice
     {
+        internal RTDTempX12(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();
@@ -86,6 +107,11 @@ namespace VelleNix
     /// </summary>
     internal class RTDTempX16 : RTDMultichannelXDevice
     {
+        internal RTDTempX16(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();

@@ -2,6 +2,11 @@ namespace VelleNix
 {
     internal class RTDTemp101 : Device_Standard64
     {
+        internal RTDTemp101(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = f.A(-1943353807);

@@ -7,6 +7,11 @@ namespace VelleNix
 {
     internal class RTDTemp101A : Device_BoardR
     {
+        internal RTDTemp101A(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0), false, true)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "RTD-Temp";

@@ -4,7 +4,13 @@ using static VelleNix.Device;
 namespace VelleNix
 {
     internal class RTDTemp2000 : Device_2000Series
-    {        protected override void InitializeName()
+    {
+        internal RTDTemp2000(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 1))
+        {
+        }
+
+        protected override void InitializeName()
         {
             Name = "RTD-Temp 2000";
             Description = "RTD-Temp 2000 Series USB Data Logger";

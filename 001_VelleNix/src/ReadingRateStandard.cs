@@ -1,4 +1,5 @@
 using System;
+using VelleNix.Configuration;
 
 namespace VelleNix
 {

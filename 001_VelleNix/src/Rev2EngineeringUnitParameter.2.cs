@@ -10,6 +10,14 @@ namespace VelleNix
     internal class Rev2EngineeringUnitParameter : EngineeringUnitParameter
     {
         /// <summary>
+        /// 32 bytes: flags, alarm flag, gain and offset floats, a 10-byte label and an 11-byte description.
+        /// </summary>
+        internal Rev2EngineeringUnitParameter(int location, Configuration.ConfigParameterCollection parent, Unit channelUnit)
+            : base(location, 32, parent, channelUnit)
+        {
+        }
+
+        /// <summary>
         /// Layout: byte 0 kept, 1-2 Int16 flag, 3-6 float gain, 7-10 float offset, 11-20 label,
         /// 21-31 description.
         /// </summary>
@@ -67,8 +75,8 @@ namespace VelleNix
             BitConverter.GetBytes(alarmTriggered).CopyTo(ePar, 1);
             BitConverter.GetBytes((float) gain).CopyTo(ePar, 3);
             BitConverter.GetBytes((float) offset).CopyTo(ePar, 7);
-            label.ToParameterBytes(10).CopyTo(ePar, 11);
-            description.ToParameterBytes(11).CopyTo(ePar, 21);
+            label.ToParameterBytes(10, false).CopyTo(ePar, 11);
+            description.ToParameterBytes(11, false).CopyTo(ePar, 21);
 
             ConfigBytes = ePar;
         }

@@ -2,6 +2,8 @@ namespace VelleNix
 {
     using System;
     using System.Diagnostics.CodeAnalysis;
+    using MTCommon;
+    using VelleNix.Configuration;
 
     /// <summary>
     /// Represents the "Serial Number" Parameter of a Device's Configuration.

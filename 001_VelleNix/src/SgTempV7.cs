@@ -2,6 +2,11 @@ namespace VelleNix
 {
     internal class SgTempV7 : Temp101A
     {
+        internal SgTempV7(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();

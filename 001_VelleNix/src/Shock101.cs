@@ -5,6 +5,11 @@ namespace VelleNix
     /// </summary>
     internal class Shock101 : Device_Shock128
     {
+        internal Shock101(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Initializes device name and description
         /// </summary>

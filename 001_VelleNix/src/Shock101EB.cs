@@ -2,6 +2,11 @@ namespace VelleNix
 {
     internal class Shock101EB : Shock101
     {
+        internal Shock101EB(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             // Appends to the base name, so the base call must come first.

@@ -1,4 +1,3 @@
-using VelleNix.ChannelFlags;
 using VelleNix.Channels;
 using VelleNix.Configuration;
 using VelleNix.Properties;
@@ -7,8 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using VelleNix.IntelHex;
-using MTCommon.Enums;
 
 namespace VelleNix
 {
@@ -50,9 +47,9 @@ namespace VelleNix
          // FirstOrDefault picks the ±15 entry as the default range.
          _deviceRanges = new[]
          {
-            new DeviceRangeSelection(new MTCommon.Range(-15, 15), new MTCommon.Range(-16, 16), 13, 0.02, VelleNix.Units.Gravities.Instance, 0),
-            new DeviceRangeSelection(new MTCommon.Range(-100, 100), new MTCommon.Range(-200, 200), 16, 0.1, VelleNix.Units.Gravities.Instance, 1),
-            new DeviceRangeSelection(new MTCommon.Range(-300, 300), new MTCommon.Range(-400, 400), 16, 0.2, VelleNix.Units.Gravities.Instance, 2),
+            new DeviceRangeSelection(new Range(-15, 15), new Range(-16, 16), 13, 0.02, VelleNix.Units.Gravities.Instance, 0),
+            new DeviceRangeSelection(new Range(-100, 100), new Range(-200, 200), 16, 0.1, VelleNix.Units.Gravities.Instance, 1),
+            new DeviceRangeSelection(new Range(-300, 300), new Range(-400, 400), 16, 0.2, VelleNix.Units.Gravities.Instance, 2),
          };
          // 1/512 matches one of the keys registered in IntializeSupportedReadingRates.
          _sampleRateInfo = new ReadingRateInfo(1.0 / 512);
@@ -112,7 +109,7 @@ namespace VelleNix
       #endregion Public Interface
 
       #region Base Overrides
-      internal override Bootloader Bootloader => new BootloaderShockR3(Stream);
+      internal override BootloaderBase Bootloader => new BootloaderShockR3(Stream);
 
       protected override void InitializeIcon()
       {

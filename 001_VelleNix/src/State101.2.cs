@@ -1,8 +1,6 @@
-using VelleNix.ChannelFlags;
 using VelleNix.Channels;
 using VelleNix.Configuration;
 using VelleNix.Properties;
-using VelleNix.Common;
 using VelleNix.Units;
 
 namespace VelleNix
@@ -12,6 +10,11 @@ namespace VelleNix
    /// </summary>
    internal class State101 : Device_Standard64
    {
+      internal State101(ModelInformation modelInformation)
+         : base(modelInformation)
+      {
+      }
+
       protected override void IntializeSupportedReadingRates()
       {
          // Loads the reading rates with 0, where State101A passes .25.

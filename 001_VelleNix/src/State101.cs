@@ -8,6 +8,11 @@ namespace VelleNix
     /// </summary>
     internal class State101 : Device_Standard64
     {
+        internal State101(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Initializes the supported reading rates
         /// </summary>

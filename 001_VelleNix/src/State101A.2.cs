@@ -1,4 +1,3 @@
-using VelleNix.ChannelFlags;
 using VelleNix.Channels;
 using VelleNix.Configuration;
 
@@ -9,6 +8,11 @@ namespace VelleNix
    /// </summary>
    internal class State101A : Device_BoardR
    {
+      internal State101A(ModelInformation modelInformation)
+         : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0), false, true)
+      {
+      }
+
       protected override void InitializeName()
       {
          Name = "Board Mountable State Logger";

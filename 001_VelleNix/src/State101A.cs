@@ -8,6 +8,11 @@ namespace VelleNix
     /// </summary>
     internal class State101A : Device_BoardR
     {
+        internal State101A(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0), false, true)
+        {
+        }
+
         /// <summary>
         /// Initializes the device name and description
         /// </summary>

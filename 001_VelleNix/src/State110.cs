@@ -8,7 +8,7 @@ namespace VelleNix
     {
         internal State110(ModelInformation modelInfo) : base(modelInfo)
         {
-            Features.RealTimeClockType = Configuration.RealTimeClockType.ReadingSynchronous;
+            Features.RealTimeClockType = VelleNix.Configuration.RealTimeClockType.ReadingSynchronous;
             MinPacketSize = 1024;
         }
 

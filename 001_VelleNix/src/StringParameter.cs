@@ -2,6 +2,7 @@ namespace VelleNix
 {
     using System;
     using System.Diagnostics.CodeAnalysis;
+    using VelleNix.Configuration;
 
     /// <summary>
     /// Represents an abstratct "String" Parameter of a <see cref="Device"/>'s <see cref="Configuration"/>.

@@ -1,6 +1,5 @@
 namespace VelleNix
 {
-    using MTCommon.Logging;
     using System;
     using VelleNix.Properties;
     using VelleNix.Configuration;
@@ -11,6 +10,11 @@ namespace VelleNix
     /// </summary>
     class TC101A : Device_BoardR
     {
+        internal TC101A(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 1), false, true)
+        {
+        }
+
         /// <summary>
         /// Initializes the <see cref="Device.Name"/> and <see cref="Device.Description" /> properties for the device.
         /// </summary>

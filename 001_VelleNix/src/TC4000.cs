@@ -1,6 +1,5 @@
 namespace VelleNix
 {
-    using MTCommon.Logging;
     using System.Drawing;
     using VelleNix.Configuration;
     using VelleNix.Channels;
@@ -11,6 +10,11 @@ namespace VelleNix
     /// </summary>
     class TC4000 : Device_Standard64
     {
+        internal TC4000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Initializes the <see cref="Device.Name"/> and <see cref="Device.Description" /> properties for the device.
         /// </summary>

@@ -1,6 +1,5 @@
 namespace VelleNix
 {
-    using MTCommon.Logging;
     using VelleNix.Properties;
     using VelleNix.Configuration;
     using VelleNix.Channels;
@@ -10,6 +9,11 @@ namespace VelleNix
     /// </summary>
     class TCTemp2000 : Device_2000Series
     {
+        internal TCTemp2000(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 1))
+        {
+        }
+
         /// <summary>
         /// Initializes the <see cref="Device.Name"/> and <see cref="Device.Description" /> properties for the device.
         /// </summary>

@@ -13,6 +13,11 @@ namespace VelleNix
     /// </summary>
     class TSR101 : Device_Shock128
     {
+        internal TSR101(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Initializes the <see cref="Device.Name"/> and <see cref="Device.Description" /> properties for the device.
         /// </summary>

@@ -2,6 +2,11 @@ namespace VelleNix
 {
 	internal class TSR101EB : TSR101
 	{
+		internal TSR101EB(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
 		protected override void InitializeName()
 		{
 			base.InitializeName();

@@ -5,6 +5,11 @@ namespace VelleNix
 {
     internal partial class TSRTriggerSettingsConfigParameter : TriggerSettingsConfigParameter
     {
+        internal TSRTriggerSettingsConfigParameter(int location, int length, Channels.Channel[] channels)
+            : base(location, length, false, true, true, true, channels)
+        {
+        }
+
         /// <summary>
         /// Bit layout of the trigger status byte: bit 0 window, bit 1 fill memory, bits 2 to 4
         /// enable the X, Y and Z axes. Reading and writing both go through these values, so moving

@@ -6,6 +6,11 @@ namespace VelleNix
     /// </summary>
     internal class Temp100 : Temp101
     {
+        internal Temp100(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "Temp100 Series";

@@ -1,4 +1,3 @@
-using Common;
 using VelleNix;
 using VelleNix.Channels;
 
@@ -6,6 +5,11 @@ namespace VelleNix
 {
     class Temp1000 : Device_Standard64
     {
+        internal Temp1000(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Initializations
 
         /// <summary>
@@ -78,6 +82,11 @@ namespace VelleNix
     /// </summary>
     class Temp1000IS : Temp1000
     {
+        internal Temp1000IS(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Initializations
 
         /// <summary>
@@ -95,6 +104,11 @@ namespace VelleNix
 
     class Temp1000P : Device_Standard64
     {
+        internal Temp1000P(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Initializations
 
         /// <summary>
@@ -163,6 +177,11 @@ namespace VelleNix
     /// </summary>
     class Temp1000S : Temp1000P
     {
+        internal Temp1000S(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Initializations
 
         /// <summary>

@@ -10,6 +10,11 @@ namespace VelleNix
 {
 	internal class Temp101 : Device_Standard64
     {
+        internal Temp101(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Protected Methods
 
         protected override void LoadConfigParameters()

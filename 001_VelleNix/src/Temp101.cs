@@ -8,6 +8,11 @@ namespace VelleNix
 {
     internal partial class Temp101 : Device_Standard64
     {
+        internal Temp101(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void LoadConfigParameters()
         {
             base.LoadConfigParameters();

@@ -8,6 +8,11 @@ namespace VelleNix
 {
     internal class Temp101A : Device_BoardR
     {
+        internal Temp101A(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(new[] { new ModelInformation.SupportedRevision(3, 0, 2), new ModelInformation.SupportedRevision(4, 0, 2) }), false, true)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "Temp101A";

@@ -13,7 +13,7 @@ namespace VelleNix
         #region Constructors
 
         internal Temp110(ModelInformation mi)
-            : base(mi, false)
+            : base(mi)
         {
             Features.HasWraparound = true;
 

@@ -1,17 +1,17 @@
 using VelleNix.Configuration;
 using VelleNix.Channels;
-using VelleNix.ChecksumUtility;
-using VelleNix.Logging;
 using System;
-using VelleNix.Extensions;
-using VelleNix.Common.Utility;
 using System.Drawing;
-using VelleNix.Geometry;
 
 namespace VelleNix
 {
     internal abstract class TCTempMultichannelXDevice : QuadTemp2000
     {
+        internal TCTempMultichannelXDevice(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             // Name starts as the default ID, and Complete2000Name appends to it.
@@ -34,6 +34,11 @@ namespace VelleNix
 
     internal class TCTempX4 : TCTempMultichannelXDevice
     {
+        internal TCTempX4(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             // The subclasses store twice the number in their class name because Complete2000Name
@@ -48,6 +53,11 @@ namespace VelleNix
     }
     internal class TCTempX8 : TCTempMultichannelXDevice
     {
+        internal TCTempX8(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();
@@ -60,6 +70,11 @@ namespace VelleNix
     }
     internal class TCTempX12 : TCTempMultichannelXDevice
     {
+        internal TCTempX12(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();
@@ -72,6 +87,11 @@ namespace VelleNix
     }
     internal class TCTempX16 : TCTempMultichannelXDevice
     {
+        internal TCTempX16(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();

@@ -1,6 +1,5 @@
 using System;
 
-using Common;
 using VelleNix;
 using VelleNix.Channels;
 
@@ -8,6 +7,11 @@ namespace VelleNix
 {
     class TempRetriever : TransiTempEC
     {
+        internal TempRetriever(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Initializations
 
         /// <summary>
@@ -68,6 +72,11 @@ namespace VelleNix
 
     class TempRetrieverRH : TempRetriever
     {
+        internal TempRetrieverRH(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Initializations
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace VelleNix
                 var volts = tc.SensorUnit as VoltageTC;
                 volts.Temperature = 0;
                 volts.TemperatureUnit = TemperatureC.Instance;
-                tc.ThermocoupleType = volts.TCType = ThermocoupleTypes.Unknown;
+                tc.ThermocoupleType = volts.TCType = ThermocoupleTypes.None;
                 // Step 3 over 0..0xFFFF gives 21846 rows.
                 TestAndWrite("Enhanced2000TCA_Unknown", tc, 0, 0xFFFF, 3);
                 tc.ThermocoupleType = volts.TCType = ThermocoupleTypes.J;

@@ -1,8 +1,6 @@
 using VelleNix.Channels;
 using VelleNix.Communications;
 using VelleNix.Communications.USB;
-using VelleNix.Devices.Calibration;
-using VelleNix.Logger;
 
 namespace VelleNix
 {
@@ -12,6 +10,11 @@ namespace VelleNix
     /// </summary>
     internal class ThermALertOffline : MiWiDeviceOffline
     {
+        internal ThermALertOffline(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0))
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "Therm" + z + "." + _ + "Lert";
@@ -48,6 +51,11 @@ namespace VelleNix
 
     internal class ThermALertRHOffline : ThermALertOffline
     {
+        internal ThermALertRHOffline(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "Therm" + z + "." + _ + "LertRH";
@@ -80,6 +88,11 @@ namespace VelleNix
 
     internal class Therm_A_Lert : MiWiDevice
     {
+        internal Therm_A_Lert(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0))
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "Therm" + z + "." + _ + "Lert";
@@ -110,6 +123,11 @@ namespace VelleNix
 
     internal class Therm_A_LertRH : Therm_A_Lert
     {
+        internal Therm_A_LertRH(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "Therm" + z + "." + _ + "LertRH";

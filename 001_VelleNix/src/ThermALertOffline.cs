@@ -7,6 +7,11 @@ namespace VelleNix
 {
     internal class ThermALertOffline : MiWiDeviceOffline
     {
+        internal ThermALertOffline(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(5, 0, 0))
+        {
+        }
+
         #region Methods (4) 
 
         // Protected Methods (3) 

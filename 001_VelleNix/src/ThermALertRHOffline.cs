@@ -13,6 +13,11 @@ namespace VelleNix
     /// </summary>
     internal class ThermALertRHOffline : ThermALertOffline
     {
+        internal ThermALertRHOffline(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Methods
 
         /// <summary>

@@ -10,6 +10,11 @@ namespace VelleNix
     /// </summary>
     internal class Therm_A_Lert : MiWiDevice
     {
+        internal Therm_A_Lert(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(5, 0, 0))
+        {
+        }
+
         #region Methods
 
         protected override void InitializeName()

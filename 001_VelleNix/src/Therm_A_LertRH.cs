@@ -10,6 +10,11 @@ namespace VelleNix
     /// </summary>
     internal class Therm_A_LertRH : Therm_A_Lert
     {
+        internal Therm_A_LertRH(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Methods
 
         protected override void InitializeName()

@@ -1,4 +1,3 @@
-using VelleNix.Calibration;
 using System;
 
 namespace VelleNix
@@ -50,6 +49,24 @@ namespace VelleNix
         protected bool IsWithinRange(double value, double lowerBound, double upperBound)
         {
             return (value >= lowerBound) && (value < upperBound);
+        }
+
+        /// <summary>
+        /// Finds the temperature between lowTemp and highTemp whose TempToVoltage is voltage, by
+        /// halving the interval; TempToVoltage must rise across it.
+        /// </summary>
+        protected double SolveTempToVoltage(double voltage, double lowTemp, double highTemp)
+        {
+            for (int i = 0; i < 60; i++)
+            {
+                double mid = (lowTemp + highTemp) / 2;
+                if (TempToVoltage(mid) < voltage)
+                    lowTemp = mid;
+                else
+                    highTemp = mid;
+            }
+
+            return (lowTemp + highTemp) / 2;
         }
     }
 }

@@ -7,6 +7,14 @@ namespace VelleNix
     /// </summary>
     internal sealed class TypeBThermocoupleInfo : ThermocoupleInfo
     {
+        /// <summary>
+        /// Range in degrees Celsius as listed for ThermocoupleTypes.B; resolution in millivolts.
+        /// </summary>
+        private TypeBThermocoupleInfo()
+            : base(Configuration.ThermocoupleTypes.B, 60, 2040, 0.0005, Units.TemperatureC.Instance)
+        {
+        }
+
         #region Fields
 
         /// <summary>
@@ -140,6 +148,14 @@ namespace VelleNix
     /// </summary>
     internal sealed class TypeEThermocoupleInfo : ThermocoupleInfo
     {
+        /// <summary>
+        /// Range in degrees Celsius as listed for ThermocoupleTypes.E; resolution in millivolts.
+        /// </summary>
+        private TypeEThermocoupleInfo()
+            : base(Configuration.ThermocoupleTypes.E, -200, 900, 0.0005, Units.TemperatureC.Instance)
+        {
+        }
+
         #region Fields
 
         private static volatile TypeEThermocoupleInfo instance;
@@ -266,6 +282,14 @@ namespace VelleNix
     /// </summary>
     internal sealed class TypeJThermocoupleInfo : ThermocoupleInfo
     {
+        /// <summary>
+        /// Range in degrees Celsius as listed for ThermocoupleTypes.J; resolution in millivolts.
+        /// </summary>
+        private TypeJThermocoupleInfo()
+            : base(Configuration.ThermocoupleTypes.J, -210, 1200, 0.0005, Units.TemperatureC.Instance)
+        {
+        }
+
         #region Fields
 
         private static volatile TypeJThermocoupleInfo instance;
@@ -369,6 +393,14 @@ namespace VelleNix
     /// </summary>
     internal sealed class TypeKThermocoupleInfo : ThermocoupleInfo
     {
+        /// <summary>
+        /// Range in degrees Celsius as listed for ThermocoupleTypes.K; resolution in millivolts.
+        /// </summary>
+        private TypeKThermocoupleInfo()
+            : base(Configuration.ThermocoupleTypes.K, -270, 1370, 0.0005, Units.TemperatureC.Instance)
+        {
+        }
+
         #region Fields
 
         private static volatile TypeKThermocoupleInfo instance;
@@ -449,6 +481,48 @@ namespace VelleNix
 
             return result;
         }
+
+        /// <summary>
+        /// ITS-90 inverse polynomials from -200 to 1370. Between -6.457738 and -5.891 mV
+        /// (-270 to -200) no inverse polynomial exists, so TempToVoltage is solved there.
+        /// </summary>
+        internal override double VoltageToTemp(double voltage)
+        {
+            double[] Cn = null;
+            double result = 0.0;
+
+            if (voltage < -6.457738)
+            {
+                Cn = new double[] { -2.700E+02 };
+            }
+            else if (IsWithinRange(voltage, -6.457738, -5.891))
+            {
+                return SolveTempToVoltage(voltage, -270, -200);
+            }
+            else if (IsWithinRange(voltage, -5.891, 0))
+            {
+                Cn = new double[] { 0.00, 2.5173462E+01, -1.1662878E+00, -1.0833638E+00, -8.9773540E-01, -3.7342377E-01, -8.6632643E-02, -1.0450598E-02, -5.1920577E-04 };
+            }
+            else if (IsWithinRange(voltage, 0, 20.644))
+            {
+                Cn = new double[] { 0.00, 2.508355E+01, 7.860106E-02, -2.503131E-01, 8.315270E-02, -1.228034E-02, 9.804036E-04, -4.413030E-05, 1.057734E-06, -1.052755E-08 };
+            }
+            else if (IsWithinRange(voltage, 20.644, 54.818569))
+            {
+                Cn = new double[] { -1.318058E+02, 4.830222E+01, -1.646031E+00, 5.464731E-02, -9.650715E-04, 8.802193E-06, -3.110810E-08 };
+            }
+            else
+            {
+                Cn = new double[] { 1.370E+03 };
+            }
+
+            for (int i = 0; i < Cn.Length; i++)
+            {
+                result += Cn[i] * Math.Pow(voltage, i);
+            }
+
+            return result;
+        }
     }
 
     /// <summary>
@@ -456,6 +530,14 @@ namespace VelleNix
     /// </summary>
     internal sealed class TypeNThermocoupleInfo : ThermocoupleInfo
     {
+        /// <summary>
+        /// Range in degrees Celsius as listed for ThermocoupleTypes.N; resolution in millivolts.
+        /// </summary>
+        private TypeNThermocoupleInfo()
+            : base(Configuration.ThermocoupleTypes.N, -270, 1300, 0.0005, Units.TemperatureC.Instance)
+        {
+        }
+
         #region Fields
 
         private static volatile TypeNThermocoupleInfo instance;
@@ -492,6 +574,14 @@ namespace VelleNix
     /// </summary>
     internal sealed class TypeRThermocoupleInfo : ThermocoupleInfo
     {
+        /// <summary>
+        /// Range in degrees Celsius as listed for ThermocoupleTypes.R; resolution in millivolts.
+        /// </summary>
+        private TypeRThermocoupleInfo()
+            : base(Configuration.ThermocoupleTypes.R, -50, 1800, 0.0005, Units.TemperatureC.Instance)
+        {
+        }
+
         #region Fields
 
         private static volatile TypeRThermocoupleInfo instance;
@@ -611,6 +701,14 @@ namespace VelleNix
     /// </summary>
     internal sealed class TypeSThermocoupleInfo : ThermocoupleInfo
     {
+        /// <summary>
+        /// Range in degrees Celsius as listed for ThermocoupleTypes.S; resolution in millivolts.
+        /// </summary>
+        private TypeSThermocoupleInfo()
+            : base(Configuration.ThermocoupleTypes.S, -50, 1800, 0.0005, Units.TemperatureC.Instance)
+        {
+        }
+
         #region Fields
 
         private static volatile TypeSThermocoupleInfo instance;

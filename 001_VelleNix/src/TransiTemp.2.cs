@@ -8,6 +8,11 @@ namespace VelleNix
     /// </summary>
     internal class TransiTemp : TransiTempEC
     {
+        internal TransiTemp(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Methods
 
         /// <summary>

@@ -1,5 +1,4 @@
 using VelleNix.Channels;
-using VelleNix.Logger;
 
 namespace VelleNix
 {
@@ -8,6 +7,11 @@ namespace VelleNix
     /// </summary>
     internal class TransiTemp : TransiTempEC
     {
+        internal TransiTemp(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Override Methods
 
         /// <summary>

@@ -10,6 +10,11 @@ namespace VelleNix
     /// </summary>
     internal class TransiTempEC : Device_Standard64
     {
+        internal TransiTempEC(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Private Methods 
 
         /// <summary>

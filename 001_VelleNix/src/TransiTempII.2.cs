@@ -2,7 +2,6 @@
 using VelleNix.Channels;
 using VelleNix.Communications;
 using VelleNix.Configuration;
-using VelleNix.Extensions;
 using VelleNix.Properties;
 using MTCommon;
 using MTCommon.Extensions;

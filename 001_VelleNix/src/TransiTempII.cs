@@ -1,7 +1,5 @@
 using VelleNix.Channels;
 using VelleNix.Communications;
-using VelleNix.Devices.Calibration;
-using VelleNix.Logger;
 using MTCommon.Extensions;
 using System;
 
@@ -20,7 +18,7 @@ namespace VelleNix
             : base(modelInfo)
         {
             // Matches the -40 to 80 sensor range set on the temperature channel.
-            Features.OperatingRange = new MTCommon.Range(-40, 80);
+            Features.OperatingRange = new Range(-40, 80);
             MinPacketSize = 4096;
         }
 

@@ -9,6 +9,11 @@ namespace VelleNix
     /// </summary>
     internal class TransiTempIIRH : TransiTempII
     {
+        internal TransiTempIIRH(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Methods
 
 

@@ -1,7 +1,5 @@
 using VelleNix.Channels;
 using VelleNix.Communications;
-using VelleNix.Devices.Calibration;
-using VelleNix.Logger;
 using MTCommon.Extensions;
 
 namespace VelleNix
@@ -11,6 +9,11 @@ namespace VelleNix
     /// </summary>
     internal class TransiTempIIRH : TransiTempII
     {
+        internal TransiTempIIRH(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Initializes the device name.
         /// </summary>

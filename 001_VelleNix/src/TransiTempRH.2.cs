@@ -10,6 +10,11 @@ namespace VelleNix
     /// </summary>
     internal class TransiTempRH : TransiTemp
     {
+        internal TransiTempRH(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Methods
 
         /// <summary>

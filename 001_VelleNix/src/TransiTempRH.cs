@@ -1,5 +1,4 @@
 using VelleNix.Channels;
-using VelleNix.Logger;
 using MTCommon.Extensions;
 
 namespace VelleNix
@@ -9,6 +8,11 @@ namespace VelleNix
     /// </summary>
     internal class TransiTempRH : TransiTemp
     {
+        internal TransiTempRH(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Override Methods
 
         /// <summary>

@@ -2,8 +2,6 @@
 using VelleNix.Channels;
 using VelleNix.Communications;
 using VelleNix.Configuration;
-using VelleNix.BoardR;
-using VelleNix.Extensions;
 using VelleNix.Properties;
 using MTCommon;
 using MTCommon.Extensions;
@@ -20,6 +18,11 @@ namespace VelleNix
     /// </summary>
     internal class TriState101A : Device_BoardR
     {
+        internal TriState101A(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0), false, true)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "TRISTATE_101";

@@ -7,6 +7,11 @@ namespace VelleNix
     /// </summary>
     internal class TriState101A : Device_BoardR
     {
+        internal TriState101A(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0), false, true)
+        {
+        }
+
         #region Override Methods
 
 		protected override void InitializeName()

@@ -1,5 +1,7 @@
 using System;
 using VelleNix.Resources;
+using VelleNix.Channels;
+using VelleNix.Configuration;
 
 namespace VelleNix
 {

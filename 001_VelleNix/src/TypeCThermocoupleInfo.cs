@@ -3,6 +3,14 @@ namespace VelleNix
     internal sealed class TypeCThermocoupleInfo : ThermocoupleInfo
     {
         /// <summary>
+        /// Range in degrees Celsius as listed for ThermocoupleTypes.C; resolution in millivolts.
+        /// </summary>
+        private TypeCThermocoupleInfo()
+            : base(Configuration.ThermocoupleTypes.C, 0, 2310, 0.0005, Units.TemperatureC.Instance)
+        {
+        }
+
+        /// <summary>
         /// Volatile so a thread outside the lock never sees a reference to a partly constructed
         /// instance during the double-checked creation.
         /// </summary>

@@ -44,5 +44,48 @@ namespace VelleNix
 
             return result;
         }
+
+        /// <summary>
+        /// ITS-90 inverse polynomials from -200 to 1300. Between -4.3451354 and -3.990 mV
+        /// (-270 to -200) no inverse polynomial exists, so TempToVoltage is solved there.
+        /// </summary>
+        internal override double VoltageToTemp(double voltage)
+        {
+            double[] coefficients = null;
+
+            double result = 0;
+
+            if (voltage < -4.3451354)
+            {
+                coefficients = new[] { -270.0 };
+            }
+            else if (IsWithinRange(voltage, -4.3451354, -3.990))
+            {
+                return SolveTempToVoltage(voltage, -270, -200);
+            }
+            else if (IsWithinRange(voltage, -3.990, 0))
+            {
+                coefficients = new[] { 0, 38.436847, 1.1010485, 5.2229312, 7.2060525, 5.8488586, 2.7754916, 0.77075166, 0.11582665, 0.0073138868 };
+            }
+            else if (IsWithinRange(voltage, 0, 20.613))
+            {
+                coefficients = new[] { 0, 38.6896, -1.08267, 0.0470205, -2.12169E-06, -0.000117272, 5.3928E-06, -7.98156E-08 };
+            }
+            else if (IsWithinRange(voltage, 20.613, 47.512772))
+            {
+                coefficients = new[] { 19.72485, 33.00943, -0.3915159, 0.009855391, -0.0001274371, 7.767022E-07 };
+            }
+            else
+            {
+                coefficients = new[] { 1300.0 };
+            }
+
+            for (int i = 0; i < coefficients.Length; i++)
+            {
+                result += coefficients[i] * Math.Pow(voltage, i);
+            }
+
+            return result;
+        }
     }
 }

@@ -7,6 +7,14 @@ namespace VelleNix
     /// </summary>
     internal sealed class TypeTThermocoupleInfo : ThermocoupleInfo
     {
+        /// <summary>
+        /// Range in degrees Celsius as listed for ThermocoupleTypes.T; resolution in millivolts.
+        /// </summary>
+        private TypeTThermocoupleInfo()
+            : base(Configuration.ThermocoupleTypes.T, -270, 400, 0.0005, Units.TemperatureC.Instance)
+        {
+        }
+
         #region Singleton Overrides
 
         /// <summary>

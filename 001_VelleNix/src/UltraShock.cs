@@ -1,6 +1,5 @@
 namespace VelleNix
 {
-    using VelleNix.Calculators;
     using VelleNix.Channels;
     using VelleNix.Properties;
 
@@ -9,6 +8,11 @@ namespace VelleNix
     /// </summary>
     internal class UltraShock : Device_Shock128
     {
+        internal UltraShock(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "UltraShock";

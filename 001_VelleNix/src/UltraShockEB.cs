@@ -2,6 +2,11 @@ namespace VelleNix
 {
     internal class UltraShockEB : UltraShock
     {
+        internal UltraShockEB(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             base.InitializeName();

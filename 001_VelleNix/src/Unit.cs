@@ -1,5 +1,5 @@
 using VelleNix.Helpers;
-using VelleNix.Resources;
+using VelleNix.Properties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -7,8 +7,9 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using MTCommon.Extensions;
 
-namespace VelleNix
+namespace VelleNix.Units
 {
     /// <summary>
     /// Subclasses register themselves through a static Instance property and are found by
@@ -245,11 +246,10 @@ namespace VelleNix
 
             foreach (var unitType in sensorUnitTypes)
             {
-                // Only a static non-public property named Instance is looked up, so a subclass
-                // without one, or with a public one, is left out of the registry. The lookup does
-                // not return static properties inherited from a base class, so each subclass must
-                // declare its own.
-                PropertyInfo instanceProperty = unitType.GetProperty("Instance", BindingFlags.Static | BindingFlags.NonPublic);
+                // Only a static property named Instance is looked up, so a subclass without one is
+                // left out of the registry. The lookup does not return static properties inherited
+                // from a base class, so each subclass must declare its own.
+                PropertyInfo instanceProperty = unitType.GetProperty("Instance", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
 
                 if (instanceProperty != null)
                 {
@@ -366,6 +366,43 @@ namespace VelleNix
         }
 
         /// <summary>
+        /// Constructor for units that carry their own name beside the description
+        /// </summary>
+        protected Unit(UnitType unitType, UnitBase unitBase, string name, string description, string label, double gain, double offset, int roundDigits, Color color)
+            : this(unitType, unitBase, description, label, gain, offset, roundDigits, color)
+        {
+            _name = name;
+        }
+
+        /// <summary>
+        /// Takes type, base, texts, gain, offset, rounding and colour from unit, and the name given;
+        /// the fields are written directly, so read-only units can be filled too.
+        /// </summary>
+        protected void UpdatePropertiesFromUnit(Unit unit, string name)
+        {
+            ConversionTypes.Remove(_type);
+            _type = unit.Type;
+            ConversionTypes.Add(_type);
+            _base = unit.Base;
+            _name = name;
+            _description = unit.Description;
+            _label = unit.Label;
+            _gain = unit.Gain;
+            _offset = unit.Offset;
+            _roundDigits = unit.RoundDigits;
+            _color = unit.Color;
+        }
+
+        /// <summary>
+        /// Puts the unit's own Type back among its conversion types after they were cleared.
+        /// </summary>
+        protected void RepopulateConversions()
+        {
+            if (!ConversionTypes.Contains(Type))
+                ConversionTypes.Add(Type);
+        }
+
+        /// <summary>
         /// Returns the real gain of this unit against the passed unit extracted from the offsets.
         /// </summary>
         /// <param name="toUnit">Unit which represents this units Gain</param>
@@ -464,7 +501,7 @@ namespace VelleNix
         /// <param name="value">Value to convert.</param>
         /// <param name="unitTo">Unit to convert to.</param>
         /// <returns>Value after unit conversion.</returns>
-        internal virtual double Convert(double value, Unit unitTo)
+        public virtual double Convert(double value, Unit unitTo, params object[] arguments)
         {
             // A derived unit of a different type is reached in two steps: first into its BaseUnit,
             // then from that BaseUnit into the derived unit.
@@ -477,7 +514,7 @@ namespace VelleNix
             else if (Type == unitTo.Type || (unitTo is EngineeringUnit && Type == ((EngineeringUnit)unitTo).ReferenceUnit.Type))
                 return ConvertLinear(value, this, unitTo);
             else
-                return ConvertSpecial(value, unitTo);
+                return ConvertSpecial(value, unitTo, arguments);
         }
 
         public override string ToString()
@@ -507,7 +544,7 @@ namespace VelleNix
 
                 // The result is rounded to 12 digits to trim the floating-point residue left by
                 // the divide and multiply pair.
-                returnValue = Extensions.Round(returnValue, 12);
+                returnValue = MathExtensions.Round(returnValue, 12);
 
                 return returnValue;
             }
@@ -527,194 +564,13 @@ namespace VelleNix
         /// <param name="value">Value to convert.</param>
         /// <param name="UnitTo">Unit to convert to.</param>
         /// <returns>Value after unit conversion.</returns>
-        protected virtual double ConvertSpecial(double value, Unit UnitTo)
+        protected virtual double ConvertSpecial(double value, Unit UnitTo, params object[] arguments)
         {
             // The default refuses the conversion. Units with non-linear rules override this.
             throw new ArgumentException(Translations.CannotConvert + " " + Description + " to " + UnitTo.Description, "UnitTo");
         }
 
         #endregion Protected Methods
-
-        /// <summary>
-        /// Each value keys at most one registered unit. Values are numbered implicitly from None =
-        /// 0, so inserting a member shifts every later value.
-        /// </summary>
-        public enum UnitBase
-        {
-            None = 0,
-            Pulses,
-            State,
-            K,
-            DegreesC,
-            DegreesR,
-            DegreesF,
-            PercentRH,
-            WaterActivity,
-            WaterVaporConc,
-            DewPointK,
-            DewPointDegreesC,
-            DewPointDegreesR,
-            DewPointDegreesF,
-            TCVolts,
-            TCMillivolts,
-            TCMicrovolts,
-            Volts,
-            Millivolts,
-            Microvolts,
-            Amperes,
-            Milliamperes,
-            Microamperes,
-            PSIA,
-            BarA,
-            MillibarA,
-            AtmospheresA,
-            TorrA,
-            PascalsA,
-            KiloPascalsA,
-            MegaPascalsA,
-            MillimetersMercuryA,
-            InchesMercuryA,
-            InchesWaterA,
-            MetersWaterA,
-            AltitudeFeet,
-            AltitudeMeters,
-            PSIG,
-            BarsG,
-            MillibarsG,
-            AtmospheresG,
-            TorrG,
-            PascalsG,
-            KiloPascalsG,
-            MegaPascalsG,
-            MillimetersMercuryG,
-            InchesMercuryG,
-            InchesWaterG,
-            MetersWaterG,
-            WaterPSI,
-            WaterMils,
-            WaterInches,
-            WaterFeet,
-            WaterMillimeters,
-            WaterCentimeters,
-            WaterMeters,
-            Gravities,
-            Microgravities,
-            TemperatureOhms,
-            pHVolts,
-            pHMillivolts,
-            pH,
-            MetersPerSecond,
-            MilesPerHour,
-            KilometersPerHour,
-            Knots,
-            FeetPerSecond,
-            CubicMetersPerSecond,
-            GallonsPerMinute,
-            GallonsPerHour,
-            LitersPerMinute,
-            Newtons,
-            PoundsForce,
-            OuncesForce,
-            KilogramsForce,
-            GramsForce,
-            MilligramsForce,
-            TonsForce,
-            NewtonMeters,
-            FootPoundsForce,
-            InchPoundsForce,
-            MeterKilograms,
-            Joules,
-            Kilojoules,
-            BTU,
-            FootPoundsEnergyForce,
-            InchPoundsEnergyForce,
-            Electronvolts,
-            Calories,
-            Kilocalories,
-            KilowattHours,
-            Watts,
-            Milliwatts,
-            Kilowatts,
-            BTUPerSecond,
-            BTUPerMinute,
-            BTUPerHour,
-            FootPoundsPerSecond,
-            FootPoundsPerMinute,
-            FootPoundsPerHour,
-            Horsepower,
-            CaloriesPerSecond,
-            PPM,
-            Strain,
-            Microstrain,
-            Kilograms,
-            Grams,
-            Milligrams,
-            Ounces,
-            Pounds,
-            Tons,
-            RainMeters,
-            RainInches,
-            RainFeet,
-            RainMils,
-            RainMillimeters,
-            RainCentimeters,
-            RainMillimetersPerSecond,
-            RainMillimetersPerMinute,
-            RainMillimetersPerHour,
-            RainInchesPerSecond,
-            RainInchesPerMinute,
-            RainInchesPerHour,
-            PasteurizationUnits
-        }
-
-        /// <summary>
-        /// Values are numbered implicitly from None = 0, so inserting a member shifts every later
-        /// value.
-        /// </summary>
-        public enum UnitType
-        {
-            None = 0,
-            General,
-            Temperature,
-            [Description("Thermocouple Temp.")]
-            TCVoltage,
-            [Description("Humidity")]
-            RelativeHumidity,
-            [Description("Absolute humidity")]
-            AbsoluteHumidity,
-            DewPoint,
-            Voltage,
-            Current,
-            [Description("Pressure (absolute)")]
-            AbsolutePressure,
-            Altitude,
-            [Description("Pressure (gage)")]
-            GagePressure,
-            [Description("Water Level")]
-            WaterLevel,
-            Rainfall,
-            [Description("Rainfall rate")]
-            RainfallRate,
-            Shock,
-            [Description("Resistance")]
-            TemperatureResistance,
-            [Description("pH voltage")]
-            pHVoltage,
-            pH,
-            Velocity,
-            [Description("Flow")]
-            Flow,
-            Mass,
-            Force,
-            Torque,
-            Energy,
-            Power,
-            CO2,
-            Strain,
-            Pasteurization,
-            State,
-            Pulses,
-        }
 
         UnitType _type;
         UnitBase _base;

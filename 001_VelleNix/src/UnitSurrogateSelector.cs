@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using VelleNix.Units;
 
 namespace VelleNix
 {
@@ -21,7 +22,7 @@ namespace VelleNix
         {
             // Resolves the id back to the shared instance instead of filling in obj, so code that
             // compares units by reference keeps working after deserialization.
-            Unit o = Unit.GetUnitFromBase((Unit.UnitBase)info.GetValue("Base", typeof(Unit.UnitBase)));
+            Unit o = Unit.GetUnitFromBase((UnitBase)info.GetValue("Base", typeof(UnitBase)));
             return o;
         }
     }

@@ -46,13 +46,13 @@ namespace VelleNix
 
         /// <summary>
         /// Throws unless the entry assembly carries the same public key token as the assembly
-        /// containing MTCommon.Range.
+        /// containing Range.
         /// </summary>
         internal static void CheckAccess()
         {
-            byte[] libraryToken = typeof(MTCommon.Range).Assembly.GetName().GetPublicKeyToken();
+            byte[] libraryToken = typeof(Range).Assembly.GetName().GetPublicKeyToken();
             byte[] entryToken = Assembly.GetEntryAssembly().GetName().GetPublicKeyToken();
-            if (!ArrayHelpers.ByteArraySequenceEqual(libraryToken, entryToken))
+            if (!global::DeviceComm.ArrayItemsSequenceSearcher.ByteArraySequenceEqual(libraryToken, entryToken))
             {
                 throw new NotSupportedException(StringTable.Get(-1943339677));
             }

@@ -5,6 +5,11 @@ namespace VelleNix
 {
     partial class RawBoardRTriggerSettingsConfigParameter : BoardRTriggerSettingsConfigParameter
     {
+        internal RawBoardRTriggerSettingsConfigParameter(int location, int length, Channel[] channels)
+            : base(location, length, channels)
+        {
+        }
+
         /// <summary>
         /// Creates a copy of this RawBoardRTriggerSettingsConfigParameter
         /// </summary>

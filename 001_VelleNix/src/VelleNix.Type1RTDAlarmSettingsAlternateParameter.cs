@@ -5,6 +5,19 @@ namespace VelleNix
     partial class RawAlarmSettingsParameter : AlarmSettingsParameter
     {
         /// <summary>
+        /// Raw alarms store thresholds as channel bytes; they have no warning level and use sensor units.
+        /// </summary>
+        internal RawAlarmSettingsParameter(int location, int length, Endianness endian, int ticksPerDay, bool hasAlarmDelay, bool hasCumulativeDelay, Channel referenceChannel)
+            : base(location, length, endian, false, hasAlarmDelay, hasCumulativeDelay, ticksPerDay, referenceChannel, false)
+        {
+        }
+
+        internal RawAlarmSettingsParameter(int location, int length, Endianness endian, int ticksPerDay, Channel referenceChannel)
+            : this(location, length, endian, ticksPerDay, false, false, referenceChannel)
+        {
+        }
+
+        /// <summary>
         /// Translate the setting from config to a double
         /// </summary>
         /// <param name="index">The location to start retrieving bytes from the config.</param>

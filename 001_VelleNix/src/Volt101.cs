@@ -7,6 +7,11 @@ namespace VelleNix
     /// </summary>
     internal class Volt101 : Device_Standard64
     {
+        internal Volt101(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Methods
 
         /// <summary>
@@ -55,7 +60,7 @@ namespace VelleNix
         protected override void DefineChannels()
         {
             // Only the low four bits of the subtype are passed to the channel.
-            Channels.Channel ch1 = new Channels.StandardVoltageChannel(ModelInformation.Subtype & 0x0F, Endianness.BigEndian, new CalCalcTwoPoint(), "Vdc");
+            Channels.Channel ch1 = new Channels.StandardVoltageChannel((int)(ModelInformation.Subtype & 0x0F), Endianness.BigEndian, new CalCalcTwoPoint(), "Vdc");
             ch1.HasEngineeringUnits = true;
 
             // This is the only channel, so one reading is exactly this channel's length.

@@ -4,6 +4,11 @@ namespace VelleNix
 {
     internal class Volt101A : Device_BoardR
     {
+        internal Volt101A(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 1), false, true)
+        {
+        }
+
         #region Methods
 
         protected override void InitializeName()
@@ -29,7 +34,7 @@ namespace VelleNix
         protected override void DefineChannels()
         {
             // The full subtype is passed, not masked.
-            Channels.Channel ch1 = new Channels.EnhancedVoltageChannel(ModelInformation.Subtype);
+            Channels.Channel ch1 = new Channels.EnhancedVoltageChannel((int)ModelInformation.Subtype);
             // Engineering units follow the feature flag rather than always being on.
             ch1.HasEngineeringUnits = Features.HasEngineeringUnits;
 

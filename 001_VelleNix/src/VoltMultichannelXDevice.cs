@@ -10,6 +10,11 @@ namespace VelleNix
     /// </summary>
     internal abstract class VoltMultichannelXDevice : QuadVolt2000
     {
+        internal VoltMultichannelXDevice(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Methods
         /// <summary>
         /// Initializes the description and default device ids for Volt2000 logger

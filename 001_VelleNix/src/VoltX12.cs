@@ -5,6 +5,11 @@ namespace VelleNix
     /// </summary>
     internal class VoltX12 : VoltMultichannelXDevice
     {
+        internal VoltX12(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Initializes the description and default device ids for VoltProcess12 X logger
         /// </summary>

@@ -5,6 +5,11 @@ namespace VelleNix
     /// </summary>
     internal class VoltX16 : VoltMultichannelXDevice
     {
+        internal VoltX16(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Initializes the description and default device ids for VoltProcess16 X logger
         /// </summary>

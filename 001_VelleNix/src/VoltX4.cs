@@ -7,6 +7,11 @@ namespace VelleNix
     /// </summary>
     internal class VoltX4 : VoltMultichannelXDevice
     {
+        internal VoltX4(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Initializes the description and default device ids for VoltProcess4 X logger
         /// </summary>

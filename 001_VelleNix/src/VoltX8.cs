@@ -5,6 +5,11 @@ namespace VelleNix
     /// </summary>
     internal class VoltX8 : VoltMultichannelXDevice
     {
+        internal VoltX8(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         /// <summary>
         /// Initializes the description and default device ids for VoltProcess8 X logger
         /// </summary>

@@ -1,7 +1,11 @@
 using System.IO;
 using System.ComponentModel;
 using System.Drawing;
+using System.Threading.Tasks;
 using VelleNix.Helpers;
+using VelleNix.Channels;
+using VelleNix.Configuration;
+using MTCommon.Extensions;
 
 namespace VelleNix
 {
@@ -20,7 +24,7 @@ namespace VelleNix
             Features.HasDisplay = true;
         }
 
-        internal override Bootloader Bootloader
+        internal override BootloaderBase Bootloader
         {
             // A new bootloader wrapper is built on the current Stream every time this is read.
             get { return new BootloaderBoardW(Stream); }
@@ -96,11 +100,8 @@ namespace VelleNix
         /// </summary>
         protected override void SetPowerStatusParameter()
         {
-            // Power status is kept in configuration slot 6. The arguments 8 and 4 are passed on to
-            // BoardWPowerStatus as given.
-            ConfigParameters[6] = new BoardWPowerStatus(8,
-                4,
-                ConfigBytes);
+            // Power status is kept at location 8.
+            ConfigParameters[ConfigTypes.PowerStatus] = new BoardWPowerStatusConfigParameter(8);
         }
 
         protected override void SetAlarmStatusParameter()
@@ -118,28 +119,51 @@ namespace VelleNix
         }
 
         /// <summary>
-        /// Writes only display configuration parameter 7. configClone is rebuilt with only slot 7
-        /// filled, so any other slot that WriteConfigParam touches would be null.
+        /// Writes only the display configuration parameter.
         /// </summary>
         internal void WriteDisplayOptions()
         {
-            configClone = new ConfigurationParameter[ConfigParameters.Length];
-            configClone[7] = ConfigParameters[7].Clone();
-            configClone[7].UpdateBytes();
+            ConfigurationParameter display = ConfigParameters[ConfigTypes.DisplayStatus];
+            display.UpdateBytes();
 
-            // Configuration mode is entered before the write and left afterward. The exit uses the
-            // Try form.
+            // Configuration mode is entered before the write and left afterward.
             ToggleConfiguration(true);
 
-            WriteConfigParam(7);
+            Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(display));
 
-            TryToggleConfiguration(false);
+            ToggleConfiguration(false);
+        }
+
+        /// <summary>
+        /// Writes the settings of <paramref name="device"/> in the background; returns at once.
+        /// </summary>
+        internal Task WriteSettingsAsync(Device device)
+        {
+            return Task.Run(() => WriteSettings(device));
+        }
+
+        /// <summary>
+        /// One note of a song the board plays (CommandMiWi.SongMe sends each note's bytes in order).
+        /// </summary>
+        internal sealed class Note
+        {
+            private readonly byte[] _bytes;
+
+            internal Note(params byte[] bytes)
+            {
+                _bytes = bytes;
+            }
+
+            /// <summary>
+            /// The note as the board receives it.
+            /// </summary>
+            internal byte[] GetBytes() => _bytes;
         }
     }
 
 
     /// <summary>
-    /// Offline version of BoardWMiWiDevice, with the same power-status slot and the same display
+    /// Offline version of BoardWMiWiDevice, with the same power status and the same display
     /// write.
     /// </summary>
     internal abstract class BoardWMiWiDeviceOffline : MiWiDeviceOfflineNewImage
@@ -157,10 +181,8 @@ namespace VelleNix
         /// </summary>
         protected override void SetPowerStatusParameter()
         {
-            // Uses the same slot 6 layout as the online board.
-            ConfigParameters[6] = new BoardWPowerStatus(8,
-                4,
-                ConfigBytes);
+            // Uses the same power status layout as the online board.
+            ConfigParameters[ConfigTypes.PowerStatus] = new BoardWPowerStatusConfigParameter(8);
         }
 
         protected override void SetAlarmStatusParameter()
@@ -176,18 +198,26 @@ namespace VelleNix
         {
         }
 
+        /// <summary>
+        /// Edge of the trigger input that the board reacts to.
+        /// </summary>
+        internal TriggerEdge TriggerEdge
+        {
+            get { return StatusFlags.TriggerEdge; }
+            set { StatusFlags.TriggerEdge = value; }
+        }
+
         internal void WriteDisplayOptions()
         {
-            // Only slot 7 of the clone is filled before the write.
-            configClone = new ConfigurationParameter[ConfigParameters.Length];
-            configClone[7] = ConfigParameters[7].Clone();
-            configClone[7].UpdateBytes();
+            // Only the display parameter is written.
+            ConfigurationParameter display = ConfigParameters[ConfigTypes.DisplayStatus];
+            display.UpdateBytes();
 
             ToggleConfiguration(true);
 
-            WriteConfigParam(7);
+            Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(display));
 
-            TryToggleConfiguration(false);
+            ToggleConfiguration(false);
         }
     }
     /// <summary>
@@ -283,9 +313,8 @@ namespace VelleNix
 
         protected override void DefineChannels()
         {
-            // Subtype is passed to the channel as an int. The reading length is set to exactly one
-            // channel.
-            Channel channel = new RealTempRTDChannel((int)ModelInformation.Subtype);
+            // The reading length is set to exactly one channel.
+            Channel channel = new RealTempRTDChannel();
             ReadingByteLength = channel.Length;
             MeasurementChannels.Add(channel);
         }
@@ -315,7 +344,7 @@ namespace VelleNix
 
         protected override void DefineChannels()
         {
-            Channel channel = new RealTempRTDChannel((int)ModelInformation.Subtype);
+            Channel channel = new RealTempRTDChannel();
             ReadingByteLength = channel.Length;
             MeasurementChannels.Add(channel);
         }
@@ -348,19 +377,18 @@ namespace VelleNix
                    MeasurementChannels[0].Length * 2 +
                        (Features.AlarmFeatures.HasAlarmDelay ? 4 : 0),
                    Endianness.LittleEndian,
-                   ConfigBytes,
                    Features.TicksPerDay,
+                   Features.AlarmFeatures.HasAlarmDelay,
                    Features.AlarmFeatures.HasCumulativeAlarmDelay,
                    MeasurementChannels[1]);
         }
         protected override void SetTriggerConfigParameter()
         {
-            // Trigger settings are kept in configuration slot 26, at byte 198 with a length of 18,
+            // Trigger settings are kept at byte 198 with a length of 18,
             // and cover only the humidity channel.
-            ConfigParameters[26] =
-            new RawBoardRTriggerSettings(198,
+            ConfigParameters[ConfigTypes.TriggerSettings] =
+            new RawBoardRTriggerSettingsConfigParameter(198,
                     18,
-                    ConfigBytes,
                     new[] { MeasurementChannels[1] });
         }
         protected override void DefineChannels()
@@ -403,17 +431,16 @@ namespace VelleNix
                    MeasurementChannels[0].Length * 2 +
                        (Features.AlarmFeatures.HasAlarmDelay ? 4 : 0),
                    Endianness.LittleEndian,
-                   ConfigBytes,
                    Features.TicksPerDay,
+                   Features.AlarmFeatures.HasAlarmDelay,
                    Features.AlarmFeatures.HasCumulativeAlarmDelay,
                    MeasurementChannels[1]);
         }
         protected override void SetTriggerConfigParameter()
         {
-            ConfigParameters[26] =
-            new RawBoardRTriggerSettings(198,
+            ConfigParameters[ConfigTypes.TriggerSettings] =
+            new RawBoardRTriggerSettingsConfigParameter(198,
                     18,
-                    ConfigBytes,
                     new[] { MeasurementChannels[1] });
         }
         protected override void DefineChannels()
@@ -687,33 +714,31 @@ namespace VelleNix
                 new RawAlarmSettingsParameter(185,
                     MeasurementChannels[0].Length * 2 + ((Features.AlarmFeatures.HasAlarmDelay) ? 4 : 0),
                     Endianness.LittleEndian,
-                    ConfigBytes,
                     Features.TicksPerDay,
+                    Features.AlarmFeatures.HasAlarmDelay,
                     Features.AlarmFeatures.HasCumulativeAlarmDelay,
                     MeasurementChannels[1]);
         }
         protected override void SetTriggerConfigParameter()
         {
             // Triggers watch only the thermocouple channel.
-            ConfigParameters[26] =
-            new RawBoardRTriggerSettings(198,
+            ConfigParameters[ConfigTypes.TriggerSettings] =
+            new RawBoardRTriggerSettingsConfigParameter(198,
                     18,
-                    ConfigBytes,
                     new[] { MeasurementChannels[1] });
         }
 
         protected override void DefineChannels()
         {
             // The ambient channel comes first at index 0, and its sensor range is -20 to 60.
-            Channel envChannel = new RealTempRTDChannel((int)ModelInformation.Subtype);
+            Channel envChannel = new RealTempRTDChannel();
             envChannel.Description = "Ambient Temperature";
             envChannel.SetSensorRange(-20, 60);
             // ReadingByteLength is reset here, and the thermocouple length is then added to it.
             ReadingByteLength = envChannel.Length;
             MeasurementChannels.Add(envChannel);
 
-            // A true argument is passed to the thermocouple channel.
-            Type4ThermocoupleChannel tempChannel = new Type4ThermocoupleChannel(true);
+            Type4ThermocoupleChannel tempChannel = new Type4ThermocoupleChannel();
             tempChannel.Description = "Thermocouple 1";
             tempChannel.FCalculation = true;
             ReadingByteLength += tempChannel.Length;
@@ -748,30 +773,29 @@ namespace VelleNix
                 new RawAlarmSettingsParameter(185,
                     MeasurementChannels[0].Length * 2 + ((Features.AlarmFeatures.HasAlarmDelay) ? 4 : 0),
                     Endianness.LittleEndian,
-                    ConfigBytes,
                     Features.TicksPerDay,
+                    Features.AlarmFeatures.HasAlarmDelay,
                     Features.AlarmFeatures.HasCumulativeAlarmDelay,
                     MeasurementChannels[1]);
         }
         protected override void SetTriggerConfigParameter()
         {
-            ConfigParameters[26] =
-            new RawBoardRTriggerSettings(198,
+            ConfigParameters[ConfigTypes.TriggerSettings] =
+            new RawBoardRTriggerSettingsConfigParameter(198,
                     18,
-                    ConfigBytes,
                     new[] { MeasurementChannels[1] });
         }
 
         protected override void DefineChannels()
         {
             // The channel order must match the alarm and trigger indices above.
-            Channel envChannel = new RealTempRTDChannel((int)ModelInformation.Subtype);
+            Channel envChannel = new RealTempRTDChannel();
             envChannel.Description = "Ambient Temperature";
             envChannel.SetSensorRange(-20, 60);
             ReadingByteLength = envChannel.Length;
             MeasurementChannels.Add(envChannel);
 
-            Type4ThermocoupleChannel tempChannel = new Type4ThermocoupleChannel(true);
+            Type4ThermocoupleChannel tempChannel = new Type4ThermocoupleChannel();
             tempChannel.Description = "Thermocouple 1";
             tempChannel.FCalculation = true;
             ReadingByteLength += tempChannel.Length;

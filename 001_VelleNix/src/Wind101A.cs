@@ -7,6 +7,11 @@ namespace VelleNix
     /// </summary>
     internal class Wind101A : Device_BoardR
     {
+        internal Wind101A(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0), false, true)
+        {
+        }
+
         #region Methods
 
         protected override void InitializeName()

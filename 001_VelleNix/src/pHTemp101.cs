@@ -4,6 +4,11 @@ namespace VelleNix
 {
     internal class pHTemp101 : Device_Standard64
     {
+        internal pHTemp101(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = StringTable.Get(-1943394535);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
-using VelleNix.Data;
+using VelleNix.Channels;
+using VelleNix.Configuration;
 
 namespace VelleNix
 {

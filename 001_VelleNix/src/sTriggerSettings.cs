@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using VelleNix.Configuration;
 
 namespace VelleNix
 {
@@ -9,7 +10,7 @@ namespace VelleNix
     public class sTriggerSettings : INotifyPropertyChanged
     {
         private int _samples = 0;
-        public sTriggerStatus Status { get; set; }
+        public TriggerStatus Status { get; set; }
         public SetpointLimits Setpoint { get; set; }
         public SetpointLimits StartSetpoint { get; set; }
         public SetpointLimits StopSetpoint { get; set; }
@@ -34,7 +35,7 @@ namespace VelleNix
         /// </summary>
         public sTriggerSettings()
         {
-            Status = new sTriggerStatus();
+            Status = new TriggerStatus();
             Setpoint = new SetpointLimits();
             StartSetpoint = new SetpointLimits();
             StopSetpoint = new SetpointLimits();

@@ -28,31 +28,31 @@ namespace PRIRONOR.Cloud.Common
         // mapping GatewayXRef.UnitTypeGroup with VelleNix.Common.UnitType
         public static readonly List<UnitTypeGroupInfo> UnitTypeGroups = new List<UnitTypeGroupInfo>
         {
-           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.AbsolutePressure, new List<UnitType> { UnitType.Pressure }, new List<UnitBase> { UnitBase.BarsA, UnitBase.PSIA, UnitBase.PascalsA, UnitBase.KiloPascalsA, UnitBase.MegaPascalsA }),
+           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.AbsolutePressure, new List<UnitType> { UnitType.AbsolutePressure }, new List<UnitBase> { UnitBase.BarsA, UnitBase.PSIA, UnitBase.PascalsA, UnitBase.KiloPascalsA, UnitBase.MegaPascalsA }),
            new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.CO2, new List<UnitType> { UnitType.CO2 }, new List<UnitBase> { UnitBase.PPM }),
-           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.Current, new List<UnitType> { UnitType.Amperage }, new List<UnitBase> { UnitBase.Amperes, UnitBase.Milliamperes }),
-           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.GaugePressure, new List<UnitType> { UnitType.GaugePressure }, new List<UnitBase> { UnitBase.BarsG, UnitBase.PSIG, UnitBase.PascalsG, UnitBase.KiloPascalsG, UnitBase.MegaPascalsG }),
-           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.Humidity, new List<UnitType> { UnitType.Humidity }, new List<UnitBase> { UnitBase.RelativeHumidity }),
-           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.pH, new List<UnitType> { UnitType.pH }, new List<UnitBase> { UnitBase.pH1to14 }),
-           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.pHVoltage, new List<UnitType> { UnitType.pHVoltage }, new List<UnitBase> { UnitBase.pHVoltage }),
-           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.Pulses, new List<UnitType> { UnitType.Pluses }, new List<UnitBase> { UnitBase.Pulses }),
-           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.Shock, new List<UnitType> { UnitType.Shock }, new List<UnitBase> { UnitBase.Shock }),
+           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.Current, new List<UnitType> { UnitType.Current }, new List<UnitBase> { UnitBase.Amperes, UnitBase.Milliamperes }),
+           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.GaugePressure, new List<UnitType> { UnitType.GagePressure }, new List<UnitBase> { UnitBase.BarsG, UnitBase.PSIG, UnitBase.PascalsG, UnitBase.KiloPascalsG, UnitBase.MegaPascalsG }),
+           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.Humidity, new List<UnitType> { UnitType.RelativeHumidity }, new List<UnitBase> { UnitBase.PercentRH }),
+           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.pH, new List<UnitType> { UnitType.pH }, new List<UnitBase> { UnitBase.pH }),
+           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.pHVoltage, new List<UnitType> { UnitType.pHVoltage }, new List<UnitBase> { UnitBase.pHVolts, UnitBase.pHMillivolts }),
+           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.Pulses, new List<UnitType> { UnitType.Pulses }, new List<UnitBase> { UnitBase.Pulses }),
+           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.Shock, new List<UnitType> { UnitType.Shock }, new List<UnitBase> { UnitBase.Gravities }),
            new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.State, new List<UnitType> { UnitType.State }, new List<UnitBase> { UnitBase.State }),
-           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.Temperature, new List<UnitType> { UnitType.Temperature, UnitType.RelativeTemperature, UnitType.TemperatureResistance }, new List<UnitBase> { UnitBase.DegreesC, UnitBase.DegreesF }),
-           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.WaterLevel, new List<UnitType> { UnitType.WaterLevel }, new List<UnitBase> { UnitBase.FeetH2O }),
+           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.Temperature, new List<UnitType> { UnitType.Temperature, UnitType.TCVoltage, UnitType.TemperatureResistance }, new List<UnitBase> { UnitBase.DegreesC, UnitBase.DegreesF }),
+           new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.WaterLevel, new List<UnitType> { UnitType.WaterLevel }, new List<UnitBase> { UnitBase.WaterFeet }),
            new UnitTypeGroupInfo(DB.ModelDefs.UnitTypeGroup.Voltage, new List<UnitType> { UnitType.Voltage }, new List<UnitBase> { UnitBase.Volts, UnitBase.Millivolts })
         };
 
         // https://htmlcolorcodes.com/
         public static readonly Dictionary<VelleNix.Units.UnitType, string> UnitTypeColor = new Dictionary<VelleNix.Units.UnitType, string>
         {
-           { UnitType.Pressure, "#ada385" },
+           { UnitType.AbsolutePressure, "#ada385" },
            { UnitType.CO2, "#3d0329" },
-           { UnitType.Amperage, "#bfab00" },
-           { UnitType.Humidity, "#1988c9" },
-           { UnitType.Pluses, "#e07e27" },
+           { UnitType.Current, "#bfab00" },
+           { UnitType.RelativeHumidity, "#1988c9" },
+           { UnitType.Pulses, "#e07e27" },
            { UnitType.Temperature, "#d76363" },
-           { UnitType.RelativeTemperature, "#a83e51" },
+           { UnitType.TCVoltage, "#a83e51" },
            { UnitType.TemperatureResistance, "#a83e51" },
            { UnitType.Voltage, "#e39b3f" }
         };

@@ -562,7 +562,7 @@ namespace PRIRONOR.Cloud.Common
             return "";
         }
 
-        public static UserFlags SetUserFlags(UserFlags value)
+        public static UserFlags SetUserFlags(this UserFlags value)
         {
             if (value.HasFlag(UserFlags.God) && !value.HasFlag(UserFlags.Production))
                 value |= UserFlags.Production;

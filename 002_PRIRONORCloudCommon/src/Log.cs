@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Web;
-using VelleNix;
 using System.Timers;
 using System.Collections.Generic;
 using System.Net;
@@ -268,7 +267,7 @@ namespace PRIRONOR.Cloud.Common
             }
             // Thread aborts, as raised by Response.End and redirects in ASP.NET, are logged but
             // not emailed.
-            if (!(ex is ThreadAbortException))
+            if (_emailExceptions && !(ex is ThreadAbortException))
                 Log.Email(message, body);
         }
 
@@ -281,7 +280,7 @@ namespace PRIRONOR.Cloud.Common
             if (_exceptionRecipients != null && _smtpSender != null)
             {
                 for (int recipientIndex = 0; recipientIndex < _exceptionRecipients.Length; ++recipientIndex)
-                    _smtpSender.Send(_exceptionRecipients[recipientIndex], ServerName + " " + subject, string.Join(Environment.NewLine, body));
+                    _smtpSender.Send(_exceptionRecipients[recipientIndex], ServerName + " " + subject, string.Join(Environment.NewLine, body), out _);
             }
         }
     }

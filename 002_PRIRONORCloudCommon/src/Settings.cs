@@ -58,6 +58,11 @@ namespace PRIRONOR.Cloud.Common
             public static string FROM_NAME = "Notification Service";
             public static bool USE_SSL = true;
         }
+
+        public class Creator
+        {
+            public static string Signature = "<creator-signature>";
+        }
     }
 
     public class SessionId

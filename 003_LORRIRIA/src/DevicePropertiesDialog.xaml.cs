@@ -656,8 +656,8 @@ namespace LORRIRIA
 			if (cloneDevice == null)
 				return false;
 
-			// Only parameters marked UpdateOn Yes or Now count as changes.
-			bool configChanged = cloneDevice.GetChangedConfigParameters(referenceDevice).Any(a => a.UpdateOn == UpdateOn.Yes || a.UpdateOn == UpdateOn.Now);
+			// Only parameters marked UpdateOn Configuration or WhileRunning count as changes.
+			bool configChanged = cloneDevice.GetChangedConfigParameters(referenceDevice).Any(a => a.UpdateOn == UpdateOn.Configuration || a.UpdateOn == UpdateOn.WhileRunning);
 
 			if (cloneDevice.Features.HasTriggerEdge)
 			{
@@ -859,9 +859,9 @@ namespace LORRIRIA
 					foreach (BoardWMiWiDevice realDevice in currentDevices)
 					{
 						// A busy device is written only if some change takes effect immediately,
-						// with UpdateOn.Now.
+						// with UpdateOn.WhileRunning.
 						if (realDevice.IsRunning || realDevice.IsArmed || realDevice.IsRealtimeReading || realDevice.IsBusy)
-							if (!cloneDevice.GetChangedConfigParameters(referenceDevice).Any((a) => { return a.UpdateOn == UpdateOn.Now; }))
+							if (!cloneDevice.GetChangedConfigParameters(referenceDevice).Any((a) => { return a.UpdateOn == UpdateOn.WhileRunning; }))
 								continue;
 						Device writeDevice = CopyClonedSettingsToDevice(realDevice);
 
@@ -923,7 +923,7 @@ namespace LORRIRIA
 					{
 						// Returning skips this device only, and the others are still written.
 						if (a.IsRunning || a.IsArmed || a.IsRealtimeReading || a.IsBusy)
-							if (!cloneDevice.GetChangedConfigParameters(referenceDevice).Any((o) => { return o.UpdateOn == UpdateOn.Now; }))
+							if (!cloneDevice.GetChangedConfigParameters(referenceDevice).Any((o) => { return o.UpdateOn == UpdateOn.WhileRunning; }))
 								return;
 						Device writeDevice = CopyClonedSettingsToDevice(a);
 
@@ -976,14 +976,14 @@ namespace LORRIRIA
 		private Device CopyClonedSettingsToDevice(Device device)
 		{
 			// This is a deferred query, re-evaluated each time it is enumerated below.
-			var changedParams = cloneDevice.GetChangedConfigParameters(referenceDevice).Where(a => a.UpdateOn == UpdateOn.Yes || a.UpdateOn == UpdateOn.Now);
+			var changedParams = cloneDevice.GetChangedConfigParameters(referenceDevice).Where(a => a.UpdateOn == UpdateOn.Configuration || a.UpdateOn == UpdateOn.WhileRunning);
 
 			Device devReal = device.Clone();
 
 			foreach (var param in changedParams)
 			{
 				var paramReal = devReal.ConfigParameters.Where(
-					a => a != null && (a.UpdateOn == UpdateOn.Yes || a.UpdateOn == UpdateOn.Now) &&
+					a => a != null && (a.UpdateOn == UpdateOn.Configuration || a.UpdateOn == UpdateOn.WhileRunning) &&
 						a.GetType() == param.GetType());
 
 				foreach (var realParam in paramReal)

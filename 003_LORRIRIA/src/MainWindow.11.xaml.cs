@@ -13,12 +13,9 @@ using System.Timers;
 using System.Windows;
 
 using VelleNix;
-using VelleNix.Services;
 using LORRIRIA.Controls;
-using LORRIRIA.Controls.Charting;
 using LORRIRIA.Security;
 using LORRIRIA.UsageStatistics;
-using LORRIRIA.TempAlert;
 using LORRIRIA.DirectoryClasses;
 using LORRIRIA.Exporters;
 using LORRIRIA.FileFormat;
@@ -27,28 +24,21 @@ using LORRIRIA.Reports;
 using LORRIRIA.Reports.Graph;
 using LORRIRIA.Reports.Grid;
 using LORRIRIA.Reports.Statistics;
-using LORRIRIA.Reports.ViewModels;
 using LORRIRIA.Properties;
 
 using MTCommon.Extensions;
 using DataGridCellClipboardHandler = LORRIRIA.Controls.DataGridCellClipboardHandler;
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Controls.Ribbon;
-using ActiproSoftware.Windows.Input;
-using ActiproSoftware.Components;
 using ActiproSoftware.Windows;
 using Microsoft.Win32;
 using WPFLocalizeExtension.Engine;
-using ActiproSoftware.Windows.Controls.Grids.Gallery;
 using VelleNix.Communications;
 using VelleNix.Channels;
-using VelleNix.Devices.UI;
 using VelleNix.Devices;
 using PRIRONOR.Cloud.Common;
 using PRIRONOR.Cloud.Common.DB.ModelDefs;
 using LORRIRIA.Cloud;
-using VelleNix.Extensions;
-using VelleNix.Attributes;
 
 namespace LORRIRIA
 {
@@ -367,7 +357,7 @@ namespace LORRIRIA
             LORRIRIA.Reports.MTReport currentReport = null;
             if (LORRIRIA.Properties.Settings.Default.ShowGraphOnDownload)
             {
-                currentReport = new MTGraph(data);
+                currentReport = new LORRIRIA.Reports.Graph.MTGraph(data);
                 Secure.WriteToAuditTrail(string.Format(AuditTrailRes.GeneratedNewGraphFromDatasetFormat, data.GetFullString()));
                 GenerateReportWindow(currentReport);
             }

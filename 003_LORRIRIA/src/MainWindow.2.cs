@@ -17,15 +17,12 @@ using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Data;
-using ActiproSoftware.Windows.Serialization;
 using ActiproSoftware.Windows.Controls.Docking.Serialization;
-using ActiproSoftware.Windows.DocumentManagement;
 using ActiproSoftware.Windows.Controls;
 using LORRIRIA.Reports;
 using LORRIRIA.Reports.Grid;
 using LORRIRIA.Security;
 using LORRIRIA.PrivateLabel;
-using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
 using Xceed.Wpf.Toolkit;
 using System.Threading.Tasks;
 using System.Text;
@@ -42,14 +39,10 @@ using System.Windows.Threading;
 using System.Security.AccessControl;
 using System.Windows.Shell;
 using System.Windows.Documents;
-using ActiproSoftware.Windows.Documents;
 using PRIRONOR.Cloud.Common.Enums;
-using LORRIRIA.Devices.CustomColumns;
 using PRIRONOR.Cloud.DB.API.CloudSync;
 using LORRIRIA.Cloud.UploadSync;
 using PRIRONOR.Cloud.Common.Interfaces;
-using LORRIRIA.Dialogs;
-using LORRIRIA.Devices;
 
 
 
@@ -130,8 +123,8 @@ namespace LORRIRIA
             }
 
             //Save the state of the directory tree for next time
-            if (!Directory.Exists(Preferences.PrefDir))
-                Directory.CreateDirectory(Preferences.PrefDir);
+            if (!System.IO.Directory.Exists(Preferences.PrefDir))
+                System.IO.Directory.CreateDirectory(Preferences.PrefDir);
 
             //Write the tree state
             SaveTreeState(this.DirViewTree.Tree, Preferences.PrefDir + gb.A(1023732240));
@@ -188,7 +181,7 @@ namespace LORRIRIA
             
             delayStartTimers.Clear();
             
-            j.Dispose();
+            DatabaseManager.Dispose();
 
             // Stop the COMSearch
             CommManager.EnabledInterfaces = 0;
@@ -429,7 +422,7 @@ namespace LORRIRIA
 
         private void Import(IEnumerable<string> files, IEnumerable<string> folders, string destinationFolderPath = "")
         {
-            j.Reset();
+            DatabaseManager.Reset();
 
             ImportResultsDialog.Import(this, files, folders, destinationFolderPath, ProgressDialog_ProgressChanged, ProgressDialog_Completed);
         }

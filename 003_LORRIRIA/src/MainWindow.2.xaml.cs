@@ -14,8 +14,6 @@ using PRIRONOR.Cloud.Common.Models;
 using PRIRONOR.Cloud.Common.Models.Admin;
 using PRIRONOR.Cloud.Common.Models.User;
 using LORRIRIA.API.CloudAPI;
-using LORRIRIA.Log;
-using LORRIRIA.Localization;
 using LORRIRIA.Reports;
 using LORRIRIA.Reports.DSViewStates;
 using LORRIRIA.Security;

@@ -23,7 +23,6 @@ using VelleNix;
 using VelleNix.Communications;
 
 using PRIRONOR = LORRIRIA.Properties;
-using LORRIRIA.Apps;
 using LORRIRIA.Cloud;
 using LORRIRIA.DirectoryClasses;
 using LORRIRIA.FileFormat;
@@ -31,7 +30,6 @@ using LORRIRIA.PrivateLabel;
 using LORRIRIA.Reports;
 using LORRIRIA.Reports.Grid;
 using LORRIRIA.Security;
-using LORRIRIA.Updater;
 using LORRIRIA.Helper_Classes;
 using System.Windows.Threading;
 using Xceed.Wpf.Toolkit;

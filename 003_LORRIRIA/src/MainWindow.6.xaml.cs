@@ -253,7 +253,7 @@ namespace LORRIRIA
 
                 try
                 {
-                    DataAccess.Dataset.Put(dataset);
+                    RepositoryHub.Dataset.Put(dataset);
                     Security.Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ImportedDataForDeviceFormat, dataset.Device.SerialNumber, dataset.Device.ID));
 
                     //Show the imported dataset
@@ -294,7 +294,7 @@ namespace LORRIRIA
                 }
                 else
                 {
-                    dataset = DataAccess.Dataset.LoadedItems.FirstOrDefault(p => p.DataFileName == realtimeDevice.RealtimeDatasetName) ?? realtimeDevice.GetRealtimeDataset();
+                    dataset = RepositoryHub.Dataset.LoadedItems.FirstOrDefault(p => p.DataFileName == realtimeDevice.RealtimeDatasetName) ?? realtimeDevice.GetRealtimeDataset();
 
                     if (dataset != null)
                     {
@@ -310,7 +310,7 @@ namespace LORRIRIA
                         }
 
                         this.Dispatcher.Invoke(() => { GenerateReportWindow(new Reports.Datasets.DatasetReport(dataset), states.Count == 0 ? null : states, null); });
-                        DataAccess.Dataset.Update(dataset);
+                        RepositoryHub.Dataset.Update(dataset);
                     }
                 }
 
@@ -324,7 +324,7 @@ namespace LORRIRIA
                     dataset = CreateRealtimeDataset(realtimeDevice.Clone(), realtimeDevice.ReadingRate, MTCommon.Extensions.DateTimeExtensions.MinValueUTC);
                 }
 
-                AddRealtimeReadingsToDataset(dataset, realtimeReadingList);
+                AppendAcceptedReadings(dataset, realtimeReadingList);
 
                 // Readings from a device in a wireless batch cause the whole batch to be shown,
                 // not only this device.

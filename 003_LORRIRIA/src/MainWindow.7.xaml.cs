@@ -11,23 +11,13 @@ using System.Xml.Serialization;
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
-using ActiproSoftware.Windows.Controls.Ribbon.Commands;
 using VelleNix;
 using VelleNix.Channels;
-using VelleNix.Channels.Converters;
-using VelleNix.CustomProperties;
 using LORRIRIA.Cloud;
-using LORRIRIA.Configuration;
-using LORRIRIA.Connectivity.Devices;
 using LORRIRIA.Cloud.Common.Models;
-using LORRIRIA.Dispatcher;
-using LORRIRIA.Exceptions;
 using LORRIRIA.Helper_Classes;
-using LORRIRIA.LicenseDialogs;
 using LORRIRIA.Reports;
 using LORRIRIA.Reports.Grid;
-using LORRIRIA.Security.AuditTrail;
-using LORRIRIA.Security.Logging;
 using System.Timers;
 using LORRIRIA.Security;
 using System.Threading.Tasks;
@@ -378,7 +368,7 @@ namespace LORRIRIA
             // Import the dataset
             DatabaseManager.ImportDataset(dataset, directory);
             // Updated after the import, so the dataset already has its database record.
-            DataAccess.Dataset.Update(dataset);
+            RepositoryHub.Dataset.Update(dataset);
 
             return dataset;
         }

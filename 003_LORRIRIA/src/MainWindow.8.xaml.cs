@@ -15,7 +15,6 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using ActiproSoftware.Shared;
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
@@ -29,13 +28,11 @@ using PRIRONOR.Cloud.Common;
 using LORRIRIA.Database;
 using LORRIRIA.FileFormat;
 using LORRIRIA.Helper_Classes;
-using LORRIRIA.Logging;
 using LORRIRIA.PrivateLabel;
 using LORRIRIA.Reports;
 using LORRIRIA.Reports.Grid;
 using LORRIRIA.Security;
 using LORRIRIA.Security.Legacy;
-using LORRIRIA.Utilities;
 using WPFLocalizeExtension.Engine;
 
 namespace LORRIRIA {
@@ -76,8 +73,8 @@ namespace LORRIRIA {
                 ((ReportWindow)dw).Close();
 
             WriteStatus(string.Empty);
-            if (brt != null)
-                brt(this, EventArgs.Empty);
+            if (Logout != null)
+                Logout(this, EventArgs.Empty);
             logoutInProgress = false;
         }
 
@@ -171,7 +168,7 @@ namespace LORRIRIA {
         private bool UIDoOpenFile(string file) {
             try {
                 VelleNixFileFormat mtf = VelleNixFileFormat.Load(file);
-                if (mtf is MTFFCollectionReport) { global::CollectionManager.OpenCollections.Add((mtf as MTFFCollectionReport).Collection); return true; }
+                if (mtf is MTFFCollectionReport) { global::RepositoryHub.OpenCollections.Add((mtf as MTFFCollectionReport).Collection); return true; }
 
                 //close the report if it is already open
                 var oldwindow = dockSite.Documents.OfType<ReportWindow>().FirstOrDefault(dr => (dr.ReportItem as RPTReport)?.ReportFileDirectory.Uuid == Guid.Parse(file));

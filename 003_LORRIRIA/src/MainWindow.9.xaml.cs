@@ -14,30 +14,18 @@ using LORRIRIA.Wireless;
 using System.Windows.Controls.Primitives;
 using VelleNix.Communications;
 using System.ComponentModel;
-using VelleNix.Computation;
 using PRIRONOR.Cloud.Common;
-using LORRIRIA.Managers;
 using System.ServiceModel;
 using System.Windows.Forms;
-using LORRIRIA.Services;
-using LORRIRIA.Users;
 using LORRIRIA.FileFormat;
 using Microsoft.Win32;
 using VelleNix.Configuration;
 using System.Threading.Tasks;
-using ActiproSoftware.Windows.Controls.Bars;
 using System.Windows.Input;
 using System.Windows.Threading;
-using PRIRONOR.UpdateWindows;
-using VelleNix.Interop;
 using System.Printing;
 using System.Text.RegularExpressions;
-using VelleNix.Calculation;
-using VelleNix.Export;
-using LORRIRIA.Calculated_Data;
 using System.Security.Cryptography;
-using LORRIRIA.MadgeView.DataEntry;
-using LORRIRIA.Data_Classes;
 using PRIRONOR.Cloud.DB.API;
 using System.Data.Entity.Migrations;
 using Newtonsoft.Json.Linq;
@@ -46,7 +34,6 @@ using Point = System.Windows.Point;
 using Size = System.Windows.Size;
 using MessageBox = System.Windows.MessageBox;
 using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
-using LORRIRIA.Helper_Classes.Alarms;
 
 namespace LORRIRIA
 {
@@ -374,7 +361,7 @@ namespace LORRIRIA
             }
             catch (Exception ex)
             {
-                MessageBox.Show(String.Format("An error occurred while parsing memory.\nError: {0}", ExceptionHelper.GetInnerMessage(ex)), "Device Communications");
+                MessageBox.Show(String.Format("An error occurred while parsing memory.\nError: {0}", ExtensionMethods.GetInnerMessage(ex)), "Device Communications");
             }
         }
 

@@ -71,6 +71,8 @@ namespace LORRIRIA
         private readonly List<ModelInformation> alreadyWarnedModelbytes = new List<ModelInformation>();
         private readonly List<Tuple<Device, IList<Device.ReadingValue>>> realtimeReadingsQueue = new List<Tuple<Device, IList<Device.ReadingValue>>>();
         private readonly List<Device> lstStopDateDevices = new List<Device>();
+        private readonly AddManyObservableCollection<Device> _devicesToCloud = new AddManyObservableCollection<Device>();
+        private readonly AddManyObservableCollection<Device> _devicesToUncloud = new AddManyObservableCollection<Device>();
         private DispatcherTimer _offlineLoggerTimeoutTimer;
         #endregion
 

@@ -1,16 +1,21 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using System.Printing;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
+using System.Xml.Serialization;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Win32;
 using VelleNix;
+using LORRIRIA.DirectoryClasses;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Printing;
 using LORRIRIA.Reports;
@@ -202,7 +207,16 @@ namespace LORRIRIA
         #region Tool commands
         private void miOptions_Click(object sender, ExecutedRoutedEventArgs e)
         {
-            new SettingsDialog { Owner = this }.ShowDialog();
+            ShowOptionsDialog(new SettingsDialog());
+        }
+
+        /// <summary>
+        /// Shows the options over this window; true when the user saved them.
+        /// </summary>
+        private bool ShowOptionsDialog(SettingsDialog dialog)
+        {
+            dialog.Owner = this;
+            return dialog.ShowDialog() == true;
         }
 
         private void ManageEngineeringUnits_Click(object sender, ExecutedRoutedEventArgs e)
@@ -219,6 +233,58 @@ namespace LORRIRIA
         private void MonitorCommunications_Click(object sender, ExecutedRoutedEventArgs e)
         {
             new DirectCommunicationDialog { Owner = this }.Show();
+        }
+        #endregion
+
+        #region Views
+        /// <summary>
+        /// Re-applies the device list's filter: with FilterMiWiMine on, wireless devices this
+        /// computer hasn't claimed are hidden.
+        /// </summary>
+        private void RefreshDeviceView()
+        {
+            ICollectionView view = CollectionViewSource.GetDefaultView(Devices);
+            if (FilterMiWiMine)
+                view.Filter = item => !(item is MiWiDevice) || ((MiWiDevice)item).IsMine;
+            else
+                view.Filter = null;
+            view.Refresh();
+        }
+
+        /// <summary>
+        /// Writes the expansion of the tree's directories in the form RestoreTreeState reads: one
+        /// flag per non-root directory, depth first.
+        /// </summary>
+        private void SaveTreeState(TreeView tree, string file)
+        {
+            try
+            {
+                var state = new List<bool>();
+                foreach (DirectoryViewModel item in tree.Items)
+                    SaveTreeItemState(item, state);
+
+                using (var sw = new StreamWriter(file))
+                {
+                    new XmlSerializer(typeof(List<bool>)).Serialize(sw, state);
+                }
+            }
+            catch
+            {
+                Console.WriteLine(@"Error: Unable to save tree state.");
+            }
+        }
+
+        private void SaveTreeItemState(DirectoryViewModel item, List<bool> list)
+        {
+            var directory = item as DBDirectoryViewModel;
+            if (directory == null)
+                return;
+
+            if (directory.Directory.Parent != null)
+                list.Add(item.IsExpanded);
+
+            foreach (var child in item.Children)
+                SaveTreeItemState(child, list);
         }
         #endregion
 
@@ -251,7 +317,7 @@ namespace LORRIRIA
         #region Device commands
         private void Claim_Click(object sender, ExecutedRoutedEventArgs e)
         {
-            foreach (var device in lstDevices.SelectedItems.OfType<MiWiDevice>().Where(a => !a.IsMine()).ToList())
+            foreach (var device in lstDevices.SelectedItems.OfType<MiWiDevice>().Where(a => !a.IsMine).ToList())
             {
                 device.Claim();
             }
@@ -259,7 +325,7 @@ namespace LORRIRIA
 
         private void Release_Click(object sender, ExecutedRoutedEventArgs e)
         {
-            foreach (var device in lstDevices.SelectedItems.OfType<MiWiDevice>().Where(a => a.IsMine()).ToList())
+            foreach (var device in lstDevices.SelectedItems.OfType<MiWiDevice>().Where(a => a.IsMine).ToList())
             {
                 device.Release();
             }

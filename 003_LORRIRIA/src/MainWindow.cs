@@ -11,10 +11,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using LORRIRIA.Dialogs;
 using LORRIRIA.Cloud.Dialogs;
 using LORRIRIA.Security;
-using LORRIRIA.Security.Dialogs;
 using LORRIRIA.Reports.DSViewStates;
 using LORRIRIA.Reports.Graph;
 using LORRIRIA.Reports;
@@ -101,7 +99,7 @@ namespace LORRIRIA
                 });
             }) && progressDialog.Error != null)
             {
-                MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.ErrorDownloadingDataset, ExceptionHelper.GetInnerMessage(progressDialog.Error)));
+                MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.ErrorDownloadingDataset, ExtensionMethods.GetInnerMessage(progressDialog.Error)));
                 return;
             }
 
@@ -352,7 +350,7 @@ namespace LORRIRIA
 
         private void AddGraphAnnotationCommand_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            var graph = CurrentReport as MTGraph;
+            var graph = CurrentReport as LORRIRIA.Reports.Graph.MTGraph;
             var annotation = new GraphAnnotation();
             var axis = graph.Chart.MainHorizontalAxis as HorizontalAxis;
             // The visible X range is converted back to DateTime ticks so the midpoint is taken in

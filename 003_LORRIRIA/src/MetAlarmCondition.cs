@@ -1,25 +1,37 @@
 using VelleNix;
+using LORRIRIA.Reports.Alarms;
+using MTCommon.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
+using LORRIRIA.Reports;
 
 namespace LORRIRIA
 {
-    #region Metalarm
-
     /// <summary>
-    /// Base for alarm conditions found in a dataset. Subclasses choose which readings an annotation
-    /// touches and how the condition is described.
+    /// Provides an object with which a Dataset can determine if a specific condition is met for that dataset.
     /// </summary>
     [Serializable]
     public abstract class MetAlarmCondition : ISerializable
     {
-        private const string DatasetSerializationName = "Dataset";
+        #region protected methods
 
-        private const string LastReadingIndexSerializationName = "LastReadingIndex";
+        /// <summary>
+        /// Gets the readings to annotate.
+        /// </summary>
+        /// <returns>The readings to annotate.</returns>
+        protected abstract IEnumerable<VelleNix.Device.ReadingData> GetReadings(VelleNix.Device.ReadingValue reading);
 
-        private const string TriggerTimeSerializationName = "TriggerTime";
+        /// <summary>
+        /// Gets the description of the condition. Called lazily when <see cref="Description"/> is first accessed.
+        /// </summary>
+        /// <returns>A description.</returns>
+        protected abstract string GetDescription();
+
+        #endregion
+
+        #region private fields
 
         private string _description;
 
@@ -29,135 +41,180 @@ namespace LORRIRIA
 
         private readonly int _lastReadingIndex;
 
+        #endregion
+
+        #region private constants
+
+        private const string DatasetSerializationName = "Dataset";
+
+        private const string LastReadingIndexSerializationName = "LastReadingIndex";
+
+        private const string TriggerTimeSerializationName = "TriggerTime";
+
+        #endregion
+
+        #region Constructors
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MetAlarmCondition"/> with the specified data.
+        /// </summary>
+        /// <param name="info">The info with which to create an instance from.</param>
+        /// <param name="context">The context.</param>
         public MetAlarmCondition(SerializationInfo info, StreamingContext context)
         {
-            SerializationInfoEnumerator enumerator = info.GetEnumerator();
-            // Entries are read by name, so their order does not matter and unknown names are
-            // skipped. A missing entry leaves its field at the default: null, 0 or
-            // DateTime.MinValue.
-            while (enumerator.MoveNext())
+            // Entries are matched by name, so a missing entry leaves its field at the default: a
+            // null dataset, index 0, or DateTime.MinValue for the trigger time.
+            foreach (SerializationEntry entry in info)
             {
-                var current = enumerator.Current;
-                string name = current.Name;
-                if (name == global::gb.A(1023691722))
+                switch (entry.Name)
                 {
-                    // The dataset is read back through a wrapper and rebuilt with its readings.
-                    var wrapperDataset = (Dataset_Serializable_Wrapper)info.GetValue(current.Name, typeof(Dataset_Serializable_Wrapper));
-                    _dataset = wrapperDataset.GetPopulatedDataset();
-                }
-                else if (name == global::gb.A(1023731621))
-                {
-                    _lastReadingIndex = info.GetInt32(current.Name);
-                }
-                else if (name == global::gb.A(1023731596))
-                {
-                    // The stored trigger time is kept as is and is not recomputed from the
-                    // readings.
-                    _triggerTime = info.GetDateTime(current.Name);
+                    case DatasetSerializationName:
+                        // The dataset is read back as a DatasetAlarmsStore and rebuilt here, so
+                        // whatever is written under this name must deserialize to that type.
+                        var store = (DatasetAlarmsStore)info.GetValue(entry.Name, typeof(DatasetAlarmsStore));
+                        _dataset = store.GetPopulatedDataset();
+                        break;
+                    case LastReadingIndexSerializationName:
+                        _lastReadingIndex = info.GetInt32(entry.Name);
+                        break;
+                    case TriggerTimeSerializationName:
+                        _triggerTime = info.GetDateTime(entry.Name);
+                        break;
                 }
             }
         }
 
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MetAlarmCondition"/> with the specified data.
+        /// </summary>
+        /// <param name="dataset">The dataset.</param>
+        /// <param name="lastReadingIndex">The last reading index.</param>
         public MetAlarmCondition(Dataset dataset, int lastReadingIndex)
         {
+            // initialize fields
             _dataset = dataset;
             _lastReadingIndex = lastReadingIndex;
-            // The trigger time is fixed once, at construction.
+
+            // This runs after both fields are set because GetTriggerTime reads Dataset and
+            // LastReadingIndex; it is a virtual call made before any derived constructor body has
+            // run.
             _triggerTime = GetTriggerTime();
         }
 
-        public string Description
+        #endregion
+
+        #region public properties
+
+        /// <summary>
+        /// Gets an explanation for why the condition is in its current state.
+        /// </summary>
+        /// <value>
+        /// The description.
+        /// </value>
+        public string Description 
         {
+            // A null or whitespace result from GetDescription is not cached, so GetDescription
+            // runs again on every access until it returns text.
             get
             {
-                // Computed on first use and cached. A null or whitespace result is computed again
-                // on the next read.
+                // lazy load description
                 if (string.IsNullOrWhiteSpace(_description))
                 {
                     _description = GetDescription();
                 }
+
                 return _description;
             }
         }
 
-        public Dataset Dataset
-        {
-            get
-            {
-                return _dataset;
-            }
-        }
+        /// <summary>
+        /// Gets the Dataset.
+        /// </summary>
+        public Dataset Dataset { get { return _dataset; } }
 
-        public int LastReadingIndex
-        {
-            get
-            {
-                return _lastReadingIndex;
-            }
-        }
+        /// <summary>
+        /// Gets the last reading index.
+        /// </summary>
+        public int LastReadingIndex { get { return _lastReadingIndex; } }
 
-        public DateTime TriggerTime
-        {
-            get
-            {
-                return _triggerTime;
-            }
-        }
+        /// <summary>
+        /// Gets the trigger time.
+        /// </summary>
+        public DateTime TriggerTime { get { return _triggerTime; } }
 
+        #endregion
+
+        #region protected methods
+
+        /// <summary>
+        /// Gets the earliest trigger time given a particular dataset.
+        /// </summary>
+        /// <returns>Date time of when the alarm was triggered.</returns>
         protected virtual DateTime GetTriggerTime()
         {
-            // A negative index means there is no triggering reading, so the current time is used
-            // instead.
-            if (LastReadingIndex < 0)
-            {
-                return DateTime.Now;
-            }
-            ReadingList readings = Dataset.Readings;
-            return readings[LastReadingIndex].TimeStamp;
+            // A negative index means no reading is tied to the alarm, so the current local time is
+            // used. Any other index must lie inside Dataset.Readings.
+            return LastReadingIndex < 0 ? DateTime.Now : Dataset.Readings[LastReadingIndex].TimeStamp;
         }
 
-        protected abstract IEnumerable<Device.ReadingData> GetReadings(Device.ReadingValue reading);
+        #endregion
 
+        #region public methods
+
+        /// <summary>
+        /// Annotates with the specified message.
+        /// </summary>
+        /// <param name="annotation">The annotation.</param>
         public void Annotate(string annotation)
         {
-            // LastReadingIndex must point at an existing reading, because there is no
-            // negative-index fallback here.
-            Device.ReadingValue reading = Dataset.Readings[LastReadingIndex];
-            foreach (Device.ReadingData readingData in GetReadings(reading))
+            // Unlike GetTriggerTime, this has no check for a negative index, so it expects
+            // LastReadingIndex to point at an existing reading.
+            foreach (var reading in GetReadings(Dataset.Readings[LastReadingIndex]))
             {
-                // Existing text is kept and the new annotation goes on its own line. For example,
-                // "High" plus "Checked" gives "High", a newline, then "Checked".
-                if (string.IsNullOrWhiteSpace(readingData.Annotation))
+                if (string.IsNullOrWhiteSpace(reading.Annotation))
                 {
-                    readingData.Annotation = annotation;
+                    reading.Annotation = annotation;
                 }
                 else
                 {
-                    readingData.Annotation = readingData.Annotation + Environment.NewLine + annotation;
+                    // Existing notes are kept and the new one goes on its own line, so annotating
+                    // twice with the same text stores it twice.
+                    reading.Annotation = reading.Annotation + Environment.NewLine + annotation;
                 }
             }
-            // Saves the annotated dataset back so the annotations persist.
+
+            // save
             DatabaseManager.ImportDataset(Dataset, null);
         }
 
-        protected abstract string GetDescription();
-
+        /// <summary>
+        /// Returns <see cref="Description"/>.
+        /// </summary>
+        /// <returns>A <see cref="System.String" /> that represents this instance.</returns>
         public override string ToString()
         {
             return Description;
         }
 
+        #endregion
+
+        #region Serializable
+
         /// <summary>
-        /// Writes the same three names the serialization constructor reads. Overrides that add
-        /// fields should call this base method.
+        /// Populates a <see cref="T:System.Runtime.Serialization.SerializationInfo" />.
         /// </summary>
+        /// <param name="info">info</param>
+        /// <param name="context">context</param>
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            info.AddValue(global::gb.A(1023691722), Dataset);
-            info.AddValue(global::gb.A(1023731621), LastReadingIndex);
-            info.AddValue(global::gb.A(1023731596), TriggerTime);
+            // The Dataset object itself is stored under this name, while the deserializing
+            // constructor casts the entry to DatasetAlarmsStore, so the two types must match on
+            // reading back.
+            info.AddValue(DatasetSerializationName, Dataset);
+            info.AddValue(LastReadingIndexSerializationName, LastReadingIndex);
+            info.AddValue(TriggerTimeSerializationName, TriggerTime);
         }
-    }
 
-    #endregion Metalarm
+        #endregion
+    }
 }

@@ -1,6 +1,5 @@
 using System.Windows;
 using ObdaLio.Helpers;
-using static LORRIRIA.Gen;
 
 namespace LORRIRIA
 {

@@ -56,7 +56,7 @@ internal static class CollectionHelpers
         return true;
     }
 
-    internal static T ListFirstOrDefault<T>(List<T> list)
+    internal static T ListFirstOrDefault<T>(this List<T> list)
     {
         if (list == null) { throw new ArgumentNullException(); }
         return list.Count > 0 ? list[0] : default;

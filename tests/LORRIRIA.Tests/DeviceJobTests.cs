@@ -17,7 +17,7 @@ namespace LORRIRIA.Tests
         [Fact]
         public void RealtimeAlarmConditionsComeFromTheEnabledChannelAlarms()
         {
-            Device device = Device.CreateVirtualDevice(Device.DeviceModel.Temp101);
+            Device device = Device.CreateVirtualDevice(Device.DeviceModel.CryoTemp);
             int index = device.Channels.ToList().FindIndex(c => c.AlarmSettings != null);
             foreach (var channel in device.Channels.Where(c => c.AlarmSettings != null))
             {

@@ -7,6 +7,11 @@ namespace VelleNix.Channels
     /// </summary>
     internal class DAQXPAmbientChannel : OctProAmbientChannel
     {
+        internal DAQXPAmbientChannel(int channelLength)
+            : base(channelLength)
+        {
+        }
+
         /// <summary>
         /// This method is called to translate the bytes that are read from the channel into a reading.
         /// </summary>

@@ -1,11 +1,17 @@
 using MTCommon.Extensions;
 using System;
+using MTCommon;
 
 // ReSharper disable once CheckNamespace
 namespace VelleNix.Channels
 {
     internal class DallasTemperatureChannel : Channel
     {
+        internal DallasTemperatureChannel(int subtype, Endianness endianness, CalCalc calculator, string name = "Temperature")
+            : this(subtype, endianness, calculator, false, name)
+        {
+        }
+
         #region Constructor
 
         internal DallasTemperatureChannel(int subtype, Endianness endianness, CalCalc calculator, bool tempMicP3, string name = "Temperature") 
@@ -22,10 +28,10 @@ namespace VelleNix.Channels
             switch (Length)
             {
                 case 1:
-                    SensorRange = AbsoluteRange = new MTCommon.Range(-40, 80);
+                    SensorRange = AbsoluteRange = new Range(-40, 80);
                     break;
                 default:
-                    SensorRange = AbsoluteRange = new MTCommon.Range(-55, 125);
+                    SensorRange = AbsoluteRange = new Range(-55, 125);
                     break;
             }
 

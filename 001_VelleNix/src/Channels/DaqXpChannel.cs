@@ -19,7 +19,7 @@ namespace VelleNix.Channels
         /// <param name="multiModeChannelCp">
         /// The multi mode channel CP.
         /// </param>
-        internal DaqXpChannel(ConfigurationParameter<ChannelMode> multiModeChannelCp) : base(multiModeChannelCp, true)
+        internal DaqXpChannel(Configuration.OctPro.ConfigurationParameter<ChannelMode> multiModeChannelCp) : base(multiModeChannelCp, true)
         {
             this.userCalibrationInfos = new MultiModeCalibrationInfo<DaqXpCalibrationInfo>();
         }

@@ -10,6 +10,14 @@ namespace VelleNix.Channels
     /// <seealso cref="VelleNix.Channels.EnhancedVoltageChannel" />
     internal class EnhancedProcessChannel : EnhancedVoltageChannel
     {
+        /// <summary>
+        /// The current is read across the shunt, so the external divider bit of the subtype does not apply.
+        /// </summary>
+        internal EnhancedProcessChannel(int subtype)
+            : base(subtype, true, "Current")
+        {
+        }
+
         #region Methods
 
         /// <summary>

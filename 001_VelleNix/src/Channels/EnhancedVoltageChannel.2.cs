@@ -14,6 +14,11 @@ namespace VelleNix.Channels
     /// </remarks>
     internal class EnhancedVoltageChannel : PotentialChannel
     {
+        internal EnhancedVoltageChannel(int subtype)
+            : this(subtype, false, "Voltage")
+        {
+        }
+
 
         private bool ignoreDivider;
 

@@ -18,7 +18,7 @@ namespace VelleNix.Channels
         /// Creates a new <see cref="EventChannel"/> instance.
         /// </summary>
         /// <param name="name">The name of the channel.</param>
-        internal EventChannel(string name)
+        internal EventChannel(string name = "Events")
             : base(name)
         {
             Length = 1;

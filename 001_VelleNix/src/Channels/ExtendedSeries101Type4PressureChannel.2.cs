@@ -6,6 +6,11 @@ namespace VelleNix.Channels
 {
     internal class ExtendedSeries101Type4PressureChannel : Type4PressureChannel
     {
+        internal ExtendedSeries101Type4PressureChannel(int subtype, Endianness endianness, CalCalc calCalc)
+            : base(subtype, endianness, calCalc, "Pressure")
+        {
+        }
+
         /// <summary>
         /// Bits 0-1 pick absolute or gauge units, and bits 2-5 pick the range; unlisted codes
         /// throw.

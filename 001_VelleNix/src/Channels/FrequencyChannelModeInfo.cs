@@ -10,6 +10,14 @@ namespace VelleNix.Channels
     internal class FrequencyChannelModeInfo : OctProChannelModeInfo
     {
         /// <summary>
+        /// Frequency is a whole count per interval, so the resolution is 1.
+        /// </summary>
+        internal FrequencyChannelModeInfo(Units.Unit unit, Range sensorRange, Range displayRange)
+            : base(unit, unit, sensorRange, displayRange, 1)
+        {
+        }
+
+        /// <summary>
         /// Converts the recordBytes to a sensor reading.
         /// </summary>
         /// <param name="recordBytes">Array of bytes representing the bits of a single data sample.</param>

@@ -13,7 +13,7 @@ namespace VelleNix.Channels
 
             // Signed span for the byte count; e.g. 2 bytes gives -32768..32767.
             double halfRange = Math.Pow(2, dataLength * 8 - 1);
-            SensorRange = AbsoluteRange = new MTCommon.Range(-halfRange, halfRange - 1);
+            SensorRange = AbsoluteRange = new Range(-halfRange, halfRange - 1);
 
             // We don't have enough information to know what the units are, but
             // at least previous behavior allowed getting the values.

@@ -32,7 +32,7 @@ namespace VelleNix.Channels
                 pressureSpan = 0.025;
             }
 
-            AbsoluteRange = SensorRange.ExtendByPercent(12.0);
+            AbsoluteRange = SensorRange.ExtendByPercent(12);
             Resolution = CalculateResolution(SensorRange, rawCountSpan);
         }
 

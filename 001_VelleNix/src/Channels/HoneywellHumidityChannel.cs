@@ -1,7 +1,6 @@
 using System;
-using VelleNix.Exceptions;
 using VelleNix.Units;
-using SyleLio;
+using VelleNix.Helpers;
 
 namespace VelleNix.Channels
 {

@@ -1,9 +1,8 @@
-using VelleNix.Exceptions;
 using VelleNix.Properties;
 using VelleNix.Units;
 using System;
 using System.Collections.ObjectModel;
-using SyleLio;
+using VelleNix.Helpers;
 
 namespace VelleNix.Channels
 {
@@ -14,8 +13,8 @@ namespace VelleNix.Channels
             0, 50, 150, 300, 500, 10, 30, 100, .5, 2, 5, 10, 20, 2, 10, 30, 100, 500, 2, 10, 50, 500, 1000
         });
 
-        public KellerPressure()
-            : base()
+        public KellerPressure(int subtype)
+            : base(subtype, Endianness.LittleEndian, new CalCalcTwoPoint(), "Pressure")
         {
             Length = 2;
         }

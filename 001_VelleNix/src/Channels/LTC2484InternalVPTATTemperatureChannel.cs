@@ -1,12 +1,14 @@
 using VelleNix.Properties;
 using VelleNix.Units;
 using System;
-using SyleLio;
+using VelleNix.Helpers;
 
 namespace VelleNix.Channels
 {
     class LTC2484InternalVPTATTemperatureChannel : Channel
     {
+        internal const string DefaultChannelName = "Temperature";
+
         internal LTC2484InternalVPTATTemperatureChannel(string channelName = "Temperature")
             : base(VelleNix.Endianness.LittleEndian, new CalCalcTwoPoint(), channelName)
         {

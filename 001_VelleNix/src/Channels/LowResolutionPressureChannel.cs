@@ -1,8 +1,7 @@
 using System;
-using VelleNix.Exceptions;
 using VelleNix.Properties;
 using VelleNix.Units;
-using SyleLio;
+using VelleNix.Helpers;
 
 namespace VelleNix.Channels
 {

@@ -1,5 +1,4 @@
 using System;
-using VelleNix.Communications.OneWire.Devices;
 using MTCommon;
 using VelleNix.Units;
 

@@ -5,7 +5,6 @@ using System;
 using System.IO.Ports;
 using Unit = VelleNix.Units.Unit;
 using System.Collections.Generic;
-using VelleNix.Configuration.MicroTemp;
 
 namespace VelleNix.Channels
 {

@@ -16,12 +16,12 @@ namespace VelleNix.Channels
     {
         private IOctProChannelModeInfo _channelModeInfo;
         private readonly bool _hasEngineeringUnits;
-        private ConfigurationParameter<ChannelMode> _modeConfigParameter;
+        private Configuration.OctPro.ConfigurationParameter<ChannelMode> _modeConfigParameter;
         private ThermocoupleTypes _thermocoupleType = ThermocoupleTypes.None;
         private Range _temperatureRange;
         private double[] _steinhartHartCoefficients;
 
-        protected MultiModeChannel(ConfigurationParameter<ChannelMode> modeConfigParameter, bool hasEngineeringUnits)
+        protected MultiModeChannel(Configuration.OctPro.ConfigurationParameter<ChannelMode> modeConfigParameter, bool hasEngineeringUnits)
             : base(Endianness.LittleEndian, new CalCalcTwoPoint(), Strings.Device_IDSinglespaceChannel)
         {
             Length = 4;

@@ -2,12 +2,9 @@ namespace VelleNix.Channels
 {
     #region NameSpaces
 
-    using System.Collections.Immutable;
 
-    using VelleNix.Calculations;
     using VelleNix.Communications.OctPro;
     using VelleNix.Configuration;
-    using VelleNix.Translators;
 
     using MTCommon;
 
@@ -19,6 +16,11 @@ namespace VelleNix.Channels
     /// </summary>
     internal class OctProChannel : MultiModeChannel
     {
+        internal OctProChannel(Configuration.OctPro.ConfigurationParameter<ChannelMode> modeConfigParameter)
+            : base(modeConfigParameter, true)
+        {
+        }
+
         protected override void UpdateCalibrationConfiguration(ConfigParameterCollection parmCollection)
         {
             // do nothing

@@ -6,6 +6,16 @@ namespace VelleNix.Channels
 {
 internal class PR2000Type4PressureChannel : Type4PressureChannel
 {
+    internal PR2000Type4PressureChannel(int subtype)
+        : this(subtype, Endianness.LittleEndian)
+    {
+    }
+
+    internal PR2000Type4PressureChannel(int subtype, Endianness endianness)
+        : base(subtype, endianness, new CalCalcTwoPoint(), "Pressure")
+    {
+    }
+
     protected override void TranslatePressureSubtype(int value)
     {
         Unit pressureConfiguredUnit = null;

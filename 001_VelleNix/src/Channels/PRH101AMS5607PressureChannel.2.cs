@@ -1,5 +1,5 @@
 using System;
-using SyleLio;
+using VelleNix.Helpers;
 
 namespace VelleNix.Channels
 {

@@ -1,6 +1,6 @@
 using System;
 using VelleNix.Units;
-using SyleLio;
+using VelleNix.Helpers;
 
 namespace VelleNix.Channels
 {

@@ -11,6 +11,19 @@ namespace VelleNix.Channels
     /// <seealso cref="VelleNix.Channels.Channel" />
     internal class PotentialChannel : Channel
     {
+        internal PotentialChannel(Endianness endianness, CalCalc cal)
+            : this(endianness, cal, 2500, 0.0, "pH")
+        {
+        }
+
+        /// <summary>
+        /// Subtype-driven channels call InitializeProperties themselves once their own fields are set.
+        /// </summary>
+        protected PotentialChannel(Endianness endianness, CalCalc cal, int subtype, string name)
+            : base(endianness, cal, subtype, name)
+        {
+        }
+
         /// <summary>
         /// A value of 0 means the divisor has not been computed yet.
         /// </summary>

@@ -9,6 +9,22 @@ namespace VelleNix.Channels
     /// </summary>
     internal abstract class PressureChannel : Channel
     {
+        internal PressureChannel(int subtype, Endianness endianness, CalCalc calCalc, string name)
+            : base(endianness, calCalc, subtype, name)
+        {
+            // Runs before the derived constructor bodies, which read the units and reference
+            // values this sets.
+            TranslatePressureSubtype(subtype);
+        }
+
+        /// <summary>
+        /// The same step, taken over the span of a range.
+        /// </summary>
+        protected double CalculateResolution(Range range, double referenceValue)
+        {
+            return CalculateResolution(range.Maximum - range.Minimum, referenceValue);
+        }
+
         /// <summary>
         /// Computes Pressure resolution given the reference range and value.
         /// </summary>

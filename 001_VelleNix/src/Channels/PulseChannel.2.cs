@@ -1,7 +1,8 @@
 using System;
 using System.Linq;
 using VelleNix.Units;
-using SyleLio;
+using VelleNix.Helpers;
+using MTCommon;
 
 namespace VelleNix.Channels
 {
@@ -12,7 +13,7 @@ namespace VelleNix.Channels
         /// <summary>
         /// Creates a new instance of the PulseChannel class
         /// </summary>
-        internal PulseChannel(Endianness endianness, int bytesLength)
+        internal PulseChannel(Endianness endianness, int bytesLength = 4)
             : base(endianness, null, "Pulse")
         {
             Length = bytesLength;

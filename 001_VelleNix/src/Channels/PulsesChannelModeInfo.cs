@@ -10,6 +10,14 @@ namespace VelleNix.Channels
     internal class PulsesChannelModeInfo : OctProChannelModeInfo
     {
         /// <summary>
+        /// Pulses are an unsigned 32-bit count.
+        /// </summary>
+        internal PulsesChannelModeInfo()
+            : base(Pulse.Instance, Pulse.Instance, new Range(0, uint.MaxValue), new Range(0, uint.MaxValue), 1)
+        {
+        }
+
+        /// <summary>
         /// Reads the first four bytes as an unsigned count in machine byte order; fewer than four
         /// bytes throws.
         /// </summary>

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using VelleNix.Units;
 using VelleNix.Configuration;
-using SyleLio;
+using VelleNix.Helpers;
 
 namespace VelleNix.Channels
 {

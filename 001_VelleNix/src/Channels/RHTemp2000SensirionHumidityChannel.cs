@@ -2,8 +2,6 @@ namespace VelleNix.Channels
 {
     using System;
 
-    using VelleNix.Calculations;
-    using VelleNix.Translators;
     using VelleNix.Units;
 
     using MTCommon;

@@ -6,6 +6,14 @@ namespace VelleNix.Channels
     /// <seealso cref="VelleNix.Channels.RTDTemp2000Type3RTDChannel" />
     internal class RTDCompactTemp101ABugfixChannel : RTDTemp2000Type3RTDChannel
     {
+        /// <summary>
+        /// Starts without the fix (ReferenceRange 65, ReferenceValue 80), as ApplyFix false sets them.
+        /// </summary>
+        internal RTDCompactTemp101ABugfixChannel(bool absolute)
+            : base(new CalCalcTwoPoint(), 65, 80, absolute, 18, 400)
+        {
+        }
+
         private bool applyFix;
 
         /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using VelleNix.Units;
-using SyleLio;
+using VelleNix.Helpers;
 
 namespace VelleNix.Channels
 {
@@ -10,6 +10,19 @@ namespace VelleNix.Channels
     /// </summary>
     internal class RTDTemp2000Type3RTDChannel : Channel
     {
+        internal RTDTemp2000Type3RTDChannel(bool absolute)
+            : this(3, new CalCalcTwoPoint(), 625, 0, absolute, -200, 850)
+        {
+        }
+
+        /// <summary>
+        /// This overload always uses 2-byte readings; its callers choose the scaling and the range.
+        /// </summary>
+        internal RTDTemp2000Type3RTDChannel(CalCalc calCalc, double range, double offset, bool absolute, double minRange, double maxRange)
+            : this(2, calCalc, range, offset, absolute, minRange, maxRange)
+        {
+        }
+
         private bool _absolute;
 
         private RTDTemp2000Type3RTDChannel(int length, CalCalc calCalc, double range, double offset,

@@ -27,8 +27,8 @@ namespace VelleNix.Channels {
             SensorUnit = TemperatureC.Instance;
             DisplayUnit = TemperatureC.Instance;
             // 1.6 * 50 is 80, so the sensor range is -40°C to 80°C.
-            SensorRange = new MTCommon.Range(-40, 1.6 * 50);
-            AbsoluteRange = new MTCommon.Range(-60, 194);
+            SensorRange = new Range(-40, 1.6 * 50);
+            AbsoluteRange = new Range(-60, 194);
             Resolution = 1;
         }
 

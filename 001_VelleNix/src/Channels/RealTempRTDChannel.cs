@@ -8,6 +8,8 @@ namespace VelleNix.Channels
     /// </summary>
     internal class RealTempRTDChannel : Channel
     {
+        internal const string DefaultChannelName = "Temperature";
+
         internal RealTempRTDChannel(string description = "Temperature")
             : base(Endianness.LittleEndian, new CalCalcTwoPoint(), description)
         {
@@ -15,8 +17,8 @@ namespace VelleNix.Channels
             Length = 2;
             DisplayUnit = TemperatureC.Instance;
             SensorUnit = TemperatureC.Instance;
-            AbsoluteRange = new MTCommon.Range(-200.0, 360.0);
-            SensorRange = new MTCommon.Range(-40.0, 140.0);
+            AbsoluteRange = new Range(-200.0, 360.0);
+            SensorRange = new Range(-40.0, 140.0);
             ReferenceRange = 0.01;
             ReferenceValue = 205;
             Resolution = 0.01;

@@ -14,7 +14,7 @@ namespace VelleNix.Channels
 
             SensorUnit = HumidityRH.Instance;
             DisplayUnit = HumidityRH.Instance;
-            SensorRange = new MTCommon.Range(0, 100);
+            SensorRange = new Range(0, 100);
             AbsoluteRange = SensorRange;
             Resolution = 0.1;
         }

@@ -6,6 +6,16 @@ namespace VelleNix.Channels
 {
     internal class Series1000Type4PressureChannel : Type4PressureChannel
     {
+        internal Series1000Type4PressureChannel(int subtype)
+            : this(subtype, "Pressure")
+        {
+        }
+
+        internal Series1000Type4PressureChannel(int subtype, string name)
+            : base(subtype, Endianness.BigEndian, new CalCalcTwoPoint(), name)
+        {
+        }
+
         /// <summary>
         /// Bit 0 selects the unit and bits 1-4 select the range. For example, 0x07 gives gauge (bit
         /// 0 = 1) and code 3, which is range 15 with value 100.

@@ -5,6 +5,11 @@ namespace VelleNix.Channels
 {
     internal class Series101Type4PressureChannel : Type4PressureChannel
     {
+        internal Series101Type4PressureChannel(int subtype)
+            : base(subtype, Endianness.BigEndian, new CalCalcTwoPoint(), "Pressure")
+        {
+        }
+
         /// <summary>
         /// Same subtype decoding as the Type 1 channel: bit 0 picks absolute or gage, bits 1 to 4
         /// pick the range.

@@ -7,6 +7,11 @@ namespace VelleNix.Channels
     /// </summary>
     internal class SignedShockChannel : UnsignedShockChannel
     {
+        internal SignedShockChannel(int range, Endianness endianness, CalCalc calCalculator, string name)
+            : base(range, endianness, calCalculator, name)
+        {
+        }
+
         internal override double TranslateBytesToReading(byte[] buffer, int index)
         {
             // Big-endian 16-bit two's complement, so 0xFFFF becomes -1.

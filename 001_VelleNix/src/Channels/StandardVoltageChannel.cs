@@ -14,7 +14,7 @@ namespace VelleNix.Channels {
         /// Represents a standard voltage channel, for use with a voltage device.
         /// </summary>
         internal StandardVoltageChannel(int version, Endianness endian,
-            CalCalc calCalc, string name = Strings.Voltage) : base(version, endian, calCalc, name) {
+            CalCalc calCalc, string name = "Voltage") : base(version, endian, calCalc, name) {
 
             // Sensor and display units are both volts, so no unit conversion is applied.
             SensorUnit = DisplayUnit = Volts.Instance;

@@ -7,11 +7,11 @@ namespace VelleNix.Channels
 {
     internal class TMP117TemperatureChannel : Channel
     {
-        internal TMP117TemperatureChannel(string name) : base(Endianness.LittleEndian, new CalCalcTwoPoint(), name) 
+        internal TMP117TemperatureChannel(string name = "Temperature") : base(Endianness.LittleEndian, new CalCalcTwoPoint(), name) 
         { 
             Length = 2;
-            SensorRange = new MTCommon.Range(-40, 80);
-            AbsoluteRange = new MTCommon.Range(-55, 150);
+            SensorRange = new Range(-40, 80);
+            AbsoluteRange = new Range(-55, 150);
             SensorUnit = DisplayUnit = TemperatureC.Instance;
             Resolution = 0.01;
         }

@@ -5,12 +5,17 @@ namespace VelleNix.Channels
 {
     internal class Temp1000PType1RTDChannel : Type1RTDChannel
     {
+        internal Temp1000PType1RTDChannel(string name = "Temperature")
+            : base(name)
+        {
+        }
+
         protected override void InitializeUnitRange()
         {
             Length = 2;
             SensorUnit = TemperatureC.Instance;
-            AbsoluteRange = new MTCommon.Range(-200, 850);
-            SensorRange = new MTCommon.Range(-100, 260);
+            AbsoluteRange = new Range(-200, 850);
+            SensorRange = new Range(-100, 260);
             Resolution = 0.05;
         }
 

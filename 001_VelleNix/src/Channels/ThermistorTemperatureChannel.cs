@@ -12,6 +12,27 @@ namespace VelleNix.Channels
     internal class ThermistorTemperatureChannel : Channel
     {
         /// <summary>
+        /// Steinhart-Hart constants of the BetaTherm 1K2A1 thermistor, the one fitted when a device
+        /// gives no constants of its own.
+        /// </summary>
+        private const double A_BetaTherm_1K2A1 = 1.37332457007597e-3;
+        private const double B_BetaTherm_1K2A1 = 2.77191464259809e-4;
+        private const double C_BetaTherm_1K2A1 = 1.99944287471545e-7;
+
+        /// <summary>
+        /// The two low bits of the count are not used.
+        /// </summary>
+        internal ThermistorTemperatureChannel(Endianness endian, CalCalc calCalc)
+            : this(calCalc, 0xFFFC, endian)
+        {
+        }
+
+        internal ThermistorTemperatureChannel(CalCalc calCalc, ushort mask, Endianness endianness)
+            : this(calCalc, A_BetaTherm_1K2A1, B_BetaTherm_1K2A1, C_BetaTherm_1K2A1, mask, endianness)
+        {
+        }
+
+        /// <summary>
         /// Constant.
         /// </summary>
         protected readonly double A_Const;
@@ -49,8 +70,8 @@ namespace VelleNix.Channels
             _readingMask = mask;
             Length = 2;
             SensorUnit = DisplayUnit = TemperatureC.Instance;
-            AbsoluteRange = new MTCommon.Range(-92, 100);
-            SensorRange = new MTCommon.Range(-86, 35);
+            AbsoluteRange = new Range(-92, 100);
+            SensorRange = new Range(-86, 35);
             Resolution = 0.1;
         }
 

@@ -8,7 +8,7 @@ namespace VelleNix.Channels
     {
         public TriStateChannel()
         {
-            SensorRange = AbsoluteRange = new MTCommon.Range(0.0, 2);
+            SensorRange = AbsoluteRange = new Range(0.0, 2);
         }
 
         /// <summary>

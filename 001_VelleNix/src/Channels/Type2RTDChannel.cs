@@ -22,8 +22,8 @@ namespace VelleNix.Channels
             HasRTD = true;
             SensorUnit = TempOhms.Instance;
             DisplayUnit = TemperatureC.Instance;
-            AbsoluteRange = new MTCommon.Range(0.000, 5000.0);
-            SensorRange = new MTCommon.Range(0.0, 500.0);
+            AbsoluteRange = new Range(0.000, 5000.0);
+            SensorRange = new Range(0.0, 500.0);
             Resolution = 1.0 / 1000;
         }
 

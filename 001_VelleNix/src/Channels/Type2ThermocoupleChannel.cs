@@ -8,6 +8,11 @@ namespace VelleNix.Channels
     /// </summary>
     internal class Type2ThermocoupleChannel : ThermocoupleChannel
     {
+        internal Type2ThermocoupleChannel()
+            : base(Endianness.BigEndian, new CalCalcTwoPoint())
+        {
+        }
+
         /// <summary>
         /// Translates the bytes to a reading using the channel's conversion equation.
         /// </summary>

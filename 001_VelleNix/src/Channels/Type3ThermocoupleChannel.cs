@@ -8,6 +8,11 @@ namespace VelleNix.Channels
     /// </summary>
     internal class Type3ThermocoupleChannel : ThermocoupleChannel
     {
+        internal Type3ThermocoupleChannel()
+            : base(Endianness.BigEndian, new CalCalcTwoPoint())
+        {
+        }
+
         #region Internal Methods
 
         /// <summary>

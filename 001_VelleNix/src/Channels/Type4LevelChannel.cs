@@ -26,9 +26,9 @@ namespace VelleNix.Channels
             // TranslateLevelRange throws NotSupportedException for a ReferenceRange not listed, so
             // an unknown subtype fails here.
             double refVal = TranslateLevelRange(ReferenceRange);
-            MTCommon.Range tempRange = default(MTCommon.Range);
+            Range tempRange = default(Range);
             tempRange.Maximum = 2 * refVal;
-            SensorRange = new MTCommon.Range(0, refVal);
+            SensorRange = new Range(0, refVal);
             // A 100 range allows readings down to minus the full level and uses the table
             // resolution; other ranges allow only 4 percent below zero.
             if (ReferenceRange == 100)
@@ -200,8 +200,8 @@ namespace VelleNix.Channels
             // Only reference value 150 limits the negative side to 4 percent of the range; all
             // others allow minus the full range.
             double minimum = (refVal == 150) ? -0.04 * ReferenceRange : -ReferenceRange;
-            AbsoluteRange = new MTCommon.Range(minimum, 2 * ReferenceRange);
-            SensorRange = new MTCommon.Range(0, ReferenceRange);
+            AbsoluteRange = new Range(minimum, 2 * ReferenceRange);
+            SensorRange = new Range(0, ReferenceRange);
             double calibrationDatapoint = (ReferenceValue / 10000.0) * 2097152; //Midpoint of resistance value = 125% full scale
             Resolution = CalculateResolution(ReferenceRange, calibrationDatapoint);
         }
@@ -272,6 +272,11 @@ namespace VelleNix.Channels
     /// </summary>
     internal class UltraShockType4PressureChannel : Type4PressureChannel
     {
+        internal UltraShockType4PressureChannel(int subtype)
+            : base(subtype, Endianness.BigEndian, new CalCalcTwoPoint(), "Pressure")
+        {
+        }
+
         /// <summary>
         /// Translate the pressure subtype.
         /// </summary>

@@ -1,6 +1,7 @@
 using System;
 using VelleNix.Properties;
 using VelleNix.Units;
+using MTCommon;
 
 namespace VelleNix.Channels
 {
@@ -35,81 +36,81 @@ namespace VelleNix.Channels
                 case 0: //-50:50g
                     ReferenceRange = 50;
                     ReferenceValue = 0.0076;
-                    AbsoluteRange = new MTCommon.Range(-75, 75);
-                    SensorRange = new MTCommon.Range(-50, 50);
+                    AbsoluteRange = new Range(-75, 75);
+                    SensorRange = new Range(-50, 50);
                     Resolution = 0.05;
                     break;
                 case 1: //-100:100g
                     ReferenceRange = 100;
                     ReferenceValue = 0.0036;
-                    AbsoluteRange = new MTCommon.Range(-125, 125);
-                    SensorRange = new MTCommon.Range(-100, 100);
+                    AbsoluteRange = new Range(-125, 125);
+                    SensorRange = new Range(-100, 100);
                     Resolution = 0.1;
                     break;
                 case 2: //-5:5g
                     ReferenceRange = 5;
                     ReferenceValue = 0.05;
-                    AbsoluteRange = new MTCommon.Range(-5, 5);
+                    AbsoluteRange = new Range(-5, 5);
                     // In this case SensorRange is far narrower than the labelled span and
                     // AbsoluteRange equals it, unlike the other cases.
-                    SensorRange = new MTCommon.Range(-0.25, 0.25);
+                    SensorRange = new Range(-0.25, 0.25);
                     Resolution = 0.01;
                     break;
                 case 3: //-25:25g
                     ReferenceRange = 25;
                     ReferenceValue = 0.0152;
-                    AbsoluteRange = new MTCommon.Range(-37.5, 37.5);
-                    SensorRange = new MTCommon.Range(-25, 25);
+                    AbsoluteRange = new Range(-37.5, 37.5);
+                    SensorRange = new Range(-25, 25);
                     Resolution = 0.02;
                     break;
                 case 4: //-5:5g
                     ReferenceRange = 5;
                     ReferenceValue = 0.05272727272727273;
-                    AbsoluteRange = new MTCommon.Range(-7.5, 7.5);
-                    SensorRange = new MTCommon.Range(-5, 5);
+                    AbsoluteRange = new Range(-7.5, 7.5);
+                    SensorRange = new Range(-5, 5);
                     Resolution = 0.01;
                     break;
                 case 5: //-18:18g
                     ReferenceRange = 18;
                     // Kept as a quotient so the exact ratio is preserved; it is about 0.01727.
                     ReferenceValue = 950d / 55000;
-                    AbsoluteRange = new MTCommon.Range(-20, 20);
-                    SensorRange = new MTCommon.Range(-18, 18);
+                    AbsoluteRange = new Range(-20, 20);
+                    SensorRange = new Range(-18, 18);
                     Resolution = 0.02;
                     break;
                 case 6: //-35:35g
                     ReferenceRange = 35;
                     ReferenceValue = 11d / 1000;
-                    AbsoluteRange = new MTCommon.Range(-37.5, 37.5);
-                    SensorRange = new MTCommon.Range(-35, 35);
+                    AbsoluteRange = new Range(-37.5, 37.5);
+                    SensorRange = new Range(-35, 35);
                     Resolution = 0.025;
                     break;
                 case 7: //-50:50g
                     ReferenceRange = 50;
                     ReferenceValue = 0.0076;
-                    AbsoluteRange = new MTCommon.Range(-75, 75);
-                    SensorRange = new MTCommon.Range(-50, 50);
+                    AbsoluteRange = new Range(-75, 75);
+                    SensorRange = new Range(-50, 50);
                     Resolution = 0.05;
                     break;
                 case 8: //-70:70g
                     ReferenceRange = 70;
                     ReferenceValue = 0.0054;
-                    AbsoluteRange = new MTCommon.Range(-75, 75);
-                    SensorRange = new MTCommon.Range(-70, 70);
+                    AbsoluteRange = new Range(-75, 75);
+                    SensorRange = new Range(-70, 70);
                     Resolution = 0.05;
                     break;
                 case 9: //-100:100g
                     ReferenceRange = 100;
                     ReferenceValue = 0.0036;
-                    AbsoluteRange = new MTCommon.Range(-125, 125);
-                    SensorRange = new MTCommon.Range(-120, 120);
+                    AbsoluteRange = new Range(-125, 125);
+                    SensorRange = new Range(-120, 120);
                     Resolution = 0.1;
                     break;
                 case 10: //-250:250g
                     ReferenceRange = 250;
                     ReferenceValue = 0.0016;
-                    AbsoluteRange = new MTCommon.Range(-275, 275);
-                    SensorRange = new MTCommon.Range(-250, 250);
+                    AbsoluteRange = new Range(-275, 275);
+                    SensorRange = new Range(-250, 250);
                     Resolution = 0.2;
                     break;
                 default:

@@ -12,6 +12,12 @@ namespace VelleNix.Channels
     /// </summary>
     class Volt2000PotentialChannel : PotentialChannel
     {
+        internal Volt2000PotentialChannel(int subtype)
+            : base(Endianness.LittleEndian, new CalCalcTwoPoint(), subtype, "Voltage")
+        {
+            InitializeProperties();
+        }
+
         protected override void InitializeProperties()
         {
             // Sensor and display units are both volts, so readings need no unit conversion between

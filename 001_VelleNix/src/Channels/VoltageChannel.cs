@@ -6,6 +6,11 @@ namespace VelleNix.Channels
 {
     internal abstract class VoltageChannel : Channel
     {
+        internal VoltageChannel(int subtype, Endianness endianness, CalCalc calCalc, string name)
+            : base(endianness, calCalc, subtype, name)
+        {
+        }
+
         /// <summary>
         /// Decodes a big-endian 16-bit value as a fraction of full scale, then multiplies by
         /// ReferenceRange.

@@ -7,6 +7,11 @@ namespace VelleNix.Channels
     /// <seealso cref="VelleNix.Channels.PotentialChannel" />
     internal class pHTemp2000PotentialChannel : PotentialChannel
     {
+        internal pHTemp2000PotentialChannel()
+            : base(Endianness.LittleEndian, new CalCalcTwoPoint(), 1250, 0, "pH")
+        {
+        }
+
         #region Methods
         protected override void InitializeProperties()
         {

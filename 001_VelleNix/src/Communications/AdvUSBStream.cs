@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using static VelleNix.Communications.USBStreamException;
 
 namespace VelleNix.Communications
 {

@@ -38,8 +38,4 @@ namespace VelleNix.Communications
     /// changed.
     /// </summary>
     internal delegate void LoggerConnectionChangedEventHandler(Device device);
-    /// <summary>
-    /// Raw bytes are passed with no sender or EventArgs wrapper.
-    /// </summary>
-    internal delegate void MonitorEvent(byte[] bytes);
 }

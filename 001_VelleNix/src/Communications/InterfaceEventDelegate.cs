@@ -9,17 +9,4 @@ namespace VelleNix.Communications
     /// The exception comes before the sender, the reverse of the usual event order.
     /// </summary>
     internal delegate void IDeviceProviderExceptionEventHandler(Exception e, object sender);
-
-    internal class PushbuttonEventArgs : EventArgs
-    {
-        /// <summary>
-        /// False means a short press; the field is public and writable by any handler.
-        /// </summary>
-        public bool longPress;
-
-        public PushbuttonEventArgs(bool longpress)
-        {
-            this.longPress = longpress;
-        }
-    }
 }

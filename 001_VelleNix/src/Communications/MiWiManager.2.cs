@@ -55,6 +55,11 @@ namespace VelleNix.Communications
         private Mutex ProcessMutex = new Mutex();
         private CRCGenerator CRC = new CRCGenerator(CRCGenerator.CRCType.CCITT);
 
+        /// <summary>
+        /// Category of this manager's debug output.
+        /// </summary>
+        private const string DebugMessageHeader = "RFC1000";
+
         private bool _MyAddressValid;
         private SystemTimeConfigParameter _SystemTime;
         private System.Threading.Timer _MasterTimer;
@@ -987,6 +992,22 @@ namespace VelleNix.Communications
         /// select a different router as its parent, which will cause the network to self-heal.  Use this if one of the
         /// stick-rfc1000's shows up with a LQI of zero (0).
         /// </summary>
+        /// <summary>
+        /// Tells the RFC1000 at <paramref name="address"/> to shut down (REPORT_KILLALL sent to it alone).
+        /// </summary>
+        public void KillRFC1000(MiWiAddressStruct address)
+        {
+            SendMessageByShortAddress(address, new byte[] { 0x12, (byte)MiWiCommands.REPORT_KILLALL });
+        }
+
+        /// <summary>
+        /// Tells every RFC1000 of the network to shut down (REPORT_KILLALL broadcast).
+        /// </summary>
+        public void KillAll()
+        {
+            SendMessageByBroadcast(new byte[] { 0x00, (byte)MiWiCommands.REPORT_KILLALL });
+        }
+
         public void ResetRoutes()
         {
             DebugOut.WriteLine(DebugMessageHeader, "sendng RESET_ROUTES command");

@@ -1,5 +1,3 @@
-using VelleNix.OnBoardLogger;
-
 namespace VelleNix.Communications
 {
     internal class RFOTOnboardStream : USBOnboardStream

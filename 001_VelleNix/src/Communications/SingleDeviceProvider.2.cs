@@ -15,6 +15,7 @@ namespace VelleNix.Communications
 
         private Timer m_SearchForNewDevicesTimer;
         private bool m_SearchDetected = false;
+        private bool _isDisposed;
         Mutex m_SearchMutex = new Mutex();
 
         private eBaudRates _actualBaudRate = eBaudRates.br115200;
@@ -338,6 +339,7 @@ namespace VelleNix.Communications
 
         public override void Dispose()
         {
+            _isDisposed = true;
             var searchTimer = m_SearchForNewDevicesTimer;
             if (searchTimer != null)
             {

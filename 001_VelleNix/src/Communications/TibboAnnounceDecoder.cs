@@ -151,6 +151,16 @@ namespace VelleNix.Communications
 
         private IPEndPoint configIP;
 
+        /// <summary>
+        /// Reads the announce packet <paramref name="announceBytes"/> that a module sent from
+        /// <paramref name="remoteIP"/>; throws ArgumentException when it is no announce packet.
+        /// </summary>
+        internal TibboAnnounceDecoder(byte[] announceBytes, IPEndPoint remoteIP)
+        {
+            ConfigIP = remoteIP;
+            ParseBytes(announceBytes);
+        }
+
         internal IPEndPoint ConfigIP
         {
             get { return configIP; }

@@ -14,14 +14,14 @@ namespace VelleNix.Communications
             
             switch (type)
             {
-                // All these ACN types are multiplexer interfaces sharing one stream class, which
+                // All these IFC406 types are multiplexer interfaces sharing one stream class, which
                 // names the model by reading the mux channel.
-                case USBDevice.ACN17:
-                case USBDevice.ACN33:
-                case USBDevice.ACN34:
-                case USBDevice.ACN35:
-                case USBDevice.ACN36:
-                case USBDevice.ACN37:
+                case USBDevice.IFC406_0:
+                case USBDevice.IFC406_1:
+                case USBDevice.IFC406_2:
+                case USBDevice.IFC406_3:
+                case USBDevice.IFC406_4:
+                case USBDevice.IFC406_5:
                     return new VelleNix.Communications.USB.MUXIFC400Stream(serial);
                 
                 case USBDevice.IFC200A:
@@ -34,7 +34,7 @@ namespace VelleNix.Communications
                     return new RFC1000Stream(serial);
 
                 case USBDevice.IFC400_CalEdition:
-                    return new IFC400Pr140ProgramEditionStream(serial);
+                    return new VelleNix.Communications.USB.IFC400Pr140ProgramEditionStream(serial);
 
                 case USBDevice.IFC400:
                     return new IFC400Stream(serial);

@@ -1,6 +1,4 @@
 using System.Threading;
-using VelleNix.Communications.NET;
-
 namespace VelleNix.Communications
 {
     /// <summary>
@@ -8,6 +6,11 @@ namespace VelleNix.Communications
     /// </summary>
     internal class USBFancyStream : USBStreamBase, IHaveFancyLEDs
     {
+        internal USBFancyStream(string serial)
+            : base(serial, USBDevice.IFC200A.ToString(), new eBaudRates[0])
+        {
+        }
+
         #region Private Fields
         
         /// <summary>

@@ -1,9 +1,12 @@
-using VelleNix.Communications.NET;
-
 namespace VelleNix.Communications
 {
     class USBHIDStream : USBFancyHIDStreamBase
     {
+        internal USBHIDStream(string serial)
+            : base(serial, USBDevice.IFC203.ToString())
+        {
+        }
+
         #region Public
 
         public void SetPin(bool active)

@@ -1,4 +1,3 @@
-using VelleNix.CP2102_USB;
 using VelleNix;
 using h = VelleNix.Helpers.HardwareModel;
 using CP2102_USB = VelleNix.CP2102_USB.CP2102_USB;

@@ -2,6 +2,11 @@ namespace VelleNix.Communications
 {
     internal class USBOnboardStream : USBHIDStreamBase
     {
+        internal USBOnboardStream(string serial)
+            : base(serial, USBDevice.IUSB.ToString())
+        {
+        }
+
         #region Properties
 
         /// <summary>

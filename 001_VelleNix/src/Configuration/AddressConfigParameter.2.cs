@@ -1,5 +1,6 @@
 using System;
 using VelleNix;
+using MTCommon;
 
 namespace VelleNix.Configuration
 {

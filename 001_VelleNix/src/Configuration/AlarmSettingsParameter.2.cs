@@ -3,6 +3,7 @@ using System.Linq;
 using VelleNix;
 using VelleNix.Channels;
 using MTCommon.Extensions;
+using MTCommon;
 using static VelleNix.Configuration.SetpointLimits;
 
 namespace VelleNix.Configuration

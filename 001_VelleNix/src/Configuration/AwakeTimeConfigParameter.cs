@@ -8,6 +8,11 @@ namespace VelleNix.Configuration
     /// </summary>
     internal partial class AwakeTimeConfigParameter : ConfigurationParameter
     {
+        internal AwakeTimeConfigParameter(int location)
+            : base("Awake Time", location, 4)
+        {
+        }
+
         #region Private members
 
         private TimeSpan _awakeTime;

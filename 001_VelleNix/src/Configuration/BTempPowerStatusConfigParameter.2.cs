@@ -8,6 +8,11 @@ namespace VelleNix.Configuration
     /// </summary>
     internal class BTempPowerStatusConfigParameter : BoardRPowerStatusConfigParameter
     {
+        internal BTempPowerStatusConfigParameter(int location)
+            : base(location)
+        {
+        }
+
         /// <summary>
         /// Translates the raw response from the command to profile for the current battery status.
         /// </summary>

@@ -5,6 +5,11 @@ namespace VelleNix.Configuration
 {
     internal class BoardRPowerStatusConfigParameter : PowerStatusConfigParameter
     {
+        internal BoardRPowerStatusConfigParameter(int location)
+            : base(location)
+        {
+        }
+
         private double _batteryVoltage;
 
         #region Protected Members

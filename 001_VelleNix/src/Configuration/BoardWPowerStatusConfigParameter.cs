@@ -9,6 +9,11 @@ namespace VelleNix.Configuration
     /// </summary>
     internal class BoardWPowerStatusConfigParameter : BoardRPowerStatusConfigParameter
     {
+        internal BoardWPowerStatusConfigParameter(int location)
+            : base(location)
+        {
+        }
+
         protected override bool DualPowerSource
         {
             get { return true; }

@@ -4,6 +4,11 @@ namespace VelleNix.Configuration
 {
     internal partial class BootCountConfigParameter : ConfigurationParameter
     {
+        internal BootCountConfigParameter(int location)
+            : base("Boot Count", location, 2)
+        {
+        }
+
         #region Private members
         private int _bootCounts;
         #endregion

@@ -1,7 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using VelleNix.Interfaces;
-using VelleNix.Exceptions;
-using VelleNix.Models;
 using VelleNix.Devices;
 
 namespace VelleNix.Configuration

@@ -19,7 +19,7 @@ namespace VelleNix.Configuration
         #region Constructor
         public ConfigParameterCollection(byte[] configurationBytes)
         {
-            _parameters = new ConfigurationParameter[73];
+            _parameters = new ConfigurationParameter[(int)ConfigTypes.MaxValue];
             SetConfigBytes(configurationBytes);
         }
         #endregion

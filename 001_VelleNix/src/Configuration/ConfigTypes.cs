@@ -2,11 +2,11 @@ namespace VelleNix.Configuration
 {
     /// <summary>
     /// No member has an explicit value, so each number is the member's position counted from 0. For
-    /// example, DeviceStatus is 0, SerialNumber 17, LoRaHeartbeatInterval 72 and MaxValue 73.
+    /// example, DeviceStatus is 0, SerialNumber 17, LoRaHeartbeatInterval 72 and MaxValue 76.
     /// Inserting, removing or reordering a member shifts every later number. That changes any
     /// setting code stored or sent as an integer. Adding new settings just before MaxValue keeps
     /// the existing numbers fixed. MaxValue is not a setting itself. It equals the count of
-    /// settings, 73, so it can bound a loop or size an array indexed by setting.
+    /// settings, 76, so it can bound a loop or size an array indexed by setting.
     /// </summary>
     public enum ConfigTypes
     {
@@ -300,6 +300,11 @@ namespace VelleNix.Configuration
         /// </summary>
         LoRaHeartbeatInterval,     //New
         #endregion
+
+        // Version read-outs of the OctPro and DAQ Xplorer boards.
+        FirmwareRevision,
+        DigitalHardwareVersion,
+        DigitalSoftwareVersion,
 
         /// <summary>
         /// Max Value

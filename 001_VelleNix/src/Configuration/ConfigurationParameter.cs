@@ -2,6 +2,11 @@ namespace VelleNix.Configuration
 {
     internal abstract class ConfigurationParameter<T> : ConfigurationParameter
     {
+        internal ConfigurationParameter(string description, int location, int length)
+            : base(description, location, length)
+        {
+        }
+
         private T _value;
 
         internal T Value

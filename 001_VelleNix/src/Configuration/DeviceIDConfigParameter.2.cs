@@ -1,6 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using VelleNix.Interfaces;
-using VelleNix.Exceptions;
 
 namespace VelleNix.Configuration
 {

@@ -10,9 +10,9 @@ namespace VelleNix.Configuration
     /// </summary>
     public class DeviceRangeSelection
     {
-        private readonly MTCommon.Range _sensorRange;
+        private readonly Range _sensorRange;
 
-        private readonly MTCommon.Range _absoluteRange;
+        private readonly Range _absoluteRange;
 
         private readonly int _resolutionBits;
 
@@ -22,7 +22,7 @@ namespace VelleNix.Configuration
 
         private readonly byte _id;
 
-        public MTCommon.Range SensorRange
+        public Range SensorRange
         {
             get
             {
@@ -38,7 +38,7 @@ namespace VelleNix.Configuration
             }
         }
 
-        internal MTCommon.Range AbsoluteRange
+        internal Range AbsoluteRange
         {
             get
             {
@@ -74,7 +74,7 @@ namespace VelleNix.Configuration
         /// Values are stored as given, with no check that the resolution matches the resolution
         /// bits or that the ranges agree.
         /// </summary>
-        internal DeviceRangeSelection(MTCommon.Range sensorRange, MTCommon.Range absRange, int resolutionBits, double resolution, Unit engUnitType, byte id)
+        internal DeviceRangeSelection(Range sensorRange, Range absRange, int resolutionBits, double resolution, Unit engUnitType, byte id)
         {
             this._sensorRange = sensorRange;
             this._absoluteRange = absRange;
@@ -86,7 +86,7 @@ namespace VelleNix.Configuration
 
         public override string ToString()
         {
-            MTCommon.Range sensorRange = this.SensorRange;
+            Range sensorRange = this.SensorRange;
             // A range symmetric about zero prints only its maximum, so -10 to 10 in V reads "10
             // V". Any other range prints both ends, as "0 to 10 V". The test is exact equality.
             if (sensorRange.Minimum == -this.SensorRange.Maximum)

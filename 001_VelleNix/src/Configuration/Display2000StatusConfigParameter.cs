@@ -5,6 +5,11 @@ namespace VelleNix.Configuration
 {
     public partial class Display2000StatusConfigParameter : DisplayStatusConfigParameter
     {
+        internal Display2000StatusConfigParameter(int location)
+            : base(location, true)
+        {
+        }
+
         #region Parameters
         private ChannelSize _channelSize;
         private bool _backlightEnabled;

@@ -8,6 +8,11 @@ namespace VelleNix.Configuration
 {
     public partial class DisplayBoardWStatusConfigParameter : DisplayStatusConfigParameter
     {
+        internal DisplayBoardWStatusConfigParameter(int location, bool isUpdateModeConfigurable)
+            : base(location, isUpdateModeConfigurable)
+        {
+        }
+
         #region Parameters
         private ushort _displayTimeout;
         private bool _buzzerEnabled;

@@ -162,7 +162,7 @@ namespace VelleNix.Configuration
             // pixels and bit 1 is the LED. Byte 2 bits 0-5 are the interval and bit 6 is the
             // update mode. Each setter below re-encodes as it goes.
             DisplayEnabled = bytes[0].BitTest(6);
-            DisplayMode = (bytes[0].BitTest(7) ? DisplayMode.On : DisplayMode.Off);
+            DisplayMode = (bytes[0].BitTest(7) ? DisplayMode.On : DisplayMode.Auto);
             PixelMode = (bytes[1].BitTest(0) ? PixelMode.Inverted : PixelMode.Normal);
             IsLEDOn = bytes[1].BitTest(1);
             // Six bits, so the interval read back is 0 to 63 seconds.
@@ -235,7 +235,7 @@ namespace VelleNix.Configuration
             configBytes1[0] = configBytes1[0].BitClear(6);
             configBytes2[0] = configBytes2[0].BitClear(6);
 
-            return configBytes1.ByteArraySequenceEqual(configBytes2);
+            return global::DeviceComm.ArrayItemsSequenceSearcher.ByteArraySequenceEqual(configBytes1, configBytes2);
         }
 
         /// <summary>

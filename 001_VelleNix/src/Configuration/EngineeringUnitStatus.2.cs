@@ -1,5 +1,6 @@
 using MTCommon;
 using MTCommon.Extensions;
+using VelleNix.Helpers;
 
 namespace VelleNix.Configuration
 {

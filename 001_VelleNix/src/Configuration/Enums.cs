@@ -11,12 +11,12 @@ namespace VelleNix.Configuration
         /// <summary>
         /// Backlight turns on when a key is pressed and turns off after 1 minute
         /// </summary>
-        [LocalizableDescription("Auto", typeof(Resources))]
+        [LocalizableDescription("Auto", typeof(Properties.Resources))]
         Auto = (byte)0X00,
         /// <summary>
         /// Backlight is always on.
         /// </summary>
-        [LocalizableDescription("On", typeof(Resources))]
+        [LocalizableDescription("On", typeof(Properties.Resources))]
         On = (byte)0X80,
     }
     
@@ -26,9 +26,9 @@ namespace VelleNix.Configuration
     /// </summary>
     public enum PixelMode
     {
-        [LocalizableDescription("Normal", typeof(Resources))]
+        [LocalizableDescription("Normal", typeof(Properties.Resources))]
         Normal,
-        [LocalizableDescription("Inverted", typeof(Resources))]
+        [LocalizableDescription("Inverted", typeof(Properties.Resources))]
         Inverted,
     }
 
@@ -42,15 +42,15 @@ namespace VelleNix.Configuration
         /// appear as a choice.
         /// </summary>
         Invalid = -1,
-        [LocalizableDescription("ExtraSmall", typeof(Resources))]
+        [LocalizableDescription("ExtraSmall", typeof(Properties.Resources))]
         XSmall = 0,
-        [LocalizableDescription("Small", typeof(Resources))]
+        [LocalizableDescription("Small", typeof(Properties.Resources))]
         Small = 1,
-        [LocalizableDescription("Medium", typeof(Resources))]
+        [LocalizableDescription("Medium", typeof(Properties.Resources))]
         Medium = 2,
-        [LocalizableDescription("Large", typeof(Resources))]
+        [LocalizableDescription("Large", typeof(Properties.Resources))]
         Large = 3,
-        [LocalizableDescription("ExtraLarge", typeof(Resources))]
+        [LocalizableDescription("ExtraLarge", typeof(Properties.Resources))]
         XLarge = 4,
     }
 
@@ -62,20 +62,20 @@ namespace VelleNix.Configuration
         /// <summary>
         /// Falling Edge
         /// </summary>
-        [LocalizableDescription("Falling", typeof(Resources))]
+        [LocalizableDescription("Falling", typeof(Properties.Resources))]
         Falling,
         /// <summary>
         /// Rising Edge
         /// </summary>
-        [LocalizableDescription("Rising", typeof(Resources))]
+        [LocalizableDescription("Rising", typeof(Properties.Resources))]
         Rising,
     }
 
     public enum ShockRecordingMode
     {
-        [LocalizableDescription("Peak", typeof(Resources))]
+        [LocalizableDescription("Peak", typeof(Properties.Resources))]
         Peak,
-        [LocalizableDescription("Instantaneous", typeof(Resources))]
+        [LocalizableDescription("Instantaneous", typeof(Properties.Resources))]
         Instantaneous,
     }
 
@@ -99,13 +99,13 @@ namespace VelleNix.Configuration
     {
         Invalid = -1,
 
-        [LocalizableDescription("Off", typeof(Resources))]
+        [LocalizableDescription("Off", typeof(Properties.Resources))]
         Off = 0x00,
 
-        [LocalizableDescription("Auto", typeof(Resources))]
+        [LocalizableDescription("Auto", typeof(Properties.Resources))]
         Auto = (byte)0x10,
 
-        [LocalizableDescription("On", typeof(Resources))]
+        [LocalizableDescription("On", typeof(Properties.Resources))]
         On = 0x20
     }
     
@@ -114,10 +114,10 @@ namespace VelleNix.Configuration
     /// </summary>
     public enum DisplayUpdateMode
     {
-        [LocalizableDescription("Reading", typeof(Resources))]
+        [LocalizableDescription("Reading", typeof(Properties.Resources))]
         Reading = 0x00,
 
-        [LocalizableDescription("Custom", typeof(Resources))]
+        [LocalizableDescription("Custom", typeof(Properties.Resources))]
         Custom = (byte)0x40,
     }
 }

@@ -1,3 +1,5 @@
+using VelleNix.Properties;
+
 namespace VelleNix.Configuration
 {
     /// <summary>

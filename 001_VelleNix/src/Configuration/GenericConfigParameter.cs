@@ -7,6 +7,14 @@ namespace VelleNix.Configuration
     /// </summary>
     internal partial class GenericConfigParameter : ConfigurationParameter
     {
+        private string _descriptionResource;
+
+        internal GenericConfigParameter(string descriptionResource, int location, int length)
+            : base(descriptionResource, location, length)
+        {
+            _descriptionResource = descriptionResource;
+        }
+
         #region Fields
 
         private byte[] _value;

@@ -1,6 +1,7 @@
 namespace VelleNix.Configuration
 {
     using MTCommon.Extensions;
+    using MTCommon;
 
     public abstract class GenericIntConfigParameter : ConfigurationParameter
     {

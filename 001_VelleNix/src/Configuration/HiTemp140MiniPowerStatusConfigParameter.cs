@@ -4,6 +4,11 @@ namespace VelleNix.Configuration
 {
     internal class HiTemp140MiniPowerStatusConfigParameter : BoardRPowerStatusConfigParameter
     {
+        internal HiTemp140MiniPowerStatusConfigParameter(int location)
+            : base(location)
+        {
+        }
+
         protected override void TranslateToParameter(byte[] b)
         {
             base.TranslateToParameter(b);

@@ -1,4 +1,5 @@
 using System;
+using MTCommon;
 
 namespace VelleNix.Configuration
 {

@@ -2,6 +2,11 @@ using System;
 
 namespace VelleNix.Configuration {
     internal class MicroRHTempR3PowerStatusConfigParameter : BoardRPowerStatusConfigParameter {
+        internal MicroRHTempR3PowerStatusConfigParameter(int location)
+            : base(location)
+        {
+        }
+
         protected override int TranslateBatteryStatusToParameter(byte[] raw) {
             const double batteryType = .33;
 

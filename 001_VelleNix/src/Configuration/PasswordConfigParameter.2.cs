@@ -1,7 +1,7 @@
-using VelleNix.Logging;
 using MTCommon.Extensions;
 using System;
 using System.Linq;
+using MTCommon;
 
 namespace VelleNix.Configuration
 {

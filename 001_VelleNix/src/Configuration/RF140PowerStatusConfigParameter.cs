@@ -4,6 +4,11 @@ namespace VelleNix.Configuration
 {
     internal class RF140PowerStatusConfigParameter : BoardRPowerStatusConfigParameter
     {
+        internal RF140PowerStatusConfigParameter(int location)
+            : base(location)
+        {
+        }
+
         protected override void TranslateToParameter(byte[] bytes)
         {
             base.TranslateToParameter(bytes);

@@ -4,6 +4,11 @@ namespace VelleNix.Configuration
 {
     internal partial class Rev2EngineeringUnitStatusConfigParameter : EngineeringUnitStatusConfigParameter
     {
+        internal Rev2EngineeringUnitStatusConfigParameter(int location)
+            : base(location)
+        {
+        }
+
         protected override void TranslateToParameter(byte[] bytes)
         {
             // Only bit 7 carries the enabled flag, and other bits are ignored.

@@ -4,7 +4,7 @@ namespace VelleNix.Configuration
     {
         private sbyte _raw;
 
-        internal RssiConfigParameter(int location) : base(GetSigned(nameof(RssiConfigParameter)), location)
+        internal RssiConfigParameter(int location) : base("RSSI", location)
         {
             _UpdateOn = UpdateOn.Never;
         }

@@ -3,6 +3,7 @@ using VelleNix.Configuration;
 using VelleNix.Properties;
 using MTCommon;
 using MTCommon.Extensions;
+using VelleNix.Helpers;
 
 namespace VelleNix.Configuration
 {

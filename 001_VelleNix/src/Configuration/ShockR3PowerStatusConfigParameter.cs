@@ -8,6 +8,11 @@ namespace VelleNix.Configuration
     /// </summary>
     internal class ShockR3PowerStatusConfigParameter : BoardRPowerStatusConfigParameter
     {
+        internal ShockR3PowerStatusConfigParameter(int location)
+            : base(location)
+        {
+        }
+
         #region Fields
 
         /// <summary>

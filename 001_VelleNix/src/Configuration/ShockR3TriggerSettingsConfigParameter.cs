@@ -8,6 +8,11 @@ namespace VelleNix.Configuration
     /// </summary>
     internal partial class ShockR3TriggerSettingsConfigParameter : TSRTriggerSettingsConfigParameter
     {
+        internal ShockR3TriggerSettingsConfigParameter(int location, int length, Channel[] channels)
+            : base(location, length, channels)
+        {
+        }
+
         protected override int TranslateSettingsToParameters(int offset, byte[] configuration)
         {
             // Trigger status is shifted by one because of the sample count.

@@ -1,5 +1,5 @@
-using MTCommon.Scripting;
 using VelleNix.Properties;
+using MTCommon;
 
 namespace VelleNix.Configuration
 {

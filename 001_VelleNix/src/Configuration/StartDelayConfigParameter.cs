@@ -33,4 +33,25 @@ namespace VelleNix.Configuration
 
         #endregion Clone Methods
     }
+
+    internal class StopAddressConfigParameter : GenericIntConfigParameter
+    {
+        /// <summary>
+        /// Always four bytes in the given byte order; also a Start parameter, so changes need no
+        /// reset.
+        /// </summary>
+        internal StopAddressConfigParameter(int index, Endianness e)
+            : base("Stop Address", index, length: 4, endianness: e)
+        {
+            AssociatedCommand = COMCommand.WriteStopAddress;
+            _UpdateOn = UpdateOn.Start;
+        }
+
+        internal override ConfigurationParameter Clone()
+        {
+            var copy1 = new StopAddressConfigParameter(this.Location, this.Endian);
+            copy1.Update(GetConfigClone());
+            return copy1;
+        }
+    }
 }

@@ -5,6 +5,11 @@ namespace VelleNix.Configuration
     /// </summary>
     internal partial class StartTimerConfigParameter : TimeConfigParameter
     {
+        internal StartTimerConfigParameter(int location, int length, Endianness endian, int startDelayTicks, int ticksPerDay)
+            : base("Start Timer", location, length, endian, startDelayTicks, ticksPerDay)
+        {
+        }
+
         #region Methods
 
         /// <summary>

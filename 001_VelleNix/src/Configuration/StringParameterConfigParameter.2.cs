@@ -1,5 +1,4 @@
 using System;
-using MTCommon.Scripting;
 
 namespace VelleNix.Configuration
 {

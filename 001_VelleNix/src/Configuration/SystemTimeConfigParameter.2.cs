@@ -1,7 +1,5 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using MTCommon.Scripting;
-using MTCommon.Helpers;
 
 namespace VelleNix.Configuration
 {

@@ -6,6 +6,14 @@ namespace VelleNix.Configuration
 {
     public class SystemTimeConfigParameter : ClockConfigParameter
     {
+        /// <summary>
+        /// A clock of whole seconds in four bytes, as the wireless manager keeps it.
+        /// </summary>
+        internal SystemTimeConfigParameter(int location)
+            : this("System Time", location, 4, 1)
+        {
+        }
+
         #region Constructor
 
         /// <summary>
@@ -58,7 +66,8 @@ namespace VelleNix.Configuration
             mttime *= TimeDivisor;
             byte[] clock = Length == 8 ? BitConverter.GetBytes((UInt64)mttime) : BitConverter.GetBytes((UInt32)mttime);
 
-            ConfigBytes = clock;
+            // A 5-byte clock keeps its fraction-of-second byte after the four time bytes.
+            CopyToConfig(clock, 0, clock.Length);
         }
 
         /// <summary>Translate bytes to DateTime object.</summary>

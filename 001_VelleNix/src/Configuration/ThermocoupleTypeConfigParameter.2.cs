@@ -1,5 +1,4 @@
 using System;
-using MTCommon.Scripting;
 using VelleNix.Properties;
 
 namespace VelleNix.Configuration

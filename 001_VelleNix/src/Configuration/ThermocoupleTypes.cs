@@ -57,6 +57,10 @@ namespace VelleNix.Configuration
         [LocalizableDescription("TCTypeMillivolts", typeof(Properties.Resources))]
         Millivolts = 0x08,
         /// <summary>
+        /// Milli-Volts on the 1 mV (low millivolt) range.
+        /// </summary>
+        OneMV = 0x09,
+        /// <summary>
         /// Temperature range of 0° C to 2310° C.
         /// </summary>
         [LocalizableDescription("TCTypeC", typeof(Properties.Resources))]

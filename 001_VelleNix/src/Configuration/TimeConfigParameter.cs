@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using MTCommon.Extensions;
+using MTCommon;
 
 namespace VelleNix.Configuration
 {

@@ -5,6 +5,11 @@ namespace VelleNix.Configuration
     internal partial class TotalMeasurementsConfigParameter
         : ConfigurationParameter
     {
+        internal TotalMeasurementsConfigParameter(int location)
+            : base("Total Measurements", location, 4)
+        {
+        }
+
         /// <summary>
         /// Holds the count the logger reports. TranslateToBytes leaves it out, so it is never
         /// written back.

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using MTCommon;
-using MTCommon.Helpers;
 using VelleNix.Properties;
+using VelleNix.Helpers;
 
 namespace VelleNix.Configuration
 {
@@ -270,7 +270,7 @@ namespace VelleNix.Configuration
         public virtual bool ValueEquals(TranslatableParameter other)
         {
             // Compares bytes, not values, so two values that encode to the same bytes are equal.
-            return ByteArrayHelper.ByteArraySequenceEqual(ConfigBytes, other.ConfigBytes);
+            return global::DeviceComm.ArrayItemsSequenceSearcher.ByteArraySequenceEqual(ConfigBytes, other.ConfigBytes);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 namespace VelleNix.Configuration
 {
     using MTCommon;
+    using VelleNix.Helpers;
     /// <summary>
     /// Trigger configuration: which triggers are on, the limits for the main, start, stop and
     /// per-axis setpoints, and a sample count.

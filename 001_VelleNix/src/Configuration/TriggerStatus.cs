@@ -1,6 +1,7 @@
 namespace VelleNix.Configuration
 {
     using MTCommon;
+    using VelleNix.Helpers;
     /// <summary>
     /// Which triggers are enabled, the trigger mode, and whether memory fills on the first trigger.
     /// </summary>

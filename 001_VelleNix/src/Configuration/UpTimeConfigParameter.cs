@@ -7,6 +7,11 @@ namespace VelleNix.Configuration
     internal partial class UpTimeConfigParameter
         : ConfigurationParameter
     {
+        internal UpTimeConfigParameter(int location)
+            : base("Up Time", location, 4)
+        {
+        }
+
         private TimeSpan _upTime;
 
         internal override ConfigurationParameter Clone()

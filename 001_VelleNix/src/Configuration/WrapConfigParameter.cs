@@ -5,6 +5,11 @@ namespace VelleNix.Configuration
     public partial class WrapConfigParameter
         : GenericIntConfigParameter
     {
+        internal WrapConfigParameter(int location, int length, Endianness endianness)
+            : base("Wrap", location, length, endianness)
+        {
+        }
+
         internal override ConfigurationParameter Clone()
         {
             // Passing Length and Endian keeps the copy's width and byte order.

@@ -1,6 +1,7 @@
 using MTCommon.Extensions;
 using System;
 using System.Linq;
+using MTCommon;
 
 namespace VelleNix.Configuration
 {

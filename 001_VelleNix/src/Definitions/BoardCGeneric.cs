@@ -2,6 +2,11 @@ namespace VelleNix.Definitions
 {
     internal class BoardCGeneric : Device_1000R_HT
 	{
+        internal BoardCGeneric(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             this.Name = Strings.TibboC;

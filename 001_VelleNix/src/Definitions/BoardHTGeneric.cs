@@ -1,9 +1,13 @@
-using VelleNix.Internal;
 
 namespace VelleNix.Definitions
 {
     internal class BoardHTGeneric : Device_1000R_HT
     {
+        internal BoardHTGeneric(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "Board I2C HT Sensor Generic";

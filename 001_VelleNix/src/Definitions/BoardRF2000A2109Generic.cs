@@ -1,9 +1,13 @@
-using VelleNix.Internal;
 
 namespace VelleNix.Definitions
 {
     internal class BoardRF2000A2109Generic : BoardWGeneric
     {
+        internal BoardRF2000A2109Generic(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             // Called first so the inherited Description is kept; only Name is then replaced.

@@ -1,9 +1,13 @@
-using VelleNix.Internal;
 
 namespace VelleNix.Definitions
 {
     internal class BoardRGeneric : Device_BoardR
     {
+        internal BoardRGeneric(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0), false, true)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "Board I2C R Sensor Generic";

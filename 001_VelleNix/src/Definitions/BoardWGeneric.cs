@@ -1,9 +1,13 @@
-using VelleNix.Internal;
 
 namespace VelleNix.Definitions
 {
     internal class BoardWGeneric : BoardWMiWiDevice
     {
+        internal BoardWGeneric(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0))
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "Board W Sensor Generic";

@@ -10,6 +10,11 @@ namespace VelleNix.Definitions
     /// </summary>
     internal class CryoTempR3 : Series1000.Device1000SeriesR2
     {
+        internal CryoTempR3(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Properties
         protected override bool HasTriggerSettings => false;
         #endregion
@@ -54,11 +59,11 @@ namespace VelleNix.Definitions
             base.LoadConfigParameters();
 
             // Alarm block at offset 97, 11 bytes long. It must come after the base call so it
-            // replaces any MeasurementChannelSettings entry the base registered. The channel and
+            // replaces the AlarmSettings entry the base registered. The channel and
             // the config table share this one instance.
             CryoTempR3AlarmSettingsParameter alarmSettingsParameter = new CryoTempR3AlarmSettingsParameter(97, 11, Features.AlarmFeatures.HasAlarmWarning, Features.AlarmFeatures.HasAlarmDelay, Features.TicksPerDay, MeasurementChannels[0]);
             MeasurementChannels[0].AlarmSettingsConfigParameter = alarmSettingsParameter;
-            ConfigParameters[Configuration.ConfigTypes.MeasurementChannelSettings] = alarmSettingsParameter;
+            ConfigParameters[VelleNix.Configuration.ConfigTypes.AlarmSettings] = alarmSettingsParameter;
         }
 
         protected override void ToggleConfiguration(bool enter)

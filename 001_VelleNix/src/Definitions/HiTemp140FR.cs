@@ -7,6 +7,11 @@ namespace VelleNix.Definitions
     /// </summary>
     internal class HiTemp140FR : HT140
     {
+        internal HiTemp140FR(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Properties
         protected override bool HasTriggerSettings => true;
         #endregion Properties

@@ -7,6 +7,11 @@ namespace VelleNix.Definitions
     /// </summary>
     internal class HiTemp140M12 : HT140
     {
+        internal HiTemp140M12(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Properties
         protected override bool HasTriggerSettings => true;
         #endregion Properties

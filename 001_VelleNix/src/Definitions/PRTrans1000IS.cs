@@ -5,6 +5,11 @@ namespace VelleNix.Definitions
     /// </summary>
     internal class PRTrans1000IS : PRTrans1000
     {
+        internal PRTrans1000IS(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "PRTrans1000-IS";

@@ -160,7 +160,7 @@ namespace VelleNix.Definitions
         }
         #endregion
         #region Internal Properties
-        internal override Bootloader Bootloader => new BootloaderBoardW(Stream);
+        internal override BootloaderBase Bootloader => new BootloaderBoardW(Stream);
         #endregion
     }
 }

@@ -25,7 +25,7 @@ namespace VelleNix.Definitions
             Features.DeviceType = SpecialDeviceType.Thermocouple;
             Features.UsesTCLowMVCal = true;
 
-            Features.OperatingRange = new MTCommon.Range(-20.0, 60.0);
+            Features.OperatingRange = new Range(-20.0, 60.0);
 
             Features.AlarmFeatures.HasAlarm = true;
             Features.AlarmFeatures.HasAlarmDelay = true;

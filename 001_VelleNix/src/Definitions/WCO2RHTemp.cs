@@ -9,6 +9,11 @@ namespace VelleNix.Definitions
     /// </summary>
     internal class WCO2RHTemp : BoardWMiWiDevice, ICO2
     {
+        internal WCO2RHTemp(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0))
+        {
+        }
+
         #region Constants
 
         /// <summary>

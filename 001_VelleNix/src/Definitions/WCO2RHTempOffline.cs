@@ -7,6 +7,11 @@ namespace VelleNix.Definitions
     /// </summary>
     internal class WCO2RHTempOffline : BoardWMiWiDeviceOffline, ICO2
     {
+        internal WCO2RHTempOffline(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0))
+        {
+        }
+
         #region Properties
 
         /// <summary>

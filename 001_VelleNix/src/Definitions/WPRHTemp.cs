@@ -7,6 +7,11 @@ namespace VelleNix.Definitions
     /// </summary>
     internal class WPRHTemp : WRHTemp
     {
+        internal WPRHTemp(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Constants
 
         /// <summary>

@@ -7,6 +7,11 @@ namespace VelleNix.Definitions
     /// </summary>
     internal class WPRHTempOffline : WRHTempOffline
     {
+        internal WPRHTempOffline(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Properties
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using VelleNix.Configuration;
-using VelleNix.Exceptions;
 using MTCommon;
 using VelleNix.Units;
 
@@ -15,21 +14,21 @@ namespace VelleNix.Devices
         /// Every field is set once in the constructor, so a selection never changes after it is
         /// built.
         /// </summary>
-        readonly MTCommon.Range _SensorRange;
+        readonly Range _SensorRange;
         readonly Unit _Unit;
         readonly int _ResolutionBits;
         readonly double _Resolution;
         /// <summary>
         /// Absolute range, kept separate from the sensing range above.
         /// </summary>
-        readonly MTCommon.Range _AbsoluteRange;
+        readonly Range _AbsoluteRange;
         /// <summary>
         /// Identifier of this range selection on the device.
         /// </summary>
         readonly byte _Id;
 
         /// <inheritdoc/>
-        internal DeviceRangeSelection(MTCommon.Range sensorRange, MTCommon.Range absoluteRange, int resolutionBits, double resolution, Unit units, byte id)
+        internal DeviceRangeSelection(Range sensorRange, Range absoluteRange, int resolutionBits, double resolution, Unit units, byte id)
         {
             _SensorRange = sensorRange;
             _AbsoluteRange = absoluteRange;
@@ -42,7 +41,7 @@ namespace VelleNix.Devices
         /// <summary>
         /// Gets the associated sensing range.
         /// </summary>
-        public MTCommon.Range SensorRange
+        public Range SensorRange
         {
             get { return _SensorRange; }
         }
@@ -61,7 +60,7 @@ namespace VelleNix.Devices
         /// <summary>
         /// Gets the absolute range of this range.
         /// </summary>
-        internal MTCommon.Range AbsoluteRange
+        internal Range AbsoluteRange
         {
             get { return _AbsoluteRange; }
         }

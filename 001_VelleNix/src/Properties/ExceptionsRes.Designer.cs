@@ -545,6 +545,12 @@ namespace VelleNix.Properties {
             }
         }
         
+        internal static string IncorrectPassword {
+            get {
+                return ResourceManager.GetString("IncorrectPassword", resourceCulture);
+            }
+        }
+        
         internal static string TibboNotLoggedIn {
             get {
                 return ResourceManager.GetString(f.A(-1943392997), resourceCulture);

@@ -2008,5 +2008,600 @@ namespace VelleNix.Properties {
                 return ResourceManager.GetString("WritingSerialNumber", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 32 bit dlls.
+        /// </summary>
+        internal static string _32BitDlls {
+            get {
+                return ResourceManager.GetString("_32BitDlls", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 64 bit dll.
+        /// </summary>
+        internal static string _64BitDll {
+            get {
+                return ResourceManager.GetString("_64BitDll", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LoRa.
+        /// </summary>
+        internal static string LORA_NAME {
+            get {
+                return ResourceManager.GetString("LORA_NAME", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} ({1} {2}).
+        /// </summary>
+        internal static string AE014211 {
+            get {
+                return ResourceManager.GetString("AE014211", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AE014600.
+        /// </summary>
+        internal static string AE014600 {
+            get {
+                return ResourceManager.GetString("AE014600", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ambient.
+        /// </summary>
+        internal static string Ambient {
+            get {
+                return ResourceManager.GetString("Ambient", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to BTTempLcd.
+        /// </summary>
+        internal static string BTTempLcdName {
+            get {
+                return ResourceManager.GetString("BTTempLcdName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to BTTemp.
+        /// </summary>
+        internal static string BTTempName {
+            get {
+                return ResourceManager.GetString("BTTempName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to BTTempRHLcd.
+        /// </summary>
+        internal static string BTTempRHLcdName {
+            get {
+                return ResourceManager.GetString("BTTempRHLcdName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to BTTempRH.
+        /// </summary>
+        internal static string BTTempRHName {
+            get {
+                return ResourceManager.GetString("BTTempRHName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to BTTempRTDLcd.
+        /// </summary>
+        internal static string BTTempRTDLcdName {
+            get {
+                return ResourceManager.GetString("BTTempRTDLcdName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to BTemp description.
+        /// </summary>
+        internal static string BTempDescription {
+            get {
+                return ResourceManager.GetString("BTempDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to BTempRH description.
+        /// </summary>
+        internal static string BTempRHDescription {
+            get {
+                return ResourceManager.GetString("BTempRHDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to BTempRTD description.
+        /// </summary>
+        internal static string BTempRTDDescription {
+            get {
+                return ResourceManager.GetString("BTempRTDDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base OctRTD description.
+        /// </summary>
+        internal static string BaseOctRTDDescription {
+            get {
+                return ResourceManager.GetString("BaseOctRTDDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Bridge101A22 description.
+        /// </summary>
+        internal static string Bridge101A22Description {
+            get {
+                return ResourceManager.GetString("Bridge101A22Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Bridge101A22.
+        /// </summary>
+        internal static string Bridge101A22Name {
+            get {
+                return ResourceManager.GetString("Bridge101A22Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Temperature.
+        /// </summary>
+        internal static string ChannelType_Temperature {
+            get {
+                return ResourceManager.GetString("ChannelType_Temperature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} {1}.
+        /// </summary>
+        internal static string DescriptionFormat2 {
+            get {
+                return ResourceManager.GetString("DescriptionFormat2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Event101A22 description.
+        /// </summary>
+        internal static string Event101A22Description {
+            get {
+                return ResourceManager.GetString("Event101A22Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Event101A22.
+        /// </summary>
+        internal static string Event101A22Name {
+            get {
+                return ResourceManager.GetString("Event101A22Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Extended ID.
+        /// </summary>
+        internal static string ExtendedIDString {
+            get {
+                return ResourceManager.GetString("ExtendedIDString", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} ({1} {2}).
+        /// </summary>
+        internal static string FullDisplayName {
+            get {
+                return ResourceManager.GetString("FullDisplayName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} ({1} {2}).
+        /// </summary>
+        internal static string FullNameTemplate {
+            get {
+                return ResourceManager.GetString("FullNameTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hardware Revision.
+        /// </summary>
+        internal static string HardwareRevisionString {
+            get {
+                return ResourceManager.GetString("HardwareRevisionString", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to IP.
+        /// </summary>
+        internal static string IP {
+            get {
+                return ResourceManager.GetString("IP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Internal temperature.
+        /// </summary>
+        internal static string Internal_Temperature {
+            get {
+                return ResourceManager.GetString("Internal_Temperature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0}{1}.
+        /// </summary>
+        internal static string LabelFormat2 {
+            get {
+                return ResourceManager.GetString("LabelFormat2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Launch Date and Time Zone.
+        /// </summary>
+        internal static string LaunchDateTimeZoneConfigParameter {
+            get {
+                return ResourceManager.GetString("LaunchDateTimeZoneConfigParameter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Light101A.
+        /// </summary>
+        internal static string Light101AName {
+            get {
+                return ResourceManager.GetString("Light101AName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Light101 description.
+        /// </summary>
+        internal static string Light101Description {
+            get {
+                return ResourceManager.GetString("Light101Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Major.
+        /// </summary>
+        internal static string Major {
+            get {
+                return ResourceManager.GetString("Major", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Minor.
+        /// </summary>
+        internal static string Minor {
+            get {
+                return ResourceManager.GetString("Minor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PR140 description.
+        /// </summary>
+        internal static string ModelDescriptionPR140 {
+            get {
+                return ResourceManager.GetString("ModelDescriptionPR140", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PR140.
+        /// </summary>
+        internal static string ModelNamePR140 {
+            get {
+                return ResourceManager.GetString("ModelNamePR140", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OT1000 R2 description.
+        /// </summary>
+        internal static string OT1000_R2_Description {
+            get {
+                return ResourceManager.GetString("OT1000_R2_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OT1000 R2.
+        /// </summary>
+        internal static string OT1000_R2_Name {
+            get {
+                return ResourceManager.GetString("OT1000_R2_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PRTrans.
+        /// </summary>
+        internal static string PRTrans_Default {
+            get {
+                return ResourceManager.GetString("PRTrans_Default", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PrhTemp101A22.
+        /// </summary>
+        internal static string PrhTemp101A22 {
+            get {
+                return ResourceManager.GetString("PrhTemp101A22", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PrhTemp101A description.
+        /// </summary>
+        internal static string PrhTemp101ADescription {
+            get {
+                return ResourceManager.GetString("PrhTemp101ADescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Process.
+        /// </summary>
+        internal static string Process {
+            get {
+                return ResourceManager.GetString("Process", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Process101A22 description.
+        /// </summary>
+        internal static string Process101A22Description {
+            get {
+                return ResourceManager.GetString("Process101A22Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Process101A22.
+        /// </summary>
+        internal static string Process101A22Name {
+            get {
+                return ResourceManager.GetString("Process101A22Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Pulse101A22 description.
+        /// </summary>
+        internal static string Pulse101A22Description {
+            get {
+                return ResourceManager.GetString("Pulse101A22Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Pulse101A22.
+        /// </summary>
+        internal static string Pulse101A22Name {
+            get {
+                return ResourceManager.GetString("Pulse101A22Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to RTDTemp101A22.
+        /// </summary>
+        internal static string RTDTemp101A22 {
+            get {
+                return ResourceManager.GetString("RTDTemp101A22", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to RTDTemp101A description.
+        /// </summary>
+        internal static string RTDTemp101ADescription {
+            get {
+                return ResourceManager.GetString("RTDTemp101ADescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to RhTemp101A22.
+        /// </summary>
+        internal static string RhTemp101A22 {
+            get {
+                return ResourceManager.GetString("RhTemp101A22", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to RhTemp101A description.
+        /// </summary>
+        internal static string RhTemp101ADescription {
+            get {
+                return ResourceManager.GetString("RhTemp101ADescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Serial number OctRTD.
+        /// </summary>
+        internal static string SerialNumberOctRTD {
+            get {
+                return ResourceManager.GetString("SerialNumberOctRTD", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Serial number OctRTD eng.
+        /// </summary>
+        internal static string SerialNumberOctRTDEng {
+            get {
+                return ResourceManager.GetString("SerialNumberOctRTDEng", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Standard current.
+        /// </summary>
+        internal static string StandardCurrent {
+            get {
+                return ResourceManager.GetString("StandardCurrent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to State101A.
+        /// </summary>
+        internal static string State101AName {
+            get {
+                return ResourceManager.GetString("State101AName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to System time.
+        /// </summary>
+        internal static string SystemTime {
+            get {
+                return ResourceManager.GetString("SystemTime", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to TC101A22 description.
+        /// </summary>
+        internal static string TC101A22Description {
+            get {
+                return ResourceManager.GetString("TC101A22Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to TC101A22.
+        /// </summary>
+        internal static string TC101A22Name {
+            get {
+                return ResourceManager.GetString("TC101A22Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Temp101A22.
+        /// </summary>
+        internal static string Temp101A22Name {
+            get {
+                return ResourceManager.GetString("Temp101A22Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Temp101A description.
+        /// </summary>
+        internal static string Temp101ADescription {
+            get {
+                return ResourceManager.GetString("Temp101ADescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Thermocouple.
+        /// </summary>
+        internal static string Thermocouple {
+            get {
+                return ResourceManager.GetString("Thermocouple", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to UDP listener already exists.
+        /// </summary>
+        internal static string UDPListenerAlreadyExists {
+            get {
+                return ResourceManager.GetString("UDPListenerAlreadyExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Volt101A22 description.
+        /// </summary>
+        internal static string Volt101A22Description {
+            get {
+                return ResourceManager.GetString("Volt101A22Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Volt101A22.
+        /// </summary>
+        internal static string Volt101A22Name {
+            get {
+                return ResourceManager.GetString("Volt101A22Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to X axis.
+        /// </summary>
+        internal static string XAxis {
+            get {
+                return ResourceManager.GetString("XAxis", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Y axis.
+        /// </summary>
+        internal static string YAxis {
+            get {
+                return ResourceManager.GetString("YAxis", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Z axis.
+        /// </summary>
+        internal static string ZAxis {
+            get {
+                return ResourceManager.GetString("ZAxis", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static global::System.Drawing.Bitmap w {
+            get {
+                object obj = ResourceManager.GetObject("w", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }

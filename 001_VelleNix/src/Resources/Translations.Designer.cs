@@ -1,4 +1,4 @@
-namespace VelleNix.Resources {
+namespace VelleNix.Properties {
     using System;
     
     

@@ -9,6 +9,14 @@ namespace VelleNix.Units
     /// </summary>
     public abstract class Altitude : Unit
     {
+        protected Altitude(UnitBase unitBase, string description, string label, double gain, int roundDigits)
+            : base(UnitType.Altitude, unitBase, description, label, gain, 0, roundDigits, System.Drawing.Color.FromArgb(173, 163, 133))
+        {
+            // Registering AbsolutePressure lets altitude convert to pressure units through
+            // ConvertSpecial.
+            ConversionTypes.Add(UnitType.AbsolutePressure);
+        }
+
         #region Methods
 
         /// <summary>

@@ -5,6 +5,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class AltitudeFeet : Altitude
     {
+        private AltitudeFeet()
+            : base(UnitBase.AltitudeFeet, "Altitude in feet", "ft", 3.280839895013123, 4)
+        {
+        }
+
         #region Singleton Overrides
 
         /// <summary>

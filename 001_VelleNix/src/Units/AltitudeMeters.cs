@@ -5,6 +5,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class AltitudeMeters : Altitude
     {
+        private AltitudeMeters()
+            : base(UnitBase.AltitudeMeters, "Altitude in meters", "m", 1, 4)
+        {
+        }
+
         #region Singleton Overrides
 
         /// <summary>

@@ -5,6 +5,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class Amperes : Current
     {
+        Amperes()
+            : base(UnitBase.Amperes, "Amps", "A", 1)
+        {
+        }
+
         #region Singleton Overrides
 
         /// <summary>

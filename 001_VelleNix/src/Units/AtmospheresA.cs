@@ -5,6 +5,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class AtmospheresA : PressureA
     {
+        private AtmospheresA()
+            : base(UnitBase.AtmospheresA, "Atmospheres", "atm", 9.869232667160129E-06, 7)
+        {
+        }
+
         #region Singleton Overrides
 
         /// <summary>

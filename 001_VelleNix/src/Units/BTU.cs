@@ -5,6 +5,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class BTU : Energy
     {
+        private BTU() : base(UnitBase.BTU, "British thermal units", "BTU", 0.0009478171203133172) { }
+
         #region Singleton Overrides
 
         /// <summary>

@@ -5,6 +5,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class BTUPerHour : Power
     {
+        private BTUPerHour()
+            : base(UnitBase.BTUPerHour, "BTU per hour", "BTU/h", 3.4121416331279417)
+        {
+        }
+
         #region Singleton Overrides
 
         /// <summary>

@@ -5,6 +5,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class BTUPerMinute : Power
     {
+        private BTUPerMinute()
+            : base(UnitBase.BTUPerMinute, "BTU per minute", "BTU/min", 0.05686902721879903)
+        {
+        }
+
         #region Singleton Overrides
 
         /// <summary>

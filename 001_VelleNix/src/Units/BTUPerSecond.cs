@@ -5,6 +5,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class BTUPerSecond : Power
     {
+        private BTUPerSecond()
+            : base(UnitBase.BTUPerSecond, "BTU per second", "BTU/s", 0.0009478171203133172)
+        {
+        }
+
         #region Singleton Overrides
 
         /// <summary>

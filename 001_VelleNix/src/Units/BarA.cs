@@ -5,6 +5,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class BarA : PressureA
     {
+        private BarA()
+            : base(UnitBase.BarsA, "Bar Absolute", "bar", 0.00001, 7)
+        {
+        }
+
         #region Singleton Overrides
 
         /// <summary>

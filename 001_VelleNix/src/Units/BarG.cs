@@ -5,6 +5,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class BarG : PressureG
     {
+        private BarG()
+            :base(UnitBase.BarsG, "Bar Gauge", "bar", 0.00001, 7)
+        {
+        }
+
         #region Singleton Overrides
 
         /// <summary>

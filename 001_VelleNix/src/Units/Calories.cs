@@ -5,6 +5,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class Calories : Energy
     {
+        private Calories() : base(UnitBase.Calories, "Calories", "cal", 0.23884589662749595) { }
+
         #region Singleton Overrides
 
         /// <summary>

@@ -5,6 +5,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class CaloriesPerSecond : Power
     {
+        private CaloriesPerSecond()
+            : base(UnitBase.CaloriesPerSecond, "Calories per second", "cal/s", 0.23884589662749595)
+        {
+        }
+
         #region Singleton Overrides
 
         /// <summary>

@@ -9,6 +9,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class GallonsPerHour : Flow
     {
+        private GallonsPerHour() : base(UnitBase.GallonsPerHour, "Gallons per hour", "GPH", 951019.3884893343) { }
+
         /// <summary>
         /// The volatile keyword stops the reference from becoming visible before the constructor's
         /// writes. A thread that reads this field outside the lock therefore never gets a
@@ -59,6 +61,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class GallonsPerMinute : Flow
     {
+        private GallonsPerMinute() : base(UnitBase.GallonsPerMinute, "Gallons per minute", "GPM", 15850.323141488905) { }
+
         private static volatile GallonsPerMinute instance;
         private static object syncRoot = new Object();
 
@@ -86,6 +90,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class Grams : Mass
     {
+        private Grams()
+            : base(UnitBase.Grams, "Grams", "g", 1000)
+        {
+        }
+
         private static volatile Grams instance;
         private static object syncRoot = new Object();
 
@@ -112,6 +121,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class GramsForce : Force
     {
+        private GramsForce() : base(UnitBase.GramsForce, "Grams-force", "gf", 101.97162129779284) { }
+
         private static volatile GramsForce instance;
         private static object syncRoot = new Object();
 
@@ -139,6 +150,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class Gravities : Shock
     {
+        private Gravities() : base(UnitBase.Gravities, "Gravities", "g", 1.0) { }
+
         private static volatile Gravities instance;
         private static object syncRoot = new Object();
 
@@ -162,6 +175,11 @@ namespace VelleNix.Units
 
     public sealed class Horsepower : Power
     {
+        private Horsepower()
+            : base(UnitBase.Horsepower, "Horsepower", "hp", 0.0013410220895950279)
+        {
+        }
+
         private static volatile Horsepower instance;
         private static object syncRoot = new Object();
 
@@ -188,6 +206,12 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class HumidityA : Unit
     {
+        HumidityA()
+            : base(UnitType.AbsoluteHumidity, UnitBase.WaterVaporConc, "Water Vapor Conc.", "mg/mL", 1.0, 0, 5, System.Drawing.Color.FromArgb(25, 136, 201))
+        {
+
+        }
+
         private static volatile HumidityA instance;
         private static object syncRoot = new Object();
 
@@ -215,6 +239,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class HumidityRH : RelativeHumidity
     {
+        HumidityRH()
+            : base(UnitBase.PercentRH, "Relative Humidity", "% RH", 1.0)
+        {
+        }
+
         private static volatile HumidityRH instance;
         private static object syncRoot = new Object();
 
@@ -242,6 +271,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class InchPoundsE : Energy
     {
+        private InchPoundsE() : base(UnitBase.InchPoundsEnergyForce, "Inch-pound force", "in lbf", 8.850745791327185) { }
+
         private static volatile InchPoundsE instance;
         private static object syncRoot = new Object();
 
@@ -269,6 +300,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class InchPoundsT : Torque
     {
+        private InchPoundsT() : base(UnitBase.InchPoundsForce, "Inch-pounds force", "in lbf", 8.850745791327185) { }
+
         private static volatile InchPoundsT instance;
         private static object syncRoot = new Object();
 
@@ -296,6 +329,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class InchesMercuryA : PressureA
     {
+        private InchesMercuryA()
+            : base(UnitBase.InchesMercuryA, "Inches of mercury", "inHg", 0.00029529987508079483, 4)
+        {
+        }
+
         private static volatile InchesMercuryA instance;
         private static object syncRoot = new Object();
 
@@ -322,6 +360,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class InchesMercuryG : PressureG
     {
+        private InchesMercuryG() : base(UnitBase.InchesMercuryG, "Inches of mercury", "inHg", 0.00029529987508079483, 4) { }
+
         private static volatile InchesMercuryG instance;
         private static object syncRoot = new Object();
 
@@ -348,6 +388,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class InchesWaterA : PressureA
     {
+        private InchesWaterA()
+            : base(UnitBase.InchesWaterA, "Inches of water", "inH2O", 0.0040186465198521135, 4)
+        {
+        }
+
         private static volatile InchesWaterA instance;
         private static object syncRoot = new Object();
 
@@ -374,6 +419,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class InchesWaterG : PressureG
     {
+        private InchesWaterG() : base(UnitBase.InchesWaterG, "Inches of water", "inH2O", 0.0040186465198521135, 4) { }
+
         private static volatile InchesWaterG instance;
         private static object syncRoot = new Object();
 
@@ -401,6 +448,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class Joules : Energy
     {
+        private Joules() : base(UnitBase.Joules, "Joules", "J", 1.0) { }
+
         private static volatile Joules instance;
         private static object syncRoot = new Object();
 
@@ -424,6 +473,8 @@ namespace VelleNix.Units
 
     public sealed class Kilocalories : Energy
     {
+        private Kilocalories() : base(UnitBase.Kilocalories, "Kilocalories", "kcal", 0.00023884589662749592) { }
+
         private static volatile Kilocalories instance;
         private static object syncRoot = new Object();
 
@@ -450,6 +501,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class Kilograms : Mass
     {
+        private Kilograms()
+            : base(UnitBase.Kilograms, "Kilograms", "kg", 1)
+        {
+        }
+
         private static volatile Kilograms instance;
         private static object syncRoot = new Object();
 
@@ -476,6 +532,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class KilogramsForce : Force
     {
+        private KilogramsForce() : base(UnitBase.KilogramsForce, "Kilograms-force", "kgf", 0.10197162129779283) { }
+
         private static volatile KilogramsForce instance;
         private static object syncRoot = new Object();
 
@@ -499,6 +557,8 @@ namespace VelleNix.Units
 
     public sealed class Kilojoules : Energy
     {
+        private Kilojoules() : base(UnitBase.Kilojoules, "Kilojoules", "KJ", 0.001) { }
+
         private static volatile Kilojoules instance;
         private static object syncRoot = new Object();
 
@@ -525,6 +585,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class KilometersPerHour : Velocity
     {
+        private KilometersPerHour() : base(UnitBase.KilometersPerHour, "Kilometers per hour", "km/h", 3.6) { }
+
         private static volatile KilometersPerHour instance;
         private static object syncRoot = new Object();
 
@@ -551,6 +613,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class KilopascalsA : PressureA
     {
+        private KilopascalsA()
+            : base(UnitBase.KiloPascalsA, "Kilopascals", "kPa", 0.001, 5)
+        {
+        }
+
         private static volatile KilopascalsA instance;
         private static object syncRoot = new Object();
 
@@ -577,6 +644,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class KilopascalsG : PressureG
     {
+        private KilopascalsG()
+            : base(UnitBase.KiloPascalsG, "Kilopascals", "kPa", 0.001, 5)
+        {
+        }
+
         private static volatile KilopascalsG instance;
         private static object syncRoot = new Object();
 
@@ -604,6 +676,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class KilowattHours : Energy
     {
+        private KilowattHours()
+            : base(UnitBase.KilowattHours, "Kilowatt-hours", "kWh", 2.7777777777777776E-07)
+        {
+        }
+
         private static volatile KilowattHours instance;
         private static object syncRoot = new Object();
 
@@ -630,6 +707,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class Kilowatts : Power
     {
+        private Kilowatts()
+            : base(UnitBase.Kilowatts, "Kilowatts", "kW", 0.001)
+        {
+        }
+
         private static volatile Kilowatts instance;
         private static object syncRoot = new Object();
 
@@ -653,6 +735,8 @@ namespace VelleNix.Units
 
     public sealed class Knots : Velocity
     {
+        private Knots() : base(UnitBase.Knots, "Knots", "kn", 1.9438444924406048) { }
+
         private static volatile Knots instance;
         private static object syncRoot = new Object();
 
@@ -679,6 +763,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class LitersPerMinute : Flow
     {
+        private LitersPerMinute() : base(UnitBase.LitersPerMinute, "Liters per minute", "LPM", 60000.0) { }
+
         private static volatile LitersPerMinute instance;
         private static object syncRoot = new Object();
 
@@ -705,6 +791,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class MegapascalsA : PressureA
     {
+        private MegapascalsA()
+            : base(UnitBase.MegaPascalsA, "Megapascals", "MPa", 1E-06, 8)
+        {
+        }
+
         private static volatile MegapascalsA instance;
         private static object syncRoot = new Object();
 
@@ -731,6 +822,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class MegapascalsG : PressureG
     {
+        private MegapascalsG()
+            : base(UnitBase.MegaPascalsG, "Megapascals", "MPa", 1E-06, 8)
+        {
+        }
+
         private static volatile MegapascalsG instance;
         private static object syncRoot = new Object();
 
@@ -757,6 +853,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class MeterKilograms : Torque
     {
+        private MeterKilograms() : base(UnitBase.MeterKilograms, "Meter kilograms", "m kg", 0.10197162129779283) { }
+
         private static volatile MeterKilograms instance;
         private static object syncRoot = new Object();
 
@@ -780,6 +878,8 @@ namespace VelleNix.Units
 
     public sealed class MetersPerSecond : Velocity
     {
+        private MetersPerSecond() : base(UnitBase.MetersPerSecond, "Meters per second", "m/s", 1.0) { }
+
         private static volatile MetersPerSecond instance;
         private static object syncRoot = new Object();
 
@@ -806,6 +906,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class MetersWaterA : PressureA
     {
+        private MetersWaterA()
+            : base(UnitBase.MetersWaterA, "Meters of water", "mH2O", 0.000101974428892211, 5)
+        {
+        }
+
         private static volatile MetersWaterA instance;
         private static object syncRoot = new Object();
 

@@ -5,6 +5,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class CubicMetersPerSecond : Flow
     {
+        private CubicMetersPerSecond() : base(UnitBase.CubicMetersPerSecond, "Cubic meters per second", "m³/s", 1.0) { }
+
         #region Singleton Overrides
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace VelleNix.Units
         /// so the order of entries does not matter.
         /// </summary>
         internal DerivedUnit(SerializationInfo info, StreamingContext context)
-            : base(UnitType.None, isDerived : true)
+            : base(UnitType.None, true)
         {
             EngineeringUnit tempBase = null;
             Unit unitFrom = null;

@@ -2,6 +2,11 @@ namespace VelleNix.Units
 {
     public sealed class DewPointDegreesC : DewPoint
     {
+        DewPointDegreesC()
+            : base(UnitBase.DewPointDegreesC, "Dew Point - Celsius", "ºC", 1, -273.15)
+        {
+        }
+
         private static volatile DewPointDegreesC instance;
         private static object lockObject = new object();
 

@@ -2,6 +2,11 @@ namespace VelleNix.Units
 {
     public sealed class DewPointDegreesF : DewPoint
     {
+        DewPointDegreesF()
+            : base(UnitBase.DewPointDegreesF, "Dew Point - Fahrenheit", "ºF", 1.8, -459.67)
+        {
+        }
+
         private static volatile DewPointDegreesF instance;
         private static object lockObject = new object();
 

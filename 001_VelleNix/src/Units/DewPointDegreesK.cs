@@ -2,6 +2,11 @@ namespace VelleNix.Units
 {
     public sealed class DewPointDegreesK : DewPoint
     {
+        DewPointDegreesK()
+            : base(UnitBase.DewPointK, "Dew Point - Kelvin", "K", 1, 0)
+        {
+        }
+
         private static volatile DewPointDegreesK instance;
         private static object lockObject = new object();
 

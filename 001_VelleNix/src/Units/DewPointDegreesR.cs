@@ -2,6 +2,11 @@ namespace VelleNix.Units
 {
     public sealed class DewPointDegreesR : DewPoint
     {
+        DewPointDegreesR()
+            : base(UnitBase.DewPointDegreesR, "Dew Point - Rankine", "R", 1.8, 0)
+        {
+        }
+
         private static volatile DewPointDegreesR instance;
         private static object lockObject = new object();
 

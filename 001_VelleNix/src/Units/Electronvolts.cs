@@ -2,6 +2,8 @@ namespace VelleNix.Units
 {
     public sealed class Electronvolts : Energy
     {
+        private Electronvolts() : base(UnitBase.Electronvolts, "Electronvolts", "eV", 1 / (1.60217733 * System.Math.Pow(10, -19))) { }
+
         private static volatile Electronvolts instance;
         private static object lockObject = new object();
 

@@ -705,5 +705,44 @@ namespace VelleNix.Units
             return Equals(obj as EngineeringUnit);
         }
         #endregion
+
+        /// <summary>
+        /// Gets the description as a device stores it beside the label.
+        /// </summary>
+        public string ShortDescription
+        {
+            get { return Description; }
+        }
+
+        /// <summary>
+        /// Makes description and label ready to be written to a device: when only one of the two
+        /// texts is present it fills both, as a device's bytes are read back.
+        /// </summary>
+        internal void DetermineLabelDescription()
+        {
+            if (string.IsNullOrWhiteSpace(Label))
+                Label = Description;
+            else if (string.IsNullOrWhiteSpace(Description))
+                Description = Label;
+        }
+
+        /// <summary>
+        /// Names of the serialized values, the same names the other copy of this class writes.
+        /// </summary>
+        private static class Constants
+        {
+            internal const string Info = "info";
+            internal const string Name = "Name";
+            internal const string RefUnit = "ReferenceUnit";
+            internal const string RefUnitBase = "BaseReferenceUnit";
+            internal const string DestBase = "Base";
+            internal const string Type = "Type";
+            internal const string Description = "Description";
+            internal const string Label = "Label";
+            internal const string Gain = "Gain";
+            internal const string Offset = "Offset";
+            internal const string RefUnitScale = "ReferenceUnitScale";
+            internal const string EngUnitScale = "EngineeringUnitScale";
+        }
     }
 }

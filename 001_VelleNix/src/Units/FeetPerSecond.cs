@@ -5,6 +5,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class FeetPerSecond : Velocity
     {
+        private FeetPerSecond() : base(UnitBase.FeetPerSecond, "Feet per second", "fps", 3.280839895013123) { }
+
         #region Singleton Implementation
         /// <summary>
         /// Volatile so that the unlocked null check sees the instance only once its construction

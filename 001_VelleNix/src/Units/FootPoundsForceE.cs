@@ -5,6 +5,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class FootPoundsForceE : Energy
     {
+        private FootPoundsForceE() : base(UnitBase.FootPoundsEnergyForce, "Foot-pounds force", "ft lbf", 0.7375621492772654) { }
+
         #region Singleton Implementation
         /// <summary>
         /// Volatile so that the unlocked null check sees the instance only once its construction

@@ -5,6 +5,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class FootPoundsPerHour : Power
     {
+        private FootPoundsPerHour()
+            : base(UnitBase.FootPoundsPerHour, "Foot-pound-force per hour", "ft lbf/h", 2655.223737398155)
+        {
+        }
+
         #region Singleton Implementation
         /// <summary>
         /// Volatile so that the unlocked null check sees the instance only once its construction

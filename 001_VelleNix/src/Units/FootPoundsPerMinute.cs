@@ -5,6 +5,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class FootPoundsPerMinute : Power
     {
+        private FootPoundsPerMinute()
+            : base(UnitBase.FootPoundsPerMinute, "Foot-pound-force per minute", "ft lbf/min", 44.253728956635925)
+        {
+        }
+
         #region Singleton Implementation
         /// <summary>
         /// Volatile so that the unlocked null check sees the instance only once its construction

@@ -5,6 +5,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class FootPoundsPerSecond : Power
     {
+        private FootPoundsPerSecond()
+            : base(UnitBase.FootPoundsPerSecond, "Foot-pound-force per second", "ft lbf/s", 0.7375621492772654)
+        {
+        }
+
         #region Singleton Implementation
         /// <summary>
         /// Volatile so that the unlocked null check sees the instance only once its construction

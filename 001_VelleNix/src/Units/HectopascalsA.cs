@@ -15,6 +15,11 @@ namespace VelleNix.Units
 
         private static object _syncRoot = new Object();
 
+        private HectopascalsA()
+            : base(UnitBase.HectopascalsA, "Hectopascals", "hPa", 0.01, 7)
+        {
+        }
+
         /// <summary>
         /// Gets an instance of this Unit.
         /// </summary>

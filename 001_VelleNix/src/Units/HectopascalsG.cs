@@ -15,6 +15,11 @@ namespace VelleNix.Units
 
         private static object _syncRoot = new Object();
 
+        private HectopascalsG()
+            : base(UnitBase.HectoPascalsG, "Hectopascals", "hPa", 0.01, 7)
+        {
+        }
+
         /// <summary>
         /// Gets an instance of this Unit.
         /// </summary>

@@ -15,6 +15,11 @@ namespace VelleNix.Units
 
         private static object _syncRoot = new Object();
 
+        private KilogramsPerSquareCentimeterG()
+            : base(UnitBase.KilogramsPerSquareCentimeterG, "Kilograms-force per square centimeter", "kgf/cm²", 1.0197162129779282E-05, 7)
+        {
+        }
+
         /// <summary>
         /// Gets an instance of this Unit.
         /// </summary>

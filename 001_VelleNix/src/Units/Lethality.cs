@@ -15,6 +15,12 @@ namespace VelleNix.Units
 
         private static object _syncRoot = new Object();
 
+        private Lethality()
+            // Lethality sums minutes at the reference temperature.
+            : base(UnitType.Lethality, UnitBase.Lethality, "Lethality", "min")
+        {
+        }
+
         /// <summary>
         /// Gets an instance of this Unit.
         /// </summary>

@@ -1,4 +1,3 @@
-using VelleNix.Core;
 
 namespace VelleNix.Units
 {

@@ -1,4 +1,3 @@
-using VelleNix.Core;
 
 namespace VelleNix.Units
 {
@@ -22,7 +21,7 @@ namespace VelleNix.Units
         /// <summary>
         /// Private constructor keeps Percent a single shared unit reached only through Instance.
         /// </summary>
-        private Percent() { }
+        private Percent() : base(UnitBase.Percent, "Percent", "%", 0.0001) { }
 
         #endregion Constructors
 

@@ -1,5 +1,4 @@
 using System;
-using VelleNix.Core;
 using VelleNix.Properties;
 
 namespace VelleNix.Units
@@ -9,6 +8,14 @@ namespace VelleNix.Units
     /// </summary>
     public abstract class PressureA : Unit
     {
+        protected PressureA(UnitBase unitBase, string description, string label, double gain, int roundDigits)
+            : base(UnitType.AbsolutePressure, unitBase, description, label, gain, 0, roundDigits, System.Drawing.Color.FromArgb(173, 163, 133))
+        {
+            // Registering Altitude lets absolute pressure convert to altitude units through
+            // ConvertSpecial.
+            ConversionTypes.Add(UnitType.Altitude);
+        }
+
         #region Methods (1)
 
         /// <summary>

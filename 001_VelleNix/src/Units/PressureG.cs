@@ -1,5 +1,4 @@
 using System;
-using VelleNix.Core;
 
 namespace VelleNix.Units
 {
@@ -8,6 +7,11 @@ namespace VelleNix.Units
     /// </summary>
     public abstract class PressureG : Unit
     {
+        protected PressureG(UnitBase unitBase, string description, string label, double gain, int roundDigits)
+            : base(UnitType.GagePressure, unitBase, description, label, gain, 0, roundDigits, System.Drawing.Color.FromArgb(173, 163, 133))
+        {
+        }
+
         #region Methods (1)
 
         /// <summary>

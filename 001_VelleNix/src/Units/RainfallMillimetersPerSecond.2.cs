@@ -8,6 +8,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed partial class RainfallMillimetersPerSecond : RainfallRate
     {
+        private RainfallMillimetersPerSecond()
+            : base(UnitBase.RainMillimetersPerSecond, "Millimeters of rain per second", "mmH2O/s", 1)
+        {
+        }
+
         #region Singleton Instance
         private static volatile RainfallMillimetersPerSecond instance;
         private static object syncRoot = new Object();

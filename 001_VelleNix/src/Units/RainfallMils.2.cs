@@ -8,6 +8,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed partial class RainfallMils : Rainfall
     {
+        private RainfallMils()
+            : base(UnitBase.RainMils, "Mils of rain", "milH2O", 39370.07874015748)
+        {
+        }
+
         #region Singleton Instance
         private static volatile RainfallMils instance;
         private static object syncRoot = new Object();

@@ -143,7 +143,7 @@ namespace VelleNix.Units
         public static Unit GetRateUnitFromTime(Unit unit, double timeInSeconds)
         {
             string rateString;
-            string timeFormat = "/";
+            string timeFormat = "/{0}";
             string timeString;
             double timeval = 1;
             // The day form applies only to exact multiples of a day. Other values of a day or more
@@ -155,13 +155,13 @@ namespace VelleNix.Units
                     timeval = timeInSeconds / 86400;
                     if (timeval == 1)
                     {
-                        rateString = Resources.PerDay;
-                        timeString = String.Format(timeFormat, Resources.Day);
+                        rateString = Properties.Resources.PerDay;
+                        timeString = String.Format(timeFormat, Properties.Resources.Day);
                     }
                     else
                     {
-                        rateString = String.Format(Resources.PerDaysFormat, timeval);
-                        timeString = String.Format(timeFormat, String.Format(Resources.DaysFormat, timeval));
+                        rateString = String.Format(Properties.Resources.PerDaysFormat, timeval);
+                        timeString = String.Format(timeFormat, String.Format(Properties.Resources.DaysFormat, timeval));
                     }
                     return new RateUnit(unit, timeInSeconds, rateString, timeString);
                 }
@@ -173,13 +173,13 @@ namespace VelleNix.Units
                 timeval = timeInSeconds / 3600;
                 if (timeval == 1)
                 {
-                    rateString = Resources.PerHour;
-                    timeString = String.Format(timeFormat, Resources.Hr);
+                    rateString = Properties.Resources.PerHour;
+                    timeString = String.Format(timeFormat, Properties.Resources.Hr);
                 }
                 else
                 {
-                    rateString = String.Format(Resources.PerHoursFormat, timeval);
-                    timeString = String.Format(timeFormat, String.Format(Resources.HrAbbreviatedFormat, timeval));
+                    rateString = String.Format(Properties.Resources.PerHoursFormat, timeval);
+                    timeString = String.Format(timeFormat, String.Format(Properties.Resources.HrAbbreviatedFormat, timeval));
                 }
             }
             else if (timeInSeconds >= 60 && timeInSeconds % 60 == 0)
@@ -188,13 +188,13 @@ namespace VelleNix.Units
                 timeval = timeInSeconds / 60;
                 if (timeval == 1)
                 {
-                    rateString = Resources.PerMinute;
-                    timeString = String.Format(timeFormat, Resources.Min);
+                    rateString = Properties.Resources.PerMinute;
+                    timeString = String.Format(timeFormat, Properties.Resources.Min);
                 }
                 else
                 {
-                    rateString = String.Format(Resources.PerMinutesFormat, timeval);
-                    timeString = String.Format(timeFormat, String.Format(Resources.MinAbbreviatedFormat, timeval));
+                    rateString = String.Format(Properties.Resources.PerMinutesFormat, timeval);
+                    timeString = String.Format(timeFormat, String.Format(Properties.Resources.MinAbbreviatedFormat, timeval));
                 }
             }
             else
@@ -204,13 +204,13 @@ namespace VelleNix.Units
                 timeval = timeInSeconds;
                 if (timeval == 1)
                 {
-                    rateString = Resources.PerSecond;
-                    timeString = String.Format(timeFormat, Resources.Sec);
+                    rateString = Properties.Resources.PerSecond;
+                    timeString = String.Format(timeFormat, Properties.Resources.Sec);
                 }
                 else
                 {
-                    rateString = String.Format(Resources.PerSecondsFormat, timeval);
-                    timeString = String.Format(timeFormat, String.Format(Resources.SecAbbreviatedFormat, timeval));
+                    rateString = String.Format(Properties.Resources.PerSecondsFormat, timeval);
+                    timeString = String.Format(timeFormat, String.Format(Properties.Resources.SecAbbreviatedFormat, timeval));
                 }
             }
 
@@ -259,7 +259,7 @@ namespace VelleNix.Units
             // The optional first argument is the reading interval in seconds. It defaults to 1
             // when absent or not numeric.
             if (args.Length > 0 && args[0].IsNumeric())
-                interval = Convert.ToDouble(args[0]);
+                interval = System.Convert.ToDouble(args[0]);
 
             // The value is divided by the interval before the target's gain and offset are
             // applied. For example, 120 over an interval of 60 with gain 1 and offset 0 gives 2.

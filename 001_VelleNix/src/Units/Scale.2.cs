@@ -7,8 +7,15 @@ namespace VelleNix.Units
     /// Class able to NotifyPropertyChanged (holding the low and high values of a scale).
     /// </summary>
     [Serializable]
-    public class Scale : SyleLio.NotifyPropertyChangedBase
+    public class Scale : VelleNix.Helpers.NotifyPropertyChangedBase
     {
+        /// <summary>
+        /// Constructor for a scale from 0 to 0; callers set Low and High.
+        /// </summary>
+        public Scale()
+        {
+        }
+
         /// <summary>
         /// Constructor.
         /// </summary>

@@ -8,6 +8,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed partial class State : Unit
     {
+        private State() : base(UnitType.State, UnitBase.State, "State", "State", 1.0, 0, System.Drawing.Color.FromArgb(224, 126, 39)) { }
+
         #region Singleton Instance
         private static volatile State instance;
         private static object syncRoot = new Object();

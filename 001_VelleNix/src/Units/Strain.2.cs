@@ -8,6 +8,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed partial class Strain : Unit
     {
+        private Strain()
+            : base(UnitType.Strain, UnitBase.Strain, "Strain", "strain")
+        {
+        }
+
         #region Singleton Instance
         private static volatile Strain instance;
         private static object syncRoot = new Object();

@@ -7,6 +7,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed partial class TCMicrovolts : VoltageTC
     {
+        TCMicrovolts()
+            : base(UnitBase.TCMicrovolts, "Microvolts", "µV", 1000000)
+        {
+        }
+
         #region Singleton Instance
         private static volatile TCMicrovolts instance;
         private static object syncRoot = new Object();

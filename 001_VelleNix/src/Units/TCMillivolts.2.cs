@@ -7,6 +7,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed partial class TCMillivolts : VoltageTC
     {
+        TCMillivolts()
+            : base(UnitBase.TCMillivolts, "Millivolts", "mV", 1000)
+        {
+        }
+
         #region Singleton Instance
         private static volatile TCMillivolts instance;
         private static object syncRoot = new Object();

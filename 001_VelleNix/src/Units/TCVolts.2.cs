@@ -7,6 +7,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed partial class TCVolts : VoltageTC
     {
+        TCVolts()
+            : base(UnitBase.TCVolts, "Volts", "V", 1)
+        {
+        }
+
         #region Singleton Instance
         private static volatile TCVolts instance;
         private static object syncRoot = new Object();

@@ -5,6 +5,12 @@ namespace VelleNix.Units
 {
     public sealed partial class TempOhms : Unit
     {
+        private TempOhms() : base(UnitType.TemperatureResistance, UnitBase.TemperatureOhms, "Ohms", "Ω", 1.0, 0, System.Drawing.Color.FromArgb(168, 62, 81))
+        {
+            // Temperature is registered as a target that this resistance unit can convert to.
+            this.ConversionTypes.Add(UnitType.Temperature);
+        }
+
         #region Fields
         private static volatile TempOhms instance;
         private static object syncRoot = new System.Object();

@@ -6,6 +6,16 @@ namespace VelleNix.Units
 {
     public abstract class Temperature : Unit
     {
+        protected Temperature(UnitBase unitBase, string description, string label)
+            : this(unitBase, description, label, 1, 0)
+        {
+        }
+
+        protected Temperature(UnitBase unitBase, string description, string label, double gain, double offset)
+            : base(UnitType.Temperature, unitBase, description, label, gain, offset, System.Drawing.Color.FromArgb(168, 62, 81))
+        {
+        }
+
         #region Methods
         /// <summary>
         /// The input is converted to Celsius up front. arguments[0] selects the method; with no

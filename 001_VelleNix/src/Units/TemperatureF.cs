@@ -2,6 +2,11 @@ namespace VelleNix.Units
 {
     public sealed partial class TemperatureF : Temperature
     {
+        private TemperatureF()
+            : base(UnitBase.DegreesF, "Degrees Fahrenheit", "°F", 1.8, -459.67)
+        {
+        }
+
         #region Fields
         private static volatile TemperatureF instance;
         private static object syncRoot = new System.Object();

@@ -2,6 +2,11 @@ namespace VelleNix.Units
 {
     public sealed partial class TemperatureK : Temperature
     {
+        private TemperatureK()
+            : base(UnitBase.K, "Kelvin", "K")
+        {
+        }
+
         #region Fields
         private static volatile TemperatureK instance;
         private static object syncRoot = new System.Object();

@@ -2,6 +2,11 @@ namespace VelleNix.Units
 {
     public sealed partial class TemperatureR : Temperature
     {
+        private TemperatureR()
+            : base(UnitBase.DegreesR, "Degrees Rankine", "°R", 1.8, 0)
+        {
+        }
+
         #region Fields
         private static volatile TemperatureR instance;
         private static object syncRoot = new System.Object();

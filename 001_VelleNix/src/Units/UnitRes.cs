@@ -23,6 +23,7 @@ namespace VelleNix.Units
     /// </summary>
     internal enum ResistanceConversionMethod
     {
+        None,
         Rtd,
         Thermistor,
     }
@@ -33,6 +34,7 @@ namespace VelleNix.Units
     /// </summary>
     internal enum TemperatureConversionMethod
     {
+        None,
         RtdResistance,
         ThermistorResistance,
         ThermocoupleVoltage,

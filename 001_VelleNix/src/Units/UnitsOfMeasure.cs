@@ -5,6 +5,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class MilesPerHour : Velocity
     {
+        private MilesPerHour() : base(UnitBase.MilesPerHour, "Miles per hour", "mph", 2.2369362920544025) { }
+
         /// <summary>
         /// The field is volatile so that a thread reading it outside the lock sees either null or a
         /// fully constructed MilesPerHour, never a reference published before the constructor
@@ -47,6 +49,11 @@ namespace VelleNix.Units
     /// </remarks>
     public sealed class Milliamperes : Current
     {
+        Milliamperes()
+            : base(UnitBase.Milliamperes, "Milliamps", "mA", 1000)
+        {
+        }
+
         static volatile Milliamperes instance;
         static object syncRoot = new System.Object();
 
@@ -73,6 +80,11 @@ namespace VelleNix.Units
     /// </remarks>
     public sealed class MillibarA : PressureA
     {
+        private MillibarA()
+            : base(UnitBase.MillibarA, "Millibar", "mbar", 0.01, 7)
+        {
+        }
+
         /// <summary>
         /// Absolute and gauge variants of the same unit derive from different bases (PressureA and
         /// PressureG), so code can tell them apart by type alone.
@@ -103,6 +115,11 @@ namespace VelleNix.Units
     /// </remarks>
     public sealed class MillibarG : PressureG
     {
+        private MillibarG()
+            : base(UnitBase.MillibarsG, "Millibar", "mbar", 0.01, 7)
+        {
+        }
+
         static volatile MillibarG instance;
         static object syncRoot = new System.Object();
 
@@ -127,6 +144,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class Milligrams : Mass
     {
+        private Milligrams()
+            : base(UnitBase.Milligrams, "Milligrams", "mg", 1000000)
+        {
+        }
+
         static volatile Milligrams instance;
         static object syncRoot = new System.Object();
 
@@ -150,6 +172,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class MilligramsForce : Force
     {
+        private MilligramsForce() : base(UnitBase.MilligramsForce, "Milligrams-force", "mgf", 101971.62129779284) { }
+
         static volatile MilligramsForce instance;
         static object syncRoot = new System.Object();
 
@@ -176,6 +200,11 @@ namespace VelleNix.Units
     /// </remarks>
     public sealed class MillimetersMercuryA : PressureA
     {
+        private MillimetersMercuryA()
+            : base(UnitBase.MillimetersMercuryA, "Millimeters of mercury", "mmHg", 0.007500616827044659, 4)
+        {
+        }
+
         static volatile MillimetersMercuryA instance;
         static object syncRoot = new System.Object();
 
@@ -202,6 +231,11 @@ namespace VelleNix.Units
     /// </remarks>
     public sealed class MillimetersMercuryG : PressureG
     {
+        private MillimetersMercuryG()
+            : base(UnitBase.MillimetersMercuryG, "Millimeters of mercury", "mmHg", 0.007500616827044659, 4)
+        {
+        }
+
         static volatile MillimetersMercuryG instance;
         static object syncRoot = new System.Object();
 
@@ -225,6 +259,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class Millivolts : Voltage
     {
+        Millivolts()
+            : base(UnitBase.Millivolts, "Millivolts", "mV", 1000)
+        {
+        }
+
         static volatile Millivolts instance;
         static object syncRoot = new System.Object();
 
@@ -251,6 +290,11 @@ namespace VelleNix.Units
     /// </remarks>
     public sealed class Milliwatts : Power
     {
+        private Milliwatts()
+            : base(UnitBase.Milliwatts, "Milliwatts", "mW", 1000)
+        {
+        }
+
         static volatile Milliwatts instance;
         static object syncRoot = new System.Object();
 
@@ -278,6 +322,8 @@ namespace VelleNix.Units
     /// </remarks>
     public sealed class NewtonMeters : Torque
     {
+        private NewtonMeters() : base(UnitBase.NewtonMeters, "Newton meters", "N m", 1.0) { }
+
         static volatile NewtonMeters instance;
         static object syncRoot = new System.Object();
 
@@ -301,6 +347,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class Newtons : Force
     {
+        private Newtons() : base(UnitBase.Newtons, "Newtons", "N", 1.0) { }
+
         static volatile Newtons instance;
         static object syncRoot = new System.Object();
 
@@ -324,6 +372,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class None : Unit
     {
+        private None() : base(UnitType.None) { }
+
         static volatile None instance;
         static object syncRoot = new System.Object();
 
@@ -348,6 +398,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class Ounces : Mass
     {
+        private Ounces()
+            : base(UnitBase.Ounces, "Ounces", "oz", 35.27396194958041)
+        {
+        }
+
         static volatile Ounces instance;
         static object syncRoot = new System.Object();
 
@@ -371,6 +426,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class OuncesForce : Force
     {
+        private OuncesForce() : base(UnitBase.OuncesForce, "Ounces-force", "ozf", 3.596943089595368) { }
+
         static volatile OuncesForce instance;
         static object syncRoot = new System.Object();
 
@@ -395,6 +452,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class PPM : CO2
     {
+        private PPM() : base(UnitBase.PPM, "Parts per million", "ppm", 1) { }
+
         static volatile PPM instance;
         static object syncRoot = new System.Object();
 
@@ -421,6 +480,11 @@ namespace VelleNix.Units
     /// </remarks>
     public sealed class PSIA : PressureA
     {
+        private PSIA()
+            : base(UnitBase.PSIA, "PSI Absolute", "psi", 0.00014503773773017476, 2)
+        {
+        }
+
         static volatile PSIA instance;
         static object syncRoot = new System.Object();
 
@@ -447,6 +511,11 @@ namespace VelleNix.Units
     /// </remarks>
     public sealed class PSIG : PressureG
     {
+        private PSIG()
+            :base(UnitBase.PSIG, "PSI Gauge", "psi", 0.00014503773773017476, 2)
+        {
+        }
+
         static volatile PSIG instance;
         static object syncRoot = new System.Object();
 
@@ -473,6 +542,11 @@ namespace VelleNix.Units
     /// </remarks>
     public sealed class PascalsA : PressureA
     {
+        private PascalsA()
+            : base(UnitBase.PascalsA, "Pascals", "Pa", 1.0, 2)
+        {
+        }
+
         static volatile PascalsA instance;
         static object syncRoot = new System.Object();
 
@@ -499,6 +573,11 @@ namespace VelleNix.Units
     /// </remarks>
     public sealed class PascalsG : PressureG
     {
+        private PascalsG()
+            : base(UnitBase.PascalsG, "Pascals", "Pa", 1.0, 2)
+        {
+        }
+
         static volatile PascalsG instance;
         static object syncRoot = new System.Object();
 
@@ -525,6 +604,11 @@ namespace VelleNix.Units
     /// </remarks>
     public sealed class PasteurizationUnits : Unit
     {
+        private PasteurizationUnits()
+            : base(UnitType.Pasteurization, UnitBase.PasteurizationUnits, "Pasteurization Units", "PU", 1.0, 0, System.Drawing.Color.HotPink)
+        {
+        }
+
         static volatile PasteurizationUnits instance;
         static object syncRoot = new System.Object();
 
@@ -549,6 +633,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class Pounds : Mass
     {
+        private Pounds()
+            : base(UnitBase.Pounds, "Pounds", "lb", 2.2046226218487757)
+        {
+        }
+
         static volatile Pounds instance;
         static object syncRoot = new System.Object();
 
@@ -572,6 +661,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class PoundsForce : Force
     {
+        private PoundsForce() : base(UnitBase.PoundsForce, "Pounds-force", "lbf", 0.2248089430997105) { }
+
         static volatile PoundsForce instance;
         static object syncRoot = new System.Object();
 
@@ -596,6 +687,8 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class Pulse : Unit
     {
+        private Pulse() : base(UnitType.Pulses, UnitBase.Pulses, "Pulses", "Pulses", 1.0, 0, System.Drawing.Color.FromArgb(224, 126, 39)) { }
+
         static volatile Pulse instance;
         static object syncRoot = new System.Object();
 
@@ -659,6 +752,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class RainfallCentimeters : Rainfall
     {
+        private RainfallCentimeters()
+            : base(UnitBase.RainCentimeters, "Centimeters of rain", "cmH2O", 100)
+        {
+        }
+
         static volatile RainfallCentimeters instance;
         static object syncRoot = new System.Object();
 
@@ -682,6 +780,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class RainfallFeet : Rainfall
     {
+        private RainfallFeet()
+            : base(UnitBase.RainFeet, "Feet of rain", "ftH2O", 3.280839895013123)
+        {
+        }
+
         static volatile RainfallFeet instance;
         static object syncRoot = new System.Object();
 
@@ -705,6 +808,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class RainfallInches : Rainfall
     {
+        private RainfallInches()
+            : base(UnitBase.RainInches, "Inches of rain", "inH2O", 39.37007874015748)
+        {
+        }
+
         static volatile RainfallInches instance;
         static object syncRoot = new System.Object();
 
@@ -728,6 +836,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class RainfallInchesPerHour : RainfallRate
     {
+        private RainfallInchesPerHour()
+            : base(UnitBase.RainInchesPerHour, "Inches of rain per hour", "inH2O/h", 141.73228346456693)
+        {
+        }
+
         static volatile RainfallInchesPerHour instance;
         static object syncRoot = new System.Object();
 
@@ -751,6 +864,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class RainfallInchesPerMinute : RainfallRate
     {
+        private RainfallInchesPerMinute()
+            : base(UnitBase.RainInchesPerMinute, "Inches of rain per minute", "inH2O/min", 2.362204724409449)
+        {
+        }
+
         static volatile RainfallInchesPerMinute instance;
         static object syncRoot = new System.Object();
 
@@ -774,6 +892,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class RainfallInchesPerSecond : RainfallRate
     {
+        private RainfallInchesPerSecond()
+            : base(UnitBase.RainInchesPerSecond, "Inches of rain per second", "inH2O/s", 0.03937007874015748)
+        {
+        }
+
         static volatile RainfallInchesPerSecond instance;
         static object syncRoot = new System.Object();
 
@@ -797,6 +920,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class RainfallMeters : Rainfall
     {
+        private RainfallMeters()
+            : base(UnitBase.RainMeters, "Meters of rain", "mH2O", 1)
+        {
+        }
+
         static volatile RainfallMeters instance;
         static object syncRoot = new System.Object();
 
@@ -820,6 +948,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class RainfallMillimeters : Rainfall
     {
+        private RainfallMillimeters()
+            : base(UnitBase.RainMillimeters, "Millimeters of rain", "mmH2O", 1000)
+        {
+        }
+
         static volatile RainfallMillimeters instance;
         static object syncRoot = new System.Object();
 
@@ -843,6 +976,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class RainfallMillimetersPerHour : RainfallRate
     {
+        private RainfallMillimetersPerHour()
+            : base(UnitBase.RainMillimetersPerHour, "Millimeters of rain per hour", "mmH2O/h", 3600.0)
+        {
+        }
+
         static volatile RainfallMillimetersPerHour instance;
         static object syncRoot = new System.Object();
 
@@ -866,6 +1004,11 @@ namespace VelleNix.Units
     /// </summary>
     public sealed class RainfallMillimetersPerMinute : RainfallRate
     {
+        private RainfallMillimetersPerMinute()
+            : base(UnitBase.RainMillimetersPerMinute, "Millimeters of rain per minute", "mmH2O/min", 60)
+        {
+        }
+
         static volatile RainfallMillimetersPerMinute instance;
         static object syncRoot = new System.Object();
 

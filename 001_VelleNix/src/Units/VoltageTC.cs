@@ -1,6 +1,6 @@
 using VelleNix.Configuration;
 using VelleNix.Properties;
-using SyleLio.Extensions;
+using MTCommon.Extensions;
 using System;
 using System.Drawing;
 
@@ -52,7 +52,7 @@ namespace VelleNix.Units
                 {
                     if (arguments[1].IsNumeric())
                     {
-                        temp = Convert.ToDouble(arguments[1]);
+                        temp = System.Convert.ToDouble(arguments[1]);
                     }
                 }
                 if (arguments.Length > 2)

@@ -4,6 +4,11 @@ namespace VelleNix.Units
 {
     public sealed partial class Volts : Voltage
     {
+        Volts()
+            : base(UnitBase.Volts, "Volts", "V", 1)
+        {
+        }
+
         private static volatile Volts _instance;
         private static object _syncRoot = new Object();
 

@@ -2,6 +2,11 @@ namespace VelleNix.Units
 {
     public sealed partial class WaterActivity : RelativeHumidity
     {
+        WaterActivity()
+            : base(UnitBase.WaterActivity, "Water Activity", "aw", 0.01)
+        {
+        }
+
         private static volatile WaterActivity _instance;
         private static object _syncRoot = new object();
 

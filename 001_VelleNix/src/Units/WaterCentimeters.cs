@@ -4,6 +4,8 @@ namespace VelleNix.Units
 {
     public sealed partial class WaterCentimeters : WaterLevel
     {
+        private WaterCentimeters() : base(UnitBase.WaterCentimeters, "Centimeters of water", "cmH2O", 100.0) { }
+
         private static volatile WaterCentimeters _instance;
         private static object _syncRoot = new Object();
 

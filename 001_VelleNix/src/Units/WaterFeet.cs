@@ -4,6 +4,8 @@ namespace VelleNix.Units
 {
     public sealed partial class WaterFeet : WaterLevel
     {
+        private WaterFeet() : base(UnitBase.WaterFeet, "Feet of water", "ftH2O", 3.280839895013123) { }
+
         private static volatile WaterFeet _instance;
         private static object _syncRoot = new Object();
 

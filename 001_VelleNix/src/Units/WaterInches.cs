@@ -4,6 +4,8 @@ namespace VelleNix.Units
 {
     public sealed partial class WaterInches : WaterLevel
     {
+        private WaterInches() : base(UnitBase.WaterInches, "Inches of water", "inH2O", 39.37007874015748) { }
+
         private static volatile WaterInches _instance;
         private static object _syncRoot = new Object();
 

@@ -4,6 +4,8 @@ namespace VelleNix.Units
 {
     public sealed partial class WaterMeters : WaterLevel
     {
+        private WaterMeters() : base(UnitBase.WaterMeters, "Meters of water", "mH2O", 1.0) { }
+
         private static volatile WaterMeters _instance;
         private static object _syncRoot = new Object();
 

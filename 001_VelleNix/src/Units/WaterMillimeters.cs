@@ -2,6 +2,8 @@ namespace VelleNix.Units
 {
     public sealed partial class WaterMillimeters : WaterLevel
     {
+        private WaterMillimeters() : base(UnitBase.WaterMillimeters, "Millimeters of water", "mmH2O", 1000.0) { }
+
         /// <summary>
         /// Volatile, so a thread that skips the lock never sees a partly constructed instance.
         /// </summary>

@@ -2,6 +2,8 @@ namespace VelleNix.Units
 {
     public sealed partial class WaterMils : WaterLevel
     {
+        private WaterMils() : base(UnitBase.WaterMils, "Mils of water", "milsH2O", 39370.07874015748) { }
+
         private static volatile WaterMils instance;
         private static readonly object syncRoot = new object();
 

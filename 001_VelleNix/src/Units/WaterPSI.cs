@@ -2,6 +2,8 @@ namespace VelleNix.Units
 {
     public sealed partial class WaterPSI : WaterLevel
     {
+        private WaterPSI() : base(UnitBase.WaterPSI, "PSI", "psi", 1.422295230999439) { }
+
         /// <summary>
         /// Volatile, so readers outside the lock see the instance only after its constructor has
         /// finished.

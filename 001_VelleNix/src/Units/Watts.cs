@@ -2,6 +2,11 @@ namespace VelleNix.Units
 {
     public sealed partial class Watts : Power
     {
+        private Watts()
+            : base(UnitBase.Watts, "Watts", "W", 0x01)
+        {
+        }
+
         private static volatile Watts instance;
         private static readonly object syncRoot = new object();
 

@@ -58,7 +58,7 @@ namespace VelleNix.Units
             {
                 if (Extensions.IsNumeric(arguments[0]))
                 {
-                    temperature = Convert.ToDouble(arguments[0]);
+                    temperature = System.Convert.ToDouble(arguments[0]);
                 }
                 if (arguments.Length > 1 && arguments[1] is Unit)
                 {

@@ -2,6 +2,8 @@ namespace VelleNix.Units
 {
     public sealed partial class pHMillivolts : pHVoltage
     {
+        private pHMillivolts() : base(UnitBase.pHMillivolts, "Millivolts", "mV", 1000.0) { }
+
         private static volatile pHMillivolts instance;
         private static readonly object syncRoot = new object();
 

@@ -40,7 +40,7 @@ namespace VelleNix.Units
             {
                 if (arguments[0].IsNumeric())
                 {
-                    temp = Convert.ToDouble(arguments[0]);
+                    temp = System.Convert.ToDouble(arguments[0]);
                 }
                 if (arguments.Length > 1)
                 {

@@ -2,6 +2,8 @@ namespace VelleNix.Units
 {
     public sealed partial class pHVolts : pHVoltage
     {
+        private pHVolts() : base(UnitBase.pHVolts, "Volts", "V", 1.0) { }
+
         private static volatile pHVolts instance;
         private static readonly object syncRoot = new object();
 

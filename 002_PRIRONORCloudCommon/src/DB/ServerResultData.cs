@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Runtime.Serialization;
 
-using DeviceCommLib.WiFi;
 using PRIRONOR.Cloud.Common.AspApi;
 using Mod = PRIRONOR.Cloud.Common.DB.ModelDefs;
 using VelleNix.Units;
@@ -341,12 +340,11 @@ namespace PRIRONOR.Cloud.Common.DB
             }
 
             /// <summary>
-            /// The result depends only on basicFlag: when it is true, Active is set, whatever
-            /// serverFlag is passed.
+            /// Sets serverFlag when basicFlag is true.
             /// </summary>
             private void AssignBasicFlag(bool basicFlag, Mod.AcctFlags serverFlag)
             {
-                if (basicFlag) { Flags |= Mod.AcctFlags.Active; }
+                if (basicFlag) { Flags |= serverFlag; }
             }
 
             public AccountInfo(AspApi.BasicResultData.AccountInfoFull accountInfo) : this()

@@ -1,4 +1,4 @@
-using PRIRONOR.Cloud.Common.DB.ServerResultData;
+using static PRIRONOR.Cloud.Common.DB.ServerResultData;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -181,7 +181,7 @@ namespace PRIRONOR.Cloud.Common.Logging
 			var ident = -1;
 			foreach (var pathName in Directory.GetFiles(_dir, _basename + "*." + _extension, SearchOption.TopDirectoryOnly))
 			{
-				var i = Path.GetFileNameWithoutExtension(pathName).Substring(_basename.Length).ToInt();
+				var i = Path.GetFileNameWithoutExtension(pathName).Substring(_basename.Length).ToInt(0);
 				ident = Math.Max(ident, i);
 			}
 			if (newFile)

@@ -1,6 +1,6 @@
 using VelleNix;
 using PRIRONOR.Cloud.Common.DB;
-using PRIRONOR.Cloud.Common.DB.ApiDefs;
+using static PRIRONOR.Cloud.Common.DB.ApiDefs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -161,7 +161,7 @@ namespace PRIRONOR.Cloud.Common.Logging
 				{
 					_header = _header + " AcctId(" + AccountId.ToString() + ") UserId(" + UserId.ToString() + ") Email(" + UserEmail + ") UserAgent(" + rq.UserAgent + ")";
 				}
-				_header = _header + " IP(" + HttpHelpers.GetUserIP(rq) + " URL(" + _url + ")";
+				_header = _header + " IP(" + HttpHelpers.GetUserIP(rq) + ") URL(" + _url + ")";
 				if (qps != null && !string.IsNullOrEmpty(qps.ToString()))
 				{
 					_header = _header + Environment.NewLine + qps.ToString();

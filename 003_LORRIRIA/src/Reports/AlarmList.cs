@@ -2,7 +2,7 @@ namespace LORRIRIA.Reports
 {
     using Alarms;
     using VelleNix;
-    using VelleNix.Device;
+    using static VelleNix.Device;
     using System;
     using System.Collections;
     using System.Collections.Generic;

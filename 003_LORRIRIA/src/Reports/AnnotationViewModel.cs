@@ -15,7 +15,7 @@ namespace LORRIRIA.Reports
     /// command; brush, point binding and read-only state are fixed by the constructor, except the
     /// brush, which can be changed later.
     /// </summary>
-    public abstract class AnnotationViewModel : MTCommon.NotifyPropertyChangedBase
+    public abstract class AnnotationViewModel : VelleNix.Helpers.NotifyPropertyChangedBase
     {
         private Brush _LineBrush = Brushes.Black;
         private ICommand _delete;

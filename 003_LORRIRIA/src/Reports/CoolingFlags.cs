@@ -15,7 +15,7 @@ namespace LORRIRIA.Reports
     /// One cooling stage. Threshold is in the unit of the owning CoolingFlagCollection.
     /// </summary>
     [Serializable]
-    public sealed class CoolingFlag : MTCommon.NotifyPropertyChangedBase
+    public sealed class CoolingFlag : VelleNix.Helpers.NotifyPropertyChangedBase
     {
         string _name;
         double _threshold;
@@ -64,7 +64,7 @@ namespace LORRIRIA.Reports
     /// and rebuilt on load.
     /// </summary>
     [Serializable]
-    public sealed class CoolingFlagCollection : MTCommon.NotifyPropertyChangedBase, ISerializable
+    public sealed class CoolingFlagCollection : VelleNix.Helpers.NotifyPropertyChangedBase, ISerializable
     {
         Unit _unit;
         bool _displayFlags;

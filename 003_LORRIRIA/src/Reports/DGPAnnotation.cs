@@ -7,7 +7,7 @@ using VelleNix.Units;
 namespace LORRIRIA.Reports
 {
     [Serializable]
-    public class DGPAnnotation : MTCommon.NotifyPropertyChangedBase
+    public class DGPAnnotation : VelleNix.Helpers.NotifyPropertyChangedBase
     {
         #region Fields
 

@@ -1,7 +1,6 @@
 namespace LORRIRIA.Reports
 {
     using Microsoft.Research.DynamicDataDisplay;
-    using Microsoft.Research.DynamicDataDisplay.DataSources;
     using LORRIRIA.Reports.Graph;
     using System;
     using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using VelleNix.Device;
+using static VelleNix.Device;
 using System.Runtime.Serialization;
 using VelleNix.Units;
 using System.Windows;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using VelleNix.Device;
+using static VelleNix.Device;
 using VelleNix.Units;
 using System.Windows;
 using System.Windows.Controls;

@@ -16,7 +16,7 @@ namespace LORRIRIA.Reports
     /// Summary of one dataset (start, end, duration, reading count), visible while any visible view
     /// state in the report refers to its dataset.
     /// </summary>
-    public class DatasetSummaryVM : MTCommon.NotifyPropertyChangedBase
+    public class DatasetSummaryVM : VelleNix.Helpers.NotifyPropertyChangedBase
     {
         #region Fields
 

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.Serialization;
+using static VelleNix.Device;
 
 namespace LORRIRIA.Reports
 {

@@ -1,3 +1,4 @@
+using VelleNix.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -9,7 +10,6 @@ using MTCommon;
 using ObdaLio;
 using ObdaLio.ViewModels;
 using ObdaLio.Helpers;
-using PRIRONOR.AL;
 using System.Collections;
 using System.Data.Common;
 using System.Runtime.CompilerServices;

@@ -1,3 +1,4 @@
+using VelleNix.Helpers;
 using System;
 using System.Windows.Media;
 using MTCommon;

@@ -147,7 +147,7 @@ namespace LORRIRIA.Security
 
         private static UserPermissions AllPermissions
         {
-            get { return Enum.GetValues(typeof(UserPermissions)).Cast<UserPermissions>().Aggregate(UserPermissions.None, (a, b) => a | b); }
+            get { return Enum.GetValues(typeof(UserPermissions)).Cast<UserPermissions>().Aggregate((UserPermissions)0, (a, b) => a | b); }
         }
 
         #endregion

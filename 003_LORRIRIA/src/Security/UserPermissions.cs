@@ -9,7 +9,6 @@ namespace LORRIRIA.Security
     [Flags]
     public enum UserPermissions : long
     {
-        None = 0,
         UserManagement = 1L << 0,
         Realtime = 1L << 1,
         StartStopDevice = 1L << 2,

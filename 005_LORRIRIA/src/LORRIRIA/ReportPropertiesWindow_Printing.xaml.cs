@@ -8,8 +8,6 @@ using System.Printing;
 using MTCommon;
 using System.Windows.Xps.Serialization;
 using System.Windows.Xps;
-using LORRIRIA.Misc;
-using MTS.Ext;
 using LORRIRIA.Properties;
 using LORRIRIA.Reports.PrintTemplates;
 

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using InTheHand.Bluetooth;
 using VelleNix.Commands;
-using static VelleNix.Communications.USBStreamException;
 
 namespace VelleNix.Communications.Bluetooth
 {

@@ -28,6 +28,16 @@ namespace VelleNix.Communications.MiWi
         /// </summary>
         /// <param name="PANID">The PANID.</param>
         /// <param name="shortAddress">The short address.</param>
+        public MiWiAddressStruct(ushort PANID, ushort shortAddress)
+            : this(PANID, shortAddress, 0)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MiWiAddressStruct" /> struct.
+        /// </summary>
+        /// <param name="PANID">The PANID.</param>
+        /// <param name="shortAddress">The short address.</param>
         /// <param name="longAddress">The long address.</param>
         public MiWiAddressStruct(ushort PANID, ushort shortAddress, ulong longAddress)
             : this()
@@ -35,6 +45,16 @@ namespace VelleNix.Communications.MiWi
             PANID_(PANID);
             ShortAddress_(shortAddress);
             LongAddress_(longAddress);
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MiWiAddressStruct" /> struct.
+        /// </summary>
+        /// <param name="payload">The payload.</param>
+        /// <param name="offset">The offset.</param>
+        public MiWiAddressStruct(byte[] payload, int offset)
+            : this(payload, offset, false)
+        {
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace VelleNix.Communications.MiWi
             _manager.RegisterPacketReceiver(
                 new PacketDirection(PacketReceived,
                                     Recipient,
-                                    MiWiCommands.AppPing));
+                                    MiWiCommands.APPLAYER_PING));
             // start the request
             Send();
             // The receiver is registered before the first ping goes out, so an early reply is not

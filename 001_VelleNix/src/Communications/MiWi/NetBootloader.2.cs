@@ -162,7 +162,7 @@ namespace VelleNix.Communications.MiWi
                         byte[] CheckCRC = new byte[] { packet.Payload[4], packet.Payload[5] };
                         // Bytes 4-5 must equal the CRC of the 64 bytes at Position. On a mismatch
                         // the packet is dropped and a later tick resends the same data.
-                        if (!CRCGenerator.Generate(FirmwareByteStream.GetRange(Position, NetBootloader.PACKET_SIZE).ToArray()).ByteArraySequenceEqual(CheckCRC))
+                        if (!CRCGenerator.Generate(FirmwareByteStream.GetRange(Position, NetBootloader.PACKET_SIZE).ToArray()).IsEqualTo(CheckCRC))
                         {
                             //CRC error!
                             break;

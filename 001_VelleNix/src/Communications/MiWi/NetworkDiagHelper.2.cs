@@ -1,7 +1,5 @@
 using System;
 using System.Timers;
-using VelleNix.Communications.WiFi;
-
 namespace VelleNix.Communications.MiWi
 {
     /// <summary>

@@ -46,7 +46,7 @@ namespace VelleNix.Communications.MiWi
         {
             _manager.RegisterPacketReceiver(new PacketDirection(PacketReceived,
                                                                 Recipient,
-                                                                MiWiCommands.FFD_DIAG_RESPONSE));
+                                                                MiWiCommands.REPORT_HWPONG));
             // Registered before pinging so that the reply is routed here.
             _manager.Ping(Recipient);
             // There is no OnTick override, so the first tick after 1000 ms fails the ping.

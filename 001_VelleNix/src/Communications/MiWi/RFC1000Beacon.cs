@@ -4,9 +4,8 @@ using System.IO;
 using System.Linq;
 using VelleNix.Communications;
 using VelleNix.Communications.Bluetooth;
-using VelleNix.Communications.BLE;
-using VelleNix.Communications.Extensions;
 using MTCommon;
+using VelleNix.Helpers;
 using MTCommon.Extensions;
 
 namespace VelleNix.Communications.MiWi
@@ -348,7 +347,7 @@ namespace VelleNix.Communications.MiWi
             MaxBufUsed = BitConverter.ToUInt16(info, 30);
             // The device timestamp and the local receive time below are the two ends of
             // ClockJitter, so both must come from the same beacon.
-            beaconSendTime = Extensions.Extensions.ToMTTime(BitConverter.ToUInt32(info, 32));
+            beaconSendTime = Extensions.ToMTTime(BitConverter.ToUInt32(info, 32));
             // From this point the throttle above sees the new contact time, even if a later read
             // throws on a short buffer.
             this.lastContactTime = lastContactTime;

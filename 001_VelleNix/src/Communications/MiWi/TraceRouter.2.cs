@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using VelleNix.Communications.MiWi.Command;
-using MTCommon.Events;
 
 namespace VelleNix.Communications.MiWi
 {

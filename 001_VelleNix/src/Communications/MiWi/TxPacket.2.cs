@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using VelleNix.Communications.MiWi.Command;
 using MTCommon.Extensions;
+using static VelleNix.Command;
 
 namespace VelleNix.Communications.MiWi
 {
@@ -11,6 +11,30 @@ namespace VelleNix.Communications.MiWi
     internal class TxPacket
     {
         private EventHandler _ackEvent;
+
+        /// <summary>
+        /// Create a new TxPacket that expires after <see cref="DefaultLifetime"/>
+        /// </summary>
+        /// <param name="cmd">Command to be sent</param>
+        internal TxPacket(CommandStruct cmd)
+            : this(cmd, null)
+        {
+        }
+
+        /// <summary>
+        /// Create a new TxPacket that expires after <see cref="DefaultLifetime"/>
+        /// </summary>
+        /// <param name="cmd">Command to be sent</param>
+        /// <param name="AckEvent">Event that the packet will signal when it has been sent or has expired</param>
+        internal TxPacket(CommandStruct cmd, EventHandler AckEvent)
+            : this(cmd, DateTime.UtcNow.Add(DefaultLifetime), enumSendMode.TimeofExpiration, AckEvent, false)
+        {
+        }
+
+        /// <summary>
+        /// Time a packet made without an expiry waits for its logger.
+        /// </summary>
+        private static readonly TimeSpan DefaultLifetime = TimeSpan.FromDays(1);
 
         /// <summary>
         /// Create a new TxPacket

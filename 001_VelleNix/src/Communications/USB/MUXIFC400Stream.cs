@@ -9,6 +9,11 @@ namespace VelleNix.Communications.USB
         private bool IsCP2102N = false;
         private bool MuxAvailable = false;
 
+        internal MUXIFC400Stream(string serial)
+            : base(serial, GetBaseName(serial))
+        {
+        }
+
         internal override string CommType
         {
             get { return HardwareName; }

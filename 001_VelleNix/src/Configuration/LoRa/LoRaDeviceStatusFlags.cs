@@ -4,6 +4,11 @@ namespace VelleNix.Configuration.LoRa {
     /// RTCC 3, interval editing 4.
     /// </summary>
     internal class LoRaDeviceStatusFlags : BitFlagSettings {
+        internal LoRaDeviceStatusFlags(int byteLength)
+            : base(byteLength)
+        {
+        }
+
         internal bool IsRunning {
             get => _bits[1];
             set => _bits[1] = value;

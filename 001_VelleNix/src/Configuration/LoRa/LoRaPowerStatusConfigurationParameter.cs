@@ -3,6 +3,11 @@ using MTCommon.Extensions;
 
 namespace VelleNix.Configuration.LoRa {
     internal class LoRaPowerStatusConfigurationParameter : BoardRPowerStatusConfigParameter {
+        internal LoRaPowerStatusConfigurationParameter(int location)
+            : base(location)
+        {
+        }
+
         private bool _isBatteryPresent;
         private bool _batteryLow;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using VelleNix.Configuration.Extensions;
 
 namespace VelleNix.Configuration.LoRa
 {
@@ -143,6 +142,11 @@ namespace VelleNix.Configuration.LoRa
 
     partial class LoRaAlarmStatusFlags : BitFlagSettings
     {
+        internal LoRaAlarmStatusFlags()
+            : base(1)
+        {
+        }
+
         internal bool IsHighAlarmEnabled
         {
             get => _bits[1];
@@ -161,6 +165,11 @@ namespace VelleNix.Configuration.LoRa
 
     partial class LoRaCommunicationFlags : BitFlagSettings
     {
+        internal LoRaCommunicationFlags()
+            : base(1)
+        {
+        }
+
         internal bool Is900MHzEnabled
         {
             get => _bits[0];

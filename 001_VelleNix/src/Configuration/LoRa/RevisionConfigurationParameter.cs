@@ -1,5 +1,10 @@
 namespace VelleNix.Configuration.LoRa {
     internal partial class RevisionConfigurationParameter : ConfigurationParameter<ModelRevision> {
+        internal RevisionConfigurationParameter(string description, int location)
+            : base(description, location, 4)
+        {
+        }
+
         protected override void TranslateToParameter(byte[] b) {
             Value = ModelRevision.Parse(b);
         }

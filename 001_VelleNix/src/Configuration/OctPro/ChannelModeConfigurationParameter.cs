@@ -2,6 +2,11 @@ using VelleNix.Communications.OctPro;
 
 namespace VelleNix.Configuration.OctPro {
     internal partial class ChannelModeConfigurationParameter : ConfigurationParameter<ChannelMode> {
+        internal ChannelModeConfigurationParameter(int location)
+            : base("Channel Mode", location, 1)
+        {
+        }
+
         protected override void TranslateToBytes() {
             // The enum is stored as one byte.
             ConfigBytes = new byte[] { (byte)Value };

@@ -8,6 +8,11 @@ namespace VelleNix.Configuration.OctPro
     /// </summary>
     internal abstract class ConfigurationParameter<T> : Configuration.ConfigurationParameter
     {
+        internal ConfigurationParameter(string description, int location, int length)
+            : base(description, location, length)
+        {
+        }
+
         private T _value;
         /// <summary>
         /// Parameter value.

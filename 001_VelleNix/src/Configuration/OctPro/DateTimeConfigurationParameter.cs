@@ -3,6 +3,9 @@ using System.Text;
 
 namespace VelleNix.Configuration.OctPro {
     internal partial class DateTimeConfigurationParameter : ConfigurationParameter<DateTime> {
+        internal DateTimeConfigurationParameter(string name, int location) : base(name, location, sizeof(long)) {
+        }
+
         internal DateTimeConfigurationParameter(string name, int location, COMCommand command) : this(name, location) {
             AssociatedCommand = command;
         }

@@ -7,6 +7,11 @@ namespace VelleNix.Configuration.OctPro
     /// </summary>
     internal class DoublePrecisionConfigurationParameter : ConfigurationParameter<double>
     {
+        internal DoublePrecisionConfigurationParameter(string description, int location)
+            : base(description, location, sizeof(double))
+        {
+        }
+
         protected override void TranslateToBytes()
         {
             ConfigBytes = BitConverter.GetBytes(Value);

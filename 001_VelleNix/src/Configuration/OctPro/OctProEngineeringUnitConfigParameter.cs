@@ -6,6 +6,14 @@ namespace VelleNix.Configuration.OctPro
 {
     internal class OctProEngineeringUnitConfigParameter : EngineeringUnitParameter
     {
+        /// <summary>
+        /// 53 bytes: flags, gain and offset floats, a 36-byte description and an 8-byte label.
+        /// </summary>
+        internal OctProEngineeringUnitConfigParameter(int location, ConfigParameterCollection parent, VelleNix.Units.Unit channelUnit)
+            : base(location, 53, parent, channelUnit)
+        {
+        }
+
         private bool _isEnabled;
         public bool IsEnabled
         {

@@ -8,6 +8,11 @@ namespace VelleNix.Configuration.OctPro
     /// </summary>
     internal partial class PcbTypeConfigurationParameter : ConfigurationParameter<PcbType>
     {
+        internal PcbTypeConfigurationParameter(int location)
+            : base("PCB Type", location, sizeof(short))
+        {
+        }
+
         #region Methods
         protected override void TranslateToParameter(byte[] b)
         {

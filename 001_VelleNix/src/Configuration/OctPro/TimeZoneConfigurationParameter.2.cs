@@ -8,6 +8,11 @@ namespace VelleNix.Configuration.OctPro
     /// </summary>
     internal partial class TimeZoneConfigurationParameter : ConfigurationParameter<TimeSpan>
     {
+        internal TimeZoneConfigurationParameter(int location)
+            : base("Time Zone", location, sizeof(short))
+        {
+        }
+
         #region Methods
         protected override void TranslateToBytes()
         {

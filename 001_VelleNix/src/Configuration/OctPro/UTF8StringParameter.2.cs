@@ -7,6 +7,11 @@ namespace VelleNix.Configuration.OctPro
     /// </summary>
     internal partial class UTF8StringParameter : ConfigurationParameter<string>
     {
+        internal UTF8StringParameter(string description, int location, int length)
+            : base(description, location, length)
+        {
+        }
+
         #region Methods
         protected override void TranslateToBytes()
         {

@@ -7,6 +7,14 @@ namespace VelleNix.Configuration.OctPro
     /// </summary>
     internal class VersionConfigurationParameter : ConfigurationParameter<System.Version>
     {
+        /// <summary>
+        /// Two bytes, high byte first, as the OctPro boards store their versions.
+        /// </summary>
+        internal VersionConfigurationParameter(string descriptionResource, int location)
+            : this(descriptionResource, location, 2, Endianness.BigEndian)
+        {
+        }
+
         #region Locals
         /// <summary>
         /// Byte order used both to write and to read the version, so one instance always

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Text;
 using System.Collections.ObjectModel;
-using VelleNix.Response;
 using System.Linq;
 
 namespace VelleNix.Configuration.PowerStatus

@@ -44,6 +44,14 @@ namespace VelleNix.Configuration.PowerStatus
         /// </summary>
         private object _errorCodeLock = new object();
 
+        /// <summary>
+        /// Four error-code bytes, the room every device layout leaves before its next parameter
+        /// (e.g. 267 to 271 on the B-series).
+        /// </summary>
+        internal EnhancedErrorCodeConfigParameter(int location) : this(location, 4)
+        {
+        }
+
         internal EnhancedErrorCodeConfigParameter(int location, int length) : base("ERRORCODE", location, length)
         {
             // Starts with one None entry per byte of length, so the list has full size before any

@@ -8,6 +8,11 @@ namespace VelleNix.Definitions.Series1000
     /// </summary>
     internal class BoardHTR2Generic : Device1000SeriesR2
     {
+        internal BoardHTR2Generic(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Method Overrides
         protected override void InitializeName()
         {

@@ -8,6 +8,11 @@ namespace VelleNix.Definitions.Series1000
     /// </summary>
     internal class BoardPRTemp1001Generic : Device_1000R_HT
     {
+        internal BoardPRTemp1001Generic(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Method Overrides
         protected override void InitializeName()
         {

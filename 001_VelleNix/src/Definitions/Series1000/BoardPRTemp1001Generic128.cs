@@ -2,6 +2,11 @@ namespace VelleNix.Definitions.Series1000
 {
     internal class BoardPRTemp1001Generic128 : Device_1000R_HT
     {
+        internal BoardPRTemp1001Generic128(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Method Overrides
         /// <summary>
         /// Always returns the 128-length bootloader, without checking Features.HasBootloader. Each

@@ -12,6 +12,16 @@ namespace VelleNix.Definitions.Series1000
     /// </summary>
     internal abstract class Device1000SeriesR2 : Device_1000R_HT
     {
+        internal Device1000SeriesR2(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
+        internal Device1000SeriesR2(ModelInformation modelInformation, ModelInformation.SupportedRevisions supportedRevisions)
+            : base(modelInformation, supportedRevisions)
+        {
+        }
+
         #region Properties
         /// <summary>
         /// Trigger settings exist only from minor revision 1 upward.

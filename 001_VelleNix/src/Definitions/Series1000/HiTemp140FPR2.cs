@@ -8,6 +8,11 @@ namespace VelleNix.Definitions.Series1000
     /// </summary>
     internal class HiTemp140FPR2 : HiTemp140R2
     {
+        internal HiTemp140FPR2(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Properties
         protected override bool HasTriggerSettings => true;
         #endregion Properties

@@ -4,6 +4,11 @@ namespace VelleNix.Definitions.Series1000
 {
     internal class HiTemp140FRR2 : HiTemp140R2
     {
+        internal HiTemp140FRR2(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Method Overrides
         protected override void IntializeSupportedReadingRates()
         {

@@ -7,6 +7,11 @@ namespace VelleNix.Definitions.Series1000
     /// </summary>
     internal class HiTemp140M12R2 : Device1000SeriesR2
     {
+        internal HiTemp140M12R2(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         #region Method Overrides
         protected override void IntializeSupportedReadingRates()
         {

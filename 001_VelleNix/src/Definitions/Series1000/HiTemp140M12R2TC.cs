@@ -5,6 +5,11 @@ namespace VelleNix.Definitions.Series1000
 {
     internal class HiTemp140M12R2TC : Device1000SeriesR2
     {
+        internal HiTemp140M12R2TC(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(1, 0, 0))
+        {
+        }
+
         #region Properties
         /// <summary>
         /// Trigger settings are on for every revision, overriding the minor-revision rule.

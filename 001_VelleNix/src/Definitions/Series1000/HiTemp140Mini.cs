@@ -1,7 +1,5 @@
 using VelleNix.Channels;
 using VelleNix.Configuration;
-using VelleNix.Collections;
-using VelleNix.Data.Scale;
 using VelleNix.Properties;
 using System.Drawing;
 using MTCommon.Extensions;
@@ -14,6 +12,11 @@ namespace VelleNix.Definitions.Series1000
     /// </summary>
     class HiTemp140Mini : HiTemp140R2
     {
+        internal HiTemp140Mini(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override bool HasTriggerSettings => true;
 
         protected override void InitializeName()

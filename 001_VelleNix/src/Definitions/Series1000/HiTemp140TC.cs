@@ -1,7 +1,5 @@
 using VelleNix.Channels;
 using VelleNix.Configuration;
-using VelleNix.Collections;
-using VelleNix.Data.Scale;
 using VelleNix.Properties;
 using System.Drawing;
 
@@ -13,6 +11,11 @@ namespace VelleNix.Definitions.Series1000
     /// </summary>
     class HiTemp140TC : HiTemp140M12R2TC
     {
+        internal HiTemp140TC(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "HiTemp140 TC";

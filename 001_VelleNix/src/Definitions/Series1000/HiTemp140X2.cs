@@ -1,5 +1,4 @@
 using VelleNix.Channels;
-using VelleNix.Collections;
 using MTCommon.Extensions;
 
 namespace VelleNix.Definitions.Series1000
@@ -9,6 +8,16 @@ namespace VelleNix.Definitions.Series1000
     /// </summary>
     abstract class HiTemp140X2 : HT140
     {
+		internal HiTemp140X2(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
+		internal HiTemp140X2(ModelInformation modelInformation, ModelInformation.SupportedRevisions supportedRevisions)
+			: base(modelInformation, supportedRevisions)
+		{
+		}
+
 		protected override bool HasTriggerSettings => true;
 
 		protected override void DefineChannels()

@@ -1,5 +1,4 @@
 using VelleNix.Channels;
-using VelleNix.Collections;
 using MTCommon.Extensions;
 
 namespace VelleNix.Definitions.Series1000
@@ -10,6 +9,11 @@ namespace VelleNix.Definitions.Series1000
 	/// </summary>
 	abstract class HiTemp140X2R2 : Device1000SeriesR2
 	{
+		internal HiTemp140X2R2(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
 		protected override void DefineChannels()
 		{
 			Channel ch = new RealTempRTDChannel(RealTempRTDChannel.DefaultChannelName)

@@ -2,6 +2,11 @@ namespace VelleNix.Definitions.Series1000
 {
     class HiTemp140X2_FP_PT : HiTemp140X2
     {
+		internal HiTemp140X2_FP_PT(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
 		protected override void InitializeName()
 		{
 			base.InitializeName();

@@ -2,6 +2,11 @@ namespace VelleNix.Definitions.Series1000
 {
 	class HiTemp140X2_FP_PTR2 : HiTemp140X2R2
 	{
+		internal HiTemp140X2_FP_PTR2(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
 		protected override void InitializeName()
 		{
 			base.InitializeName();

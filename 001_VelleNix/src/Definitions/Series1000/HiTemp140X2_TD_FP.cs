@@ -2,6 +2,11 @@ namespace VelleNix.Definitions.Series1000
 {
     class HiTemp140X2_TD_FP : HiTemp140X2
     {
+		internal HiTemp140X2_TD_FP(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
 		protected override void InitializeName()
 		{
 			base.InitializeName();

@@ -1,10 +1,14 @@
 using VelleNix.Channels;
-using VelleNix.Collections;
 
 namespace VelleNix.Definitions.Series1000
 {
     class HiTemp140_FP : HT140
     {
+		internal HiTemp140_FP(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
 		protected override bool HasTriggerSettings => true;
 
 		protected override void InitializeName()

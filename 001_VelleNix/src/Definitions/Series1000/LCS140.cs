@@ -1,10 +1,14 @@
 using VelleNix.Channels;
-using VelleNix.Collections;
 
 namespace VelleNix.Definitions.Series1000
 {
     class LCS140 : HiTemp140X2
     {
+        internal LCS140(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(4, 0, 1))
+        {
+        }
+
         /// <summary>
         /// Replaces the base layout entirely: two named RTDs limited to -60..260, and no TC channel
         /// even when the TCPresent bit is set.

@@ -1,10 +1,14 @@
 using VelleNix.Channels;
-using VelleNix.Collections;
 
 namespace VelleNix.Definitions.Series1000
 {
 	class LCS140R2 : HiTemp140X2R2
 	{
+		internal LCS140R2(ModelInformation modelInformation)
+			: base(modelInformation)
+		{
+		}
+
 		/// <summary>
 		/// Two named RTDs limited to -60..260; the base TC channel is never added here.
 		/// </summary>

@@ -17,6 +17,11 @@ namespace VelleNix.Definitions.Series1000
   [XmlDeviceAttribute("Keller PR140")]
   internal class PR140R2 : Device1000SeriesR2, IPressureLinearisationDevice
   {
+    internal PR140R2(ModelInformation modelInformation)
+      : base(modelInformation)
+    {
+    }
+
     internal LinearisationCoefficients LinearisationCoefficients => ((Pressure140LinearisationConfigParameter)ConfigParameters[ConfigTypes.Linearisation]).Coefficients;
 
     #region Device Initialization

@@ -8,6 +8,11 @@ namespace VelleNix.Definitions.Series101AR
     /// </summary>
     internal class Bridge101A22 : Volt101A22
     {
+        internal Bridge101A22(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.Bridge101A22Name;

@@ -16,6 +16,16 @@ namespace VelleNix.Definitions.Series101AR
     /// </summary>
     internal abstract class Device101A22Series : Device_BoardR
     {
+        /// <summary>
+        /// Seconds in a day; TicksPerDay / SECONDS_DAY gives the device ticks per second.
+        /// </summary>
+        private const int SECONDS_DAY = 86400;
+
+        internal Device101A22Series(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(1, 0, 0), false, true)
+        {
+        }
+
         internal override BootloaderBase Bootloader
         {
             get

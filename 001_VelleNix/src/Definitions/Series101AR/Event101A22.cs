@@ -8,6 +8,11 @@ namespace VelleNix.Definitions.Series101AR
     /// </summary>
     internal class Event101A22 : Device101A22Series
     {
+        internal Event101A22(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.Event101A22Name;

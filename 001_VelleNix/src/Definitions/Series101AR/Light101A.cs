@@ -8,6 +8,11 @@ namespace VelleNix.Definitions.Series101AR
     /// </summary>
     internal class Light101A : Device101A22Series
     {
+        internal Light101A(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.Light101AName;

@@ -13,6 +13,11 @@ namespace VelleNix.Definitions.Series101AR
     /// </summary>
     internal class PRHTemp101A22 : RHTemp101A22
     {
+        internal PRHTemp101A22(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override bool HasTriggerSettings
         {
             get { return true; }

@@ -5,6 +5,11 @@ namespace VelleNix.Definitions.Series101AR
 {
     internal class Process101A22 : Device101A22Series
     {
+        internal Process101A22(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.Process101A22Name;

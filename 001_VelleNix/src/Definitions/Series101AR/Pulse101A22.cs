@@ -6,6 +6,11 @@ namespace VelleNix.Definitions.Series101AR
 {
     internal class Pulse101A22 : Device101A22Series
     {
+        internal Pulse101A22(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.Pulse101A22Name;

@@ -10,6 +10,11 @@ namespace VelleNix.Definitions.Series101AR
 {
     internal class RTDTemp101A22 : Device101A22Series
     {
+        internal RTDTemp101A22(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.RTDTemp101A22;

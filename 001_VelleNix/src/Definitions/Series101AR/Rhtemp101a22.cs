@@ -14,6 +14,11 @@ namespace VelleNix.Definitions.Series101AR
     /// </summary>
     internal class RHTemp101A22 : Temp101A22
     {
+        internal RHTemp101A22(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.RhTemp101A22;

@@ -8,6 +8,11 @@ namespace VelleNix.Definitions.Series101AR
     /// </summary>
     internal class State101A22 : Device101A22Series
     {
+        internal State101A22(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.State101AName;

@@ -15,6 +15,11 @@ namespace VelleNix.Definitions.Series101AR
     /// </summary>
     internal class TC101A22 : Device101A22Series
     {
+        internal TC101A22(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.TC101A22Name;

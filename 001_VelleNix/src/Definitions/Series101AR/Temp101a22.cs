@@ -12,6 +12,11 @@ namespace VelleNix.Definitions.Series101AR
     /// </summary>
     internal class Temp101A22 : Device101A22Series
     {
+        internal Temp101A22(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.Temp101A22Name;

@@ -5,6 +5,11 @@ namespace VelleNix.Definitions.Series101AR
 {
     internal class Volt101A22 : Device101A22Series
     {
+        internal Volt101A22(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.Volt101A22Name;

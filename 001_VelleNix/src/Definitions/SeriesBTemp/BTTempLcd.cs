@@ -8,6 +8,11 @@ namespace VelleNix.Definitions.SeriesBTemp
     /// </summary>
     internal class BTTempLcd : SeriesBTTempLcdDevice
     {
+        internal BTTempLcd(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.BTTempLcdName;

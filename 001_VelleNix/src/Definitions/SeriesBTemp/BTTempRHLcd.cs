@@ -5,6 +5,11 @@ namespace VelleNix.Definitions.SeriesBTemp
 {
     internal class BTTempRHLcd : BTTempLcd
     {
+        internal BTTempRHLcd(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.BTTempRHLcdName;

@@ -8,6 +8,11 @@ namespace VelleNix.Definitions.SeriesBTemp
     /// </summary>
     internal class BTTempRTDLcd : SeriesBTTempLcdDevice
     {
+        internal BTTempRTDLcd(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.BTTempRTDLcdName;

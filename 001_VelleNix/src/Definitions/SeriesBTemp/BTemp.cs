@@ -8,6 +8,11 @@ namespace VelleNix.Definitions.SeriesBTemp
     /// </summary>
     internal class BTemp : SeriesBTempDevice
     {
+        internal BTemp(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.BTTempName;

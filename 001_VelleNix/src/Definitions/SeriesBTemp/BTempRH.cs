@@ -5,6 +5,11 @@ namespace VelleNix.Definitions.SeriesBTemp
 {
     internal class BTempRH : BTemp
     {
+        internal BTempRH(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = Resources.BTTempRHName;

@@ -4,6 +4,11 @@ namespace VelleNix.Definitions.SeriesBTemp
 {
     class BTempRTD : SeriesBTempDevice
     {
+        internal BTempRTD(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         protected override void InitializeName()
         {
             Name = "BTemp RTD";

@@ -7,6 +7,11 @@ namespace VelleNix.Definitions.SeriesBTemp
 {
     abstract class SeriesBTTempLcdDevice : SeriesBTempDevice
     {
+        internal SeriesBTTempLcdDevice(ModelInformation modelInformation)
+            : base(modelInformation)
+        {
+        }
+
         internal override BootloaderBase Bootloader => new BootloaderBTempLcd(Stream);
 
         /// <summary>
@@ -50,7 +55,7 @@ namespace VelleNix.Definitions.SeriesBTemp
             Array.Copy(Configuration, 0, configuration, 0, 4);
 
             StatusFlags.BTempButtonsBlocked = configuration.BitTest(13);
-            StatusFlags.BTempLcdUnit = configuration.BitTest(14) ? BTempLcdUnit.CELSIUS : BTempLcdUnit.FAHRENHEIT;
+            StatusFlags.BTempLcdUnit = configuration.BitTest(14) ? BTempLcdUnit.Celsius : BTempLcdUnit.Fahrenheit;
         }
     }
 }

@@ -10,6 +10,11 @@ namespace VelleNix.Definitions.SeriesBTemp
 {
     abstract class SeriesBTempDevice : Device_BoardR
     {
+        internal SeriesBTempDevice(ModelInformation modelInformation)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(1, 0, 0), false, true)
+        {
+        }
+
         protected override bool HasTriggerSettings => true;
 
         internal override BootloaderBase Bootloader => new BootloaderBTemp(Stream);
@@ -137,7 +142,7 @@ namespace VelleNix.Definitions.SeriesBTemp
                 ConfigParameters[ConfigTypes.CalibrationDate] = new CalibrationDateConfigParameter(145, 2, Features.HasInternalClock);
             }
 
-            ConfigParameters[ConfigTypes.EnhancedErrorCode] = new PowerStatus.EnhancedErrorCodeConfigParameter(267);
+            ConfigParameters[ConfigTypes.EnhancedErrorCode] = new VelleNix.Configuration.PowerStatus.EnhancedErrorCodeConfigParameter(267);
             ConfigParameters[ConfigTypes.HardwareRevision] = new HardwareRevisionConfigParameter(271);
 
             // Alarm settings are placed after channel and trigger setup because they are bound to

@@ -3,7 +3,6 @@ using System.Linq;
 using VelleNix.Channels;
 using VelleNix.Units;
 using LORRIRIA.Printing.DeviceProperties.Entries;
-using static LORRIRIA.Gen;
 
 namespace LORRIRIA.Printing.DeviceProperties
 {

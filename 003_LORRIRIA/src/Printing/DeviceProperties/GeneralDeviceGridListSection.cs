@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using MTCommon.Extensions;
 using LORRIRIA.Printing.DeviceProperties.Entries;
-using static LORRIRIA.Gen;
 
 namespace LORRIRIA.Printing.DeviceProperties
 {

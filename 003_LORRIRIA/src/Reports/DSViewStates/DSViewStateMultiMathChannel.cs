@@ -4,7 +4,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows;
 using VelleNix;
-using VelleNix.Device;
+using static VelleNix.Device;
 using VelleNix.Units;
 using LORRIRIA.Properties;
 

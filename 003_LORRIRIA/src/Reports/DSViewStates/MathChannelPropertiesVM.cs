@@ -12,7 +12,7 @@ namespace LORRIRIA.Reports.DSViewStates
     /// them. These templates are shared by every instance of this view model and are never put in a
     /// report themselves.
     /// </summary>
-    public class MathChannelPropertiesVM : MTCommon.NotifyPropertyChangedBase
+    public class MathChannelPropertiesVM : VelleNix.Helpers.NotifyPropertyChangedBase
     {
         static MathChannelPropertiesVM()
         {

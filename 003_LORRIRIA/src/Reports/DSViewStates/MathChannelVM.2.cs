@@ -5,7 +5,7 @@ namespace LORRIRIA.Reports.DSViewStates
     /// <summary>
     /// Both values are fixed at construction, so their properties never raise change notification.
     /// </summary>
-    public abstract class MathChannelVM<T> : MTCommon.NotifyPropertyChangedBase, IMathChannelVM<T> where T : ViewStateMathChannel
+    public abstract class MathChannelVM<T> : VelleNix.Helpers.NotifyPropertyChangedBase, IMathChannelVM<T> where T : ViewStateMathChannel
     {
         private readonly T mathChannel;
         private readonly IEnumerable<DatasetViewState> channels;

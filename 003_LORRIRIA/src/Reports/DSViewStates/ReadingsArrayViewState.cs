@@ -5,14 +5,13 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Versioning;
 using VelleNix;
-using VelleNix.Firmware;
 using MTCommon;
 using ObdaLio;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Properties;
 using LORRIRIA.Reports;
 using LORRIRIA.Reports.Alarms;
-using AlarmType = LORRIRIA.Reports.Alarms.AlarmTypes;
+using AlarmType = VelleNix.Device.AlarmTypes;
 using ReadingStatus = VelleNix.Device.ReadingStatus;
 
 namespace LORRIRIA.Reports.DSViewStates

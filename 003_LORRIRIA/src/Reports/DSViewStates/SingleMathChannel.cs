@@ -1,6 +1,5 @@
 using VelleNix;
 using VelleNix.Units;
-using MT;
 using LORRIRIA.Properties;
 using System;
 using System.Linq;

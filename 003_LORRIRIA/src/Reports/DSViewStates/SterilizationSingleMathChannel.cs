@@ -1,7 +1,6 @@
 using VelleNix;
-using VelleNix.Device;
+using static VelleNix.Device;
 using VelleNix.Units;
-using MT;
 using LORRIRIA.Properties;
 using System;
 using System.Collections;

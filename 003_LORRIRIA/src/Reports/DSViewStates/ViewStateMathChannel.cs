@@ -8,8 +8,8 @@ using VelleNix.Channels;
 using VelleNix.Units;
 using LORRIRIA.Reports.Alarms;
 using LORRIRIA.Helper_Classes;
-using static VelleNix.ExceptionClass;
 using LORRIRIA.Properties;
+using static VelleNix.Device;
 
 namespace LORRIRIA.Reports.DSViewStates
 {

@@ -1,4 +1,4 @@
-using ActiproSoftware.Windows.Controls.Grids.Data.Reporting;
+using VelleNix.Helpers;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using Microsoft.Research.DynamicDataDisplay.Charts.Navigation;

@@ -1,4 +1,3 @@
-using ActiproSoftware.Windows.Controls.Grids.Data.Reporting;
 using LORRIRIA.Reports.DSViewStates;
 using System.Collections.Specialized;
 using System.ComponentModel;

@@ -1,5 +1,3 @@
-using ActiproSoftware.Windows.Controls.Grids.Data.Reporting;
-using ActiproSoftware.Windows.Media.Animation;
 using ObdaLio.ViewModels;
 using LORRIRIA.Reports.DSViewStates;
 using System.Collections.ObjectModel;

@@ -14,9 +14,7 @@ using VelleNix.Units;
 
 using ObdaLio;
 
-using PRIRONOR.Cloud.Plotter;
 
-using PRIRONOR.Cloud.Providers.Offline;
 
 using LORRIRIA.Reports.DSViewStates;
 using LORRIRIA.Reports.Grid.Models;

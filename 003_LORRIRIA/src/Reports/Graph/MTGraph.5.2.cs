@@ -6,18 +6,12 @@ using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using VelleNix;
 using System.Windows.Controls;
-using ActiproSoftware.Windows.Controls.DockingWindows;
-using MTControl;
-using MTReporter.Controls.Common;
 using LORRIRIA.Helper_Classes;
 using System.Collections.Specialized;
-using Microsoft.Research.DynamicDataDisplay.Primitives;
 using System.Collections.ObjectModel;
 using System.Windows.Media.TextFormatting;
 using LORRIRIA.Reports.DSViewStates;
 using Microsoft.Research.DynamicDataDisplay.ViewportConstraints;
-using LORRIRIA.Reports.Graph.Resolutions;
-using LORRIRIA.Reports.Graph.GraphEvents;
 using System.Runtime.Serialization;
 
 namespace LORRIRIA.Reports.Graph

@@ -11,13 +11,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using LORRIRIA.Reports.DSViewStates;
-using VelleNix.Units.UnitTypes;
 using System;
 using VelleNix;
-using VelleNix.UnitSelection;
-using LORRIRIA.Reports.Graph.Presets;
-using VelleNix.Localization;
-using Microsoft.Research.DynamicDataDisplay.Localization;
 
 namespace LORRIRIA.Reports.Graph
 {

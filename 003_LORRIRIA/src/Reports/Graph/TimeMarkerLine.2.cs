@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Properties;
-using MTReportUI.Resources;
 
 namespace LORRIRIA.Reports.Graph
 {

@@ -1,3 +1,4 @@
+using VelleNix.Helpers;
 namespace LORRIRIA.Reports.Grid
 {
     #region Using

@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using System.Linq;
 using VelleNix;
 using LORRIRIA.Reports.DSViewStates;
-using PRIRONOR.Common;
 
 namespace LORRIRIA.Reports.Grid
 {
@@ -104,7 +103,7 @@ namespace LORRIRIA.Reports.Grid
                             }
 
                             return ((a as MTDataGridRow).Values[index]).Value;
-                        }, child.ValueStringFormat, Reports.BindingSource.MTGridPrintSource.PropertyValueConverter.Instance, child.Resolution));
+                        }, child.ValueStringFormat, Helper_Classes.RoundToStepConverter.Instance, child.Resolution));
             }
 
 

@@ -1085,7 +1085,7 @@ namespace LORRIRIA.Reports.Grid
                 DisplayIndices[i].Binding = new CultureAwareBinding("Values[" + (i) + "].HighPoint")
                 {
                     StringFormat = this.Children[i].ValueStringFormat,
-                    Converter = RoundValueConverter.Instance,
+                    Converter = RoundToStepConverter.Instance,
                     ConverterParameter = this.Children[i].Resolution,
                     Mode = BindingMode.OneWay
                 };

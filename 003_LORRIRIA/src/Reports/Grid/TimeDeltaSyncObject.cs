@@ -6,8 +6,6 @@ using System.Drawing.Printing;
 using System.Windows;
 using ObdaLio;
 using System.Windows.Threading;
-using LORRIRIA.Datasources;
-using PRIRONOR.Cloud.API;
 using Newtonsoft.Json;
 
 namespace LORRIRIA.Reports.Grid

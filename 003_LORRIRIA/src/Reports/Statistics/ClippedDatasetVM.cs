@@ -1,3 +1,4 @@
+using VelleNix.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +32,7 @@ namespace LORRIRIA.Reports.Statistics
             ViewState = view;
             // We want our collection to always be in sync with ViewSate collection.
             // so create a FakeList to manage that.
-            Values = new FakeList<DBox>(view.Values);
+            Values = new FakeList<DBox>(view.Values, 0, view.Values.Count);
             // Now create our property observer of DateRange properties.
             _DateRangeObserver = new LORRIRIA.Helper_Classes.PropertyObserver<DateRangeViewModel>(rangeModel);
             // Each of the three watched range properties triggers a full rebuild; none is handled

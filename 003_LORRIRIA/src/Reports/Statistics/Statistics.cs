@@ -1,3 +1,4 @@
+using VelleNix.Helpers;
 using VelleNix;
 using VelleNix.Units;
 using MTCommon;

@@ -1,3 +1,4 @@
+using VelleNix.Helpers;
 using MTCommon;
 using ObdaLio.Helpers;
 using LORRIRIA.Properties;

@@ -1,3 +1,4 @@
+using VelleNix.Helpers;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -9,7 +10,6 @@ using MTCommon;
 using LORRIRIA.Database;
 using LORRIRIA.DirectoryClasses;
 using LORRIRIA.FileFormat;
-using LORRIRIA.FileTransfer;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Properties;
 using LORRIRIA.Reports.DSViewStates;

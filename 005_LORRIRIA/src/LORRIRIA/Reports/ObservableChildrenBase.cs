@@ -1,10 +1,10 @@
+using VelleNix.Helpers;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using MTCommon;
 using LORRIRIA.Reports.DSViewStates;
 using System.Windows;
-using LORRIRIA.Core.Undo;
 using System.Data.Objects;
 
 namespace LORRIRIA.Reports

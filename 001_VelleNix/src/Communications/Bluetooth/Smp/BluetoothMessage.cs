@@ -1,5 +1,3 @@
-using VelleNix.Communications.Cbor;
-using VelleNix.Communications.Smp;
 using PeterO.Cbor;
 using System;
 using System.Linq;
@@ -40,8 +38,8 @@ namespace VelleNix.Communications.Bluetooth.Smp
                 OpCode.Read,
                 SmpVersion.Version2,
                 (ushort)Payload.Length,
-                McuMgrGroup.OS_MANAGEMENT,
-                (byte)OSManagementCommandID.BOOTLOADER_INFO);
+                McuMgrGroup.OS,
+                (byte)OSManagementCommandId.BootloaderInfo);
         }
 
         #endregion // Constructors
@@ -49,6 +47,18 @@ namespace VelleNix.Communications.Bluetooth.Smp
 
     #endregion // ReadBootloaderInformationMessage
     #region BootloaderMessage
+
+    /// <summary>
+    /// Asks for the bootloader's name: a bootloader info read with no query.
+    /// </summary>
+    internal sealed class ReadBootloaderNameMessage
+        : ReadBootloaderInformationMessage<BootloaderNameResponse>
+    {
+        internal ReadBootloaderNameMessage()
+            : base(null)
+        {
+        }
+    }
 
     /// <summary>
     /// Reply that carries the bootloader name as a plain string.
@@ -155,8 +165,8 @@ namespace VelleNix.Communications.Bluetooth.Smp
                 OpCode.Write,
                 SmpVersion.Version2,
                 (ushort)Payload.Length,
-                McuMgrGroup.IMAGE_MANAGEMENT,
-                (byte)ImageManagementCommandID.STATE);
+                McuMgrGroup.Image,
+                (byte)ImageManagementCommandId.State);
         }
 
         #endregion // Constructors
@@ -183,8 +193,8 @@ namespace VelleNix.Communications.Bluetooth.Smp
                 OpCode.Read,
                 SmpVersion.Version2,
                 (ushort)Payload.Length,
-                McuMgrGroup.IMAGE_MANAGEMENT,
-                (byte)ImageManagementCommandID.STATE);
+                McuMgrGroup.Image,
+                (byte)ImageManagementCommandId.State);
         }
 
         #endregion // Constructors
@@ -212,8 +222,8 @@ namespace VelleNix.Communications.Bluetooth.Smp
                 OpCode.Write,
                 SmpVersion.Version2,
                 (ushort)Payload.Length,
-                McuMgrGroup.IMAGE_MANAGEMENT,
-                (byte)ImageManagementCommandID.ERASE);
+                McuMgrGroup.Image,
+                (byte)ImageManagementCommandId.Erase);
         }
 
         #endregion // Constructors
@@ -258,8 +268,8 @@ namespace VelleNix.Communications.Bluetooth.Smp
                 OpCode.Write,
                 SmpVersion.Version2,
                 (ushort)Payload.Length,
-                McuMgrGroup.IMAGE_MANAGEMENT,
-                (byte)ImageManagementCommandID.UPLOAD,
+                McuMgrGroup.Image,
+                (byte)ImageManagementCommandId.Upload,
                 sequenceNumber: seq);
         }
 
@@ -575,8 +585,8 @@ namespace VelleNix.Communications.Bluetooth.Smp
                 OpCode.Write,
                 SmpVersion.Version2,
                 (ushort)Payload.Length,
-                McuMgrGroup.OS_MANAGEMENT,
-                (byte)OSManagementCommandID.RESET);
+                McuMgrGroup.OS,
+                (byte)OSManagementCommandId.SystemReset);
         }
 
         #endregion // Constructors

@@ -1,5 +1,3 @@
-using VelleNix.Communications.Cbor;
-using VelleNix.Communications.Smp;
 using MTCommon;
 using PeterO.Cbor;
 
@@ -28,8 +26,8 @@ namespace VelleNix.Communications.Bluetooth.Smp
                 OpCode.Read,
                 SmpVersion.Version2,
                 (ushort)Payload.Length,
-                McuMgrGroup.OS_MANAGEMENT,
-                (byte)OSManagementCommandID.McuMgrParameters);
+                McuMgrGroup.OS,
+                (byte)OSManagementCommandId.McuMgrParameters);
         }
 
         #endregion // Constructors

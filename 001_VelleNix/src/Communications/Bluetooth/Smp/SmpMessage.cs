@@ -1,4 +1,3 @@
-using VelleNix.Communications.Cbor;
 using MTCommon;
 using PeterO.Cbor;
 

@@ -1,5 +1,4 @@
 using VelleNix.Communications.Bluetooth.Smp;
-using VelleNix.Communications.Cbor;
 using PeterO.Cbor;
 using System;
 

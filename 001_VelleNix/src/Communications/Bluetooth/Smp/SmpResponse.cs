@@ -1,4 +1,3 @@
-using VelleNix.Communications.Cbor;
 using PeterO.Cbor;
 using System.Linq;
 

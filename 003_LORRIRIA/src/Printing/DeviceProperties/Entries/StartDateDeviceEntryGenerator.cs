@@ -1,6 +1,5 @@
 using System.Globalization;
 using LORRIRIA.Printing.DeviceProperties.Entries;
-using static LORRIRIA.Gen;
 
 namespace LORRIRIA.Printing.DeviceProperties.Entries
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using LORRIRIA.BLL;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Reports;
 using LORRIRIA.Properties;

@@ -4,7 +4,6 @@ using LORRIRIA.Helper_Classes;
 using LORRIRIA.Reports;
 using LORRIRIA.Properties;
 using LORRIRIA.Reports.DSViewStates;
-using DG = MTCommon.UDCGlobalizations.Domain.DataGlobalization;
 
 namespace LORRIRIA.Reports.Statistics.StatTypes
 {

@@ -1,3 +1,4 @@
+using VelleNix.Helpers;
 using LORRIRIA.Properties;
 using System;
 using System.Collections.Generic;
@@ -6,7 +7,6 @@ using System.Threading;
 using LORRIRIA.Reports.DSViewStates;
 using MTCommon.Extensions;
 using System.Windows;
-using LORRIRIA.Reports.Statistics.Presets;
 using MTCommon;
 
 namespace LORRIRIA.Reports.Statistics.StatTypes

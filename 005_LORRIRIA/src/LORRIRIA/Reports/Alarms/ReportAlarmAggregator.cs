@@ -1,14 +1,13 @@
+using VelleNix.Helpers;
 using System.Collections.Generic;
 
 using LORRIRIA.Reports;
 using System;
-using MTS.Tasks;
-using MTS.Ext;
 using LORRIRIA.Reports.Graph;
 using MTCommon;
 using System.Linq;
-using MTEmail.Mustache;
 using System.Windows;
+using static VelleNix.Device;
 
 
 namespace LORRIRIA.Reports.Alarms

@@ -1,10 +1,5 @@
 using System;
-using LORRIRIA.Reports.Charting;
 using VelleNix;
-using MTCommon.Caching;
-using LORRIRIA.Reports.Charting.ChannelControls.SeriesFormatting;
-using LORRIRIA.Reports.DSViewStates.SterilizationViewStates;
-using LORRIRIA.Reports.Sterilization;
 
 namespace LORRIRIA.Reports.DSViewStates
 {

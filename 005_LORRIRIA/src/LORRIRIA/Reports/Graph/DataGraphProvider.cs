@@ -1,3 +1,4 @@
+using VelleNix.Helpers;
 namespace LORRIRIA.Reports.Graph
 {
     using ActiproSoftware.Windows.Themes;
@@ -5,16 +6,10 @@ namespace LORRIRIA.Reports.Graph
     using Microsoft.Research.DynamicDataDisplay.Charts;
     using Microsoft.Research.DynamicDataDisplay.Charts.Navigation;
     using Microsoft.Research.DynamicDataDisplay.Charts.Shapes;
-    using Microsoft.Research.DynamicDataDisplay.DataSources;
     using Microsoft.Research.DynamicDataDisplay.PointMarkers;
     using MTCommon;
     using LORRIRIA.Helper_Classes;
     using LORRIRIA.Reports.DSViewStates;
-    using LORRIRIA.Reports.EditGraph;
-    using LORRIRIA.Reports.EditGraph.AnnotationContextMenuItems.RepeatAnnotationMenuItems;
-    using LORRIRIA.Reports.LocProtocol;
-    using LORRIRIA.UserPrivileges;
-    using LORRIRIA.Utilities;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

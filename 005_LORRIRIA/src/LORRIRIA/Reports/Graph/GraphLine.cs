@@ -1,3 +1,4 @@
+using VelleNix.Helpers;
 namespace LORRIRIA.Reports.Graph {
     using System;
     using System.ComponentModel;
@@ -8,7 +9,6 @@ namespace LORRIRIA.Reports.Graph {
     using System.Windows.Shapes;
     using Microsoft.Research.DynamicDataDisplay;
     using Microsoft.Research.DynamicDataDisplay.Charts;
-    using Microsoft.Research.DynamicDataDisplay.Common;
     using MTCommon;
     using ObdaLio;
     

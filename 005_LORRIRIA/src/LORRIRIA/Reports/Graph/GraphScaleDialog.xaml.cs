@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using MTCommon;
 using MTCommon.Extensions;
 using ObdaLio;
-using ObdaLio.Extensions;
 using ObdaLio.Helpers;
  using LORRIRIA.Properties;
 

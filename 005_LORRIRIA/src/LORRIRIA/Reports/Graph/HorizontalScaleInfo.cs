@@ -1,3 +1,4 @@
+using VelleNix.Helpers;
 using System;
 using MTCommon;
 using MTCommon.Extensions;

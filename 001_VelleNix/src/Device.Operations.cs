@@ -1,0 +1,638 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using VelleNix.Channels;
+using VelleNix.Configuration;
+using VelleNix.Helpers;
+using VelleNix.Properties;
+
+namespace VelleNix
+{
+    /// <summary>
+    /// The steps of the device operations (set-up of the channels, defaults, start, download,
+    /// calibration, configuration) that the models override.
+    /// </summary>
+    public abstract partial class Device
+    {
+        #region Set-up
+
+        /// <summary>
+        /// Full name shown for the device; the models add their range or sensor to the name.
+        /// </summary>
+        protected virtual string GenerateFullName()
+        {
+            return Name;
+        }
+
+        /// <summary>
+        /// Defines the channels and then their calibration, which follows the channels in the
+        /// configuration image at <paramref name="calibrationOffset"/>.
+        /// </summary>
+        protected void InitializeChannels(int calibrationOffset)
+        {
+            MeasurementChannels.Clear();
+            _channels = null;
+            DefineChannels();
+            DefineCalibration(calibrationOffset);
+        }
+
+        /// <summary>
+        /// Gives each channel its calibration block, one after another from <paramref name="offset"/>.
+        /// Models with calibration constants add their parameters in their override.
+        /// </summary>
+        protected virtual void DefineCalibration(int offset)
+        {
+            int calibrationByteLength = 0;
+            foreach (Channel channel in MeasurementChannels)
+            {
+                channel.Calibration = new CalibrationInfo(offset, ConfigParameters);
+                offset += channel.Calibration.ByteLength;
+                calibrationByteLength += channel.Calibration.ByteLength;
+            }
+            CalibrationByteLength = calibrationByteLength;
+        }
+
+        /// <summary>
+        /// Builds the reading rates the device offers: the standard rates (ID = place in
+        /// <see cref="enumReadingRatesStandard"/>) from the shortest interval <paramref name="maxRate"/> on.
+        /// </summary>
+        protected virtual void LoadReadingRates(double maxRate)
+        {
+            SupportedReadingRatesDefinitions.Clear();
+            double[] intervals = { 5, 10, 15, 30, 60, 120, 180, 240, 300, 360, 420, 480, 540, 600, 900, 1800 };
+            for (int id = 0; id < intervals.Length; id++)
+            {
+                if (intervals[id] >= maxRate)
+                {
+                    SupportedReadingRatesDefinitions.Add(intervals[id], new ReadingRateInfo(id, intervals[id]));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sets the sizes of the packets the device sends when it is downloaded.
+        /// </summary>
+        protected virtual void LoadPacketParameters()
+        {
+        }
+
+        #endregion Set-up
+
+        #region Defaults
+
+        /// <summary>
+        /// Sets the configuration of a device that has not been read from a logger: calibration,
+        /// engineering units and alarms to their factory values.
+        /// </summary>
+        protected virtual void InitializeDefaultConfiguration(bool resetReadingRate)
+        {
+            if (resetReadingRate && SupportedReadingRatesDefinitions.Count > 0)
+            {
+                ReadingRate = SupportedReadingRatesDefinitions.Values.First();
+            }
+            InitializeDefaultCalibration();
+            InitializeDefaultEngineeringUnits();
+            InitializeDefaultAlarmSettings();
+        }
+
+        /// <summary>
+        /// Sets every channel's calibration to its factory value.
+        /// </summary>
+        protected virtual void InitializeDefaultCalibration()
+        {
+            foreach (Channel channel in MeasurementChannels)
+            {
+                channel.Calibration?.Default();
+            }
+        }
+
+        /// <summary>
+        /// Sets the engineering units to their factory values; models with engineering units override it.
+        /// </summary>
+        protected virtual void InitializeDefaultEngineeringUnits()
+        {
+        }
+
+        /// <summary>
+        /// Sets the alarms to their factory values; models with alarms override it.
+        /// </summary>
+        protected virtual void InitializeDefaultAlarmSettings()
+        {
+        }
+
+        #endregion Defaults
+
+        #region Operations
+
+        /// <summary>
+        /// Writes the settings of <paramref name="device"/> (a clone the user has set up) to the
+        /// logger and starts it: at once, or armed for the start date when <paramref name="delayStart"/> is set.
+        /// </summary>
+        public virtual void Start(bool delayStart, Device device)
+        {
+            try
+            {
+                IsBusy = true;
+                StartOperation();
+                Wake();
+                UpdateConfiguration();
+                if (RequiresResetBeforeWriteSettings(device))
+                {
+                    ResetDevice();
+                }
+
+                OnStatusChanged(Resources.ApplyingDeviceSettings);
+                ToggleConfiguration(true);
+                foreach (ConfigurationParameter parameter in GetChangedConfigParameters(device))
+                {
+                    if (!Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(parameter)))
+                    {
+                        throw new TimeoutException(ExceptionsRes.UnableToWriteSettings);
+                    }
+                }
+
+                LaunchDateTimeZoneConfigParameter ltParam = device.ConfigParameters[ConfigTypes.LaunchDateTimeZone] as LaunchDateTimeZoneConfigParameter;
+                StartDateConfigParameter sdParam = device.ConfigParameters[ConfigTypes.StartDate] as StartDateConfigParameter;
+                if (sdParam != null)
+                {
+                    WriteStartDate(delayStart, ltParam, sdParam);
+                }
+
+                OnStatusChanged(Resources.StartingDevice);
+                StartDevice();
+                ToggleConfiguration(false);
+                UpdateConfiguration();
+                StopOperation(true);
+            }
+            finally
+            {
+                StopOperation(false);
+                OnStatusChanged(string.Empty);
+                IsBusy = false;
+            }
+        }
+
+        /// <summary>
+        /// The parameters whose bytes differ between this device and <paramref name="device"/>,
+        /// as <paramref name="device"/> holds them.
+        /// </summary>
+        internal ReadOnlyCollection<ConfigurationParameter> GetChangedConfigParameters(Device device)
+        {
+            List<ConfigurationParameter> changedParameters = new List<ConfigurationParameter>();
+            for (int i = 0; i < device.ConfigParameters.Count; i++)
+            {
+                ConfigurationParameter changed = device.ConfigParameters[i];
+                ConfigurationParameter current = ConfigParameters[i];
+                if (changed != null && changed.AssociatedCommand != 0
+                    && (current == null || !changed.ConfigBytes.SequenceEqual(current.ConfigBytes)))
+                {
+                    changedParameters.Add(changed);
+                }
+            }
+            return changedParameters.AsReadOnly();
+        }
+
+        /// <summary>
+        /// Writes the settings of <paramref name="device"/> (a clone the user has changed) to the
+        /// logger without starting it.
+        /// </summary>
+        internal void WriteSettings(Device device)
+        {
+            try
+            {
+                IsBusy = true;
+                StartOperation();
+                Wake();
+                UpdateConfiguration();
+                OnStatusChanged(Resources.ApplyingDeviceSettings);
+                ToggleConfiguration(true);
+                foreach (ConfigurationParameter parameter in GetChangedConfigParameters(device))
+                {
+                    if (!Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(parameter)))
+                    {
+                        throw new TimeoutException(ExceptionsRes.UnableToWriteSettings);
+                    }
+                }
+                ToggleConfiguration(false);
+                UpdateConfiguration();
+                StopOperation(true);
+            }
+            finally
+            {
+                StopOperation(false);
+                OnStatusChanged(string.Empty);
+                IsBusy = false;
+            }
+        }
+
+        /// <summary>
+        /// Removes the password from the logger.
+        /// </summary>
+        internal void ClearPassword()
+        {
+            PasswordConfigParameter password = Password;
+            if (password == null)
+            {
+                throw new NotSupportedException(ExceptionsRes.DeviceDoesNotHavePasswordCapabilites);
+            }
+            Device device = Clone();
+            device.Password = new PasswordConfigParameter(password.Location, Endianness.BigEndian);
+            WriteSettings(device);
+        }
+
+        /// <summary>
+        /// Sets how the trigger of the device works (for a clone that is written later).
+        /// </summary>
+        internal void UpdateTriggerSettings(TriggerMode mode)
+        {
+            TriggerSettings settings = TriggerSettings;
+            if (settings == null)
+            {
+                throw new InvalidOperationException(ExceptionsRes.DeviceDoesNotSupportTriggering);
+            }
+            settings.Status.TriggerMode = mode;
+            TriggerSettings = settings;
+        }
+
+        /// <summary>
+        /// Starts the logging: the start delay written last sets the logger counting down to its start.
+        /// </summary>
+        protected virtual void StartDevice()
+        {
+            ConfigurationParameter startDelay = ConfigParameters[ConfigTypes.StartDelay];
+            if (startDelay != null && !Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(startDelay)))
+            {
+                throw new TimeoutException(ExceptionsRes.UnableToStartDevice);
+            }
+        }
+
+        /// <summary>
+        /// Empties the logger: the write address and the wrap count go back to 0.
+        /// </summary>
+        protected virtual void ResetDevice()
+        {
+            OnStatusChanged(Resources.ResettingDevice);
+            ToggleConfiguration(true);
+            SetAddress(0);
+            Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(ConfigParameters[ConfigTypes.Address]));
+            if (Features.HasWraparound && ConfigParameters[ConfigTypes.Wrap] != null)
+            {
+                SetWraps(0);
+                Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(ConfigParameters[ConfigTypes.Wrap]));
+            }
+            ToggleConfiguration(false);
+            UpdateConfiguration();
+        }
+
+        /// <summary>
+        /// Whether the logger must be reset (emptied) before the settings of <paramref name="device"/>
+        /// are written: when it holds data or runs.
+        /// </summary>
+        internal virtual bool RequiresResetBeforeWriteSettings(Device device)
+        {
+            return StatusFlags.ContainsData || StatusFlags.Running || StatusFlags.Armed;
+        }
+
+        /// <summary>
+        /// Writes <paramref name="parameter"/> to the logger and takes its bytes into
+        /// <paramref name="current"/>, the parameter the device holds.
+        /// </summary>
+        protected void WriteConfigParam(ConfigurationParameter parameter, ConfigurationParameter current)
+        {
+            if (!Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(parameter)))
+            {
+                throw new TimeoutException(string.Format(ExceptionsRes.UnableToWriteParameterFormat, parameter.Description));
+            }
+            current?.Update(parameter.ConfigBytes);
+        }
+
+        /// <summary>
+        /// Opens (true) or closes (false) the configuration of the logger for writing.
+        /// </summary>
+        protected virtual void ToggleConfiguration(bool enable)
+        {
+            if (!Stream.SendCommandCollectResponse(CommandSet.CommandNoResponse(COMCommand.ToggleConfig, new byte[] { (byte)(enable ? 1 : 0) })))
+            {
+                throw new TimeoutException(ExceptionsRes.UnableToToggleConfiguration);
+            }
+        }
+
+        /// <summary>
+        /// Writes the start date (and its time zone) of a delayed start.
+        /// </summary>
+        protected virtual void WriteStartDate(bool armImmediate, LaunchDateTimeZoneConfigParameter ltParam, StartDateConfigParameter sdParam, TimeConfigParameter startParam = null)
+        {
+            if (ltParam != null)
+            {
+                Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(ltParam));
+            }
+            Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(sdParam));
+            if (startParam != null)
+            {
+                Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(startParam));
+            }
+        }
+
+        /// <summary>
+        /// Reads the configuration of the logger and updates the parameters from it.
+        /// </summary>
+        internal virtual void UpdateConfiguration()
+        {
+            byte[] configuration;
+            if (!Stream.SendCommandCollectResponse(CommandSet.GetConfiguration(), out configuration))
+            {
+                throw new TimeoutException(ExceptionsRes.ConfigurationTimedOut);
+            }
+            UpdateConfigurationParameters(configuration);
+            LastConfigUpdateTime = DateTime.Now;
+        }
+
+        /// <summary>
+        /// Takes <paramref name="inBuffer"/> as the configuration image and updates every parameter
+        /// and the status flags from it.
+        /// </summary>
+        internal virtual void UpdateConfigurationParameters(byte[] inBuffer)
+        {
+            CheckInitializeConfiguration();
+            ConfigParameters.Update(inBuffer);
+            TranslateStatusFlags();
+            OnPropertyChanged(string.Empty);
+        }
+
+        /// <summary>
+        /// Updates the parameters from the configuration image the device holds.
+        /// </summary>
+        internal void UpdateConfigurationParameters()
+        {
+            UpdateConfigurationParameters(Configuration);
+        }
+
+        /// <summary>
+        /// Makes the parameters when there are none yet, over an empty image of the configuration
+        /// length, with the reading rates and packet sizes they depend on.
+        /// </summary>
+        protected void CheckInitializeConfiguration()
+        {
+            if (_ConfigParameters == null)
+            {
+                _ConfigParameters = new ConfigParameterCollection(new byte[CommandSet.ConfigurationLength]);
+                LoadConfigParameters();
+                IntializeSupportedReadingRates();
+                LoadPacketParameters();
+            }
+        }
+
+        /// <summary>
+        /// Sets the status flags from the parameters: data is held when the write address or the
+        /// wrap count is not 0.
+        /// </summary>
+        protected virtual void TranslateStatusFlags()
+        {
+            AddressConfigParameter address = ConfigParameters[ConfigTypes.Address] as AddressConfigParameter;
+            WrapConfigParameter wrap = ConfigParameters[ConfigTypes.Wrap] as WrapConfigParameter;
+            StatusFlags.ContainsData = (address != null && address.Value > 0) || (Features.HasWraparound && wrap != null && wrap.Value > 0);
+            StatusFlags.Reset = !StatusFlags.Running && !StatusFlags.ContainsData;
+        }
+
+        /// <summary>
+        /// Writes the calibration of the channels and its date to the logger.
+        /// </summary>
+        internal void WriteCalibration()
+        {
+            WriteCalibration(DateTime.Today, false);
+        }
+
+        /// <summary>
+        /// Writes the calibration of the channels and the date <paramref name="calTime"/> to the logger.
+        /// </summary>
+        internal void WriteCalibration(DateTime calTime)
+        {
+            WriteCalibration(calTime, false);
+        }
+
+        /// <summary>
+        /// Writes the calibration of the channels (or their factory values) and the date <paramref name="calTime"/>.
+        /// </summary>
+        internal virtual void WriteCalibration(DateTime calTime, bool setFactoryDefault)
+        {
+            ConfigurationParameter dateParameter = ConfigParameters[ConfigTypes.CalibrationDate];
+            int location = MeasurementChannels.Where(c => c.Calibration != null).Select(c => c.Calibration.Location).DefaultIfEmpty(dateParameter.Location).Min();
+            WriteCalibrationToDevice(location, CalibrationByteLength, calTime, setFactoryDefault);
+        }
+
+        /// <summary>
+        /// Sets the calibration date, and the factory calibration when asked, and writes
+        /// <paramref name="byteLength"/> configuration bytes from <paramref name="byteLocation"/> with the calibration command.
+        /// </summary>
+        protected void WriteCalibrationToDevice(int byteLocation, int byteLength, DateTime calTime, bool setFactoryDefault)
+        {
+            try
+            {
+                IsBusy = true;
+                Wake();
+                if (setFactoryDefault)
+                {
+                    InitializeDefaultCalibration();
+                }
+                OnStatusChanged(Resources.WritingCalibration);
+                CalibrationDate = calTime;
+                byte[] bytes = new byte[byteLength];
+                Array.Copy(Configuration, byteLocation, bytes, 0, byteLength);
+                ToggleConfiguration(true);
+                if (!Stream.SendCommandCollectResponse(CommandSet.WriteCalibration(bytes)))
+                {
+                    throw new TimeoutException(ExceptionsRes.UnableToWriteCalibration);
+                }
+                ToggleConfiguration(false);
+                UpdateConfiguration();
+            }
+            finally
+            {
+                OnStatusChanged(string.Empty);
+                IsBusy = false;
+            }
+        }
+
+        /// <summary>
+        /// Makes the pinger that tells when the logger is taken away; models that support it override.
+        /// </summary>
+        protected virtual void AddPinger()
+        {
+        }
+
+        /// <summary>
+        /// Sends the firmware in <paramref name="firmwareUpdateStream"/> to the logger through its bootloader.
+        /// </summary>
+        protected virtual void DoFirmwareUpdate(Stream firmwareUpdateStream, bool ignoreCheck)
+        {
+            try
+            {
+                IsBusy = true;
+                BootloaderBase bootloader = Bootloader;
+                bootloader.LoadFirmware(firmwareUpdateStream);
+                bootloader.CheckImageCompatibility(ModelInformation, ignoreCheck);
+                bootloader.SendFirmwareToDevice();
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+
+        /// <summary>
+        /// Whether the display update mode can be set; devices with a configurable display have it.
+        /// </summary>
+        protected virtual bool HasConfigurableDisplayUpdateMode => Features.HasConfigurableDisplaySettings;
+
+        #endregion Operations
+
+        #region Readings
+
+        /// <summary>
+        /// Reads the stored readings out of the logger, packet by packet, and translates them.
+        /// </summary>
+        protected virtual Dataset DownloadInternal(bool ignoreStartTime)
+        {
+            try
+            {
+                StartOperation();
+                Wake();
+                UpdateConfiguration();
+                IsBusy = true;
+                if (!ignoreStartTime && !HasData)
+                {
+                    return null;
+                }
+                if (StatusFlags.Running && Features.RequiresStopOnDownload)
+                {
+                    throw new InvalidOperationException(ExceptionsRes.DeviceMustBeStoppedBeforeDownload);
+                }
+
+                int readingsStop = Address;
+                if (ignoreStartTime || (Features.HasWraparound && StatusFlags.WraparoundEnabled && Wraps > 0))
+                {
+                    readingsStop = (int)ModelInformation.Memory;
+                }
+
+                Device clone = Clone();
+                List<byte> allBytes = new List<byte>();
+                OperationProgress.Total = readingsStop + 1;
+                structPacketParameters dataContent;
+                int packetLength = PacketParameters.TryGetValue(PacketParameterKey.DataContent, out dataContent) ? dataContent.Length : MinPacketSize;
+                while (allBytes.Count < readingsStop)
+                {
+                    AsyncContext asyncContext = AsyncOpContext;
+                    if (asyncContext != null && asyncContext.CancellationPending)
+                    {
+                        return null;
+                    }
+                    int length = Math.Min(packetLength, readingsStop - allBytes.Count);
+                    byte[] address = BitConverter.GetBytes(allBytes.Count).Take(AddressByteLength).Reverse().ToArray();
+                    byte[] packet;
+                    if (!Stream.SendCommandCollectResponse(CommandSet.ReadPacket(address, length), out packet) || packet == null || packet.Length <= dataContent.Location)
+                    {
+                        throw new TimeoutException(string.Format(ExceptionsRes.UnableToReadPacketFormat, allBytes.Count / packetLength + 1));
+                    }
+                    // The data stands at its place in the packet, after the frame and packet headers.
+                    allBytes.AddRange(packet.Skip(dataContent.Location).Take(length));
+                    OperationProgress.Progress = allBytes.Count + 1;
+                    OnProgressChanged();
+                }
+
+                OnStatusChanged(Resources.ProcessingReadings);
+                Dataset dataset = TranslateDataToReading(allBytes.ToArray(), ignoreStartTime, clone);
+                StopOperation(true);
+                return dataset;
+            }
+            finally
+            {
+                StopOperation(false);
+                OnStatusChanged(string.Empty);
+                OperationProgress.Reset();
+                OnProgressChanged();
+                IsBusy = false;
+            }
+        }
+
+        /// <summary>
+        /// Translates the downloaded bytes into readings, one every reading period from the start
+        /// date of <paramref name="clone"/> (this device when none is given).
+        /// </summary>
+        internal virtual Dataset TranslateDataToReading(byte[] data, bool ignoreStartTime = false, Device clone = null)
+        {
+            Device device = clone ?? this;
+            Dataset dataset = new Dataset(device, device.ReadingRate, data);
+            DateTime timeStamp = device.StartDate;
+            double seconds = device.ReadingRate.Seconds;
+            int length = device.ReadingByteLength;
+            for (int index = 0; length > 0 && index + length <= data.Length; index += length)
+            {
+                byte[] readingBytes = new byte[length];
+                Array.Copy(data, index, readingBytes, 0, length);
+                ReadingValue value = new ReadingValue { TimeStamp = timeStamp };
+                device.TranslateReadingFromBytes(value, readingBytes);
+                dataset.AddReading(value);
+                timeStamp = timeStamp.AddTicks((long)(seconds * TimeSpan.TicksPerSecond));
+            }
+            return dataset;
+        }
+
+        /// <summary>
+        /// Index of the last byte of the readings that follow <paramref name="startIndex"/>: the
+        /// data ends before the first reading whose bytes are all erased (0xFF), or at the end of
+        /// <paramref name="data"/>. -1 when no reading follows.
+        /// </summary>
+        protected int GetDataEndIndex(int startIndex, byte[] data)
+        {
+            int length = ReadingByteLength;
+            int index = startIndex;
+            while (length > 0 && index + length <= data.Length)
+            {
+                bool erased = true;
+                for (int i = 0; i < length; i++)
+                {
+                    erased &= data[index + i] == 0xFF;
+                }
+                if (erased)
+                {
+                    break;
+                }
+                index += length;
+            }
+            return index > startIndex ? index - 1 : -1;
+        }
+
+        /// <summary>
+        /// Translates the bytes of one reading into the calibrated values of the channels.
+        /// </summary>
+        protected virtual void TranslateReadingFromBytes(ReadingValue readingValue, byte[] data)
+        {
+            TranslateReadingFromBytes(readingValue, data, false);
+        }
+
+        /// <summary>
+        /// Translates the bytes of one reading into the values of the channels, calibrated unless
+        /// <paramref name="ignoreCalibration"/> is set.
+        /// </summary>
+        protected virtual void TranslateReadingFromBytes(ReadingValue readingValue, byte[] data, bool ignoreCalibration)
+        {
+            List<ReadingData> values = new List<ReadingData>();
+            int offset = 0;
+            foreach (Channel channel in MeasurementChannels)
+            {
+                double value = channel.TranslateBytesToReading(data, offset);
+                if (!ignoreCalibration)
+                {
+                    value = channel.Calibrate(value);
+                }
+                values.Add(new ReadingData(value));
+                offset += channel.Length;
+            }
+            readingValue.ChannelValues = values;
+        }
+
+        #endregion Readings
+    }
+}

@@ -1,0 +1,305 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using VelleNix.Communications;
+using VelleNix.Communications.MiWi;
+using VelleNix.Configuration;
+using VelleNix.Configuration;
+using VelleNix.Properties;
+
+namespace VelleNix
+{
+    /// <summary>
+    /// Whose network a wireless logger belongs to.
+    /// </summary>
+    internal enum BelongsEnum
+    {
+        /// <summary>Not claimed by any computer.</summary>
+        Null,
+        /// <summary>Claimed by this computer.</summary>
+        Me,
+        /// <summary>Claimed by another computer.</summary>
+        NotMe,
+    }
+
+    /// <summary>
+    /// Whether a wireless logger keeps its contacts with the network.
+    /// </summary>
+    internal enum enumDeviceOnlineStatus
+    {
+        /// <summary>The logger made its last contact on time.</summary>
+        InRange,
+        /// <summary>The logger missed its contact.</summary>
+        Unreachable,
+        /// <summary>The older name of <see cref="Unreachable"/>.</summary>
+        LOST_CONTACT = Unreachable,
+    }
+
+    /// <summary>
+    /// The wireless side of a MiWi logger: its addresses, the time to its next contact, and the
+    /// queue of commands that wait for that contact. The MiWi manager drives it: it hands in the
+    /// pings and replies the logger sends and ticks it once a second.
+    /// </summary>
+    internal abstract partial class MiWiDevice : IWirelessDevice
+    {
+        private readonly List<TxPacket> _sendQueue = new List<TxPacket>();
+        private readonly List<RxPacket> _incomingPackets = new List<RxPacket>();
+        private byte[] _debugInfo = new byte[0];
+        private bool _packetSendSuspended = true;
+
+        /// <summary>
+        /// Network address of the logger.
+        /// </summary>
+        internal MiWiAddressStruct MyAddress { get; set; }
+
+        /// <summary>
+        /// Address of the coordinator the logger reports to.
+        /// </summary>
+        internal MiWiAddressStruct MyEndPointAddress { get; set; }
+
+        /// <summary>
+        /// Whose network the logger belongs to.
+        /// </summary>
+        internal BelongsEnum BelongsTo { get; private set; }
+
+        /// <summary>
+        /// True when this computer has claimed the logger.
+        /// </summary>
+        public bool IsMine => BelongsTo == BelongsEnum.Me;
+
+        /// <summary>
+        /// In range while the logger's next contact is still to come; unreachable once it is due
+        /// and no contact came.
+        /// </summary>
+        internal enumDeviceOnlineStatus OnlineStatus => TimeToNextContact > 0 ? enumDeviceOnlineStatus.InRange : enumDeviceOnlineStatus.Unreachable;
+
+        /// <summary>
+        /// Seconds until the logger next contacts the network (its update interval after each
+        /// contact, counted down once a second).
+        /// </summary>
+        internal double TimeToNextContact { get; private set; }
+
+        /// <summary>
+        /// True while queued commands must wait; the manager releases a few devices at a time.
+        /// </summary>
+        internal bool PacketSendSuspended
+        {
+            get { return _packetSendSuspended; }
+            set { _packetSendSuspended = value; }
+        }
+
+        internal bool SendQueueEmpty
+        {
+            get { lock (_sendQueue) return _sendQueue.Count == 0; }
+        }
+
+        /// <summary>
+        /// True once the whole configuration has come from the logger.
+        /// </summary>
+        internal bool UpdatedConfiguration { get; private set; }
+
+        private MiWiManager Manager => StreamProvider as MiWiManager;
+
+        /// <summary>
+        /// Takes <paramref name="length"/> bytes of a ping from <paramref name="sourceOffset"/> into
+        /// the configuration at <paramref name="configLocation"/>. A ping is a contact: the time to
+        /// the next one starts again and the queued commands go out.
+        /// </summary>
+        internal void ProcessWirelessPing(byte[] data, int sourceOffset, int configLocation, int length)
+        {
+            CheckInitializeConfiguration();
+            Array.Copy(data, sourceOffset, Configuration, configLocation, length);
+            if (configLocation == 0 && length >= Configuration.Length)
+            {
+                UpdatedConfiguration = true;
+            }
+            MiWiWirelessStatusConfigParameter status = ConfigParameters[ConfigTypes.WirelessStatus] as MiWiWirelessStatusConfigParameter;
+            TimeToNextContact = status != null ? status.SlowUpdateInterval : 0;
+            SendQueuedPackets();
+        }
+
+        internal void ProcessDebugInfo(byte[] payload)
+        {
+            _debugInfo = (byte[])payload.Clone();
+        }
+
+        internal string GetDebugInfo()
+        {
+            return BitConverter.ToString(_debugInfo);
+        }
+
+        /// <summary>
+        /// The logger acknowledged the command sent with <paramref name="sequenceNumber"/>.
+        /// </summary>
+        internal void ReceiveACK(byte sequenceNumber)
+        {
+            TxPacket acknowledged;
+            lock (_sendQueue)
+            {
+                acknowledged = _sendQueue.FirstOrDefault(p => p.SeqNum.Contains(sequenceNumber));
+                if (acknowledged != null)
+                {
+                    _sendQueue.Remove(acknowledged);
+                }
+            }
+            acknowledged?.PacketSucceed();
+        }
+
+        /// <summary>
+        /// Drops every queued command; each one is reported as failed.
+        /// </summary>
+        internal void PurgeSendQueue()
+        {
+            TxPacket[] purged;
+            lock (_sendQueue)
+            {
+                purged = _sendQueue.ToArray();
+                _sendQueue.Clear();
+            }
+            foreach (TxPacket packet in purged)
+            {
+                packet.PacketFail();
+            }
+        }
+
+        /// <summary>
+        /// Once a second: counts down to the next contact and fails the commands whose time ran out.
+        /// </summary>
+        internal void ProcessLoggerTimeTasks()
+        {
+            if (TimeToNextContact > 0)
+            {
+                TimeToNextContact--;
+            }
+            List<TxPacket> expired;
+            lock (_sendQueue)
+            {
+                expired = _sendQueue.Where(p => p.Expired || (p.SendMode == TxPacket.enumSendMode.TimeofExpiration && p.SendTime < DateTime.UtcNow)).ToList();
+                foreach (TxPacket packet in expired)
+                {
+                    _sendQueue.Remove(packet);
+                }
+            }
+            foreach (TxPacket packet in expired)
+            {
+                packet.PacketFail();
+            }
+        }
+
+        /// <summary>
+        /// Claims the logger for this computer's network.
+        /// </summary>
+        internal void Claim()
+        {
+            MiWiManager manager = Manager;
+            if (manager == null)
+            {
+                return;
+            }
+            Enqueue(new TxPacket(((CommandMiWi)CommandSet).Claim(manager.MyAddress), (sender, e) =>
+            {
+                if (((TxPacket)sender).Succeeded)
+                {
+                    BelongsTo = BelongsEnum.Me;
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Gives the logger up: once it acknowledged, it belongs to no computer.
+        /// </summary>
+        internal void Release()
+        {
+            Enqueue(new TxPacket(((CommandMiWi)CommandSet).Release(), (sender, e) =>
+            {
+                if (((TxPacket)sender).Succeeded)
+                {
+                    BelongsTo = BelongsEnum.Null;
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Sets the device ID and queues its write for the logger's next contact.
+        /// </summary>
+        internal void UpdateDeviceID(string newID)
+        {
+            ID = newID;
+            ConfigurationParameter deviceID = ConfigParameters[ConfigTypes.DeviceID];
+            deviceID.UpdateBytes();
+            Enqueue(new TxPacket(CommandSet.WriteConfigParameter(deviceID)));
+        }
+
+        /// <summary>
+        /// A packet the logger sent in reply to a command.
+        /// </summary>
+        internal void AddIncomingPacket(RxPacket packet)
+        {
+            lock (_incomingPackets)
+            {
+                _incomingPackets.Add(packet);
+                Monitor.PulseAll(_incomingPackets);
+            }
+        }
+
+        /// <summary>
+        /// Queues <paramref name="packet"/> and waits until the logger acknowledged it; throws when
+        /// it failed or its time ran out.
+        /// </summary>
+        protected void CompleteCommand(TxPacket packet)
+        {
+            using (ManualResetEvent done = new ManualResetEvent(false))
+            {
+                Enqueue(new TxPacket(packet.Payload, packet.SendTime, packet.SendMode, (sender, e) =>
+                {
+                    if (((TxPacket)sender).Succeeded)
+                    {
+                        packet.PacketSucceed();
+                    }
+                    else
+                    {
+                        packet.PacketFail();
+                    }
+                    done.Set();
+                }, packet.SendImmediate));
+                done.WaitOne();
+            }
+            if (!packet.Succeeded)
+            {
+                throw new TimeoutException(ExceptionsRes.DeviceNotReady);
+            }
+        }
+
+        private void Enqueue(TxPacket packet)
+        {
+            lock (_sendQueue)
+            {
+                _sendQueue.Add(packet);
+            }
+        }
+
+        /// <summary>
+        /// Hands the queued commands to the manager, which sends them to the logger in batches.
+        /// </summary>
+        private void SendQueuedPackets()
+        {
+            MiWiManager manager = Manager;
+            TxPacket[] toSend;
+            lock (_sendQueue)
+            {
+                if (manager == null || PacketSendSuspended || _sendQueue.Count == 0)
+                {
+                    return;
+                }
+                toSend = _sendQueue.ToArray();
+            }
+            foreach (TxPacket packet in toSend)
+            {
+                packet.IncrementRetry();
+            }
+            manager.ChildSendMessage(MyAddress.LongAddress, toSend);
+            PacketSendSuspended = true;
+        }
+    }
+}

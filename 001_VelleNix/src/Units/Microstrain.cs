@@ -1,0 +1,35 @@
+using System;
+
+namespace VelleNix.Units
+{
+    public sealed class Microstrain : Unit
+    {
+        private static volatile Microstrain instance = null;
+        private static Object syncRoot = new Object();
+
+        /// <summary>
+        /// 1 strain is 1,000,000 µstrain, so a reading of 0.0005 strain becomes 500 µstrain.
+        /// </summary>
+        private Microstrain()
+            : base(UnitType.Strain, UnitBase.Microstrain, "Microstrain", "µstrain", 1000000, 0)
+        {
+        }
+
+        internal static Microstrain Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    lock (syncRoot)
+                    {
+                        if (instance == null)
+                            instance = new Microstrain();
+                    }
+                }
+
+                return instance;
+            }
+        }
+    }
+}

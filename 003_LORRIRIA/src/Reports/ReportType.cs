@@ -1,0 +1,12 @@
+namespace LORRIRIA.Reports
+{
+    public enum ReportType
+    {
+        Report,
+        Graph,
+        Grid,
+        Statistics,
+        Collection,
+        CollectionHeader
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using PRIRONOR.Cloud.Common;
+using PRIRONOR.Cloud.Common.AspApi;
+using PRIRONOR.Cloud.Common.DB;
+using PRIRONOR.Cloud.Common.DB.ModelDefs;
+using Xunit;
+
+namespace PRIRONORCloudCommon.Tests
+{
+    public class CloudDataTests
+    {
+        [Fact]
+        public void SignInTokenCarriesTheUserFields()
+        {
+            string token = UserAuth.Create("a@test.example", "hash", 5, 7, UserFlags.Active | UserFlags.Admin);
+            UserAuth.Fields f;
+            Assert.True(UserAuth.Parse(token, out f));
+            Assert.Equal("a@test.example", f.Email);
+            Assert.Equal(5, f.AcctId.Value);
+            Assert.Equal(7, f.UserId.Value);
+            Assert.Equal(UserFlags.Active | UserFlags.Admin, f.Flags);
+            Assert.False(UserAuth.Parse(Cryptor.EncryptMulti("a", "b"), out f));
+            Assert.Null(f);
+        }
+
+        [Fact]
+        public void ValidationResultsTranslateToCloudResults()
+        {
+            Assert.Equal(CloudResult.AuthenticationFailed, UserAuth.ResultTranslator.Get(UserAuth.ValidationResults.BadPassword));
+            Assert.Equal(CloudResult.Success, UserAuth.ResultTranslator.Get(UserAuth.ValidationResults.Valid));
+            Assert.Equal(CloudResult.Unknown, UserAuth.ResultTranslator.Get((UserAuth.ValidationResults)99));
+            Assert.Equal(CloudResult.Unknown, UserAuth.ResultTranslator.Get(null));
+        }
+
+        [Fact]
+        public void SecurityLevelSetsTheRoleFlags()
+        {
+            var ui = new ServerResultData.UserInfo { SecurityLevel = "Admin" };
+            Assert.Equal(UserFlags.Active | UserFlags.Admin | UserFlags.LoggerAdmin, ui.Flags);
+            ui.SecurityLevel = "Inactive";
+            Assert.False(ui.Flags.HasFlag(UserFlags.Active));
+        }
+
+        [Fact]
+        public void AccountInfoTakesEachAccountFlag()
+        {
+            var full = new BasicResultData.AccountInfoFull
+            {
+                AcctFlags = new BasicResultData.AcctFlags { Basic = true, Demo = true },
+                BillingInfo = new BasicResultData.BillingInfoFull { ContactInfo = new BasicResultData.ContactInfoFull() },
+                ContactInfo = new BasicResultData.ContactInfoFull(),
+            };
+            Assert.Equal(AcctFlags.Basic | AcctFlags.Demo, new ServerResultData.AccountInfo(full).Flags);
+        }
+
+        [Fact]
+        public void LoggerGoesDisconnectedWhenItsDataIsOld()
+        {
+            var li = new ServerResultData.LoggerInfo { attached = true, dsage = 10, dvcstate = LoggerStates.Running };
+            Assert.True(li.connected);
+            li.dsage = 300;
+            Assert.False(li.connected);
+            Assert.Equal(LoggerStates.Disconnected, li.dvcstate);
+            Assert.StartsWith("Disconnected:", li.error);
+        }
+
+        [Fact]
+        public void NextRebootFollowsTheInterval()
+        {
+            var booted = new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            var ri = new ServerResultData.RelayInfo { LastBooted = booted, RebootInterval = RelayRebootInterval.RebootIntervals.Daily };
+            Assert.Equal(booted.AddDays(1), ri.NextReboot.Value.ToUniversalTime());
+            ri.RebootInterval = null;
+            Assert.Null(ri.NextReboot);
+        }
+
+        [Fact]
+        public void CloudAppLogWritesNumberedFilesOnlyWhenActive()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "cloudapplog-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                using (var log = new PRIRONOR.Cloud.Common.Logging.CloudAppLog(dir, "app", "txt", false))
+                {
+                    log.WriteLine("ignored");
+                    Assert.Empty(Directory.GetFiles(dir));
+                    log.Active = true;
+                    log.WriteLine("hello");
+                    Assert.Equal(Path.Combine(dir, "app_000.txt"), log.FileName);
+                    string[] info = log.LogInfo("app_000.txt");
+                    Assert.EndsWith("  hello" + Environment.NewLine, info[0]);
+                    Assert.Equal("1", info[1]);
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VelleNix;
+using VelleNix.Communications;
+using Xunit;
+
+namespace VelleNix.Tests
+{
+    public class CommandFramingTests
+    {
+        /// <summary>
+        /// A port that records what is written and answers every frame with a set reply.
+        /// </summary>
+        private sealed class LoopbackStream : CommStream
+        {
+            private readonly Queue<byte> _rx = new Queue<byte>();
+            private readonly byte[] _reply;
+
+            internal LoopbackStream(byte[] reply) : base("TEST", eBaudRates.br9600)
+            {
+                _reply = reply;
+            }
+
+            internal List<byte> Written { get; } = new List<byte>();
+            internal int FramesSent { get; private set; }
+
+            internal override bool IsOpen => true;
+            protected override int BytesToRead => _rx.Count;
+            internal override void Open() { }
+            internal override void Close() { }
+            protected override void FlushInputBuffer() => _rx.Clear();
+            protected override void FlushOutputBuffer() { }
+            protected override void SetBaudRate() { }
+
+            protected override void PortWrite(byte[] data, int offset, int count)
+            {
+                if (Written.Count == 0 || offset == 0)
+                {
+                    FramesSent++;
+                    Written.Clear();
+                    foreach (byte b in _reply) _rx.Enqueue(b);
+                }
+                Written.AddRange(data.Skip(offset).Take(count));
+            }
+
+            protected override int PortRead(byte[] data, int offset, int count)
+            {
+                int n = 0;
+                while (n < count && _rx.Count > 0) data[offset + n++] = _rx.Dequeue();
+                return n;
+            }
+        }
+
+        private static byte[] WithCrc(byte[] data, byte[] serial)
+        {
+            var crc = new CRCGenerator(CRCGenerator.CRCType.CCITT).Generate(data.Concat(serial).ToArray());
+            return data.Concat(crc).ToArray();
+        }
+
+        [Fact]
+        public void EepromWriteIsFramedLittleEndianWithCrcAndValidatedReplyIsUnwrapped()
+        {
+            var serial = new byte[] { 1, 2, 3, 4 };
+            var payload = new byte[] { 0x10, 0x20, 0x30 };
+            var reply = WithCrc(new byte[] { 0x7E }, serial);
+            var stream = new LoopbackStream(reply) { SerialBytes = serial };
+
+            var command = new Command2000Series(true).WriteEEPROMData(0x12345, payload);
+            command.ExpectedResponseLength = 1;
+            command.ByteSendPauseDuration = 1;
+            Assert.True(stream.SendCommandCollectResponse(command, out byte[] response));
+
+            // command byte, address (low 16 bits, little-endian), count (little-endian), data, then the CRC
+            // over the frame followed by the serial number, high byte first
+            var body = new List<byte> { (byte)COMCommand.DEVICE_COMMAND_WRITE_EEPROM_DATA, 0x45, 0x23, 0x03, 0x00, 0x10, 0x20, 0x30 };
+            Assert.Equal(WithCrc(body.ToArray(), serial), stream.Written.ToArray());
+            Assert.Equal(new byte[] { 0x7E }, response);
+        }
+
+        [Fact]
+        public void ReplyWithBadCrcIsRetriedThenRefused()
+        {
+            var reply = WithCrc(new byte[] { 0x7E }, new byte[0]);
+            reply[reply.Length - 1] ^= 0xFF;
+            var stream = new LoopbackStream(reply);
+
+            var command = new Command.CommandStruct(new byte[] { (byte)COMCommand.GetConfiguration }, 1, 0, 50, 3, true, false);
+            Assert.False(stream.SendCommandCollectResponse(command, out byte[] response));
+            Assert.Equal(3, stream.FramesSent);
+            Assert.Empty(response);
+        }
+
+        [Fact]
+        public void CrcTestAcceptsOnlyAnIntactFrame()
+        {
+            var crc = new CRCGenerator(CRCGenerator.CRCType.CCITT);
+            // CRC-16/CCITT (0x1021, start 0xFFFF) of "123456789" is 0x29B1
+            var data = System.Text.Encoding.ASCII.GetBytes("123456789");
+            Assert.Equal(new byte[] { 0x29, 0xB1 }, crc.Generate(data));
+            var frame = data.Concat(crc.Generate(data)).ToArray();
+            Assert.True(crc.Test(frame));
+            frame[3] ^= 0x01;
+            Assert.False(crc.Test(frame));
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace VelleNix.Tests
+{
+    public class ModelFactoryTests
+    {
+        // Every model Device.GetNewLogger has a case for, as "Model" when the class bears the model's
+        // name, or "Model=Class" for the class it builds for the model's default information
+        // (ModelInformation.CreateDefaultModelInfo, as for a virtual device) and no stream provider,
+        // so wireless models come out as their Offline classes.
+        const string Factory = @"
+Temp100 Temp101 RHTemp101 TC4000 Volt101 Process101 Pulse101 PRHTemp101 pHTemp101 RTDTemp101
+Event101 State101 CryoTemp Temp1000 Temp1000IS RHTemp1000 RHTemp1000IS PRTemp1000 PRTemp1000IS
+SergeantTemp=TempRetriever TempRetriever Level1000 TCTemp1000 Temp1000P PRTemp1000P Temp1000S
+Temp1000FP=Temp1000S Temp110 RHTemp110 PRTemp110 PRHTemp110 TC110 RTDTemp110 Volt110 Process110
+Bridge110 Pulse110 Event110 State110 PRTC110 PRTC210 QuadVolt OctVolt QuadProcess OctProcess
+QuadRTD OctRTD QuadState OctState Shock101 Shock101EB=Shock101 UltraShock UltraShockEB=UltraShock
+MicroTemp MicroRHTemp LyoTemp PRTrans1000 PRTrans1000IS TransiTempEC RHSergeantTemp=TempRetrieverRH
+TempRetrieverRH HiTemp150 HiTemp150FP=HiTemp150 EVVIRIO EVVIRIORH TransiTempII TransiTempIIRH
+Bridge120 TC110XM TSR101 TSR101EB=TSR101 RHTemp2000 PRHTemp2000 TCTemp2000 RTDTemp2000 PR2000
+pHTemp2000 QuadTemp2000 QuadTCTemp2000V2=QuadTemp2000V2 OctTemp2000 OctTCTemp2000V2=OctTemp2000V2
+TCTempX4 TCTempX8 TCTempX12 TCTempX16 QuadVolt2000 OctVolt2000 VoltX4 VoltX8 VoltX12 VoltX16
+QuadRTD2000 OctRTD2000 RTDTempX4 RTDTempX8 RTDTempX12 RTDTempX16 QuadProcess2000 OctProcess2000
+CurrentX4 CurrentX8 CurrentX12 CurrentX16 RTDTemp101A TC101A SgTempV7 Temp101A
+RHTemp101A=RHTemp101A_r4 Volt101A Process101A Bridge101A Pulse101A Event101A State101A
+HiTemp140=HT140 PR140 OT1000R2=OT1000_R2 PRHTemp101A Temp1001 Temp1001IS Temp1000Ex=Temp1001IS
+RHTemp1001 RHTemp1001IS RHTemp1000Ex=RHTemp1001IS LCS140 PRTemp1001 PRTemp1001IS
+PRTemp1001Ex=PRTemp1001 MicroRHTempR3 MicroTempR4 HiTemp140_FP ThermoVault140PT1 HiTemp140X2_TD_PT
+HiTemp140X2_TD_FP HiTemp140X2_FP_PT HiTemp140X2_FP HiTemp140FR PRTemp140 HiTemp140M12 Shock300
+UltraShockR3 RFC1000 LoRaModule RFOTMiWi=RFOTOffline RFOTR2=RFOTR2Offline
+Therm_A_Lert=ThermALertOffline Therm_A_LertRH=ThermALertRHOffline WTemp=WTempOffline WTC=WTCOffline
+WRHTemp=WRHTempOffline WRTDTemp=WRTDTempOffline WVolt=WVoltOffline WPulse=WPulseOffline
+WProcess=WProcessOffline WPRH=WPRHTempOffline WCO2=WCO2RHTempOffline VFC2000 BTemp BTempRH BTempRTD
+CryoTempR3 LyoTempR3 HiTemp140M12TC=HiTemp140M12R2TC BTTempLCD=BTTempLcd BTTempRHLCD=BTTempRHLcd
+BTTempRTDLCD=BTTempRTDLcd HiTemp140TC HiTemp140Mini Light101A RF140 OctProAnalog DAQXP8=DAQXP
+DAQXP16=DAQXP WRHTempGrow=WRHTempOffline WCO2Grow=WCO2RHTempOffline";
+
+        // The radio modules measure nothing themselves.
+        static readonly HashSet<string> WithoutChannels = new HashSet<string> { "RFC1000", "LoRaModule" };
+
+        static readonly Dictionary<string, string> Expected = Factory
+            .Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
+            .Select(t => t.Split('='))
+            .ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : p[0]);
+
+        // Every model the factory knows, and one it has no case for.
+        public static IEnumerable<object[]> Models => Expected.Keys.Concat(new[] { nameof(Device.DeviceModel.Unknown) }).Select(n => new object[] { n });
+
+        [Theory]
+        [MemberData(nameof(Models))]
+        public void FactoryBuildsEachKnownModelWithItsChannelsAndRefusesTheRest(string modelName)
+        {
+            var model = (Device.DeviceModel)Enum.Parse(typeof(Device.DeviceModel), modelName);
+            ModelInformation info = ModelInformation.CreateDefaultModelInfo(model);
+
+            if (!Expected.TryGetValue(modelName, out string className))
+            {
+                Assert.Throws<DeviceNotSupportedException>(() => Device.GetNewLogger(info, null, Command.GetCommandSet(model)));
+                return;
+            }
+
+            Device device = Device.GetNewLogger(info, null, Command.GetCommandSet(model));
+            // The channels are defined with the configuration parameters, on their first use.
+            Assert.NotNull(device.ConfigParameters);
+
+            Assert.Equal(className, device.GetType().Name);
+            // As a provider does before it reads a logger: an all-zero configuration of the
+            // command set's length gives every parameter and channel of the model.
+            device.UpdateConfigurationParameters(new byte[device.CommandSet.ConfigurationLength]);
+            if (WithoutChannels.Contains(className))
+                Assert.Empty(device.Channels);
+            else
+                Assert.NotEmpty(device.Channels);
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using VelleNix;
+using Xunit;
+
+namespace VelleNix.Tests
+{
+    public class VirtualDeviceTests
+    {
+        [Fact]
+        public void VirtualDeviceIsBuiltForItsModelAndClonedAsAnotherEqualDevice()
+        {
+            byte[] modelInfo = ModelInformation.CreateDefaultModelInfo(Device.DeviceModel.Temp101).Bytes;
+            byte[] configuration = new byte[64];
+
+            Device device = Device.CreateVirtualDevice(modelInfo, configuration);
+            Assert.IsType<Temp101>(device);
+
+            Device clone = device.Clone();
+            Assert.NotSame(device, clone);
+            Assert.IsType<Temp101>(clone);
+            Assert.Equal(device.ModelInfo, clone.ModelInfo);
+            Assert.True(device.Equals(clone));
+        }
+
+        [Fact]
+        public void DownloadedBytesBecomeOneReadingPerReadingPeriod()
+        {
+            byte[] modelInfo = ModelInformation.CreateDefaultModelInfo(Device.DeviceModel.Temp101).Bytes;
+            Device device = Device.CreateVirtualDevice(modelInfo, new byte[64]);
+            byte[] data = new byte[device.ReadingByteLength * 3 + 1];
+
+            Dataset dataset = device.TranslateDataToReading(data, false, device);
+
+            // the byte left over is no reading
+            Assert.Equal(3, dataset.Count);
+            Assert.NotEqual(TimeSpan.Zero, device.ReadingRate.Interval);
+            Assert.Equal(device.ReadingRate.Interval, dataset.Readings[2].TimeStamp - dataset.Readings[1].TimeStamp);
+            Assert.All(dataset.Readings, r => Assert.Equal(device.Channels.Count, r.ChannelValues.Count));
+        }
+    }
+}
