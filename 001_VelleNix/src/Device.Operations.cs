@@ -84,7 +84,7 @@ namespace VelleNix
 
         /// <summary>
         /// Sets the configuration of a device that has not been read from a logger: calibration,
-        /// engineering units and alarms to their factory values.
+        /// and the engineering units and alarms of the models that have them, to their factory values.
         /// </summary>
         protected virtual void InitializeDefaultConfiguration(bool resetReadingRate)
         {
@@ -93,8 +93,16 @@ namespace VelleNix
                 ReadingRate = SupportedReadingRatesDefinitions.Values.First();
             }
             InitializeDefaultCalibration();
-            InitializeDefaultEngineeringUnits();
-            InitializeDefaultAlarmSettings();
+            // Engineering units and alarms have parameters only on the models that have them
+            // (LoadConfigParameters adds them by the same features).
+            if (Features.HasEngineeringUnits)
+            {
+                InitializeDefaultEngineeringUnits();
+            }
+            if (Features.AlarmFeatures.HasAlarm)
+            {
+                InitializeDefaultAlarmSettings();
+            }
         }
 
         /// <summary>
@@ -491,6 +499,14 @@ namespace VelleNix
         #region Readings
 
         /// <summary>
+        /// Downloads the readings stored since the logger started.
+        /// </summary>
+        public Dataset Download()
+        {
+            return DownloadInternal(false);
+        }
+
+        /// <summary>
         /// Reads the stored readings out of the logger, packet by packet, and translates them.
         /// </summary>
         protected virtual Dataset DownloadInternal(bool ignoreStartTime)
@@ -627,10 +643,33 @@ namespace VelleNix
                 {
                     value = channel.Calibrate(value);
                 }
-                values.Add(new ReadingData(value));
+                ReadingData reading = new ReadingData(value);
+                AddMetAlarmThresholds(channel, reading);
+                values.Add(reading);
                 offset += channel.Length;
             }
             readingValue.ChannelValues = values;
+        }
+
+        /// <summary>
+        /// Notes on <paramref name="reading"/> the alarm limits of <paramref name="channel"/> it
+        /// crossed (below the low or above the high limit, where that alarm is on).
+        /// </summary>
+        protected static void AddMetAlarmThresholds(Channel channel, ReadingData reading)
+        {
+            AlarmSettings alarm = channel.HasAlarmSettings ? channel.AlarmSettings : null;
+            if (alarm == null || !alarm.Status.IsEnabled)
+            {
+                return;
+            }
+            if (alarm.Status.IsLowAlarmEnabled && reading.Value < alarm.AlarmSetpoint.Low)
+            {
+                reading.MetAlarmThresholds.Add(new ReadingAlarmThreshold(ReadingAlarmThresholdType.Low, alarm.AlarmSetpoint.Low, channel.SensorUnit));
+            }
+            if (alarm.Status.IsHighAlarmEnabled && reading.Value > alarm.AlarmSetpoint.High)
+            {
+                reading.MetAlarmThresholds.Add(new ReadingAlarmThreshold(ReadingAlarmThresholdType.High, alarm.AlarmSetpoint.High, channel.SensorUnit));
+            }
         }
 
         #endregion Readings

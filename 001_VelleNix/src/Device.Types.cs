@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using VelleNix.Configuration;
+using VelleNix.Units;
 
 namespace VelleNix
 {
@@ -665,10 +666,44 @@ namespace VelleNix
 
             public string Annotation { get; set; }
 
+            /// <summary>
+            /// Alarm limits the value crossed.
+            /// </summary>
+            public List<ReadingAlarmThreshold> MetAlarmThresholds { get; } = new List<ReadingAlarmThreshold>();
+
             public override string ToString()
             {
                 return Value.ToString(CultureInfo.CurrentCulture);
             }
+        }
+
+        /// <summary>
+        /// Which alarm limit a reading crossed.
+        /// </summary>
+        public enum ReadingAlarmThresholdType
+        {
+            Low,
+            High,
+        }
+
+        /// <summary>
+        /// An alarm limit a reading crossed: which one, its value and the unit it is in.
+        /// </summary>
+        [Serializable]
+        public class ReadingAlarmThreshold
+        {
+            public ReadingAlarmThreshold(ReadingAlarmThresholdType type, double value, Unit unit)
+            {
+                Type = type;
+                Value = value;
+                Unit = unit;
+            }
+
+            public ReadingAlarmThresholdType Type { get; private set; }
+
+            public double Value { get; private set; }
+
+            public Unit Unit { get; private set; }
         }
     }
 

@@ -633,6 +633,7 @@ namespace VelleNix
                         ((VelleNix.Units.VoltageTC)MeasurementChannels[i + 1].SensorUnit).TCType = ThermocoupleType;
                     }
                     Device.ReadingData datum = new Device.ReadingData(temp);
+                    AddMetAlarmThresholds(MeasurementChannels[i], datum);
 
                     if (MeasurementChannels[i].Enabled)
                     {

@@ -5,7 +5,6 @@ using System.Threading;
 using VelleNix.Communications;
 using VelleNix.Communications.MiWi;
 using VelleNix.Configuration;
-using VelleNix.Configuration;
 using VelleNix.Properties;
 
 namespace VelleNix

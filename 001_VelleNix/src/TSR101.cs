@@ -16,6 +16,16 @@ namespace VelleNix
         internal TSR101(ModelInformation modelInformation)
             : base(modelInformation)
         {
+            // The X/Y/Z trigger settings, window mode, sample and trigger counts that
+            // LoadConfigParameters and InitializeDefaultConfiguration set up.
+            Features.TriggerFeatures = new TriggerFeatures
+            {
+                HasTrigger = true,
+                TriggerType = DeviceTriggerType.TSR101,
+                HasTriggerSampleCount = true,
+                HasTriggerCount = true,
+                TriggerWindow = true,
+            };
         }
 
         /// <summary>

@@ -68,6 +68,27 @@ namespace VelleNix.Units
             }
         }
 
+        /// <summary>
+        /// Gets all units this unit can be converted to, engineering units included: an engineering
+        /// unit, which the registry does not hold, lists itself and the units of its reference
+        /// unit's type, which it converts to through that reference.
+        /// </summary>
+        public IEnumerable<Unit> AllConversionsEU()
+        {
+            List<Unit> conversions = new List<Unit>();
+            EngineeringUnit engineeringUnit = this as EngineeringUnit;
+
+            if (engineeringUnit != null)
+            {
+                conversions.Add(this);
+                if (engineeringUnit.ReferenceUnit != null)
+                    conversions.AddRange(GetUnitsByType(engineeringUnit.ReferenceUnit.Type));
+            }
+
+            conversions.AddRange(AllConversions.Where(unit => !conversions.Contains(unit)));
+            return conversions;
+        }
+
         public virtual UnitType Type
         {
             get

@@ -1,4 +1,5 @@
 using MTCommon;
+using VelleNix.Helpers;
 
 namespace LORRIRIA
 {

@@ -1,5 +1,6 @@
 using LORRIRIA.Reports;
 using MTCommon;
+using VelleNix.Helpers;
 using ObdaLio.Helpers;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

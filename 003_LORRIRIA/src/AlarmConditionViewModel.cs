@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using LORRIRIA.Alarming;
 using MTCommon;
+using VelleNix.Helpers;
 
 namespace LORRIRIA
 {

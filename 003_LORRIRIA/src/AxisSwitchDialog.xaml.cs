@@ -15,10 +15,10 @@ namespace LORRIRIA
     /// </summary>
     public partial class AxisSwitchDialog : Window
     {
-        private MTGraph _graph;
+        private Reports.Graph.MTGraph _graph;
         private ObservableCollection<AxisInfo> _leftAxes;
 
-        public AxisSwitchDialog(MTGraph graph)
+        public AxisSwitchDialog(Reports.Graph.MTGraph graph)
         {
             InitializeComponent();
             _graph = graph;

@@ -738,10 +738,10 @@ namespace LORRIRIA
 						cloneDevice.TriggerSettings.Status.TriggerMode = TriggerMode.Window;
 				}
 				else
-					cloneDevice.TriggerSettings.Status.TriggerMode = TriggerMode.Repeatable;
+					cloneDevice.TriggerSettings.Status.TriggerMode = TriggerMode.Simple;
 
 				// Fill-on-first-trigger sets the sample count to the whole memory.
-				if (cloneDevice.TriggerSettings.Status.TriggerMode == TriggerMode.Window || cloneDevice.TriggerSettings.Status.TriggerMode == TriggerMode.Repeatable)
+				if (cloneDevice.TriggerSettings.Status.TriggerMode == TriggerMode.Window || cloneDevice.TriggerSettings.Status.TriggerMode == TriggerMode.Simple)
 					if (cloneDevice.TriggerSettings.Status.FillMemoryOnFirstTrigger)
 						cloneDevice.TriggerSettings.Samples = (int)cloneDevice.MaxReadings;
 
@@ -1434,7 +1434,7 @@ namespace LORRIRIA
 						cloneDevice.TriggerSettings.Status.TriggerMode = TriggerMode.Window;
 				}
 				else
-					cloneDevice.TriggerSettings.Status.TriggerMode = TriggerMode.Repeatable;
+					cloneDevice.TriggerSettings.Status.TriggerMode = TriggerMode.Simple;
 			}
 		}
 

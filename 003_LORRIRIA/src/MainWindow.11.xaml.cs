@@ -27,7 +27,6 @@ using LORRIRIA.Reports.Statistics;
 using LORRIRIA.Properties;
 
 using MTCommon.Extensions;
-using DataGridCellClipboardHandler = LORRIRIA.Controls.DataGridCellClipboardHandler;
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows;
@@ -35,6 +34,7 @@ using Microsoft.Win32;
 using WPFLocalizeExtension.Engine;
 using VelleNix.Communications;
 using VelleNix.Channels;
+using VelleNix.Units;
 using VelleNix.Devices;
 using PRIRONOR.Cloud.Common;
 using PRIRONOR.Cloud.Common.DB.ModelDefs;

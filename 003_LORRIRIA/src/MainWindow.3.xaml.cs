@@ -1,8 +1,6 @@
 using ActiproSoftware.Windows.Controls.Ribbon;
 using VelleNix;
 using PRIRONOR.Cloud.Common;
-using PRIRONOR.Common.IO;
-using PRIRONOR.Common.Preferences;
 using MTCommon.Properties;
 using ObdaLio;
 using ObdaLio.Popups;
@@ -35,9 +33,7 @@ using static LORRIRIA.AppUtil;
 using static LORRIRIA.SessionTracking.Session;
 using static LORRIRIA.SessionTracking.Events;
 using GroupBox = ObdaLio.GroupBox;
-using LinearAxis = VelleNix.Internationalization.LinearAxis;
 using MemoryStream = System.IO.MemoryStream;
-using TabControl = ActiproSoftware.Windows.Controls.TabControl;
 using Task = System.Threading.Tasks.Task;
 
 namespace LORRIRIA

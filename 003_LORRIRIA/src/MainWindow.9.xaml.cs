@@ -27,7 +27,6 @@ using System.Printing;
 using System.Text.RegularExpressions;
 using System.Security.Cryptography;
 using PRIRONOR.Cloud.DB.API;
-using System.Data.Entity.Migrations;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using Point = System.Windows.Point;
@@ -355,7 +354,7 @@ namespace LORRIRIA
 
                     VelleNix.Device dev = VelleNix.Device.CreateVirtualDevice(devInfo.ToArray(), statFlags.ToArray());
 
-                    DevicePropertiesDialog devPropDlg = new DevicePropertiesDialog(dev) { Owner = this };
+                    DevicePropertiesDialog devPropDlg = new DevicePropertiesDialog(new[] { dev }, false) { Owner = this };
                     devPropDlg.ShowDialog();
                 }
             }

@@ -312,7 +312,7 @@ namespace LORRIRIA
             if (children.Count < 1) { return; }
             if (!(children.SelectedItem is DatasetViewState)) { return; }
             var device = (children.SelectedItem as DatasetViewState).Dataset.Device;
-            new DevicePropertiesDialog(new Device[] { device }) { Owner = System.Windows.Application.Current.MainWindow }.ShowDialog();
+            new DevicePropertiesDialog(new Device[] { device }, false) { Owner = System.Windows.Application.Current.MainWindow }.ShowDialog();
         }
         #endregion
 

@@ -151,10 +151,9 @@ namespace LORRIRIA
 				{
 					engUnits = LoadFile<ObservableCollection<EngineeringUnit>>(engUnitsFile);
 
-					// Units with a Reference base and a Reference, Unknown or Custom type are
-					// turned into metric temperature units. The file is saved once, and only if
-					// any were changed.
-					IEnumerable<EngineeringUnit> invalidUnits = engUnits.Where(a => a.ReferenceUnit.Base == UnitBase.Reference && (a.Type == UnitType.Reference || a.Type == UnitType.Unknown || a.Type == UnitType.Custom));
+					// Units with no reference base and no type are turned into Celsius temperature
+					// units. The file is saved once, and only if any were changed.
+					IEnumerable<EngineeringUnit> invalidUnits = engUnits.Where(a => a.ReferenceUnit.Base == UnitBase.None && a.Type == UnitType.None);
 
 					if (invalidUnits.Any())
 					{
@@ -164,7 +163,7 @@ namespace LORRIRIA
 							// Type change, so the change does not lose them.
 							string desc = unit.Description;
 							string label = unit.Label;
-							unit.Base = UnitBase.Metric;
+							unit.Base = UnitBase.DegreesC;
 							unit.Type = UnitType.Temperature;
 							unit.Label = label;
 							unit.Description = desc;
@@ -496,7 +495,7 @@ namespace LORRIRIA
 				//add the list of units in this unit category
 				newItem.Subitems = new List<object> { Resources.NoPreference };
 				newItem.Subitems.AddRange(pair.Value.ToArray());
-				System.Drawing.Color itemColor = pair.Value[0].Type == UnitType.Humidity ? System.Drawing.Color.FromArgb(215, 99, 99) : pair.Value[0].Color;
+				System.Drawing.Color itemColor = pair.Value[0].Type == UnitType.RelativeHumidity ? System.Drawing.Color.FromArgb(215, 99, 99) : pair.Value[0].Color;
 				newItem.Color = new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, itemColor.R, itemColor.G, itemColor.B));
 				newItem.PrefIndex = 0; //default to no preference
 

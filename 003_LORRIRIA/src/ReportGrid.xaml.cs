@@ -243,8 +243,8 @@ namespace LORRIRIA
 								// The database is updated first, then the cached entity is
 								// refreshed, then the view is refreshed, so the grid shows the
 								// stored title.
-								DatabaseHelper.ChangeReportTitle(report.DatabaseKey, newCellData);
-								DatabaseHelper.RefreshObjects(report.Report);
+								DatabaseManager.ChangeReportTitle(report.DatabaseKey, newCellData);
+								DatabaseManager.RefreshObjects(new[] { report.Report });
 								(this.DataContext as RPTDirectoryViewModel).ForceRefresh();
 							}
 						}

@@ -30,13 +30,13 @@ namespace LORRIRIA
     /// </summary>
     public partial class SettingsDialog : IconlessWindow, ILogin
     {
-        private Dictionary<LORRIRIA.Reports.DSViewStates.ViewStateHeaderMode, string> headerModes = new Dictionary<LORRIRIA.Reports.DSViewStates.ViewStateHeaderMode, string>()
+        private Dictionary<LORRIRIA.Reports.ViewStateHeaderMode, string> headerModes = new Dictionary<LORRIRIA.Reports.ViewStateHeaderMode, string>()
         { 
-            { LORRIRIA.Reports.DSViewStates.ViewStateHeaderMode.SerialNumber, LORRIRIA.Properties.Resources.SerialNumberLowercase },
-            { LORRIRIA.Reports.DSViewStates.ViewStateHeaderMode.DeviceID, LORRIRIA.Properties.Resources.DeviceID },
-            { LORRIRIA.Reports.DSViewStates.ViewStateHeaderMode.DeviceName, LORRIRIA.Properties.Resources.DeviceNameLowercase },
+            { LORRIRIA.Reports.ViewStateHeaderMode.SerialNumber, LORRIRIA.Properties.Resources.SerialNumberLowercase },
+            { LORRIRIA.Reports.ViewStateHeaderMode.DeviceID, LORRIRIA.Properties.Resources.DeviceID },
+            { LORRIRIA.Reports.ViewStateHeaderMode.DeviceName, LORRIRIA.Properties.Resources.DeviceNameLowercase },
         };
-        public Dictionary<LORRIRIA.Reports.DSViewStates.ViewStateHeaderMode, string> HeaderModes { get { return headerModes; } }
+        public Dictionary<LORRIRIA.Reports.ViewStateHeaderMode, string> HeaderModes { get { return headerModes; } }
 
         /// <summary>
         /// Keys are display texts and values are theme names, matching the combo's
@@ -617,7 +617,7 @@ namespace LORRIRIA
             // Update Enabled Interfaces
             var enabledInterfaces = (SearchInterfaces)0;
             if (Properties.Settings.Default.AllowSerialSearch)
-                enabledInterfaces |= SearchInterfaces.Serial;
+                enabledInterfaces |= SearchInterfaces.COM;
             if (Properties.Settings.Default.AllowUSBSearch)
                 enabledInterfaces |= SearchInterfaces.USB;
 
@@ -635,7 +635,7 @@ namespace LORRIRIA
             diag.ShowDialog();
 
             // The statistics are stored whatever the dialog result was.
-            Preferences.DefaultStatistics = statVM.Items.Select(a => a.Item).DeepCopy();
+            Preferences.DefaultStatistics = new ObservableCollection<Statistic>(statVM.Items.Select(a => a.Item)).DeepCopy();
         }
 
         /// <summary>

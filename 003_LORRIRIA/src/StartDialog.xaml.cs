@@ -309,10 +309,10 @@ namespace LORRIRIA
             if (templateDevice.Features.HasConfigurableShockRecordingMode)
             {
                 var device = templateDevice as VelleNix.IShockRecordingModeDevice;
-                // At or below the peak sample interval, shock mode is forced to XYZ and locked.
+                // At or below the peak sample interval, shock mode is forced to Instantaneous (X/Y/Z) and locked.
                 if (((VelleNix.Device.ReadingRateInfo)comboReadingRate.SelectedItem).Seconds <= device.PeakSampleRate.Seconds)
                 {
-                    device.ShockRecordingMode = VelleNix.Configuration.ShockRecordingMode.XYZ;
+                    device.ShockRecordingMode = VelleNix.Configuration.ShockRecordingMode.Instantaneous;
                     comboShockMode.IsEnabled = false;
                 }
                 else

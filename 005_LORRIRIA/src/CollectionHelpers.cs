@@ -7,13 +7,13 @@ using System.Collections.Generic;
 /// </summary>
 internal static class CollectionHelpers
 {
-    internal static bool ArrayAny<T>(T[] array)
+    internal static bool ArrayAny<T>(this T[] array)
     {
         if (array == null) { throw new ArgumentNullException(); }
         return array.Length != 0;
     }
 
-    internal static bool ListAny<T>(List<T> list)
+    internal static bool ListAny<T>(this List<T> list)
     {
         if (list == null) { throw new ArgumentNullException(); }
         return list.Count != 0;
@@ -27,7 +27,7 @@ internal static class CollectionHelpers
         return array.Length > 0 ? array[0] : default;
     }
 
-    internal static bool ByteArraySequenceEqual(byte[] first, byte[] second)
+    internal static bool ByteArraySequenceEqual(this byte[] first, byte[] second)
     {
         if (first == null || second == null)
         {

@@ -51,6 +51,14 @@ namespace Microsoft.Research.DynamicDataDisplay
                 Add(element);
             }
         }
+
+        public void AddMany(IEnumerable<IPlotterElement> elements)
+        {
+            foreach (IPlotterElement element in elements)
+            {
+                Add(element);
+            }
+        }
     }
 
     public abstract class Plotter : ContentControl

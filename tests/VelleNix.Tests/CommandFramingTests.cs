@@ -102,6 +102,11 @@ namespace VelleNix.Tests
             Assert.True(crc.Test(frame));
             frame[3] ^= 0x01;
             Assert.False(crc.Test(frame));
+
+            // CRC-32 (IEEE) of the same text is 0xCBF43926, also high byte first
+            var crc32 = new CRCGenerator(CRCGenerator.CRCType.CRC32);
+            Assert.Equal(new byte[] { 0xCB, 0xF4, 0x39, 0x26 }, crc32.Generate(data));
+            Assert.True(crc32.Test(data.Concat(crc32.Generate(data)).ToArray()));
         }
     }
 }

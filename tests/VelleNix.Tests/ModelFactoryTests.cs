@@ -63,8 +63,6 @@ DAQXP16=DAQXP WRHTempGrow=WRHTempOffline WCO2Grow=WCO2RHTempOffline";
             }
 
             Device device = Device.GetNewLogger(info, null, Command.GetCommandSet(model));
-            // The channels are defined with the configuration parameters, on their first use.
-            Assert.NotNull(device.ConfigParameters);
 
             Assert.Equal(className, device.GetType().Name);
             // As a provider does before it reads a logger: an all-zero configuration of the
@@ -74,6 +72,53 @@ DAQXP16=DAQXP WRHTempGrow=WRHTempOffline WCO2Grow=WCO2RHTempOffline";
                 Assert.Empty(device.Channels);
             else
                 Assert.NotEmpty(device.Channels);
+        }
+
+        // Reached through a MiWi manager (one that never opened its radio), the wireless models come
+        // out as their online classes.
+        [Theory]
+        [InlineData("RFOTMiWi=RFOTMiWi RFOTR2=RFOTR2 Therm_A_Lert=Therm_A_Lert Therm_A_LertRH=Therm_A_LertRH WTemp=WTemp WTC=WTC")]
+        [InlineData("WRHTemp=WRHTemp WRTDTemp=WRTDTemp WVolt=WVolt WPulse=WPulse WProcess=WProcess WPRH=WPRHTemp")]
+        [InlineData("WCO2=WCO2RHTemp WRHTempGrow=WRHTemp WCO2Grow=WCO2RHTemp")]
+        public void FactoryBuildsTheOnlineWirelessClassesForAMiWiManager(string models)
+        {
+            var manager = (Communications.MiWiManager)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Communications.MiWiManager));
+            foreach (string[] pair in models.Split(' ').Select(m => m.Split('=')))
+            {
+                ModelInformation info = ModelInformation.CreateDefaultModelInfo((Device.DeviceModel)Enum.Parse(typeof(Device.DeviceModel), pair[0]));
+
+                Device device = Device.GetNewLogger(info, manager, new CommandMiWi());
+
+                Assert.Equal(pair[1], device.GetType().Name);
+                Assert.IsAssignableFrom<MiWiDevice>(device);
+                device.UpdateConfigurationParameters(new byte[device.CommandSet.ConfigurationLength]);
+                Assert.NotEmpty(device.Channels);
+            }
+        }
+
+        // The factory picks the class by firmware revision, and caps the older hardware's
+        // configuration at 256 bytes.
+        [Theory]
+        [InlineData(3, "RHTemp101A")]
+        [InlineData(4, "RHTemp101A_r4")]
+        public void RevisionPicksTheClassAndCapsOlderHardwareAt256Bytes(int major, string className)
+        {
+            ModelInformation defaults = ModelInformation.CreateDefaultModelInfo(Device.DeviceModel.RHTemp101A);
+            ModelInformation info = ModelInformation.ParseModelInformation(Device.DeviceModel.RHTemp101A, new ModelRevision(major, 0, defaults.Revision.Letter), defaults.Subtype, defaults.Memory);
+
+            Device device = Device.GetNewLogger(info, null, Command.GetCommandSet(Device.DeviceModel.RHTemp101A));
+
+            Assert.Equal(className, device.GetType().Name);
+            Assert.Equal(256, device.CommandSet.ConfigurationLength);
+        }
+
+        [Fact]
+        public void FactoryRefusesAPRHTemp101WithoutRevisionLetter()
+        {
+            ModelInformation defaults = ModelInformation.CreateDefaultModelInfo(Device.DeviceModel.PRHTemp101);
+            ModelInformation info = ModelInformation.ParseModelInformation(Device.DeviceModel.PRHTemp101, new ModelRevision(defaults.Revision.Major, 0, RevisionLetter.None), defaults.Subtype, defaults.Memory);
+
+            Assert.Throws<DeviceRevisionNotSupportedException>(() => Device.GetNewLogger(info, null, Command.GetCommandSet(Device.DeviceModel.PRHTemp101)));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using VelleNix;
 using Xunit;
 
@@ -20,6 +21,28 @@ namespace VelleNix.Tests
             Assert.IsType<Temp101>(clone);
             Assert.Equal(device.ModelInfo, clone.ModelInfo);
             Assert.True(device.Equals(clone));
+        }
+
+        [Fact]
+        public void EveryModelTheFactoryKnowsGivesAVirtualDeviceWithItsFactoryDefaults()
+        {
+            var failed = new List<string>();
+            foreach (Device.DeviceModel model in Enum.GetValues(typeof(Device.DeviceModel)))
+            {
+                try
+                {
+                    Device device = Device.CreateVirtualDevice(model);
+                    Assert.Equal(device.GetType(), device.Clone().GetType());
+                }
+                catch (DeviceNotSupportedException)
+                {
+                }
+                catch (Exception e)
+                {
+                    failed.Add(model + ": " + e.GetType().Name);
+                }
+            }
+            Assert.Empty(failed);
         }
 
         [Fact]

@@ -105,7 +105,8 @@ namespace VelleNix.Communications
         protected abstract int BytesToRead { get; }
 
         /// <summary>
-        /// True while a command is being sent and its reply collected.
+        /// True while an operation (a device operation, a provider's search) uses the port; the
+        /// interfaces with LEDs show it.
         /// </summary>
         internal virtual bool IsBusy
         {
@@ -260,7 +261,6 @@ namespace VelleNix.Communications
             byte[] frame = command.CommandBytes.ToArray();
             int attempts = Math.Max(1, command.Retries);
 
-            IsBusy = true;
             COMAccesslock.WaitOne();
             try
             {
@@ -297,7 +297,6 @@ namespace VelleNix.Communications
             finally
             {
                 COMAccesslock.ReleaseMutex();
-                IsBusy = false;
             }
         }
 

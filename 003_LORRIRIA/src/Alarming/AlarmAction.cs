@@ -1,4 +1,5 @@
 using MTCommon;
+using VelleNix.Helpers;
 
 using LORRIRIA.Email;
 
@@ -7,7 +8,7 @@ namespace LORRIRIA.Alarming
 	/// <summary>
 	/// Stores information about an alarms action
 	/// </summary>
-	/// <seealso cref="MTCommon.NotifyPropertyChangedBase" />
+	/// <seealso cref="VelleNix.Helpers.NotifyPropertyChangedBase" />
 	/// <seealso cref="IAlarmPart" />
 	[System.Serializable]
 	public class AlarmAction : NotifyPropertyChangedBase, IAlarmPart

@@ -5,10 +5,11 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using VelleNix.Channels;
-using VelleNix.Device;
+using DeviceModel = VelleNix.Device.DeviceModel;
 using VelleNix.Units;
 
 using MTCommon;
+using VelleNix.Helpers;
 using MTCommon.Extensions;
 
 namespace LORRIRIA.Alarming
@@ -16,7 +17,7 @@ namespace LORRIRIA.Alarming
 	/// <summary>
 	/// Describes an alarm that a device's channel can trigger
 	/// </summary>
-	/// <seealso cref="MTCommon.NotifyPropertyChangedBase" />
+	/// <seealso cref="VelleNix.Helpers.NotifyPropertyChangedBase" />
 	/// <seealso cref="System.Runtime.Serialization.ISerializable" />
 	[System.Serializable]
 	public class AlarmCondition : NotifyPropertyChangedBase, IAlarmPart, ISerializable

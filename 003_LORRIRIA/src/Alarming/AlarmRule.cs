@@ -1,4 +1,5 @@
 using MTCommon;
+using VelleNix.Helpers;
 using MTCommon.Extensions;
 using LORRIRIA.Properties;
 using System;

@@ -24,7 +24,7 @@ namespace LORRIRIA.Helper_Classes
         /// This is the queue for SendAsync. Adds and removes lock on the list itself, not on
         /// _syncObj.
         /// </summary>
-        private static List<MailMessage> _toSend = new List<MailMessage>();
+        private static List<EmailMessage2> _toSend = new List<EmailMessage2>();
 
         #endregion Fields
 
@@ -34,7 +34,7 @@ namespace LORRIRIA.Helper_Classes
 
         public static void Send(IEnumerable<string> emails, string subject, string body, bool isHtml = false)
         {
-            var message = new MailMessage();
+            var message = new EmailMessage2();
             foreach (var email in emails)
             {
                 message.Recipients.Add(email);
@@ -59,11 +59,11 @@ namespace LORRIRIA.Helper_Classes
         /// Holding _syncObj keeps synchronous sends from overlapping. A fresh sender is created and
         /// disposed for each message, so changed settings apply on the next send.
         /// </summary>
-        private static void Send(MailMessage message)
+        private static void Send(EmailMessage2 message)
         {
             lock (_syncObj)
             {
-                using (IMailSender sender = CreateMailSender())
+                using (IMessageSender sender = CreateMailSender())
                 {
                     sender.Send(message);
                 }
@@ -78,11 +78,11 @@ namespace LORRIRIA.Helper_Classes
         {
             try
             {
-                using (IMailSender sender = CreateMailSender())
+                using (IMessageSender sender = CreateMailSender())
                 {
                     while (_toSend.Count > 0)
                     {
-                        MailMessage message = null;
+                        EmailMessage2 message = null;
 
                         lock (_toSend)
                         {
@@ -148,7 +148,7 @@ namespace LORRIRIA.Helper_Classes
         /// <summary>
         /// Every EmailConfigType other than Exchange uses SMTP.
         /// </summary>
-        private static IMailSender CreateMailSender()
+        private static IMessageSender CreateMailSender()
         {
             var settings = Settings.Default;
 
@@ -157,7 +157,7 @@ namespace LORRIRIA.Helper_Classes
             switch ((EmailConfigType)Properties.Settings.Default.EmailConfigType)
             {
                 case EmailConfigType.Exchange:
-                    var sender = new ExchangeMailSender(settings.SMTPUsername, password);
+                    var sender = new ExchangeMailer(settings.SMTPUsername, password);
                     if (settings.IsExchangeAutodiscoverEnabled)
                     {
                         // Autodiscover resolves the service URL from the sender address and copies
@@ -178,14 +178,14 @@ namespace LORRIRIA.Helper_Classes
                     }
                     return sender;
                 default:
-                    return new SMTPMailSender(settings.SMTPName, settings.SMTPPort, settings.SMTPSecurity,
+                    return new EmailSender(settings.SMTPName, settings.SMTPPort, settings.SMTPSecurity,
                     settings.SMTPUsername, password);
             }
         }
 
         public static void SendAsync(string emailAddress, string subject, string body)
         {
-            var message = new MailMessage();
+            var message = new EmailMessage2();
             message.Recipients.Add(emailAddress);
             message.Subject = subject;
             message.Body = body;

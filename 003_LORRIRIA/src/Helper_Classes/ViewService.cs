@@ -1,4 +1,5 @@
 using ObdaLio.Windows;
+using ObdaLio.ViewModels;
 using System;
 using System.Windows;
 using System.Windows.Interop;

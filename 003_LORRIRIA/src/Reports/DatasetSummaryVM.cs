@@ -48,6 +48,32 @@ namespace LORRIRIA.Reports
 
         #endregion
 
+        #region Constructors
+
+        public DatasetSummaryVM(DataViewChildrenCollection reportChildren, DatasetViewState datasetViewState, Grid.DateRangeViewModel dateRange)
+        {
+            _observerLock           = new object();
+            _viewStateObservers     = new Dictionary<DatasetViewState, PropertyObserver<DatasetViewState>>();
+            _reportChildren         = reportChildren;
+            _datasetViewState       = datasetViewState;
+            _startTimeStatistic     = new StartTimeStatistic();
+            _endTimeStatistic       = new EndTimeStatistic();
+            _countStatistic         = new CountStatistic();
+            _durationStatistic      = new DurationStatistic();
+
+            // The summary covers the report's date range of this view state's dataset.
+            _clipVM = new ClippedDatasetVM(datasetViewState, dateRange);
+            _clipVM.ValuesUpdateEvent += ValuesUpdated;
+            _reportChildren.CollectionChanged += ChildrenChanged;
+
+            foreach (var c in _reportChildren.OfType<DatasetViewState>().Where(d => d.Dataset == _datasetViewState.Dataset))
+                AddObserver(c);
+
+            Recalculate();
+        }
+
+        #endregion
+
         #region Public Properties
 
         public Dataset Dataset => _datasetViewState.Dataset;
@@ -125,9 +151,27 @@ namespace LORRIRIA.Reports
             OnPropertyChanged(null);
         }
 
+        /// <summary>
+        /// Stops following the report's children, their visibility and the date range.
+        /// </summary>
+        public void Dispose()
+        {
+            _clipVM.ValuesUpdateEvent -= ValuesUpdated;
+            _reportChildren.CollectionChanged -= ChildrenChanged;
+            foreach (var state in _viewStateObservers.Keys.ToList())
+                RemoveObserver(state);
+            _clipVM.Dispose();
+        }
+
         #endregion
 
         #region Private Methods
+
+        private static string PropertyName<T>(Expression<Func<T>> property)
+        {
+            return ((MemberExpression)property.Body).Member.Name;
+        }
+
 
         private void Recalculate()
         {

@@ -23,7 +23,7 @@ namespace LORRIRIA.Reports
         /// </summary>
         /// <param name="graph">The <see cref="MTGraph"/> to associate this annotation with</param>
         /// <param name="annotation">The <see cref="GraphAnnotation"/> to display</param>
-        public GraphAnnotationViewModel(MTGraph graph, GraphAnnotation annotation)
+        public GraphAnnotationViewModel(Graph.MTGraph graph, GraphAnnotation annotation)
             : base(Brushes.Black, false, false)
         {
             _graph = graph;
@@ -159,7 +159,7 @@ namespace LORRIRIA.Reports
         #endregion Methods
 
         #region Privates
-        private MTGraph _graph;
+        private Graph.MTGraph _graph;
         private GraphAnnotation _annotation;
         private bool _isSticky = true;
         #endregion Privates

@@ -8,6 +8,6 @@ namespace LORRIRIA.Reports
     {
         TopLeft,
         BottomRight,
-        Start = TopLeft
+        Top = TopLeft
     }
 }

@@ -167,7 +167,7 @@ namespace LORRIRIA.Reports
             else
             {
                 owner = obj as Window;
-                var dialog = new Controls.ListSelectionDialog(_allAvailableItems.Cast<object>(), SelectionDialogTitle) { Owner = owner };
+                var dialog = new Controls.ListSelectionDialog(_allAvailableItems.Cast<object>(), SelectionDialogTitle, true) { Owner = owner };
                 if (dialog.ShowDialog() == true)
                     foreach (TItem item in dialog.SelectedItems)
                         list.Add(item);

@@ -15,6 +15,7 @@ using static VelleNix.Extensions;
 using VelleNix.Units;
 using MTCommon.Extensions;
 using LORRIRIA.Database;
+using Dataset = VelleNix.Dataset;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Reports.DSViewStates;
 using LORRIRIA.Security;
@@ -413,6 +414,13 @@ namespace LORRIRIA.Reports
 
         #region Setup
         /// <summary>
+        ///     Initializes a new report, titled with a generated default title.
+        /// </summary>
+        protected MTReport() : this(true)
+        {
+        }
+
+        /// <summary>
         ///     Initializes a new instance of the <see cref="MTReport" /> class.
         /// </summary>
         /// <param name="generateTitle">Indicates if the graph should generate a generic default title or use the app config default.</param>
@@ -740,7 +748,7 @@ namespace LORRIRIA.Reports
                 if (!Children.OfType<DatasetViewState>().Any(a => d.Equals(a.Dataset) && a.ChannelIndex == i) &&
                     d.Device.Channels[i].Enabled)
                 {
-                    DatasetViewState data = new DatasetViewState(d, i) { Visible = d.Device.Channels[i].Visible, HeaderMode = Children.HeaderMode };
+                    DatasetViewState data = new DatasetViewState(d, i, d.Device.Channels[i].DisplayUnit) { Visible = d.Device.Channels[i].Visible, HeaderMode = Children.HeaderMode };
                     // When engineering units are enabled, the channel's display unit becomes the
                     // unit's reference before the unit is assigned to the view.
                     if (d.Device.IsEngineeringUnitEnabled(i))
@@ -1130,7 +1138,7 @@ namespace LORRIRIA.Reports
                     break;
                 }
                 case SaveDestination.Database:
-                    ReportRepository.ImportReport(this, folder);
+                    DatabaseManager.ImportReport(this, folder);
                     break;
                 case SaveDestination.Collection:
                     // A Collection destination requires CollectionSaver to be set.
@@ -1168,7 +1176,7 @@ namespace LORRIRIA.Reports
             }
             catch(Exception ex)
             {
-                MessageBox.Show(String.Format(Properties.Resources.ErrorOccurredWhileSavingFormat, MTFF.GetInnerMessage(ex)),
+                MessageBox.Show(String.Format(Properties.Resources.ErrorOccurredWhileSavingFormat, ExtensionMethods.GetInnerMessage(ex)),
                                 Properties.Resources.UnableToSave, MessageBoxButton.OK, MessageBoxImage.Error);
                 SignedUser = previous;
                 WasSigned = wasSigned;

@@ -2,7 +2,7 @@ using CircularDependencyTool;
 using VelleNix;
 using VelleNix.Communications;
 using VelleNix.Communications.MiWi;
-using VelleNix.Device;
+using static VelleNix.Device;
 using Microsoft.Win32;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Reports;

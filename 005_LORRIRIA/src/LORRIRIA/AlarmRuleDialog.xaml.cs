@@ -263,11 +263,11 @@ namespace LORRIRIA
             }
             else if (!timeTest)
             {
-                MessageBox.Show(Resources.AllTimeIntervalsMustBePositive, AlarmRuleRes.UnableToSaveAlarmRule);
+                MessageBox.Show(Properties.Resources.AllTimeIntervalsMustBePositive, AlarmRuleRes.UnableToSaveAlarmRule);
             }
             else if (!noReadingTest)
             {
-                MessageBox.Show(Resources.TimeIntervalMustBeSelected, AlarmRuleRes.UnableToSaveAlarmRule);
+                MessageBox.Show(Properties.Resources.TimeIntervalMustBeSelected, AlarmRuleRes.UnableToSaveAlarmRule);
             }
             else if (!logicTest)
             {
@@ -287,7 +287,7 @@ namespace LORRIRIA
             }
             else if (UserRule.Actions.Any(a => a.Action == AlarmRuleAction.EmailText) && !EmailHelper.ValidateEmailSettings())
             {
-                MessageBox.Show(Resources.EmailSenderInfoMissing, Resources.MissingEmailSettings, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(Properties.Resources.EmailSenderInfoMissing, Properties.Resources.MissingEmailSettings, MessageBoxButton.OK, MessageBoxImage.Warning);
                 this.DialogResult = true;
             }
             else

@@ -1,5 +1,4 @@
 using VelleNix;
-using VelleNix.Device;
 using LORRIRIA.Properties;
 using System;
 using System.Collections.Generic;

@@ -11,6 +11,10 @@ namespace LORRIRIA.Reports.Charts
     {
         private System.Windows.Controls.Control _child;
 
+        public MTAdorner(UIElement adornedElement) : base(adornedElement)
+        {
+        }
+
         /// <summary>
         /// Always reports one child. Measure and arrange dereference _child, so Child must be set
         /// before the adorner takes part in layout.

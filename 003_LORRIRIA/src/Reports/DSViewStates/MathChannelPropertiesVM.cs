@@ -198,7 +198,7 @@ namespace LORRIRIA.Reports.DSViewStates
             // an owner.
             Window owner = obj as Window;
 
-            LORRIRIA.Controls.ListSelectionDialog listSelectionDialog = new LORRIRIA.Controls.ListSelectionDialog(_AllMathChannels, LORRIRIA.Properties.Resources.AddMathChannel);
+            LORRIRIA.Controls.ListSelectionDialog listSelectionDialog = new LORRIRIA.Controls.ListSelectionDialog(_AllMathChannels, LORRIRIA.Properties.Resources.AddMathChannel, true);
 
             if (owner != null)
             {

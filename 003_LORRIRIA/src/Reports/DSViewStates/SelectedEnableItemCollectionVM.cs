@@ -1,9 +1,14 @@
+using System.Collections.Generic;
 using ObdaLio.ViewModels;
 
 namespace LORRIRIA.Reports.DSViewStates
 {
     public class SelectedEnableItemCollectionVM : SelectedItemCollectionVM<DatasetViewState>
     {
+        public SelectedEnableItemCollectionVM(IEnumerable<DatasetViewState> items) : base(items)
+        {
+        }
+
         /// <summary>
         /// Wraps each view state in an enable item so the collection shows a per-item IsEnabled
         /// flag.

@@ -1,6 +1,9 @@
 using VelleNix;
 using LORRIRIA.Properties;
 using System.ComponentModel;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Data;
 
 namespace LORRIRIA.Reports.DSViewStates
 {
@@ -8,6 +11,15 @@ namespace LORRIRIA.Reports.DSViewStates
     {
         private DatasetViewState _selectedChannel;
         private readonly ICollectionView _channelslView;
+        public SingleChannelMathChannelVM(SingleMathChannel mathChannel, IEnumerable<DatasetViewState> channels)
+            : base(mathChannel, channels)
+        {
+            _channelslView = new CollectionViewSource { Source = ReportChannels }.View;
+            // The source the math channel already holds shows as selected; the field is set
+            // directly so the source is not removed and added again.
+            _selectedChannel = ReportChannels.FirstOrDefault(ds => MathChannel.HasDataset(ds.Dataset, ds.ChannelIndex));
+        }
+
         public ICollectionView ChannelsView
         {
             get { return this._channelslView; }

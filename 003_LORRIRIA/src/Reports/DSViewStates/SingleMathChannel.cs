@@ -3,11 +3,21 @@ using VelleNix.Units;
 using LORRIRIA.Properties;
 using System;
 using System.Linq;
+using System.Runtime.Serialization;
 
 namespace LORRIRIA.Reports.DSViewStates
 {
     public abstract class SingleMathChannel : ViewStateMathChannel
     {
+        protected SingleMathChannel()
+        {
+        }
+
+        protected SingleMathChannel(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+        }
+
+
         public override int MaxAllowedChannels => 1;
         /// <summary>
         /// Null until a dataset is attached. GetSetLength then returns 0.

@@ -63,7 +63,7 @@ namespace LORRIRIA.Reports.DSViewStates
             info.AddValue("trefSeconds", trefSeconds);
         }
 
-        protected virtual void SetTitle() => Title = SterilizationRes.Sterilization;
+        protected virtual void SetTitle() => Title = StatisticsRes.Sterilization;
         protected virtual void InitializeSterilizationValues()
         {
             Tmin = 100;

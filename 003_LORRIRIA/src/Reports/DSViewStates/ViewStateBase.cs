@@ -450,6 +450,15 @@ namespace LORRIRIA.Reports.DSViewStates
                 // Example: precision 3 gives a resolution of 0.001.
                 _r = Math.Pow(10, -precision);
             }
+
+            internal double Resolution => _r;
+
+            internal int Precision => _p;
+
+            /// <summary>
+            /// The resolution, the step readings are rounded to.
+            /// </summary>
+            internal double AsDouble() => _r;
         }
 
         protected static PrecisionResolution GetPrecisionResolution(Unit baseUnit, Channel channel, Unit unit, double deviceReadingIntervalSeconds)

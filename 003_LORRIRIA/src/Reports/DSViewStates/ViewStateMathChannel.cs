@@ -346,7 +346,7 @@ namespace LORRIRIA.Reports.DSViewStates
                 if (set != null)
                 {
                     Channel channel = set.Device.Channels[channelIndices[i]];
-                    double val = GetPrecisionResolution(channel.SensorUnit, channel, Unit, set.Device.ReadingRate.Seconds).cxc();
+                    double val = GetPrecisionResolution(channel.SensorUnit, channel, Unit, set.Device.ReadingRate.Seconds).AsDouble();
                     validValue = Math.Min(validValue, val);
                 }
             }

@@ -2,11 +2,20 @@ using LORRIRIA.Reports.DSViewStates;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
+using System.Runtime.Serialization;
 
 namespace LORRIRIA.Reports.Graph
 {
     public abstract partial class CalculatedValueLine : ValueLine
     {
+        protected CalculatedValueLine()
+        {
+        }
+
+        protected CalculatedValueLine(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+        }
+
         protected abstract double GetCalculatedValue();
 
         /// <summary>

@@ -52,12 +52,16 @@ namespace LORRIRIA.Reports.Graph
 
     public partial class DGPSelectEnableItemCollectionVM : SelectedItemCollectionVM2<DataGraphProvider>
     {
+        public DGPSelectEnableItemCollectionVM(ObservableCollection<DataGraphProvider> source) : base(source)
+        {
+        }
+
         /// <summary>
         /// Each provider is wrapped in a DGPSelectEnableItemVM.
         /// </summary>
         protected override SelectedItemVM2<DataGraphProvider> GetItemContainer(DataGraphProvider item)
         {
-            return new DGPSelectEnableItemVM(item);
+            return new DGPSelectEnableItemVM(item, false, true);
         }
     }
 }

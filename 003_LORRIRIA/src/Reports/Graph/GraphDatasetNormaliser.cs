@@ -1,3 +1,4 @@
+using VelleNix;
 using VelleNix.Units;
 using MTCommon;
 using System;

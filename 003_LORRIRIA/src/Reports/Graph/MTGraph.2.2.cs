@@ -28,7 +28,7 @@ namespace LORRIRIA.Reports.Graph
         {
             annotation.PropertyChanged -= annotation_PropertyChanged;
 
-            var model = annotationVMs.FirstOrDefault(m => m.Model == annotation);
+            var model = annotationVMs.FirstOrDefault(m => m.Annotation == annotation);
             if (model == null) return;
 
             annotationVMs.Remove(model);

@@ -578,7 +578,7 @@ namespace LORRIRIA.Reports.Graph
             // The check is repeated here, because Add on a dictionary throws when the key already
             // exists.
             if (!vs.SelectedItem.Annotations.ContainsKey(vs.SelectedItem.SelectedIndex))
-                vs.SelectedItem.Annotations.Add(vs.SelectedItem.SelectedIndex, new VSAnnotation(vs.SelectedItem.SelectedIndex));
+                vs.SelectedItem.Annotations.Add(vs.SelectedItem.SelectedIndex, new VSAnnotation(vs.SelectedItem.SelectedIndex, string.Empty));
         }
 
         #endregion
@@ -597,7 +597,7 @@ namespace LORRIRIA.Reports.Graph
         /// <param name="sender"> Source of the event.</param>
         private void AddAnnotationToGraphCommand_Executed(object sender)
         {
-            GraphAnnotation ga = new GraphAnnotation();
+            GraphAnnotation ga = new GraphAnnotation(string.Empty);
             // The annotation is placed at the mouse position, converted from screen to viewport
             // coordinates.
             ga.Position = Chart.Transform.ScreenToViewport(Mouse.GetPosition(this.Chart.CentralGrid));

@@ -19,7 +19,6 @@ using MTCommon.Extensions;
 using ObdaLio.Helpers;
 using VelleNix.Units;
 using ContextMenu = System.Windows.Controls.ContextMenu;
-using ContextMenuEventArgs = System.Windows.Input.ContextMenuEventArgs;
 using MenuItem = System.Windows.Controls.MenuItem;
 using ICommand = System.Windows.Input.ICommand;
 
@@ -30,7 +29,7 @@ namespace LORRIRIA.Reports.Graph
         #region Update methods
         private void UnitView_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName.Equals(Session.UNIT))
+            if (e.PropertyName.Equals("Unit"))
             {
                 if (Children.UnitView.Unit != null)
                 {
@@ -186,7 +185,7 @@ namespace LORRIRIA.Reports.Graph
 
         protected override void ProcessRemoveTimeMarker(TimeMarker marker)
         {
-            var timeMarker = _timeLines.FirstOrDefault(a => a.TimeMarker == marker);
+            var timeMarker = _timeLines.FirstOrDefault(a => a.Marker == marker);
             if (timeMarker != null)
             {
                 // Detaches from the report before the line leaves the list.
@@ -238,7 +237,7 @@ namespace LORRIRIA.Reports.Graph
                     }
                     // Matches by reference on the item stored as the child parameter. An item with
                     // no entry (already pushed out by newer ones) is simply not found.
-                    var command = commands.FirstOrDefault(a => a != null && a.ChildParameter == (object)item);
+                    var command = commands.FirstOrDefault(a => a != null && a.Parameter == (object)item);
                     if (command != null)
                     {
                         commands.Remove(command);
@@ -431,7 +430,7 @@ namespace LORRIRIA.Reports.Graph
             if (_tempPlotterViews != null)
             {
                 var views = new List<AxisInfo>();
-                views.AddMany(axes);
+                views.AddRange(axes);
                 foreach (var view in _tempPlotterViews)
                 {
                     // Saved views are matched to axes by position: the first view goes to the

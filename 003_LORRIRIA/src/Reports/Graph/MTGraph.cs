@@ -438,7 +438,7 @@ namespace LORRIRIA.Reports.Graph
 			UpdateTimeBase();
 
 			SetAxisBackground(Color.FromRgb(208, 217, 231));
-			var color = Settings.Default.GridBG;
+			var color = LORRIRIA.Properties.Settings.Default.GridBG;
 			BackgroundBrush = new SolidColorBrush(Color.FromRgb(color.R, color.G, color.B));
 			Chart.MouseNavigation.PropertyChanged += MouseNavigation_PropertyChanged;
 			MouseFunction = eMouseFunction.Cursor;

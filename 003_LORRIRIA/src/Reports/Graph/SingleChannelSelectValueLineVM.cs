@@ -1,3 +1,5 @@
+using System.Collections.ObjectModel;
+using System.Linq;
 using ObdaLio.ViewModels;
 
 namespace LORRIRIA.Reports.Graph
@@ -7,6 +9,18 @@ namespace LORRIRIA.Reports.Graph
         #region Fields
 
         private SelectedItemVM2<DataGraphProvider> _selectedChannel;
+
+        #endregion
+
+        #region Constructors
+
+        public SingleChannelSelectValueLineVM(SingleChannelCalculatedValueLine item, ObservableCollection<DataGraphProvider> channels)
+            : base(item, channels)
+        {
+            // The line's channel shows as selected; the field is set directly so the line is not
+            // written to.
+            _selectedChannel = ChannelsVM.Items.FirstOrDefault(a => a.Item == item.Channel);
+        }
 
         #endregion
 

@@ -12,6 +12,12 @@ namespace LORRIRIA.Reports.Graph
     {
         #region Constructors
 
+        /// <summary>
+        /// Manages the value lines of the given graph; lines are listed by their full label.
+        /// </summary>
+        public ValueLinePropertiesVM(MTGraph report) : base(report, "FullLabel")
+        {
+        }
 
         #endregion Constructors
 

@@ -294,6 +294,50 @@ namespace LORRIRIA.Reports.Grid
         #region Constructor
         
         /// <summary>
+        /// A new, empty grid.
+        /// </summary>
+        public MTGrid()
+            : this(false)
+        {
+        }
+
+        /// <summary>
+        /// A grid of the given report's views, cooling flags and time markers, or an empty grid
+        /// when there is no report.
+        /// </summary>
+        public MTGrid(MTReport baseReport)
+            : this(baseReport != null)
+        {
+            if (baseReport != null)
+            {
+                Children = baseReport.Children;
+                CoolingFlags = baseReport.CoolingFlags;
+                TimeMarkerCollections = baseReport.TimeMarkerCollections;
+                IsReadOnly = baseReport.IsReadOnly;
+                // The date range observed is the one of the children just taken over.
+                this.InitializeTimesliceObserver();
+                if (Children.Count > 0)
+                {
+                    this.AddSeries(Children.ToList());
+                }
+                // A read-only copy starts unmodified.
+                if (IsReadOnly)
+                {
+                    Modified = false;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A grid of the dataset's enabled channels.
+        /// </summary>
+        public MTGrid(Dataset dataset)
+            : this(false)
+        {
+            this.AddDataset(dataset);
+        }
+
+        /// <summary>
         /// Deserialize the from saved data.
         /// </summary>
         /// <param name="info">A serialized data.</param>

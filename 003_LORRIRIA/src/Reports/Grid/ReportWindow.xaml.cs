@@ -7,6 +7,7 @@ using VelleNix;
 using VelleNix.Channels;
 using VelleNix.Units;
 using LORRIRIA.Database;
+using Dataset = VelleNix.Dataset;
 using LORRIRIA.DirectoryClasses;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Reports.DSViewStates;
@@ -81,7 +82,7 @@ namespace LORRIRIA.Reports.Grid
 
                     // ZoomAll runs first, so the per-type autoscale of the new unit axes is
                     // applied last.
-                    if (ReportItem is MTGraph graph)
+                    if (ReportItem is Graph.MTGraph graph)
                     {
                         graph.ZoomAll();
                         foreach (UnitType type in types)

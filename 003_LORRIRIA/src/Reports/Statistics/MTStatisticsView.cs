@@ -385,7 +385,7 @@ namespace LORRIRIA.Reports.Statistics
                 SortMemberPath = "BoundStatistics[" + s.UniqueName + "].SortValue",
                 HeaderStyle = _window.StatGrid.Resources["RotatedHeaderStyle"] as Style,
             };
-            taggableCol.SetBinding(DataGridColumn.HeaderProperty, new CultureAwareBinding(nameof(s.Name)) { Source = s });
+            BindingOperations.SetBinding(taggableCol, DataGridColumn.HeaderProperty, new CultureAwareBinding(nameof(s.Name)) { Source = s });
             
             // New statistic columns go just before the last grid column, so the last column stays
             // last and GetObjectData can leave it out. Math.Max keeps the index at 0 on an empty

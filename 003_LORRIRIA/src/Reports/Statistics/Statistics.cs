@@ -285,6 +285,13 @@ namespace LORRIRIA.Reports.Statistics
 	/// </summary>
     public class StatisticsManagementVM : ReportItemManagementVM<Statistic, MTStatisticsView>
 	{
+		/// <summary>
+		/// Manages the statistics of the given view; items are listed by their Name.
+		/// </summary>
+		public StatisticsManagementVM(MTStatisticsView report) : base(report, "Name")
+		{
+		}
+
 		#region Overrides
 		#region Properties
 		public override string DialogTitle

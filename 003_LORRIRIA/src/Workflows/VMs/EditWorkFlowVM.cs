@@ -1,4 +1,3 @@
-using MTCommon.Helpers;
 using ObdaLio.Helpers;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Properties;

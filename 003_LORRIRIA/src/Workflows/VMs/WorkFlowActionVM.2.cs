@@ -4,6 +4,7 @@ namespace LORRIRIA.Workflows.VMs
     using System.Linq;
 
     using MTCommon;
+    using VelleNix.Helpers;
     
     using LORRIRIA.Workflows.WorkFlowActions;
 

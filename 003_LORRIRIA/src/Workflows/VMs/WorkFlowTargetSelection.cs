@@ -28,6 +28,14 @@ namespace LORRIRIA.Workflows.VMs
         }
 
         /// <summary>
+        /// It stands for no device, so it includes none.
+        /// </summary>
+        public override bool IncludeInRule(VelleNix.Device d)
+        {
+            return false;
+        }
+
+        /// <summary>
         /// It never matches another target, so lookups by equality never pick it.
         /// </summary>
         public override bool IsSimilar(WorkFlowTarget target)

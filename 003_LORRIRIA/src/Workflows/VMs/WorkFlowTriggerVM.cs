@@ -1,9 +1,9 @@
 using System.Collections.ObjectModel;
+using System.Linq;
 
 using LORRIRIA.Workflows.WorkFlowTriggers;
 using LORRIRIA.Helper_Classes;
 using MTCommon.Extensions;
-using CommunicationLib.MessageEventArgs;
 using System.Windows;
 using System.Windows.Threading;
 
@@ -15,6 +15,18 @@ namespace LORRIRIA.Workflows.VMs
     /// </summary>
     public class WorkFlowTriggerVM : ViewModelViewServiceBase
     {
+        /// <summary>
+        /// The given trigger stands in the list for its own kind, so editing keeps its settings;
+        /// the target choice starts at the trigger's target.
+        /// </summary>
+        public WorkFlowTriggerVM(WorkFlowTrigger trigger, ViewService viewService) : base(viewService)
+        {
+            AvailableTriggers = new Collection<WorkFlowTrigger>(new WorkFlowTrigger[] { new TimeWorkFlowTrigger(), new DeviceConnectedWorkFlowTrigger() }
+                .Select(a => a.GetType() == trigger.GetType() ? trigger : a).ToList());
+            SelectedTrigger = trigger;
+            TargetVM = new WorkFlowTargetVM(viewService, trigger.Target);
+        }
+
         #region PROPERTIES
 
         private Collection<WorkFlowTrigger> _availableTriggers;

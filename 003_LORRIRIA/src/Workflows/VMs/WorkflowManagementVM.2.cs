@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using ObdaLio.Helpers;
-using ObdaLio.Helpers.Extensions;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Properties;
 using LORRIRIA.Security;
@@ -17,7 +16,7 @@ using WPFLocalizeExtension.Engine;
 
 namespace LORRIRIA.Workflows.VMs
 {
-    public class WorkflowManagementVM : MTCommon.NotifyPropertyChangedBase
+    public class WorkflowManagementVM : VelleNix.Helpers.NotifyPropertyChangedBase
     {
         #region Constructors
 

@@ -35,7 +35,7 @@ namespace LORRIRIA.Workflows.VMs
 
         #region Constructors
 
-        public WorkflowSettingsVM(ViewService viewService, WorkflowSettings settings, Action saveAction, bool overrideDefault): base(viewService)
+        public WorkflowSettingsVM(ViewService viewService, WorkflowSettings settings, Action saveAction, bool overrideDefault = false): base(viewService)
         {
             _saveAction = saveAction;
             // Comes from the caller rather than from settings.

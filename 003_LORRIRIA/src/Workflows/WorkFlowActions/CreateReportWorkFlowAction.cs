@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using VelleNix;
 using LORRIRIA.Database;
+using Dataset = VelleNix.Dataset;
 using LORRIRIA.FileFormat;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Properties;
@@ -28,6 +29,7 @@ namespace LORRIRIA.Workflows.WorkFlowActions
         private const string ReportTypesPropertyString = "ReportTypes";
         private const string FilePathPropertyString = "FilePath";
         private const string DatabaseFolderPropertyString = "DatabaseFolder";
+        private const string DescriptionPropertyString = "Description";
 
         #region Fields (5) 
 
@@ -39,6 +41,8 @@ namespace LORRIRIA.Workflows.WorkFlowActions
         private string _databaseFolder;
 
         #endregion Fields 
+
+        public CreateReportWorkFlowAction() { }
 
         #region Properties (9) 
 
@@ -80,25 +84,30 @@ namespace LORRIRIA.Workflows.WorkFlowActions
         public bool SaveToFile
         {
             get { return (_reportSaveLocations & ReportSaveLocations.File) == ReportSaveLocations.File; }
+            set { _reportSaveLocations = value ? _reportSaveLocations | ReportSaveLocations.File : _reportSaveLocations & ~ReportSaveLocations.File; OnPropertyChanged(nameof(SaveToFile)); }
         }
         public bool SaveToDatabase
         {
             get { return (_reportSaveLocations & ReportSaveLocations.Database) == ReportSaveLocations.Database; }
+            set { _reportSaveLocations = value ? _reportSaveLocations | ReportSaveLocations.Database : _reportSaveLocations & ~ReportSaveLocations.Database; OnPropertyChanged(nameof(SaveToDatabase)); }
         }
 
         public bool CreateGraph
         {
             get { return (_reportCreationTypes & ReportCreationTypes.Graph) == ReportCreationTypes.Graph; }
+            set { _reportCreationTypes = value ? _reportCreationTypes | ReportCreationTypes.Graph : _reportCreationTypes & ~ReportCreationTypes.Graph; OnPropertyChanged(nameof(CreateGraph)); }
         }
 
         public bool CreateDataTable
         {
             get { return (_reportCreationTypes & ReportCreationTypes.Grid) == ReportCreationTypes.Grid; }
+            set { _reportCreationTypes = value ? _reportCreationTypes | ReportCreationTypes.Grid : _reportCreationTypes & ~ReportCreationTypes.Grid; OnPropertyChanged(nameof(CreateDataTable)); }
         }
 
         public bool CreateStatistics
         {
             get { return (_reportCreationTypes & ReportCreationTypes.Statistics) == ReportCreationTypes.Statistics; }
+            set { _reportCreationTypes = value ? _reportCreationTypes | ReportCreationTypes.Statistics : _reportCreationTypes & ~ReportCreationTypes.Statistics; OnPropertyChanged(nameof(CreateStatistics)); }
         }
         public string FilePath
         {
@@ -218,7 +227,7 @@ namespace LORRIRIA.Workflows.WorkFlowActions
             var errorDevices = new List<Device>();
             foreach (var device in result.DistinctDevices)
             {
-                var data = device.GetDownloadedDataFromDevice();
+                var data = DatabaseManager.GetDownloadedDataFromDevice(device);
 
                 if (data != null)
                     datasets.Add(data);

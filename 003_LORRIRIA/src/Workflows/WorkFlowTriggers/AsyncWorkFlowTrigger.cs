@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using VelleNix;
@@ -11,6 +12,12 @@ namespace LORRIRIA.Workflows.WorkFlowTriggers
     /// </summary>
     public abstract class AsyncWorkFlowTrigger : WorkFlowTrigger
     {
+        protected AsyncWorkFlowTrigger() { }
+
+        protected AsyncWorkFlowTrigger(WorkFlowTrigger trigger) : base(trigger) { }
+
+        protected AsyncWorkFlowTrigger(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
         /// <summary>
         /// Triggered event handler for the <see cref="AsyncWorkFlowTrigger"/>.
         /// </summary>

@@ -29,7 +29,7 @@ namespace LORRIRIA.Workflows.WorkFlowTriggers
         public bool TriggerPassed { get; private set; }
     }
 
-    public abstract class WorkFlowTrigger : MTCommon.NotifyPropertyChangedBase, IComparable, ISerializable
+    public abstract class WorkFlowTrigger : VelleNix.Helpers.NotifyPropertyChangedBase, IComparable, ISerializable
     {
         protected WorkFlowTrigger()
         {

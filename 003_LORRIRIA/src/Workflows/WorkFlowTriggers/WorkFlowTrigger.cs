@@ -143,6 +143,12 @@ namespace LORRIRIA.Workflows.WorkFlowTriggers
     /// </summary>
     public abstract class SyncWorkFlowTrigger : WorkFlowTrigger
     {
+        protected SyncWorkFlowTrigger() { }
+
+        protected SyncWorkFlowTrigger(WorkFlowTrigger trigger) : base(trigger) { }
+
+        protected SyncWorkFlowTrigger(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
         protected abstract bool Test(VelleNix.Device d);
 
         public TriggerExecutionResult Test()

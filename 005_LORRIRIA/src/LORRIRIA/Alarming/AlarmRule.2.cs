@@ -33,6 +33,10 @@ namespace LORRIRIA.Alarming
     public enum AlarmRuleAction
     {
         /// <summary>
+        /// No action chosen yet; the alarm part list makes such a new action an e-mail action.
+        /// </summary>
+        Unknown = -1,
+        /// <summary>
         /// These are fixed English descriptions, unlike the resource-keyed threshold labels above.
         /// </summary>
         [Description("Show on-screen notification")]

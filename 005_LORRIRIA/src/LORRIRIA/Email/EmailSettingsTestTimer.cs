@@ -84,7 +84,7 @@ namespace LORRIRIA.Email
                 }
                 catch (Exception ex)
                 {
-                    testInfo.ExceptionMessage = AppExtensions.GetInnerMessage(ex);
+                    testInfo.ExceptionMessage = ExtensionMethods.GetInnerMessage(ex);
                     testInfo.ExceptionStackTrace = ex.GetBaseException().StackTrace;
                 }
                 finally

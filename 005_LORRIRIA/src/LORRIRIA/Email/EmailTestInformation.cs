@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using MTCommon;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.Email
 {

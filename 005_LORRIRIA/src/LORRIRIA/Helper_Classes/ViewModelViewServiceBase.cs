@@ -1,5 +1,6 @@
 using ObdaLio.Helpers;
 using MTCommon;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.Helper_Classes
 {

@@ -18,6 +18,41 @@ namespace LORRIRIA.Reports
         public DataViewChildrenCollection Children
         {
             get { return _children; }
+            protected set
+            {
+                if (_children == value)
+                    return;
+
+                // The handlers follow the collection, so a replaced collection no longer reports
+                // to this report.
+                if (_children != null)
+                {
+                    _children.CollectionChanged -= Children_CollectionChanged;
+                    _children.pPropertyChanged -= Children_pPropertyChanged;
+                }
+
+                _children = value;
+
+                if (_children != null)
+                {
+                    _children.CollectionChanged += Children_CollectionChanged;
+                    _children.pPropertyChanged += Children_pPropertyChanged;
+                }
+
+                OnPropertyChanged("Children");
+            }
+        }
+
+        /// <summary>
+        /// Stops listening to the children; the collection itself is left as it is.
+        /// </summary>
+        public virtual void Dispose()
+        {
+            if (_children != null)
+            {
+                _children.CollectionChanged -= Children_CollectionChanged;
+                _children.pPropertyChanged -= Children_pPropertyChanged;
+            }
         }
 
         void Children_pPropertyChanged(object sender, PropertyChangedEventArgs e)

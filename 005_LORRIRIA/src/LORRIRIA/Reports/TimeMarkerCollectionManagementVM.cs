@@ -12,6 +12,13 @@ namespace LORRIRIA.Reports
     /// </summary>
     public sealed class TimeMarkerCollectionManagementVM : ReportItemManagementVM<TimeMarkerCollection, MTReport>
     {
+        /// <summary>
+        /// Manages the time marker collections of the given report; items are listed by their Name.
+        /// </summary>
+        public TimeMarkerCollectionManagementVM(MTReport report) : base(report, "Name")
+        {
+        }
+
         #region Methods
         /// <summary>
         /// Gets the items on the report being viewed.

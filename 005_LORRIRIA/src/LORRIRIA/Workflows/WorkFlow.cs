@@ -16,6 +16,7 @@ using System.Threading;
 using ObdaLio.Helpers.WeakEventListener;
 using System.Globalization;
 using WPFLocalizeExtension.Engine;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.Workflows
 {
@@ -726,7 +727,7 @@ namespace LORRIRIA.Workflows
                             while (db.OfType<MiWiDevice>().Any(
                                 a =>
                                 {
-                                    if (!a.IsMine())
+                                    if (!a.IsMine)
                                         return false;
                                     if (!a.COMConnected)
                                         return false;

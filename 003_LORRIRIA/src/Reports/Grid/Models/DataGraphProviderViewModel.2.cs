@@ -17,7 +17,7 @@ namespace LORRIRIA.Reports.Grid.Models
     {
         #region Private Members
 
-        MTGraph _report;
+        Graph.MTGraph _report;
         ICommand _moarColors;
         /// <summary>
         /// Set while LineColor or LineThickness pushes a value to the selected series, so change
@@ -34,8 +34,36 @@ namespace LORRIRIA.Reports.Grid.Models
         /// </summary>
         readonly Dictionary<DataGraphProvider, PropertyObserver<DataGraphProvider>> _observer;
         readonly Dictionary<ViewStateBase, PropertyObserver<ViewStateBase>> _viewObserver;
-        Comparer<Color> _colorComparer;
-        Comparer<double> _doubleComparer;
+        Helper_Classes.Comparer<Color> _colorComparer;
+        Helper_Classes.Comparer<double> _doubleComparer;
+
+        #endregion
+
+        #region Constructor
+
+        /// <summary>
+        /// Follows the graph's views: the line colour and thickness shown are those shared by the
+        /// selected series.
+        /// </summary>
+        public DataGraphProviderViewModel(Graph.MTGraph report)
+        {
+            _report = report;
+            _observer = new Dictionary<DataGraphProvider, PropertyObserver<DataGraphProvider>>();
+            _viewObserver = new Dictionary<ViewStateBase, PropertyObserver<ViewStateBase>>();
+            _colorComparer = new Helper_Classes.Comparer<Color>();
+            _doubleComparer = new Helper_Classes.Comparer<double>();
+            _report.Children.CollectionChanged += _providers_CollectionChanged;
+            AddProviders(_report.Children);
+        }
+
+        /// <summary>
+        /// Stops following the graph's views.
+        /// </summary>
+        public void Dispose()
+        {
+            _report.Children.CollectionChanged -= _providers_CollectionChanged;
+            RemoveProviders(_viewObserver.Keys.ToList());
+        }
 
         #endregion
 

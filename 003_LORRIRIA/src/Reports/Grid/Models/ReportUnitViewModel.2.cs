@@ -30,6 +30,18 @@ namespace LORRIRIA.Reports.Grid.Models
 
         private static readonly string UnitAssemblyName = typeof(Unit).Assembly.GetName().Name;
 
+        /// <summary>
+        /// Follows the report's children: each view's unit and selection decide the units offered.
+        /// </summary>
+        public ReportUnitViewModel(DataViewChildrenCollection report)
+        {
+            _report = report;
+            _observer = new Dictionary<LORRIRIA.Reports.DSViewStates.ViewStateBase, PropertyObserver<LORRIRIA.Reports.DSViewStates.ViewStateBase>>();
+            _PotentialUnitCommands = new ObjectCollection();
+            _report.CollectionChanged += _providers_CollectionChanged;
+            AddProviders(_report);
+        }
+
         public bool UnitValid
         {
             get

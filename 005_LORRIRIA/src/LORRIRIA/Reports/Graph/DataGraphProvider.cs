@@ -1184,6 +1184,10 @@ namespace LORRIRIA.Reports.Graph
 
             public class DigitalEnumerator : DatasetEnumerator
             {
+                internal DigitalEnumerator(IList<double> values, IList<DateTime> times) : base(values, times)
+                {
+                }
+
                 public override void GetCurrent(ref Point p)
                 {
                     // Vertex i sits at reading time i/2 + i%2, so a, a, b, b, c land at t0, t1,
@@ -1257,6 +1261,10 @@ namespace LORRIRIA.Reports.Graph
 
             public class EventEnumerator : DatasetEnumerator
             {
+                internal EventEnumerator(IList<double> values, IList<DateTime> times) : base(values, times)
+                {
+                }
+
                 public override void GetCurrent(ref Point p)
                 {
                     // Three vertices share each time, so vertex i uses reading i/3; vertices 3 to

@@ -1,11 +1,17 @@
 using LORRIRIA.Reports.DSViewStates;
 using VelleNix.Units;
+using System.Collections.ObjectModel;
 using System.Linq;
 
 namespace LORRIRIA.Reports.Graph
 {
     public sealed class MKTChannelSelectValueLineVM : SingleChannelSelectValueLineVM
     {
+        public MKTChannelSelectValueLineVM(MeanKineticTemperatureValueLine item, ObservableCollection<DataGraphProvider> channels)
+            : base(item, channels)
+        {
+        }
+
         protected override bool FilterItem(ViewStateBase channel)
         {
             // Any channel that is not a dataset view state is filtered out.

@@ -30,6 +30,10 @@ namespace LORRIRIA.Reports.Graph
         /// Constructor for Deserializing
         /// </summary>
         //------------------------------------------------------------------
+        protected SingleChannelCalculatedValueLine()
+        {
+        }
+
         protected SingleChannelCalculatedValueLine(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {

@@ -15,20 +15,20 @@ namespace LORRIRIA.Workflows.VMs
 {
     public class WorkFlowTargetVM : ViewModelViewServiceBase
     {
-        private readonly ObservableCollection<WorkFlowTarget> _deviceTargets;
+        private readonly AddManyObservableCollection<WorkFlowTarget> _deviceTargets;
         private CompositeCollection _AvailableTargets;
 
         public WorkFlowTargetVM(ViewService service, WorkFlowTarget sourceTarget) : base(service)
         {
             AvailableTargets = new CompositeCollection();
 
-            _deviceTargets = new ObservableCollection<WorkFlowTarget>();
+            _deviceTargets = new AddManyObservableCollection<WorkFlowTarget>();
             // The "all devices" entry always comes first, so with no source target it becomes the
             // default selection.
             _deviceTargets.Add(new AllDevicesWorkFlowTarget());
 
-			var deviceList = MiWiDevices.Devices
-				.Where(a => AppExtensions.IsMine(a))
+			var deviceList = DeviceManager.Devices
+				.Where(a => ExtensionMethods.IsMine(a))
 				.Select(a => new DeviceAndSerialWorkFlowTarget(a));
 
 			_deviceTargets.AddMany(deviceList);

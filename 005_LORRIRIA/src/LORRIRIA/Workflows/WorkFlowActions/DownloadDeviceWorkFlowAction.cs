@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using VelleNix;
 using LORRIRIA.Database;
+using Dataset = VelleNix.Dataset;
 using LORRIRIA.Properties;
 using LORRIRIA.Security;
 using LORRIRIA.UsageStatistics;
@@ -29,6 +30,8 @@ namespace LORRIRIA.Workflows.WorkFlowActions
     #endregion
 
     #region Constructors
+
+    public DownloadDeviceWorkFlowAction() { }
 
     /// <summary>
     /// Takes the serialized data for this object and makes a duplicate of it.
@@ -88,7 +91,7 @@ namespace LORRIRIA.Workflows.WorkFlowActions
         throw new ArgumentException(string.Format(WorkflowsRes.DataPreviouslyImportedFormat, d.SerialNumber, d.ID));
       }
       // Downloading while the device is busy must wait until it is free.
-      AppExtensions.WaitUntilNotBusy(d);
+      ExtensionMethods.WaitUntilNotBusy(d);
       Dataset dataset = d.Download();
       // The dataset is already downloaded before the folder is looked up, so if no folder matches,
       // the download is done but nothing is imported, counted or audited.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using LORRIRIA.Controls.Windows;
 using LORRIRIA.Helper_Classes;
 
 using LORRIRIA.Properties;

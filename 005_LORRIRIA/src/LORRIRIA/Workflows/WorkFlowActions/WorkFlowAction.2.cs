@@ -16,6 +16,8 @@ namespace LORRIRIA.Workflows.WorkFlowActions
 
         private string _databaseFolder;
 
+        public RealTimeStartDeviceWorkFlowAction() { }
+
         /// <summary>
         /// Only the DatabaseFolder entry is read; entries with other names are skipped.
         /// </summary>

@@ -1,10 +1,15 @@
 using System;
 using System.Runtime.Serialization;
 using MTCommon;
+using VelleNix.Helpers;
 namespace LORRIRIA.Workflows.WorkFlowActions
 {
     public abstract class WorkFlowAction : NotifyPropertyChangedBase, IComparable, System.Runtime.Serialization.ISerializable
     {
+        protected WorkFlowAction() { }
+
+        protected WorkFlowAction(SerializationInfo info, StreamingContext context) { }
+
         /// <summary>
         /// Name for this Action
         /// </summary>

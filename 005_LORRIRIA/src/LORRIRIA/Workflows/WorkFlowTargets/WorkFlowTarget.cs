@@ -5,6 +5,7 @@ using System.Runtime.Serialization;
 using VelleNix;
 using LORRIRIA.Properties;
 using MTCommon;
+using VelleNix.Helpers;
 using DeviceModel = VelleNix.Device.DeviceModel;
 
 namespace LORRIRIA.Workflows.WorkFlowTargets
@@ -532,6 +533,10 @@ namespace LORRIRIA.Workflows.WorkFlowTargets
     /// </summary>
     public abstract partial class WorkFlowTarget : NotifyPropertyChangedBase, IComparable, ISerializable
     {
+        protected WorkFlowTarget() { }
+
+        protected WorkFlowTarget(SerializationInfo info, StreamingContext context) { }
+
         public abstract string Name { get; }
 
         public virtual string ShortName
@@ -571,7 +576,7 @@ namespace LORRIRIA.Workflows.WorkFlowTargets
         /// </summary>
         public IEnumerable<VelleNix.Device> GetTargets()
         {
-            return MiWiDevices.Devices.Where(val => AppExtensions.IsMine(val) && val.COMConnected && IncludeInRule(val));
+            return DeviceManager.Devices.Where(val => ExtensionMethods.IsMine(val) && val.COMConnected && IncludeInRule(val));
         }
 
         public abstract bool IsSimilar(WorkFlowTarget target);

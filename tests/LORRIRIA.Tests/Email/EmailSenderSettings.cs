@@ -1,0 +1,26 @@
+// Beside 005's EmailSender.cs, built into the tests from its own source: the two things it reads that
+// can't load under Mono or don't build yet. LORRIRIA's Settings holds a WPF-typed property (WindowState),
+// and ApplicationSettingsBase reflects over every property, which needs PresentationFramework, absent on
+// Mono; PrivateLabel waits for its area. Only the members EmailSender reads.
+namespace LORRIRIA.Properties
+{
+    internal sealed class Settings
+    {
+        public static Settings Default { get; } = new Settings();
+
+        public string MailFrom { get; set; }
+    }
+}
+
+namespace LORRIRIA.PrivateLabel
+{
+    internal sealed class PrivateLabelInfo
+    {
+        public string SoftwareTitle { get; set; }
+    }
+
+    internal static class PrivateLabel
+    {
+        public static PrivateLabelInfo LabelingInformation { get; } = new PrivateLabelInfo();
+    }
+}

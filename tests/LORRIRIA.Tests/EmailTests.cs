@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using LORRIRIA.Properties;
+using Xunit;
+
+namespace LORRIRIA.Tests
+{
+    /// <summary>
+    /// Alarm and workflow e-mail goes out through EmailSender by SMTP to the server the settings name:
+    /// here a one-message SMTP responder on loopback.
+    /// </summary>
+    public class EmailTests
+    {
+        [Fact]
+        public async Task EmailSenderDeliversTheMessageToTheSmtpServer()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            Task<List<string>> server = Task.Run(() => Serve(listener));
+
+            Settings.Default.MailFrom = "logger@example.com";
+            var message = new EmailMessage2 { Subject = "Alarm: Freezer 2", Body = "Channel 1 above 30" };
+            message.Recipients.Add("ops@example.com");
+            message.Recipients.Add("lab@example.com");
+            using (var sender = new EmailSender("127.0.0.1", port, false, string.Empty, string.Empty))
+            {
+                sender.Send(message);
+            }
+
+            Assert.Same(server, await Task.WhenAny(server, Task.Delay(TimeSpan.FromSeconds(20))));
+            listener.Stop();
+            List<string> session = await server;
+            Assert.Contains(session, l => l.StartsWith("MAIL FROM:", StringComparison.OrdinalIgnoreCase) && l.Contains("<logger@example.com>"));
+            Assert.Contains(session, l => l.StartsWith("RCPT TO:", StringComparison.OrdinalIgnoreCase) && l.Contains("<ops@example.com>"));
+            Assert.Contains(session, l => l.StartsWith("RCPT TO:", StringComparison.OrdinalIgnoreCase) && l.Contains("<lab@example.com>"));
+            Assert.Contains(session, l => l.StartsWith("Subject:", StringComparison.OrdinalIgnoreCase) && l.Contains("Alarm: Freezer 2"));
+            Assert.Contains("Channel 1 above 30", session);
+        }
+
+        // Answers one SMTP session and returns every line the client sent.
+        static List<string> Serve(TcpListener listener)
+        {
+            var lines = new List<string>();
+            using (TcpClient client = listener.AcceptTcpClient())
+            using (NetworkStream stream = client.GetStream())
+            {
+                var reader = new StreamReader(stream, Encoding.ASCII);
+                var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
+                writer.WriteLine("220 localhost ready");
+                string line;
+                bool data = false;
+                while ((line = reader.ReadLine()) != null)
+                {
+                    lines.Add(line);
+                    if (data)
+                    {
+                        if (line == ".")
+                        {
+                            data = false;
+                            writer.WriteLine("250 queued");
+                        }
+                        continue;
+                    }
+                    string verb = line.Length >= 4 ? line.Substring(0, 4).ToUpperInvariant() : line.ToUpperInvariant();
+                    if (verb == "DATA")
+                    {
+                        data = true;
+                        writer.WriteLine("354 go ahead");
+                    }
+                    else if (verb == "QUIT")
+                    {
+                        writer.WriteLine("221 bye");
+                        break;
+                    }
+                    else
+                    {
+                        writer.WriteLine("250 ok");
+                    }
+                }
+            }
+            return lines;
+        }
+    }
+}

@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading.Tasks;
+using LORRIRIA.Properties;
+using LORRIRIA.Workflows;
+using LORRIRIA.Workflows.WorkFlowActions;
+using LORRIRIA.Workflows.WorkFlowTargets;
+using LORRIRIA.Workflows.WorkFlowTriggers;
+using VelleNix;
+using Xunit;
+
+namespace LORRIRIA.Tests
+{
+    /// <summary>
+    /// The rules the workflows run on: when a time trigger fires next, which devices a target picks,
+    /// a device-connected trigger firing for its targets only, and a failing action retried and recorded.
+    /// </summary>
+    public class WorkflowTests
+    {
+        static Device Logger(string serial, string id)
+        {
+            Device device = Device.CreateVirtualDevice(Device.DeviceModel.CryoTemp);
+            device.SerialNumber = serial;
+            device.ID = id;
+            return device;
+        }
+
+        // A time trigger with its fields set directly: its property setters rebuild the description,
+        // which reads a WPF value converter that Mono lacks.
+        static TimeWorkFlowTrigger TimeTrigger(Recurrence recurrence, DateTime time, int dayInterval = 1, RecurrenceDayOfWeek days = RecurrenceDayOfWeek.None)
+        {
+            var trigger = (TimeWorkFlowTrigger)FormatterServices.GetUninitializedObject(typeof(TimeWorkFlowTrigger));
+            var values = new Dictionary<string, object>
+            {
+                { "_Recurrence", recurrence }, { "_Time", time }, { "_DayInterval", dayInterval }, { "_DayOfWeekF", days },
+                { "_WeekInterval", 1 }, { "_MonthInterval", 1 }, { "_YearInterval", 1 },
+            };
+            foreach (var pair in values)
+                typeof(TimeWorkFlowTrigger).GetField(pair.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(trigger, pair.Value);
+            return trigger;
+        }
+
+        [Fact]
+        public void DailyTriggerNextRunsOnTheNextDayOfItsIntervalAtItsTime()
+        {
+            DateTime start = DateTime.Now.Date.AddDays(-10).AddHours(9).AddMinutes(30);
+            DateTime before = DateTime.Now;
+
+            DateTime next = TimeTrigger(Recurrence.Daily, start, dayInterval: 3).GetNextTriggerTime();
+
+            Assert.True(next >= before && next < before.AddDays(3));
+            Assert.Equal(start.TimeOfDay, next.TimeOfDay);
+            Assert.Equal(0, (next.Date - start.Date).Days % 3);
+        }
+
+        [Fact]
+        public void FirstRunFitsTheRecurrence()
+        {
+            // 1 Jan 2035 is a Monday: the first flagged weekday after it is Friday the 5th.
+            var weekly = TimeTrigger(Recurrence.Weekly, new DateTime(2035, 1, 1, 8, 0, 0), days: RecurrenceDayOfWeek.Friday | RecurrenceDayOfWeek.Saturday);
+            Assert.Equal(new DateTime(2035, 1, 5, 8, 0, 0), weekly.GetNextTriggerTime());
+
+            // Day 31 of a month runs on the last day of a shorter one.
+            var monthly = TimeTrigger(Recurrence.Monthly, new DateTime(2035, 2, 10, 10, 0, 0), dayInterval: 31);
+            Assert.Equal(new DateTime(2035, 2, 28, 10, 0, 0), monthly.GetFirstTriggerTime());
+
+            // A one-off run has no next run once it has passed.
+            Assert.Equal(default(DateTime), TimeTrigger(Recurrence.OneOff, DateTime.Now.AddDays(-1)).GetNextTriggerTime());
+        }
+
+        [Fact]
+        public void TargetsSelectTheirDevices()
+        {
+            Device freezer = Logger("A1001", "Freezer 2");
+            Device fridge = Logger("A1002", "Fridge");
+
+            var serial = new SerialWorkFlowTarget { Serial = "a1001" };
+            Assert.True(serial.IncludeInRule(freezer));
+            Assert.False(serial.IncludeInRule(fridge));
+
+            var id = new DeviceIDWorkFlowTarget { DeviceID = "Freezer 2" };
+            Assert.True(id.IncludeInRule(freezer));
+            Assert.False(id.IncludeInRule(fridge));
+
+            Assert.True(new DeviceTypeWorkFlowTarget(Device.DeviceModel.CryoTemp).IncludeInRule(freezer));
+            Assert.False(new DeviceTypeWorkFlowTarget(Device.DeviceModel.Unknown).IncludeInRule(freezer));
+        }
+
+        [Fact]
+        public async Task DeviceConnectedTriggerFiresForItsTargetedDevicesOnly()
+        {
+            var trigger = new DeviceConnectedWorkFlowTrigger { Target = new SerialWorkFlowTarget { Serial = "A1001" }, IsEnabled = true };
+            var fired = new List<Device>();
+            var firedOnce = new TaskCompletionSource<bool>();
+            trigger.Triggered += (s, e) => { lock (fired) fired.Add(e.Device); firedOnce.TrySetResult(true); };
+            Device other = Logger("A1002", "Fridge");
+            Device targeted = Logger("A1001", "Freezer 2");
+            try
+            {
+                DeviceManager.AttachedDevices.Add(other);
+                DeviceManager.AttachedDevices.Add(targeted);
+
+                Assert.Same(firedOnce.Task, await Task.WhenAny(firedOnce.Task, Task.Delay(TimeSpan.FromSeconds(10))));
+                await Task.Delay(200);
+                lock (fired) Assert.Equal(new[] { targeted }, fired);
+            }
+            finally
+            {
+                DeviceManager.AttachedDevices.Remove(other);
+                DeviceManager.AttachedDevices.Remove(targeted);
+                GC.KeepAlive(trigger);
+            }
+        }
+
+        class CountingAction : WorkFlowAction
+        {
+            public readonly bool Fails;
+            public int Runs;
+            public CountingAction(bool fails) { Fails = fails; }
+            public override string Name => Fails ? "Failing" : "Next";
+            public override void Execute(WorkFlowExecutionResult result)
+            {
+                Runs++;
+                if (Fails) throw new InvalidOperationException("device busy");
+            }
+            public override WorkFlowAction Clone() => new CountingAction(Fails);
+        }
+
+        [Fact]
+        public void AFailingActionIsRetriedThenRecordedAndStopsTheRest()
+        {
+            var failing = new CountingAction(true);
+            var next = new CountingAction(false);
+            var workflow = new WorkFlow { Name = "Nightly", Settings = new WorkflowSettings { IsActionRetryEnabled = true, ActionRetryCount = 1 } };
+            workflow.Actions.Add(failing);
+            workflow.Actions.Add(next);
+            workflow.Enabled = true;
+            try
+            {
+                typeof(WorkFlow).GetMethod("ExecuteActions", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(workflow, new object[] { new List<TriggerExecutionResult>() });
+            }
+            finally
+            {
+                workflow.Enabled = false;
+            }
+
+            Assert.Equal(2, failing.Runs);
+            Assert.Equal(0, next.Runs);
+            Assert.Same(failing, workflow.LastFailedAction);
+            Assert.Equal(string.Format(WorkflowsRes.ActionFailedFormat, "Failing", "device busy"), workflow.LastRunResult);
+        }
+    }
+}
