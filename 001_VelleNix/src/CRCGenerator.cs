@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace VelleNix
 {
     /// <summary>
-    /// Generates and tests the CRC that validated packets carry (most significant byte first).
+    /// Generates and tests the CRC that validated packets carry (most significant byte first;
+    /// Modbus CRCs least significant byte first).
     /// </summary>
     internal class CRCGenerator
     {
@@ -18,7 +19,12 @@ namespace VelleNix
             /// <summary>
             /// CRC-32 (IEEE 802.3): reflected polynomial 0xEDB88320, start and final XOR 0xFFFFFFFF.
             /// </summary>
-            CRC32
+            CRC32,
+
+            /// <summary>
+            /// CRC-16 Modbus: reflected polynomial 0xA001, start value 0xFFFF, sent low byte first.
+            /// </summary>
+            CRC16Modbus
         }
 
         private readonly CRCType _type;
@@ -44,6 +50,10 @@ namespace VelleNix
                 return new byte[] { (byte)(crc32 >> 24), (byte)(crc32 >> 16), (byte)(crc32 >> 8), (byte)crc32 };
             }
             ushort crc = Compute(data, data.Count);
+            if (_type == CRCType.CRC16Modbus)
+            {
+                return new byte[] { (byte)crc, (byte)(crc >> 8) };
+            }
             return new byte[] { (byte)(crc >> 8), (byte)crc };
         }
 
@@ -108,6 +118,17 @@ namespace VelleNix
                         }
                     }
                     return crc;
+                case CRCType.CRC16Modbus:
+                    ushort modbus = 0xFFFF;
+                    for (int i = 0; i < count; i++)
+                    {
+                        modbus ^= data[i];
+                        for (int bit = 0; bit < 8; bit++)
+                        {
+                            modbus = (modbus & 1) != 0 ? (ushort)((modbus >> 1) ^ 0xA001) : (ushort)(modbus >> 1);
+                        }
+                    }
+                    return modbus;
                 default:
                     throw new NotSupportedException(_type.ToString());
             }

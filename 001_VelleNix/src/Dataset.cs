@@ -8,7 +8,7 @@ namespace VelleNix
     /// The readings downloaded from (or read in real time from) one device, with the device and
     /// the reading rate they were taken at.
     /// </summary>
-    public class Dataset
+    public class Dataset : IHaveDatabaseKey
     {
         private readonly ReadingList _readings;
 
@@ -29,6 +29,10 @@ namespace VelleNix
             IsRealtime = isRealtime;
             DownloadTime = DateTime.Now;
             _readings = new ReadingList(readings);
+            for (int i = 0; i < readings.Count; i++)
+            {
+                readings[i].Number = i + 1;
+            }
         }
 
         /// <summary>
@@ -61,13 +65,62 @@ namespace VelleNix
         public DateTime StartTime => _readings.Count > 0 ? _readings[0].TimeStamp : DateTime.MinValue;
 
         /// <summary>
+        /// Time of the last reading; <see cref="DateTime.MinValue"/> when there is none.
+        /// </summary>
+        public DateTime EndTime => _readings.Count > 0 ? _readings[_readings.Count - 1].TimeStamp : DateTime.MinValue;
+
+        /// <summary>
+        /// The readings' times, in reading order.
+        /// </summary>
+        public IList<DateTime> Time => _readings.Select(r => r.TimeStamp).ToList();
+
+        /// <summary>
+        /// Key of the dataset in the program's database.
+        /// </summary>
+        public long DatabaseKey { get; set; }
+
+        /// <summary>
+        /// Raised after readings were added to the end.
+        /// </summary>
+        public event EventHandler<DataPointsAddedEventArgs> DataPointsAdded;
+
+        /// <summary>
         /// Bytes the readings were translated from, when they were downloaded.
         /// </summary>
         internal byte[] RawData { get; private set; }
 
         public void AddReading(Device.ReadingValue reading)
         {
-            _readings.Add(reading);
+            AddReadings(new[] { reading });
+        }
+
+        /// <summary>
+        /// Adds <paramref name="readings"/> to the end, in order, and raises <see cref="DataPointsAdded"/> once.
+        /// </summary>
+        public void AddReadings(IList<Device.ReadingValue> readings)
+        {
+            foreach (Device.ReadingValue reading in readings)
+            {
+                _readings.Add(reading);
+                reading.Number = _readings.Count;
+            }
+            DataPointsAdded?.Invoke(this, new DataPointsAddedEventArgs(readings));
+        }
+
+        /// <summary>
+        /// Sets the time the readings were downloaded (e.g. the time stored with a saved dataset).
+        /// </summary>
+        public void UpdateDownloadDate(DateTime downloadTime)
+        {
+            DownloadTime = downloadTime;
+        }
+
+        /// <summary>
+        /// The bytes the readings were translated from; none for readings not downloaded as bytes.
+        /// </summary>
+        public IEnumerable<byte> GetData()
+        {
+            return RawData ?? new byte[0];
         }
     }
 }

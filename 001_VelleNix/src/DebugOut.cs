@@ -111,4 +111,15 @@ namespace VelleNix
             DebugStringOut?.Invoke(category, message);
         }
     }
+
+    /// <summary>
+    /// Debug categories of the program's parts.
+    /// </summary>
+    public static class DebugLevels
+    {
+        /// <summary>
+        /// Category of the reports.
+        /// </summary>
+        public const string CommonReport = "CommonReport";
+    }
 }

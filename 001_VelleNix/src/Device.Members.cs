@@ -523,6 +523,14 @@ namespace VelleNix
             {
                 throw new TimeoutException(ExceptionsRes.ReadTimeout);
             }
+            return TranslateRealTimeReading(data);
+        }
+
+        /// <summary>
+        /// The reading held in the bytes of one real-time reading (e.g. stored ones), stamped now.
+        /// </summary>
+        public ReadingValue TranslateRealTimeReading(byte[] data)
+        {
             ReadingValue value = new ReadingValue { TimeStamp = DateTime.Now, Data = data };
             TranslateReadingFromBytes(value, data);
             return value;

@@ -251,6 +251,32 @@ namespace VelleNix
         }
 
         /// <summary>
+        /// True when <paramref name="password"/> is the password set on the logger.
+        /// </summary>
+        public bool ValidatePassword(string password)
+        {
+            PasswordConfigParameter parameter = Password;
+            return parameter != null && parameter.Test(password);
+        }
+
+        /// <summary>
+        /// Sets <paramref name="password"/> as the password of the logger and writes it.
+        /// </summary>
+        public void WritePassword(string password)
+        {
+            PasswordConfigParameter parameter = Password;
+            if (parameter == null)
+            {
+                throw new NotSupportedException(ExceptionsRes.DeviceDoesNotHavePasswordCapabilites);
+            }
+            Device device = Clone();
+            PasswordConfigParameter newPassword = new PasswordConfigParameter(parameter.Location, parameter.Endian);
+            newPassword.SetPassword(password);
+            device.Password = newPassword;
+            WriteSettings(device);
+        }
+
+        /// <summary>
         /// Sets how the trigger of the device works (for a clone that is written later).
         /// </summary>
         internal void UpdateTriggerSettings(TriggerMode mode)
@@ -504,6 +530,15 @@ namespace VelleNix
         public Dataset Download()
         {
             return DownloadInternal(false);
+        }
+
+        /// <summary>
+        /// Downloads the readings; with <paramref name="downloadAll"/> the whole memory, also when
+        /// the logger reports no data since its start.
+        /// </summary>
+        public Dataset Download(bool downloadAll)
+        {
+            return DownloadInternal(downloadAll);
         }
 
         /// <summary>

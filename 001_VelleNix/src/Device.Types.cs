@@ -50,6 +50,20 @@ namespace VelleNix
         }
 
         /// <summary>
+        /// Builds a device that is not attached from its model number, ASCII revision, subtype and
+        /// memory (in KB) as a file stores them, with the factory configuration.
+        /// </summary>
+        public static Device CreateVirtualDevice(int model, string revision, int subtype, string memory)
+        {
+            ModelInformation info = ModelInformation.ParseModelInformation(model, revision, subtype, memory);
+            Device device = GetNewLogger(info, null, Command.GetCommandSet(info.Model));
+            device.CheckInitializeConfiguration();
+            device.InitializeDefaultConfiguration(true);
+            device.ID = device.DefaultID;
+            return device;
+        }
+
+        /// <summary>
         /// Two devices are the same device when they are of one model and hold the same
         /// serial number.
         /// </summary>
@@ -503,6 +517,9 @@ namespace VelleNix
             Thermocouple,
             RTD,
             PulseLockout,
+            Minion,
+            VaporTempDevices,
+            T2V6A2,
         }
 
         /// <summary>
@@ -628,10 +645,48 @@ namespace VelleNix
                 TimeStamp = timeStamp;
             }
 
+            private IList<ReadingData> _channelValues;
+
             /// <summary>
             /// One value per channel, in channel order.
             /// </summary>
-            public IList<ReadingData> ChannelValues { get; set; }
+            public IList<ReadingData> ChannelValues
+            {
+                get { return _channelValues; }
+                set
+                {
+                    _channelValues = value;
+                    if (value != null)
+                    {
+                        foreach (ReadingData data in value)
+                        {
+                            if (data != null)
+                            {
+                                data.Owner = this;
+                            }
+                        }
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Position of the reading in its dataset, counted from 1.
+            /// </summary>
+            public int Number { get; internal set; }
+
+            /// <summary>
+            /// Raised when the annotation of one of the channel values changes.
+            /// </summary>
+            internal event Helpers.AnnotationChangedEventHandler AnnotationChanged;
+
+            internal void OnAnnotationChanged(ReadingData data)
+            {
+                int index = _channelValues == null ? -1 : _channelValues.IndexOf(data);
+                if (index >= 0)
+                {
+                    AnnotationChanged?.Invoke(this, new Helpers.AnnotationChangedEventArgs(index));
+                }
+            }
 
             public DateTime TimeStamp { get; set; }
 
@@ -664,7 +719,26 @@ namespace VelleNix
 
             public ReadingStatus Status { get; set; }
 
-            public string Annotation { get; set; }
+            private string _annotation;
+
+            public string Annotation
+            {
+                get { return _annotation; }
+                set
+                {
+                    if (_annotation == value)
+                    {
+                        return;
+                    }
+                    _annotation = value;
+                    Owner?.OnAnnotationChanged(this);
+                }
+            }
+
+            /// <summary>
+            /// The reading this value belongs to.
+            /// </summary>
+            internal ReadingValue Owner { get; set; }
 
             /// <summary>
             /// Alarm limits the value crossed.

@@ -34,6 +34,12 @@ namespace VelleNix
             ModelInformation = modelInformation;
         }
 
+        internal DeviceNotSupportedException(string message, ModelInformation modelInformation)
+            : base(message)
+        {
+            ModelInformation = modelInformation;
+        }
+
         internal ModelInformation ModelInformation { get; private set; }
 
         /// <summary>

@@ -1,3 +1,5 @@
+using System;
+
 namespace VelleNix
 {
     /// <summary>
@@ -12,5 +14,19 @@ namespace VelleNix
         }
 
         #endregion Constructors
+
+        /// <summary>
+        /// Seconds between wireless updates for the update rate setting (0 - 100 %): 0 % is the
+        /// fastest, 10 s, and 100 % the slowest, 60 s (the limits the start dialog scales to).
+        /// </summary>
+        internal static ushort ConvertUpdatePercentageToSeconds(int updatePercentage)
+        {
+            double seconds = 10d + (60d - 10d) * updatePercentage / 100d;
+            if (seconds < 10d)
+                seconds = 10d;
+            if (seconds > 60d)
+                seconds = 60d;
+            return (ushort)Math.Round(seconds);
+        }
     }
 }

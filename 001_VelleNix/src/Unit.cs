@@ -89,6 +89,15 @@ namespace VelleNix.Units
             return conversions;
         }
 
+        /// <summary>
+        /// This unit named after <paramref name="baseUnit"/> (a <see cref="DerivedUnit"/>): the
+        /// engineering unit's values shown in this unit.
+        /// </summary>
+        internal Unit GetDerivedUnit(EngineeringUnit baseUnit)
+        {
+            return new DerivedUnit(this, baseUnit);
+        }
+
         public virtual UnitType Type
         {
             get
@@ -427,13 +436,14 @@ namespace VelleNix.Units
         /// Returns the real gain of this unit against the passed unit extracted from the offsets.
         /// </summary>
         /// <param name="toUnit">Unit which represents this units Gain</param>
-        public double GetRelativeGain(Unit toUnit)
+        /// <param name="arguments">Passed on to <see cref="Convert"/>, e.g. the reading interval in seconds for a rate unit.</param>
+        public double GetRelativeGain(Unit toUnit, params object[] arguments)
         {
             // This is the slope of the conversion between inputs 0 and 1, so offsets cancel out.
             // With gain 1, offset 0 converted to gain 1.8, offset 32: 33.8 - 32 = 1.8. For a
             // special conversion that is not linear, it reflects only that interval.
-            double zero = this.Convert(0, toUnit);
-            double one = this.Convert(1, toUnit);
+            double zero = this.Convert(0, toUnit, arguments);
+            double one = this.Convert(1, toUnit, arguments);
 
             return one - zero;
         }

@@ -13,7 +13,6 @@ using LORRIRIA.Alarming;
 using LORRIRIA.Database;
 using LORRIRIA.Email;
 using LORRIRIA.Helper_Classes;
-using LORRIRIA.Reports.Alarms;
 using LORRIRIA.Security;
 using Secure = LORRIRIA.Security.Secure;
 

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 
-using LORRIRIA.Reports.Alarms;
+using AlarmTypes = VelleNix.Device.AlarmTypes;
 
 using WPFLocalizeExtension.Engine;
 

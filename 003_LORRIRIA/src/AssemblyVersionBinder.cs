@@ -19,8 +19,8 @@ namespace LORRIRIA
         /// </summary>
         public override Type BindToType(string assemblyName, string typeName)
         {
-            // This instance is created only to reach the driver assembly's name and version.
-            AssemblyName driverAssembly = new VelleNix.AssemblyReferenceDummy().GetType().Assembly.GetName();
+            // The driver assembly's name and version.
+            AssemblyName driverAssembly = typeof(VelleNix.Device).Assembly.GetName();
             AssemblyName executingAssembly = Assembly.GetExecutingAssembly().GetName();
             AssemblyName chartAssembly = typeof(RenderTo).Assembly.GetName();
             string driverAssemblyName = driverAssembly.ToString();

@@ -8,7 +8,7 @@ namespace LORRIRIA
         public IEnumerable<BacklightMode> GetValues()
         {
             // Only these three modes are returned, always in this order.
-            return new BacklightMode[] { BacklightMode.None, BacklightMode.OnContinuously, BacklightMode.OnButtonPress };
+            return new BacklightMode[] { BacklightMode.Off, BacklightMode.On, BacklightMode.Auto };
         }
     }
 }

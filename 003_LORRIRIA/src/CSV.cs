@@ -809,7 +809,7 @@ namespace LORRIRIA
                     VelleNix.Configuration.ThermocoupleTypes thermoType;
                     if ( parseObject.Contains( Settings.DEFAULT ) ) 
                     {
-                        thermoType = VelleNix.Configuration.ThermocoupleTypes.Default;
+                        thermoType = VelleNix.Configuration.ThermocoupleTypes.None;
                     }
                     else
                     {
@@ -836,7 +836,7 @@ namespace LORRIRIA
 
                     if (parseObject.Contains(Settings.DEFAULT))
                     {
-                        rtdType = VelleNix.Configuration.RTDTypes.PT100A;
+                        rtdType = VelleNix.Configuration.RTDTypes.StandardEuropean;
                     }
                     else if (parseObject.Contains(Settings.SENSOR_VELLENIX))
                     {
@@ -995,9 +995,9 @@ namespace LORRIRIA
                     // Modes are checked in this order on the lower-cased text, so a value
                     // containing both "window" and "threshold" is read as window. "button" maps to
                     // Fixed.
-                    if (parseObject.Contains("window")) { triggerStatus.TriggerMode = VelleNix.Configuration.TriggerMode.WindowTrigger; }
-                    else if (parseObject.Contains("threshold")) { triggerStatus.TriggerMode = VelleNix.Configuration.TriggerMode.ThresholdTrigger; }
-                    else if (parseObject.Contains("button")) { triggerStatus.TriggerMode = VelleNix.Configuration.TriggerMode.Fixed; }
+                    if (parseObject.Contains("window")) { triggerStatus.TriggerMode = VelleNix.Configuration.TriggerMode.Window; }
+                    else if (parseObject.Contains("threshold")) { triggerStatus.TriggerMode = VelleNix.Configuration.TriggerMode.Simple; }
+                    else if (parseObject.Contains("button")) { triggerStatus.TriggerMode = VelleNix.Configuration.TriggerMode.Simple; }
                     else { LastError = Properties.ExcelRes.UnrecognizedTriggerMode; return null; }
 
                     if (!Boolean.TryParse(dictDevice[nameof(DeviceKeys.TriggerEnabledLow)].ToString(), out result))
@@ -1021,8 +1021,8 @@ namespace LORRIRIA
                     triggerSettings.Status = triggerStatus;
                     // Fixed and window modes use TriggerLow and TriggerHigh; threshold mode uses
                     // the separate start and stop limits.
-                    if (triggerSettings.Status.TriggerMode == VelleNix.Configuration.TriggerMode.Fixed ||
-                        triggerSettings.Status.TriggerMode == VelleNix.Configuration.TriggerMode.WindowTrigger)
+                    if (triggerSettings.Status.TriggerMode == VelleNix.Configuration.TriggerMode.Simple ||
+                        triggerSettings.Status.TriggerMode == VelleNix.Configuration.TriggerMode.Window)
                     {
                         double low = 0.0, high = 0.0;
                         if (!double.TryParse(dictDevice[nameof(DeviceKeys.TriggerLow)].ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentUICulture, out low))

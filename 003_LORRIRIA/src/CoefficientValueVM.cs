@@ -2,7 +2,7 @@ using System;
 
 namespace LORRIRIA
 {
-    public class CoefficientValueVM : MTCommon.NotifyPropertyChangedBase
+    public class CoefficientValueVM : VelleNix.Helpers.NotifyPropertyChangedBase
     {
         private int _number;
         private float _value;

@@ -3,10 +3,8 @@ using System.Data.SQLite;
 using System.Runtime.Serialization;
 using System.Security;
 using VelleNix;
-using VelleNix.Firmware;
 using VelleNix.Units;
 using ObdaLio;
-using MTCommon.ObjectExtractor;
 using LORRIRIA.Properties;
 using LORRIRIA.Reports;
 

@@ -1,6 +1,5 @@
 using VelleNix;
 using VelleNix.Units;
-using ObdaLio.Helpers.PropertyGridHelpers;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Wizards;
 using System;
@@ -15,7 +14,6 @@ using System.Windows.Input;
 using System.Windows.Controls;
 using LORRIRIA.Properties;
 using LORRIRIA.Extensions;
-using MTCommon.Extensions;
 
 namespace LORRIRIA
 {
@@ -43,7 +41,7 @@ namespace LORRIRIA
                 
             var list = new List<Unit>();
             list.AddRange(Unit.GetUnitsByType(UnitType.Flow));
-            list.AddRange(Unit.GetUnitsByType(UnitType.Pressure));
+            list.AddRange(Unit.GetUnitsByType(UnitType.AbsolutePressure));
             list.Add(Pulse.Instance);
             list.Add(State.Instance);
             list.Add(PSIA.Instance);

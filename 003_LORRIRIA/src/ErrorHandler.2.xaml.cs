@@ -8,6 +8,7 @@ using System.Windows.Input;
 using MTCommon.Extensions;
 using LORRIRIA.ErrorReporting;
 using LORRIRIA.Properties;
+using ObdaLio;
 
 namespace LORRIRIA
 {

@@ -1,9 +1,9 @@
 using MTCommon;
 using LORRIRIA.Common.CSV.LiveCapture;
 using LORRIRIA.Reports;
-using LORRIRIA.Reports.DataCollector;
 using System.IO;
 using LORRIRIA.Common.CSV.LiveCapture.Mappings;
+using VelleNix.Helpers;
 
 namespace LORRIRIA
 {

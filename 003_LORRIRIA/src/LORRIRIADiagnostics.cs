@@ -35,7 +35,7 @@ namespace LORRIRIA
 
                 // Throwaway instances are created only to reach the assemblies that define their
                 // types.
-                Assembly mt4Assy = new VelleNix.AssemblyReferenceDummy().GetType().Assembly;
+                Assembly mt4Assy = typeof(VelleNix.Device).Assembly;
                 Assembly lorririaAssy = Assembly.GetExecutingAssembly();
                 Assembly ddAssy = new Microsoft.Research.DynamicDataDisplay.DataRect().GetType().Assembly;
 

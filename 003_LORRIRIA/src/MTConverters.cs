@@ -5,6 +5,7 @@ using LORRIRIA.Properties;
 using LORRIRIA.PrivateLabel;
 using System;
 using System.Windows;
+using VelleNix.Helpers;
 
 namespace LORRIRIA
 {

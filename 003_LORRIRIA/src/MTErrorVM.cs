@@ -1,7 +1,6 @@
 using ObdaLio;
 using ObdaLio.Helpers;
 using LORRIRIA.Helper_Classes;
-using LORRIRIA.ViewModels;
 using System.Windows;
 using System.Windows.Input;
 

@@ -2,7 +2,6 @@ using VelleNix;
 using ObdaLio;
 using ObdaLio.Helpers;
 using LORRIRIA.Helper_Classes;
-using LORRIRIA.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -157,7 +157,7 @@ namespace LORRIRIA
             {
                 // Each test runs on its own task with no timeout, so the UI thread is not blocked
                 // and the tests run side by side.
-                System.Threading.Tasks.Task.Factory.StartNew(() => device.BeginBatteryPassivationTest(System.Threading.Timeout.Infinite));
+                System.Threading.Tasks.Task.Factory.StartNew(() => device.PassivationTest());
             }
         }
 

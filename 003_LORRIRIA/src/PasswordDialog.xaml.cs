@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using VelleNix;
-using VelleNix.Device;
 using ObdaLio;
 
 namespace LORRIRIA

@@ -18,7 +18,7 @@ namespace LORRIRIA
             // The unboxing cast requires a ThermocoupleTypes value; null or any other type throws
             // here.
             VelleNix.Configuration.ThermocoupleTypes tcType = (VelleNix.Configuration.ThermocoupleTypes)value;
-            if (tcType == VelleNix.Configuration.ThermocoupleTypes.Undefined)
+            if (tcType == VelleNix.Configuration.ThermocoupleTypes.None)
                 return LORRIRIA.Properties.Resources.NaLabel; //Returns n/a if TC type is undefined
 
             // Every other member is shown by its enum name, which is not localized.

@@ -14,7 +14,7 @@ namespace LORRIRIA
     /// again before DefaultColor, GetUnit or Clone is used.
     /// </summary>
     [Serializable]
-    public class UnitItem : MTCommon.NotifyPropertyChangedBase, System.Runtime.Serialization.ISerializable
+    public class UnitItem : VelleNix.Helpers.NotifyPropertyChangedBase, System.Runtime.Serialization.ISerializable
     {
         private VelleNix.Units.UnitType _type;
         private int _prefIndex;

@@ -20,7 +20,7 @@ internal sealed class CalibrationDueDateConverter : System.Windows.Data.IValueCo
     /// </summary>
     public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
     {
-        return AppExtensions.GetCalibrationDueDate((System.DateTime)value);
+        return ExtensionMethods.GetCalibrationDueDate((System.DateTime)value);
     }
 
     /// <summary>

@@ -1,8 +1,6 @@
 using VelleNix;
 using LORRIRIA.Database;
-using LORRIRIA.Wizards;
 using System.Data.Common;
-using LORRIRIA.Reports.Descriptors;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 

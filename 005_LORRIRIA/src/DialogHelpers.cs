@@ -1,4 +1,3 @@
-using VelleNix.Geometry;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,14 +13,11 @@ using LORRIRIA;
 using LORRIRIA.Database;
 using LORRIRIA.Reports;
 using LORRIRIA.DirectoryClasses;
-using LORRIRIA.Database.Secure;
 using System.Text.RegularExpressions;
 using System.Runtime.InteropServices;
 using LORRIRIA.Controls;
 using LORRIRIA.Helper_Classes;
-using LORRIRIA.Wizards.Reports;
 using LORRIRIA.Security;
-using VelleNix.Conversions;
 using System.Windows.Forms;
 
 static class DialogHelpers
@@ -90,7 +86,7 @@ static class DialogHelpers
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.ErrorOccurredWhileSavingFormat, AppExtensions.GetInnerMessage(ex)), LORRIRIA.Properties.Resources.UnableToSave, MessageBoxButton.OK, MessageBoxImage.Error);
+                System.Windows.MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.ErrorOccurredWhileSavingFormat, ExtensionMethods.GetInnerMessage(ex)), LORRIRIA.Properties.Resources.UnableToSave, MessageBoxButton.OK, MessageBoxImage.Error);
                 success = false;
             }
             finally
@@ -336,7 +332,7 @@ static class DialogHelpers
                     }
                     catch (Exception ex)
                     {
-                        System.Windows.MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.ErrorOccurredWhileSavingFormat, AppExtensions.GetInnerMessage(ex)), LORRIRIA.Properties.Resources.UnableToSave, MessageBoxButton.OK, MessageBoxImage.Error);
+                        System.Windows.MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.ErrorOccurredWhileSavingFormat, ExtensionMethods.GetInnerMessage(ex)), LORRIRIA.Properties.Resources.UnableToSave, MessageBoxButton.OK, MessageBoxImage.Error);
                         ret = false;
                     }
                     break;
@@ -347,7 +343,7 @@ static class DialogHelpers
 
         //Remove the report from the Temp Cache Folder
         if (ret == true)
-            AppExtensions.PurgeFromCache(report);
+            ExtensionMethods.PurgeFromCache(report);
 
         return ret;
     }

@@ -151,12 +151,12 @@ internal sealed class RateSettingModel : WizardSettingModel
 	/// </summary>
 	internal void ApplyRateConversion()
 	{
-		if (!IsRate || Unit.ReferenceUnit.Base != VelleNix.Units.UnitBase.Length)
+		if (!IsRate || Unit.ReferenceUnit.Type != VelleNix.Units.UnitType.Length)
 		{
 			return;
 		}
-		double unitSeconds = AppExtensions.GetSeconds(RefInterval);
-		double unitDenom = AppExtensions.GetSeconds(UnitInterval) / unitSeconds;
+		double unitSeconds = ExtensionMethods.GetSeconds(RefInterval);
+		double unitDenom = ExtensionMethods.GetSeconds(UnitInterval) / unitSeconds;
 		((VelleNix.Units.Unit)Unit).Gain /= unitDenom;
 	}
 }

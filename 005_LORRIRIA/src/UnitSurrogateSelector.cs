@@ -20,12 +20,12 @@ internal sealed class UnitSurrogateSelector : SurrogateSelector
         if (type == typeof(DerivedUnit))
         {
             selector = this;
-            return new DerivedUnitSerializationSurrogate();
+            return new LORRIRIA.DerivedUnitSurrogate();
         }
         if (type == typeof(RateUnit))
         {
             selector = this;
-            return new RateUnitSerializationSurrogate();
+            return new LORRIRIA.RateUnitSurrogate();
         }
 
         // For any other Unit subclass that has no registered surrogate, the lookup falls back to

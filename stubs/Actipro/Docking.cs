@@ -1,7 +1,8 @@
 // Stand-in for Actipro Docking (ActiproSoftware.Windows.Controls.Docking: DockSite, DockingWindow,
 // DocumentWindow, TabbedMdiHost, Workspace, SplitContainer, Switcher, DockSiteLayoutSerializer), which
 // no registry here serves. The dock site holds its document windows in a tab control; opening, activating
-// and closing a window raise the dock site's events; the layout serializer saves the list of open windows.
+// and closing a window raise the dock site's events; the primary document is the document last activated;
+// the layout serializer saves the list of open windows.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -90,6 +91,9 @@ namespace ActiproSoftware.Windows.Controls.Docking
         }
 
         public ImageSource ImageSource { get; set; }
+
+        /// <summary>Whether the window may be docked with others once floating; null leaves it to the dock site.</summary>
+        public bool? CanAttach { get; set; }
 
         public bool IsOpen => DockSite != null && DockSite.IsOpen(this);
 
@@ -202,9 +206,25 @@ namespace ActiproSoftware.Windows.Controls.Docking
         public TabbedMdiHost MdiHost { get; }
     }
 
-    /// <summary>The window switcher (Ctrl+Tab).</summary>
+    /// <summary>The window switcher (Ctrl+Tab): its template's PART_TabPanel holds the tool window and document headers.</summary>
     public class Switcher : Control
     {
+        public Switcher()
+        {
+            var panel = new FrameworkElementFactory(typeof(Grid), "PART_TabPanel");
+            AddHeader(panel, "Tool Windows", HorizontalAlignment.Left);
+            AddHeader(panel, "Documents", HorizontalAlignment.Right);
+            Template = new ControlTemplate(typeof(Switcher)) { VisualTree = panel };
+            ApplyTemplate();
+        }
+
+        private static void AddHeader(FrameworkElementFactory panel, string text, HorizontalAlignment alignment)
+        {
+            var header = new FrameworkElementFactory(typeof(TextBlock));
+            header.SetValue(TextBlock.TextProperty, text);
+            header.SetValue(HorizontalAlignmentProperty, alignment);
+            panel.AppendChild(header);
+        }
     }
 
     public class DockSite : Decorator
@@ -221,11 +241,18 @@ namespace ActiproSoftware.Windows.Controls.Docking
         public static readonly RoutedEvent WindowsClosingEvent = EventManager.RegisterRoutedEvent(
             nameof(WindowsClosing), RoutingStrategy.Bubble, typeof(DockingWindowsEventHandler), typeof(DockSite));
 
+        public static readonly RoutedEvent WindowsClosedEvent = EventManager.RegisterRoutedEvent(
+            nameof(WindowsClosed), RoutingStrategy.Bubble, typeof(DockingWindowsEventHandler), typeof(DockSite));
+
+        public static readonly RoutedEvent PrimaryDocumentChangedEvent = EventManager.RegisterRoutedEvent(
+            nameof(PrimaryDocumentChanged), RoutingStrategy.Bubble, typeof(DockingWindowEventHandler), typeof(DockSite));
+
         public static readonly RoutedEvent MenuOpeningEvent = EventManager.RegisterRoutedEvent(
             nameof(MenuOpening), RoutingStrategy.Bubble, typeof(DockingMenuEventHandler), typeof(DockSite));
 
         private readonly List<DocumentWindow> documentWindows = new List<DocumentWindow>();
         private DockingWindow activeWindow;
+        private DockingWindow primaryDocument;
 
         public DockSite()
         {
@@ -258,6 +285,18 @@ namespace ActiproSoftware.Windows.Controls.Docking
             remove => RemoveHandler(WindowsClosingEvent, value);
         }
 
+        public event DockingWindowsEventHandler WindowsClosed
+        {
+            add => AddHandler(WindowsClosedEvent, value);
+            remove => RemoveHandler(WindowsClosedEvent, value);
+        }
+
+        public event DockingWindowEventHandler PrimaryDocumentChanged
+        {
+            add => AddHandler(PrimaryDocumentChangedEvent, value);
+            remove => RemoveHandler(PrimaryDocumentChangedEvent, value);
+        }
+
         public event DockingWindowsEventHandler WindowClosing
         {
             add => AddHandler(WindowsClosingEvent, value);
@@ -271,6 +310,11 @@ namespace ActiproSoftware.Windows.Controls.Docking
         }
 
         public DockHost PrimaryDockHost { get; }
+
+        public Switcher Switcher { get; } = new Switcher();
+
+        /// <summary>The document last activated; another open one when it closes; null when none is open.</summary>
+        public DockingWindow PrimaryDocument => primaryDocument;
 
         private TabbedMdiHost Host => PrimaryDockHost.MdiHost;
 
@@ -317,6 +361,16 @@ namespace ActiproSoftware.Windows.Controls.Docking
             {
                 activeWindow = window;
                 RaiseEvent(new DockingWindowEventArgs(WindowActivatedEvent, window));
+            }
+            SetPrimaryDocument(window);
+        }
+
+        private void SetPrimaryDocument(DockingWindow window)
+        {
+            if (window is DocumentWindow && primaryDocument != window)
+            {
+                primaryDocument = window;
+                RaiseEvent(new DockingWindowEventArgs(PrimaryDocumentChangedEvent, window));
             }
         }
 
@@ -373,6 +427,12 @@ namespace ActiproSoftware.Windows.Controls.Docking
                 }
                 RaiseEvent(new DockingWindowEventArgs(WindowClosedEvent, window));
             }
+            if (open.Contains(primaryDocument))
+            {
+                primaryDocument = Host.Containers.Select(c => c.SelectedItem).OfType<DocumentWindow>().FirstOrDefault();
+                RaiseEvent(new DockingWindowEventArgs(PrimaryDocumentChangedEvent, primaryDocument) { Source = this });
+            }
+            RaiseEvent(new DockingWindowsEventArgs(WindowsClosedEvent, open));
         }
 
         private void Container_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -381,6 +441,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
             {
                 activeWindow = window;
                 RaiseEvent(new DockingWindowEventArgs(WindowActivatedEvent, window));
+                SetPrimaryDocument(window);
             }
         }
     }

@@ -72,6 +72,20 @@ namespace ActiproSoftware.Windows.Controls.Editors
             Format = "g";
         }
 
+        /// <summary>The earliest value; DateTime.MinValue while no lower bound is set.</summary>
+        public new DateTime Minimum
+        {
+            get => base.Minimum ?? DateTime.MinValue;
+            set => base.Minimum = value;
+        }
+
+        /// <summary>The latest value; DateTime.MaxValue while no upper bound is set.</summary>
+        public new DateTime Maximum
+        {
+            get => base.Maximum ?? DateTime.MaxValue;
+            set => base.Maximum = value;
+        }
+
         protected override bool TryParse(string text, out DateTime? value)
         {
             bool ok = DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out DateTime parsed);

@@ -1,14 +1,20 @@
-// Stand-in for Actipro Ribbon (ActiproSoftware.Windows.Controls.Ribbon: RibbonWindow, Ribbon, RibbonCommand,
-// RibbonCommandUIProvider/Manager, ribbon Button, ExecuteRoutedEventArgs, ScreenTipService), which no
-// registry here serves. A RibbonWindow is a WPF Window; a RibbonCommand is a RoutedUICommand with its label
-// and images; the UI manager keeps the label and images given for each command.
+// Stand-in for Actipro Ribbon (ActiproSoftware.Windows.Controls.Ribbon: RibbonWindow, Ribbon, Tab, Group,
+// RibbonCommand, RibbonCommandUIProvider/Manager, ribbon Button, ExecuteRoutedEventArgs, ICheckableCommandParameter,
+// RecentDocumentManager, ScreenTipService), which no registry here serves. A RibbonWindow is a WPF Window; the
+// Ribbon is a tab control of Tabs holding Groups of Buttons; a RibbonCommand is a RoutedUICommand with its label
+// and images; the UI manager keeps the label and images given for each command; the recent document manager
+// keeps the list of recent files and writes it to and reads it from XML text.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Markup;
+using System.Xml.Linq;
+using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 
 [assembly: XmlnsDefinition("http://schemas.actiprosoftware.com/winfx/xaml/ribbon", "ActiproSoftware.Windows.Controls.Ribbon")]
 [assembly: XmlnsDefinition("http://schemas.actiprosoftware.com/winfx/xaml/ribbon", "ActiproSoftware.Windows.Controls.Ribbon.Controls")]
@@ -21,8 +27,114 @@ namespace ActiproSoftware.Windows.Controls.Ribbon
     {
     }
 
-    public class Ribbon : ContentControl
+    /// <summary>The ribbon: a tab control of Tabs; minimized, it shows only the tab headers.</summary>
+    public class Ribbon : TabControl
     {
+        public static readonly DependencyProperty IsMinimizedProperty = DependencyProperty.Register(
+            nameof(IsMinimized), typeof(bool), typeof(Ribbon), new PropertyMetadata(false, (d, e) => ((Ribbon)d).ShowContent()));
+
+        public bool IsMinimized
+        {
+            get => (bool)GetValue(IsMinimizedProperty);
+            set => SetValue(IsMinimizedProperty, value);
+        }
+
+        public Tab SelectedTab
+        {
+            get => SelectedItem as Tab;
+            set => SelectedItem = value;
+        }
+
+        public object SelectedTabItem
+        {
+            get => SelectedItem;
+            set => SelectedItem = value;
+        }
+
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            ShowContent();
+        }
+
+        private void ShowContent()
+        {
+            foreach (Tab tab in Items.OfType<Tab>())
+            {
+                if (tab.Content is UIElement content)
+                {
+                    content.Visibility = IsMinimized ? Visibility.Collapsed : Visibility.Visible;
+                }
+            }
+        }
+    }
+}
+
+namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
+{
+    /// <summary>A ribbon tab; its Label is the header when no Header is given.</summary>
+    public class Tab : TabItem
+    {
+        public string Label
+        {
+            get => Header as string;
+            set => Header = value;
+        }
+    }
+
+    /// <summary>A group of ribbon controls under a Label.</summary>
+    public class Group : HeaderedItemsControl
+    {
+        public string Label
+        {
+            get => Header as string;
+            set => Header = value;
+        }
+    }
+
+    /// <summary>The recent files, newest first, kept as XML text between runs.</summary>
+    public class RecentDocumentManager
+    {
+        public ObservableCollection<RecentDocumentData> RecentDocuments { get; } = new ObservableCollection<RecentDocumentData>();
+
+        public string Serialize()
+        {
+            var documents = new XElement("RecentDocuments",
+                RecentDocuments.Select(d => new XElement("Document",
+                    new XAttribute("Location", d.Location?.OriginalString ?? string.Empty),
+                    new XAttribute("Name", d.Name ?? string.Empty),
+                    new XAttribute("LastOpened", d.LastOpenedDateTime),
+                    new XAttribute("IsPinned", d.IsPinned))));
+            return documents.ToString();
+        }
+
+        /// <summary>Replaces the list with the one in text (as Serialize writes it).</summary>
+        public void Deserialize(string text)
+        {
+            XElement documents = XElement.Parse(text);
+            RecentDocuments.Clear();
+            foreach (XElement document in documents.Elements("Document"))
+            {
+                RecentDocuments.Add(new RecentDocumentData
+                {
+                    Location = new Uri((string)document.Attribute("Location"), UriKind.RelativeOrAbsolute),
+                    Name = (string)document.Attribute("Name"),
+                    LastOpenedDateTime = (DateTime?)document.Attribute("LastOpened") ?? DateTime.MinValue,
+                    IsPinned = (bool?)document.Attribute("IsPinned") ?? false,
+                });
+            }
+        }
+    }
+
+    public class RecentDocumentData
+    {
+        public Uri Location { get; set; }
+
+        public string Name { get; set; }
+
+        public DateTime LastOpenedDateTime { get; set; }
+
+        public bool IsPinned { get; set; }
     }
 }
 
@@ -51,8 +163,23 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Input
         public string ScreenTipFooter { get; set; }
     }
 
+    /// <summary>
+    /// The parameter a ribbon button passes when it asks a command whether it can run: the handler sets
+    /// IsChecked and Handled, and the button shows the checked state.
+    /// </summary>
+    public interface ICheckableCommandParameter
+    {
+        bool IsChecked { get; set; }
+
+        bool Handled { get; set; }
+    }
+
     public class RibbonCommandUIProvider
     {
+        public RibbonCommandUIProvider()
+        {
+        }
+
         public RibbonCommandUIProvider(string label, string imageSourceSmallPath, string imageSourceLargePath)
         {
             Label = label;
@@ -94,9 +221,90 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
         public object Parameter { get; }
     }
 
-    /// <summary>A ribbon button; it can be checked like a toggle button.</summary>
+    public delegate void ExecuteRoutedEventHandler(object sender, ExecuteRoutedEventArgs e);
+
+    /// <summary>
+    /// A ribbon button; it can be checked like a toggle button. It shows its Label when it has no Content and
+    /// its screen tip texts as its tool tip; Click passes the command parameter.
+    /// </summary>
     public class Button : ToggleButton
     {
+        private string screenTipHeader;
+        private string screenTipDescription;
+
+        public Button()
+        {
+            // A command asked whether it can run may set the checked state through this parameter.
+            CommandParameter = new CheckableCommandParameter(this);
+        }
+
+        public new event ExecuteRoutedEventHandler Click;
+
+        public string Label { get; set; }
+
+        public string ScreenTipHeader
+        {
+            get => screenTipHeader;
+            set
+            {
+                screenTipHeader = value;
+                ShowScreenTip();
+            }
+        }
+
+        public string ScreenTipDescription
+        {
+            get => screenTipDescription;
+            set
+            {
+                screenTipDescription = value;
+                ShowScreenTip();
+            }
+        }
+
+        private void ShowScreenTip()
+        {
+            ToolTip = string.IsNullOrEmpty(screenTipDescription) ? screenTipHeader : screenTipHeader + Environment.NewLine + screenTipDescription;
+        }
+
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            if (Label != null && DependencyPropertyHelper.GetValueSource(this, ContentProperty).BaseValueSource == BaseValueSource.Default)
+            {
+                Content = Label;
+            }
+        }
+
+        protected override void OnClick()
+        {
+            base.OnClick();
+            Click?.Invoke(this, new ExecuteRoutedEventArgs(ClickEvent, this, CommandParameter));
+        }
+
+        private sealed class CheckableCommandParameter : Input.ICheckableCommandParameter
+        {
+            private readonly Button button;
+
+            internal CheckableCommandParameter(Button button)
+            {
+                this.button = button;
+            }
+
+            public bool IsChecked
+            {
+                get => button.IsChecked == true;
+                set
+                {
+                    if (Handled)
+                    {
+                        button.IsChecked = value;
+                    }
+                }
+            }
+
+            public bool Handled { get; set; }
+        }
     }
 }
 

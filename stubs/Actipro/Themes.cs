@@ -1,5 +1,5 @@
 // Stand-in for Actipro Themes (ActiproSoftware.Windows.Themes: ThemeManager, ThemeCatalogBase,
-// ThemedResourceDictionaryReference, ThemeName), which no registry here serves. ThemeManager keeps the
+// ThemedResourceDictionaryReference, ThemeName, Theme), which no registry here serves. ThemeManager keeps the
 // current theme, the registered catalogs and the automatic themes; on a theme change it puts the
 // catalogs' dictionaries for that theme into the application's resources.
 using System;
@@ -26,6 +26,45 @@ namespace ActiproSoftware.Windows.Themes
         OfficeColorfulBlue = 25,
         OfficeColorfulGreen = 26,
         OfficeColorfulTeal = 27,
+    }
+
+    /// <summary>A named theme; ThemeManager.CurrentTheme takes its Name.</summary>
+    public sealed class Theme
+    {
+        private Theme(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+
+        public static Theme VS2008Auto { get; } = new Theme(nameof(VS2008Auto));
+
+        public static Theme MetroBlack { get; } = new Theme(nameof(MetroBlack));
+
+        public static Theme MetroDark { get; } = new Theme(nameof(MetroDark));
+
+        public static Theme MetroLight { get; } = new Theme(nameof(MetroLight));
+
+        public static Theme MetroWhite { get; } = new Theme(nameof(MetroWhite));
+
+        public static Theme HighContrast { get; } = new Theme(nameof(HighContrast));
+
+        public static Theme AccentBlue { get; } = new Theme(nameof(AccentBlue));
+
+        public static Theme AccentCyan { get; } = new Theme(nameof(AccentCyan));
+
+        public static Theme AccentGreen { get; } = new Theme(nameof(AccentGreen));
+
+        public static Theme AccentOrange { get; } = new Theme(nameof(AccentOrange));
+
+        public static Theme AccentPurple { get; } = new Theme(nameof(AccentPurple));
+
+        public static Theme AccentRed { get; } = new Theme(nameof(AccentRed));
+
+        public static Theme AccentIndigo { get; } = new Theme(nameof(AccentIndigo));
+
+        public override string ToString() => Name;
     }
 
     public class ThemedResourceDictionaryReference

@@ -122,11 +122,11 @@ namespace ActiproSoftware.Windows.Controls.Wizard
         }
 
 
-        /// <summary>The page Back goes to; the one before in the wizard when not set.</summary>
-        public WizardPage PreviousPage { get; set; }
+        /// <summary>The page Back goes to (a WizardPage); the one before in the wizard when not set.</summary>
+        public object PreviousPage { get; set; }
 
-        /// <summary>The page Next goes to; the one after in the wizard when not set.</summary>
-        public WizardPage NextPage { get; set; }
+        /// <summary>The page Next goes to (a WizardPage); the one after in the wizard when not set.</summary>
+        public object NextPage { get; set; }
 
         public Wizard Wizard => ItemsControl.ItemsControlFromItemContainer(this) as Wizard ?? FindWizard();
 
@@ -154,6 +154,9 @@ namespace ActiproSoftware.Windows.Controls.Wizard
         public static readonly RoutedEvent CancelEvent = EventManager.RegisterRoutedEvent(
             nameof(Cancel), RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(Wizard));
 
+        public static readonly DependencyProperty NextButtonTextProperty = DependencyProperty.Register(
+            nameof(NextButtonText), typeof(string), typeof(Wizard), new PropertyMetadata("Next >"));
+
         public Wizard()
         {
             // The selected page above a row of Back, Next, Finish and Cancel buttons.
@@ -163,7 +166,7 @@ namespace ActiproSoftware.Windows.Controls.Wizard
             buttons.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
             buttons.SetValue(HorizontalAlignmentProperty, HorizontalAlignment.Right);
             AddButton(buttons, "< Back", w => w.GoToPreviousPage(), nameof(WizardPage.BackButtonEnabled));
-            AddButton(buttons, "Next >", w => w.GoToNextPage(), nameof(WizardPage.NextButtonEnabled));
+            AddButton(buttons, null, w => w.GoToNextPage(), nameof(WizardPage.NextButtonEnabled), nameof(NextButtonText));
             AddButton(buttons, "Finish", w => w.FinishWizard(), nameof(WizardPage.FinishButtonEnabled));
             AddButton(buttons, "Cancel", w => w.CancelWizard(), nameof(WizardPage.CancelButtonEnabled));
             root.AppendChild(buttons);
@@ -173,10 +176,18 @@ namespace ActiproSoftware.Windows.Controls.Wizard
             Template = new ControlTemplate(typeof(Wizard)) { VisualTree = root };
         }
 
-        private static void AddButton(FrameworkElementFactory panel, string text, Action<Wizard> action, string enabledProperty)
+        /// <summary>A button showing text, or the wizard's textProperty when text is null.</summary>
+        private static void AddButton(FrameworkElementFactory panel, string text, Action<Wizard> action, string enabledProperty, string textProperty = null)
         {
             var button = new FrameworkElementFactory(typeof(Button));
-            button.SetValue(ContentControl.ContentProperty, text);
+            if (text == null)
+            {
+                button.SetBinding(ContentControl.ContentProperty, new Binding(textProperty) { RelativeSource = RelativeSource.TemplatedParent });
+            }
+            else
+            {
+                button.SetValue(ContentControl.ContentProperty, text);
+            }
             button.SetValue(MinWidthProperty, 75.0);
             button.SetValue(MarginProperty, new Thickness(4));
             button.SetBinding(IsEnabledProperty, new Binding(nameof(SelectedItem) + "." + enabledProperty) { RelativeSource = RelativeSource.TemplatedParent, FallbackValue = false });
@@ -208,6 +219,13 @@ namespace ActiproSoftware.Windows.Controls.Wizard
             remove => RemoveHandler(CancelEvent, value);
         }
 
+        /// <summary>The text of the Next button.</summary>
+        public string NextButtonText
+        {
+            get => (string)GetValue(NextButtonTextProperty);
+            set => SetValue(NextButtonTextProperty, value);
+        }
+
         public WizardPage SelectedPage
         {
             get => SelectedItem as WizardPage;
@@ -230,7 +248,7 @@ namespace ActiproSoftware.Windows.Controls.Wizard
         public void GoToNextPage()
         {
             WizardPage current = SelectedPage;
-            WizardPage next = current?.NextPage ?? PageAt(SelectedIndex + 1);
+            WizardPage next = current?.NextPage as WizardPage ?? PageAt(SelectedIndex + 1);
             if (next != null)
             {
                 GoToPage(next, WizardSelectionFlags.Next | WizardSelectionFlags.GoToNext);
@@ -240,7 +258,7 @@ namespace ActiproSoftware.Windows.Controls.Wizard
         public void GoToPreviousPage()
         {
             WizardPage current = SelectedPage;
-            WizardPage previous = current?.PreviousPage ?? PageAt(SelectedIndex - 1);
+            WizardPage previous = current?.PreviousPage as WizardPage ?? PageAt(SelectedIndex - 1);
             if (previous != null)
             {
                 GoToPage(previous, WizardSelectionFlags.Back | WizardSelectionFlags.GoToPrevious);

@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
-using LORRIRIA.Properties;
 using Xunit;
 
 namespace LORRIRIA.Tests
@@ -24,7 +23,7 @@ namespace LORRIRIA.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             Task<List<string>> server = Task.Run(() => Serve(listener));
 
-            Settings.Default.MailFrom = "logger@example.com";
+            Properties.Settings.Default.MailFrom = "logger@example.com";
             var message = new EmailMessage2 { Subject = "Alarm: Freezer 2", Body = "Channel 1 above 30" };
             message.Recipients.Add("ops@example.com");
             message.Recipients.Add("lab@example.com");

@@ -71,6 +71,12 @@ namespace VelleNix.Communications
         internal static extern int HidUart_SetUartConfig(IntPtr device, uint baudRate, byte dataBits, byte parity, byte stopBits, byte flowControl);
 
         [DllImport(DllName)]
+        internal static extern int HidUart_GetLibraryVersion(ref byte major, ref byte minor, ref int release);
+
+        [DllImport(DllName)]
+        internal static extern int HidUart_GetHidLibraryVersion(ref byte major, ref byte minor, ref int release);
+
+        [DllImport(DllName)]
         internal static extern int HidUart_WriteLatch(IntPtr device, ushort latchValue, ushort latchMask);
     }
 
@@ -84,6 +90,34 @@ namespace VelleNix.Communications
         /// Vendor and product 0 list every CP2110 the library sees.
         /// </summary>
         private const ushort AnyId = 0;
+
+        /// <summary>
+        /// Version of the HID library the CP2110 (a HID class device) is driven through, "major.minor".
+        /// </summary>
+        internal static string DriverVersionString
+        {
+            get
+            {
+                byte major = 0, minor = 0;
+                int release = 0;
+                Check(CP2110_DLL.HidUart_GetHidLibraryVersion(ref major, ref minor, ref release));
+                return major + "." + minor;
+            }
+        }
+
+        /// <summary>
+        /// Version of the HID-to-UART library (SLABHIDtoUART.dll), "major.minor".
+        /// </summary>
+        internal static string DLLVersionString
+        {
+            get
+            {
+                byte major = 0, minor = 0;
+                int release = 0;
+                Check(CP2110_DLL.HidUart_GetLibraryVersion(ref major, ref minor, ref release));
+                return major + "." + minor;
+            }
+        }
 
         private static void Check(int returnCode)
         {

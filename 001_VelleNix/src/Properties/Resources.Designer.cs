@@ -2289,6 +2289,15 @@ namespace VelleNix.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to NaN.
+        /// </summary>
+        internal static string NaN {
+            get {
+                return ResourceManager.GetString("NaN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Major.
         /// </summary>
         internal static string Major {

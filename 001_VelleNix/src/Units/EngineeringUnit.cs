@@ -437,8 +437,9 @@ namespace VelleNix.Units
             }
             set
             {
-                // no need for gain of 0 or gain unchanged
-                if ((value == this._DisplayGain) || (0 == value))
+                // no need for gain of 0 or gain unchanged (Equals, so a NaN gain read from an
+                // erased block also counts as unchanged and ends the Gain/DisplayGain round trip)
+                if (value.Equals(this._DisplayGain) || (0 == value))
                 {
                     return;
                 }

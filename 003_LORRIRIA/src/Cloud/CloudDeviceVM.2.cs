@@ -1,6 +1,7 @@
 using System;
 using VelleNix;
 using MTCommon;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.Cloud
 {

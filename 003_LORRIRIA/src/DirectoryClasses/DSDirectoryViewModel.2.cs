@@ -4,13 +4,11 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using VelleNix;
-using VelleNix.Common;
 using ObdaLio.Helpers;
 using LORRIRIA;
 using Microsoft.Win32;
 using LORRIRIA.Database;
 using LORRIRIA.Helper_Classes;
-using LORRIRIA.Main_Form;
 using LORRIRIA.Security;
 
 namespace LORRIRIA.DirectoryClasses

@@ -10,7 +10,6 @@ using Microsoft.Win32;
 using VelleNix;
 using VelleNix.Units;
 using ObdaLio.Helpers;
-using LORRIRIA.Communications;
 using LORRIRIA.Database;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Properties;
@@ -21,10 +20,7 @@ using LORRIRIA.Reports.Grid;
 using LORRIRIA.Security;
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Controls.Docking.Serialization;
-using MT_Pdf;
 using LORRIRIA.Reports.Statistics;
-using DBLayer = VelleNix.DAL;
-using DBFactory = VelleNix.DALFactory;
 
 namespace LORRIRIA.DirectoryClasses
 {

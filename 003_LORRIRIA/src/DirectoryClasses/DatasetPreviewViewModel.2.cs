@@ -13,6 +13,8 @@ using LORRIRIA.Helper_Classes;
 using System.Drawing.Drawing2D;
 using System.Windows.Media.Effects;
 using LORRIRIA.Database;
+using VelleNix.Helpers;
+using Dataset = LORRIRIA.Database.Dataset;
 
 namespace LORRIRIA.DirectoryClasses
 {

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
-using LORRIRIA.Views;
 using System.Windows;
 using System.Windows.Input;
 

@@ -5,11 +5,11 @@ using LORRIRIA.Database;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Reports;
 using LORRIRIA.Security;
-using LORRIRIA.UI.Extensions;
 using System;
 using System.ComponentModel;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.DirectoryClasses
 {

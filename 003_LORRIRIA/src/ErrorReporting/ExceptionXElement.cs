@@ -1,4 +1,3 @@
-using EvriRia.XMLHandler;
 using System;
 using System.Collections;
 using System.Linq;
@@ -6,6 +5,7 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Xml.Linq;
 using MTCommon.Extensions;
+using PRIRONOR.Cloud.Common;
 
 namespace LORRIRIA.ErrorReporting
 {

@@ -252,11 +252,11 @@ namespace LORRIRIA.Exporters
             var readingInterval   = BitConverter.ToUInt64(headerBytes, offsets.ReadingInterval) / 1000000.0;
 
             // Device Info
-            var analogFirmwareVersion = headerBytes.ToVersion(offsets.AnalogFirmwareVersion, 2);
-            var analogHardwareVersion = headerBytes.ToVersion(offsets.AnalogHardwareVersion, 2);
-            var digitalHardwareVersion = headerBytes.ToVersion(offsets.DigitalHardwareVersion, 2);
-            var guiVersion = headerBytes.ToVersion(offsets.GuiVersion, 2);
-            var kernelVersion = headerBytes.ToVersion(offsets.KernelVersion, 2);
+            var analogFirmwareVersion = headerBytes.ToVersion(offsets.AnalogFirmwareVersion, 2, Endianness.BigEndian);
+            var analogHardwareVersion = headerBytes.ToVersion(offsets.AnalogHardwareVersion, 2, Endianness.BigEndian);
+            var digitalHardwareVersion = headerBytes.ToVersion(offsets.DigitalHardwareVersion, 2, Endianness.BigEndian);
+            var guiVersion = headerBytes.ToVersion(offsets.GuiVersion, 2, Endianness.BigEndian);
+            var kernelVersion = headerBytes.ToVersion(offsets.KernelVersion, 2, Endianness.BigEndian);
 
             // The Beyond software previously saved 8-channel logs without updating the UtcOffset / Time Zone from the header.
             // It assumed using "now" or the current offset from UTC.  Since we don't have that dependency anymore, in these

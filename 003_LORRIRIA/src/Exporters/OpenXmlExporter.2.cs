@@ -1,6 +1,4 @@
 using LORRIRIA.Reports.Grid;
-using LORRIRIA.Reports.Grid.Layout;
-using LORRIRIA.Reports.ReportDefinition;
 using OfficeOpenXml;
 using OfficeOpenXml.Drawing.Chart;
 using OfficeOpenXml.Style;

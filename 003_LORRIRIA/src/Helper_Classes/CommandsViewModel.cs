@@ -1,5 +1,6 @@
 using MTCommon;
 using System.Collections.ObjectModel;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.Helper_Classes
 {

@@ -1,7 +1,6 @@
 using System;
 using LORRIRIA.Reports;
 using VelleNix;
-using LORRIRIA.Reports.Exceptions;
 using LORRIRIA.Reports.DSViewStates;
 using LORRIRIA.Properties;
 

@@ -150,7 +150,7 @@ namespace LORRIRIA.Helper_Classes
         /// </summary>
         private static IMessageSender CreateMailSender()
         {
-            var settings = Settings.Default;
+            var settings = Properties.Settings.Default;
 
             string password = GetPassword();
 
@@ -223,15 +223,15 @@ namespace LORRIRIA.Helper_Classes
         /// </summary>
         public static bool ValidateEmailSettings()
         {
-            switch ((EmailConfigType)Settings.Default.EmailConfigType)
+            switch ((EmailConfigType)Properties.Settings.Default.EmailConfigType)
             {
                 case EmailConfigType.Exchange:
-                    return !string.IsNullOrWhiteSpace(Settings.Default.MailFrom) &&
-                                (Settings.Default.IsExchangeAutodiscoverEnabled ||
-                                 Uri.IsWellFormedUriString(Settings.Default.ExchangeURL, UriKind.Absolute));
+                    return !string.IsNullOrWhiteSpace(Properties.Settings.Default.MailFrom) &&
+                                (Properties.Settings.Default.IsExchangeAutodiscoverEnabled ||
+                                 Uri.IsWellFormedUriString(Properties.Settings.Default.ExchangeURL, UriKind.Absolute));
                 default:
-                    return !string.IsNullOrWhiteSpace(Settings.Default.SMTPName) &&
-                          !string.IsNullOrWhiteSpace(Settings.Default.MailFrom);
+                    return !string.IsNullOrWhiteSpace(Properties.Settings.Default.SMTPName) &&
+                          !string.IsNullOrWhiteSpace(Properties.Settings.Default.MailFrom);
             }
 
         }

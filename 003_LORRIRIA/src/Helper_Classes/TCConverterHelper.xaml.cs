@@ -7,6 +7,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
 using System.Windows;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.Helper_Classes
 {

@@ -3,7 +3,7 @@ namespace LORRIRIA.Printing
     /// <summary>
     /// Generates a print entry that shows one of two texts for a boolean value.
     /// </summary>
-    internal abstract class BooleanEntryGenerator : EntryGenerator<bool>
+    internal abstract class BooleanEntryGenerator : INamedGridEntryGenerator<bool>
     {
         private readonly string _trueText;
 

@@ -7,6 +7,16 @@ namespace LORRIRIA.Printing
     /// </summary>
     public class GridListEntry
     {
+        public GridListEntry()
+        {
+        }
+
+        public GridListEntry(string name, string value)
+        {
+            Name = name;
+            Value = value;
+        }
+
         /// <summary>
         /// Both properties start as null and accept any string, including empty or duplicate ones.
         /// </summary>

@@ -17,6 +17,7 @@ using LORRIRIA.Properties;
 using LORRIRIA.Reports.PrintTemplates;
 using LORRIRIA.Helper_Classes;
 using MTCommon;
+using VelleNix.Helpers;
 using MTCommon.Extensions;
 
 namespace LORRIRIA.Printing

@@ -16,7 +16,7 @@ using System.Windows.Xps.Packaging;
 
 namespace LORRIRIA.Printing
 {
-    public class PrintPreviewViewModel : MTCommon.NotifyPropertyChangedBase, IDisposable
+    public class PrintPreviewViewModel : VelleNix.Helpers.NotifyPropertyChangedBase, IDisposable
     {
         #region Fields
         /// <summary>
@@ -299,7 +299,7 @@ namespace LORRIRIA.Printing
     /// Holds the page size, orientation and margin choices. Setting the selected page size or
     /// orientation writes straight into the cloned print ticket.
     /// </summary>
-    public class PrintSettingsViewModel : MTCommon.NotifyPropertyChangedBase
+    public class PrintSettingsViewModel : VelleNix.Helpers.NotifyPropertyChangedBase
     {
         #region Fields
 

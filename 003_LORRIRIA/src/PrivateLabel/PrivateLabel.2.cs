@@ -1,13 +1,8 @@
 using ActiproSoftware.Windows.Controls.Docking;
 using VelleNix;
 using MTCommon;
-using LORRIRIA.Listeners;
 using LORRIRIA.PrivateLabel;
 using LORRIRIA.Properties;
-using LORRIRIA.Settings;
-using LORRIRIA.Styles;
-using LORRIRIA.Views;
-using LORRIRIA.Views.Archiving;
 using System.Runtime.Versioning;
 using System.Windows;
 

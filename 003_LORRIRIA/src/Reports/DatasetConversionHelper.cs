@@ -38,7 +38,7 @@ namespace LORRIRIA.Reports
             // the extra values are appended in a fixed order after them.
             convArgs.AddRange(fromUnit.GetChannelUnitConversionArguments(toUnit, c));
 
-            if (fromUnit.Type == UnitType.Thermocouple)
+            if (fromUnit.Type == UnitType.TCVoltage)
                 convArgs.Add((set.Device.Channels[channel] as IThermocoupleChannel).ThermocoupleType);
 
             if (fromUnit is ITemp && set.Device.Channels[set.Device.GetAmbientChannelIndex(channel)].Enabled)
@@ -90,7 +90,7 @@ namespace LORRIRIA.Reports
             var convArgs    = new List<object>();
             convArgs.AddRange(fromUnit.GetChannelUnitConversionArguments(toUnit, channelData));
 
-            if (fromUnit.Type == UnitType.Thermocouple)
+            if (fromUnit.Type == UnitType.TCVoltage)
                 convArgs.Add((device.Channels[channel] as IThermocoupleChannel).ThermocoupleType);
             
             if (fromUnit is ITemp && device.Channels[device.GetAmbientChannelIndex(channel)].Enabled)

@@ -216,11 +216,11 @@ namespace LORRIRIA.Reports
         {
             var unit = Preferences.Units.FirstOrDefault(a => a.Name == set.Device.Channels[channel].SensorUnit.Type.GetDescription());
 
-            bool isRate = set.Device.Channels[channel].SensorUnit.Base == VelleNix.Units.UnitBase.Rate && Properties.Settings.Default.PulseInterval != 0;
+            bool isRate = set.Device.Channels[channel].SensorUnit.Base == VelleNix.Units.UnitBase.Pulses && Properties.Settings.Default.PulseInterval != 0;
             if (unit != null && unit.PrefIndex > 0 && unit.Subitems.Count > unit.PrefIndex && unit.Subitems[unit.PrefIndex] is VelleNix.Units.Unit)
             {
                 var u = unit.Subitems[unit.PrefIndex] as VelleNix.Units.Unit;
-                if (u.Type == VelleNix.Units.UnitType.Thermocouple || set.Device.Channels[channel].DisplayUnit.Type != VelleNix.Units.UnitType.Thermocouple)
+                if (u.Type == VelleNix.Units.UnitType.TCVoltage || set.Device.Channels[channel].DisplayUnit.Type != VelleNix.Units.UnitType.TCVoltage)
                     return isRate ? VelleNix.Units.RateUnit.GetRateUnitFromTime(u, ((PulseInterval)Properties.Settings.Default.PulseInterval).GetSeconds())
                         : u;
             }
@@ -372,7 +372,7 @@ namespace LORRIRIA.Reports
                 bool valid = true;
                 // Temperature on a thermocouple channel is allowed only when the device's
                 // thermocouple type is a temperature type.
-                if (newUnit.Type == VelleNix.Units.UnitType.Temperature && ViewBaseUnit.Type == VelleNix.Units.UnitType.Thermocouple && Dataset != null)
+                if (newUnit.Type == VelleNix.Units.UnitType.Temperature && ViewBaseUnit.Type == VelleNix.Units.UnitType.TCVoltage && Dataset != null)
                     valid = Dataset.Device.ThermocoupleType.IsTemperature();
                 return valid && (Dataset == null || Dataset.Device.Channels[_channel].SensorUnit.ConversionTypes.Contains(newUnit.Type));
             }

@@ -780,7 +780,7 @@ namespace LORRIRIA.Reports
                     // Flags apply only to plain temperature units. Engineering units are excluded,
                     // and so are vapor-temperature devices unless the base unit is a percentage.
                     if (CoolingFlags.DisplayFlags && state.Unit.Type == UnitType.Temperature
-                    && !(state.Unit is EngineeringUnit) && !(state.Dataset.Device.Features.DeviceType == SpecialDeviceType.VaporTempDevices && state.ViewBaseUnit.Type != UnitType.Percent))
+                    && !(state.Unit is EngineeringUnit) && !(state.Dataset.Device.Features.DeviceType == SpecialDeviceType.VaporTempDevices && state.ViewBaseUnit.Base != UnitBase.Percent))
                     {
                         DisplayCoolingFlags(state, refreshAll);
                     }

@@ -21,7 +21,7 @@ namespace LORRIRIA.Settings
         public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
         {
             UnitBase unitBase = (UnitBase) info.GetValue(LORRIRIA.Properties.SerializationVals.UnitSurrogateUnit, typeof (UnitBase));
-            return unitBase == UnitBase.NONE ? None.Instance : Unit.GetUnitFromBase(unitBase);
+            return unitBase == UnitBase.None ? None.Instance : Unit.GetUnitFromBase(unitBase);
         }
     }
 }

@@ -1,5 +1,5 @@
 using System.Windows.Input;
-using MTCommon;
+using VelleNix.Helpers;
 using LORRIRIA.Reports;
 
 namespace LORRIRIA.Undo

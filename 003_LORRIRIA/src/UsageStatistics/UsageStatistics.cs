@@ -186,7 +186,7 @@ namespace LORRIRIA.UsageStatistics
                     break;
             }
 
-            if (sender.Features.DeviceType == VelleNix.Device.SpecialDeviceType.Thermocoulple)
+            if (sender.Features.DeviceType == VelleNix.Device.SpecialDeviceType.Thermocouple)
             {
                 this.TCType.AddOrUpdate(sender.ThermocoupleType.ToString());
             }

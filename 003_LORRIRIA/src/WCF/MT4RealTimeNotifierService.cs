@@ -4,7 +4,6 @@ using System.Linq;
 using System.ServiceModel;
 using VelleNix;
 using LORRIRIA.Reports;
-using WCFInterop;
 using LORRIRIA.Properties;
 
 namespace LORRIRIA.WCF

@@ -3,19 +3,17 @@ using ActiproSoftware.Windows.Controls.Editors;
 using ActiproSoftware.Windows.Controls.Wizard;
 using VelleNix;
 using VelleNix.Channels;
-using VelleNix.Scales;
 using MTCommon;
 using ObdaLio;
 using LORRIRIA.Properties;
-using LORRIRIA.SubWindows;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
+using VelleNix.Helpers;
 using System.Windows;
 using System.Windows.Controls;
-using LORRIRIA.Misc;
 using MTC = ObdaLio;
 
 namespace LORRIRIA.Wizards
@@ -165,7 +163,7 @@ namespace LORRIRIA.Wizards
             {
                 // Current loop anlaysis requires different high low points
                 setting.Setting.Unit = setting.ReferenceChannel.DisplayUnit;
-                if (setting.Setting.Unit.Base == VelleNix.Units.UnitBase.Amp)
+                if (setting.Setting.Unit.Base == VelleNix.Units.UnitBase.Amperes)
                 {
                     setting.Setting.ExpectedScale.Low = setting.Setting.ActualScale.Low = 4;
                     setting.Setting.ExpectedScale.High = setting.Setting.ActualScale.High = 7;

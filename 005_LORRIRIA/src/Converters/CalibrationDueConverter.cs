@@ -43,7 +43,7 @@ namespace Converters
             {
                 // The due date is formatted with the application's short date format rather than
                 // the culture passed to the converter.
-                return AppExtensions.GetCalibrationDueDate(calDate).ToString(LORRIRIA.Helpers.GetShortDateFormat());
+                return ExtensionMethods.GetCalibrationDueDate(calDate).ToString(LORRIRIA.Helpers.GetShortDateFormat());
             }
             #endregion
         }

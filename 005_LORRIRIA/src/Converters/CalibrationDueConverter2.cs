@@ -24,7 +24,7 @@ namespace Converters
         {
             // Compares against local today, so the result can change at local midnight without the
             // value changing.
-            return AppExtensions.GetCalibrationDueDate((DateTime)value)
+            return ExtensionMethods.GetCalibrationDueDate((DateTime)value)
                      <= DateTime.Today;
         }
 

@@ -38,13 +38,13 @@ namespace Converters
             // temperature branch through the thermocouple test.
             ThermocoupleTypes thermocoupleType = channel.HasThermocouple ?
                 (channel as IThermocoupleChannel).ThermocoupleType :
-                ThermocoupleTypes.Unknown;
+                ThermocoupleTypes.None;
 
             String unitLabel = String.Empty;
 
             // Temperature thermocouples and this alarm settings type use the display unit; every
             // other channel shows its raw sensor unit.
-            if ((thermocoupleType != ThermocoupleTypes.Unknown && thermocoupleType.IsTemperature()) ||
+            if ((thermocoupleType != ThermocoupleTypes.None && thermocoupleType.IsTemperature()) ||
                     channel.AlarmSettingsConfigParameter is BoardWAlarmSettingsParameter)
             {
                 unitLabel = channel.DisplayUnit.Label;

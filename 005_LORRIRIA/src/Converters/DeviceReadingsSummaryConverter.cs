@@ -40,7 +40,7 @@ namespace Converters
 
             Device device = values[0] as Device;
 
-            if (device == null || !AppExtensions.IsMine(device)) return null;
+            if (device == null || !ExtensionMethods.IsMine(device)) return null;
 
             string result;
             List<String> details;

@@ -29,7 +29,7 @@ namespace Converters
             #endregion
 
             if (device.Features.HasConfigurableShockRecordingMode)
-                return device.Channels.Where(x => x.SensorUnit.Type == VelleNix.Units.UnitType.Acceleration).Any(x => x.Enabled);
+                return device.Channels.Where(x => x.SensorUnit.Type == VelleNix.Units.UnitType.Shock).Any(x => x.Enabled);
             else
                 return false;
         }

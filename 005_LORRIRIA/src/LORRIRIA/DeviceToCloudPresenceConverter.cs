@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Data;
 using System.Globalization;
-using VelleNix.Device;
 namespace LORRIRIA
 {
     /// <summary>

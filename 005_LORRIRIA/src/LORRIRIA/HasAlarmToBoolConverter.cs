@@ -1,4 +1,4 @@
-using LORRIRIA.Reports.Alarms;
+using AlarmTypes = VelleNix.Device.AlarmTypes;
 using System;
 using System.Windows.Data;
 

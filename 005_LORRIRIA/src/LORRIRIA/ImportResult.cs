@@ -1,4 +1,4 @@
-using MTCommon;
+using VelleNix.Helpers;
 
 namespace LORRIRIA
 {

@@ -1,7 +1,7 @@
 // Beside 005's EmailSender.cs, built into the tests from its own source: the two things it reads that
-// can't load under Mono or don't build yet. LORRIRIA's Settings holds a WPF-typed property (WindowState),
-// and ApplicationSettingsBase reflects over every property, which needs PresentationFramework, absent on
-// Mono; PrivateLabel waits for its area. Only the members EmailSender reads.
+// can't load under Mono. LORRIRIA's Settings holds a WPF-typed property (WindowState), and
+// ApplicationSettingsBase reflects over every property, which needs PresentationFramework, absent on
+// Mono; PrivateLabelInfo holds a PresentationCore field (its logo). Only the members EmailSender reads.
 namespace LORRIRIA.Properties
 {
     internal sealed class Settings

@@ -17,7 +17,7 @@ namespace MTGraph.Device_Configuration
     /// sends ping, trace, buzz, kill and reset commands through the manager, and collects results
     /// in ConsoleLines on the UI thread.
     /// </summary>
-    internal sealed class WirelessConfigViewModel : MTCommon.NotifyPropertyChangedBase
+    internal sealed class WirelessConfigViewModel : VelleNix.Helpers.NotifyPropertyChangedBase
     {
         #region Properties
 

@@ -42,7 +42,7 @@ namespace LORRIRIA.Reports.DSViewStates
             _dryBulbChannelsView.Filter = _wetBulbChannelsView.Filter = a => a is DatasetViewState channel && channel.ViewBaseUnit.ConversionTypes.Contains(UnitType.Temperature);
             // A non-DatasetViewState item maps to type 0, which is in neither allowed type, so it
             // is filtered out.
-            _pressureChannelsView.Filter = a => new[] { UnitType.Pressure, UnitType.Humidity }.Contains((a as DatasetViewState)?.ViewBaseUnit.Type ?? 0);
+            _pressureChannelsView.Filter = a => new[] { UnitType.AbsolutePressure, UnitType.RelativeHumidity }.Contains((a as DatasetViewState)?.ViewBaseUnit.Type ?? 0);
 
             var devices = ReportChannels
                 .Select(a => a.Dataset).Distinct()
@@ -50,7 +50,7 @@ namespace LORRIRIA.Reports.DSViewStates
             // Only ULC408 devices can be picked as a temperature source.
             _lcsDevices = devices.Where(a => a.ModelInformation.Model == ModelNumber.ULC408).ToList();
             _pressureUnitsView = CollectionViewSource.GetDefaultView(Unit.AllUnits
-                .Where(a => a.Type == UnitType.Pressure || a.ConversionTypes.Contains(UnitType.Pressure))
+                .Where(a => a.Type == UnitType.AbsolutePressure || a.ConversionTypes.Contains(UnitType.AbsolutePressure))
                 .ToList());
             _pressureUnitsView.GroupDescriptions.Add(new PropertyGroupDescription("Type"));
 

@@ -493,7 +493,7 @@ namespace LORRIRIA.Reports.DSViewStates
                 // temperature bases.
                 resolution = new PrecisionResolution(Math.Pow(10, -channel.SensorUnit.RoundDigits) * channel.SensorUnit.GetRelativeGain(unit));
             }
-            else if (channel.SensorUnit.Type == UnitType.Temperature && unit.Type == UnitType.Humidity)
+            else if (channel.SensorUnit.Type == UnitType.Temperature && unit.Type == UnitType.RelativeHumidity)
             {
                 // The humidity resolution starts one digit coarser than the channel's. If
                 // GetPrecision gives 2, tempRes is 10^-1 = 0.1.

@@ -51,7 +51,7 @@ namespace LORRIRIA.Reports.Graph
         /// </summary>
         private void AutoscaleAllAxes()
         {
-            UnitType baseType = UnitType.Default;
+            UnitType baseType = UnitType.None;
 
             // AutoscaleAxisOfType runs once per axis, so a unit type shared by several axes is
             // autoscaled several times. An empty axes list does nothing.

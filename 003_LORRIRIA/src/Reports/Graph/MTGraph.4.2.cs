@@ -156,7 +156,7 @@ namespace LORRIRIA.Reports.Graph
                             // Line colours are looked up by unit symbol, ignoring case. Views with
                             // a symbol that has no preference entry, and all non-dataset views,
                             // are drawn in black.
-                            UnitItem ui1 = Preferences.Units.FirstOrDefault(n => String.Equals(view.Unit.Symbol, n.Unit.Symbol, StringComparison.OrdinalIgnoreCase));
+                            UnitItem ui1 = Preferences.Units.FirstOrDefault(n => String.Equals(view.Unit.Label, n.Unit.Label, StringComparison.OrdinalIgnoreCase));
 
                             if (ui1 == null)
                             {

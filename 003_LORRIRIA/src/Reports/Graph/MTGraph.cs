@@ -258,7 +258,7 @@ namespace LORRIRIA.Reports.Graph
 			// setter writes to _chart.CentralGrid.
 			SetDefaults();
 
-			VelleNix.DebugOut.WriteLine(DebugLevels.CommonReport, ctxt.State == StreamingContextStates.Persistence ? "Reading {0}form EEPROM" : "Reading {0}from Disk");
+			VelleNix.DebugOut.WriteLine(VelleNix.DebugLevels.CommonReport, ctxt.State == StreamingContextStates.Persistence ? "Reading {0}form EEPROM" : "Reading {0}from Disk");
 
 			GraphAnnotation[] annotations = null;
 			// Only names present in the stream are read, so a save lacking an entry keeps the

@@ -76,7 +76,7 @@ namespace LORRIRIA.Reports.Graph
         /// <summary>
         /// Units of the vertical axis
         /// </summary>
-        public UnitType UnitType => _baseUnit != null ? _baseUnit.Type : UnitType.Unknown;
+        public UnitType UnitType => _baseUnit != null ? _baseUnit.Type : UnitType.None;
 
         /// <summary>
         /// Graphs min scale

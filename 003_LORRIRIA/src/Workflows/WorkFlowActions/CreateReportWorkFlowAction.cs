@@ -252,10 +252,10 @@ namespace LORRIRIA.Workflows.WorkFlowActions
                                                        // Serial only while the first report is created. The
                                                        // user's setting is restored afterwards, before
                                                        // further datasets are added.
-                                                       var graphNamingConvention = Settings.Default.GraphTitleNamingMethod;
+                                                       var graphNamingConvention = Properties.Settings.Default.GraphTitleNamingMethod;
 
                                                        if (graphNamingConvention == (int)GraphTitleNamingMethod.Device)
-                                                           Settings.Default.GraphTitleNamingMethod = (int) GraphTitleNamingMethod.Serial;
+                                                           Properties.Settings.Default.GraphTitleNamingMethod = (int) GraphTitleNamingMethod.Serial;
 
                                                        // The first report created becomes the base. The
                                                        // data table and statistics view derive from it when
@@ -307,7 +307,7 @@ namespace LORRIRIA.Workflows.WorkFlowActions
 
                                                        // Restored only on this path; an exception above
                                                        // leaves the temporary value in place.
-                                                       Settings.Default.GraphTitleNamingMethod = graphNamingConvention;
+                                                       Properties.Settings.Default.GraphTitleNamingMethod = graphNamingConvention;
 
                                                        //add rest of datasets
                                                        foreach (var dataset in datasets.Skip(1))

@@ -8,7 +8,6 @@ using VelleNix;
 using PRIRONOR.Cloud.Common;
 using PRIRONOR.Cloud.DB.API.ApiData;
 using ObdaLio.Helpers;
-using LORRIRIA.CircularDependency.Helper_Classes;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Properties;
 

@@ -1,7 +1,4 @@
 using ObdaLio.Helpers;
-using ObdaLio.Theming;
-using LORRIRIA.BaseDialogs;
-using LORRIRIA.BiometricsCore;
 using LORRIRIA.Database;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Reports;
@@ -14,7 +11,6 @@ using System.Data.Objects.DataClasses;
 using System.Printing;
 using System.Windows;
 using System.Linq;
-using Omega.Commons;
 using DeviceComm;
 using VelleNix;
 
@@ -101,7 +97,7 @@ namespace LORRIRIA.DirectoryClasses
             {
                 DatabaseManager.ChangeReportTitle(report.DatabaseKey, dialog.Input);
                 // The cached report is purged so the new title is read back after the reload.
-                AppExtensions.PurgeFromCache(report);
+                ExtensionMethods.PurgeFromCache(report);
                 ReloadReports();
             }
         }

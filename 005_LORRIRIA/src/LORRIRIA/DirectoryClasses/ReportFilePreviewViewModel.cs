@@ -7,6 +7,7 @@ using ObdaLio;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Reports;
 using LORRIRIA.Security;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.DirectoryClasses
 {

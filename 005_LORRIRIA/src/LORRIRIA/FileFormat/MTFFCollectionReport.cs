@@ -1,5 +1,4 @@
 using LORRIRIA.Helper_Classes;
-using LORRIRIA.MTWPF.WPFprueba;
 using LORRIRIA.Reports;
 using LORRIRIA.Reports.Grid;
 using System;

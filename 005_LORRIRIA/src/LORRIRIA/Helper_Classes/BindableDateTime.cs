@@ -1,5 +1,6 @@
 using MTCommon;
 using System.Timers;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.Helper_Classes
 {

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.Helper_Classes
 {
@@ -46,6 +47,11 @@ namespace LORRIRIA.Helper_Classes
             : this(command, name)
         {
             Parameter = parameter;
+        }
+
+        public CommandViewModel(ICommand command, string name)
+            : this(command, name, true)
+        {
         }
 
         /// <summary>

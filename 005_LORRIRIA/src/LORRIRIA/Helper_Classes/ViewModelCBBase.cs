@@ -1,5 +1,6 @@
 using MTCommon;
 using System.Windows.Input;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.Helper_Classes
 {

@@ -1,5 +1,6 @@
 using MTCommon;
 using VelleNix.Communications;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.PreferenceUI
 {
@@ -33,7 +34,7 @@ namespace LORRIRIA.PreferenceUI
 
         public int ConnectedDevices
         {
-            get { return Provider.AttachedDevices; }
+            get { return Provider.AttachedDevices.Count; }
         }
 
         public bool Enabled

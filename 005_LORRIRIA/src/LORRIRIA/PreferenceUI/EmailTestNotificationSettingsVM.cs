@@ -14,7 +14,6 @@ using MTCommon;
 using ObdaLio;
 using ObdaLio.Helpers;
 using ObdaLio.ViewModels;
-using ObdaLio.Validation;
 
 namespace LORRIRIA.PreferenceUI
 {

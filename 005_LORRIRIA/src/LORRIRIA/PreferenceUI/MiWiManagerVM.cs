@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows;
 using MTCommon;
 using VelleNix;
-using VelleNix.Device;
 using VelleNix.Communications;
 using System.Threading;
 using System.IO;
@@ -95,7 +94,7 @@ namespace LORRIRIA.PreferenceUI
 
             // The file is loaded and checked before any port is touched, so a bad image fails
             // without dropping connections.
-            bootLoader.LoadHEX(fileName);
+            bootLoader.LoadFirmware(fileName);
 
             // -1 has every bit set, so every bit of the protocols value is set.
             bootLoader.CheckImageCompatibility(DeviceModel.MiWi, unchecked((ModelInformation.DeviceProtocols)(-1)), m.MyRevision, false);
@@ -163,7 +162,7 @@ namespace LORRIRIA.PreferenceUI
                 s.BlockMiWiSending = true;
 
                 Thread.Sleep(250); // Wait for the device to finish reset messages.
-                bootLoader.SendHEX();
+                bootLoader.SendFirmwareToDevice();
                 
                 // Hand the bootloader back out.
                 e.Result = bootLoader;

@@ -1,5 +1,6 @@
 using System;
 using MTCommon;
+using VelleNix.Helpers;
 using LORRIRIA.Reports;
 using LORRIRIA.Reports.Statistics;
 

@@ -31,6 +31,10 @@ namespace LORRIRIA.PrivateLabel
         private Type _loggedOutDetailsControlType;
         private Type _loggedInDetailsControlType;
 
+        public CloudPrivateLabelInfo()
+        {
+        }
+
         /// <summary>
         /// Every argument is positional and many share a type, so a swap compiles silently. The
         /// logged-in control type comes before the logged-out one here, the reverse of the field

@@ -1,5 +1,4 @@
 using MTCommon.Extensions;
-using MTCloud.Common.Database;
 using LORRIRIA.Properties;
 using System;
 using System.Collections;

@@ -6,7 +6,6 @@ using LORRIRIA.Helper_Classes;
 using LORRIRIA.Properties;
 using LORRIRIA.Reports.Statistics.StatTypes;
 using Newtonsoft.Json;
-using PsychroLib;
 using System;
 using System.Collections.Generic;
 using System.Linq;

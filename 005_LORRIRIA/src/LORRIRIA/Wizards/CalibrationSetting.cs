@@ -6,6 +6,7 @@ using VelleNix.Units;
 
 using MTCommon;
 using MTCommon.Extensions;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.Wizards
 {

@@ -1,5 +1,6 @@
 using VelleNix.Channels;
 using MTCommon;
+using VelleNix.Helpers;
 
 namespace LORRIRIA.Wizards
 {

@@ -265,7 +265,7 @@ namespace LORRIRIA.Reports.Grid.Models
                 // When every selected view is pulse based, the first view's base unit alone
                 // decides the conversions, and each engineering unit adds its rate units unless
                 // its reference is already a rate.
-                if (selectedItems.Count() > 0 && selectedItems.All(_ => _.ViewBaseUnit.Base == UnitBase.Pulse))
+                if (selectedItems.Count() > 0 && selectedItems.All(_ => _.ViewBaseUnit.Base == UnitBase.Pulses))
                 {
                     Unit baseUnit = selectedItems.First().ViewBaseUnit;
                     allWantedUnits.AddRange(baseUnit.AllConversionsWithRateUnits());

@@ -1,12 +1,17 @@
 using VelleNix;
-using VelleNix.Definitions.Fields;
 using LORRIRIA.Printing.DeviceProperties.Entries;
+using System;
 using System.Collections.Generic;
+using System.Windows;
 
 namespace LORRIRIA.Printing.DeviceProperties
 {
     public class DevicePropertiesDocumentGenerator : GridListDocumentGenerator<Device>
     {
+        public DevicePropertiesDocumentGenerator(Rect printablePageArea, Func<Device, string> titleSelector) : base(printablePageArea, titleSelector)
+        {
+        }
+
         /// <summary>
         /// Section order is fixed: general, calibration, alarms, triggers, engineering units, then
         /// wireless; each after the first appears only when its feature flag or device type
@@ -27,7 +32,7 @@ namespace LORRIRIA.Printing.DeviceProperties
             {
                 // These device types use the alarm layout of the first section type; every other
                 // alarm-capable device gets the standard one.
-                if (source is VelleNix.Definitions.BoardWMiWiDevice || source is VelleNix.Definitions.BoardWMiWiDeviceOffline || source is VelleNix.Definitions.VFC2000)
+                if (source is VelleNix.BoardWMiWiDevice || source is VelleNix.BoardWMiWiDeviceOffline || source is VelleNix.Definitions.VFC2000)
                 {
                     sections.Add(new BoardWAlarmDeviceGridListSection());
                 }
@@ -57,7 +62,7 @@ namespace LORRIRIA.Printing.DeviceProperties
             }
 
             // Wireless settings are listed only for these two device types.
-            if (source is VelleNix.Definitions.BoardWMiWiDevice || source is VelleNix.Definitions.BoardWMiWiDeviceOffline)
+            if (source is VelleNix.BoardWMiWiDevice || source is VelleNix.BoardWMiWiDeviceOffline)
             {
                 sections.Add(new WirelessDeviceGridListSection());
             }

@@ -57,7 +57,7 @@ namespace LORRIRIA.Printing.DeviceProperties
             }
 
             // The thermocouple row is left out when the type is None.
-            if (source.ThermocoupleType != VelleNix.Definitions.TCType.None)
+            if (source.ThermocoupleType != VelleNix.Configuration.ThermocoupleTypes.None)
             {
                 entries.Add(new GridListEntry(Resources.ThermocoupleTypeColon, source.ThermocoupleType.GetDescription()));
             }

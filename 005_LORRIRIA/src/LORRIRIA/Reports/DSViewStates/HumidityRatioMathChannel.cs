@@ -318,7 +318,7 @@ namespace LORRIRIA.Reports.DSViewStates
 			else if (PressureSource == PressureSource.Channel)
 			{
 				VelleNix.Units.Unit unit = GetUnit(2);
-				if (unit.Type == VelleNix.Units.UnitType.Gauge)
+				if (unit.Type == VelleNix.Units.UnitType.GagePressure)
 				{
 					// A gauge channel is made absolute by converting to gauge pascals and adding
 					// one standard atmosphere expressed in gauge pascals, since the humidity-ratio

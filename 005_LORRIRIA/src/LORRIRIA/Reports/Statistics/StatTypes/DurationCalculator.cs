@@ -19,7 +19,7 @@ namespace LORRIRIA.Reports.Statistics.StatTypes
             for (int i = _set.StartIndex + 1; i < _set.EndIndex; i++)
             {
                 int index = i;
-                if (_set.ViewState.ViewBaseUnit.Type == VelleNix.Units.UnitType.OffOn)
+                if (_set.ViewState.ViewBaseUnit.Type == VelleNix.Units.UnitType.State)
                 {
                     // For binary sets, the time point is actually the time we changed from a binary state
                     // to the opposite state.
