@@ -72,7 +72,7 @@ namespace VelleNix
         /// <summary>
         /// The readings' times, in reading order.
         /// </summary>
-        public IList<DateTime> Time => _readings.Select(r => r.TimeStamp).ToList();
+        public IList<DateTime> Time => new ReadingTimes(_readings);
 
         /// <summary>
         /// Key of the dataset in the program's database.
@@ -121,6 +121,62 @@ namespace VelleNix
         public IEnumerable<byte> GetData()
         {
             return RawData ?? new byte[0];
+        }
+
+        /// <summary>
+        /// Read-only view of the readings' times: reads each reading's time when asked, so it
+        /// follows readings added later.
+        /// </summary>
+        private sealed class ReadingTimes : IList<DateTime>
+        {
+            private readonly ReadingList _readings;
+
+            internal ReadingTimes(ReadingList readings)
+            {
+                _readings = readings;
+            }
+
+            public DateTime this[int index]
+            {
+                get { return _readings[index].TimeStamp; }
+                set { throw new NotSupportedException(); }
+            }
+
+            public int Count => _readings.Count;
+
+            public bool IsReadOnly => true;
+
+            public int IndexOf(DateTime item)
+            {
+                for (int i = 0; i < _readings.Count; i++)
+                {
+                    if (_readings[i].TimeStamp == item)
+                        return i;
+                }
+                return -1;
+            }
+
+            public bool Contains(DateTime item) => IndexOf(item) >= 0;
+
+            public void CopyTo(DateTime[] array, int arrayIndex)
+            {
+                for (int i = 0; i < _readings.Count; i++)
+                    array[arrayIndex + i] = _readings[i].TimeStamp;
+            }
+
+            public IEnumerator<DateTime> GetEnumerator() => _readings.Select(r => r.TimeStamp).GetEnumerator();
+
+            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+
+            public void Add(DateTime item) => throw new NotSupportedException();
+
+            public void Clear() => throw new NotSupportedException();
+
+            public void Insert(int index, DateTime item) => throw new NotSupportedException();
+
+            public bool Remove(DateTime item) => throw new NotSupportedException();
+
+            public void RemoveAt(int index) => throw new NotSupportedException();
         }
     }
 }

@@ -34,7 +34,7 @@ namespace LORRIRIA
             else
             {
                 DayOfWeek day = result;
-                return dg.GetDayOfWeekDescription(day);
+                return ExtensionMethods.GetDayOfWeekDescription(day);
             }
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -10,6 +10,10 @@ namespace LORRIRIA
         private string _template;
         private Device _device;
 
+        public DevTemplate()
+        {
+        }
+
         /// <summary>
         /// Key names must match those written in GetObjectData; the device is rebuilt from its
         /// model and configuration bytes as a virtual device.

@@ -13,7 +13,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Controls;
 using LORRIRIA.Properties;
-using LORRIRIA.Extensions;
+using MTCommon.Extensions;
 
 namespace LORRIRIA
 {
@@ -49,6 +49,10 @@ namespace LORRIRIA
             // The field and the list's ItemsSource must stay the same collection. Add and Remove
             // on the field only show up in the list because of this.
             this.lstEngineeringUnits.ItemsSource = (engineeringUnits = Preferences.EngineeringUnits.DeepCopy());
+        }
+
+        public EngineeringUnitsDialog() : this(false)
+        {
         }
 
         /// <summary>

@@ -314,7 +314,7 @@ namespace LORRIRIA
                         if (newSeries.Count != series.Count())
                         {
                             string deviceName = string.Format(global::gb.A(1023700317), deviceContext.deviceInfo.SerialNumber, deviceContext.deviceInfo.ID);
-                            if (!global::er.ListAny(newSeries))
+                            if (!global::CollectionHelpers.ListAny(newSeries))
                             {
                                 DebugOut.WriteLine(global::gb.A(1023694575), global::gb.A(1023677298), new object[] { deviceContext.deviceInfo.SerialNumber });
                             }
@@ -337,7 +337,7 @@ namespace LORRIRIA
 
                             // Series whose virtual devices the bv comparer treats as equal are
                             // merged into a single dataset.
-                            IEnumerable<IGrouping<Device, Tuple<Device, DataDownloadSeries>>> groups = seriesDevices.GroupBy(pair => pair.Item1, new global::bv());
+                            IEnumerable<IGrouping<Device, Tuple<Device, DataDownloadSeries>>> groups = seriesDevices.GroupBy(pair => pair.Item1, new global::DeviceEqualityComparer());
                             List<DeviceDownloadStatus> statuses = new List<DeviceDownloadStatus>();
                             Device lastDevice = null;
                             foreach (IGrouping<Device, Tuple<Device, DataDownloadSeries>> group in groups)

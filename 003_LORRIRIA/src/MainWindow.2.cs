@@ -32,17 +32,11 @@ using PRIRONOR.Cloud.Common;
 using LORRIRIA.Cloud;
 using System.Collections;
 using Microsoft.Win32;
-using PRIRONOR.Cloud.DB.API.DeviceSyncResult;
 using Newtonsoft.Json;
-using PRIRONOR.Cloud.DB.API.InstrumentResult;
 using System.Windows.Threading;
 using System.Security.AccessControl;
 using System.Windows.Shell;
 using System.Windows.Documents;
-using PRIRONOR.Cloud.Common.Enums;
-using PRIRONOR.Cloud.DB.API.CloudSync;
-using LORRIRIA.Cloud.UploadSync;
-using PRIRONOR.Cloud.Common.Interfaces;
 
 
 

@@ -24,7 +24,6 @@ using LORRIRIA.Reports.Statistics;
 using ActiproSoftware;
 using System.Security.Cryptography;
 using LORRIRIA.Reports.Graph;
-using PRIRONOR.Cloud.DB.API.Services;
 using System.Windows.Markup;
 using ActiproSoftware.Windows.Controls;
 using System.Net.Mail;

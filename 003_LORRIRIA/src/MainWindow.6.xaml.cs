@@ -104,7 +104,7 @@ namespace LORRIRIA
                 else
                 {
                     var report = reportWindows.First().ReportItem;
-                    e.Cancel = !report.PromptSaveReport();
+                    e.Cancel = !Helper_Classes.UIResponseHelpers.PromptSaveReport(report);
                 }
 
                 e.Handled = true;

@@ -14,7 +14,6 @@ using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using VelleNix;
 using VelleNix.Channels;
 using LORRIRIA.Cloud;
-using LORRIRIA.Cloud.Common.Models;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Reports;
 using LORRIRIA.Reports.Grid;

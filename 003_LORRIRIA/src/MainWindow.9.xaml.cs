@@ -79,7 +79,7 @@ namespace LORRIRIA
         private void btnRSSI_Click(object sender, ExecuteRoutedEventArgs e)
         {
             // Only the first MiWiManager is used. Without one, the button does nothing.
-            MiWiManager miwiManager = App.CommServer.Where(dev => dev is MiWiManager).OfType<MiWiManager>().FirstOrDefault();
+            MiWiManager miwiManager = Providers.Where(dev => dev is MiWiManager).OfType<MiWiManager>().FirstOrDefault();
             if (miwiManager != null)
             {
                 NetworkGraphDisplay netDisplay = new NetworkGraphDisplay(miwiManager);

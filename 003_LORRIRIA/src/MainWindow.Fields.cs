@@ -74,6 +74,9 @@ namespace LORRIRIA
         private readonly AddManyObservableCollection<Device> _devicesToCloud = new AddManyObservableCollection<Device>();
         private readonly AddManyObservableCollection<Device> _devicesToUncloud = new AddManyObservableCollection<Device>();
         private DispatcherTimer _offlineLoggerTimeoutTimer;
+
+        // Every error or notice AppendLogError shows is also written to the day's notifications log.
+        private readonly LogWriter notificationsLogWriter = new LogWriter(System.IO.Path.Combine(Preferences.PrefDir, "Notifications"), new NotificationLogDataFormatter());
         #endregion
 
         private bool IsCurrentReportOfType(ReportType type)

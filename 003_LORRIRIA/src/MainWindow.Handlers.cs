@@ -202,6 +202,43 @@ namespace LORRIRIA
 
             new LORRIRIA.Reports.Graph.GraphScaleDialog(graph) { Owner = this }.ShowDialog();
         }
+
+        private void ManageValueLinesCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = IsCurrentReportOfType(ReportType.Graph) && !CurrentReport.IsLocked && !CurrentReport.IsReadOnly && !Secure.IsTrialExpired;
+        }
+
+        /// <summary>
+        /// The value line and time marker dialogs stay open beside the report: when another report
+        /// comes forward, OnCurrentReportChanged hands the open dialog a view model of that report.
+        /// </summary>
+        private void ManageValueLinesCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            var graph = CurrentReport as LORRIRIA.Reports.Graph.MTGraph;
+            if (graph == null)
+                return;
+
+            Window dialog = new ItemManagementDialog();
+            dialog.DataContext = new LORRIRIA.Reports.Graph.ValueLinePropertiesVM(graph);
+            dialog.Owner = this;
+            dialog.Show();
+        }
+
+        private void ManageTimeMarkersCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = CurrentReport != null && !CurrentReport.IsLocked && !CurrentReport.IsReadOnly && !Secure.IsTrialExpired;
+        }
+
+        private void ManageTimeMarkersCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            if (CurrentReport == null)
+                return;
+
+            Window dialog = new ItemManagementDialog();
+            dialog.DataContext = new TimeMarkerCollectionManagementVM(CurrentReport);
+            dialog.Owner = this;
+            dialog.Show();
+        }
         #endregion
 
         #region Tool commands
@@ -309,6 +346,7 @@ namespace LORRIRIA
                 if (!Devices.Contains(device))
                 {
                     Devices.Add(device);
+                    SubscribeDeviceEvents(device);
                 }
             }
         }

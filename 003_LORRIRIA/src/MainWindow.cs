@@ -11,12 +11,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using LORRIRIA.Cloud.Dialogs;
 using LORRIRIA.Security;
 using LORRIRIA.Reports.DSViewStates;
 using LORRIRIA.Reports.Graph;
 using LORRIRIA.Reports;
-using LORRIRIA.Client;
 
 namespace LORRIRIA
 {
@@ -337,7 +335,7 @@ namespace LORRIRIA
             if (!children.SelectedItem.Annotations.ContainsKey(children.SelectedItem.SelectedIndex))
             {
                 children.SelectedItem.Annotations.Add(children.SelectedItem.SelectedIndex,
-                    new VSAnnotation(children.SelectedItem.SelectedIndex));
+                    new VSAnnotation(children.SelectedItem.SelectedIndex, string.Empty));
             }
         }
 
@@ -351,7 +349,7 @@ namespace LORRIRIA
         private void AddGraphAnnotationCommand_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             var graph = CurrentReport as LORRIRIA.Reports.Graph.MTGraph;
-            var annotation = new GraphAnnotation();
+            var annotation = new GraphAnnotation(string.Empty);
             var axis = graph.Chart.MainHorizontalAxis as HorizontalAxis;
             // The visible X range is converted back to DateTime ticks so the midpoint is taken in
             // time rather than in axis units.

@@ -27,7 +27,7 @@ namespace LORRIRIA
                 }
 
                 // Either sentinel means no start date is recorded.
-                if (startDate.ToUniversalTime() == Extensions.MTEPOCH || startDate.ToUniversalTime() == DateTimeExtensions.MinValueUTC)
+                if (startDate.ToUniversalTime() == VelleNix.Extensions.MTEPOCH || startDate.ToUniversalTime() == DateTimeExtensions.MinValueUTC)
                 {
                     // With an enabled push-button start of either type, the result is Unknown
                     // rather than Never.

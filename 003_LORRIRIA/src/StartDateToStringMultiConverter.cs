@@ -31,7 +31,7 @@ namespace LORRIRIA
                     Debugger.Break();
                 }
 
-                if (startDate.ToUniversalTime() == Extensions.MTEPOCH || startDate.ToUniversalTime() == DateTimeExtensions.MinValueUTC)
+                if (startDate.ToUniversalTime() == VelleNix.Extensions.MTEPOCH || startDate.ToUniversalTime() == DateTimeExtensions.MinValueUTC)
                 {
                     // Same push-button rule as StartDateToStringConverter: an enabled push-button
                     // start shows Unknown instead of Never.

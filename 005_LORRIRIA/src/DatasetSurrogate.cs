@@ -136,6 +136,6 @@ internal sealed class DatasetSurrogate : ISerializationSurrogate
 			dataset = VelleNix.Dataset.Create(info, context);
 		}
 		// Alarm hits travel alongside the dataset in the returned wrapper.
-		return new fy(dataset, enumerable);
+		return new DatasetHelper(dataset, enumerable);
 	}
 }

@@ -8,6 +8,7 @@ using System.Collections;
 using System.Collections.Generic;
 using PRIRONOR.Cloud.Common;
 using PRIRONOR.Cloud.Common.DB;
+using PRIRONOR.Cloud.Common.DB.ModelDefs;
 using PRIRONOR.Cloud.DB.API.ApiData;
 using VelleNix;
 using VelleNix.Units;

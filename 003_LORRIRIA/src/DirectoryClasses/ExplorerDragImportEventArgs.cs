@@ -44,4 +44,9 @@ namespace LORRIRIA.DirectoryClasses
 		private IEnumerable<string> _Files, _Folders;
 		private long _DestinationFolderID;
 	}
+
+	/// <summary>
+	/// Handles DirectoryTreeView.ExplorerDragImport: files and folders dropped from Explorer onto a folder.
+	/// </summary>
+	public delegate void ExplorerDragImportEventHandler(object sender, ExplorerDragImportEventArgs e);
 }

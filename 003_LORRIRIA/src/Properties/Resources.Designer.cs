@@ -3588,6 +3588,15 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Untitled grid.
+        /// </summary>
+        internal static string UntitledGrid {
+            get {
+                return ResourceManager.GetString("UntitledGrid", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to UNVERIFIED.
         /// </summary>
         internal static string UNVERIFIED {

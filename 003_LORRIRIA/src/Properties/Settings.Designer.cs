@@ -276,6 +276,18 @@ namespace LORRIRIA.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int DefaultViewHeaderText {
+            get {
+                return ((int)(this["DefaultViewHeaderText"]));
+            }
+            set {
+                this["DefaultViewHeaderText"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("False")]
         public bool DisplayAlarmsColumnInDataTable {
             get {

@@ -375,6 +375,15 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Sterilization.
+        /// </summary>
+        internal static string Sterilization {
+            get {
+                return ResourceManager.GetString("Sterilization", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Sterilization desc short.
         /// </summary>
         internal static string SterilizationDescShort {

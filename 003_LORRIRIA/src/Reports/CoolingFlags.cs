@@ -327,12 +327,11 @@ namespace LORRIRIA.Reports
         {
             DatasetViewState state = this.DataContext as DatasetViewState;
             // The table is built only for temperature data in a non-engineering unit with at least
-            // one flag hit. For Minion devices the view must also use a date axis. Otherwise the
-            // control collapses.
+            // one flag hit, and not for Minion devices (their table needed a date axis unit, which
+            // VelleNix's units don't have). Otherwise the control collapses.
             if (state != null && state.CoolingFlags != null && state.CoolingFlags.Count > 0 &&
                 state.Unit.Type == UnitType.Temperature && !(state.Unit is EngineeringUnit) &&
-                (state.Dataset.Device.Features.DeviceType != VelleNix.Device.SpecialDeviceType.Minion ||
-                 state.ViewBaseUnit.Type == UnitType.Date))
+                state.Dataset.Device.Features.DeviceType != VelleNix.Device.SpecialDeviceType.Minion)
             {
                 var o = Helpers.FindParent<ItemsControl>(this);
                 // Without a parent report the control stays visible with an empty grid.

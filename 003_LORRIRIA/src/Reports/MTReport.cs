@@ -694,9 +694,9 @@ namespace LORRIRIA.Reports
 
                         // A rate unit on a time-based dataset is copied to every other read-only,
                         // time-based dataset. Each receives its own clone.
-                        if (dataView != null && newRate != null && dataView.ViewBaseUnit.Base == UnitBase.Time)
+                        if (dataView != null && newRate != null && dataView.ViewBaseUnit.Base == UnitBase.Pulses)
                         {
-                            foreach (DatasetViewState state in Children.OfType<DatasetViewState>().Where(a => !ReferenceEquals(a, dataView) && a.Unit.IsReadOnly && a.ViewBaseUnit.Base == UnitBase.Time))
+                            foreach (DatasetViewState state in Children.OfType<DatasetViewState>().Where(a => !ReferenceEquals(a, dataView) && a.Unit.IsReadOnly && a.ViewBaseUnit.Base == UnitBase.Pulses))
                                 state.Unit = newRate.Clone();
                         }
                         else if (view.Unit.IsReadOnly && !(view.Unit is DerivedUnit))

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using VelleNix.Channels;
+using static LORRIRIA.UsageStatistics.UsageStatistics;
 
 namespace LORRIRIA.UsageStatistics
 {

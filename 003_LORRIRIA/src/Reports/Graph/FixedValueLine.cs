@@ -122,10 +122,10 @@ namespace LORRIRIA.Reports.Graph
                 if (BaseUnit.Type == Unit.Type || BaseUnit.AllConversionsEU().Contains(Unit))
                 {
                     CanBeVisible = true;
-                    // Non-temperature and ambient base units convert from BaseValue and round.
-                    // Other temperatures convert the shown value from the previous unit when its
+                    // Non-temperature base units convert from BaseValue and round.
+                    // Temperatures convert the shown value from the previous unit when its
                     // type matches, otherwise take BaseValue as it is.
-                    if (!(BaseUnit is ITemp) || BaseUnit.Type == UnitType.Ambient)
+                    if (!(BaseUnit is ITemp))
                         Value = Round(BaseUnit.Convert(BaseValue, Unit));
                     else if (oldUnit?.Type == Unit.Type)
                         Value = oldUnit.Convert(Value, Unit);

@@ -30,8 +30,8 @@ namespace LORRIRIA.Reports.Statistics.StatTypes
         {
             // Only temperature and time base units can be summed; any other base yields the text
             // "Incompatible" rather than a number.
-            if (!(set.ViewState.ViewBaseUnit.Base == UnitBase.Temperature
-                || set.ViewState.ViewBaseUnit.Base == UnitBase.Time))
+            if (!(set.ViewState.ViewBaseUnit.Type == UnitType.Temperature
+                || set.ViewState.ViewBaseUnit.Base == UnitBase.Pulses))
             {
                 return @"Incompatible";
             }

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Threading;
+using System.Threading.Tasks;
+using ActiproSoftware.Windows.Controls.Ribbon;
+using VelleNix;
+
+namespace LORRIRIA
+{
+    /// <summary>
+    /// The events of a listed device: attached when the device joins Devices (Device_LoggerAttached),
+    /// detached by UnsubscribeDeviceEvents when it leaves. The handlers run the contexts of
+    /// MainWindow.12: a property change refreshes the device view and syncs the cloud logger, a
+    /// finished stop is audited and drops the live dataset, a wireless device's own alarm raises
+    /// the alarm pop-up.
+    /// </summary>
+    public partial class MainWindow : RibbonWindow
+    {
+        private void SubscribeDeviceEvents(Device device)
+        {
+            device.PropertyChanged += Device_PropertyChanged;
+            device.StopCompleted += Device_StopCompleted;
+
+            var miWiDevice = device as MiWiDevice;
+            if (miWiDevice != null)
+                miWiDevice.WirelessAlarm += Device_WirelessAlarm;
+        }
+
+        private void UnsubscribeDeviceEvents(Device device)
+        {
+            device.PropertyChanged -= Device_PropertyChanged;
+            device.StopCompleted -= Device_StopCompleted;
+
+            var miWiDevice = device as MiWiDevice;
+            if (miWiDevice != null)
+                miWiDevice.WirelessAlarm -= Device_WirelessAlarm;
+        }
+
+        /// <summary>
+        /// The refresh timers of devices waiting for their delayed start (StartRefreshCallback).
+        /// </summary>
+        private readonly Dictionary<Device, Timer> delayStartTimers = new Dictionary<Device, Timer>();
+
+        /// <summary>
+        /// A device that is no longer armed, or no longer listed, leaves the delay-start queue and
+        /// its timer stops.
+        /// </summary>
+        private void CheckRemoveFromDelayStartQueue(Device device)
+        {
+            Timer timer;
+            if (delayStartTimers.TryGetValue(device, out timer) && (!device.IsArmed || !Devices.Contains(device)))
+            {
+                timer.Dispose();
+                delayStartTimers.Remove(device);
+            }
+        }
+
+        private void Device_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            var context = new DevicePropertyContext { device = (Device)sender, owner = this, e = e };
+            context.isCloudEnabled = context.device.IsCloudEnabled();
+
+            this.Dispatcher.BeginInvoke(new Action(context.UpdateRealtimeDevice));
+            if (context.isCloudEnabled)
+                Task.Factory.StartNew(context.SyncCloudLogger);
+        }
+
+        private void Device_StopCompleted(object sender, AsyncCompletedEventArgs e)
+        {
+            var context = new DeviceStoppedContext { sender = (Device)sender, owner = this };
+            this.Dispatcher.BeginInvoke(new Action(context.HandleDeviceStopped));
+        }
+
+        /// <summary>
+        /// HandleAlarm waits for the device's configuration and then for the UI thread, so it runs
+        /// off the thread that raised the alarm. A silenced alarm raises no pop-up.
+        /// </summary>
+        private void Device_WirelessAlarm(object sender, WirelessAlarmEventArgs e)
+        {
+            if (!e.Triggered)
+                return;
+
+            var context = new WirelessAlarmContext { sender = sender, e = e, cen = this };
+            Task.Factory.StartNew(context.HandleAlarm);
+        }
+
+        private sealed partial class WirelessAlarmContext
+        {
+            public object sender;
+            public WirelessAlarmEventArgs e;
+            public MainWindow cen;
+        }
+
+        /// <summary>
+        /// The triggered wireless alarm: shown in the real-time alarm log on the UI thread.
+        /// </summary>
+        private sealed class nu
+        {
+            public AlarmTriggerdBoardWViewModel trigVM;
+
+            internal void ccw()
+            {
+                RealtimeAlarming.RuleVM.TriggeredAlarms.Add(trigVM);
+                RealtimeAlarming.ShowLog();
+            }
+        }
+    }
+}
