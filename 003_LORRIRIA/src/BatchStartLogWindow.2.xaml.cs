@@ -72,10 +72,10 @@ namespace LORRIRIA
 
             // From here until the start time or Stop, newly attached loggers of the template's
             // model are started as well.
-            Secure.AttachedDevices.CollectionChanged += AttachedDevices_CollectionChanged;
+            DeviceManager.AttachedDevices.CollectionChanged += AttachedDevices_CollectionChanged;
 
             // Only devices of the template's model that IsMine accepts are started.
-            foreach (VelleNix.Device device in Secure.AttachedDevices.Where(d => d.ModelInformation.Model == templateModel && d.IsMine()))
+            foreach (VelleNix.Device device in DeviceManager.AttachedDevices.Where(d => d.ModelInformation.Model == templateModel && d.IsMine()))
             {
                 Start(device);
             }
@@ -91,7 +91,7 @@ namespace LORRIRIA
             delayTimer.Change(-1, -1);
 
             // Loggers attached after the start time are no longer started.
-            Secure.AttachedDevices.CollectionChanged -= AttachedDevices_CollectionChanged;
+            DeviceManager.AttachedDevices.CollectionChanged -= AttachedDevices_CollectionChanged;
 
             AddLine(BatchStartRes.BatchStartTimeReached);
         }
@@ -235,7 +235,7 @@ namespace LORRIRIA
             btnStop.IsEnabled = false;
             isCancelling = true;
 
-            Secure.AttachedDevices.CollectionChanged -= AttachedDevices_CollectionChanged;
+            DeviceManager.AttachedDevices.CollectionChanged -= AttachedDevices_CollectionChanged;
         }
 
         /// <summary>

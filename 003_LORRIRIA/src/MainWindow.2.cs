@@ -302,7 +302,7 @@ namespace LORRIRIA
             {
                 string label = PrivateLabel.PrivateLabel.LabelingInformation.GetInterfaceLabel(gb.A(1023676859));
 
-                AppendLogError(new MTError(string.Format(LORRIRIA.Properties.Resources.OnlyOneRFCCanBeConnectedFormat, label)));
+                AppendLogError(new MTError(string.Format(LORRIRIA.Properties.Resources.OnlyOneRFCCanBeConnectedFormat, label), null, null, string.Empty));
 
                 return;
             }
@@ -349,7 +349,7 @@ namespace LORRIRIA
 
         private void AppendLogError(string error)
         {
-            AppendLogError(new MTError(error));
+            AppendLogError(new MTError(error, null, null, string.Empty));
         }
 
         public void AppendLogError(MTError error)
@@ -542,7 +542,7 @@ namespace LORRIRIA
                             if (miwiDevice.OnlineStatus == enumDeviceOnlineStatus.LOST_CONTACT)
                                 AppendLogError(new MTDeviceError(device, LORRIRIA.Properties.Resources.LostContactWithDevice));
                             else
-                                AppendLogError(new MTError(string.Format(LORRIRIA.Properties.Resources.DeviceWentOfflineFormat, device.SerialNumber, device.ID)));
+                                AppendLogError(new MTError(string.Format(LORRIRIA.Properties.Resources.DeviceWentOfflineFormat, device.SerialNumber, device.ID), null, null, string.Empty));
                         }
                     }
                 }

@@ -424,7 +424,7 @@ namespace LORRIRIA
 					// reach the user's error log only when notifyOnException is true.
 					if (notifyOnException)
 					{
-						var errorMessage = new MTError(CloudRes.UnableToConnectToCloud.AddCloudResultCode(result));
+						var errorMessage = new MTError(CloudRes.UnableToConnectToCloud.AddCloudResultCode(result), null, null, string.Empty);
 						AppendLogError(errorMessage);
 					}
 					return false;

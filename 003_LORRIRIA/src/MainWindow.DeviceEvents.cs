@@ -17,8 +17,13 @@ namespace LORRIRIA
     /// </summary>
     public partial class MainWindow : RibbonWindow
     {
+        /// <summary>
+        /// Detaches first, so a device attached again is never subscribed twice.
+        /// </summary>
         private void SubscribeDeviceEvents(Device device)
         {
+            UnsubscribeDeviceEvents(device);
+
             device.PropertyChanged += Device_PropertyChanged;
             device.StopCompleted += Device_StopCompleted;
 

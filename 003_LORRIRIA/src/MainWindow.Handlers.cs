@@ -203,6 +203,40 @@ namespace LORRIRIA
             new LORRIRIA.Reports.Graph.GraphScaleDialog(graph) { Owner = this }.ShowDialog();
         }
 
+        /// <summary>
+        /// The graph's menu buttons (default background and line colours, unit, time slice, channel
+        /// grouping): their menus act on the current graph, so they open while it can be edited.
+        /// </summary>
+        private void GraphMenuCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = IsCurrentReportOfType(ReportType.Graph) && !CurrentReport.IsLocked && !CurrentReport.IsReadOnly && !Secure.IsTrialExpired;
+        }
+
+        private void ApplyDefaultBackgroundColorCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            GraphMenuCommand_CanExecute(sender, e);
+        }
+
+        private void ApplyUnitCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            GraphMenuCommand_CanExecute(sender, e);
+        }
+
+        private void ApplyDefaultLineColorCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            GraphMenuCommand_CanExecute(sender, e);
+        }
+
+        private void Timeslice_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            GraphMenuCommand_CanExecute(sender, e);
+        }
+
+        private void ApplyChannelGroupingCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            GraphMenuCommand_CanExecute(sender, e);
+        }
+
         private void ManageValueLinesCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = IsCurrentReportOfType(ReportType.Graph) && !CurrentReport.IsLocked && !CurrentReport.IsReadOnly && !Secure.IsTrialExpired;
@@ -346,8 +380,10 @@ namespace LORRIRIA
                 if (!Devices.Contains(device))
                 {
                     Devices.Add(device);
-                    SubscribeDeviceEvents(device);
                 }
+
+                // A wireless device kept in the list while offline was unsubscribed when it went.
+                SubscribeDeviceEvents(device);
             }
         }
         #endregion

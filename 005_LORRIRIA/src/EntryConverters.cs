@@ -1,5 +1,6 @@
 using System.Windows;
 using VelleNix;
+using LORRIRIA;
 using LORRIRIA.Printing;
 using LORRIRIA.Reports;
 

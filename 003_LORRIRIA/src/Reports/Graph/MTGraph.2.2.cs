@@ -131,7 +131,7 @@ namespace LORRIRIA.Reports.Graph
         public void ChangeVerticalScale(UnitType baseUnitType, Unit newUnit, double min, double max)
         {
             //Change Selected GraphDatasets
-            foreach (var graphProvider in Providers.Where(p => p.View.Unit.Base == baseUnitType))
+            foreach (var graphProvider in Providers.Where(p => p.View.Unit.Type == baseUnitType))
                 graphProvider.View.Unit = newUnit;
 
             // Plotters work in normalised values, so min and max in the new unit are mapped
@@ -144,7 +144,7 @@ namespace LORRIRIA.Reports.Graph
                 var norMax = gainOffset.Normalise(max);
 
                 //set vertical axis to match newly selected unit
-                var axis = axes.FirstOrDefault(a => MatchesUnits(a, baseUnitType, newUnit));
+                var axis = axes.FirstOrDefault(a => a.BaseUnit.Type == baseUnitType && MatchesUnits(a, a.BaseUnit, newUnit));
                 // Only the first axis matching the base type and new unit is rescaled; if none
                 // matches, only the series units change.
                 if (axis != null)
@@ -183,11 +183,11 @@ namespace LORRIRIA.Reports.Graph
 
         public void AutoscaleAxisOfType(UnitType baseUnitType)
         {
-            var unitPreference = Preferences.Units.FirstOrDefault(u => u.UnitType == baseUnitType);
+            var unitPreference = Preferences.Units.FirstOrDefault(u => u.Name == MTCommon.Extensions.EnumExtensions.GetDescription(baseUnitType));
             // The preferred scale is used only when scaling is turned on and PrefIndex points
             // inside Subitems, so GetUnit is not called with an index out of range.
             if (unitPreference != null && unitPreference.ApplyScale &&
-                Extensions.IsValidArrayIndex(unitPreference.PrefIndex, unitPreference.Subitems.Count))
+                ExtensionMethods.IsValidArrayIndex(unitPreference.PrefIndex, unitPreference.Subitems.Count))
             {
                 var unit = unitPreference.GetUnit();
                 if (unit != null)

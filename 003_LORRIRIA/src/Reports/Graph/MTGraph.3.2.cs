@@ -615,15 +615,15 @@ namespace LORRIRIA.Reports.Graph
                 DateTime value;
                 try
                 {
-                    // Ticks are seconds after MinDate. Values too large for TimeSpan, or past
-                    // DateTime's range, throw, and such a label falls back to MinDate instead of
-                    // failing while rendering.
-                    value = this.MinDate.Add(TimeSpan.FromSeconds(tick.Tick));
+                    // Ticks are UTC DateTime ticks (the X DataGraphProvider plots), shown in local
+                    // time. Values past DateTime's range throw, and such a label falls back to
+                    // DateTime.MinValue instead of failing while rendering.
+                    value = new DateTime((long)tick.Tick, DateTimeKind.Utc).ToLocalTime();
                 }
                 catch (Exception ex)
                 {
                     Debug.WriteLine("Catching {0} exc in TimeBase", tick.Tick);
-                    value = this.MinDate;
+                    value = DateTime.MinValue;
                 }
                 return value.ToString(timeDateString);
             };
@@ -634,12 +634,12 @@ namespace LORRIRIA.Reports.Graph
                 DateTime value;
                 try
                 {
-                    value = this.MinDate.Add(TimeSpan.FromSeconds(d));
+                    value = new DateTime((long)d, DateTimeKind.Utc).ToLocalTime();
                 }
                 catch (Exception ex)
                 {
                     Debug.WriteLine("Catching {0} exc in TimeBase", d);
-                    value = this.MinDate;
+                    value = DateTime.MinValue;
                 }
                 return value.ToString(timeDateString);
             };

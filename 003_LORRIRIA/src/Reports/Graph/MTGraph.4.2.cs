@@ -156,7 +156,7 @@ namespace LORRIRIA.Reports.Graph
                             // Line colours are looked up by unit symbol, ignoring case. Views with
                             // a symbol that has no preference entry, and all non-dataset views,
                             // are drawn in black.
-                            UnitItem ui1 = Preferences.Units.FirstOrDefault(n => String.Equals(view.Unit.Label, n.Unit.Label, StringComparison.OrdinalIgnoreCase));
+                            UnitItem ui1 = Preferences.Units.FirstOrDefault(n => n.Subitems.OfType<Unit>().Any(u => String.Equals(view.Unit.Label, u.Label, StringComparison.OrdinalIgnoreCase)));
 
                             if (ui1 == null)
                             {
@@ -305,7 +305,7 @@ namespace LORRIRIA.Reports.Graph
                             // A math channel joins an existing axis with compatible units when
                             // there is one. Otherwise it gets a new axis, but only if it has
                             // datasets.
-                            AxisInfo info = axes.FirstOrDefault(a => MatchesUnits(a, mathChannel.Unit, (mathChannel.Unit as IUnitConvert).GetSelected()));
+                            AxisInfo info = axes.FirstOrDefault(a => MatchesUnits(a, mathChannel.ViewBaseUnit, mathChannel.Unit));
                             if (info != null)
                                 p.Plotter = info.Plotter;
                             else
@@ -663,7 +663,7 @@ namespace LORRIRIA.Reports.Graph
             // matched by serial number. The list is copied once so it is not enumerated again for
             // each provider.
             var realTimeDatasets = RealtimeAlarming.RealtimeDatasets.ToList();
-            return !IsLocked && !IsReadOnly && Providers.Any(a => a.View is DatasetViewState && realTimeDatasets.Select(b => b.SerialNumber).Contains((a.View as DatasetViewState).SerialNumber)) && !Security.Secure.IsTrialExpired;
+            return !IsLocked && !IsReadOnly && Providers.Any(a => a.View is DatasetViewState && realTimeDatasets.Select(b => b.Dataset.Device.SerialNumber).Contains((a.View as DatasetViewState).Dataset.Device.SerialNumber)) && !Security.Secure.IsTrialExpired;
         }
 
         /// <summary> Toggle horizontal autoscroll command executed.</summary>

@@ -15,12 +15,12 @@ namespace LORRIRIA.Reports.Grid
 	public partial class MTDataGrid : ThemedDataGrid
 	{
 		private AdornerLayer ALayer { get; set; }
-		private Dictionary<DBox, ContentAdorner> AdornerCollection { get; set; }
+		private Dictionary<DBox, KeyedControlAdorner> AdornerCollection { get; set; }
 
 		public MTDataGrid()
 		{
 			this.InitializeComponent();
-			this.AdornerCollection = new Dictionary<DBox, ContentAdorner>();
+			this.AdornerCollection = new Dictionary<DBox, KeyedControlAdorner>();
 		}
 
 		protected override void OnPreviewMouseWheel( MouseWheelEventArgs e )

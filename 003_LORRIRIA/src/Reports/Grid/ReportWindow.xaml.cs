@@ -63,7 +63,7 @@ namespace LORRIRIA.Reports.Grid
                 {
                     foreach (DatasetPreviewViewModel item in dataList)
                     {
-                        Dataset dataset = Dataset.Fetch(item.Dataset.DatasetID);
+                        Dataset dataset = RepositoryHub.Dataset.Fetch(item.Dataset.DatasetID);
                         // This query is lazy and is evaluated at Any and AddRange, before
                         // AddDataset. The dropped dataset's own units therefore never count as
                         // already present. Only unit types that no existing child shows are

@@ -158,7 +158,7 @@ namespace LORRIRIA.PreferenceUI
 
         public override void SaveChanges()
         {
-            var s = Settings.Default;
+            var s = Properties.Settings.Default;
             s.InteropServiceName = ServiceName;
             s.InteropUserName = UserName;
             s.InteropHTTPPort = HTTPPort;
@@ -172,7 +172,7 @@ namespace LORRIRIA.PreferenceUI
 
         public override void LoadSettings()
         {
-            var s = Settings.Default;
+            var s = Properties.Settings.Default;
 
             // ServiceName is set before the port and HTTPS flag, so the HTTP address is rebuilt
             // again as each of those loads.

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows;
 using MTCommon;
 using VelleNix;
+using static VelleNix.Device;
 using VelleNix.Communications;
 using System.Threading;
 using System.IO;

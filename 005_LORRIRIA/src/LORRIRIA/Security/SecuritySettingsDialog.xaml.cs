@@ -586,6 +586,12 @@ namespace LORRIRIA.Security
 			this.btnResetLockout.IsEnabled = false;
 		}
 
+		private void lstUsers_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+		{
+			// While a user is being edited the list keeps its selection, so the edit stays on that user.
+			e.Handled = this.IsUserInEditMode;
+		}
+
 		private void lstUsers_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			if (this.lstUsers.SelectedItem == null)
@@ -748,6 +754,12 @@ namespace LORRIRIA.Security
 			{
 				MessageBox.Show(string.Format(SecurityRes.UnableToDeleteGroupFormat, exc.Message));
 			}
+		}
+
+		private void lstGroups_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+		{
+			// While a group is being edited the list keeps its selection, so the edit stays on that group.
+			e.Handled = this.IsGroupInEditMode;
 		}
 
 		private void lstGroups_SelectionChanged(object sender, SelectionChangedEventArgs e)
