@@ -408,7 +408,7 @@ internal static class ExtensionMethods
     /// </summary>
     internal static int GetAmbientChannelIndex(this Device device, int ambientChannelRecord)
     {
-        if (device.ModelInformation.Model == VelleNix.Models.Potentiometer.PHHW.ACInputLogger)
+        if ((int)device.ModelInformation.Model == 378)
         {
             // AC Input's ambient channel is always the last channel on the device
             return device.Channels.Count - 1;
@@ -455,24 +455,24 @@ internal static class ExtensionMethods
     /// </summary>
     internal static void PurgeFromCache(this MTReport report)
     {
-        fl.Report.Purge(report);
+        RepositoryHub.Report.Purge(report);
         IEnumerable<DataViewChildrenCollection> children = LORRIRIA.MainWindow.OpenReports.Where(r => r != report).Select(r => r.Children).Distinct();
-        IEnumerable<DSViewStates.ViewStateBase> viewChilds = children.SelectMany(@as => @as).Distinct();
+        IEnumerable<LORRIRIA.Reports.DSViewStates.ViewStateBase> viewChilds = children.SelectMany(@as => @as).Distinct();
         IEnumerable<Dataset> datasets = children.SelectMany(@do => @do.Datasets).Concat(LORRIRIA.RealtimeAlarming.RealtimeDatasets.Select(id => id.Dataset)).Distinct();
 
         foreach (var dataset in report.Children.Datasets.Where(d => !datasets.Contains(d)))
         {
-            fl.Dataset.Purge(dataset);
+            RepositoryHub.Dataset.Purge(dataset);
         }
 
         foreach (var view in report.Children.Where(c => !viewChilds.Contains(c)))
         {
-            fl.DataView.Purge(view);
+            RepositoryHub.DataView.Purge(view);
         }
 
         if (!children.Contains(report.Children))
         {
-            fl.ChildrenCollection.Purge(report.Children);
+            RepositoryHub.ChildrenCollection.Purge(report.Children);
         }
 
         report.Dispose();

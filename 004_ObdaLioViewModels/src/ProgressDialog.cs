@@ -91,9 +91,10 @@ namespace ObdaLio
 
         /// <summary>
         /// Runs the work on a worker thread while the dialog is shown modally, and returns true
-        /// when the work finished without error or cancel.
+        /// when the work finished without error or cancel. The argument reaches the work as
+        /// DoWorkEventArgs.Argument.
         /// </summary>
-        public bool RunWorkerThreadShowDialog(DoWorkEventHandler work)
+        public bool RunWorkerThreadShowDialog(DoWorkEventHandler work, object argument = null)
         {
             if (work == null)
                 throw new ArgumentNullException("work");
@@ -102,7 +103,7 @@ namespace ObdaLio
             _worker = new BackgroundWorker { WorkerSupportsCancellation = true };
             _worker.DoWork += work;
             _worker.RunWorkerCompleted += Worker_RunWorkerCompleted;
-            Loaded += (s, e) => _worker.RunWorkerAsync();
+            Loaded += (s, e) => _worker.RunWorkerAsync(argument);
             return ShowDialog() == true;
         }
 

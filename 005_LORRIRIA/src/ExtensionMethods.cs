@@ -16,7 +16,7 @@ using static VelleNix.Device;
 /// Builds the printed trigger settings as four groups: the X, Y and Z axis triggers, then the
 /// sample count.
 /// </summary>
-sealed class TriggerGridListSection : DeviceProperties.StandardTriggerDeviceGridListSection
+sealed class TriggerGridListSection : LORRIRIA.Printing.DeviceProperties.StandardTriggerDeviceGridListSection
 {
     public override IEnumerable<GridListSubsection> GetSubsections(VelleNix.Device device)
     {

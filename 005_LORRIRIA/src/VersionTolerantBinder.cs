@@ -13,7 +13,7 @@ internal sealed class VersionTolerantBinder : SerializationBinder
 {
     public override Type BindToType(string assemblyName, string typeName)
     {
-        AssemblyName currentAssembly = typeof(AssemblyReferenceDummy).Assembly.GetName();
+        AssemblyName currentAssembly = typeof(VelleNix.Device).Assembly.GetName();
         AssemblyName thisAssembly = Assembly.GetExecutingAssembly().GetName();
         AssemblyName fakeAssemblyName = typeof(Microsoft.Research.DynamicDataDisplay.RenderTo).Assembly.GetName();
 

@@ -136,7 +136,7 @@ namespace LORRIRIA.Helper_Classes
 
         public VelleNix.Dataset FetchDataset(long key)
         {
-            return ((RestoreDataHolder)FetchObject(key)).GetPopulatedDataset();
+            return ((DatasetHelper)FetchObject(key)).GetPopulatedDataset();
         }
         #endregion
 
@@ -150,7 +150,7 @@ namespace LORRIRIA.Helper_Classes
             {
                 BinaryFormatter binF = new BinaryFormatter
                 {
-                    Binder = new ReportSerializationBinder()
+                    Binder = new VersionTolerantBinder()
                 };
 
                 ByteBinSerializerHelper helper = (ByteBinSerializerHelper)binF.Deserialize(zStr);
@@ -171,12 +171,12 @@ namespace LORRIRIA.Helper_Classes
             using (GZipStream zStr = new GZipStream(str, CompressionMode.Decompress, false))
             {
                 SurrogateSelector ss = SerializerHelper.GetSurrogateSelector(this);
-                ss.AddSurrogate(typeof(DataViewChildrenCollection), new StreamingContext(StreamingContextStates.All, this), new SerializationSurrogate());
+                ss.AddSurrogate(typeof(DataViewChildrenCollection), new StreamingContext(StreamingContextStates.All, this), new LORRIRIA.Serializer.DataViewChildrenCollectionSurrogate());
 
                 BinaryFormatter binF = new BinaryFormatter(ss, new StreamingContext(StreamingContextStates.File, this))
                 {
                     AssemblyFormat = FormatterAssemblyStyle.Simple,
-                    Binder = new ReportSerializationBinder()
+                    Binder = new VersionTolerantBinder()
                 };
 
                 object o = binF.Deserialize(zStr);
@@ -201,7 +201,7 @@ namespace LORRIRIA.Helper_Classes
                 ByteBinSerializerHelper helper = this;
 
                 SurrogateSelector ss = SerializerHelper.GetSurrogateSelector(helper);
-                ss.AddSurrogate(typeof(DataViewChildrenCollection), new StreamingContext(StreamingContextStates.All, helper), new SerializationSurrogate());
+                ss.AddSurrogate(typeof(DataViewChildrenCollection), new StreamingContext(StreamingContextStates.All, helper), new LORRIRIA.Serializer.DataViewChildrenCollectionSurrogate());
 
                 BinaryFormatter binF = new BinaryFormatter(ss, new StreamingContext(StreamingContextStates.File, helper));
 

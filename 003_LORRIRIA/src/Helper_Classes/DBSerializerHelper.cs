@@ -54,7 +54,7 @@ namespace LORRIRIA.Helper_Classes
         {
             // Each Fetch reads from the table matching the Import call used in StoreObject; a key
             // must be passed to the fetch for the type it was stored as.
-            return DBTables.DataView.Fetch(key);
+            return RepositoryHub.DataView.Fetch(key);
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace LORRIRIA.Helper_Classes
         /// <returns>MTReport</returns>
         public MTReport FetchReport(long key)
         {
-            return DBTables.Report.Fetch(key);
+            return RepositoryHub.Report.Fetch(key);
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace LORRIRIA.Helper_Classes
         /// <returns>DataViewChildrenCollection</returns>
         public DataViewChildrenCollection FetchChildrenCollection(long key)
         {
-            return DBTables.ChildrenCollection.Fetch(key);
+            return RepositoryHub.ChildrenCollection.Fetch(key);
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace LORRIRIA.Helper_Classes
         /// <returns>Dataset</returns>
         public Dataset FetchDataset(long key)
         {
-            return DBTables.Dataset.Fetch(key);
+            return RepositoryHub.Dataset.Fetch(key);
         }
     }
 }

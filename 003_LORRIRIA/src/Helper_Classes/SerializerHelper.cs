@@ -26,7 +26,7 @@ namespace LORRIRIA.Helper_Classes
                 BinaryFormatter formatter = new BinaryFormatter(GetSurrogateSelector(serializationHelper), new StreamingContext(StreamingContextStates.Persistence, serializationHelper))
                 {
                     AssemblyFormat = FormatterAssemblyStyle.Simple,// for deployment simplicity. avoid version matching. (to use default use: FormatterAssemblyStyle.Full)
-                    Binder = new MadGuidTypeBinder()
+                    Binder = new VersionTolerantBinder()
                 };
                 formatter.Serialize(gzipStream, set);
 
@@ -48,7 +48,7 @@ namespace LORRIRIA.Helper_Classes
                 BinaryFormatter formatter = new BinaryFormatter(GetSurrogateSelector(null), new StreamingContext(StreamingContextStates.File))
                 {
                     AssemblyFormat = FormatterAssemblyStyle.Simple,     // for deployment simplicity. avoid version matching. (to use default use: FormatterAssemblyStyle.Full)
-                    Binder = new MadGuidTypeBinder()
+                    Binder = new VersionTolerantBinder()
                 };
                 formatter.Serialize(gzipStream, set);
 
@@ -66,24 +66,24 @@ namespace LORRIRIA.Helper_Classes
         {
             var ars = new SurrogateSelector();
 
-            ars.AddSurrogate(typeof(Dataset), new StreamingContext(StreamingContextStates.All, helper), new MadDatasetSurrogate());
+            ars.AddSurrogate(typeof(Dataset), new StreamingContext(StreamingContextStates.All, helper), new DatasetSurrogate());
 
             DeviceSurrogateSelector deviceSelector = new DeviceSurrogateSelector();
-            deviceSelector.AddSurrogate(typeof(Device), new StreamingContext(StreamingContextStates.All, helper), new MadDeviceSurrogate());
+            deviceSelector.AddSurrogate(typeof(Device), new StreamingContext(StreamingContextStates.All, helper), new DeviceSerializationSurrogate());
 
             UnitSurrogateSelector unitSelector = new UnitSurrogateSelector();
-            unitSelector.AddSurrogate(typeof(VelleNix.Units.Unit), new StreamingContext(StreamingContextStates.All, helper), new MadUnitSurrogate());
+            unitSelector.AddSurrogate(typeof(VelleNix.Units.Unit), new StreamingContext(StreamingContextStates.All, helper), new LORRIRIA.Settings.UnitSerializationSurrogate());
 
             deviceSelector.ChainSelector(unitSelector);
             ars.ChainSelector(deviceSelector);
 
             if (helper is DBSerializerHelper)
             {
-                deviceSelector.AddSurrogate(typeof(DataViewChildrenCollection), new StreamingContext(StreamingContextStates.All, helper), new MTDataViewChildrenCollectionSurrogate());
+                deviceSelector.AddSurrogate(typeof(DataViewChildrenCollection), new StreamingContext(StreamingContextStates.All, helper), new LORRIRIA.Serializer.DataViewChildrenCollectionSurrogate());
             }
             else
             {
-                deviceSelector.AddSurrogate(typeof(DataViewChildrenCollection), new StreamingContext(StreamingContextStates.All, helper), new MTDesktopDataViewChildrenCollectionSurrogate());
+                deviceSelector.AddSurrogate(typeof(DataViewChildrenCollection), new StreamingContext(StreamingContextStates.All, helper), new DataViewChildrenCollectionSerializationSurrogate());
             }
 
             return ars;
@@ -101,7 +101,7 @@ namespace LORRIRIA.Helper_Classes
                 var binaryFormatter = new BinaryFormatter(GetSurrogateSelector(serializationHelper), new StreamingContext(StreamingContextStates.Persistence, serializationHelper))
                 {
                     AssemblyFormat = FormatterAssemblyStyle.Simple, // for deployment simplicity. avoid version matching. (to use default use: FormatterAssemblyStyle.Full)
-                    Binder = new MadGuidTypeBinder()
+                    Binder = new VersionTolerantBinder()
                 };
                 var returnVal = binaryFormatter.Deserialize(gzipStream);
                 memoryStream.Close();
@@ -121,7 +121,7 @@ namespace LORRIRIA.Helper_Classes
                 BinaryFormatter binaryFormatter = new BinaryFormatter(GetSurrogateSelector(serializationHelper), new StreamingContext(StreamingContextStates.File, serializationHelper))
                 {
                     AssemblyFormat = FormatterAssemblyStyle.Simple,     // for deployment simplicity. avoid version matching. (to use default use: FormatterAssemblyStyle.Full)
-                    Binder = new MadGuidTypeBinder()
+                    Binder = new VersionTolerantBinder()
                 };
                 var returnVal = binaryFormatter.Deserialize(gzipStream);
 
@@ -179,15 +179,15 @@ namespace LORRIRIA.Helper_Classes
         {
             var ars = new SurrogateSelector();
 
-            ars.AddSurrogate(typeof(Dataset), new StreamingContext(StreamingContextStates.All), new MadDatasetSurrogate());
+            ars.AddSurrogate(typeof(Dataset), new StreamingContext(StreamingContextStates.All), new DatasetSurrogate());
 
             DeviceSurrogateSelector deviceSelector = new DeviceSurrogateSelector();
-            deviceSelector.AddSurrogate(typeof(Device), new StreamingContext(StreamingContextStates.All), new MadDeviceSurrogate());
+            deviceSelector.AddSurrogate(typeof(Device), new StreamingContext(StreamingContextStates.All), new DeviceSerializationSurrogate());
 
             if (useUnitSelector)
             {
                 UnitSurrogateSelector unitSelector = new UnitSurrogateSelector();
-                unitSelector.AddSurrogate(typeof(VelleNix.Units.Unit), new StreamingContext(StreamingContextStates.All), new MadUnitSurrogate());
+                unitSelector.AddSurrogate(typeof(VelleNix.Units.Unit), new StreamingContext(StreamingContextStates.All), new LORRIRIA.Settings.UnitSerializationSurrogate());
 
                 deviceSelector.ChainSelector(unitSelector);
             }
@@ -197,7 +197,7 @@ namespace LORRIRIA.Helper_Classes
             var binFormat = new BinaryFormatter(ars, new StreamingContext(StreamingContextStates.File))
             {
                 AssemblyFormat = FormatterAssemblyStyle.Simple, // for deployment simplicity. avoid version matching. (to use default use: FormatterAssemblyStyle.Full)
-                Binder = new MadGuidTypeBinder()
+                Binder = new VersionTolerantBinder()
             };
 
             return binFormat;

@@ -1,4 +1,3 @@
-using LORRIRIA.DatabaseGateway;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.Reports;
 using LORRIRIA.Reports.DSViewStates;

@@ -157,6 +157,10 @@ namespace LORRIRIA.FileFormat
 
         protected abstract IEnumerable<byte> GetReportBytes();
 
+        protected VelleNixFileFormat() : this(new MTFFHeader())
+        {
+        }
+
         protected VelleNixFileFormat(MTFFHeader header)
         {
             Header = header;

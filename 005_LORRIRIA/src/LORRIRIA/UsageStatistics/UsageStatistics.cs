@@ -641,7 +641,7 @@ namespace LORRIRIA.UsageStatistics
             {
                 // Returns null when collection is disabled, when nothing has been stored, and on
                 // any non-critical failure. Callers must handle a null result.
-                if (!Settings.Default.CollectUsageStatistics)
+                if (!Properties.Settings.Default.CollectUsageStatistics)
                 {
                     return null;
                 }
@@ -678,7 +678,7 @@ namespace LORRIRIA.UsageStatistics
 
             var computerInfo = new Microsoft.VisualBasic.Devices.ComputerInfo();
             LORRIRIAVersionString = Assembly.GetEntryAssembly().GetName().Version.ToString();
-            DLLVersionString = Assembly.GetAssembly(typeof(AssemblyReferenceDummy)).GetName().Version.ToString();
+            DLLVersionString = typeof(VelleNix.Device).Assembly.GetName().Version.ToString();
             CLRVersionString = Environment.Version.ToString();
             ProcessorCount = Environment.ProcessorCount;
             OSPlatform = Environment.OSVersion.Platform.ToString();
@@ -841,7 +841,7 @@ namespace LORRIRIA.UsageStatistics
         {
             // Nothing is written when collection is disabled. The serialized XML replaces the
             // stored copy in DatabaseManager.
-            if (Settings.Default.CollectUsageStatistics)
+            if (Properties.Settings.Default.CollectUsageStatistics)
                 DatabaseManager.SaveUsageStatistics(XMLSerializationHelpers.Serialize(this));
         }
 
@@ -850,7 +850,7 @@ namespace LORRIRIA.UsageStatistics
         /// </summary>
         public void Post()
         {
-            if (Settings.Default.CollectUsageStatistics)
+            if (Properties.Settings.Default.CollectUsageStatistics)
             {
                 // EndOfCollection is set only here, at the moment of posting.
                 EndOfCollection = DateTime.Now;
