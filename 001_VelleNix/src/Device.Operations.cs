@@ -377,7 +377,7 @@ namespace VelleNix
             byte[] configuration;
             if (!Stream.SendCommandCollectResponse(CommandSet.GetConfiguration(), out configuration))
             {
-                throw new TimeoutException(ExceptionsRes.ConfigurationTimedOut);
+                throw new ConfigurationUpdateTimeoutException(ExceptionsRes.ConfigurationTimedOut);
             }
             UpdateConfigurationParameters(configuration);
             LastConfigUpdateTime = DateTime.Now;

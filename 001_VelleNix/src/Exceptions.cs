@@ -23,6 +23,16 @@ namespace VelleNix
     }
 
     /// <summary>
+    /// A device did not send its configuration in time (the program shows the configuration help
+    /// topic for it rather than the general timeout one).
+    /// </summary>
+    [Serializable]
+    public class ConfigurationUpdateTimeoutException : TimeoutException
+    {
+        public ConfigurationUpdateTimeoutException(string message) : base(message) { }
+    }
+
+    /// <summary>
     /// The model a device reports is not one this library drives.
     /// </summary>
     [Serializable]
