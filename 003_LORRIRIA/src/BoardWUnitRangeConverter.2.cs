@@ -34,7 +34,7 @@ namespace LORRIRIA
 
 
             Unit deviceUnit = channel.SensorUnit;
-            Unit preferenceUnit = UnitConverter.GetPreferenceUnit(channel, processMathbytes: true, eu: useEu);
+            Unit preferenceUnit = UnitConverter.GetPreferenceUnit(channel, useDispUnit: true, engineeringUnitEnabled: useEu);
 
             // Thermocouple readings skip channel rounding. Other readings are rounded in the
             // sensor unit before conversion.

@@ -18,7 +18,7 @@ namespace LORRIRIA
             if (bindingGroup.Items.Count == 0)
                 return new ValidationResult(true, null);
 
-            EngineeringUnitModel engUnit = bindingGroup.Items.OfType<EngineeringUnitModel>().FirstOrDefault();
+            RateSettingModel engUnit = bindingGroup.Items.OfType<RateSettingModel>().FirstOrDefault();
             // Equal ends fail too, so only Low strictly below High passes; Low 5, High 5 is
             // rejected.
             if (engUnit.Unit.ReferenceUnitScale.Low >= engUnit.Unit.ReferenceUnitScale.High)

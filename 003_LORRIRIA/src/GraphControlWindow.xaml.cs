@@ -363,7 +363,7 @@ namespace LORRIRIA
                 return;
 
             // Owning the dialog by the main window keeps it above that window.
-            var dialog = new DevicePropertiesDialog(dsvs.Dataset.Device) { Owner = App.Current.MainWindow };
+            var dialog = new DevicePropertiesDialog(new[] { dsvs.Dataset.Device }, false) { Owner = App.Current.MainWindow };
             dialog.ShowDialog();
         }
 

@@ -1,4 +1,5 @@
 using System;
+using LORRIRIA.Exporters;
 
 /// <summary>
 /// It is also IDisposable, so holders should dispose it after their last Send.

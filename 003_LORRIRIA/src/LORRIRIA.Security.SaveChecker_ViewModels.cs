@@ -1,8 +1,6 @@
 using MTCommon;
-using LORRIRIA.Common.CSV.LiveCapture;
 using LORRIRIA.Reports;
 using System.IO;
-using LORRIRIA.Common.CSV.LiveCapture.Mappings;
 using VelleNix.Helpers;
 
 namespace LORRIRIA

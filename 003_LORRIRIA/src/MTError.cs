@@ -37,7 +37,39 @@ namespace LORRIRIA
             Time = DateTime.Now;
         }
 
+        /// <summary>
+        /// Creates a new instance of MTError for an exception, with the exception's message, and
+        /// records where it was reported from.
+        /// </summary>
+        public MTError(Exception exception, string callerMemberName, string sourceFilePath, int sourceLineNumber)
+            : this(exception.Message, exception, string.Empty, callerMemberName, sourceFilePath, sourceLineNumber)
+        {
+        }
+
+        public MTError(string message, Exception exception, string callerMemberName, string sourceFilePath, int sourceLineNumber)
+            : this(message, exception, string.Empty, callerMemberName, sourceFilePath, sourceLineNumber)
+        {
+        }
+
+        public MTError(string message, Exception exception, string description, string callerMemberName, string sourceFilePath, int sourceLineNumber)
+            : this(message, exception, null, description)
+        {
+            CallerMemberName = callerMemberName;
+            SourceFilePath = sourceFilePath;
+            SourceLineNumber = sourceLineNumber;
+        }
+
         #endregion
+
+        /// <summary>
+        /// The member, source file and line the error was reported from (empty and 0 when not
+        /// recorded).
+        /// </summary>
+        public string CallerMemberName { get; private set; }
+
+        public string SourceFilePath { get; private set; }
+
+        public int SourceLineNumber { get; private set; }
 
         /// <summary>
         /// Gets the exception that is associate with the report (may be null if none).

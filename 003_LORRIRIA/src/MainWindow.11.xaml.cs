@@ -214,7 +214,7 @@ namespace LORRIRIA
                                                                 string.Format(CloudRes.DeviceNotCompatibleWithCloudAndHasUnits + Environment.NewLine + " {0} " + Environment.NewLine +
                                                                               CloudRes.UnitsLabel + Environment.NewLine + " {1} " + Environment.NewLine + " {2} ",
                                                                               incompatibleDeviceList,
-                                                                              unsupported.SelectMany(x => x.Item2).Select(x => x.Type.ToString()).Distinct().ToDelimitedString(", "),
+                                                                              string.Join(", ", unsupported.SelectMany(x => x.Item2).Select(x => x.Type.ToString()).Distinct()),
                                                                               CloudRes.PleaseRefertoCloudWhitePaper));
                         CloudAccountMessageBox incompatibleMessageBox = new CloudAccountMessageBox() { Owner = this, DataContext = message };
                         incompatibleMessageBox.ShowDialog();
@@ -228,6 +228,18 @@ namespace LORRIRIA
         #endregion
 
         #region Real Time
+        private Task CloudRefreshTask { get; set; } = Task.FromResult(true);
+
+        private readonly CancellationTokenSource cloudRefreshCancellation = new CancellationTokenSource();
+
+        /// <summary>
+        /// Asks the running cloud refresh to stop; CloudRefreshTask completes once it has.
+        /// </summary>
+        private void ExecuteCancelCloudRefreshCommand()
+        {
+            cloudRefreshCancellation.Cancel();
+        }
+
         /// <summary>
         /// Starts real time collection for the specified devices.
         /// </summary>
@@ -429,7 +441,7 @@ namespace LORRIRIA
                 ConcurrentBag<Device> purgeHandles = new ConcurrentBag<Device>();
                 // Nested parallel loops add devices at the same time, so the collected handles go
                 // into a ConcurrentBag.
-                Parallel.ForEach(CommunicationManager.Providers, provider =>
+                Parallel.ForEach(CommManager.Providers, provider =>
                 {
                     Parallel.ForEach(provider.CreatedDevices, device =>
                     {
@@ -463,7 +475,7 @@ namespace LORRIRIA
                     });
                 });
 
-                if (purgeHandles.ListAny())
+                if (purgeHandles.Any())
                 {
                     // One audit entry records how many devices were picked, written before any
                     // stop is tried, so it also counts devices that fail to stop.

@@ -4,6 +4,7 @@ using VelleNix.Channels;
 using VelleNix.Units;
 using PRIRONOR.Cloud.Common;
 using PRIRONOR.Cloud.Common.DB.ModelDefs;
+using static PRIRONOR.Cloud.Common.DB.ServerResultData;
 using PRIRONOR.Cloud.DB.API.ApiData;
 using LORRIRIA.Alarming;
 using LORRIRIA.Cloud;
@@ -195,6 +196,20 @@ namespace LORRIRIA
             }
         }
 
+        private sealed class oa
+        {
+            internal string GetUnitList(IEnumerable<Unit> units)
+            {
+                System.Text.StringBuilder sb = new System.Text.StringBuilder();
+                foreach (Unit unit in units)
+                {
+                    sb.AppendLine("\t" + unit.ToString());
+                }
+
+                return sb.ToString();
+            }
+        }
+
         private sealed class DatasetDeviceFilter
         {
             public RealtimeDataset r;
@@ -287,7 +302,7 @@ namespace LORRIRIA
                     {
                         // Earliest reading across all series, used as the lower bound when
                         // fetching stored datasets to compare against.
-                        DateTime firstTimestamp = series.Min(item => item.Readings.Min(reading => reading.Timestamp));
+                        DateTime firstTimestamp = series.Min(item => item.Readings.Min(reading => new DateTime(reading.TimestampTicks, DateTimeKind.Utc)));
                         // Stays -1 when the device has no live dataset.
                         long existingKey = -1L;
                         RealtimeDataset realtimeDataset = RealtimeAlarming.RealtimeDatasets.FirstOrDefault(deviceContext.ccv);
@@ -345,18 +360,18 @@ namespace LORRIRIA
                                 // Groups are ordered by their first reading, and the device of the
                                 // latest series decodes every merged reading. For series starting
                                 // at 09:00 and 12:00, the 12:00 series' device is used for both.
-                                IOrderedEnumerable<Tuple<Device, DataDownloadSeries>> ordered = group.OrderBy(pair => pair.Item2.Readings.First().Timestamp);
+                                IOrderedEnumerable<Tuple<Device, DataDownloadSeries>> ordered = group.OrderBy(pair => pair.Item2.Readings.First().TimestampTicks);
                                 Device device = ordered.Last().Item1;
                                 IEnumerable<DataDownloadSeriesReading> readings = ordered.SelectMany(pair => pair.Item2.Readings);
                                 Dataset dataset = new Dataset(device, device.ReadingRate, true);
                                 foreach (DataDownloadSeriesReading reading in readings)
                                 {
                                     Device.ReadingValue value = device.TranslateRealTimeReading(reading.Data);
-                                    value.TimeStamp = reading.Timestamp.ToLocalTime();
+                                    value.TimeStamp = new DateTime(reading.TimestampTicks, DateTimeKind.Utc).ToLocalTime();
                                     dataset.AddReading(value);
                                 }
                                 downloadedDatasets.Add(dataset);
-                                statuses.Add(new DeviceDownloadStatus(dataset));
+                                statuses.Add(new DeviceDownloadStatus { Dataset = dataset });
                                 lastDevice = device;
                             }
                             // Keyed by the device of the last group only. Dictionary.Add throws
@@ -375,6 +390,39 @@ namespace LORRIRIA
                     owner.datasetImportQueue.Add(new Tuple<Dataset, bool>(dataset, true));
                     Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.DownloadedDataFromDeviceFormat, dataset.Device.SerialNumber, dataset.Device.ID));
                 }
+            }
+        }
+
+        private sealed class oq
+        {
+            public BackgroundWorker worker;
+            public int totalDownloadCount;
+            public int currentDownloadCount;
+
+            internal void cem()
+            {
+                currentDownloadCount++;
+                worker.ReportProgress((int)((double)currentDownloadCount / totalDownloadCount * 100.0));
+            }
+        }
+
+        private sealed class nt
+        {
+            public CloudDeviceVM deviceInfo;
+
+            internal bool ccv(RealtimeDataset dataset)
+            {
+                return dataset.Dataset.Device.SerialNumber == deviceInfo.SerialNumber;
+            }
+        }
+
+        private sealed class mv
+        {
+            public List<DateTime> existingTimestamps;
+
+            internal bool caq(DataDownloadSeries series)
+            {
+                return !series.Readings.Any(reading => existingTimestamps.Contains(new DateTime(reading.TimestampTicks, DateTimeKind.Utc)));
             }
         }
 

@@ -216,7 +216,7 @@ namespace LORRIRIA
         {
             // A device counts as downloading when its status contains the downloading format text
             // with one fragment removed. The match ignores case.
-            if (Devices.Any(a => a != null && a.Status.Contains(VelleNix.Properties.Resources.DownloadingNumFormat.Replace(gb.A(1023676828), string.Empty), StringComparison.InvariantCultureIgnoreCase)))
+            if (Devices.Any(a => a != null && a.Status.IndexOf(VelleNix.Properties.Resources.DownloadingNumFormat.Replace(gb.A(1023676828), string.Empty), StringComparison.InvariantCultureIgnoreCase) >= 0))
             {
                 if (MessageBox.Show(LORRIRIA.Properties.Resources.ConfirmCloseDuringDownload, LORRIRIA.Properties.Resources.DownloadInProgress, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                 {

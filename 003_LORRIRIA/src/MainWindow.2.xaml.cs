@@ -150,7 +150,7 @@ namespace LORRIRIA
             // The selection must be all live battery stream devices or none of them, so a mixed
             // selection disables the command. An empty selection is never startable.
             e.CanExecute = list.Count > 0 && ((Secure.CurrentUserHasPermission(UserPermissions.StartStopDevice) && !Secure.IsTrialExpired) && (liveCount == 0 || liveCount == list.Count)) &&
-                list.All(d => d.IsReady && !d.IsRunning && !d.IsArmed && global::LORRIRIA.Models.DeviceModel.IsMine(d) && !(d.IsRealtimeReading));
+                list.All(d => d.IsReady && !d.IsRunning && !d.IsArmed && d.IsMine() && !(d.IsRealtimeReading));
             // Marking the event handled stops it from routing further, so no outer handler can
             // replace this result.
             e.Handled = true;
@@ -191,7 +191,7 @@ namespace LORRIRIA
             // Download is enabled when at least one selected device qualifies, not every one.
             e.CanExecute = deviceList.Count() > 0 && (Secure.CurrentUserHasPermission(UserPermissions.DownloadData) && !Secure.IsTrialExpired) &&
                 deviceList.Any(d => d.IsReady && d.HasData && !d.IsRealtimeReading &&
-                (d.ReadingRate?.Seconds ?? 0) > 0 && global::LORRIRIA.Models.DeviceModel.IsMine(d) &&
+                (d.ReadingRate?.Seconds ?? 0) > 0 && d.IsMine() &&
                 (!(d.IsRunning || d.IsArmed) || (d.Features.PushbuttonType != Device.DevicePushbuttonType.NotAvailable && !d.Features.RequiresStopOnDownload && (d.ReadingRate?.Seconds ?? 0) >= 2 && !d.IsWrapEnabled)));
             e.Handled = true;
         }

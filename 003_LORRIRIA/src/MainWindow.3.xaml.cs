@@ -26,9 +26,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using static LORRIRIA.AppUtil;
-using static LORRIRIA.SessionTracking.Session;
-using static LORRIRIA.SessionTracking.Events;
 using GroupBox = ObdaLio.GroupBox;
 using MemoryStream = System.IO.MemoryStream;
 using Task = System.Threading.Tasks.Task;
@@ -432,6 +429,19 @@ namespace LORRIRIA
 					DebugOut.WriteLine("Main.cs", "Unknown Cloud Connection Error: {0}", result);
 					return false;
 			}
+		}
+
+		/// <summary>
+		/// The cloud refused the account's token: the session, the stored key and the account's
+		/// logger list are cleared, and the user is told the account was deactivated.
+		/// </summary>
+		private void ProcessDeactivatedCloudAccount()
+		{
+			CloudManager.Manager.Logout();
+			CloudManager.ClearConfiguration(false);
+			CloudDevices = null;
+
+			MessageBox.Show(this, CloudRes.LoggedOutDeactivated, CloudRes.AccountDeactivated);
 		}
 
 		private void CloudViewData_CanExecute(object sender, CanExecuteRoutedEventArgs e)

@@ -380,7 +380,7 @@ namespace LORRIRIA
             {
                 if (dlg.DialogResult == true)
                 {
-                    if (!CurrentReport.CompareLockPassword(dlg.Input))
+                    if (!CurrentReport.VerifyPassword(dlg.Input))
                     {
                         args.Cancel = true;
                         MessageBox.Show(Properties.Resources.IncorrectPasswordText, Properties.Resources.IncorrectPasswordTitle);
@@ -388,7 +388,7 @@ namespace LORRIRIA
                     else
                     {
                         validPass = true;
-                        CurrentReport.Unlock();
+                        CurrentReport.Unlock(dlg.Input);
                         Secure.WriteToAuditTrail(string.Format(AuditTrailRes.UnlockedReportFormat, CurrentReport.Title));
                     }
                 }

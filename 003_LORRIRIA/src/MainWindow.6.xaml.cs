@@ -127,10 +127,10 @@ namespace LORRIRIA
             // remaining tooltip bindings and is ignored.
             try
             {
-                (Template.FindName(@"PART_MinimizeButton", this) as Button).BindLocalizedStringToObject(@"WindowMinimizeButtonToolTip", @"MTInstrumentsRes");
-                (Template.FindName(@"PART_MaximizeRestoreButton", this) as Button).BindLocalizedStringToObject("WindowMinMaxButtonToolTip", @"MTInstrumentsRes");
-                (Template.FindName(@"PART_CloseButton", this) as Button).BindLocalizedStringToObject("WindowCloseButtonToolTip", @"MTInstrumentsRes");
-                (Template.FindName(@"MenuHostSearchBox", this) as Button).BindLocalizedStringToObject("GlobalSearchButtonToolTip", @"MTInstrumentsRes");
+                LocalizationHelpers.BindLocalizedStringToObject(Template.FindName(@"PART_MinimizeButton", this) as Button, @"WindowMinimizeButtonToolTip", "ToolTip", @"MTInstrumentsRes");
+                LocalizationHelpers.BindLocalizedStringToObject(Template.FindName(@"PART_MaximizeRestoreButton", this) as Button, "WindowMinMaxButtonToolTip", "ToolTip", @"MTInstrumentsRes");
+                LocalizationHelpers.BindLocalizedStringToObject(Template.FindName(@"PART_CloseButton", this) as Button, "WindowCloseButtonToolTip", "ToolTip", @"MTInstrumentsRes");
+                LocalizationHelpers.BindLocalizedStringToObject(Template.FindName(@"MenuHostSearchBox", this) as Button, "GlobalSearchButtonToolTip", "ToolTip", @"MTInstrumentsRes");
             }
             catch { }
 
@@ -285,16 +285,17 @@ namespace LORRIRIA
 
                 var states = new System.Collections.Generic.List<Reports.DatasetViewState>(); //default, no properties
 
-                // The dataset is looked up by file name. Monitored realtime datasets come first,
-                // then loaded datasets, then the device's own realtime dataset.
-                RealtimeDataset realtimeDataset = RealtimeAlarming.RealtimeDatasets.FirstOrDefault(a => a.Dataset.DataFileName == realtimeDevice.RealtimeDatasetName);
+                // The dataset is looked up by its device (and, for reading-reporting devices, the
+                // start date). Monitored realtime datasets come first, then loaded datasets, then
+                // the device's own realtime dataset.
+                RealtimeDataset realtimeDataset = RealtimeAlarming.RealtimeDatasets.FirstOrDefault(a => IsDatasetOfDevice(a.Dataset, realtimeDevice));
                 if (realtimeDataset != null)
                 {
                     dataset = realtimeDataset.Dataset;
                 }
                 else
                 {
-                    dataset = RepositoryHub.Dataset.LoadedItems.FirstOrDefault(p => p.DataFileName == realtimeDevice.RealtimeDatasetName) ?? realtimeDevice.GetRealtimeDataset();
+                    dataset = RepositoryHub.Dataset.LoadedItems.FirstOrDefault(p => IsDatasetOfDevice(p, realtimeDevice)) ?? DatabaseManager.GetRealtimeDataset(realtimeDevice);
 
                     if (dataset != null)
                     {
@@ -302,14 +303,14 @@ namespace LORRIRIA
                         // still gets a report window but is not added to monitoring.
                         if (!(realtimeDevice is VelleNix.IReadingReportingDevice) || realtimeDevice.IsRunning) //if the device is running, or isn't sbd2 (this realtime stopped via sbd or the app), start monitoring
                         {
-                            RealtimeAlarming.RealtimeDatasets.Add(new RealtimeDataset(dataset));
+                            RealtimeAlarming.RealtimeDatasets.Add(new RealtimeDataset(dataset, MTCommon.Extensions.DateTimeExtensions.MinValueUTC));
 
                             // Cloud monitoring is started off this thread so the queue keeps
                             // draining.
-                            if (realtimeDevice.IsCloudEnabled()) Task.Factory.StartNew(() => realtimeDevice.StartCloudMonitor((VelleNix.Logger)realtimeDevice)); //verify cloud monitoring active
+                            if (realtimeDevice.IsCloudEnabled()) Task.Factory.StartNew(() => HandleGenericCloudResult(LORRIRIA.Cloud.CloudManager.Manager.StartLoggerSeries(realtimeDevice), true)); //verify cloud monitoring active
                         }
 
-                        this.Dispatcher.Invoke(() => { GenerateReportWindow(new Reports.Datasets.DatasetReport(dataset), states.Count == 0 ? null : states, null); });
+                        this.Dispatcher.Invoke(() => { GenerateReportWindow(new Reports.Graph.MTGraph(dataset)); });
                         RepositoryHub.Dataset.Update(dataset);
                     }
                 }
@@ -340,6 +341,113 @@ namespace LORRIRIA
             // The timer is re-armed 100 ms after the queues empty. This restarts the polling cycle
             // that began in Window_Loaded.
             importQueueTimer.Change(100, Timeout.Infinite);
+        }
+
+        private static bool IsDatasetOfDevice(VelleNix.Dataset candidate, VelleNix.Device device)
+        {
+            if (!candidate.Device.Equals(device))
+            {
+                return false;
+            }
+
+            // Devices that do not report readings match by identity alone. Others must also
+            // share the start date.
+            if (!(device is VelleNix.IReadingReportingDevice))
+            {
+                return true;
+            }
+
+            return candidate.Device.StartDate == device.StartDate;
+        }
+
+        /// <summary>
+        /// Once every device of a wireless batch has a dataset, the batch leaves the waiting list
+        /// and, when show is set, its datasets open together in one graph.
+        /// </summary>
+        private void TryShowAllDeviceReadings(System.Collections.Generic.List<VelleNix.Device> devices, bool show)
+        {
+            var datasets = devices.Select(device => RealtimeAlarming.RealtimeDatasets.Select(a => a.Dataset).FirstOrDefault(a => IsDatasetOfDevice(a, device))
+                ?? RepositoryHub.Dataset.LoadedItems.FirstOrDefault(a => IsDatasetOfDevice(a, device))).ToList();
+
+            if (datasets.Any(a => a == null))
+                return;
+
+            wirelessBatchShowData.RemoveAll(group => group.Any(pair => devices.Contains(pair.First)));
+
+            if (show)
+                CreateAndDisplayReportFromDatasets(Reports.ReportType.Graph, datasets);
+        }
+
+        /// <summary>
+        /// Signs in with the stored cloud key off the UI thread, then lists the account's loggers.
+        /// </summary>
+        private void StartCloud()
+        {
+            Task.Factory.StartNew(() =>
+            {
+                ReconnectToCloud();
+
+                if (LORRIRIA.Cloud.CloudManager.Manager.IsLoggedIn)
+                    Dispatcher.BeginInvoke(new Action(() => CloudDevices = LORRIRIA.Cloud.CloudManager.Manager.LoggersClaimedByMyAccount));
+            });
+        }
+
+        /// <summary>
+        /// The account's logger list changed: commands are re-queried and the new list is shown.
+        /// </summary>
+        private void Cloud_ApiPropertyChanged(object sender, PRIRONOR.Cloud.DB.API.MT4Api.ApiPropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != nameof(PRIRONOR.Cloud.DB.API.MT4Api.LoggersClaimedByMyAccount))
+                return;
+
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                System.Windows.Input.CommandManager.InvalidateRequerySuggested();
+                CloudDevices = (string[])e.NewValue;
+            }));
+        }
+
+        /// <summary>
+        /// The cloud asks for the loggers' states: each listed cloud-enabled device sends its
+        /// logger information, its series ended when it neither runs nor reads in real time.
+        /// </summary>
+        private void Cloud_QueryLoggerStates(object sender, EventArgs e)
+        {
+            var devices = Dispatcher.Invoke(() => Devices.ToList());
+
+            foreach (var device in devices.Where(a => a.IsCloudEnabled()))
+            {
+                bool seriesEnded = !device.IsRunning && !device.IsRealtimeReading;
+                HandleGenericCloudResult(LORRIRIA.Cloud.CloudManager.Manager.UpdateLoggerInfo(device, seriesEnded, true), false);
+            }
+        }
+
+        /// <summary>
+        /// Uploads the readings of the cloud-enabled devices reading in real time, then re-arms
+        /// the one-shot timer.
+        /// </summary>
+        private void ProcessCloudReadings(object value)
+        {
+            cloudReadingsUploadTimer.Change(Timeout.Infinite, Timeout.Infinite);
+
+            if (LORRIRIA.Cloud.CloudManager.Manager.IsLoggedIn)
+            {
+                var devices = Dispatcher.Invoke(() => Devices.ToList());
+
+                foreach (var device in devices.Where(a => a.IsCloudEnabled() && a.IsRealtimeReading))
+                {
+                    try
+                    {
+                        HandleGenericCloudResult(LORRIRIA.Cloud.CloudManager.Manager.StartUpload(device, device.GetStreamMetaData()), false);
+                    }
+                    catch (Exception ex)
+                    {
+                        AppendLogError(new MTDeviceError(device, ex.GetInnerMessage()));
+                    }
+                }
+            }
+
+            cloudReadingsUploadTimer.Change(1000, Timeout.Infinite);
         }
 
         private void FindAndAddDownloadedDataToReport(VelleNix.Dataset dataset)

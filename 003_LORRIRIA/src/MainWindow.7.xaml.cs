@@ -168,7 +168,7 @@ namespace LORRIRIA
             // Reports using it then get their cooling flags recalculated.
             RealtimeAlarming.RealtimeDatasets.Remove(dataset);
 
-            foreach (MTReport report in OpenReports.Where(r => r.DatasetKeys.Contains(dataset.Dataset.DatabaseKey)))
+            foreach (MTReport report in OpenReports.Where(r => r.Children.Datasets.Any(d => d.DatabaseKey == dataset.Dataset.DatabaseKey)))
             {
                 report.RecalculateCoolingFlags(true);
 
@@ -320,6 +320,15 @@ namespace LORRIRIA
                 if (deviceChecklist.Values.All(statuses => { return statuses.All(a => a.IsComplete); }))
                     batchDownloadDeviceGroups.Remove(deviceChecklist);
             }
+        }
+
+        /// <summary>
+        /// Queues a downloaded dataset for CheckImportQueue, which stores it and, when show is set,
+        /// adds it to a report.
+        /// </summary>
+        private void ProcessDownload(Dataset dataset, bool show)
+        {
+            datasetImportQueue.Add(new Tuple<Dataset, bool>(dataset, show));
         }
 
         #endregion
@@ -542,7 +551,7 @@ namespace LORRIRIA
                 // Load into memory to speed up plotting
                 data.Load();
                 // The dataset is loaded into memory first because plotting reads it repeatedly.
-                currentReport = new GraphDataset(data);
+                currentReport = new LORRIRIA.Reports.Graph.MTGraph(data);
                 Secure.WriteToAuditTrail(String.Format(Properties.AuditTrailRes.GeneratedNewGraphFromDevice, currentReport.Title));
 
                 GenerateReportWindow(currentReport);

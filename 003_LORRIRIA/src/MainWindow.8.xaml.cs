@@ -141,7 +141,7 @@ namespace LORRIRIA {
                     {
                         opened += Convert.ToInt32(OpenLegacyFile(file));
                     } else {
-                        var session = dockSite.Documents.OfType<ReportWindow>().FirstOrDefault(dr => { return dr.ReportItem is RPTReport && (dr.ReportItem as RPTReport).ReportFileDirectory.Uuid == Guid.Parse(file); });
+                        var session = dockSite.Documents.OfType<ReportWindow>().FirstOrDefault(dr => { return dr.ReportItem.LastSaveDestination == SaveDestination.File && dr.ReportItem.LastSaveLocation == file; });
 
                         if (session != null) {
                             switch (System.Windows.MessageBox.Show(string.Format(Properties.Resources.ConfirmReloadingOpenReport, session.ReportItem.Title), Properties.Resources.ReportAlreadyOpen, System.Windows.MessageBoxButton.YesNoCancel)) {
@@ -171,7 +171,7 @@ namespace LORRIRIA {
                 if (mtf is MTFFCollectionReport) { global::RepositoryHub.OpenCollections.Add((mtf as MTFFCollectionReport).Collection); return true; }
 
                 //close the report if it is already open
-                var oldwindow = dockSite.Documents.OfType<ReportWindow>().FirstOrDefault(dr => (dr.ReportItem as RPTReport)?.ReportFileDirectory.Uuid == Guid.Parse(file));
+                var oldwindow = dockSite.Documents.OfType<ReportWindow>().FirstOrDefault(dr => dr.ReportItem.LastSaveDestination == SaveDestination.File && dr.ReportItem.LastSaveLocation == file);
                 oldwindow?.Close();
                 GenerateReportWindow((mtf as MTFFReport).Report);
 
@@ -195,7 +195,7 @@ namespace LORRIRIA {
                     var val = a.ToolTip != null && a.ToolTip is string && (a.ToolTip as string).Equals(file);
                     if (val)
                         return true;
-                    if (a is LORRIRIA.Reports.Grid.ReportWindow) { return (a as LORRIRIA.Reports.Grid.ReportWindow).ReportItem is RPTReport && ((a as LORRIRIA.Reports.Grid.ReportWindow).ReportItem as RPTReport).ReportFileDirectory.Uuid == Guid.Parse(file); }
+                    if (a is LORRIRIA.Reports.Grid.ReportWindow) { return (a as LORRIRIA.Reports.Grid.ReportWindow).ReportItem.LastSaveDestination == SaveDestination.File && (a as LORRIRIA.Reports.Grid.ReportWindow).ReportItem.LastSaveLocation == file; }
                     return false;
                 })) != null) {
                     //set focus
@@ -255,7 +255,7 @@ namespace LORRIRIA {
         #region View
 
         private void RefreshAll_Click(object sender, RoutedEventArgs e) {
-            foreach (var comPort in global::CommManager.Providers.OfType<MiWiManager>())
+            foreach (var comPort in CommManager.Providers.OfType<MiWiManager>())
                 comPort.AnnounceMe();
             foreach (Device device in lstDevices.Items) {
                 if (!device.IsBusy && !(device is MiWiDevice ? !(device as MiWiDevice).IsMine : (!(device is IReadingReportingDevice) && device.IsRealtimeReading)))
@@ -398,7 +398,7 @@ namespace LORRIRIA {
                 foreach (var file in directory.EnumerateFiles()) {
                     if (file.Extension != @".mtr4")
                         continue;
-                    var oldLoggedData = SerializerHelper.DeserializeFromDB((File.ReadAllBytes(file.FullName))) as OldLoggedData;
+                    var oldLoggedData = SerializerHelper.DeserializeFromDB((File.ReadAllBytes(file.FullName))) as DatasetHelper;
                     var newLoggedData = oldLoggedData.GetPopulatedDataset();
                     DatabaseManager.ImportDataset(newLoggedData, null);
                 }

@@ -393,11 +393,11 @@ namespace LORRIRIA
                 new ProgressDialog(Properties.OptionsRes.Exporting, true) { Owner = System.Windows.Application.Current.MainWindow, Title = "Set Pressure Coefficients", IsIndeterminate = true }
                     .RunWorkerThreadShowDialog((s, ie) =>
                     {
-                        // The new coefficients are written before StartDevice, so the device
-                        // restarts with them.
-                        device.LinearisationCoefficients = new System.Collections.Generic.List<float>( 
-                            vM.Coefficients.Select(x => x.Value).Cast<float>());
-                        device.StartDevice();
+                        // The new coefficients are set, then written to the device after it is
+                        // reset.
+                        for (int i = 0; i < device.LinearisationCoefficients.Count; i++)
+                            device.LinearisationCoefficients[i] = vM.Coefficients[i].Value;
+                        device.WriteLinearisationCoefficients(true);
                     });
         }
 

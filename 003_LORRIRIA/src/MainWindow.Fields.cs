@@ -60,6 +60,7 @@ namespace LORRIRIA
 
         private readonly object rtLock = new object();
         private readonly object addRemoveLock = new object();
+        private readonly object offlineTimeoutLock = new object();
 
         private System.Threading.Timer importQueueTimer;
         private System.Threading.Timer cloudReadingsUploadTimer;

@@ -237,6 +237,50 @@ namespace LORRIRIA
             GraphMenuCommand_CanExecute(sender, e);
         }
 
+        private void ApplyBackgroundColorCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            GraphMenuCommand_CanExecute(sender, e);
+        }
+
+        /// <summary>
+        /// The colour comes from the picker, which opens on the graph's current background.
+        /// </summary>
+        private void ApplyBackgroundColorCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            ButtonMoreBackgroundColors_Click(sender, null);
+        }
+
+        private void ApplyLineColorCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = IsCurrentReportOfType(ReportType.Graph) && !CurrentReport.IsLocked && !CurrentReport.IsReadOnly && !Secure.IsTrialExpired &&
+                CurrentReport.Children != null && CurrentReport.Children.SelectedItems.Length > 0;
+        }
+
+        /// <summary>
+        /// The picker opens on the line colour of the graph's selected channel; the colour chosen
+        /// goes to the line of every selected channel.
+        /// </summary>
+        private void ApplyLineColorCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            var graph = CurrentReport as LORRIRIA.Reports.Graph.MTGraph;
+            if (graph == null)
+                return;
+
+            var providers = graph.Providers.Where(a => a.View.IsSelected).ToList();
+            if (providers.Count == 0)
+                return;
+
+            var cpd = new ObdaLio.ColorPickerDialog((graph.SelectedGraph ?? providers[0]).LineColor) { Owner = this };
+            if (!cpd.ShowDialog().GetValueOrDefault())
+                return;
+
+            foreach (var provider in providers)
+            {
+                provider.LineColor = cpd.SelectedColor;
+                Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ChangedLineColorOfGraphChannelFormat, provider.View.Title, graph.Title));
+            }
+        }
+
         private void ManageValueLinesCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = IsCurrentReportOfType(ReportType.Graph) && !CurrentReport.IsLocked && !CurrentReport.IsReadOnly && !Secure.IsTrialExpired;
@@ -272,6 +316,45 @@ namespace LORRIRIA
             dialog.DataContext = new TimeMarkerCollectionManagementVM(CurrentReport);
             dialog.Owner = this;
             dialog.Show();
+        }
+
+        /// <summary>
+        /// A report keeps at least one dataset channel, so the selection may not hold them all.
+        /// </summary>
+        private void RemoveChannelCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            bool enable = CurrentReport?.Children != null && !CurrentReport.IsLocked && !CurrentReport.IsReadOnly && !Secure.IsTrialExpired;
+            if (enable)
+            {
+                var channelCount = CurrentReport.Children.OfType<DatasetViewState>().Count();
+                var selectedCount = CurrentReport.Children.SelectedItems.OfType<DatasetViewState>().Count();
+                enable &= CurrentReport.Children.SelectedItems.Length != 0 && selectedCount < channelCount;
+            }
+
+            e.CanExecute = enable;
+        }
+
+        private void RemoveChannelCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            var report = CurrentReport;
+            var children = report.Children;
+            if (children.Count < 1)
+                return;
+
+            if (children.Count == 1 || children.SelectedItems.Length == children.Count)
+            {
+                MessageBox.Show(Properties.Resources.ReportMustContainAtLeastOneChannel, Properties.Resources.CannotRemoveChannel, MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
+
+            var selected = children.SelectedItems.ToArray();
+
+            children.RemoveMany(selected);
+
+            foreach (var sel in selected)
+            {
+                Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.RemovedChannelFromReportFormat, sel.Title, report.Title));
+            }
         }
         #endregion
 

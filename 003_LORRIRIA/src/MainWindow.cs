@@ -66,7 +66,7 @@ namespace LORRIRIA
                 {
                     StartTimeUtc = startTimeUtc,
                     EndTimeUtc = endTimeUtc,
-                    SerialNumbers = deviceInfos.Select(a => a.DeviceSerialNumber).ToArray()
+                    SerialNumbers = deviceInfos.Select(a => a.SerialNumber).ToArray()
                 },
                 (dataset) =>
                 {

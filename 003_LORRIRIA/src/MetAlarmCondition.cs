@@ -69,9 +69,9 @@ namespace LORRIRIA
                 switch (entry.Name)
                 {
                     case DatasetSerializationName:
-                        // The dataset is read back as a DatasetAlarmsStore and rebuilt here, so
+                        // The dataset is read back as a DatasetHelper and rebuilt here, so
                         // whatever is written under this name must deserialize to that type.
-                        var store = (DatasetAlarmsStore)info.GetValue(entry.Name, typeof(DatasetAlarmsStore));
+                        var store = (DatasetHelper)info.GetValue(entry.Name, typeof(DatasetHelper));
                         _dataset = store.GetPopulatedDataset();
                         break;
                     case LastReadingIndexSerializationName:
@@ -208,8 +208,8 @@ namespace LORRIRIA
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             // The Dataset object itself is stored under this name, while the deserializing
-            // constructor casts the entry to DatasetAlarmsStore, so the two types must match on
-            // reading back.
+            // constructor casts the entry to DatasetHelper, what the dataset surrogate gives back
+            // for it.
             info.AddValue(DatasetSerializationName, Dataset);
             info.AddValue(LastReadingIndexSerializationName, LastReadingIndex);
             info.AddValue(TriggerTimeSerializationName, TriggerTime);

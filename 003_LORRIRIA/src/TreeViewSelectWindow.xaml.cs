@@ -18,7 +18,7 @@ namespace LORRIRIA
         }
 
         /// <summary>
-        /// True if the user can select deleted directories (LORRIRIA.Paths.RecycleDSDirectory or LORRIRIA.Paths.RecycleRPTDirectory)
+        /// True if the user can select deleted directories (DatabaseManager.RecycleDSDirectory or DatabaseManager.RecycleRPTDirectory)
         /// </summary>
         public bool AllowDeletedItemsSelection
         {
@@ -45,7 +45,7 @@ namespace LORRIRIA
             // on the view model can change.
             if ((object)selected != null)
             {
-                if (selected.Directory == LORRIRIA.Paths.RecycleDSDirectory || selected.Directory == LORRIRIA.Paths.RecycleRPTDirectory)
+                if (selected.Directory == DatabaseManager.RecycleDSDirectory || selected.Directory == DatabaseManager.RecycleRPTDirectory)
                 {
                     if (!AllowDeletedItemsSelection)
                     {

@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -92,6 +93,13 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         public ImageSource ImageSource { get; set; }
 
+        /// <summary>The tooltip of the window's tab; the tab here is the window itself.</summary>
+        public object TabToolTip
+        {
+            get => ToolTip;
+            set => ToolTip = value;
+        }
+
         /// <summary>Whether the window may be docked with others once floating; null leaves it to the dock site.</summary>
         public bool? CanAttach { get; set; }
 
@@ -144,6 +152,20 @@ namespace ActiproSoftware.Windows.Controls.Docking
         }
 
         public string FileName { get; set; }
+    }
+
+    /// <summary>The document windows of a dock site; CollectionChanged tells when one is registered or closed.</summary>
+    public class DocumentWindowCollection : ReadOnlyObservableCollection<DocumentWindow>
+    {
+        internal DocumentWindowCollection(ObservableCollection<DocumentWindow> list) : base(list)
+        {
+        }
+
+        public new event NotifyCollectionChangedEventHandler CollectionChanged
+        {
+            add => base.CollectionChanged += value;
+            remove => base.CollectionChanged -= value;
+        }
     }
 
     /// <summary>The MDI area: a split container of tabbed containers.</summary>
@@ -250,7 +272,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
         public static readonly RoutedEvent MenuOpeningEvent = EventManager.RegisterRoutedEvent(
             nameof(MenuOpening), RoutingStrategy.Bubble, typeof(DockingMenuEventHandler), typeof(DockSite));
 
-        private readonly List<DocumentWindow> documentWindows = new List<DocumentWindow>();
+        private readonly ObservableCollection<DocumentWindow> documentWindows = new ObservableCollection<DocumentWindow>();
         private DockingWindow activeWindow;
         private DockingWindow primaryDocument;
 
@@ -258,6 +280,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
         {
             PrimaryDockHost = new DockHost();
             Child = PrimaryDockHost;
+            DocumentWindows = new DocumentWindowCollection(documentWindows);
             AddHandler(Selector.SelectionChangedEvent, new SelectionChangedEventHandler(Container_SelectionChanged));
         }
 
@@ -325,7 +348,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
         }
 
         /// <summary>The document windows registered with this site, open or not.</summary>
-        public IList<DocumentWindow> DocumentWindows => documentWindows.AsReadOnly();
+        public DocumentWindowCollection DocumentWindows { get; }
 
         /// <summary>The open document windows.</summary>
         public IEnumerable<DocumentWindow> Documents => Host.Containers.SelectMany(c => c.Windows).OfType<DocumentWindow>().ToList();

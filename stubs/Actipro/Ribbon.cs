@@ -1,6 +1,6 @@
 // Stand-in for Actipro Ribbon (ActiproSoftware.Windows.Controls.Ribbon: RibbonWindow, Ribbon, Tab, Group,
 // RibbonCommand, RibbonCommandUIProvider/Manager, ribbon Button, ExecuteRoutedEventArgs, ICheckableCommandParameter,
-// RecentDocumentManager, ScreenTipService), which no registry here serves. A RibbonWindow is a WPF Window; the
+// RecentDocumentManager, ScreenTipService), which no registry here serves. A RibbonWindow is a WPF Window naming its document; the
 // Ribbon is a tab control of Tabs holding Groups of Buttons; a RibbonCommand is a RoutedUICommand with its label
 // and images; the UI manager keeps the label and images given for each command; the recent document manager
 // keeps the list of recent files and writes it to and reads it from XML text.
@@ -25,6 +25,15 @@ namespace ActiproSoftware.Windows.Controls.Ribbon
 {
     public class RibbonWindow : Window
     {
+        public static readonly DependencyProperty DocumentNameProperty = DependencyProperty.Register(
+            nameof(DocumentName), typeof(string), typeof(RibbonWindow), new PropertyMetadata(string.Empty));
+
+        /// <summary>The name of the document the window shows.</summary>
+        public string DocumentName
+        {
+            get => (string)GetValue(DocumentNameProperty);
+            set => SetValue(DocumentNameProperty, value);
+        }
     }
 
     /// <summary>The ribbon: a tab control of Tabs; minimized, it shows only the tab headers.</summary>

@@ -5,6 +5,9 @@ using System.Runtime.CompilerServices;
 using ObdaLio.Helpers.WeakEventListener;
 using Xunit;
 
+// The collection test forces full collections; on Mono that is run alone, with no other test thread running.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ObdaLio.Tests
 {
     public class CollectionChangedWeakEventSourceTests

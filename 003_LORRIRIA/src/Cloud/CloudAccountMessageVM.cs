@@ -14,7 +14,7 @@ namespace LORRIRIA.Cloud
         private readonly RelayCommand _urlCommand;
         private readonly RelayCommand _okCommand;
 
-        public CloudAccountMessageVM(Helper_Classes.ViewService service, string title, string message, string url, string urlText)
+        public CloudAccountMessageVM(Helper_Classes.ViewService service, string title, string message, string url = null, string urlText = null)
             : base(service)
         {
             _title = title;

@@ -65,7 +65,7 @@ namespace LORRIRIA.DirectoryClasses
 
             // New folders get the localized default name. This node is deselected because
             // Children_AssociationChanged selects the new child instead.
-            AddFolderCommand = new CommandViewModel(new RelayCommand(obj => { DirectoryManager.CreateFolder(_directory, LORRIRIA.Properties.Resources.NewFolder); this.IsSelected = false; }, obj => CanAddFolder), LORRIRIA.Properties.Resources.NewFolder);
+            AddFolderCommand = new CommandViewModel(new RelayCommand(obj => { DatabaseManager.CreateFolder(_directory, LORRIRIA.Properties.Resources.NewFolder); this.IsSelected = false; }, obj => CanAddFolder), LORRIRIA.Properties.Resources.NewFolder);
             LocalizationHelpers.BindLocalizedStringToObject(AddFolderCommand, "DisplayName", "NewFolderTextResource");
             // Runs after the base commands are set up, so "New folder" becomes the first menu
             // entry.
@@ -149,8 +149,8 @@ namespace LORRIRIA.DirectoryClasses
                 // step, so each is attached only once.
                 if (_children == null)
                 {
-                    if (DirectoryLoader.CanLoadChildren(_directory))
-                        DirectoryManager.RefreshDir(_directory);
+                    if (_directory.CanLoadChildren())
+                        DatabaseManager.RefreshDir(_directory);
 
                     // The snapshot is taken after RefreshDir, so it includes folders loaded by
                     // that refresh.
@@ -173,8 +173,8 @@ namespace LORRIRIA.DirectoryClasses
         protected override void CompleteNameEdit()
         {
             // The Name setter only assigns _directory.Name. The rename itself goes through
-            // DirectoryManager here, once editing completes.
-            DirectoryManager.RenameFolder(_directory, Name);
+            // DatabaseManager here, once editing completes.
+            DatabaseManager.RenameFolder(_directory, Name);
         }
 
         /// <summary>
@@ -221,7 +221,7 @@ namespace LORRIRIA.DirectoryClasses
             get
             {
                 if (_previewImage == null)
-                    _previewImage = Helpers.GetAutoSizeIcon(new Uri(Config.LOGO_RESOURCE_PATH, UriKind.Absolute), 256);
+                    _previewImage = Helpers.GetAutoSizeIcon(new Uri(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, LORRIRIA.PrivateLabel.PrivateLabel.LabelingInformation.LogoSourcePath), UriKind.Absolute), 256);
 
                 return _previewImage;
             }
@@ -258,7 +258,7 @@ namespace LORRIRIA.DirectoryClasses
                 // Folders are moved into this directory one at a time, in the order given.
                 Directory childFolderDirectory = ((DBDirectoryViewModel)childFolder).Directory;
                 Directory destinationFolderDirectory = this._directory;
-                DirectoryManager.MoveFolder(childFolderDirectory, destinationFolderDirectory);
+                DatabaseManager.MoveFolder(childFolderDirectory, destinationFolderDirectory);
             }
         }
     }

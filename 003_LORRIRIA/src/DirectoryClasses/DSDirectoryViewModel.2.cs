@@ -19,12 +19,18 @@ namespace LORRIRIA.DirectoryClasses
     /// </summary>
     public class DSHiddenRootDirectoryViewModel : DSDirectoryViewModel
     {
+        public DSHiddenRootDirectoryViewModel(DSHiddenRoot directory)
+            : base(directory, null) { }
+
         protected override Uri IconURI => new Uri("pack://application:,,,/VelleNix;component/DRIcons/DIRIcon1.5.png", UriKind.Absolute);
         public override bool IsRoot => true;
     }
 
     public class DSRecycleDirectoryViewModel : DSDirectoryViewModel
     {
+        public DSRecycleDirectoryViewModel(DSRecycleDirectory directory, DSDirectoryViewModel parent)
+            : base(directory, parent) { }
+
         /// <summary>
         /// Empty and restore-all act on the whole bin. The child commands (Restore, Delete) act
         /// only on the selected datasets.
@@ -37,22 +43,22 @@ namespace LORRIRIA.DirectoryClasses
                     // bin untouched.
                     if (MessageBox.Show(Properties.Resources.PermDeleteConfirmation, Properties.Resources.AreYouSure,
                         MessageBoxButton.YesNo) == MessageBoxResult.Yes)
-                        DatasetDB.EmptyDeletedDatasets();
+                        DatabaseManager.EmptyDeletedDatasets();
                 }, CanEmpty), Properties.Resources.EmptyDeletedItems);
             LocalizationHelpers.BindLocalizedStringToObject(emptyCommand, "ContextMenu/EmptyDeletedItems", "Header");
             _menuItems.Add(emptyCommand);
 
             // Restore-all uses CanEmpty as its guard, so it is enabled under the same permission
             // and non-empty conditions as emptying.
-            var restoreAllCommand = new CommandViewModel(new RelayCommand(a => DatasetDB.RestoreDeletedDatasets(), CanEmpty),
+            var restoreAllCommand = new CommandViewModel(new RelayCommand(a => DatabaseManager.RestoreDeletedDatasets(), CanEmpty),
                     Properties.Resources.RestoreDeletedItems);
             LocalizationHelpers.BindLocalizedStringToObject(restoreAllCommand, "ContextMenu/RestoreDeletedItems", "Header");
             _menuItems.Add(restoreAllCommand);
 
             var restoreCommand = new CommandViewModel(
-                new RelayCommand(param => DatasetDB.RestoreDeletedDatasets(
+                new RelayCommand(param => DatabaseManager.RestoreDeletedDatasets(
                     SelectedSets.Select(a => a.Dataset).ToArray()), CanRestore), Properties.Resources.Restore);
-            LocalizationHelpers.BindLocalizedStringToObject(restoreCommand, "ContextMenu/Restore");
+            LocalizationHelpers.BindLocalizedStringToObject(restoreCommand, "ContextMenu/Restore", "Header");
 
             _childCommands = new CommandsViewModel(restoreCommand, DeleteDatasetsCommand);
         }
@@ -88,7 +94,7 @@ namespace LORRIRIA.DirectoryClasses
         public override void CopyObjectsHere(IEnumerable<object> o)
         {
             // Every dropped object must be a DatasetPreviewViewModel, or the cast throws.
-            Program.ConfirmDatasetDelete(o.Cast<DatasetPreviewViewModel>().Select(a => a.Dataset), false); // Soft Delete
+            DialogHelpers.ConfirmDatasetDelete(o.Cast<DatasetPreviewViewModel>().Select(a => a.Dataset), false); // Soft Delete
         }
 
         protected override bool Move_CanExecute(object obj)
@@ -103,7 +109,7 @@ namespace LORRIRIA.DirectoryClasses
             // Each folder must be a DBDirectoryViewModel. Its directory is passed as a
             // DSDirectory, or as null if it is another Directory type.
             foreach (var vm in folders.Cast<DBDirectoryViewModel>())
-                DatasetDB.MoveDSFolderToRecycle(vm.Directory as DSDirectory);
+                DatabaseManager.MoveDSFolderToRecycle(vm.Directory as DSDirectory);
         }
 
         private bool CanRestore(object a)
@@ -124,6 +130,9 @@ namespace LORRIRIA.DirectoryClasses
     {
         private string _Name;
         private ObservableCollection<DatasetPreviewViewModel> _SearchSets;
+
+        public DSSearchResultsViewModel()
+            : base(null, null) { }
 
         public override string Name 
         { 

@@ -67,7 +67,7 @@ namespace LORRIRIA.DirectoryClasses
             _menuItems.Add(null);
             // Delete
             var deleteFolder = new CommandViewModel(
-        new RelayCommand(nullObj => DBFactory.Dataset.MoveDSFolderToRecycle(Directory), DeleteFolder_CanExecute),
+        new RelayCommand(nullObj => DatabaseManager.MoveDSFolderToRecycle(Directory), DeleteFolder_CanExecute),
         Resources.DeleteFolder);
             LocalizationHelpers.BindLocalizedStringToObject(deleteFolder, "Text", "DeleteFolderHeader");
             _menuItems.Add(deleteFolder);
@@ -108,7 +108,7 @@ namespace LORRIRIA.DirectoryClasses
             var createNew = new CommandViewModel(
                 new RelayCommand((a) => { }, CanOpen),
                 Resources.AddToNewReport,
-                createGraph, createGrid, createStats);
+                new[] { createGraph, createGrid, createStats });
 
             LocalizationHelpers.BindLocalizedStringToObject(createNew, "Text", "NewReportHeader");
 
@@ -128,7 +128,7 @@ namespace LORRIRIA.DirectoryClasses
             // Extremely rudimentary way to determine if item is in recycle bin already
             bool altDelete = Directory is DSRecycleDirectory ? true : false;
             
-            ReportHelpers.ConfirmDatasetDelete(SelectedSets.Select(a => a.Dataset).ToArray(), altDelete);
+            DialogHelpers.ConfirmDatasetDelete(SelectedSets.Select(a => a.Dataset).ToArray(), altDelete);
         }
 
         private bool CanDelete(object sender)
@@ -243,8 +243,8 @@ namespace LORRIRIA.DirectoryClasses
                 // the handler is attached only here, so it is attached at most once.
                 if (_sets == null)
                 {
-                    if (DBFactory.Dataset.CanLoadDatasets(Directory))
-                        DBFactory.Dataset.PopulateFolder(_directory);
+                    if (Directory.CanLoadDatasets())
+                        DatabaseManager.PopulateFolder(_directory);
                     _sets = new ObservableCollection<DatasetPreviewViewModel>(Directory.Datasets.Select(val => new DatasetPreviewViewModel(val, _childCommands)).ToList());
                     Directory.Datasets.AssociationChanged += Datasets_AssociationChanged;
                 }
@@ -261,7 +261,7 @@ namespace LORRIRIA.DirectoryClasses
             if (Directory == null || Directory.Datasets == null)
                 return;
 
-            DBFactory.Dataset.RefreshObjects(Directory.Datasets);
+            DatabaseManager.RefreshObjects(Directory.Datasets);
 
             OnPropertyChanged("ReportImagePath");
             OnPropertyChanged("PreviewText");
@@ -276,7 +276,7 @@ namespace LORRIRIA.DirectoryClasses
             if (ds == null)
                 return;
 
-            DBFactory.Dataset.RefreshObjects(new IEntityWithKey[]{ds.Dataset});
+            DatabaseManager.RefreshObjects(new IEntityWithKey[]{ds.Dataset});
         }
 
         private void Datasets_AssociationChanged(object sender, CollectionChangeEventArgs e)
@@ -321,7 +321,7 @@ namespace LORRIRIA.DirectoryClasses
                     // remaining selected datasets are still added.
                     try
                     {
-                        VelleNix.Dataset dataset = DBFactory.Dataset.Fetch(model.Dataset.DatasetID);
+                        VelleNix.Dataset dataset = RepositoryHub.Dataset.Fetch(model.Dataset.DatasetID);
                         // The query is deferred and runs at Any() and AddRange, before AddDataset
                         // below. It must stay in that order: once the dataset is added, its own
                         // unit types would count as already in the report and be left out. Only
@@ -385,7 +385,7 @@ namespace LORRIRIA.DirectoryClasses
                     // Each dataset is fetched again by ID instead of using the preview's entity.
                     // ToList fetches them all before the report is built, so one failure cancels
                     // the whole open and is logged rather than thrown.
-                    window.CreateAndDisplayReportFromDatasets(reportType, models.Select(a => DBFactory.Dataset.Fetch(a.Dataset.DatasetID)).ToList());
+                    window.CreateAndDisplayReportFromDatasets(reportType, models.Select(a => RepositoryHub.Dataset.Fetch(a.Dataset.DatasetID)).ToList());
                 }
                 catch (Exception error)
                 {
@@ -409,7 +409,7 @@ namespace LORRIRIA.DirectoryClasses
             // Objects that aren't dataset previews are skipped without notice; each dataset is
             // moved individually.
             foreach (var dev in o.OfType<DatasetPreviewViewModel>())
-                DBFactory.Dataset.MoveDataset(dev.Dataset, Directory);
+                DatabaseManager.MoveDataset(dev.Dataset, Directory);
         }
     }
 }

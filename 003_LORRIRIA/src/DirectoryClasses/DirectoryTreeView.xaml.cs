@@ -108,6 +108,12 @@ namespace LORRIRIA.DirectoryClasses
 
         private void DirectoryTreeView_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            DirectoriesViewModel directories = e.NewValue as DirectoriesViewModel;
+            if (directories == null)
+                return;
+
+            ViewTree.ItemsSource = directories.Directories;
+            SetBinding(SelectedItemProperty, new System.Windows.Data.Binding("SelectedDirectory") { Source = directories, Mode = System.Windows.Data.BindingMode.OneWayToSource });
         }
 
         #endregion Constructors
@@ -173,7 +179,7 @@ namespace LORRIRIA.DirectoryClasses
             }
             else if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                if (sender == DataManager.RecycleDSDirectory || Secure.IsTrialExpired)
+                if (sender == DatabaseManager.RecycleDSDirectory || Secure.IsTrialExpired)
                 {
                     e.Effects = DragDropEffects.None;
                     e.Handled = true;

@@ -48,5 +48,5 @@ namespace LORRIRIA.DirectoryClasses
 	/// <summary>
 	/// Handles DirectoryTreeView.ExplorerDragImport: files and folders dropped from Explorer onto a folder.
 	/// </summary>
-	public delegate void ExplorerDragImportEventHandler(object sender, ExplorerDragImportEventArgs e);
+	public delegate void ExplorerDragImportEventHandler(DirectoryTreeView sender, ExplorerDragImportEventArgs e);
 }

@@ -30,11 +30,11 @@ namespace LORRIRIA.DirectoryClasses
             int count = this.Reports.Count();
             var header = Directory as RPTDirectory;
             // Only the first Collection-type report in the folder is used as the header.
-            Report rpt = header.Reports.FirstOrDefault(a => a.Type == ReportType.Collection);
+            Report rpt = header.Reports.FirstOrDefault(a => a.Type == (long)ReportType.Collection);
 
             if (rpt != null)
             {
-                _header = ServiceAgent.Report.Fetch(rpt.ReportID) as PhantomReport;
+                _header = RepositoryHub.Report.Fetch(rpt.ReportID) as PhantomReport;
             }
             else
             {
@@ -66,7 +66,7 @@ namespace LORRIRIA.DirectoryClasses
         protected override void CompleteNameEdit()
         {
             // Renames persist only when editing completes, not on each keystroke through Name.
-            LORRIRIA.Database.ServiceAgent.Report.Put(_header);
+            RepositoryHub.Report.Put(_header);
         }
         ObservableCollection<ReportDBPreviewViewModel> _sets;
         public override ReadOnlyObservableCollection<ReportDBPreviewViewModel> Reports
@@ -75,14 +75,14 @@ namespace LORRIRIA.DirectoryClasses
             {
                 if (_sets == null)
                 {
-                    // The association is loaded only when the service agent allows it; otherwise
+                    // The association is loaded only when CanLoadReports allows it; otherwise
                     // the list is built from whatever is already loaded.
-                    if (ServiceAgent.Agent.CanLoadReports(Directory))
+                    if (Directory.CanLoadReports())
                     {
                         Directory.Reports.Load();
                     }
                     _sets = new ObservableCollection<ReportDBPreviewViewModel>(
-                        DatabaseManager.GetReportsFromDirectory(Directory).Where(a => a.Type != ReportType.Collection).Select(val =>
+                        DatabaseManager.GetReportsFromDirectory(Directory).Where(a => a.Type != (long)ReportType.Collection).Select(val =>
                         {
                             var copy = val;
                             return new ReportDBPreviewViewModel(copy,_childCommands);
@@ -174,7 +174,7 @@ namespace LORRIRIA.DirectoryClasses
         void SaveCollection()
         {
             // The save result is ignored, so failures are not reported back to this node.
-            var result = _collection.UISave();
+            var result = DialogHelpers.UISave(_collection);
         }
         public override bool CanCopyHere(DirectoryViewModel folder)
         {

@@ -21,6 +21,13 @@ namespace LORRIRIA.DirectoryClasses
         ObservableCollection<ReportCollectionViewModel> _sets;
         #endregion
 
+        #region Constructors
+        public RPTCollectionFileDirectoryViewModel()
+            : base(null)
+        {
+        }
+        #endregion
+
         #region Public Properties
         public ReadOnlyObservableCollection<ReportCollectionViewModel> Children
         {
@@ -32,8 +39,8 @@ namespace LORRIRIA.DirectoryClasses
                 // same _sets.
                 if (_sets == null)
                 {
-                    _sets = new ObservableCollection<ReportCollectionViewModel>(OpenFiles.OpenCollections.Select(val => new ReportCollectionViewModel(val,this)));
-                    OpenFiles.OpenCollections.CollectionChanged+=new NotifyCollectionChangedEventHandler(OpenCollections_CollectionChanged);
+                    _sets = new ObservableCollection<ReportCollectionViewModel>(RepositoryHub.OpenCollections.Select(val => new ReportCollectionViewModel(val,this)));
+                    RepositoryHub.OpenCollections.CollectionChanged+=new NotifyCollectionChangedEventHandler(OpenCollections_CollectionChanged);
                 }
                 return new ReadOnlyObservableCollection<ReportCollectionViewModel>(_sets);
             }

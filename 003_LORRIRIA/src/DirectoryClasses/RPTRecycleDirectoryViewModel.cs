@@ -21,19 +21,21 @@ namespace LORRIRIA.DirectoryClasses
 {
     public class RPTRecycleDirectoryViewModel : RPTDirectoryViewModel
     {
+        public RPTRecycleDirectoryViewModel(RPTRecycleDirectory directory, RPTDirectoryViewModel parent) : base(directory, parent) { }
+
         protected override void InitializeCommandsInternal()
         {
             CommandViewModel empty = new CommandViewModel(new RelayCommand(val => PermanentDelete() , val => CanEmpty), Resources.EmptyDeletedItems);
-            empty.BindLocalizedStringToObject(nameof(Resources.EmptyDeletedItems), nameof(empty.DisplayName));
+            LocalizationHelpers.BindLocalizedStringToObject(empty, nameof(Resources.EmptyDeletedItems), nameof(empty.Name));
             CommandViewModel restore = new CommandViewModel(new RelayCommand(val => Restore() , val => CanEmpty), Resources.RestoreDeletedItems);
-            restore.BindLocalizedStringToObject(nameof(Resources.RestoreDeletedItems), nameof(restore.DisplayName));
+            LocalizationHelpers.BindLocalizedStringToObject(restore, nameof(Resources.RestoreDeletedItems), nameof(restore.Name));
             _menuItems.Add(empty);
             _menuItems.Add(restore);
 
             // Only selected items that are database report previews are restored. Other selected
             // items are dropped by OfType.
-            var restoreAll = new CommandViewModel(new RelayCommand(var => global::Database.RestoreDeletedReports(SelectedSets.OfType<ReportDBPreviewViewModel>().Select(a => a.Report).ToArray()), CanRestore), Resources.Restore);
-            restoreAll.BindLocalizedStringToObject(nameof(Resources.Restore), nameof(restoreAll.DisplayName));
+            var restoreAll = new CommandViewModel(new RelayCommand(var => DatabaseManager.RestoreDeletedReports(SelectedSets.OfType<ReportDBPreviewViewModel>().Select(a => a.Report).ToArray()), CanRestore), Resources.Restore);
+            LocalizationHelpers.BindLocalizedStringToObject(restoreAll, nameof(Resources.Restore), nameof(restoreAll.Name));
             _childCommands = new CommandsViewModel(restoreAll, DeleteReportsCommand);
         }
         public override bool CanAddFolder => false;
@@ -63,7 +65,7 @@ namespace LORRIRIA.DirectoryClasses
             foreach (DirectoryViewModel directory in folders)
             {
                 var dir = ((RPTDirectoryViewModel)directory).Directory;
-                global::Database.MoveReportFolderToRecycleBin(dir);
+                DatabaseManager.MoveReportFolderToRecycleBin(dir);
             }
         }
         protected override Uri IconURI => new Uri("pack://application:,,,/ZenveLor Inc.;component/Images/Device_Manager/TrashCanEmpty_16x16.png", System.UriKind.Absolute);
@@ -77,7 +79,7 @@ namespace LORRIRIA.DirectoryClasses
             // Emptying is permanent, so it runs only when the user answers Yes.
             if (MessageBox.Show(Resources.PermDeleteConfirmation, Resources.AreYouSure, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
-                global::Database.EmptyDeletedReports();
+                DatabaseManager.EmptyDeletedReports();
             }
         }
         /// <summary>
@@ -87,7 +89,7 @@ namespace LORRIRIA.DirectoryClasses
         private bool CanEmpty => (!Secure.IsTrialExpired && Secure.CurrentUserHasPermission(UserPermissions.MoveDeleteReports) && (Reports.Count > 0 || Children.Count > 0));
         private void Restore()
         {
-            global::Database.RestoreDeletedReports();
+            DatabaseManager.RestoreDeletedReports();
         }
 
         /// <summary>
@@ -102,6 +104,8 @@ namespace LORRIRIA.DirectoryClasses
     }
     public class RPTSearchResultsViewModel : RPTDirectoryViewModel
     {
+        public RPTSearchResultsViewModel() : base(null, null) { }
+
         public CommandsViewModel ChildCommands
         {
             get

@@ -62,23 +62,23 @@ namespace LORRIRIA.DirectoryClasses
         {
             switch (e.PropertyName)
             {
-                case Report.REPORT_TITLE:
+                case nameof(Report.Title):
                     OnPropertyChanged("Title");
                     break;
 
-                case Report.REPORT_CREATED:
+                case nameof(Report.Created):
                     OnPropertyChanged(CREATED_DATE);
                     break;
 
-                case Report.REPORT_MODIFIED:
+                case nameof(Report.Modified):
                     OnPropertyChanged(MODIFIED_DATE);
                     break;
 
-                case Report.REPORT_MODIFIED_USER:
+                case nameof(Report.ModifiedUser):
                     OnPropertyChanged(LAST_MODIFIED_USER);
                     break;
 
-                case Report.REPORT_SIGNATURE:
+                case nameof(Report.Signatures):
                     // Clearing the cache makes the next read of SignedUser deserialize the new
                     // signature data. IsSigned is raised too because it is derived from
                     // SignedUser.
@@ -141,7 +141,7 @@ namespace LORRIRIA.DirectoryClasses
             get
             {
                 // Dataset view states are loaded on every read before counting.
-                _report.LoadDatasetViewStates();
+                DatabaseManager.LoadDatasetViewStates(_report);
 
                 return _report.Collection.DatasetViewStates.Count;
             }
@@ -215,7 +215,7 @@ namespace LORRIRIA.DirectoryClasses
         {
             // A full report is fetched from the database by its ID on each call. The wrapped
             // Report is not returned.
-            return DesktopDatabase.Report.Fetch(Report.ReportID);
+            return RepositoryHub.Report.Fetch(Report.ReportID);
         }
     }
 }

@@ -111,12 +111,12 @@ namespace LORRIRIA.Exporters {
                 if (gridToPrintOut == null) {
 
                     // The setting is switched only around the MTGrid constructor, so the new grid
-                    // uses the persistent graph title index, and then restored so the user's
-                    // choice is unchanged.
-                    var previousNamingMethodSetting = Settings.Default.GraphTitleNamingMethod;
-                    Settings.Default.GraphTitleNamingMethod = (int)GraphTitleNamingMethodIndex.UsePersistantGraphTitleIndex;
+                    // asks for no title of its own, and then restored so the user's choice is
+                    // unchanged.
+                    var previousNamingMethodSetting = Properties.Settings.Default.GraphTitleNamingMethod;
+                    Properties.Settings.Default.GraphTitleNamingMethod = (int)GraphNamingMethod.None;
                     gridToPrintOut = new MTGrid(Report) { Title = Report.Title };
-                    Settings.Default.GraphTitleNamingMethod = previousNamingMethodSetting;
+                    Properties.Settings.Default.GraphTitleNamingMethod = previousNamingMethodSetting;
                 }
                 ExportGrid(gridToPrintOut, GenerateChart, CropToSelected, MaxRowsPerWorksheet);
             }

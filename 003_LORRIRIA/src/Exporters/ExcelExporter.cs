@@ -21,6 +21,10 @@ namespace LORRIRIA.Exporters
 
         #endregion Fields
 
+        public ExcelExporter(LORRIRIA.Reports.MTReport report) : base(report)
+        {
+        }
+
         #region Methods
 
         /// <summary>
@@ -222,7 +226,7 @@ namespace LORRIRIA.Exporters
         {
             // Freezing at the first row after the description rows keeps all description rows
             // above the split.
-            Microsoft.Office.Interop.Excel.Range firstDataRow = currentWorksheet[$"A{LORRIRIA.Reports.ReportExtensions.DescriptionRows + 1}"].EntireRow;
+            Microsoft.Office.Interop.Excel.Range firstDataRow = currentWorksheet[$"A{PREDEFINED_ROWS + 1}"].EntireRow;
             firstDataRow.Select();
 
             // Panes are frozen only in normal view; in any other view the sheet is left unfrozen.
@@ -279,7 +283,7 @@ namespace LORRIRIA.Exporters
             {
                 // Unrecognized alignments fall back to General.
                 default:
-                case CellHorizontalAlignment.General:
+                case CellHorizontalAlignment.Auto:
                     halign = XlHAlign.xlHAlignGeneral;
                     break;
 

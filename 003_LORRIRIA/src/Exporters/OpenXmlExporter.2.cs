@@ -25,6 +25,15 @@ namespace LORRIRIA.Exporters
         ExcelChartsheet currentChart;
 
         /// <summary>
+        /// Name of the temporary file Export opens; {0} takes the current ticks.
+        /// </summary>
+        const string TEMP_NAME = "{0}.xlsx";
+
+        public OpenXmlExporter(LORRIRIA.Reports.MTReport report) : base(report)
+        {
+        }
+
+        /// <summary>
         /// Writes data and devices information to OpenXML file and opens the file
         /// </summary>
         public override void Export()

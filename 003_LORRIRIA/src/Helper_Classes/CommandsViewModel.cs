@@ -5,13 +5,17 @@ using VelleNix.Helpers;
 namespace LORRIRIA.Helper_Classes
 {
     /// <summary>
-    /// Groups a named list of commands; CommandList has only a private setter and is never assigned
-    /// here, so it stays null.
+    /// Groups a named list of commands; a null entry stands for a separator.
     /// </summary>
     public class CommandsViewModel : NotifyPropertyChangedBase
     {
         private string _Name;
         private Collection<CommandViewModel> _CommandList;
+
+        public CommandsViewModel(params CommandViewModel[] commands)
+        {
+            CommandList = new Collection<CommandViewModel>(new System.Collections.Generic.List<CommandViewModel>(commands));
+        }
 
         public string Name
         {

@@ -606,7 +606,7 @@ namespace LORRIRIA.Printing
             // string.Format, so their formats are composite. Max throws on an empty sequence; the
             // caller returns before this when there are no rows. Example: widest text 50 gives 62;
             // widest text 5 gives 17, raised to 20.
-            double num = (TypeFace != null) ? ((format == null) ? strings.Max((object a) => MeasureTextWidth(a.ToString(), FontSize, TypeFace) + 12.0) : strings.Max((object a) => MeasureTextWidth((a is DateTime && format.Contains("tt", StringComparison.InvariantCultureIgnoreCase)) ? ((DateTime)a).ToString(format) : string.Format(format, a), FontSize, TypeFace) + 12.0)) : ((format == null) ? strings.Max((object a) => GetStringWidth(a.ToString(), FontSize, Font) + 12.0) : strings.Max((object a) => GetStringWidth((a is DateTime && format.Contains("tt", StringComparison.InvariantCultureIgnoreCase)) ? ((DateTime)a).ToString(format) : string.Format(format, a), FontSize, Font) + 12.0));
+            double num = (TypeFace != null) ? ((format == null) ? strings.Max((object a) => MeasureTextWidth(a.ToString(), FontSize, TypeFace) + 12.0) : strings.Max((object a) => MeasureTextWidth((a is DateTime && format.IndexOf("tt", StringComparison.InvariantCultureIgnoreCase) >= 0) ? ((DateTime)a).ToString(format) : string.Format(format, a), FontSize, TypeFace) + 12.0)) : ((format == null) ? strings.Max((object a) => GetStringWidth(a.ToString(), FontSize, Font) + 12.0) : strings.Max((object a) => GetStringWidth((a is DateTime && format.IndexOf("tt", StringComparison.InvariantCultureIgnoreCase) >= 0) ? ((DateTime)a).ToString(format) : string.Format(format, a), FontSize, Font) + 12.0));
             num = Math.Max(num, MIN_COLUMN_WIDTH);
             return num;
         }

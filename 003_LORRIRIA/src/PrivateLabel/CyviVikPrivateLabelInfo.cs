@@ -16,6 +16,11 @@ namespace LORRIRIA.PrivateLabel
         /// </summary>
         private static readonly CyviVikPrivateLabelInfo instance;
 
+        private static readonly string interfaceNameUSB = "USB";
+        private static readonly string interfaceNameUSBPro = "USB Pro";
+        private static readonly string interfaceNameSerial = "Serial";
+        private static readonly string sensorNameDesiccant = "Desiccant Sensor";
+
         /// <summary>
         /// Creates the singleton instance.
         /// </summary>

@@ -131,7 +131,7 @@ namespace LORRIRIA.PrivateLabel
                         {
                             // A pressure-based unit gets the PTM prefix; any other unit base gets
                             // the STPTM prefix.
-                            if(unit == VelleNix.Units.UnitBase.Pressure)
+                            if(unit == VelleNix.Units.UnitBase.PSIA)
                                 a.SetName("PTM-030");
                             else
                                 a.SetName("STPTM-030");
@@ -145,7 +145,7 @@ namespace LORRIRIA.PrivateLabel
                         break;
                     case 100:
                         {
-                            if(unit == VelleNix.Units.UnitBase.Pressure)
+                            if(unit == VelleNix.Units.UnitBase.PSIA)
                                 a.SetName("PTM-100");
                             else
                                 a.SetName("STPTM-100");
@@ -156,7 +156,7 @@ namespace LORRIRIA.PrivateLabel
                         break;
                     case 300:
                         {
-                            if(unit == VelleNix.Units.UnitBase.Pressure)
+                            if(unit == VelleNix.Units.UnitBase.PSIA)
                                 a.SetName("PTM-300");
                             else
                                 a.SetName("STPTM-300");
@@ -168,7 +168,7 @@ namespace LORRIRIA.PrivateLabel
                         break;
                     case 500:
                         {
-                            if(unit == VelleNix.Units.UnitBase.Pressure)
+                            if(unit == VelleNix.Units.UnitBase.PSIA)
                                 a.SetName("PTM-500");
                             else
                                 a.SetName("STPTM-500");
@@ -182,7 +182,7 @@ namespace LORRIRIA.PrivateLabel
                         {
                             // At 1000 and 5000 only a pressure unit is labeled; any other unit
                             // leaves labeled false.
-                            if(unit == VelleNix.Units.UnitBase.Pressure)
+                            if(unit == VelleNix.Units.UnitBase.PSIA)
                             {
                                 a.SetName("PTM-1000");
                                 a.SetFullName(a.Name);
@@ -193,7 +193,7 @@ namespace LORRIRIA.PrivateLabel
                         break;
                     case 5000:
                         {
-                            if(unit == VelleNix.Units.UnitBase.Pressure)
+                            if(unit == VelleNix.Units.UnitBase.PSIA)
                             {
                                 a.SetName("PTM-5000");
                                 a.SetFullName(a.Name);
@@ -234,7 +234,7 @@ namespace LORRIRIA.PrivateLabel
                 {
                     case 30:
                         {
-                            if(unit == VelleNix.Units.UnitBase.Pressure)
+                            if(unit == VelleNix.Units.UnitBase.PSIA)
                                 a.SetName("PM-030");
                             else
                                 a.SetName("SPM-030");
@@ -246,7 +246,7 @@ namespace LORRIRIA.PrivateLabel
                         break;
                     case 100:
                         {
-                            if(unit == VelleNix.Units.UnitBase.Pressure)
+                            if(unit == VelleNix.Units.UnitBase.PSIA)
                                 a.SetName("PM-100");
                             else
                                 a.SetName("SPM-100");
@@ -257,7 +257,7 @@ namespace LORRIRIA.PrivateLabel
                         break;
                     case 300:
                         {
-                            if(unit == VelleNix.Units.UnitBase.Pressure)
+                            if(unit == VelleNix.Units.UnitBase.PSIA)
                                 a.SetName("PM-300");
                             else
                                 a.SetName("SPM-300");
@@ -269,7 +269,7 @@ namespace LORRIRIA.PrivateLabel
                         break;
                     case 500:
                         {
-                            if(unit == VelleNix.Units.UnitBase.Pressure)
+                            if(unit == VelleNix.Units.UnitBase.PSIA)
                                 a.SetName("PM-500");
                             else
                                 a.SetName("SPM-500");
@@ -281,7 +281,7 @@ namespace LORRIRIA.PrivateLabel
                         break;
                     case 1000:
                         {
-                            if(unit == VelleNix.Units.UnitBase.Pressure)
+                            if(unit == VelleNix.Units.UnitBase.PSIA)
                             {
                                 a.SetName("PM-1000");
                                 a.SetFullName(a.Name);
@@ -292,7 +292,7 @@ namespace LORRIRIA.PrivateLabel
                         break;
                     case 5000:
                         {
-                            if(unit == VelleNix.Units.UnitBase.Pressure)
+                            if(unit == VelleNix.Units.UnitBase.PSIA)
                             {
                                 a.SetName("PM-5000");
                                 a.SetFullName(a.Name);

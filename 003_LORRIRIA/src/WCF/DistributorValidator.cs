@@ -13,7 +13,7 @@ namespace LORRIRIA.WCF
                 throw new UnauthorizedAccessException(SecurityRes.BothUsernameAndPasswordRequired);
             }
 
-            string privatePassword = Settings.Default.InteropPassword;
+            string privatePassword = Properties.Settings.Default.InteropPassword;
 
             // An unset password is compared as empty. Empty passwords are rejected above, so with
             // none configured no login can succeed.
@@ -23,11 +23,11 @@ namespace LORRIRIA.WCF
             }
             else
             {
-                privatePassword = PasswordEncryption.Decrypt(privatePassword);
+                privatePassword = privatePassword.Decrypt();
             }
 
             // Both values must match exactly, case included.
-            if (userName != Settings.Default.InteropUserName || password != privatePassword)
+            if (userName != Properties.Settings.Default.InteropUserName || password != privatePassword)
             {
                 throw new UnauthorizedAccessException(String.Format(WCFRes.WrongCredentials));
             }

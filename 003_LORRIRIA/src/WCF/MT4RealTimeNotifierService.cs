@@ -5,6 +5,7 @@ using System.ServiceModel;
 using VelleNix;
 using LORRIRIA.Reports;
 using LORRIRIA.Properties;
+using WCFInterop;
 
 namespace LORRIRIA.WCF
 {
@@ -34,7 +35,7 @@ namespace LORRIRIA.WCF
             {
                 throw new FaultException<UnauthorizedAccessException>(ex, ex.Message);
             }
-            DebugOut.WriteLine(DebugChannel.Cloud, string.Format("The User '{0}' has authenticated with the service.", username));
+            DebugOut.WriteLine(LORRIRIA.Cloud.Debugging.ModuleNames.Cloud_Info, string.Format("The User '{0}' has authenticated with the service.", username));
             // Set only after Validate succeeds, and it stays set for the rest of the session.
             _isAuthenticated = true;
             _username = username;
@@ -47,7 +48,7 @@ namespace LORRIRIA.WCF
                 throw new FaultException<UnauthorizedAccessException>(new UnauthorizedAccessException(), WCFRes.NotAuthenticated);
             }
 
-            DebugOut.WriteLine(DebugChannel.Cloud, string.Format("The User '{0}' has requested data for the instrument '{1}'.", _username, serial));
+            DebugOut.WriteLine(LORRIRIA.Cloud.Debugging.ModuleNames.Cloud_Info, string.Format("The User '{0}' has requested data for the instrument '{1}'.", _username, serial));
 
             // Online devices are searched first, so a serial in both lists reports live data.
             var device = GetOnlineDevices().FirstOrDefault(c => c.SerialNumber == serial);
@@ -105,7 +106,7 @@ namespace LORRIRIA.WCF
                 throw new FaultException<UnauthorizedAccessException>(new UnauthorizedAccessException(), WCFRes.NotAuthenticated);
             }
 
-            DebugOut.WriteLine(DebugChannel.Cloud, string.Format(WCFRes.UserRequestFormat, _username));
+            DebugOut.WriteLine(LORRIRIA.Cloud.Debugging.ModuleNames.Cloud_Info, string.Format(WCFRes.UserRequestFormat, _username));
             IList<Device> devices = GetOnlineDevices();
 
             // ToArray returns a snapshot, so later device changes do not alter the reply.

@@ -7,9 +7,9 @@ namespace LORRIRIA.Wizards
     /// </summary>
     internal sealed class CalcStepWizardInfoModel : WizardInfoModel
     {
-        private List<EngineeringUnitModel> _displayUnits;
+        private List<RateSettingModel> _displayUnits;
 
-        internal List<EngineeringUnitModel> DisplayUnits
+        internal List<RateSettingModel> DisplayUnits
         {
             get { return _displayUnits; }
             set { _displayUnits = value; }

@@ -88,8 +88,8 @@ namespace LORRIRIA.Wizards
             if (!e.Handled)
             {
                 // Next and Previous are read as flags, so both can be tested on the same event.
-                bool isNext = ((e.SelectionFlags & WizardPageSelectionFlags.Next) == WizardPageSelectionFlags.Next);
-                bool isBack = ((e.SelectionFlags & WizardPageSelectionFlags.Previous) == WizardPageSelectionFlags.Previous);
+                bool isNext = ((e.SelectionFlags & WizardSelectionFlags.Next) == WizardSelectionFlags.Next);
+                bool isBack = ((e.SelectionFlags & WizardSelectionFlags.Back) == WizardSelectionFlags.Back);
 
                 CalWizardInfo wizardInfo = (CalWizardInfo)Wizard.Tag;
                 if (isNext)

@@ -306,7 +306,7 @@ namespace LORRIRIA.Wizards
             worker.RunWorkerAsync();
         }
 
-        private void device_ProgressChanged(Device sender, ProgressChangedEventArgs e)
+        private void device_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             // Progress can be raised off the UI thread, so the bar is updated through its
             // dispatcher. Invoke blocks the caller until the UI has applied the value.

@@ -25,19 +25,19 @@ namespace LORRIRIA.Wizards
         /// </summary>
         private void InitializePage()
         {
-            EngineeringUnit eu = null;
+            RateSettingModel eu = null;
 
             // Multiple Eng Units
-            if (this.Wizard.Tag is MTEngineeringUnitMultipleHelper)
+            if (this.Wizard.Tag is WizardEntryModel)
             {
-                MTEngineeringUnitMultipleHelper helper = (MTEngineeringUnitMultipleHelper)this.Wizard.Tag;
+                WizardEntryModel helper = (WizardEntryModel)this.Wizard.Tag;
                 this.NextPage = this.Wizard.FindName(CONSTANT.WizardPage.EngineeringUnitDescLabelPulse) as WizardPage;
-                eu = helper.EngineeringUnits[helper.CurrentIndex];
+                eu = helper.GetEntries()[helper.CurrentIndex];
             }
             // Single Eng Unit
-            else if (this.Wizard.Tag is EngineeringUnit)
+            else if (this.Wizard.Tag is RateSettingModel)
             {
-                eu = (EngineeringUnit)this.Wizard.Tag;
+                eu = (RateSettingModel)this.Wizard.Tag;
                 this.NextPage = this.Wizard.FindName(CONSTANT.WizardPage.EngineeringUnitDescLabel) as WizardPage;
             }
 
@@ -101,14 +101,14 @@ namespace LORRIRIA.Wizards
             {
                 bool bGoingToNext = (e.SelectionFlags & WizardSelectionFlags.GoToNext) == WizardSelectionFlags.GoToNext;
 
-                if (this.Wizard.Tag is MTEngineeringUnitMultipleHelper)
+                if (this.Wizard.Tag is WizardEntryModel)
                 {
-                    MTEngineeringUnitMultipleHelper helper = (MTEngineeringUnitMultipleHelper)this.Wizard.Tag;
+                    WizardEntryModel helper = (WizardEntryModel)this.Wizard.Tag;
                     // In multiple mode the reference unit is stored whether going forward or back,
                     // and before validation runs.
                     if (comboRefUnit.SelectedItem is Unit refUnit)
                     {
-                        helper.EngineeringUnits[helper.CurrentIndex].Unit.ReferenceUnit = refUnit;
+                        helper.GetEntries()[helper.CurrentIndex].Unit.ReferenceUnit = refUnit;
                     }
 
                     // Only forward moves are validated, so Back is never blocked by bad input.
@@ -124,7 +124,7 @@ namespace LORRIRIA.Wizards
                         }
 
                         // Increment to next eng unit if available
-                        if (helper.CurrentIndex < helper.EngineeringUnits.Count - 1)
+                        if (helper.CurrentIndex < helper.GetEntries().Count - 1)
                         {
                             // The index moves before the next page initialises. On the last unit
                             // it stays put.
@@ -133,9 +133,9 @@ namespace LORRIRIA.Wizards
                         }
                     }
                 }
-                else if (this.Wizard.Tag is EngineeringUnit)
+                else if (this.Wizard.Tag is RateSettingModel)
                 {
-                    EngineeringUnit eu = this.Wizard.Tag as EngineeringUnit;
+                    RateSettingModel eu = this.Wizard.Tag as RateSettingModel;
 
                     // In single mode the reference unit and rate conversion are applied only when
                     // moving forward.

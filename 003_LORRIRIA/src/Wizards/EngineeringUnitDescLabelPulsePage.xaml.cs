@@ -66,12 +66,12 @@ namespace LORRIRIA.Wizards
         /// </summary>
         private void InitializePage()
         {
-            EngineeringUnit eu = null;
+            RateSettingModel eu = null;
 
             // Multiple Eng Units
-            if (this.Wizard.Tag is MTEngineeringUnitMultipleHelper)
+            if (this.Wizard.Tag is WizardEntryModel)
             {
-                MTEngineeringUnitMultipleHelper helper = (MTEngineeringUnitMultipleHelper)this.Wizard.Tag;
+                WizardEntryModel helper = (WizardEntryModel)this.Wizard.Tag;
                 // In multiple mode Back leads to the first creation page for index 0, and to the
                 // pulse creation page for later units.
                 if (helper.CurrentIndex == 0)
@@ -82,12 +82,12 @@ namespace LORRIRIA.Wizards
                 {
                     this.PreviousPage = this.Wizard.FindName(CONSTANT.WizardPage.EngineeringUnitCreationPulse) as WizardPage;
                 }
-                eu = helper.EngineeringUnits[helper.CurrentIndex];
+                eu = helper.GetEntries()[helper.CurrentIndex];
             }
             // Single Eng Unit
-            else if (this.Wizard.Tag is EngineeringUnit)
+            else if (this.Wizard.Tag is RateSettingModel)
             {
-                eu = (EngineeringUnit)this.Wizard.Tag;
+                eu = (RateSettingModel)this.Wizard.Tag;
             }
 
             // This is set even when Tag matches neither type, which leaves the DataContext null.
@@ -110,11 +110,11 @@ namespace LORRIRIA.Wizards
 
             if (!e.Handled)
             {
-                if (this.Wizard.Tag is MTEngineeringUnitMultipleHelper)
+                if (this.Wizard.Tag is WizardEntryModel)
                 {
                     // Going back steps CurrentIndex down one. It stops at 0.
                     bool bGoingBack = (e.SelectionFlags & WizardSelectionFlags.GoToPrevious) == WizardSelectionFlags.GoToPrevious;
-                    MTEngineeringUnitMultipleHelper helper = (MTEngineeringUnitMultipleHelper)this.Wizard.Tag;
+                    WizardEntryModel helper = (WizardEntryModel)this.Wizard.Tag;
                     if (bGoingBack)
                     {
                         if (helper.CurrentIndex > 0)

@@ -114,7 +114,7 @@ namespace LORRIRIA
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.ErrorOccurredWhileSavingFormat, AppExtensions.GetInnerMessage(ex)), LORRIRIA.Properties.Resources.UnableToSave, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+                System.Windows.MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.ErrorOccurredWhileSavingFormat, ExtensionMethods.GetInnerMessage(ex)), LORRIRIA.Properties.Resources.UnableToSave, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
                 return;
             }
 

@@ -28,7 +28,7 @@ namespace LORRIRIA
 
         public object Convert(object value, Type targetType, object parameter,System.Globalization.CultureInfo culture)
         {
-            CyriNix report = value as CyriNix;
+            MTReport report = value as MTReport;
             if (report != null)
             {
                 if (report.Type == ReportType.Graph)

@@ -28,9 +28,9 @@ namespace LORRIRIA.Reports.DSViewStates
         {
             // Precision and resolution follow the current unit's rounding digits, falling back to
             // 2 when no unit is set.
-            var prec = new RoundedDouble((this.Unit != null) ? this.Unit.RoundDigits : 2);
-            this.Precision = prec.GetPrecisionFromResolution();
-            this.Resolution = prec.GetResolution();
+            var prec = new PrecisionResolution((this.Unit != null) ? this.Unit.RoundDigits : 2);
+            this.Precision = prec.Precision;
+            this.Resolution = prec.Resolution;
         }
 
         /// <summary>

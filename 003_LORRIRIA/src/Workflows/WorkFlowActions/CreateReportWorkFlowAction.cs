@@ -242,20 +242,20 @@ namespace LORRIRIA.Workflows.WorkFlowActions
 
             var reports = new List<MTReport>();
 
-            var dir = DatabaseFolder.GetReportFolder();
+            var dir = DatabaseManager.GetReportFolder(DatabaseFolder);
 
             // All report work runs through UIFactory, and Wait blocks this call until it finishes,
             // so the reports exist only within this step.
             UITaskFactoryHelper.UIFactory.StartNew(() =>
                                                    {
-                                                       // The Device title naming method is swapped for
-                                                       // Serial only while the first report is created. The
+                                                       // The Prompt title naming method is swapped for
+                                                       // Automatic only while the first report is created. The
                                                        // user's setting is restored afterwards, before
                                                        // further datasets are added.
                                                        var graphNamingConvention = Properties.Settings.Default.GraphTitleNamingMethod;
 
-                                                       if (graphNamingConvention == (int)GraphTitleNamingMethod.Device)
-                                                           Properties.Settings.Default.GraphTitleNamingMethod = (int) GraphTitleNamingMethod.Serial;
+                                                       if (graphNamingConvention == (int)GraphNamingMethod.Prompt)
+                                                           Properties.Settings.Default.GraphTitleNamingMethod = (int) GraphNamingMethod.Automatic;
 
                                                        // The first report created becomes the base. The
                                                        // data table and statistics view derive from it when
@@ -352,13 +352,13 @@ namespace LORRIRIA.Workflows.WorkFlowActions
                                                                switch (rpt.Type)
                                                                {
                                                                    case (ReportType.Graph):
-                                                                       fileNamePart = ReportsRes.GraphDocumentTitle;
+                                                                       fileNamePart = Resources.Graph;
                                                                        break;
                                                                    case (ReportType.Grid):
-                                                                       fileNamePart = ReportsRes.DataTableDocumentTitle;
+                                                                       fileNamePart = Resources.DataTable;
                                                                        break;
                                                                    case (ReportType.Statistics):
-                                                                       fileNamePart = ReportsRes.StatisticsViewDocumentTitle;
+                                                                       fileNamePart = Resources.StatisticsView;
                                                                        break;
                                                                }
 

@@ -38,21 +38,21 @@ namespace LORRIRIA.DirectoryClasses
             // Deleting a folder moves it to the recycle bin, enabled only while CanDeleteFolder
             // holds.
             CommandViewModel deleteO = new CommandViewModel(new RelayCommand(nullObj => DatabaseManager.MoveReportFolderToRecycleBin(Directory), nullObj => CanDeleteFolder), Properties.Resources.DeleteFolder);
-            deleteO.BindLocalizedStringToObject(nameof(Properties.Resources.DeleteFolder), nameof(deleteO.Content));
+            LocalizationHelpers.BindLocalizedStringToObject(deleteO, nameof(Properties.Resources.DeleteFolder), nameof(deleteO.Name));
             _menuItems.Add(deleteO);
             // Commands copy SelectedSets with ToArray when run, so later selection changes do not
             // affect a running command.
             OpenReportsCommand = new CommandViewModel(new RelayCommand(val => OpenReports(SelectedSets.ToArray()), Open_CanExecute), Properties.Resources.OpenReport);
-            OpenReportsCommand.BindLocalizedStringToObject(nameof(Properties.Resources.OpenReport), nameof(OpenReportsCommand.Content));
+            LocalizationHelpers.BindLocalizedStringToObject(OpenReportsCommand, nameof(Properties.Resources.OpenReport), nameof(OpenReportsCommand.Name));
             CommandViewModel moveReports = new CommandViewModel(new RelayCommand(val => MoveReports(SelectedSets.ToArray()), Move_CanExecute), Properties.Resources.MoveToFolder);
-            moveReports.BindLocalizedStringToObject(nameof(Properties.Resources.MoveToFolder), nameof(moveReports.Content));
+            LocalizationHelpers.BindLocalizedStringToObject(moveReports, nameof(Properties.Resources.MoveToFolder), nameof(moveReports.Name));
             // Indexing [0] relies on Rename_CanExecute allowing exactly one selected report.
             CommandViewModel renameReport = new CommandViewModel(new RelayCommand(val => RenameReport(SelectedSets[0]), Rename_CanExecute), Properties.Resources.RenameReport);
-            renameReport.BindLocalizedStringToObject(nameof(Properties.Resources.RenameReport), nameof(renameReport.Content));
+            LocalizationHelpers.BindLocalizedStringToObject(renameReport, nameof(Properties.Resources.RenameReport), nameof(renameReport.Name));
             CommandViewModel saveReport = new CommandViewModel(new RelayCommand(val => SaveReportsToFiles(SelectedSets.ToArray()), SaveToFile_CanExecute), Properties.Resources.SaveToFile);
-            saveReport.BindLocalizedStringToObject(nameof(Properties.Resources.SaveToFile), nameof(saveReport.Content));
+            LocalizationHelpers.BindLocalizedStringToObject(saveReport, nameof(Properties.Resources.SaveToFile), nameof(saveReport.Name));
             ReportPropertiesCommand = new CommandViewModel(new RelayCommand(val => ViewProperties(SelectedSets.First()), val => SelectedSets.Count == 1), Properties.Resources.ViewProperties);
-            ReportPropertiesCommand.BindLocalizedStringToObject(nameof(Properties.Resources.ViewProperties), nameof(ReportPropertiesCommand.Content));
+            LocalizationHelpers.BindLocalizedStringToObject(ReportPropertiesCommand, nameof(Properties.Resources.ViewProperties), nameof(ReportPropertiesCommand.Name));
             // Reading DeleteReportsCommand here creates it lazily. This command set is handed to
             // every report preview in the folder.
             _childCommands = new CommandsViewModel(OpenReportsCommand, moveReports, renameReport, null, saveReport, null, DeleteReportsCommand);
@@ -185,7 +185,7 @@ namespace LORRIRIA.DirectoryClasses
                         // Cast throws if any selected item is not a ReportDBPreviewViewModel.
                         DialogHelpers.ConfirmReportDelete(SelectedSets.Cast<ReportDBPreviewViewModel>().Select(a => a.Report).ToArray(), permanent);
                     }, Delete_CanExecute), Properties.Resources.Delete);
-                    _deleteReportsCommand.BindLocalizedStringToObject(nameof(Properties.Resources.Delete), nameof(_deleteReportsCommand.Content));
+                    LocalizationHelpers.BindLocalizedStringToObject(_deleteReportsCommand, nameof(Properties.Resources.Delete), nameof(_deleteReportsCommand.Name));
                 }
                 return _deleteReportsCommand;
             }

@@ -143,7 +143,7 @@ namespace LORRIRIA.Helper_Classes
             }
 
             // The result is always the wrapper, even when no thresholds were saved.
-            return new Mtc.DatasetAlarmsStore(dataset, thrownAlarms);
+            return new DatasetHelper(dataset, thrownAlarms);
         }
     }
 }

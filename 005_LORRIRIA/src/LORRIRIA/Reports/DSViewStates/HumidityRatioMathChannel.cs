@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using MTCommon;
 using MTCommon.Extensions;
 using LORRIRIA.Reports;
+using LORRIRIA.Workflows;
 
 namespace LORRIRIA.Reports.DSViewStates
 {

@@ -2,7 +2,6 @@ using VelleNix;
 using LORRIRIA.Properties;
 using LORRIRIA.Security;
 using LORRIRIA.UsageStatistics;
-using LORRIRIA.Utility;
 using LORRIRIA.Workflows.WorkFlowTriggers;
 using System;
 
