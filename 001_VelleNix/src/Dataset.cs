@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 
 namespace VelleNix
 {
@@ -38,8 +39,8 @@ namespace VelleNix
         /// <summary>
         /// A dataset to be filled from the bytes <paramref name="rawData"/> downloaded from <paramref name="device"/>.
         /// </summary>
-        internal Dataset(Device device, Device.ReadingRateInfo readingRate, byte[] rawData)
-            : this(device, readingRate, new List<Device.ReadingValue>(), false)
+        internal Dataset(Device device, Device.ReadingRateInfo readingRate, byte[] rawData, bool isRealtime = false)
+            : this(device, readingRate, new List<Device.ReadingValue>(), isRealtime)
         {
             RawData = rawData;
         }
@@ -121,6 +122,87 @@ namespace VelleNix
         public IEnumerable<byte> GetData()
         {
             return RawData ?? new byte[0];
+        }
+
+        /// <summary>
+        /// Writes the whole dataset: the device, the reading rate, the readings (time, annotation,
+        /// and per channel the value, status, annotation and the alarm limits it crossed) and the
+        /// download time. <see cref="Create"/> reads it back.
+        /// </summary>
+        public void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            int count = _readings.Count;
+            DateTime[] times = new DateTime[count];
+            string[] readingAnnotations = new string[count];
+            double[][] values = new double[count][];
+            int[][] statuses = new int[count][];
+            string[][] annotations = new string[count][];
+            Device.ReadingAlarmThreshold[][][] thresholds = new Device.ReadingAlarmThreshold[count][][];
+            for (int i = 0; i < count; i++)
+            {
+                Device.ReadingValue reading = _readings[i];
+                IList<Device.ReadingData> channelValues = reading.ChannelValues ?? new List<Device.ReadingData>();
+                times[i] = reading.TimeStamp.ToUniversalTime();
+                readingAnnotations[i] = reading.Annotation;
+                values[i] = new double[channelValues.Count];
+                statuses[i] = new int[channelValues.Count];
+                annotations[i] = new string[channelValues.Count];
+                thresholds[i] = new Device.ReadingAlarmThreshold[channelValues.Count][];
+                for (int c = 0; c < channelValues.Count; c++)
+                {
+                    Device.ReadingData data = channelValues[c];
+                    // A channel without a value is kept as NaN with the None status.
+                    values[i][c] = data != null ? data.Value : double.NaN;
+                    statuses[i][c] = (int)(data != null ? data.Status : Device.ReadingStatus.None);
+                    annotations[i][c] = data?.Annotation;
+                    thresholds[i][c] = data != null ? data.MetAlarmThresholds.ToArray() : new Device.ReadingAlarmThreshold[0];
+                }
+            }
+
+            info.AddValue(nameof(Device), Device);
+            info.AddValue(nameof(ReadingRate), ReadingRate.Seconds);
+            info.AddValue(nameof(IsRealtime), IsRealtime);
+            info.AddValue(nameof(DownloadTime), DownloadTime.ToUniversalTime());
+            info.AddValue(nameof(Time), times);
+            info.AddValue(nameof(Device.ReadingValue.Annotation), readingAnnotations);
+            info.AddValue(nameof(Device.ReadingData.Value), values);
+            info.AddValue(nameof(Device.ReadingData.Status), statuses);
+            info.AddValue(nameof(Device.ReadingValue.ChannelValues), annotations);
+            info.AddValue(nameof(Device.ReadingData.MetAlarmThresholds), thresholds);
+        }
+
+        /// <summary>
+        /// The dataset written by <see cref="GetObjectData"/>, with its times back in local time.
+        /// </summary>
+        public static Dataset Create(SerializationInfo info, StreamingContext context)
+        {
+            Device device = (Device)info.GetValue(nameof(Device), typeof(Device));
+            Device.ReadingRateInfo readingRate = new Device.ReadingRateInfo(info.GetDouble(nameof(ReadingRate)));
+            bool isRealtime = info.GetBoolean(nameof(IsRealtime));
+            DateTime downloadTime = info.GetDateTime(nameof(DownloadTime)).ToLocalTime();
+            DateTime[] times = (DateTime[])info.GetValue(nameof(Time), typeof(DateTime[]));
+            string[] readingAnnotations = (string[])info.GetValue(nameof(Device.ReadingValue.Annotation), typeof(string[]));
+            double[][] values = (double[][])info.GetValue(nameof(Device.ReadingData.Value), typeof(double[][]));
+            int[][] statuses = (int[][])info.GetValue(nameof(Device.ReadingData.Status), typeof(int[][]));
+            string[][] annotations = (string[][])info.GetValue(nameof(Device.ReadingValue.ChannelValues), typeof(string[][]));
+            Device.ReadingAlarmThreshold[][][] thresholds = (Device.ReadingAlarmThreshold[][][])info.GetValue(nameof(Device.ReadingData.MetAlarmThresholds), typeof(Device.ReadingAlarmThreshold[][][]));
+
+            List<Device.ReadingValue> readings = new List<Device.ReadingValue>(times.Length);
+            for (int i = 0; i < times.Length; i++)
+            {
+                List<Device.ReadingData> channelValues = new List<Device.ReadingData>(values[i].Length);
+                for (int c = 0; c < values[i].Length; c++)
+                {
+                    Device.ReadingData data = new Device.ReadingData(values[i][c], (Device.ReadingStatus)statuses[i][c], annotations[i][c]);
+                    data.MetAlarmThresholds.AddRange(thresholds[i][c]);
+                    channelValues.Add(data);
+                }
+                readings.Add(new Device.ReadingValue(channelValues, times[i].ToLocalTime()) { Annotation = readingAnnotations[i] });
+            }
+
+            Dataset dataset = new Dataset(device, readingRate, readings, isRealtime);
+            dataset.UpdateDownloadDate(downloadTime);
+            return dataset;
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -26,6 +27,8 @@ namespace VelleNix
         private int aon;
         private DateTime aoo;
         private bool _operationRunning;
+        private DateTime? _startRealTimeDate;
+        private readonly Dictionary<ExtraData, string> _extraData = new Dictionary<ExtraData, string>();
 
         #endregion Fields
 
@@ -45,6 +48,15 @@ namespace VelleNix
         protected internal List<Channel> MeasurementChannels
         {
             get { return _measurementChannels; }
+        }
+
+        /// <summary>
+        /// One entry per stream of values the device records: its measurement channels (name,
+        /// units, enabled state), in the order their values stand in each reading.
+        /// </summary>
+        public ArrayList GetStreamMetaData()
+        {
+            return new ArrayList(MeasurementChannels);
         }
 
         /// <summary>
@@ -436,6 +448,64 @@ namespace VelleNix
         #region Real time
 
         /// <summary>
+        /// Data a device keeps beside its configuration, read with <see cref="GetExtraData"/>.
+        /// </summary>
+        public enum ExtraData
+        {
+            /// <summary>
+            /// Latest time the device may go on reading in real time.
+            /// </summary>
+            MaxUntilShutdown,
+        }
+
+        /// <summary>
+        /// Time the real-time readings began (or begin, when the first reading was set later);
+        /// null while the device is not reading in real time.
+        /// </summary>
+        public DateTime? StartRealTimeDate
+        {
+            get { return _startRealTimeDate; }
+            private set
+            {
+                if (_startRealTimeDate != value)
+                {
+                    _startRealTimeDate = value;
+                    OnPropertyChanged("StartRealTimeDate");
+                }
+            }
+        }
+
+        /// <summary>
+        /// The text kept for <paramref name="key"/>; null when the device holds none.
+        /// </summary>
+        public string GetExtraData(ExtraData key)
+        {
+            lock (_extraData)
+            {
+                string value;
+                return _extraData.TryGetValue(key, out value) ? value : null;
+            }
+        }
+
+        /// <summary>
+        /// Keeps <paramref name="value"/> for <paramref name="key"/>; null forgets it.
+        /// </summary>
+        internal void SetExtraData(ExtraData key, string value)
+        {
+            lock (_extraData)
+            {
+                if (value == null)
+                {
+                    _extraData.Remove(key);
+                }
+                else
+                {
+                    _extraData[key] = value;
+                }
+            }
+        }
+
+        /// <summary>
         /// Reads the logger every <paramref name="readingRate"/> seconds from now on.
         /// </summary>
         public virtual void StartRealtime(int readingRate)
@@ -470,6 +540,7 @@ namespace VelleNix
             {
                 due = TimeSpan.Zero;
             }
+            StartRealTimeDate = DateTime.Now + due;
             realTimer = new Timer(OnRealTimeTimer, null, due, TimeSpan.FromSeconds(realtimeInterval));
         }
 
@@ -478,10 +549,32 @@ namespace VelleNix
         /// </summary>
         public virtual void StopRealtime()
         {
+            EndRealtime();
+        }
+
+        /// <summary>
+        /// Stops the real-time readings; <see cref="StopOptions.WithoutReset"/> only ends the
+        /// readings here, without the device's own way of stopping (which may talk to the logger).
+        /// </summary>
+        public void StopRealtime(StopOptions options)
+        {
+            if (options == StopOptions.WithoutReset)
+            {
+                EndRealtime();
+            }
+            else
+            {
+                StopRealtime();
+            }
+        }
+
+        private void EndRealtime()
+        {
             Interlocked.Exchange(ref _stopReading, 1);
             Timer timer = realTimer;
             realTimer = null;
             timer?.Dispose();
+            StartRealTimeDate = null;
             if (IsRealtimeReading)
             {
                 IsRealtimeReading = false;

@@ -490,10 +490,47 @@ namespace VelleNix
         }
 
         /// <summary>
+        /// Writes the serial number <paramref name="serialNumber"/> to the logger, encoded as its
+        /// serial number parameter encodes it.
+        /// </summary>
+        public void WriteSerialNumber(string serialNumber)
+        {
+            try
+            {
+                IsBusy = true;
+                Wake();
+                SerialNumberConfigParameter parameter = (SerialNumberConfigParameter)ConfigParameters[ConfigTypes.SerialNumber].Clone();
+                parameter.Value = serialNumber;
+                OnStatusChanged(Resources.WritingSerialNumber);
+                ToggleConfiguration(true);
+                if (!Stream.SendCommandCollectResponse(CommandSet.WriteSerialNumber(parameter.ConfigBytes)))
+                {
+                    throw new TimeoutException(ExceptionsRes.UnableToWriteSerialNumber);
+                }
+                ToggleConfiguration(false);
+                UpdateConfiguration();
+            }
+            finally
+            {
+                OnStatusChanged(string.Empty);
+                IsBusy = false;
+            }
+        }
+
+        /// <summary>
         /// Makes the pinger that tells when the logger is taken away; models that support it override.
         /// </summary>
         protected virtual void AddPinger()
         {
+        }
+
+        /// <summary>
+        /// Sends the firmware in <paramref name="firmware"/> to the logger; <paramref name="ignoreCheck"/>
+        /// lets firmware older than the logger's replace it.
+        /// </summary>
+        public void UpdateFirmware(Stream firmware, bool ignoreCheck)
+        {
+            DoFirmwareUpdate(firmware, ignoreCheck);
         }
 
         /// <summary>
@@ -627,6 +664,30 @@ namespace VelleNix
                 dataset.AddReading(value);
                 timeStamp = timeStamp.AddTicks((long)(seconds * TimeSpan.TicksPerSecond));
             }
+            return dataset;
+        }
+
+        /// <summary>
+        /// Translates the bytes of readings taken in real time into readings, one every
+        /// <paramref name="readingRate"/> from <paramref name="startTime"/>; the dataset keeps
+        /// <paramref name="downloadTime"/> as its download time.
+        /// </summary>
+        internal virtual Dataset TranslateRealtimeDataToReading(byte[] data, ReadingRateInfo readingRate, DateTime startTime, DateTime downloadTime)
+        {
+            Dataset dataset = new Dataset(this, readingRate, data, true);
+            DateTime timeStamp = startTime;
+            double seconds = readingRate.Seconds;
+            int length = ReadingByteLength;
+            for (int index = 0; length > 0 && index + length <= data.Length; index += length)
+            {
+                byte[] readingBytes = new byte[length];
+                Array.Copy(data, index, readingBytes, 0, length);
+                ReadingValue value = new ReadingValue { TimeStamp = timeStamp };
+                TranslateReadingFromBytes(value, readingBytes);
+                dataset.AddReading(value);
+                timeStamp = timeStamp.AddTicks((long)(seconds * TimeSpan.TicksPerSecond));
+            }
+            dataset.UpdateDownloadDate(downloadTime);
             return dataset;
         }
 

@@ -46,6 +46,13 @@ namespace VelleNix
         private readonly List<RxPacket> _incomingPackets = new List<RxPacket>();
         private byte[] _debugInfo = new byte[0];
         private bool _packetSendSuspended = true;
+        private uint _lastAlarmReportValue;
+
+        /// <summary>
+        /// Raised when the logger reports that an alarm became active, or that its alarm was
+        /// silenced.
+        /// </summary>
+        internal event EventHandler<WirelessAlarmEventArgs> WirelessAlarm;
 
         /// <summary>
         /// Network address of the logger.
@@ -231,10 +238,33 @@ namespace VelleNix
         }
 
         /// <summary>
-        /// A packet the logger sent in reply to a command.
+        /// Silences the logger's alarms: the silenced acknowledgement, carrying the value of the
+        /// logger's last alarm report, goes out with its next contact.
+        /// </summary>
+        internal void SilenceAlarms()
+        {
+            Enqueue(new TxPacket(((CommandMiWi)CommandSet).ACKAlarmSilenced(_lastAlarmReportValue)));
+        }
+
+        /// <summary>
+        /// A packet the logger sent in reply to a command. An alarm report (alarm active or alarm
+        /// silenced) is acknowledged with the four bytes that follow its code and raises
+        /// <see cref="WirelessAlarm"/>.
         /// </summary>
         internal void AddIncomingPacket(RxPacket packet)
         {
+            MiWiCommands report = packet.Payload.Length > 0 ? (MiWiCommands)packet.Payload[0] : MiWiCommands.REPORT_TYPE_MIWI_STACK;
+            if (report == MiWiCommands.REPORT_TXM_ALARM_ACTIVE || report == MiWiCommands.REPORT_TXM_ALARM_SILENCED)
+            {
+                bool triggered = report == MiWiCommands.REPORT_TXM_ALARM_ACTIVE;
+                _lastAlarmReportValue = packet.Payload.Length >= 5 ? BitConverter.ToUInt32(packet.Payload, 1) : 0;
+                CommandMiWi commands = (CommandMiWi)CommandSet;
+                Enqueue(new TxPacket(triggered ? commands.ACKAlarm(_lastAlarmReportValue) : commands.ACKAlarmSilenced(_lastAlarmReportValue)));
+                SendQueuedPackets();
+                WirelessAlarm?.Invoke(this, new WirelessAlarmEventArgs(triggered, packet.ArrivalTime));
+                return;
+            }
+
             lock (_incomingPackets)
             {
                 _incomingPackets.Add(packet);

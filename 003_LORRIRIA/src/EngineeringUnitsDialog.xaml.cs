@@ -64,7 +64,7 @@ namespace LORRIRIA
             engineeringDevices = devices;
 
             //load any devices that have units with settings
-            if (Settings.Default.AutoImportDeviceUnits)
+            if (Properties.Settings.Default.AutoImportDeviceUnits)
             {
                 foreach (var dev in engineeringDevices)
                 {
@@ -97,8 +97,8 @@ namespace LORRIRIA
         #region Private Methods
 
         /// <summary>
-        /// The wizard's outcome is read from wizard.wizard.Tag. The second page yields every
-        /// selected unit and the single page yields one. Any other Tag adds nothing.
+        /// The wizard's outcome is read from wizard.wizard.Tag. A WizardEntryModel yields every
+        /// unit it holds and a RateSettingModel yields one. Any other Tag adds nothing.
         /// </summary>
         private void btnWizard_Click(object sender, RoutedEventArgs e)
         {
@@ -116,13 +116,13 @@ namespace LORRIRIA
             if (wizard.DialogResult.Value)
             {
                 IEnumerable<EngineeringUnit> units = null;
-                if (wizard.wizard.Tag is EngineeringUnitsWizardPage2)
+                if (wizard.wizard.Tag is WizardEntryModel)
                 {
-                    units = (wizard.wizard.Tag as EngineeringUnitsWizardPage2).SelectedItems.Select(a => a.Unit);
+                    units = (wizard.wizard.Tag as WizardEntryModel).GetEntries().Select(a => a.Unit);
                 }
-                else if (wizard.wizard.Tag is EngineeringUnitsWizardPage)
+                else if (wizard.wizard.Tag is RateSettingModel)
                 {
-                    units = new List<EngineeringUnit>(new[] { (wizard.wizard.Tag as EngineeringUnitsWizardPage).Unit });
+                    units = new List<EngineeringUnit>(new[] { (wizard.wizard.Tag as RateSettingModel).Unit });
                 }
 
                 if (units != null)
@@ -244,6 +244,22 @@ namespace LORRIRIA
         private void lstEngineeringUnits_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             RepopulateDestinationUnits();
+        }
+
+        /// <summary>
+        /// Another unit cannot be picked while the selected one holds values it could not be saved
+        /// with.
+        /// </summary>
+        private void lstEngineeringUnits_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            EngineeringUnit current = this.lstEngineeringUnits.SelectedValue as EngineeringUnit;
+            ListBoxItem item = ItemsControl.ContainerFromElement(this.lstEngineeringUnits, e.OriginalSource as DependencyObject) as ListBoxItem;
+
+            if (current != null && item != null && item.Content != current && !IsUnitValid(current))
+            {
+                DisplayBadDataMessage(current);
+                e.Handled = true;
+            }
         }
 
         /// <summary>

@@ -443,7 +443,7 @@ namespace LORRIRIA
                 // into a ConcurrentBag.
                 Parallel.ForEach(CommManager.Providers, provider =>
                 {
-                    Parallel.ForEach(provider.CreatedDevices, device =>
+                    Parallel.ForEach(provider.AttachedDevices, device =>
                     {
                         // Only devices with a real start time are checked; a missing or MinValue
                         // start means the device is not in real time.

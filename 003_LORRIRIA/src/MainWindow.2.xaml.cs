@@ -68,8 +68,8 @@ namespace LORRIRIA
         {
             var item = CurrentReport.Children.SelectedItem as DatasetViewState;
             // The selected item is skipped and the other selections are kept. Only views with the
-            // same view type and channel index are added.
-            foreach (DatasetViewState childViewState in CurrentReport.Children.OfType<DatasetViewState>().Where(d => d != item && d.ViewType == item.ViewType && d.RelatedChannelIndex == item.RelatedChannelIndex))
+            // same sensor unit type and channel index are added.
+            foreach (DatasetViewState childViewState in CurrentReport.Children.OfType<DatasetViewState>().Where(d => d != item && d.ViewBaseUnit.Type == item.ViewBaseUnit.Type && d.ChannelIndex == item.ChannelIndex))
                 childViewState.IsSelected = true;
         }
 

@@ -5,6 +5,8 @@ using MTCommon.Properties;
 using ObdaLio;
 using ObdaLio.Popups;
 using LORRIRIA.Cloud;
+using LORRIRIA.CloudTools;
+using LORRIRIA.CloudTools.Status;
 using LORRIRIA.Controls;
 using LORRIRIA.Helper_Classes;
 using LORRIRIA.PrivateLabel;
@@ -286,7 +288,7 @@ namespace LORRIRIA
 
 						if (Message.Show(this, errorMessage, MTCommon.Properties.Resources.CheckDataUploadQuota, MTMessageBoxButton.YesNo, MessageBoxImage.Information, MTMessageBoxResult.No) == MTMessageBoxResult.Yes)
 						{
-							Helpers.OpenBrowser(CloudAccountManagementHelper.GetUpgradeLoginUrl());
+							Helpers.OpenBrowser(PrivateLabel.PrivateLabel.LabelingInformation.CloudInfo.AccountUrl);
 						}
 					}
 					else

@@ -90,10 +90,10 @@ namespace LORRIRIA
                 {
                     List<DataGraphProvider> graphProviders = (CurrentReport as LORRIRIA.Reports.Graph.MTGraph).Providers.ToList();
                     List<RealtimeDataset> realTimeDatasets = RealtimeAlarming.RealtimeDatasets.ToList();
-                    // Autoscroll is offered only when some provider's CCU is Virtual and that
-                    // provider's first dataset is currently being recorded in realtime. Both
-                    // collections are copied to lists first.
-                    graphValid = (graphProviders.Any(gp => gp.CCU is Virtual && realTimeDatasets.Any(r => r.Dataset == gp.G.Datasets[0])));
+                    // Autoscroll is offered only when some provider shows a dataset channel whose
+                    // dataset is currently being recorded in realtime. Both collections are copied
+                    // to lists first.
+                    graphValid = (graphProviders.Any(gp => gp.View is DatasetViewState dsView && realTimeDatasets.Any(r => r.Dataset == dsView.Dataset)));
                 }
             }
             if (graphValid)

@@ -21,6 +21,7 @@ using System.Timers;
 using LORRIRIA.Security;
 using System.Threading.Tasks;
 using Microsoft.WindowsAPICodePack.Dialogs;
+using LORRIRIA.SessionTracking;
 using System.IO;
 
 namespace LORRIRIA
@@ -548,9 +549,6 @@ namespace LORRIRIA
             MTReport currentReport = null;
             Helpers.DisplayLoadingScreen(() =>
             {
-                // Load into memory to speed up plotting
-                data.Load();
-                // The dataset is loaded into memory first because plotting reads it repeatedly.
                 currentReport = new LORRIRIA.Reports.Graph.MTGraph(data);
                 Secure.WriteToAuditTrail(String.Format(Properties.AuditTrailRes.GeneratedNewGraphFromDevice, currentReport.Title));
 

@@ -232,6 +232,24 @@ namespace LORRIRIA
             GraphMenuCommand_CanExecute(sender, e);
         }
 
+        private void TimesliceSelectTimeScale_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = IsCurrentReportOfType(ReportType.Graph) && !CurrentReport.IsLocked && CurrentReport.Children.DateRangeVM.Visible && !Secure.IsTrialExpired;
+        }
+
+        /// <summary>
+        /// The graph's time axis is set to the span of its time slice.
+        /// </summary>
+        private void TimesliceSelectTimeScale_Execute(object sender, ExecutedRoutedEventArgs e)
+        {
+            var graph = CurrentReport as LORRIRIA.Reports.Graph.MTGraph;
+            if (graph == null)
+                return;
+
+            var timeslice = graph.Children.DateRangeVM;
+            graph.ChangeHorizontalScale(timeslice.StartDate, timeslice.EndDate);
+        }
+
         private void ApplyChannelGroupingCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             GraphMenuCommand_CanExecute(sender, e);
@@ -252,8 +270,7 @@ namespace LORRIRIA
 
         private void ApplyLineColorCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = IsCurrentReportOfType(ReportType.Graph) && !CurrentReport.IsLocked && !CurrentReport.IsReadOnly && !Secure.IsTrialExpired &&
-                CurrentReport.Children != null && CurrentReport.Children.SelectedItems.Length > 0;
+            GraphMenuCommand_CanExecute(sender, e);
         }
 
         /// <summary>

@@ -42,10 +42,7 @@ namespace LORRIRIA
             var endTimeUtc = vm.EndTime.ToUniversalTime();
 
             var downloadedDatasets = new List<Dataset>();
-            // The comparer decides which Device instances share an entry. Both callbacks look
-            // entries up through DeviceTab.GetAttachedDevice, so the chunk callback finds the
-            // entry the dataset callback created only when the comparer treats those devices as
-            // equal.
+            // The comparer decides which Device instances share an entry.
             var deviceChecklist = new Dictionary<Device, List<Helper_Classes.DeviceDownloadStatus>>(new DeviceEqualityComparer());
             var result = default(CloudResult);
 
@@ -56,51 +53,24 @@ namespace LORRIRIA
             progressDialog.SupportsCancellation = true;
             progressDialog.CancelText = LORRIRIA.Properties.Resources.Cancel;
             progressDialog.Owner = this;
+            var download = new CloudDownloadContext
+            {
+                owner = this,
+                deviceInfos = deviceInfos,
+                startTimeUtc = startTimeUtc,
+                endTimeUtc = endTimeUtc,
+                downloadedDatasets = downloadedDatasets,
+                deviceChecklist = deviceChecklist
+            };
             // The error box appears only when the worker returns false and recorded an exception.
             // A false return with no error falls through to the result check below.
-            if (!progressDialog.RunWorkerThreadShowDialog(delegate (object o, DoWorkEventArgs workerArgs)
-            {
-                result = ServicesClient.Default.Channel.DownloadDataSets(
-                progressDialog.UpdateProgress,
-                new DatasetFind
-                {
-                    StartTimeUtc = startTimeUtc,
-                    EndTimeUtc = endTimeUtc,
-                    SerialNumbers = deviceInfos.Select(a => a.SerialNumber).ToArray()
-                },
-                (dataset) =>
-                {
-                    downloadedDatasets.Add(dataset);
-                    var device = DeviceTab.GetAttachedDevice(dataset.Device);
-                    if (!deviceChecklist.ContainsKey(device))
-                    {
-                        deviceChecklist.Add(dataset.Device, new List<Helper_Classes.DeviceDownloadStatus>());
-                    }
-                },
-                progressDialog.IsCanceled,
-                (dataset, chunk) =>
-                {
-                    var device = DeviceTab.GetAttachedDevice(dataset.Device);
-                    // The indexer throws KeyNotFoundException if no entry exists for this device,
-                    // so the dataset callback has to run before any chunk of that dataset.
-                    var statuses = deviceChecklist[device];
-
-                    if (statuses.Count == 0)
-                    {
-                        for (long i = 0; i < dataset.TotalChunks; i++)
-                        {
-                            statuses.Add(Helper_Classes.DeviceDownloadStatus.ToDownload);
-                        }
-                    }
-
-                    statuses[(int)chunk] = Helper_Classes.DeviceDownloadStatus.Downloaded;
-                });
-            }) && progressDialog.Error != null)
+            if (!progressDialog.RunWorkerThreadShowDialog(download.DownloadFromCloud) && progressDialog.Error != null)
             {
                 MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.ErrorDownloadingDataset, ExtensionMethods.GetInnerMessage(progressDialog.Error)));
                 return;
             }
 
+            result = download.result;
             if (!result.IsSuccess())
             {
                 // The result is shown as its numeric code.
@@ -275,7 +245,8 @@ namespace LORRIRIA
                 progressDialog.SupportsCancellation = false;
                 progressDialog.CancelText = LORRIRIA.Properties.Resources.Cancel;
                 progressDialog.IsIndeterminate = true;
-                progressDialog.RunWorkerThreadShowDialog((o, args) => this.CurrentReport.CopyToExcel(maxRows, displayChart, crop));
+                var report = this.CurrentReport;
+                progressDialog.RunWorkerThreadShowDialog((o, args) => report.CopyToExcel(maxRows, displayChart, crop));
                 if (progressDialog.Error != null)
                 {
                     MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.UnableToExportToExcelFormat, progressDialog.Error.Message),

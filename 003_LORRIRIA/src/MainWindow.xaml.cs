@@ -171,5 +171,66 @@ namespace LORRIRIA {
             this.CommandBindings.Add(new CommandBinding(  SecureCommands.SecuritySettings, miSecuritySettings_Click, Generic_CanExecute));
         }
         #endregion
+
+        #region Device
+        /// <summary>
+        /// Asks for a new serial number and writes it to the selected device.
+        /// </summary>
+        private void ProgramSerial_Click(object sender, ExecutedRoutedEventArgs e) {
+            var device = lstDevices.SelectedItem as VelleNix.Device;
+            if (device == null)
+                return;
+
+            var input = new InputDialog(Properties.Resources.SerialColon, Commands.Device_ProgramSerial, device.SerialNumber) { Owner = this };
+            if (input.ShowDialog() != true)
+                return;
+
+            // The text box belongs to the UI thread, so the text is read before the worker starts.
+            var serialNumber = input.Input;
+            var progress = new ProgressDialog(VelleNix.Properties.Resources.WritingSerialNumber, false) { Owner = this, IsIndeterminate = true };
+            if (!progress.RunWorkerThreadShowDialog((s, we) => device.WriteSerialNumber(serialNumber)) && progress.Error != null)
+                MessageBox.Show(progress.Error.GetBaseException().Message, VelleNix.Properties.ExceptionsRes.UnableToWriteSerialNumber, MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+
+        /// <summary>
+        /// Sends a firmware file the user picks to the selected device.
+        /// </summary>
+        private void UpdateFirmwareManual_Click(object sender, ExecutedRoutedEventArgs e) {
+            var device = lstDevices.SelectedItem as VelleNix.Device;
+            if (device == null)
+                return;
+
+            if (MessageBox.Show(Properties.Resources.FirmwareUpgradeMessage, Properties.Resources.FirmwareUpgrade, MessageBoxButton.OKCancel, MessageBoxImage.Exclamation) == MessageBoxResult.Cancel)
+                return;
+
+            var ofd = new OpenFileDialog {
+                Title = Properties.Resources.ChooseAFirmwareUpgradeFile,
+                DereferenceLinks = true,
+                Filter = Properties.Resources.FirmwareFilesFileFilter + "|*.mtfw"
+            };
+            if (ofd.ShowDialog(this) != true)
+                return;
+
+            var fileName = ofd.FileName;
+            var progress = new ProgressDialog(Properties.Resources.UpdatingFirmwareEllipsis, true) { Owner = this };
+            progress.RunWorkerThreadShowDialog((s, we) => {
+                var worker = (System.ComponentModel.BackgroundWorker)s;
+                System.ComponentModel.ProgressChangedEventHandler report = (ps, pe) => worker.ReportProgress(pe.ProgressPercentage);
+                device.ProgressChanged += report;
+                try {
+                    using (var firmware = System.IO.File.OpenRead(fileName))
+                        device.UpdateFirmware(firmware, false);
+                }
+                finally {
+                    device.ProgressChanged -= report;
+                }
+            });
+
+            if (progress.Error == null)
+                MessageBox.Show(Properties.Resources.FirmwareUpgradeSuccess, Properties.Resources.FirmwareUpgradeSuccessTitle, MessageBoxButton.OK, MessageBoxImage.Information);
+            else
+                MessageBox.Show(string.Format(Properties.Resources.FirmwareErrorFormat, progress.Error.Message), Properties.Resources.FirmwareUpgradeFailed, MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+        #endregion
     }
 }

@@ -204,6 +204,13 @@ namespace LORRIRIA
             }
         }
 
+        private void row_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            // A key pressed before the delayed edit starts cancels it, so moving to another row
+            // with the keyboard never opens that row's title for editing.
+            editTimer.Stop();
+        }
+
 
 		private void grid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
 		{

@@ -28,6 +28,29 @@ namespace LORRIRIA
 			this.DialogResult = true;
 		}
 
+		/// <summary>
+		/// Prints the window's properties, page by page, under its title. Each part is printed as a
+		/// copy of what the window shows.
+		/// </summary>
+		private void btnPrint_Click(object sender, RoutedEventArgs e)
+		{
+			PrintDialog dlg = new PrintDialog();
+			if (dlg.ShowDialog() != true)
+				return;
+
+			PrintCapabilities capabilities = dlg.PrintQueue.GetPrintCapabilities(dlg.PrintTicket);
+			Size size = new Size(capabilities.PageImageableArea.ExtentWidth, capabilities.PageImageableArea.ExtentHeight);
+			Pagenator pagenator = new Pagenator(size, capabilities);
+			pagenator.Add(CreateTitleText(Title));
+			foreach (UIElement part in new UIElement[] { propsGrid, pnlSig, flagGrp, timeMarkerList })
+			{
+				if (part.Visibility == Visibility.Visible)
+					pagenator.Add((UIElement)XamlReader.Parse(XamlWriter.Save(part)));
+			}
+			pagenator.UpdatePageNumbers();
+			dlg.PrintDocument(pagenator.Paginator, Title);
+		}
+
 		private TextBlock CreateTitleText(string text)
 		{
 			TextBlock txt = new TextBlock()

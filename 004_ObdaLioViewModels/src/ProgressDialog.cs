@@ -100,8 +100,9 @@ namespace ObdaLio
                 throw new ArgumentNullException("work");
             Error = null;
             _completed = false;
-            _worker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _worker = new BackgroundWorker { WorkerSupportsCancellation = true, WorkerReportsProgress = true };
             _worker.DoWork += work;
+            _worker.ProgressChanged += (s, e) => UpdateProgress(e.ProgressPercentage);
             _worker.RunWorkerCompleted += Worker_RunWorkerCompleted;
             Loaded += (s, e) => _worker.RunWorkerAsync(argument);
             return ShowDialog() == true;

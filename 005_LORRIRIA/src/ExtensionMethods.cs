@@ -29,7 +29,7 @@ sealed class TriggerGridListSection : LORRIRIA.Printing.DeviceProperties.Standar
 
         LORRIRIA.UnitConverter mtConverter = new LORRIRIA.UnitConverter();
         UnitEntryGenerator labelConverter = new UnitEntryGenerator();
-        dg boolConverter = new dg();
+        LORRIRIA.Printing.DeviceProperties.BoolToEnabledConverter boolConverter = new LORRIRIA.Printing.DeviceProperties.BoolToEnabledConverter();
         // The unit label is worked out once and shared by all three setpoint entries.
         string units = (string)LORRIRIA.UnitToPrefUnitLabelConverter.Instance.Convert(new object[] { primaryChannel, device.EngineeringUnitStatus }, typeof(string), false, CultureInfo.CurrentCulture);
 

@@ -132,6 +132,24 @@ namespace PRIRONOR.Cloud.DB.API
             return CloudResult.ConnectionError;
         }
 
+        /// <summary>
+        /// Claims the loggers for the account: without the server none is claimed.
+        /// </summary>
+        public CloudResult ClaimLoggers(string[] serialNumbers, out ClaimLoggersResponse response)
+        {
+            response = null;
+            return CloudResult.ConnectionError;
+        }
+
+        /// <summary>
+        /// Releases the account's claim on the loggers: without the server none is released.
+        /// </summary>
+        public CloudResult UnclaimLoggers(string[] serialNumbers, out UnclaimLoggersResponse response)
+        {
+            response = null;
+            return CloudResult.ConnectionError;
+        }
+
         public CloudResult UpdateLoggerInfo(Device device, bool seriesEnded, bool updateState)
         {
             return CloudResult.ConnectionError;

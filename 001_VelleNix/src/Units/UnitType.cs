@@ -126,6 +126,11 @@ namespace VelleNix.Units
         Angle,
 
         [LocalizableDescription("Lethality", typeof(UnitsRes))]
-        Lethality
+        Lethality,
+
+        /// <summary>
+        /// Moisture content, an engineering unit derived from dew point.
+        /// </summary>
+        Moisture
     }
 }

@@ -544,6 +544,29 @@ namespace LORRIRIA.Printing
             return formattedString.Width;
         }
 
+        /// <summary>
+        /// Width of a cell's text measured with the glyph typeface, plus the 12 unit cell margin.
+        /// A date shown with a year format is formatted by DateTime itself.
+        /// </summary>
+        private double GlyphTypeFaceStringLength(object value, GlyphTypeface glyphTypeface, string format)
+        {
+            if (format == null)
+                return MeasureTextWidth(string.Format("{0}", value), FontSize, glyphTypeface) + 12;
+            return MeasureTextWidth((value is DateTime && format.IndexOf("yyyy", StringComparison.InvariantCultureIgnoreCase) >= 0) ?
+                                        ((DateTime)value).ToString(format) : string.Format(format, value), FontSize, glyphTypeface) + 12;
+        }
+
+        /// <summary>
+        /// Width of a cell's text measured with FormattedText, plus the 12 unit cell margin.
+        /// </summary>
+        private double TypeFaceStringLength(object value, Typeface typeface, string format)
+        {
+            if (format == null)
+                return GetStringWidth(string.Format("{0}", value), FontSize, typeface) + 12;
+            return GetStringWidth((value is DateTime && format.IndexOf("yyyy", StringComparison.InvariantCultureIgnoreCase) >= 0) ?
+                                        ((DateTime)value).ToString(format) : string.Format(format, value), FontSize, typeface) + 12;
+        }
+
         private double GetStringHeight(string s, double fontSize, Typeface typeface)
         {
             string text = s;

@@ -47,11 +47,11 @@ namespace LORRIRIA.Printing
 
                     PrintTicket printticket = new PrintTicket();
                     printticket.PageMediaSize = new PageMediaSize(data.PageSize.Width, data.PageSize.Height);
-                    // Grid reports are wrapped so the printed pages repeat the header as a row.
+                    // Grid reports are written through their preview paginator.
                     if (data is GridPaginator<Reports.Grid.MTDataGridRow>)
                     {
                         GridPaginator<Reports.Grid.MTDataGridRow> toro = data as GridPaginator<Reports.Grid.MTDataGridRow>;
-                        writer.Write(new GridPaginatorWithHeaderBeingRow<Reports.Grid.MTDataGridRow>(toro), printticket);
+                        writer.Write(toro.GetPreviewPaginator(), printticket);
                     }
                     else
                     {

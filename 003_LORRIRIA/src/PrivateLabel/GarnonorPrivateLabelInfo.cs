@@ -129,7 +129,7 @@ namespace LORRIRIA.PrivateLabel
                 {
                     case 30:
                         {
-                            // A pressure-based unit gets the PTM prefix; any other unit base gets
+                            // A PSI (absolute) unit gets the PTM prefix; any other unit base gets
                             // the STPTM prefix.
                             if(unit == VelleNix.Units.UnitBase.PSIA)
                                 a.SetName("PTM-030");
@@ -180,7 +180,7 @@ namespace LORRIRIA.PrivateLabel
                         break;
                     case 1000:
                         {
-                            // At 1000 and 5000 only a pressure unit is labeled; any other unit
+                            // At 1000 and 5000 only a PSI (absolute) unit is labeled; any other unit
                             // leaves labeled false.
                             if(unit == VelleNix.Units.UnitBase.PSIA)
                             {
@@ -203,7 +203,7 @@ namespace LORRIRIA.PrivateLabel
                         }
                         break;
                 }
-                // False is returned for a range not listed above or for a non-pressure unit at
+                // False is returned for a range not listed above or for a non-PSI unit at
                 // 1000 or 5000, so the device keeps whatever labeling it already had.
                 return labeled;
             }));

@@ -1280,6 +1280,24 @@ namespace LORRIRIA.Reports
         #endregion Saving
 
         /// <summary>
+        /// Copies the report into a new Excel workbook. The export runs on the UI thread at
+        /// Background priority, and a calling worker thread waits for it; errors pass to the caller.
+        /// </summary>
+        public void CopyToExcel(Int32 maxRows, Boolean displayChart, Boolean crop)
+        {
+            Application.Current.Dispatcher.Invoke(new Action(() =>
+            {
+                new LORRIRIA.Exporters.ExcelExporter(this)
+                {
+                    MaxRowsPerWorksheet = maxRows,
+                    GenerateChart = displayChart,
+                    CropToSelected = crop
+                }.Export();
+                Secure.WriteToAuditTrail(String.Format(Properties.AuditTrailRes.CopiedDataToExcelFormat, Title));
+            }), System.Windows.Threading.DispatcherPriority.Background);
+        }
+
+        /// <summary>
         ///     Performs all high level clean up on this item.
         /// </summary>
         public override void Dispose()

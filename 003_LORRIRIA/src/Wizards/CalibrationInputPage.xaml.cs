@@ -160,7 +160,7 @@ namespace LORRIRIA.Wizards
         {
             // The value is converted into the channel's display unit so it can be compared with
             // the channel's temperature range.
-            var value3 = valUnit.Convert(value, channel.DisplayUnit, TemperatureConversionMethod.DifferentialTemperature, channel.ThermocoupleType, ambient, ambientUnit);
+            var value3 = valUnit.Convert(value, channel.DisplayUnit, TemperatureConversionMethod.ThermocoupleVoltage, channel.ThermocoupleType, ambient, ambientUnit);
             // Both range ends count as in range.
             return (value3 >= channel.TemperatureRange.Minimum && value3 <= channel.TemperatureRange.Maximum);
         }

@@ -67,9 +67,10 @@ namespace LORRIRIA.Wizards
             IEnumerable<Unit> units = Unit.GetUnitsByType(refUnit.Type);
             comboRefUnit.ItemsSource = units;
 
-            // For Other and Custom the picker is hidden but the first item is still selected, so
-            // leaving the page writes a Unit back as the reference.
-            if (refUnit.Type == UnitType.Other || refUnit.Type == UnitType.Custom)
+            // For a reference without a type of its own (none, or a custom unit) the picker is
+            // hidden but the first item is still selected, so leaving the page writes a Unit back
+            // as the reference.
+            if (refUnit.Type == UnitType.None)
             {
                 comboRefUnit.SelectedIndex = 0;
                 pnlReferenceUnit.Visibility = System.Windows.Visibility.Collapsed;

@@ -25,8 +25,8 @@ namespace LORRIRIA.Printing.DeviceProperties
             Channel channel = deviceRecord.Channels.First(trig => trig.HasTrigger);
 
             UnitConverter converter = new UnitConverter();
-            StandardTriggerDeviceGridListSubsection factory = new StandardTriggerDeviceGridListSubsection();
-            TimeElapsedDeviceGridListSubsection timeFactory = new TimeElapsedDeviceGridListSubsection();
+            BoolToEnabledConverter factory = new BoolToEnabledConverter();
+            UnitEntryGenerator timeFactory = new UnitEntryGenerator();
             string unit = (string)UnitToPrefUnitLabelConverter.Instance.Convert(new object[] { channel, deviceRecord.EngineeringUnitStatus }, typeof(string), false, CultureInfo.CurrentCulture);
 
             #region X-axis Trigger Subsection

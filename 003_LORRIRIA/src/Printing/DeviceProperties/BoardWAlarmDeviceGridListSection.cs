@@ -24,7 +24,7 @@ namespace LORRIRIA.Printing.DeviceProperties
                 var alarmSettings = channel.AlarmSettings;
 
                 // Status
-                var statusEntry = new StatusAlarmEntryGenerator().GenerateEntry(LORRIRIA.Properties.DevicePropertiesAlarmRes.AlarmStatus, alarmSettings.Status.IsActive);
+                var statusEntry = new BoolToFaultWarningStringConverter().GenerateEntry(LORRIRIA.Properties.DevicePropertiesAlarmRes.AlarmStatus, alarmSettings.Status.IsActive);
                 // Only this status subsection gets the channel heading; the setpoint and delay
                 // subsections that follow have none.
                 section.Entries = new[] { statusEntry };
@@ -39,7 +39,7 @@ namespace LORRIRIA.Printing.DeviceProperties
 
                 var unitConverter = new UnitConverter();
 
-                var genDoubleEntry = new DoubleAlarmEntryGenerator();
+                var genDoubleEntry = new GridEntryGenerator();
 
                 // Setpoints are converted with the reading interval in seconds and the engineering
                 // unit status, so they are printed in the unit the label names.
@@ -57,11 +57,11 @@ namespace LORRIRIA.Printing.DeviceProperties
                 var delaySubsection = new GridListSubsection();
                 var delayEntries = new List<GridListEntry>();
 
-                delayEntries.Add(new DelayAlarmEntryGenerator().GenerateEntry(alarmSettings.Delay));
+                delayEntries.Add(new DelayEntryGenerator().GenerateEntry(alarmSettings.Delay));
                 // The cumulative delay row appears only on devices that support it.
                 if (source.Features.AlarmFeatures.HasCumulativeAlarmDelay)
                 {
-                    var genBooleanEntry = new BooleanEntryGenerator();
+                    var genBooleanEntry = new BoolToEnabledConverter();
                     delayEntries.Add(genBooleanEntry.GenerateEntry(LORRIRIA.Properties.DevicePropertiesAlarmRes.UseCumulativeAlarmDelayColon, alarmSettings.Status.IsCumulativeDelayEnabled));
                 }
 

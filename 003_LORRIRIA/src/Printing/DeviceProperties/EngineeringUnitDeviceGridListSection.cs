@@ -22,7 +22,7 @@ namespace LORRIRIA.Printing.DeviceProperties
 
             #region Status
 
-            var boolGen = new BooleanEntryGenerator();
+            var boolGen = new BoolToEnabledConverter();
             // The enabled flag is printed even when the unit falls back to the default.
             var statusEntry = boolGen.GenerateEntry(Properties.Resources.EnabledColon, source.EngineeringUnitStatus.Enabled);
             var section = new GridListSubsection() { Entries = new[] { statusEntry } };

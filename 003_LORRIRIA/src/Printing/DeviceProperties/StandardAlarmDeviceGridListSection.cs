@@ -50,7 +50,7 @@ namespace LORRIRIA.Printing.DeviceProperties
             // section.
             var unitFormat = (string)UnitToPrefUnitLabelConverter.Instance.Convert(new object[] { channel, source.EngineeringUnitStatus }, typeof(string), false, System.Globalization.CultureInfo.CurrentCulture);
             var bkgnd = new UnitConverter();
-            var standardConverter = new UnitToStringConverter();
+            var standardConverter = new UnitEntryGenerator();
             // Both setpoints are converted to the user's units before branching, because both
             // branches print them. The conversion takes the channel, the reading rate in seconds
             // and the engineering unit status.
@@ -60,7 +60,7 @@ namespace LORRIRIA.Printing.DeviceProperties
             // warning setpoints get a separate subsection after the alarm setpoints.
             if (source.Features.AlarmFeatures.HasAlarmWarning)
             {
-                var converter = new AlarmToStringConverter();
+                var converter = new GridEntryGenerator();
                 entries.Add(converter.GenerateEntry(Properties.Resources.HighSetpointColon, high, unitFormat, alarmSettings.Status.IsHighAlarmEnabled));
                 entries.Add(converter.GenerateEntry(Properties.Resources.LowSetpointColon, low, unitFormat, alarmSettings.Status.IsLowAlarmEnabled));
                 subsection.Entries = entries;
@@ -92,7 +92,7 @@ namespace LORRIRIA.Printing.DeviceProperties
             {
                 var subsection2 = new GridListSubsection();
                 var entries2 = new List<GridListEntry>();
-                entries2.Add(new TimeSpanToOffTimeConverter().GenerateEntry(alarmSettings.Delay));
+                entries2.Add(new DelayEntryGenerator().GenerateEntry(alarmSettings.Delay));
                 if (source.Features.AlarmFeatures.HasCumulativeAlarmDelay)
                 {
                     entries2.Add(boolValueConverter.GenerateEntry(Properties.DevicePropertiesAlarmRes.UseCumulativeAlarmDelayColon, alarmSettings.Status.IsCumulativeDelayEnabled));

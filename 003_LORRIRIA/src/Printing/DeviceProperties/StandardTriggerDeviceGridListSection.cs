@@ -24,12 +24,12 @@ namespace LORRIRIA.Printing.DeviceProperties
             var subsections = new List<GridListSubsection>();
             var triggerSettings = source.TriggerSettings;
             // Any mode other than TwoPoint is printed and laid out as window.
-            bool isTwoPoint = triggerSettings.Status.TriggerMode == TriggerMode.TwoPoint;
+            bool isTwoPoint = triggerSettings.Status.TriggerMode == VelleNix.Configuration.TriggerMode.TwoPoint;
             // First throws InvalidOperationException when no channel has a trigger.
             var channel = source.Channels.First(x => x.HasTrigger);
             var unitConverter = new UnitConverter();
             var valueConverter = new BoolToEnabledConverter();
-            var standardConverter = new UnitToStringConverter();
+            var standardConverter = new UnitEntryGenerator();
             var unitFormat = (string)UnitToPrefUnitLabelConverter.Instance.Convert(new object[] { channel, source.EngineeringUnitStatus }, typeof(string), false, CultureInfo.CurrentCulture);
             var modeValue = isTwoPoint ? Properties.Resources.TwoPoint : Properties.Resources.Window;
             subsections.Add(new GridListSubsection()

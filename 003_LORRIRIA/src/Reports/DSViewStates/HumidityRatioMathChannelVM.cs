@@ -34,9 +34,9 @@ namespace LORRIRIA.Reports.DSViewStates
             _dryBulbChannelsView = new CollectionViewSource { Source = ReportChannels }.View;
             _wetBulbChannelsView = new CollectionViewSource { Source = ReportChannels }.View;
             _pressureChannelsView = new CollectionViewSource { Source = ReportChannels }.View;
-            _dryBulbChannelsView.GroupDescriptions.Add(new PropertyGroupDescription(FileDataset.DatasetGroupIdField));
-            _wetBulbChannelsView.GroupDescriptions.Add(new PropertyGroupDescription(FileDataset.DatasetGroupIdField));
-            _pressureChannelsView.GroupDescriptions.Add(new PropertyGroupDescription(FileDataset.DatasetGroupIdField));
+            _dryBulbChannelsView.GroupDescriptions.Add(new PropertyGroupDescription("Dataset.Device"));
+            _wetBulbChannelsView.GroupDescriptions.Add(new PropertyGroupDescription("Dataset.Device"));
+            _pressureChannelsView.GroupDescriptions.Add(new PropertyGroupDescription("Dataset.Device"));
             // Dry- and wet-bulb lists accept any channel whose base unit converts to temperature,
             // not only channels stored in temperature units.
             _dryBulbChannelsView.Filter = _wetBulbChannelsView.Filter = a => a is DatasetViewState channel && channel.ViewBaseUnit.ConversionTypes.Contains(UnitType.Temperature);
@@ -47,8 +47,8 @@ namespace LORRIRIA.Reports.DSViewStates
             var devices = ReportChannels
                 .Select(a => a.Dataset).Distinct()
                 .Select(a => a.Device);
-            // Only ULC408 devices can be picked as a temperature source.
-            _lcsDevices = devices.Where(a => a.ModelInformation.Model == ModelNumber.ULC408).ToList();
+            // Only LCS140 devices can be picked as a temperature source.
+            _lcsDevices = devices.Where(a => a.ModelInformation.Model == Device.DeviceModel.LCS140).ToList();
             _pressureUnitsView = CollectionViewSource.GetDefaultView(Unit.AllUnits
                 .Where(a => a.Type == UnitType.AbsolutePressure || a.ConversionTypes.Contains(UnitType.AbsolutePressure))
                 .ToList());

@@ -65,8 +65,9 @@ namespace LORRIRIA.Reports.Grid
 			if(!AdornerCollection.ContainsKey( tag ))
 			{
 				// Get the Adorner layer
-				var A = new ValueEditorAdorner( UIsender, context ) {
-					Key = tag
+				var A = new KeyedControlAdorner( UIsender ) {
+					Key = tag,
+					Child = new GridAnnotation { DataContext = context }
 				};
 				// The editor closes itself when it loses focus.
 				A.LostFocus += new RoutedEventHandler( A_LostFocus );
@@ -81,7 +82,7 @@ namespace LORRIRIA.Reports.Grid
 
 		void A_LostFocus( object sender, RoutedEventArgs e )
 		{
-			RemoveAdorner( ( sender as ValueEditorAdorner ).Key );
+			RemoveAdorner( ( sender as KeyedControlAdorner ).Key );
 		}
 
 		public void RemoveAdorner( DBox value )

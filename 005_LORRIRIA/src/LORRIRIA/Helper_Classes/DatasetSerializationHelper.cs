@@ -63,7 +63,7 @@ namespace LORRIRIA.Helper_Classes
                 // default.
                 if (list.ListAny())
                 {
-                    info.AddValue(nameof(dataset.MetAlarmsStore), list.ToArray());
+                    info.AddValue("MetAlarmsStore", list.ToArray());
                 }
             }
             else
@@ -95,13 +95,13 @@ namespace LORRIRIA.Helper_Classes
                         data = (byte[])info.GetValue(nameof(data), typeof(byte[]));
                         continueSerializaion = true;
                         break;
-                    case nameof(dataset.MetAlarmsStore):
-                        thrownAlarms = (IEnumerable<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>>)info.GetValue(nameof(dataset.MetAlarmsStore), typeof(IEnumerable<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>>));
+                    case "MetAlarmsStore":
+                        thrownAlarms = (IEnumerable<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>>)info.GetValue("MetAlarmsStore", typeof(IEnumerable<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>>));
                         break;
                     // Any of these names sends loading to Dataset.Create.
-                    case nameof(VelleNix.Interval.OneSecond):
-                    case nameof(VelleNix.Interval.OneSecond60):
-                    case nameof(LORRIRIA.UserOptions.DefaultTitle):
+                    case "OneSecond":
+                    case "OneSecond60":
+                    case "DefaultTitle":
                         continueSerializaion = false;
                         break;
                     case nameof(dataset.Device):
