@@ -634,7 +634,7 @@ namespace LORRIRIA
                 item.Tag = ColumnHeader;
 
                 // The label comes from the localized string "ColumnHeader_" plus the key.
-                LocalizationHelpers.BindLocalizedStringToObject(item, "ColumnHeader_" + ColumnHeader, "PropertyHeaderString");
+                LocalizationHelpers.BindLocalizedStringToObject(item, "ColumnHeader_" + ColumnHeader, "Header");
 
                 this.theContextMenu.Items.Add(item);
             }

@@ -147,6 +147,9 @@ namespace LORRIRIA
             // Set control to valid
             IsValid = true;
 
+            // Save the text that Escape restores
+            oldText = Text;
+
             // Save the reference of the text-box
             txt = sender as TextBox;
 

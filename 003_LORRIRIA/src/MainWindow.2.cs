@@ -155,7 +155,7 @@ namespace LORRIRIA
             // maximized state.
             if(this.WindowState != WindowState.Minimized)
             {
-                Properties.Settings.Default.WindowState = this.WindowState;
+                Properties.Settings.Default.WindowState = (System.Windows.Forms.FormWindowState)this.WindowState;
             }            
 
             // Must come after the size and state assignments above, or they are lost.

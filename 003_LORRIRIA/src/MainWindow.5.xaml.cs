@@ -271,7 +271,7 @@ namespace LORRIRIA
             Secure.TrialCheckInitialized += Secure_TrialCheckInitialized;
 
             // Load window positon and size
-            this.WindowState = Properties.Settings.Default.WindowState;
+            this.WindowState = (WindowState)Properties.Settings.Default.WindowState;
             if (this.WindowState == WindowState.Normal)
             {
                 this.Height = Math.Max(600, Properties.Settings.Default.WindowHeight);

@@ -127,10 +127,10 @@ namespace LORRIRIA
             // remaining tooltip bindings and is ignored.
             try
             {
-                LocalizationHelpers.BindLocalizedStringToObject(Template.FindName(@"PART_MinimizeButton", this) as Button, @"WindowMinimizeButtonToolTip", "ToolTip", @"MTInstrumentsRes");
-                LocalizationHelpers.BindLocalizedStringToObject(Template.FindName(@"PART_MaximizeRestoreButton", this) as Button, "WindowMinMaxButtonToolTip", "ToolTip", @"MTInstrumentsRes");
-                LocalizationHelpers.BindLocalizedStringToObject(Template.FindName(@"PART_CloseButton", this) as Button, "WindowCloseButtonToolTip", "ToolTip", @"MTInstrumentsRes");
-                LocalizationHelpers.BindLocalizedStringToObject(Template.FindName(@"MenuHostSearchBox", this) as Button, "GlobalSearchButtonToolTip", "ToolTip", @"MTInstrumentsRes");
+                LocalizationHelpers.BindLocalizedStringToObject(Template.FindName(@"PART_MinimizeButton", this) as Button, @"WindowMinimizeButtonToolTip", "ToolTip");
+                LocalizationHelpers.BindLocalizedStringToObject(Template.FindName(@"PART_MaximizeRestoreButton", this) as Button, "WindowMinMaxButtonToolTip", "ToolTip");
+                LocalizationHelpers.BindLocalizedStringToObject(Template.FindName(@"PART_CloseButton", this) as Button, "WindowCloseButtonToolTip", "ToolTip");
+                LocalizationHelpers.BindLocalizedStringToObject(Template.FindName(@"MenuHostSearchBox", this) as Button, "GlobalSearchButtonToolTip", "ToolTip");
             }
             catch { }
 

@@ -55,14 +55,14 @@ namespace LORRIRIA
 		private void AddSecureColumns()
 		{
 			DataGridCheckBoxColumn col = new DataGridCheckBoxColumn();
-			LocalizationHelpers.BindLocalizedStringToObject(col, "Header", "IsLockedCol");
+			LocalizationHelpers.BindLocalizedStringToObject(col, "IsLockedCol", "Header");
 			DataGridColumnHeaderResource.SetHeaderResource(col, "LockSig");
 			col.Binding = new CultureAwareBinding("IsLocked") { Mode = BindingMode.OneWay };
 			col.IsReadOnly = true;
 			grid.Columns.Add(col);
 
 			col = new DataGridCheckBoxColumn();
-            LocalizationHelpers.BindLocalizedStringToObject(col, "Header", "Protected");
+            LocalizationHelpers.BindLocalizedStringToObject(col, "Protected", "Header");
 			DataGridColumnHeaderResource.SetHeaderResource(col, "ReportProtected");
 			col.Binding = new CultureAwareBinding("HasExtension") { Mode = BindingMode.OneWay };
             col.IsReadOnly = true;

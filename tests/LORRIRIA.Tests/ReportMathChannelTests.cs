@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using LORRIRIA.Reports.DSViewStates;
+using VelleNix;
 using Xunit;
 
 namespace LORRIRIA.Tests
 {
     /// <summary>
-    /// The rule each multi-channel math channel applies to its inputs' values at one instant.
+    /// The math channels: the rule each multi-channel one applies to its inputs' values at one instant, how it
+    /// lines up inputs read at other times, and a sterilization channel's running lethality. Inputs join as
+    /// AddDataset joins them, less its choice of unit, which reads the user's unit preferences (WPF brushes).
     /// </summary>
     public class ReportMathChannelTests
     {
@@ -15,6 +20,36 @@ namespace LORRIRIA.Tests
         private sealed class StdDev : DSViewStateMathStandardDeviation { public double Of(params double[] v) => DoCalculation(v); }
         private sealed class Max : DSViewStateMaxChannel { public double Of(params double[] v) => DoCalculation(v); }
         private sealed class Min : DSViewStateMinChannel { public double Of(params double[] v) => DoCalculation(v); }
+
+        private sealed class Sub : DSViewStateSubChannel
+        {
+            public Sub(AveragingMode mode, params Dataset[] inputs)
+            {
+                AveragingMode = mode;
+                foreach (var set in inputs)
+                {
+                    _Datasets.Add(set);
+                    channelIndices.Add(0);
+                }
+                ViewBaseUnit = Unit = inputs[0].Device.Channels[0].SensorUnit;
+            }
+        }
+
+        private sealed class F0 : F0SterilizationSingleMathChannel
+        {
+            public F0(Dataset input)
+            {
+                _Datasets.Add(input);
+                channelIndices.Add(0);
+            }
+        }
+
+        private static Dataset Readings(int firstSecond, params double[] values)
+        {
+            var start = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(firstSecond);
+            var readings = values.Select((v, i) => new Device.ReadingValue(new List<Device.ReadingData> { new Device.ReadingData(v) }, start.AddSeconds(10 * i))).ToList();
+            return new Dataset(Device.CreateVirtualDevice(Device.DeviceModel.Temp101A), new Device.ReadingRateInfo(10), readings);
+        }
 
         [Fact]
         public void EachMathChannelCombinesItsInputs()
@@ -27,6 +62,26 @@ namespace LORRIRIA.Tests
             Assert.Equal(2, new StdDev().Of(2, 4, 4, 4, 5, 5, 7, 9), 10);
             Assert.Equal(5, new Max().Of(-2, 5, 1));
             Assert.Equal(-2, new Min().Of(-2, 5, 1));
+        }
+
+        [Fact]
+        public void InputsReadAtOtherTimesAreInterpolatedOrHeldOverTheirOverlap()
+        {
+            // A at 0, 10, 20 s; B at 5 and 15 s: points at 5, 10 and 15 s
+            var a = Readings(0, 20, 30, 40);
+            var b = Readings(5, 10, 10);
+            var interpolated = new Sub(AveragingMode.Interpolation, a, b);
+            Assert.Equal(new double[] { 15, 20, 25 }, interpolated.Values.Select(v => v.Value));
+            Assert.Equal(new[] { 5, 10, 15 }, interpolated.Time.Select(t => (int)(t - a.Time[0]).TotalSeconds));
+            Assert.Equal(new double[] { 10, 20, 20 }, new Sub(AveragingMode.ValueLast, a, b).Values.Select(v => v.Value));
+        }
+
+        [Fact]
+        public void LethalityRunsUpFromEachRiseAboveTheMinimumTemperature()
+        {
+            // 1 for each 10 s interval whose cooler end is at 120 °C, nothing below 100 °C
+            var f0 = new F0(Readings(0, 90, 120, 120, 90, 120)) { Tref = 120, trefSeconds = 10 };
+            Assert.Equal(new double[] { 0, 1, 1, 0 }, f0.Values.Select(v => Math.Round(v.Value, 9)));
         }
 
         [Fact]

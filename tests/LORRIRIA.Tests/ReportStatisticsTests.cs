@@ -17,7 +17,7 @@ using ReadingStatus = VelleNix.Device.ReadingStatus;
 namespace LORRIRIA.Tests
 {
     /// <summary>
-    /// The statistic types on a view of four readings a minute apart: 10, 20, 30 and 40 °C, shown
+    /// The statistic types on views of readings in °C a minute apart (mostly 10, 20, 30 and 40), shown
     /// with one decimal.
     /// </summary>
     public class ReportStatisticsTests
@@ -32,7 +32,7 @@ namespace LORRIRIA.Tests
                 _time = values.Select((v, i) => start.AddMinutes(i)).ToList();
                 _values = new Collection<DBox>(values.Select(v => new DBox(v)).ToList());
                 Precision = 1;
-                Unit = TemperatureC.Instance;
+                ViewBaseUnit = Unit = TemperatureC.Instance;
             }
 
             public override IList<DateTime> Time => _time;
@@ -53,6 +53,12 @@ namespace LORRIRIA.Tests
             return new ClippedDatasetVM(view, new DateRangeViewModel(null, DateTime.MinValue, DateTime.MaxValue, false));
         }
 
+        private static ClippedDatasetVM Clip(ClippedDatasetVM set, int first, TimeSpan length)
+        {
+            var start = set.ViewState.Time[first];
+            return new ClippedDatasetVM(set.ViewState, new DateRangeViewModel(null, start, start + length, true));
+        }
+
         [Fact]
         public void BasicStatisticsAreTakenOverTheWholeView()
         {
@@ -63,6 +69,26 @@ namespace LORRIRIA.Tests
             // population standard deviation, to three significant figures (the precision plus two)
             Assert.Equal("11.2", new StdDevStatistic().GetResult(set, false));
             Assert.Equal("40.0 " + TemperatureC.Instance.Label, new MaxStatistic().GetResult(set, true));
+            // the two middle readings averaged
+            Assert.Equal("25.0", new MedianStatistic().GetResult(set, false));
+            Assert.Equal(4, new CountStatistic().GetResult(set, false));
+            Assert.Equal("100", new SumStatistic().GetResult(set, false));
+            // the standard deviation as a percentage of the mean
+            Assert.Equal("44.72", new RelativeStandardDeviationStatistics().GetResult(set, false));
+        }
+
+        [Fact]
+        public void ChangesFollowTheReadingsInOrder()
+        {
+            var set = Set(10, 40, 20, 20, 30);
+            Assert.Equal("20.0", new DeltaStatistic().GetResult(set, false));
+            Assert.Equal("30.0", new RowDeltaStatistic().GetResult(set, false));
+            // rises 30 and 10; falls -20
+            Assert.Equal("40.0", new CumulativeGainStatistic().GetResult(set, false));
+            Assert.Equal("-20.0", new CumulativeLossStatistic().GetResult(set, false));
+            Assert.Equal("30.0", new LastValueStatistic().GetResult(set, false));
+            Assert.Equal("20.0", new MedianStatistic().GetResult(set, false));
+            Assert.Equal("20.0", new ModeStatistic().GetResult(set, false));
         }
 
         [Fact]
@@ -90,23 +116,50 @@ namespace LORRIRIA.Tests
             Assert.Equal(TimeSpan.FromMinutes(2), above.GetResult(set, false));
             Assert.Equal(TimeSpan.FromMinutes(1), below.GetResult(set, false));
 
-            // A reading equal to the threshold counts as above only when it is included.
+            // A reading equal to the threshold counts as above while it is included, as it is by default.
             var onThreshold = new TimeAboveThreshold { Unit = TemperatureC.Instance, Threshold = 30 };
-            Assert.Equal(TimeSpan.FromMinutes(1), onThreshold.GetResult(set, false));
-            onThreshold.IncludeThreshold = true;
             Assert.Equal(TimeSpan.FromMinutes(2), onThreshold.GetResult(set, false));
+            onThreshold.IncludeThreshold = false;
+            Assert.Equal(TimeSpan.FromMinutes(1), onThreshold.GetResult(set, false));
+
+            // A range's limits in °F are taken in the view's °C: 59 °F = 15 °C, 95 °F = 35 °C.
+            var within = new TimeWithinRangeStatistic { Unit = TemperatureF.Instance, Threshold = 59, UpperThreshold = 95 };
+            Assert.Equal(TimeSpan.FromMinutes(2), within.GetResult(set, false));
+        }
+
+        [Fact]
+        public void TimeToAThresholdRunsFromTheFirstReading()
+        {
+            var set = Set(10, 20, 30, 40);
+            Assert.Equal(TimeSpan.FromMinutes(2), new AscendingTimeToThresholdStatistic { Unit = TemperatureC.Instance, Threshold = 30 }.GetResult(set, false));
+            // already at or below it on the first reading
+            Assert.Equal(TimeSpan.Zero, new DescendingTimeToThresholdStatistic { Unit = TemperatureC.Instance, Threshold = 10 }.GetResult(set, false));
+            Assert.Equal("N/A", new AscendingTimeToThresholdStatistic { Unit = TemperatureC.Instance, Threshold = 50 }.GetResult(set, false));
+            // 66 % of the way from 10 to 40 is 29.8, first reached by 30 two minutes after the range starts
+            Assert.Equal(TimeSpan.FromMinutes(2), new TimeToPercentStatistic().GetResult(Clip(set, 0, TimeSpan.FromHours(1)), false));
+        }
+
+        [Fact]
+        public void LethalityCountsEachIntervalAtItsCoolerEnd()
+        {
+            // F0: 1 a minute at 121.1 °C, ten times that every 10 °C above, nothing below 100 °C
+            var f0 = new F0Statistic();
+            var set = Set(90, f0.Tref, f0.Tref, f0.Tref + 10);
+            Assert.Equal("2", f0.GetResult(set, false));
         }
 
         [Fact]
         public void AVisibleDateRangeClipsTheView()
         {
-            var view = Set(10, 20, 30, 40).ViewState;
-            var start = view.Time[1];
-            var clipped = new ClippedDatasetVM(view, new DateRangeViewModel(null, start, start.AddSeconds(90), true));
+            var set = Set(10, 20, 30, 40);
+            var clipped = Clip(set, 1, TimeSpan.FromSeconds(90));
             // readings 1 and 2 fall inside [t1, t1 + 90 s]
             Assert.Equal(1, clipped.StartIndex);
             Assert.Equal(3, clipped.EndIndex);
             Assert.Equal("25.0", new AvgStatistic().GetResult(clipped, false));
+            Assert.Equal(set.ViewState.Time[1], ((DateTime)new StartTimeStatistic().GetResult(clipped, false)).ToUniversalTime());
+            Assert.Equal(set.ViewState.Time[2], ((DateTime)new EndTimeStatistic().GetResult(clipped, false)).ToUniversalTime());
+            Assert.Equal(TimeSpan.FromMinutes(1), new DurationStatistic().GetResult(clipped, false));
         }
 
         [Fact]

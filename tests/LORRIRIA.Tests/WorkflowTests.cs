@@ -14,9 +14,9 @@ using Xunit;
 namespace LORRIRIA.Tests
 {
     /// <summary>
-    /// The rules the workflows run on: when a time trigger fires next, which devices a serial or ID
-    /// target picks, a device-connected trigger firing for its targets only, and a failing action
-    /// retried and recorded.
+    /// The rules the workflows run on: when a time trigger fires and fires next, which devices a
+    /// serial or ID target picks, a workflow run by a device-connected trigger for its targets only,
+    /// and a failing action retried and recorded.
     /// </summary>
     public class WorkflowTests
     {
@@ -30,13 +30,13 @@ namespace LORRIRIA.Tests
 
         // A time trigger with its fields set directly: its property setters rebuild the description,
         // which reads a WPF value converter that Mono lacks.
-        static TimeWorkFlowTrigger TimeTrigger(Recurrence recurrence, DateTime time, int dayInterval = 1, RecurrenceDayOfWeek days = RecurrenceDayOfWeek.None)
+        static TimeWorkFlowTrigger TimeTrigger(Recurrence recurrence, DateTime time, int dayInterval = 1, RecurrenceDayOfWeek days = RecurrenceDayOfWeek.None, int weekInterval = 1)
         {
             var trigger = (TimeWorkFlowTrigger)FormatterServices.GetUninitializedObject(typeof(TimeWorkFlowTrigger));
             var values = new Dictionary<string, object>
             {
                 { "_Recurrence", recurrence }, { "_Time", time }, { "_DayInterval", dayInterval }, { "_DayOfWeekF", days },
-                { "_WeekInterval", 1 }, { "_MonthInterval", 1 }, { "_YearInterval", 1 },
+                { "_WeekInterval", weekInterval }, { "_MonthInterval", 1 }, { "_YearInterval", 1 },
             };
             foreach (var pair in values)
                 typeof(TimeWorkFlowTrigger).GetField(pair.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(trigger, pair.Value);
@@ -54,6 +54,47 @@ namespace LORRIRIA.Tests
             Assert.True(next >= before && next < before.AddDays(3));
             Assert.Equal(start.TimeOfDay, next.TimeOfDay);
             Assert.Equal(0, (next.Date - start.Date).Days % 3);
+        }
+
+        [Fact]
+        public void WeeklyTriggerNextRunsInTheNextWeekOfItsInterval()
+        {
+            // Mondays every third week, first run five weeks ago: the next run is in week 6.
+            DateTime start = DateTime.Now.Date.AddDays(-(int)DateTime.Now.DayOfWeek - 35 + 1).AddHours(8);
+
+            DateTime next = TimeTrigger(Recurrence.Weekly, start, days: RecurrenceDayOfWeek.Monday, weekInterval: 3).GetNextTriggerTime();
+
+            Assert.Equal(start.AddDays(42), next);
+        }
+
+        // The minute check the workflow's timer makes through SyncWorkFlowTrigger.Test, at a given time.
+        static bool FiresAt(TimeWorkFlowTrigger trigger, DateTime now) =>
+            (bool)typeof(TimeWorkFlowTrigger).GetMethod("TestDate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(trigger, new object[] { now });
+
+        [Fact]
+        public void TimeTriggerFiresOnlyInItsMinuteOnTheDaysOfItsRecurrence()
+        {
+            // Every third day at 09:30 from Monday 1 Jan 2035.
+            var daily = TimeTrigger(Recurrence.Daily, new DateTime(2035, 1, 1, 9, 30, 0), dayInterval: 3);
+            Assert.True(FiresAt(daily, new DateTime(2035, 1, 7, 9, 30, 45)));
+            Assert.False(FiresAt(daily, new DateTime(2035, 1, 7, 9, 31, 0)));
+            Assert.False(FiresAt(daily, new DateTime(2035, 1, 8, 9, 30, 0)));
+
+            // Fridays and Saturdays every other week.
+            var weekly = TimeTrigger(Recurrence.Weekly, new DateTime(2035, 1, 1, 8, 0, 0), days: RecurrenceDayOfWeek.Friday | RecurrenceDayOfWeek.Saturday, weekInterval: 2);
+            Assert.True(FiresAt(weekly, new DateTime(2035, 1, 5, 8, 0, 0)));
+            Assert.False(FiresAt(weekly, new DateTime(2035, 1, 12, 8, 0, 0)));
+            Assert.True(FiresAt(weekly, new DateTime(2035, 1, 20, 8, 0, 0)));
+            Assert.False(FiresAt(weekly, new DateTime(2035, 1, 21, 8, 0, 0)));
+
+            // Day 31 runs on the last day of a shorter month.
+            var monthly = TimeTrigger(Recurrence.Monthly, new DateTime(2035, 1, 10, 10, 0, 0), dayInterval: 31);
+            Assert.True(FiresAt(monthly, new DateTime(2035, 2, 28, 10, 0, 0)));
+            Assert.False(FiresAt(monthly, new DateTime(2035, 2, 27, 10, 0, 0)));
+
+            var once = TimeTrigger(Recurrence.OneOff, new DateTime(2035, 1, 1, 8, 0, 0));
+            Assert.True(FiresAt(once, new DateTime(2035, 1, 1, 8, 0, 0)));
+            Assert.False(FiresAt(once, new DateTime(2035, 1, 2, 8, 0, 0)));
         }
 
         [Fact]
@@ -85,33 +126,37 @@ namespace LORRIRIA.Tests
             Assert.True(id.IncludeInRule(freezer));
             Assert.False(id.IncludeInRule(fridge));
 
-            // The device-type target isn't exercised: its type initializer reads PrivateLabel's device
-            // list, whose label info holds a PresentationCore image, which Mono lacks.
+            // The device-type and device-and-serial targets aren't exercised: the one's type initializer
+            // and the other's model setter read PrivateLabel's label info, which holds a PresentationCore
+            // image, which Mono lacks.
         }
 
         [Fact]
-        public async Task DeviceConnectedTriggerFiresForItsTargetedDevicesOnly()
+        public async Task AnEnabledWorkflowRunsItsActionsOnTheConnectingLoggerItsTriggerTargets()
         {
-            var trigger = new DeviceConnectedWorkFlowTrigger { Target = new SerialWorkFlowTarget { Serial = "A1001" }, IsEnabled = true };
-            var fired = new List<Device>();
-            var firedOnce = new TaskCompletionSource<bool>();
-            trigger.Triggered += (s, e) => { lock (fired) fired.Add(e.Device); firedOnce.TrySetResult(true); };
+            var action = new CountingAction(false);
+            var workflow = new WorkFlow { Name = "On connect", Settings = new WorkflowSettings() };
+            workflow.Triggers.Add(new DeviceConnectedWorkFlowTrigger { Target = new SerialWorkFlowTarget { Serial = "A1001" } });
+            workflow.Actions.Add(action);
             Device other = Logger("A1002", "Fridge");
             Device targeted = Logger("A1001", "Freezer 2");
             try
             {
+                DeviceManager.AttachedDevices.Add(targeted);
+                DeviceManager.AttachedDevices.Remove(targeted);
+                workflow.Enabled = true;
                 DeviceManager.AttachedDevices.Add(other);
                 DeviceManager.AttachedDevices.Add(targeted);
 
-                Assert.Same(firedOnce.Task, await Task.WhenAny(firedOnce.Task, Task.Delay(TimeSpan.FromSeconds(10))));
+                Assert.Same(action.Ran.Task, await Task.WhenAny(action.Ran.Task, Task.Delay(TimeSpan.FromSeconds(10))));
                 await Task.Delay(200);
-                lock (fired) Assert.Equal(new[] { targeted }, fired);
+                lock (action.Devices) Assert.Equal(new[] { targeted }, action.Devices);
             }
             finally
             {
+                workflow.Enabled = false;
                 DeviceManager.AttachedDevices.Remove(other);
                 DeviceManager.AttachedDevices.Remove(targeted);
-                GC.KeepAlive(trigger);
             }
         }
 
@@ -119,11 +164,15 @@ namespace LORRIRIA.Tests
         {
             public readonly bool Fails;
             public int Runs;
+            public readonly List<Device> Devices = new List<Device>();
+            public readonly TaskCompletionSource<bool> Ran = new TaskCompletionSource<bool>();
             public CountingAction(bool fails) { Fails = fails; }
             public override string Name => Fails ? "Failing" : "Next";
             public override void Execute(WorkFlowExecutionResult result)
             {
                 Runs++;
+                lock (Devices) Devices.AddRange(result.DistinctDevices);
+                Ran.TrySetResult(true);
                 if (Fails) throw new InvalidOperationException("device busy");
             }
             public override WorkFlowAction Clone() => new CountingAction(Fails);

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using VelleNix;
 using Xunit;
 
+// Found loggers keep checking their stand-in in the background, and models share start-up tables: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace VelleNix.Tests
 {
     public class VirtualDeviceTests

@@ -66,7 +66,7 @@ namespace LORRIRIA.DirectoryClasses
             // New folders get the localized default name. This node is deselected because
             // Children_AssociationChanged selects the new child instead.
             AddFolderCommand = new CommandViewModel(new RelayCommand(obj => { DatabaseManager.CreateFolder(_directory, LORRIRIA.Properties.Resources.NewFolder); this.IsSelected = false; }, obj => CanAddFolder), LORRIRIA.Properties.Resources.NewFolder);
-            LocalizationHelpers.BindLocalizedStringToObject(AddFolderCommand, "DisplayName", "NewFolderTextResource");
+            LocalizationHelpers.BindLocalizedStringToObject(AddFolderCommand, nameof(LORRIRIA.Properties.Resources.NewFolder), nameof(AddFolderCommand.Name));
             // Runs after the base commands are set up, so "New folder" becomes the first menu
             // entry.
             _menuItems.Insert(0, AddFolderCommand);

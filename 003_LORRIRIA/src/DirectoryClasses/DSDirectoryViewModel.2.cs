@@ -45,20 +45,20 @@ namespace LORRIRIA.DirectoryClasses
                         MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                         DatabaseManager.EmptyDeletedDatasets();
                 }, CanEmpty), Properties.Resources.EmptyDeletedItems);
-            LocalizationHelpers.BindLocalizedStringToObject(emptyCommand, "ContextMenu/EmptyDeletedItems", "Header");
+            LocalizationHelpers.BindLocalizedStringToObject(emptyCommand, nameof(Properties.Resources.EmptyDeletedItems), nameof(emptyCommand.Name));
             _menuItems.Add(emptyCommand);
 
             // Restore-all uses CanEmpty as its guard, so it is enabled under the same permission
             // and non-empty conditions as emptying.
             var restoreAllCommand = new CommandViewModel(new RelayCommand(a => DatabaseManager.RestoreDeletedDatasets(), CanEmpty),
                     Properties.Resources.RestoreDeletedItems);
-            LocalizationHelpers.BindLocalizedStringToObject(restoreAllCommand, "ContextMenu/RestoreDeletedItems", "Header");
+            LocalizationHelpers.BindLocalizedStringToObject(restoreAllCommand, nameof(Properties.Resources.RestoreDeletedItems), nameof(restoreAllCommand.Name));
             _menuItems.Add(restoreAllCommand);
 
             var restoreCommand = new CommandViewModel(
                 new RelayCommand(param => DatabaseManager.RestoreDeletedDatasets(
                     SelectedSets.Select(a => a.Dataset).ToArray()), CanRestore), Properties.Resources.Restore);
-            LocalizationHelpers.BindLocalizedStringToObject(restoreCommand, "ContextMenu/Restore", "Header");
+            LocalizationHelpers.BindLocalizedStringToObject(restoreCommand, nameof(Properties.Resources.Restore), nameof(restoreCommand.Name));
 
             _childCommands = new CommandsViewModel(restoreCommand, DeleteDatasetsCommand);
         }

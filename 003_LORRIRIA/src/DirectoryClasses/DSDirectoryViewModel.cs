@@ -69,39 +69,39 @@ namespace LORRIRIA.DirectoryClasses
             var deleteFolder = new CommandViewModel(
         new RelayCommand(nullObj => DatabaseManager.MoveDSFolderToRecycle(Directory), DeleteFolder_CanExecute),
         Resources.DeleteFolder);
-            LocalizationHelpers.BindLocalizedStringToObject(deleteFolder, "Text", "DeleteFolderHeader");
+            LocalizationHelpers.BindLocalizedStringToObject(deleteFolder, nameof(Resources.DeleteFolder), nameof(deleteFolder.Name));
             _menuItems.Add(deleteFolder);
 
             // Open
             OpenDatasetsCommand = new CommandViewModel(
               new RelayCommand(OnOpen, CanOpen),
               Resources.Open);
-            LocalizationHelpers.BindLocalizedStringToObject(OpenDatasetsCommand, "Text", "OpenHeader");
+            LocalizationHelpers.BindLocalizedStringToObject(OpenDatasetsCommand, nameof(Resources.Open), nameof(OpenDatasetsCommand.Name));
 
             // Move/delete
             var moveDatasetsCommand = new CommandViewModel(
                 new RelayCommand(val => MoveDatasets(SelectedSets.ToArray()), Move_CanExecute),
                 Resources.MoveToFolder);
-            LocalizationHelpers.BindLocalizedStringToObject(moveDatasetsCommand, "Text", "MoveHeader");
+            LocalizationHelpers.BindLocalizedStringToObject(moveDatasetsCommand, nameof(Resources.MoveToFolder), nameof(moveDatasetsCommand.Name));
 
             // New
             var addToNewReport = new OpenReportsCommandViewModel(val => AddSetToReport(val));
-            LocalizationHelpers.BindLocalizedStringToObject(addToNewReport, "Text", "AddToNew");
+            LocalizationHelpers.BindLocalizedStringToObject(addToNewReport, nameof(Resources.AddToCurrentReport), nameof(addToNewReport.Name));
 
             var createGraph = new CommandViewModel(
                 new RelayCommand(val => OpenDatasets(ReportType.Graph, SelectedSets.ToArray()), CanOpen),
                 Resources.Graph);
-            LocalizationHelpers.BindLocalizedStringToObject(createGraph, "Text", "Graph");
+            LocalizationHelpers.BindLocalizedStringToObject(createGraph, nameof(Resources.Graph), nameof(createGraph.Name));
 
             var createGrid = new CommandViewModel(
                 new RelayCommand(val => OpenDatasets(ReportType.Grid, SelectedSets.ToArray()), CanOpen),
                 Resources.DataTable);
-            LocalizationHelpers.BindLocalizedStringToObject(createGrid, "Text", "Grid");
+            LocalizationHelpers.BindLocalizedStringToObject(createGrid, nameof(Resources.DataTable), nameof(createGrid.Name));
 
             var createStats = new CommandViewModel(
                 new RelayCommand(val => OpenDatasets(ReportType.Statistics, SelectedSets.ToArray()), CanOpen),
                 Resources.StatisticsView);
-            LocalizationHelpers.BindLocalizedStringToObject(createStats, "Text", "Statistics");
+            LocalizationHelpers.BindLocalizedStringToObject(createStats, nameof(Resources.StatisticsView), nameof(createStats.Name));
 
             // The action does nothing; this only groups the graph, grid and statistics commands as
             // children and takes its enabled state from CanOpen.
@@ -110,7 +110,7 @@ namespace LORRIRIA.DirectoryClasses
                 Resources.AddToNewReport,
                 new[] { createGraph, createGrid, createStats });
 
-            LocalizationHelpers.BindLocalizedStringToObject(createNew, "Text", "NewReportHeader");
+            LocalizationHelpers.BindLocalizedStringToObject(createNew, nameof(Resources.AddToNewReport), nameof(createNew.Name));
 
             // Reading DeleteDatasetsCommand here creates it on first use.
             _childCommands = new CommandsViewModel(
@@ -198,7 +198,7 @@ namespace LORRIRIA.DirectoryClasses
                     _deleteDatasetsCommand = new CommandViewModel(
                     new RelayCommand(OnDelete, CanDelete),
                         Resources.Delete);
-                    LocalizationHelpers.BindLocalizedStringToObject(_deleteDatasetsCommand, "Text", "Delete");
+                    LocalizationHelpers.BindLocalizedStringToObject(_deleteDatasetsCommand, nameof(Resources.Delete), nameof(_deleteDatasetsCommand.Name));
                 }
 
                 return _deleteDatasetsCommand;

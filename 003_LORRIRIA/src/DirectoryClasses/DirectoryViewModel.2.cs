@@ -286,7 +286,7 @@ namespace LORRIRIA.DirectoryClasses
                 return !IsReadOnly;
             }), Properties.Resources.RenameFolder);
 
-            LocalizationHelpers.BindLocalizedStringToObject(cmdRename, "Header", "Name");
+            LocalizationHelpers.BindLocalizedStringToObject(cmdRename, nameof(Properties.Resources.RenameFolder), "Name");
             _menuItems.Add(cmdRename);
         }
 

@@ -925,9 +925,9 @@ namespace LORRIRIA.Properties {
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("Normal")]
-        public global::System.Windows.WindowState WindowState {
+        public global::System.Windows.Forms.FormWindowState WindowState {
             get {
-                return ((global::System.Windows.WindowState)(this["WindowState"]));
+                return ((global::System.Windows.Forms.FormWindowState)(this["WindowState"]));
             }
             set {
                 this["WindowState"] = value;

@@ -578,7 +578,7 @@ namespace LORRIRIA.Workflows.WorkFlowTriggers
                     var betweenSundays = endSunday.Date - firstSunday.Date;
                     var weeksInBetween = (int)Math.Floor(betweenSundays.TotalDays / 7);
 
-                    firstSunday = firstSunday.AddDays(((weeksInBetween + weeksInBetween % WeekInterval) * 7));
+                    firstSunday = firstSunday.AddDays(((weeksInBetween - weeksInBetween % WeekInterval) * 7)) + firstTriggerTime.TimeOfDay;
 
                     // Steps forward one day at a time until the day both matches the weekly rule
                     // and is not before now. This only ends if at least one weekday flag is set.

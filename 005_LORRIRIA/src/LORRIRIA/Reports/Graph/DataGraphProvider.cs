@@ -875,7 +875,7 @@ namespace LORRIRIA.Reports.Graph
             Annotation visualAnnotation = new(itemsVM);
             ThemeManager.SetTheme(visualAnnotation, "Default");
             _visualAnnotations.Add(visualAnnotation);
-            LocalizationHelpers.BindLocalizedStringToObject(visualAnnotation, nameof(Annotation.Text), "Graph_AnnotationToolTip");
+            LocalizationHelpers.BindLocalizedStringToObject(visualAnnotation, "Graph_AnnotationToolTip", nameof(Annotation.Text));
             Plotter.Children.Add(visualAnnotation);
             collection.Add(itemsVM);
         }
