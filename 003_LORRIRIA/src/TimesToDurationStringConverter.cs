@@ -35,42 +35,42 @@ namespace LORRIRIA
             TimeSpan span = endTime.ToUniversalTime() - start;
             if (span == TimeSpan.Zero)
             {
-                return string.Format("{{0:%s}} {0}", LORRIRIA.Properties.Resources.SecondsLowercase);
+                return string.Format(string.Format("{{0:%s}} {0}", LORRIRIA.Properties.Resources.SecondsLowercase), span);
             }
             List<string> formats = new List<string>();
             // Each component is added only when it is positive. A negative span, with the end
             // before the start, therefore contributes no parts.
             if (span.Days > 0)
             {
-                // Doubled braces become single braces after this String.Format, so "{{0:%%d}} {0}"
-                // with "days" yields "{0:%%d} days".
-                formats.Add(string.Format("{{0:%%d}} {0}", GetPluralization(span.Days, LORRIRIA.Properties.Resources.DayLowercase, 
+                // Doubled braces become single braces after this String.Format, so "{{0:%d}} {0}"
+                // with "days" yields "{0:%d} days".
+                formats.Add(string.Format("{{0:%d}} {0}", GetPluralization(span.Days, LORRIRIA.Properties.Resources.DayLowercase, 
                     LORRIRIA.Properties.Resources.DaysLowercase)));
             }
             if (span.Hours > 0)
             {
-                formats.Add(string.Format("{{0:%%h}} {0}", GetPluralization(span.Hours, LORRIRIA.Properties.Resources.HourLowercase,
+                formats.Add(string.Format("{{0:%h}} {0}", GetPluralization(span.Hours, LORRIRIA.Properties.Resources.HourLowercase,
                     LORRIRIA.Properties.Resources.HoursLowercase)));
             }
             if (span.Minutes > 0)
             {
-                formats.Add(string.Format("{{0:%%m}} {0}", GetPluralization(span.Minutes, LORRIRIA.Properties.Resources.MinuteLowercase,
+                formats.Add(string.Format("{{0:%m}} {0}", GetPluralization(span.Minutes, LORRIRIA.Properties.Resources.MinuteLowercase,
                     LORRIRIA.Properties.Resources.MinutesLowercase)));
             }
             if (span.Seconds > 0)
             {
-                formats.Add(string.Format("{{0:%%s}} {0}", GetPluralization(span.Seconds, LORRIRIA.Properties.Resources.SecondLowercase,
+                formats.Add(string.Format("{{0:%s}} {0}", GetPluralization(span.Seconds, LORRIRIA.Properties.Resources.SecondLowercase,
                     LORRIRIA.Properties.Resources.SecondsLowercase)));
             }
             if (span.Milliseconds > 0)
             {
-                formats.Add(string.Format("{{0:%f}} {0}", GetPluralization(span.Milliseconds, LORRIRIA.Properties.Resources.MillisecondLowercase,
+                formats.Add(string.Format("{{1}} {0}", GetPluralization(span.Milliseconds, LORRIRIA.Properties.Resources.MillisecondLowercase,
                     LORRIRIA.Properties.Resources.MillisecondsLowercase)));
             }
             string format = string.Join(" ", formats);
             format = format.Replace(@"d\:h", @" ");
 
-            return span.ToString(format);
+            return string.Format(format, span, span.Milliseconds);
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)

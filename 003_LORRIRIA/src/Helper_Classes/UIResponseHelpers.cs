@@ -47,7 +47,7 @@ namespace LORRIRIA.Helper_Classes
                 AutoUpgradeEnabled = true,
                 FileName = SanitizeStringForFileName(a.Title),
                 DefaultExt = VelleNixFileFormat.Extension,
-                Filter = VelleNixFileFormat.Filter + LORRIRIA.Properties.Resources.OpenXMLFilter + LORRIRIA.Properties.Resources.ExcelFiles + LORRIRIA.Properties.Resources.CSVFiles,
+                Filter = VelleNixFileFormat.Filter + "|" + LORRIRIA.Properties.Resources.OpenXMLFilter + "|*.xlsx|" + LORRIRIA.Properties.Resources.ExcelFiles + "|*.xlsx|" + LORRIRIA.Properties.Resources.CSVFiles + "|*.csv",
                 ValidateNames = true
             };
             // The filter string concatenates four entries; FilterIndex is 1-based and follows that
@@ -64,8 +64,6 @@ namespace LORRIRIA.Helper_Classes
                 {
                     Mouse.OverrideCursor = Cursors.Wait;
                     MainWindow.WriteStatus(string.Format(LORRIRIA.Properties.Resources.SavingFormat, a.Title));
-                    // Only indexes 1 and 2 write anything; any other index falls through to the
-                    // success status and audit entry without saving.
                     switch (s.FilterIndex)
                     {
                         case 1://SSMT format
@@ -73,6 +71,12 @@ namespace LORRIRIA.Helper_Classes
                             break;
                         case 2://OpenXML format
                             new OpenXmlExporter(a).Save(s.FileName);
+                            break;
+                        case 3://Excel format
+                            new ExcelExporter(a) { MaxRowsPerWorksheet = LORRIRIA.Properties.Settings.Default.MaxRowsPerWorksheet }.Save(s.FileName);
+                            break;
+                        case 4://CSV format
+                            new CsvExporter(a).Save(s.FileName);
                             break;
                     }
                     MainWindow.WriteStatus(string.Format(LORRIRIA.Properties.Resources.SuccessfullySavedFormat, a.Title));
