@@ -627,6 +627,8 @@ namespace LORRIRIA
 
             Application.Current.MainWindow = main;
 
+            // Each login shows the window with what the signed-in user may do.
+            main.AssignPermissions();
             main.Show();
 
             // Boot time covers splash, window construction and Show. It is added in seconds.

@@ -270,11 +270,11 @@ namespace LORRIRIA
                         Thread.CurrentThread.CurrentUICulture = LocalizeDictionary.Instance.Culture;
                         if (isMiWi)
                         {
-                            (device as IReadingReportingDevice).StartRealtime((int)readingRate.Seconds, startDate, endDate);
+                            (device as IReadingReportingDevice).StartRealtime((int)readingRate.TotalSeconds, startDate, endDate);
                         }
                         else
                         {
-                            device.StartRealtime((int)readingRate.Seconds, startDate);
+                            device.StartRealtime((int)readingRate.TotalSeconds, startDate);
                         }
                         // Parallel workers share the audit trail and usage statistics, so these
                         // writes go one at a time under rtLock.
@@ -309,11 +309,11 @@ namespace LORRIRIA
             // For MiWi the end date is passed too; other devices take only the start date.
             if (isMiWi)
             {
-                (device as IReadingReportingDevice).StartRealtime((int)readingRate.Seconds, startDate, endDate);
+                (device as IReadingReportingDevice).StartRealtime((int)readingRate.TotalSeconds, startDate, endDate);
             }
             else
             {
-                device.StartRealtime((int)readingRate.Seconds, startDate);
+                device.StartRealtime((int)readingRate.TotalSeconds, startDate);
             }
             // Uses the same rtLock as StartRealTime, so audit writes stay in order when both run
             // at once.

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Printing;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -20,6 +21,7 @@ using LORRIRIA.Helper_Classes;
 using LORRIRIA.Printing;
 using LORRIRIA.Reports;
 using LORRIRIA.Security;
+using LORRIRIA.UsageStatistics;
 
 namespace LORRIRIA
 {
@@ -39,8 +41,14 @@ namespace LORRIRIA
             }
         }
 
+        /// <summary>
+        /// A signed report changed since signing is first offered to be signed again, which saves it.
+        /// </summary>
         private void miSave_Click(object sender, ExecutedRoutedEventArgs e)
         {
+            if (CurrentReportCheckSigning(CurrentReport))
+                return;
+
             UIResponseHelpers.UISave(CurrentReport);
         }
 
@@ -482,6 +490,16 @@ namespace LORRIRIA
                     Devices.Add(device);
                 }
 
+                // A wireless device back online before its offline timeout is no longer timed out.
+                var miwiDevice = device as MiWiDevice;
+                if (miwiDevice != null)
+                {
+                    lock (_offlineTimeoutDictionary)
+                    {
+                        _offlineTimeoutDictionary.Remove(miwiDevice);
+                    }
+                }
+
                 // A wireless device kept in the list while offline was unsubscribed when it went.
                 SubscribeDeviceEvents(device);
             }
@@ -515,9 +533,22 @@ namespace LORRIRIA
             ManageEngineeringUnits_Click(sender, e);
         }
 
+        /// <summary>
+        /// The dialog only fills its template device (its DataContext); each selected device is
+        /// started with a copy of it.
+        /// </summary>
         private void Start_Click(object sender, ExecutedRoutedEventArgs e)
         {
-            new StartDialog(lstDevices.SelectedItems.Cast<Device>().ToArray(), false) { Owner = this }.ShowDialog();
+            var devices = lstDevices.SelectedItems.Cast<Device>().ToArray();
+            var dialog = new StartDialog(devices, false) { Owner = this };
+            if (dialog.ShowDialog() != true)
+                return;
+
+            var template = (Device)dialog.DataContext;
+            foreach (var device in devices)
+            {
+                StartDevice(device, dialog.IsDelay, template.Clone(), UsageStatistics.UsageStatistics.StartType.FullStart);
+            }
         }
 
         /// <summary>
@@ -527,20 +558,61 @@ namespace LORRIRIA
         {
             foreach (var device in lstDevices.SelectedItems.Cast<Device>().ToList())
             {
-                device.StartAsync();
+                StartDevice(device, false, device.Clone(), UsageStatistics.UsageStatistics.StartType.QuickStart);
             }
         }
 
+        /// <summary>
+        /// Starts the device off the UI thread as BatchStartLogWindow does: the start is counted in
+        /// the usage statistics and written to the audit trail; a failure goes to the error log.
+        /// </summary>
+        private void StartDevice(Device device, bool delayStart, Device configDevice, UsageStatistics.UsageStatistics.StartType startType)
+        {
+            Task.Factory.StartNew(() =>
+            {
+                try
+                {
+                    device.WaitUntilNotBusy();
+                    device.Start(delayStart, configDevice);
+                    StatisticsManager.UsageStats.AppendStartStatistics(configDevice, startType);
+                    Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.StartedDeviceFormat, device.SerialNumber, device.ID));
+                }
+                catch (Exception ex)
+                {
+                    AppendLogError(new MTDeviceError(device, ex.GetInnerMessage()));
+                }
+            });
+        }
+
+        /// <summary>
+        /// The batch start log window starts the template's compatible devices as they attach.
+        /// </summary>
         private void BatchStart_Click(object sender, ExecutedRoutedEventArgs e)
         {
             var dialog = new StartDialog(lstDevices.SelectedItems.Cast<Device>().ToArray(), true) { Owner = this };
-            dialog.ShowDialog();
+            if (dialog.ShowDialog() != true)
+                return;
+
+            new BatchStartLogWindow((Device)dialog.DataContext, dialog.WriteSettings, dialog.IsDelay) { Owner = this }.ShowDialog();
         }
 
-        private void StartRealtime_Click(object sender, ExecutedRoutedEventArgs e)
+        /// <summary>
+        /// The dialog's rate and dates become the settings StartRealTime reads; each device gets
+        /// its real-time dataset before it starts. Devices that take a stop date are started with it.
+        /// </summary>
+        private async void StartRealtime_Click(object sender, ExecutedRoutedEventArgs e)
         {
             var devices = new ObservableCollection<Device>(lstDevices.SelectedItems.Cast<Device>());
-            new RealtimeDialog(DialogType.RealtimeStart, devices) { Owner = this }.ShowDialog();
+            var dialog = new RealtimeDialog(DialogType.RealtimeStart, devices) { Owner = this };
+            if (dialog.ShowDialog() != true)
+                return;
+
+            Properties.Settings.Default.ReadingRate = dialog.SelectedInterval.Interval;
+            Properties.Settings.Default.RealTimeStartDateTime = dialog.StartDate;
+            Properties.Settings.Default.RealTimeEndDateTime = dialog.EndDate;
+            ProcessRealTimeDevices(devices, dialog.SelectedInterval, dialog.EndDate);
+            await StartRealTime(new ObservableCollection<Device>(devices.Where(a => !(a is IReadingReportingDevice))), false);
+            await StartRealTime(new ObservableCollection<Device>(devices.Where(a => a is IReadingReportingDevice)), true);
         }
 
         /// <summary>
