@@ -171,7 +171,7 @@ namespace VelleNix
 
         internal virtual CommandStruct GetModelInfo()
         {
-            return new CommandStruct(COMCommand.DEVICE_COMMAND_GET_MODEL_INFORMATION, 77, ByteSendPauseDuration, ByteReceiveTimeout, DefaultRetries);
+            return new CommandStruct(COMCommand.DEVICE_COMMAND_GET_MODEL_INFORMATION, 4, ByteSendPauseDuration, ByteReceiveTimeout, DefaultRetries);
         }
 
         internal virtual CommandStruct GetConfiguration()

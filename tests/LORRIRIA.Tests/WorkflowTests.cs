@@ -2,13 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Threading;
 using System.Threading.Tasks;
+using LoggerDevice;
 using LORRIRIA.Properties;
 using LORRIRIA.Workflows;
 using LORRIRIA.Workflows.WorkFlowActions;
 using LORRIRIA.Workflows.WorkFlowTargets;
 using LORRIRIA.Workflows.WorkFlowTriggers;
 using VelleNix;
+using VelleNix.Communications;
 using Xunit;
 
 namespace LORRIRIA.Tests
@@ -16,7 +19,7 @@ namespace LORRIRIA.Tests
     /// <summary>
     /// The rules the workflows run on: when a time trigger fires and fires next, which devices a
     /// serial or ID target picks, a workflow run by a device-connected trigger for its targets only,
-    /// and a failing action retried and recorded.
+    /// a failing action retried and recorded, and a manual run stopping the connected logger on a port.
     /// </summary>
     public class WorkflowTests
     {
@@ -201,6 +204,47 @@ namespace LORRIRIA.Tests
             Assert.Equal(0, next.Runs);
             Assert.Same(failing, workflow.LastFailedAction);
             Assert.Equal(string.Format(WorkflowsRes.ActionFailedFormat, "Failing", "device busy"), workflow.LastRunResult);
+        }
+
+        [Fact]
+        public void TheStopActionStopsTheConnectedLoggerOfARun()
+        {
+            // A running RHTemp2000 on a port (the stand-in), found as the interface providers find it.
+            // Quick start and download are not run: their usage statistics read the screen through WPF
+            // (SystemParameters), and download's DatabaseManager reads Preferences, whose type
+            // initializer reads the private label (WPF); real-time start opens MainWindow.
+            Device logger = Device.CreateVirtualDevice(Device.DeviceModel.RHTemp2000);
+            logger.Configuration[0] |= 0x40;
+            var stream = new LoggerStream(logger, WakeResponse.BB_2000Unprotected);
+            var provider = new SingleDeviceProvider(stream);
+            Device found = null;
+            using (var attached = new ManualResetEventSlim())
+            {
+                provider.LoggerAttached += d => { found = d; attached.Set(); };
+                provider.Enabled = true;
+                Assert.True(attached.Wait(10000));
+            }
+            var workflow = new WorkFlow { Name = "Stop", Settings = new WorkflowSettings() };
+            workflow.Triggers.Add(new DeviceConnectedWorkFlowTrigger());
+            workflow.Actions.Add(new StopDeviceWorkFlowAction());
+            DateTime before = DateTime.Now.AddSeconds(-1);
+            try
+            {
+                DeviceManager.AttachedDevices.Add(found);
+                workflow.Enabled = true;
+                workflow.Run();
+                Assert.True(SpinWait.SpinUntil(() => workflow.LastRunResult != string.Empty, 30000));
+            }
+            finally
+            {
+                workflow.Enabled = false;
+                DeviceManager.AttachedDevices.Remove(found);
+            }
+
+            Assert.Equal(Resources.Success, workflow.LastRunResult);
+            Device state = Device.CreateVirtualDevice(logger.ModelInformation.Bytes, stream.Configuration);
+            Assert.False(state.IsRunning);
+            Assert.InRange(state.StopDate, before, DateTime.Now);
         }
     }
 }

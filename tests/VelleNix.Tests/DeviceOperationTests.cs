@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using LoggerDevice;
 using VelleNix.Communications;
 using VelleNix.Configuration;
 using Xunit;
@@ -10,93 +11,6 @@ namespace VelleNix.Tests
 {
     public class DeviceOperationTests
     {
-        /// <summary>
-        /// A logger on a port, made from a device of its model: answers the wake with its command
-        /// set's byte, hands out its model information, configuration image, the readings in its
-        /// memory (from the big-endian address of the packet request) and its present reading.
-        /// A written parameter lands in the image where the model keeps it; a written stop date
-        /// also stops it (the running bit 6 of the status word, as the 2000 series reads it).
-        /// </summary>
-        private sealed class LoggerStream : CommStream
-        {
-            private readonly Queue<byte> _rx = new Queue<byte>();
-            private readonly byte _wake;
-            private readonly byte[] _modelInfo;
-            private readonly Dictionary<byte, int> _locations;
-            private List<byte> _frame;
-
-            internal LoggerStream(Device logger, WakeResponse wake = WakeResponse.AA_101) : base("TEST", eBaudRates.br9600)
-            {
-                _wake = (byte)wake;
-                _modelInfo = logger.ModelInformation.Bytes;
-                Configuration = (byte[])logger.Configuration.Clone();
-                _locations = logger.ConfigParameters.Where(p => p != null && p.AssociatedCommand != 0)
-                    .GroupBy(p => (byte)p.AssociatedCommand).ToDictionary(g => g.Key, g => g.First().Location);
-            }
-
-            internal byte[] Configuration { get; }
-            internal byte[] Memory { get; set; } = new byte[0];
-            internal byte[] Present { get; set; } = new byte[0];
-            internal List<List<byte>> Frames { get; } = new List<List<byte>>();
-
-            internal override bool IsOpen => true;
-            protected override int BytesToRead { get { Answer(); return _rx.Count; } }
-            internal override void Open() { }
-            internal override void Close() { }
-            protected override void FlushInputBuffer() => _rx.Clear();
-            protected override void FlushOutputBuffer() { }
-            protected override void SetBaudRate() { }
-
-            protected override void PortWrite(byte[] data, int offset, int count)
-            {
-                if (offset == 0)
-                {
-                    Answer();
-                    Frames.Add(_frame = new List<byte>());
-                }
-                _frame.AddRange(data.Skip(offset).Take(count));
-            }
-
-            protected override int PortRead(byte[] data, int offset, int count)
-            {
-                int n = 0;
-                while (n < count && _rx.Count > 0) data[offset + n++] = _rx.Dequeue();
-                return n;
-            }
-
-            /// <summary>
-            /// Acts on the frame written last, once the host reads or sends the next one.
-            /// </summary>
-            private void Answer()
-            {
-                List<byte> f = _frame;
-                _frame = null;
-                if (f == null) return;
-                IEnumerable<byte> reply = null;
-                int location;
-                switch ((COMCommand)f[0])
-                {
-                    case COMCommand.DEVICE_COMMAND_WAKE: reply = new[] { _wake }; break;
-                    case COMCommand.GetModelInfo: reply = _modelInfo; break;
-                    case COMCommand.GetConfiguration: reply = Configuration; break;
-                    case COMCommand.ReadPacket: reply = Memory.Skip(f.Skip(1).Aggregate(0, (a, b) => a << 8 | b)); break;
-                    case COMCommand.ReadValue: reply = Present; break;
-                    default:
-                        if (_locations.TryGetValue(f[0], out location)) f.Skip(1).ToList().CopyTo(Configuration, location);
-                        if (f[0] == (byte)COMCommand.WriteStopDate) Configuration[0] &= 0xBF;
-                        break;
-                }
-                foreach (byte b in reply ?? Enumerable.Empty<byte>()) _rx.Enqueue(b);
-            }
-        }
-
-        private sealed class Provider : ICOMStreamProvider
-        {
-            public string Type => "TEST";
-            public CommStream Stream { get; set; }
-            public void DeviceSignalExit(Device device) { }
-        }
-
         private static Device Temp101(int address = 0)
         {
             Device logger = Device.CreateVirtualDevice(ModelInformation.CreateDefaultModelInfo(Device.DeviceModel.Temp101).Bytes, new byte[64]);
