@@ -4,6 +4,9 @@ using System.Linq;
 using MTCommon.Extensions;
 using Xunit;
 
+// Mono can deadlock loading assemblies on several test threads at once: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MTCommon.Tests
 {
     public class CommonTests

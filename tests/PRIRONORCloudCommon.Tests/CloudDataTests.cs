@@ -6,6 +6,9 @@ using PRIRONOR.Cloud.Common.DB;
 using PRIRONOR.Cloud.Common.DB.ModelDefs;
 using Xunit;
 
+// Mono can deadlock loading assemblies on several test threads at once: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace PRIRONORCloudCommon.Tests
 {
     public class CloudDataTests

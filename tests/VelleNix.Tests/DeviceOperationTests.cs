@@ -42,26 +42,31 @@ namespace VelleNix.Tests
         }
 
         /// <summary>
-        /// A running RHTemp2000 (unprotected 2000-series command set) with its ID and serial number.
+        /// A logger with its ID and serial number, waking as a 101 or (unprotected) 2000-series
+        /// logger; a running one has the running bit set.
         /// </summary>
-        private static LoggerStream RunningRHTemp2000()
+        private static LoggerStream Logger(Device.DeviceModel model, string serialNumber, bool running)
         {
-            Device logger = Device.CreateVirtualDevice(Device.DeviceModel.RHTemp2000);
+            Device logger = Device.CreateVirtualDevice(model);
             logger.ID = "FOUND";
-            ((SerialNumberConfigParameter)logger.ConfigParameters[ConfigTypes.SerialNumber]).Value = "123456789";
-            logger.Configuration[0] |= 0x40;
-            return new LoggerStream(logger, WakeResponse.BB_2000Unprotected);
+            ((SerialNumberConfigParameter)logger.ConfigParameters[ConfigTypes.SerialNumber]).Value = serialNumber;
+            if (running) logger.Configuration[0] |= 0x40;
+            return new LoggerStream(logger, logger is Device_2000Series ? WakeResponse.BB_2000Unprotected : WakeResponse.AA_101);
         }
 
-        [Fact]
-        public void SearchFindsTheLoggerOnThePortAndReadsItsModelAndConfiguration()
-        {
-            Device device = Find(RunningRHTemp2000());
+        private static LoggerStream RunningRHTemp2000() => Logger(Device.DeviceModel.RHTemp2000, "123456789", true);
 
-            Assert.IsType<RHTemp2000>(device);
-            Assert.Equal("123456789", device.SerialNumber);
+        [Theory]
+        [InlineData(Device.DeviceModel.RHTemp2000, typeof(RHTemp2000), "123456789", true)]
+        [InlineData(Device.DeviceModel.Temp101, typeof(Temp101), "1234567", false)]
+        public void SearchFindsTheLoggerOnThePortAndReadsItsModelAndConfiguration(Device.DeviceModel model, Type type, string serialNumber, bool running)
+        {
+            Device device = Find(Logger(model, serialNumber, running));
+
+            Assert.IsType(type, device);
+            Assert.Equal(serialNumber, device.SerialNumber);
             Assert.Equal("FOUND", device.ID);
-            Assert.True(device.IsRunning);
+            Assert.Equal(running, device.IsRunning);
             Assert.True(device.COMConnected);
         }
 
