@@ -44,12 +44,35 @@ namespace LORRIRIA
         /// <summary>
         /// A signed report changed since signing is first offered to be signed again, which saves it.
         /// </summary>
+        /// <summary>
+        /// A report saved before goes back where it was saved, as the unsaved-changes prompt saves
+        /// it; a new one asks where.
+        /// </summary>
         private void miSave_Click(object sender, ExecutedRoutedEventArgs e)
         {
             if (CurrentReportCheckSigning(CurrentReport))
                 return;
 
-            UIResponseHelpers.UISave(CurrentReport);
+            switch (CurrentReport.LastSaveDestination)
+            {
+                case Reports.SaveDestination.File:
+                    try
+                    {
+                        CurrentReport.Save();
+                        Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.SavedReportToFileFormat, CurrentReport.Title, CurrentReport.LastSaveLocation));
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(string.Format(Properties.Resources.ErrorOccurredWhileSavingFormat, ex.GetInnerMessage()), Properties.Resources.UnableToSave, MessageBoxButton.OK, MessageBoxImage.Error);
+                    }
+                    break;
+                case Reports.SaveDestination.Database:
+                    UIResponseHelpers.UISaveToDatabase(CurrentReport, this);
+                    break;
+                default:
+                    UIResponseHelpers.UISave(CurrentReport);
+                    break;
+            }
         }
 
         private void miSaveAsMTFF_Click(object sender, ExecutedRoutedEventArgs e)
