@@ -7,8 +7,6 @@ using Microsoft.Research.DynamicDataDisplay.Charts;
 using Microsoft.Research.DynamicDataDisplay.Charts.Axes;
 using Microsoft.Research.DynamicDataDisplay.Charts.Navigation;
 using Microsoft.Research.DynamicDataDisplay.Charts.Shapes;
-using Microsoft.Research.DynamicDataDisplay.Common.Auxiliary;
-using Microsoft.Research.DynamicDataDisplay.Markers;
 using Microsoft.Research.DynamicDataDisplay.Navigation;
 
 using MTCommon.Extensions;
@@ -16,10 +14,7 @@ using MTCommon.Extensions;
 using ObdaLio;
 using ObdaLio.Helpers;
 
-using MTDataGraphLib.MTDataGraphLib;
-
 using LORRIRIA.Helper_Classes;
-using LORRIRIA.Tools.UnitConverter;
 
 using System;
 using System.Collections;
@@ -31,8 +26,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-
-using Xceed.Wpf.Toolkit.PropertyGrid;
 
 namespace LORRIRIA.Reports.Graph
 {
@@ -147,7 +140,7 @@ namespace LORRIRIA.Reports.Graph
                 AutoscaleAllAxes();
             }
 
-            _chart.ContextMenu.ItemContainerStyleSelector = new GroupSeparatorStyleSelector();
+            _chart.ContextMenu.ItemContainerStyleSelector = new CommandStyleSelector();
             _cursor.DeSelect();
             // Only the first visible axis draws vertical ticks. _chart_SizeChanged looks that axis
             // up again by this flag.
@@ -192,7 +185,7 @@ namespace LORRIRIA.Reports.Graph
         protected override void ProcessRemoveTimeMarker(TimeMarker marker)
         {
             // Removing a marker that has no line is a no-op.
-            TimeMarkerLine line = _timeLines.FirstOrDefault(a => a.TimeMarkerChanging == marker);
+            TimeMarkerLine line = _timeLines.FirstOrDefault(a => a.Marker == marker);
             if (line != null)
             {
                 line.OnReportDetached(this);
@@ -239,7 +232,7 @@ namespace LORRIRIA.Reports.Graph
                         ProcessRemoveItem(item);
                     // The entry for a removed item is found by comparing its Header with the item
                     // itself.
-                    CommandViewModel command = commands.FirstOrDefault(a => a.Header.Equals(item));
+                    CommandViewModel command = commands.FirstOrDefault(a => a.Parameter.Equals(item));
                     if (command != null)
                     {
                         // Remove from our list
@@ -329,10 +322,6 @@ namespace LORRIRIA.Reports.Graph
             }
         }
 
-        private void annotation_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
-        {
-            UpdateLastUser();
-        }
 
         void _normaliser_Changed(object sender, GraphRangeChangedEventArgs e)
         {
@@ -355,26 +344,26 @@ namespace LORRIRIA.Reports.Graph
             #region Graph Commands
 
             CommandViewModel cmdViewAnn = new CommandViewModel(new RelayCommand(AddAnnotationToPointCommand_Executed, AddAnnotationToPointCommand_CanExecute), string.Empty, "Annotation");
-            LocalizationHelpers.BindLocalizedStringToObject(cmdViewAnn, "StrMTGraphAnnotatePoint", Common.General.ApplicationLocalizationKey);
+            LocalizationHelpers.BindLocalizedStringToObject(cmdViewAnn, "StrMTGraphAnnotatePoint", "Name");
             CommandViewModel cmdAddAnnotationToGraph = new CommandViewModel(new RelayCommand(AddAnnotationToGraphCommand_Executed, AddAnnotationToGraphCommand_CanExecute), string.Empty, "Annotation");
-            LocalizationHelpers.BindLocalizedStringToObject(cmdAddAnnotationToGraph, "StrMTGraphAnnotateGraph", Common.General.ApplicationLocalizationKey);
+            LocalizationHelpers.BindLocalizedStringToObject(cmdAddAnnotationToGraph, "StrMTGraphAnnotateGraph", "Name");
             CommandViewModel cmdViewPlt = new CommandViewModel(new RelayCommand(SelectCommand_Executed, SelectCommand_CanExecute), string.Empty, "Cursor");
-            LocalizationHelpers.BindLocalizedStringToObject(cmdViewPlt, "StrMTGraphSelect", Common.General.ApplicationLocalizationKey);
+            LocalizationHelpers.BindLocalizedStringToObject(cmdViewPlt, "StrMTGraphSelect", "Name");
             CommandViewModel cmdViewBZ = new CommandViewModel(new RelayCommand(BoxZoomCommand_Executed, BoxZoomCommand_CanExecute), string.Empty, "MagnifierZoom");
-            LocalizationHelpers.BindLocalizedStringToObject(cmdViewBZ, "StrMTGraphBoxZoom", Common.General.ApplicationLocalizationKey);
+            LocalizationHelpers.BindLocalizedStringToObject(cmdViewBZ, "StrMTGraphBoxZoom", "Name");
             CommandViewModel cmdViewHZ = new CommandViewModel(new RelayCommand(HorZoomCommand_Executed, HorZoomCommand_CanExecute), string.Empty, "MagnifierHZoom");
-            LocalizationHelpers.BindLocalizedStringToObject(cmdViewHZ, "StrMTGraphHorizontalZoom", Common.General.ApplicationLocalizationKey);
+            LocalizationHelpers.BindLocalizedStringToObject(cmdViewHZ, "StrMTGraphHorizontalZoom", "Name");
             CommandViewModel cmdViewVZ = new CommandViewModel(new RelayCommand(VertZoomCommand_Executed, VertZoomCommand_CanExecute), string.Empty, "MagnifierVZoom");
-            LocalizationHelpers.BindLocalizedStringToObject(cmdViewVZ, "StrMTGraphVerticalZoom", Common.General.ApplicationLocalizationKey);
+            LocalizationHelpers.BindLocalizedStringToObject(cmdViewVZ, "StrMTGraphVerticalZoom", "Name");
             CommandViewModel cmdViewFS = new CommandViewModel(new RelayCommand(ZoomAllCommand_Executed, ZoomAllCommand_CanExecute), string.Empty, "ZoomAll");
-            LocalizationHelpers.BindLocalizedStringToObject(cmdViewFS, "StrMTGraphZoomAll", Common.General.ApplicationLocalizationKey);
+            LocalizationHelpers.BindLocalizedStringToObject(cmdViewFS, "StrMTGraphZoomAll", "Name");
 
             CommandViewModel cmdZoomScale = new CommandViewModel(new RelayCommand(SetScaleCommand_Executed, SetScaleCommand_CanExecute), string.Empty, "MagnifierScale");
-            LocalizationHelpers.BindLocalizedStringToObject(cmdZoomScale, "StrMTGraphSetScale", Common.General.ApplicationLocalizationKey);
+            LocalizationHelpers.BindLocalizedStringToObject(cmdZoomScale, "StrMTGraphSetScale", "Name");
             CommandViewModel cmdViewVLBase = new CommandViewModel(new RelayCommand(ToggleLockVerticalCommand_Executed, ToggleLockVerticalCommand_CanExecute), string.Empty, "LockVertical");
-            LocalizationHelpers.BindLocalizedStringToObject(cmdViewVLBase, "StrMTGraphLockVertical", Common.General.ApplicationLocalizationKey);
+            LocalizationHelpers.BindLocalizedStringToObject(cmdViewVLBase, "StrMTGraphLockVertical", "Name");
             CommandViewModel cmdViewAS = new CommandViewModel(new RelayCommand(ToggleHorizontalAutoscrollCommand_Executed, ToggleHorizontalAutoscrollCommand_CanExecute), string.Empty, "Autoscroll");
-            LocalizationHelpers.BindLocalizedStringToObject(cmdViewAS, "StrMTGraphAutoscroll", Common.General.ApplicationLocalizationKey);
+            LocalizationHelpers.BindLocalizedStringToObject(cmdViewAS, "StrMTGraphAutoscroll", "Name");
 
             // The argument order here sets the menu order.
             GraphCommands.AddMany(cmdViewAnn, cmdAddAnnotationToGraph, cmdViewPlt, cmdViewBZ, cmdViewHZ, cmdViewVZ, cmdViewFS, cmdZoomScale, cmdViewVLBase, cmdViewAS);
@@ -387,9 +376,9 @@ namespace LORRIRIA.Reports.Graph
             CommandViewModel cmdValueLineCommands = new CommandViewModel(new RelayCommand(a => { }, CanAccessLineOptions), string.Empty);
             CommandViewModel cmdAddLine = new CommandViewModel(new RelayCommand(AddValueLineCommand_Executed), string.Empty);
             CommandViewModel cmdManageVLines = new CommandViewModel(new RelayCommand(ManageLinesCommand_Executed), string.Empty);
-            LocalizationHelpers.BindLocalizedStringToObject(cmdValueLineCommands, "StrMTGraphValueLines", Common.General.ApplicationLocalizationKey);
-            LocalizationHelpers.BindLocalizedStringToObject(cmdAddLine, "StrMTGraphAddValueLine", Common.General.ApplicationLocalizationKey);
-            LocalizationHelpers.BindLocalizedStringToObject(cmdManageVLines, "StrMTGraphManageValueLines", Common.General.ApplicationLocalizationKey);
+            LocalizationHelpers.BindLocalizedStringToObject(cmdValueLineCommands, "StrMTGraphValueLines", "Name");
+            LocalizationHelpers.BindLocalizedStringToObject(cmdAddLine, "StrMTGraphAddValueLine", "Name");
+            LocalizationHelpers.BindLocalizedStringToObject(cmdManageVLines, "StrMTGraphManageValueLines", "Name");
             _valueLineCommands = cmdValueLineCommands.ChildCommands;
             // These two entries must stay at the end of the list. RearrangeContextItems counts
             // them as the fixed tail.
@@ -403,9 +392,9 @@ namespace LORRIRIA.Reports.Graph
             CommandViewModel cmdMarkerCollectionCommands = new CommandViewModel(new RelayCommand(a => { }, CanAccessLineOptions), string.Empty);
             CommandViewModel cmdAddTimeMarkerCollection = new CommandViewModel(new RelayCommand(AddTimeMarkerCollectionCommand_Executed), string.Empty);
             CommandViewModel cmdManageMarkerCollections = new CommandViewModel(new RelayCommand(ManageTimeMarkerCollectionsCommand_Executed), string.Empty);
-            LocalizationHelpers.BindLocalizedStringToObject(cmdMarkerCollectionCommands, "StrMTGraphTimeMarkers", Common.General.ApplicationLocalizationKey);
-            LocalizationHelpers.BindLocalizedStringToObject(cmdAddTimeMarkerCollection, "StrMTGraphAddMarkerCollection", Common.General.ApplicationLocalizationKey);
-            LocalizationHelpers.BindLocalizedStringToObject(cmdManageMarkerCollections, "StrMTGraphManageMarkerCollections", Common.General.ApplicationLocalizationKey);
+            LocalizationHelpers.BindLocalizedStringToObject(cmdMarkerCollectionCommands, "StrMTGraphTimeMarkers", "Name");
+            LocalizationHelpers.BindLocalizedStringToObject(cmdAddTimeMarkerCollection, "StrMTGraphAddMarkerCollection", "Name");
+            LocalizationHelpers.BindLocalizedStringToObject(cmdManageMarkerCollections, "StrMTGraphManageMarkerCollections", "Name");
             _timeMarkerCollectionCommands = cmdMarkerCollectionCommands.ChildCommands;
             _timeMarkerCollectionCommands.Add(cmdAddTimeMarkerCollection);
             _timeMarkerCollectionCommands.Add(cmdManageMarkerCollections);
@@ -437,27 +426,13 @@ namespace LORRIRIA.Reports.Graph
             annotation.PropertyChanged += annotation_PropertyChanged;
             GraphAnnotationViewModel model = new GraphAnnotationViewModel(this, annotation);
 
-            Annotation graphAnnotation = new Annotation(model);
+            Annotation graphAnnotation = new Annotation(model) { Tag = model };
             ThemeManager.SetTheme(graphAnnotation, ThemeManager.CurrentTheme);
-            LocalizationHelpers.BindLocalizedStringToObject(graphAnnotation, "StrMTAnnotationFont", Common.General.ApplicationLocalizationKey);
             Chart.Children.Add(graphAnnotation);
 
             // The view model is stored so RemoveAnnotation can find the chart element by its
-            // DataContext.
+            // Tag.
             annotationVMs.Add(model);
-        }
-        private void RemoveAnnotation(GraphAnnotation annotation)
-        {
-            // Unsubscribe before the lookup, so the handler is removed even when no view model is
-            // found.
-            annotation.PropertyChanged -= annotation_PropertyChanged;
-
-            GraphAnnotationViewModel model = annotationVMs.FirstOrDefault(a => a.Annotation == annotation);
-            if (model == null)
-                return;
-            annotationVMs.Remove(model);
-            Annotation graphAnnotation = Chart.Children.OfType<Annotation>().FirstOrDefault(a => a.DataContext == model);
-            Chart.Children.Remove(graphAnnotation);
         }
         #endregion
 
