@@ -43,8 +43,6 @@ namespace LORRIRIA
 
         /// <summary>
         /// A signed report changed since signing is first offered to be signed again, which saves it.
-        /// </summary>
-        /// <summary>
         /// A report saved before goes back where it was saved, as the unsaved-changes prompt saves
         /// it; a new one asks where.
         /// </summary>
@@ -86,6 +84,28 @@ namespace LORRIRIA
         private void miExportToCSV_Click(object sender, ExecutedRoutedEventArgs e)
         {
             UIResponseHelpers.UISave(CurrentReport);
+        }
+
+        /// <summary>
+        /// The report's pages, laid out as they print on the default printer, go to a PDF file.
+        /// </summary>
+        private void miExportToPDF_Click(object sender, ExecutedRoutedEventArgs e)
+        {
+            var dialog = new SaveFileDialog { FileName = UIResponseHelpers.SanitizeStringForFileName(CurrentReport.Title), DefaultExt = ".pdf", Filter = Properties.Resources.PDFFiles + "|*.pdf" };
+            if (dialog.ShowDialog(this) != true)
+                return;
+            try
+            {
+                using (var paginator = ReportPaginator.GetPaginator(CurrentReport, PrintHelper.GetPrintSize(new PrintDialog().PrintTicket)))
+                {
+                    Exporters.PdfExporter.Save(paginator, dialog.FileName);
+                }
+                Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.SavedReportToFileFormat, CurrentReport.Title, dialog.FileName));
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(string.Format(Properties.Resources.ErrorOccurredWhileSavingFormat, ex.GetInnerMessage()), Properties.Resources.UnableToSave, MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         private void miSaveAsDB_Click(object sender, ExecutedRoutedEventArgs e)

@@ -59,11 +59,10 @@ namespace LORRIRIA {
             this.CommandBindings.Add(new CommandBinding( ApplicationCommands.SaveAsDB, miSaveAsDB_Click, SaveAs_CanExecute));
             this.CommandBindings.Add(new CommandBinding(ApplicationCommands.ImportFiles, miImportFiles_Click, Generic_CanExecute));
             this.CommandBindings.Add(new CommandBinding(ApplicationCommands.ImportFolders, miImportFolders_Click, Generic_CanExecute));
-            // Export and ExportToPDF have no Executed handler. These bindings only decide whether
-            // the command is enabled, and invoking the command runs no handler from this window.
-            // ExportToCSV opens the report's save dialog, which offers CSV.
-            this.CommandBindings.Add(new CommandBinding(ApplicationCommands.Export, null, GenericReportCommand_CanExecute));
-            this.CommandBindings.Add(new CommandBinding( ApplicationCommands.ExportToPDF, null, GenericReportCommand_CanExecute));
+            // Export and ExportToCSV open the report's save dialog, which offers Excel and CSV;
+            // ExportToPDF writes the report's printed pages to a PDF file.
+            this.CommandBindings.Add(new CommandBinding(ApplicationCommands.Export, miExportToCSV_Click, GenericReportCommand_CanExecute));
+            this.CommandBindings.Add(new CommandBinding( ApplicationCommands.ExportToPDF, miExportToPDF_Click, GenericReportCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding( ApplicationCommands.ExportToCSV, miExportToCSV_Click, GenericReportCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding( System.Windows.Input.ApplicationCommands.Print, miPrint_Click, PrintCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding(ApplicationCommands.QuickPrint, miQuickPrint_Click, PrintCommand_CanExecute));

@@ -285,6 +285,15 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to PDF files.
+        /// </summary>
+        internal static string PDFFiles {
+            get {
+                return ResourceManager.GetString("PDFFiles", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Calibration.
         /// </summary>
         internal static string Calibration {
