@@ -13,6 +13,11 @@ namespace LORRIRIA
     /// </summary>
     public partial class AlarmAcknowledgementWindow : IconlessWindow
     {
+        public AlarmAcknowledgementWindow()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Setting DialogResult closes the window and reports acceptance to the code that called
         /// ShowDialog.

@@ -127,7 +127,8 @@ namespace LORRIRIA
             // shutdown still runs.
             try
             {
-                (new DockSiteLayoutSerializer()).SaveToFile(Preferences.PrefDir + gb.A(1023732628), this.dockSite);//save the docking layout
+                if (Preferences.SaveLayoutOnExit)
+                    (new DockSiteLayoutSerializer()).SaveToFile(Preferences.PrefDir + gb.A(1023732628), this.dockSite);//save the docking layout
                 
                 File.WriteAllText(Preferences.PrefDir + gb.A(1023732612), this.recentDocManager.Serialize());//for some reason the recent docs were not getting serialized when calling SaveToFile method, this seems to work however
             }

@@ -329,22 +329,22 @@ namespace LORRIRIA
                 Directory.CreateDirectory(Preferences.PrefDir);
 
             // ActiproSoftware Docking Layout persistance
-            if (File.Exists(Preferences.PrefDir + "Layout.xml"))
+            if (File.Exists(Preferences.PrefDir + gb.A(1023732628)))
             {
                 try
                 {
-                    new ActiproSoftware.Windows.Controls.Docking.Serialization.DockSiteLayoutSerializer().LoadFromFile(Preferences.PrefDir + "Layout.xml", dockSite);
+                    new ActiproSoftware.Windows.Controls.Docking.Serialization.DockSiteLayoutSerializer().LoadFromFile(Preferences.PrefDir + gb.A(1023732628), dockSite);
                 }
                 // Probably the layout file is old or malformed
                 catch { }
             }
 
             // Recent Report files persistance
-            if (File.Exists(Preferences.PrefDir + "state.xml"))
+            if (File.Exists(Preferences.PrefDir + gb.A(1023732612)))
             {
                 try
                 {
-                    recentDocManager.Deserialize(File.ReadAllText(Preferences.PrefDir + "state.xml"));
+                    recentDocManager.Deserialize(File.ReadAllText(Preferences.PrefDir + gb.A(1023732612)));
                     UpdateJumpList();
                 }
                 // Probably the state file is old or malformed

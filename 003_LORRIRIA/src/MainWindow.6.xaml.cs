@@ -150,9 +150,9 @@ namespace LORRIRIA
 
             // Without a saved tree state, the first two root folders are expanded. This requires
             // the tree to hold at least two items.
-            if (System.IO.File.Exists(Preferences.PrefDir + @"8 Tree State.bin"))
+            if (System.IO.File.Exists(Preferences.PrefDir + gb.A(1023732240)))
             {
-                RestoreTreeState(DirViewTree.Tree, Preferences.PrefDir + @"8 Tree State.bin");
+                RestoreTreeState(DirViewTree.Tree, Preferences.PrefDir + gb.A(1023732240));
             }
             else
             {

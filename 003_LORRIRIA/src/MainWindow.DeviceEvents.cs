@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using VelleNix;
+using VelleNix.Helpers;
 
 namespace LORRIRIA
 {
@@ -12,8 +13,8 @@ namespace LORRIRIA
     /// The events of a listed device: attached when the device joins Devices (Device_LoggerAttached),
     /// detached by UnsubscribeDeviceEvents when it leaves. The handlers run the contexts of
     /// MainWindow.12: a property change refreshes the device view and syncs the cloud logger, a
-    /// finished stop is audited and drops the live dataset, a wireless device's own alarm raises
-    /// the alarm pop-up.
+    /// finished stop is audited and drops the live dataset, a real-time reading joins the import
+    /// queue, a wireless device's own alarm raises the alarm pop-up.
     /// </summary>
     public partial class MainWindow : RibbonWindow
     {
@@ -26,6 +27,7 @@ namespace LORRIRIA
 
             device.PropertyChanged += Device_PropertyChanged;
             device.StopCompleted += Device_StopCompleted;
+            device.RealTimeReadingCompleted += Device_RealTimeReadingCompleted;
 
             var miWiDevice = device as MiWiDevice;
             if (miWiDevice != null)
@@ -36,6 +38,7 @@ namespace LORRIRIA
         {
             device.PropertyChanged -= Device_PropertyChanged;
             device.StopCompleted -= Device_StopCompleted;
+            device.RealTimeReadingCompleted -= Device_RealTimeReadingCompleted;
 
             var miWiDevice = device as MiWiDevice;
             if (miWiDevice != null)
@@ -75,6 +78,15 @@ namespace LORRIRIA
         {
             var context = new DeviceStoppedContext { sender = (Device)sender, owner = this };
             this.Dispatcher.BeginInvoke(new Action(context.HandleDeviceStopped));
+        }
+
+        /// <summary>
+        /// A real-time reading joins the queue that CheckImportQueue puts into the device's live
+        /// dataset.
+        /// </summary>
+        private void Device_RealTimeReadingCompleted(object sender, RealTimeReadingsRetrievedEventArgs e)
+        {
+            realtimeReadingsQueue.Add(new Tuple<Device, IList<Device.ReadingValue>>((Device)sender, e.Readings));
         }
 
         /// <summary>

@@ -587,11 +587,11 @@ namespace LORRIRIA
         {
             if (MessageBox.Show(OptionsRes.ConfirmResetScreenLayout, OptionsRes.ConfirmResetLayout, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
-                if (File.Exists(Preferences.PrefDir + "Layout.xml"))
+                if (File.Exists(Preferences.PrefDir + gb.A(1023732628)))
                 {
                     try
                     {
-                        File.Delete(Preferences.PrefDir + "Layout.xml");
+                        File.Delete(Preferences.PrefDir + gb.A(1023732628));
                     }
                     catch (Exception ex)
                     {
@@ -599,7 +599,7 @@ namespace LORRIRIA
                         // that vanished in the meantime is treated as reset.
                         if (Directory.Exists(Preferences.PrefDir))
                         {
-                            if (File.Exists(Preferences.PrefDir + "Layout.xml"))
+                            if (File.Exists(Preferences.PrefDir + gb.A(1023732628)))
                             {
                                 MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.UnableToResetLayoutFormat, ex.Message), OptionsRes.UnableToResetLayout, MessageBoxButton.OK, MessageBoxImage.Error);
                             }

@@ -15,6 +15,14 @@ namespace LORRIRIA.Tests
     public class FileExportTests
     {
         [Fact]
+        public void ADroppedReportFileIsKnownByItsExtensionInAnyCase()
+        {
+            Assert.True(FileFormat.FileAssociation.IsMTFF("Freezer" + FileFormat.VelleNixFileFormat.Extension));
+            Assert.True(FileFormat.FileAssociation.IsMTFF("FREEZER" + FileFormat.VelleNixFileFormat.Extension.ToUpperInvariant()));
+            Assert.False(FileFormat.FileAssociation.IsMTFF("Freezer.csv"));
+        }
+
+        [Fact]
         public void APocketPcFileKeepsTheLoggersBytesWithTheirChecksAndGivesBackItsLogger()
         {
             Device logger = Device.CreateVirtualDevice(Device.DeviceModel.Temp101A);

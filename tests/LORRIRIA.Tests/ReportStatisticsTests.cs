@@ -78,6 +78,16 @@ namespace LORRIRIA.Tests
         }
 
         [Fact]
+        public void AStatisticsRowHoldsEachStatisticsResultUnderItsKey()
+        {
+            var min = new MinStatistic();
+            var max = new MaxStatistic();
+            var row = new StatisticsGridRow(new Statistic[] { min, max }, Set(10, 20, 30, 40));
+            Assert.Equal("10.0 " + TemperatureC.Instance.Label, row.Stats[min.UniqueName].Result);
+            Assert.Equal("40.0 " + TemperatureC.Instance.Label, row.Stats[max.UniqueName].Result);
+        }
+
+        [Fact]
         public void ChangesFollowTheReadingsInOrder()
         {
             var set = Set(10, 40, 20, 20, 30);

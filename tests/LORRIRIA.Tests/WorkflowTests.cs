@@ -163,6 +163,29 @@ namespace LORRIRIA.Tests
             }
         }
 
+        [Fact]
+        public void SavedWorkflowsLoadBackWithTheirTargetsAndActions()
+        {
+            var workflow = new WorkFlow { Name = "On connect", Settings = new WorkflowSettings() };
+            workflow.Triggers.Add(new DeviceConnectedWorkFlowTrigger { Target = new AllDevicesWorkFlowTarget() });
+            workflow.Actions.Add(new QuickStartDeviceWorkFlowAction());
+            workflow.Actions.Add(new StopDeviceWorkFlowAction());
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                Helper_Classes.SerializerHelper.SerializePreferencesFile(file, new System.Collections.ObjectModel.ObservableCollection<WorkFlow> { workflow });
+                var loaded = Assert.Single((System.Collections.ObjectModel.ObservableCollection<WorkFlow>)Helper_Classes.SerializerHelper.DeserializePreferencesFile(file));
+
+                Assert.Equal("On connect", loaded.Name);
+                Assert.IsType<AllDevicesWorkFlowTarget>(Assert.Single(loaded.Triggers).Target);
+                Assert.Collection(loaded.Actions, a => Assert.IsType<QuickStartDeviceWorkFlowAction>(a), a => Assert.IsType<StopDeviceWorkFlowAction>(a));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
         class CountingAction : WorkFlowAction
         {
             public readonly bool Fails;

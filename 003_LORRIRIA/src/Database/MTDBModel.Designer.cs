@@ -285,14 +285,14 @@ namespace LORRIRIA.Database
         /// Initializes a new MTDBEntities object using the connection string found in the 'MTDBEntities' section of the application configuration file.
         /// </summary>
         public MTDBEntities(string connectionString) : 
-                base(connectionString, global::StringResolver.GetString(1311471463))
+                base(connectionString, "MTDBEntities")
         {
         }
         /// <summary>
         /// Initialize a new MTDBEntities object.
         /// </summary>
         public MTDBEntities(global::System.Data.EntityClient.EntityConnection connection) : 
-                base(connection, global::StringResolver.GetString(1311471463))
+                base(connection, "MTDBEntities")
         {
         }
 

@@ -58,6 +58,10 @@ namespace LORRIRIA.DirectoryClasses
                     return;
 
                 _selectedDirectory = value;
+                // A folder's menu and child commands are built when it is first selected, before
+                // its dataset or report previews are read.
+                if (value != null)
+                    value.InitializeCommands();
                 OnPropertyChanged("SelectedDirectory");
             }
         }

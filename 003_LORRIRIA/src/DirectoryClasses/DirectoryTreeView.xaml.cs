@@ -179,7 +179,7 @@ namespace LORRIRIA.DirectoryClasses
             }
             else if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                if (sender == DatabaseManager.RecycleDSDirectory || Secure.IsTrialExpired)
+                if (((sender as TreeViewItem).Header as DBDirectoryViewModel)?.Directory == DatabaseManager.RecycleDSDirectory || Secure.IsTrialExpired)
                 {
                     e.Effects = DragDropEffects.None;
                     e.Handled = true;

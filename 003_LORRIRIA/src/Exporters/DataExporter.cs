@@ -129,7 +129,7 @@ namespace LORRIRIA.Exporters {
             int col = 1;
             int dataCol = 2;
             string dtFormat = Helpers.GetDateTimeFormat();
-            string dtFormatXl = dtFormat.Replace("AM/PM", "AM/PM");
+            string dtFormatXl = dtFormat.Replace("tt", "AM/PM");
             int datasetCount = report.DatasetSummaries.VisibleCount;
 
             // Top section

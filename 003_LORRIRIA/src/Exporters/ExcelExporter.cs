@@ -455,9 +455,9 @@ namespace LORRIRIA.Exporters
             string cellRangesToEvaluate = string.Join(",", standardRowRanges);
             var totalSeries = channelCount;
 
-            // X values always come from column A and use the same row areas as every Y column, so
-            // the points line up row by row.
-            string xRangeCoordinates = string.Format(cellRangesToEvaluate, "A");
+            // X values always come from the time column B and use the same row areas as every Y
+            // column, so the points line up row by row.
+            string xRangeCoordinates = string.Format(cellRangesToEvaluate, "B");
             string yRangeCoordinates = string.Empty;
 
             // Channel i maps to column predefinedColumns + 1 + i. With 2 predefined columns,

@@ -871,7 +871,7 @@ namespace LORRIRIA.Reports
                         else
                         {
                             double prevF = state.Unit.Convert(previousView, VelleNix.Units.TemperatureF.Instance);
-                            double CurrF = state.Unit.Convert(previousView, VelleNix.Units.TemperatureF.Instance);
+                            double CurrF = state.Unit.Convert(current, VelleNix.Units.TemperatureF.Instance);
                             // For the first flag of a sequence, the drop must be falling at this
                             // sample (current below previous) to qualify.
                             if (index == 0)

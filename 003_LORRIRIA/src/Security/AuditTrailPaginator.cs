@@ -500,7 +500,7 @@ namespace LORRIRIA.Security
 
 
             if (columnStartIndices.Count > 1)
-                gridPanel.FooterText.Text = string.Format(LORRIRIA.Properties.PrintingRes.PageNumFormatExtended, currentColumn + 1, page % columnStartIndices.Count + 1, PageCountVertical, PageCountHorizontal);
+                gridPanel.FooterText.Text = string.Format(LORRIRIA.Properties.PrintingRes.PageNumFormatExtended, currentColumn, page % columnStartIndices.Count + 1, PageCountVertical, PageCountHorizontal);
 
 
 

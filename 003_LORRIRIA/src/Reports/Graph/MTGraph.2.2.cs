@@ -55,11 +55,11 @@ namespace LORRIRIA.Reports.Graph
 
             DebugOut.WriteLine("DB load time", "Start saving graph"
                  );
-            info.AddValue("BackgroundColor", ColorHelper.ToRgba32((BackgroundBrush as SolidColorBrush).Color));
-            info.AddValue("Providers", Providers.ToList());
-            info.AddValue("View", rect);
-            info.AddValue("AxesViews", axes.Select(a => a.Plotter.Visible.ToRect()).ToList());
-            info.AddValue("TimeOffset", new DateTimeOffset(localTime).Offset);
+            info.AddValue("backgroundBrush", ColorHelper.ToRgba32((BackgroundBrush as SolidColorBrush).Color));
+            info.AddValue("providers", Providers.ToList());
+            info.AddValue("viewportWindow", rect);
+            info.AddValue("plotterViews", axes.Select(a => a.Plotter.Visible.ToRect()).ToList());
+            info.AddValue("timezone", new DateTimeOffset(localTime).Offset);
 
             // tempPlaces is reused between saves, so it is cleared rather than appended to;
             // otherwise a second save would hold every axis twice.
@@ -87,14 +87,14 @@ namespace LORRIRIA.Reports.Graph
                 }
             }
 
-            info.AddValue("AxisPlaces", tempPlaces);
+            info.AddValue("axes", tempPlaces);
 
-            info.AddValue("Annotations", Annotations.ToArray());
+            info.AddValue("annotations", Annotations.ToArray());
 
             // ValueLines is written only when there are any, so a reader must treat a missing
-            // "ValueLines" entry as an empty list.
+            // "valuelines" entry as an empty list.
             if (ValueLines.Count > 0)
-                info.AddValue("ValueLines", ValueLines.ToArray());
+                info.AddValue("valuelines", ValueLines.ToArray());
         }
         #endregion
 

@@ -333,6 +333,71 @@ namespace LORRIRIA.Reports.Graph
         }
         #endregion
 
+        #region Deserialization methods
+        [System.Runtime.Serialization.OnDeserialized]
+        private void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
+        {
+            // Order matters: ticks, value lines and the main viewport are restored before the
+            // per-axis views and FinalizeInit.
+            foreach (DataGraphProvider provider in Providers)
+            {
+                UpdateTicks(provider);
+            }
+            foreach (var line in _tempLines)
+            {
+                ValueLines.Add(line);
+            }
+            Chart.Viewport.Visible = _tempViewportWindow;
+            if (_tempPlotterViews != null)
+            {
+                var views = new List<AxisInfo>();
+                views.AddRange(axes);
+                foreach (var view in _tempPlotterViews)
+                {
+                    // Saved views are matched to axes by position: the first view goes to the
+                    // first remaining axis, then that axis is removed from the working list.
+                    var info = views.ListFirstOrDefault();
+                    if (info != null)
+                    {
+                        var newView = view;
+                        // For versions before 9, the left edge (ticks) is read as local time at
+                        // the saved offset and converted to UTC ticks. Y, width and height are
+                        // kept.
+                        if (DeserializationVersion < 9 && _graphTimeZoneOffset.HasValue)
+                        {
+                            var offset = _graphTimeZoneOffset.Value;
+                            DateTime actualDateTime = new DateTime((long)newView.Left);
+                            actualDateTime = actualDateTime.ToActualLocalTime(offset);
+                            actualDateTime = actualDateTime.ToUniversalTime();
+                            newView = new Rect(actualDateTime.Ticks, newView.Y, newView.Width, newView.Height);
+                        }
+                        info.Plotter.Visible = newView;
+                        views.RemoveAt(0);
+                    }
+                }
+            }
+            else
+            {
+                // With no saved per-axis views, every plotter takes the main viewport rectangle.
+                foreach (var axisInfo in axes.Select(a => a.Plotter))
+                {
+                    axisInfo.Viewport.Visible = _tempViewportWindow;
+                }
+            }
+
+            FinalizeInit();
+            // Cleared after FinalizeInit so a reopened report does not start out as modified.
+            Modified = false;
+            if (_tempWasLocked)
+            {
+                Lock();
+            }
+            // Cleared last, so handlers that check IsInitializing skip user-edit tracking for the
+            // whole restore, including Lock.
+            _isInitializing = false;
+        }
+        #endregion
+
         #region Methods
 
 

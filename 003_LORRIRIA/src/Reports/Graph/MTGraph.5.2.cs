@@ -153,6 +153,16 @@ namespace LORRIRIA.Reports.Graph
         {
         }
 
+        /// <summary>
+        /// The channels were written as view keys in GetObjectData; ProcessReportAttached turns
+        /// them into the report's providers.
+        /// </summary>
+        protected MultiChannelCalculatedValueLine(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            _tempChannels = ((long[])info.GetValue("Channels", typeof(long[]))).Select(a => (context.Context as ISerializerDestination).FetchDSVS(a)).ToArray();
+        }
+
         public ObservableCollection<DataGraphProvider> Channels
         {
             get

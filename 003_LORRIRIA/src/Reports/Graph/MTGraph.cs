@@ -228,6 +228,7 @@ namespace LORRIRIA.Reports.Graph
 		{
 			InitializeDefaultGraph();
 			FinalizeInit();
+			_isInitializing = false;
 		}
 
 		protected MTGraph(SerializationInfo info, StreamingContext ctxt)

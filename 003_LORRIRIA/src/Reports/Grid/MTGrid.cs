@@ -314,12 +314,9 @@ namespace LORRIRIA.Reports.Grid
                 CoolingFlags = baseReport.CoolingFlags;
                 TimeMarkerCollections = baseReport.TimeMarkerCollections;
                 IsReadOnly = baseReport.IsReadOnly;
-                // The date range observed is the one of the children just taken over.
+                // The date range observed is the one of the children just taken over. Their
+                // columns were added through ViewStateAdded when Children was assigned.
                 this.InitializeTimesliceObserver();
-                if (Children.Count > 0)
-                {
-                    this.AddSeries(Children.ToList());
-                }
                 // A read-only copy starts unmodified.
                 if (IsReadOnly)
                 {

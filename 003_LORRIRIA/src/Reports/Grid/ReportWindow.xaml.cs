@@ -41,6 +41,10 @@ namespace LORRIRIA.Reports.Grid
             InitializeComponent();
             ReportItem = content;
             DataContext = ReportItem;
+            // The window shows the report's own view (chart, grid or statistics) under the
+            // report's title.
+            Content = ReportItem.Content;
+            Title = ReportItem.Title;
             AllowDrop = true;
 
             var UIReportContent = ReportItem.Content as UIElement;

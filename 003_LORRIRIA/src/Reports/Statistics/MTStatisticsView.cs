@@ -381,8 +381,8 @@ namespace LORRIRIA.Reports.Statistics
             var taggableCol = new TaggableDataGridTextColumn
             {
                 Tag = s,
-                Binding = new CultureAwareBinding("BoundStatistics[" + s.UniqueName + "].StatisticValue"),
-                SortMemberPath = "BoundStatistics[" + s.UniqueName + "].SortValue",
+                Binding = new CultureAwareBinding("Stats[" + s.UniqueName + "].Result"),
+                SortMemberPath = "Stats[" + s.UniqueName + "].Value",
                 HeaderStyle = _window.StatGrid.Resources["RotatedHeaderStyle"] as Style,
             };
             BindingOperations.SetBinding(taggableCol, DataGridColumn.HeaderProperty, new CultureAwareBinding(nameof(s.Name)) { Source = s });
@@ -463,7 +463,7 @@ namespace LORRIRIA.Reports.Statistics
             DependencyPropertyDescriptor.FromProperty(DataGridColumn.DisplayIndexProperty, typeof(DataGridColumn)).RemoveValueChanged(toRemove, ColumnPropertyChanged);
 
             foreach (var row in _statlist)
-                row.Stats.Remove(s.Name);
+                row.Stats.Remove(s.UniqueName);
         }
 
         private void RemoveDatasetSummary(DSViewStates.ViewStateBase view)

@@ -153,6 +153,7 @@ namespace LORRIRIA.Workflows.VMs
                     // The trigger view model holds the chosen target separately, so it is written
                     // back onto the trigger before the trigger is stored.
                     a.SelectedTrigger.Target = a.TargetVM.SelectedTarget;
+                    a.SelectedTrigger.IsEnabled = WorkFlow.Enabled;
                     return a.SelectedTrigger;
                 }));
 

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using VelleNix;
 using LORRIRIA.Properties;
 
@@ -10,6 +11,10 @@ namespace LORRIRIA.Workflows.WorkFlowTargets
     [Serializable]
     public class AllDevicesWorkFlowTarget : WorkFlowTarget, IEquatable<AllDevicesWorkFlowTarget>
     {
+        public AllDevicesWorkFlowTarget() { }
+
+        protected AllDevicesWorkFlowTarget(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
         #region Overrides
         /// <summary>
         /// Name of the target.

@@ -9,9 +9,8 @@ namespace LORRIRIA.FileFormat
 
         public static bool IsMTFF(string filePath)
         {
-            // The extension, including its dot, is upper-cased before comparing, so it only
-            // matches if Extension is upper case.
-            return Path.GetExtension(filePath).ToUpper().Equals(VelleNixFileFormat.Extension);
+            // Both sides are upper-cased, so the extension matches in any case.
+            return Path.GetExtension(filePath).ToUpper().Equals(VelleNixFileFormat.Extension.ToUpper());
         }
 
         public static bool IsMTFF(FileInfo filePath)

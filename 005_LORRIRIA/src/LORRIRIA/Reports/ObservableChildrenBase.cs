@@ -37,6 +37,10 @@ namespace LORRIRIA.Reports
                 {
                     _children.CollectionChanged += Children_CollectionChanged;
                     _children.pPropertyChanged += Children_pPropertyChanged;
+                    // Views already in the new collection (a restored or a shared one) are
+                    // announced as added, so the report builds its providers, rows or columns.
+                    if (_children.Count > 0)
+                        Children_CollectionChanged(_children, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Add, _children.ToList()));
                 }
 
                 OnPropertyChanged("Children");

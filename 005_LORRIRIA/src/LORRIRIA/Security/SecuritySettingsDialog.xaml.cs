@@ -126,7 +126,12 @@ namespace LORRIRIA.Security
 		public Group CurrentGroup
 		{
 			get { return (Group)GetValue(CurrentGroupProperty); }
-			set { SetValue(CurrentGroupProperty, value); }
+			set
+			{
+				SetValue(CurrentGroupProperty, value);
+				// The permission list shows the group's flags; SaveGroup reads them back from it.
+				this.lstPermissions.EnumValue = value != null ? (object)(UserPermissions)value.PermissionFlags : null;
+			}
 		}
 		/// <summary>
 		/// Initializes a new instance of the <see cref="SecuritySettingsDialog"/> class.

@@ -55,7 +55,7 @@ namespace LORRIRIA.Reports.Statistics.StatTypes
         {
             get
             {
-                return GetHashCode().ToString("i");
+                return GetHashCode().ToString();
             }
         }
         public virtual string Name

@@ -9,6 +9,15 @@ namespace LORRIRIA.Reports.Graph
     [Serializable]
     public sealed class AverageValueLine : MultiChannelCalculatedValueLine
     {
+        public AverageValueLine()
+        {
+        }
+
+        private AverageValueLine(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
+        {
+        }
+
         public override string Name
         {
             get

@@ -252,7 +252,7 @@ namespace LORRIRIA.Reports.Graph
                 if (LineBrush.Color != value)
                 {
                     LineBrush.Color = value;
-                    OnPropertyChanged("Color");
+                    OnPropertyChanged("LineColor");
                     Modified = true;
                 }
             }

@@ -11,6 +11,15 @@ namespace LORRIRIA.Reports.Graph
 	[Serializable]
 	public sealed class MaximumValueLine : MultiChannelCalculatedValueLine
 	{
+		public MaximumValueLine()
+		{
+		}
+
+		private MaximumValueLine(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+			: base(info, context)
+		{
+		}
+
 		public override string Name
 		{
 			get { return StatisticsRes.MaximumName; }

@@ -7,6 +7,15 @@ namespace LORRIRIA.Reports.Graph
     [Serializable]
     public sealed class MinimumValueLine : MultiChannelCalculatedValueLine
     {
+        public MinimumValueLine()
+        {
+        }
+
+        private MinimumValueLine(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
+        {
+        }
+
         public override string Name { get { return StatisticsRes.MinimumName; } }
         public override string Description { get { return StatisticsRes.MinimumDesc; } }
 

@@ -4,6 +4,7 @@ using LORRIRIA.Security;
 using LORRIRIA.UsageStatistics;
 using LORRIRIA.Workflows.WorkFlowTriggers;
 using System;
+using System.Runtime.Serialization;
 
 namespace LORRIRIA.Workflows.WorkFlowActions
 {
@@ -13,6 +14,10 @@ namespace LORRIRIA.Workflows.WorkFlowActions
     /// </summary>
     public class QuickStartDeviceWorkFlowAction : MultipleDeviceWorkFlowAction
     {
+        public QuickStartDeviceWorkFlowAction() { }
+
+        private QuickStartDeviceWorkFlowAction(SerializationInfo info, StreamingContext context) : this() { }
+
         public override string Name
         {
             get

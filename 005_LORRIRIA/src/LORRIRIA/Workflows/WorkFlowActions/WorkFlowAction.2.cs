@@ -370,6 +370,10 @@ namespace LORRIRIA.Workflows.WorkFlowActions
     [Serializable]
     public class StopDeviceWorkFlowAction : MultipleDeviceWorkFlowAction
     {
+        public StopDeviceWorkFlowAction() { }
+
+        private StopDeviceWorkFlowAction(SerializationInfo info, StreamingContext context) : this() { }
+
         public override string Name
         {
             get { return Properties.WorkflowsRes.StopActionName; }
