@@ -433,12 +433,17 @@ namespace LORRIRIA
         }
 
         /// <summary>
-        /// Shows the options over this window; true when the user saved them.
+        /// Shows the options over this window; true when the user saved them. Saved options take
+        /// effect at once: the chosen language, the interop services and the device list's filter.
         /// </summary>
         private bool ShowOptionsDialog(SettingsDialog dialog)
         {
             dialog.Owner = this;
-            return dialog.ShowDialog() == true;
+            if (dialog.ShowDialog() != true)
+                return false;
+            ApplyCurrentCulture();
+            RefreshDevices();
+            return true;
         }
 
         private void ManageEngineeringUnits_Click(object sender, ExecutedRoutedEventArgs e)

@@ -59,7 +59,7 @@ namespace LORRIRIA.Reports.DSViewStates
 				{
 					_pressureValue = value;
 
-					base.OnPropertyChanged("Pressurevalue");
+					base.OnPropertyChanged("PressureValue");
 					if (PressureSource == PressureSource.Value)
 					{
 						Recalculate();
