@@ -419,6 +419,10 @@ namespace LORRIRIA
                 }
             }
 
+            // A newer shipped database upgrades the user's copy in PrefDir, keeping the user's rows.
+            SchemaUpgrader.CheckForUpgrade("HCDB.sqlite", string.Empty, new byte[0]);
+            SchemaUpgrader.CheckForUpgrade("HCLDB.sqlite", string.Empty, new byte[0]);
+
             // Security is enabled only after the databases are in place. Input is hooked here, but
             // it resets only a timer that exists and is running.
             Secure.Enable();
