@@ -326,6 +326,7 @@ namespace LORRIRIA
                 }
 
                 AppendAcceptedReadings(dataset, realtimeReadingList);
+                RealtimeAlarming.CheckAlarmRules(dataset, ex => AppendLogError(ex));
 
                 // Readings from a device in a wireless batch cause the whole batch to be shown,
                 // not only this device.

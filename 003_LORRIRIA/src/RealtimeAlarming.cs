@@ -142,6 +142,72 @@ namespace LORRIRIA
             lock (noReadingsIgnoreDevices)
                 noReadingsIgnoreDevices.Add(device);
         }
+
+        private static bool IsNoReadingsIgnored(Device device)
+        {
+            lock (noReadingsIgnoreDevices)
+                return Properties.Settings.Default.IgnoreNoReadingsAlarms && noReadingsIgnoreDevices.Contains(device);
+        }
+        #endregion
+
+        #region Alarm rules
+        /// <summary>
+        /// Once <paramref name="dataset"/> got new readings, evaluates the enabled alarm rules in
+        /// order against it and the monitored datasets, and runs the actions of each rule that
+        /// raises. A met rule with an IgnoreFurtherRules action stops the rules after it.
+        /// </summary>
+        internal static void CheckAlarmRules(Dataset dataset, Action<Exception> logError)
+        {
+            List<Dataset> datasets = RealtimeDatasets.Select(a => a.Dataset).Union(new[] { dataset }).ToList();
+            foreach (AlarmRule rule in Preferences.AlarmRules.Where(a => a.Enabled).ToList())
+            {
+                try
+                {
+                    if (AlarmRuleEvaluator.Evaluate(rule, datasets, DateTime.Now, out List<AlarmConditionParametersPair> metConditions, IsNoReadingsIgnored))
+                        RaiseAlarmRule(rule, metConditions, logError);
+                }
+                catch (Exception ex)
+                {
+                    logError(ex);
+                }
+
+                if (rule.HasTriggered && rule.Actions.Any(a => a.Action == AlarmRuleAction.IgnoreFurtherRules))
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// As a wireless device's alarm: the pop-up in the alarm log, the audit trail and the log
+        /// file; plus the rule's e-mails and programs.
+        /// </summary>
+        private static void RaiseAlarmRule(AlarmRule rule, List<AlarmConditionParametersPair> metConditions, Action<Exception> logError)
+        {
+            Device device = metConditions.SelectMany(a => a.DeviceResults).First().Dataset.Device;
+            string entry = string.Format(Properties.AuditTrailRes.AlarmRuleTriggeredFormat, rule.Name, device.SerialNumber, device.ID);
+            foreach (AlarmAction action in rule.Actions)
+            {
+                try
+                {
+                    if (action.Action == AlarmRuleAction.Popup)
+                    {
+                        AlarmTriggeredViewModel alarm = new AlarmTriggeredViewModel(rule, metConditions, RuleVM.ViewService);
+                        Application.Current.Dispatcher.Invoke(new Action(() => RuleVM.TriggeredAlarms.Add(alarm)));
+                        ShowLog();
+                        AddToAlarmLogCache(alarm);
+                    }
+                    else if (action.Action == AlarmRuleAction.EmailText && action.Contact != null)
+                        EmailHelper.SendAsync(action.Contact.Email, entry, string.Concat(metConditions.Select(a => a.ToString())));
+                    else if (action.Action == AlarmRuleAction.Execute)
+                        System.Diagnostics.Process.Start(action.ExecutablePath);
+                }
+                catch (Exception ex)
+                {
+                    logError(ex);
+                }
+            }
+            Secure.WriteToAuditTrail(entry);
+            WriteLogEntry(rule, metConditions);
+        }
         #endregion
     }
 }
