@@ -142,6 +142,8 @@ namespace VelleNix
             int Retries = 1;
 
             CommandStruct dResult = new CommandStruct(Command, Response, Pause, Timeout, Retries, RequiresValidation, true);
+            // The reply ends with the packet trailer, not a CRC: Packet2000Series checks its CRC.
+            dResult.OverrideRXValidation = true;
 
             return dResult;
         }

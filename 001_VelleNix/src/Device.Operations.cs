@@ -168,6 +168,8 @@ namespace VelleNix
                     WriteStartDate(delayStart, ltParam, sdParam);
                 }
 
+                // StartDevice and its overrides read the settings just written (start delay, push-button).
+                UpdateConfiguration();
                 OnStatusChanged(Resources.StartingDevice);
                 StartDevice();
                 ToggleConfiguration(false);
@@ -609,6 +611,9 @@ namespace VelleNix
                 OperationProgress.Total = readingsStop + 1;
                 structPacketParameters dataContent;
                 int packetLength = PacketParameters.TryGetValue(PacketParameterKey.DataContent, out dataContent) ? dataContent.Length : MinPacketSize;
+                // Models with a packet layout answer with the whole packet (headers, data, validation).
+                structPacketParameters fullPacket;
+                bool hasPacket = PacketParameters.TryGetValue(PacketParameterKey.Packet, out fullPacket);
                 while (allBytes.Count < readingsStop)
                 {
                     AsyncContext asyncContext = AsyncOpContext;
@@ -619,7 +624,7 @@ namespace VelleNix
                     int length = Math.Min(packetLength, readingsStop - allBytes.Count);
                     byte[] address = BitConverter.GetBytes(allBytes.Count).Take(AddressByteLength).Reverse().ToArray();
                     byte[] packet;
-                    if (!Stream.SendCommandCollectResponse(CommandSet.ReadPacket(address, length), out packet) || packet == null || packet.Length <= dataContent.Location)
+                    if (!Stream.SendCommandCollectResponse(CommandSet.ReadPacket(address, hasPacket ? fullPacket.Length : length), out packet) || packet == null || packet.Length <= dataContent.Location)
                     {
                         throw new TimeoutException(string.Format(ExceptionsRes.UnableToReadPacketFormat, allBytes.Count / packetLength + 1));
                     }

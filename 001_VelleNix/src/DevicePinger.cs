@@ -142,9 +142,8 @@ namespace VelleNix
             }
             try
             {
-                if (device.COMConnected)
+                if (device.COMConnected && device.Wake())
                 {
-                    device.Wake();
                     SecondsSinceLastContact = 0;
                     return;
                 }

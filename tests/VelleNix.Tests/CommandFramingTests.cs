@@ -92,6 +92,50 @@ namespace VelleNix.Tests
         }
 
         [Fact]
+        public void ReplyOfACommandNotValidatedWithTheSerialIsCheckedWithoutIt()
+        {
+            var reply = WithCrc(new byte[] { 0x7E }, new byte[0]);
+            var stream = new LoopbackStream(reply) { SerialBytes = new byte[] { 1, 2, 3, 4 } };
+
+            var command = new Command.CommandStruct(new byte[] { (byte)COMCommand.GetConfiguration }, 1, 0, 50, 3, true, false);
+            Assert.True(stream.SendCommandCollectResponse(command, out byte[] response));
+            Assert.Equal(new byte[] { 0x7E }, response);
+        }
+
+        [Fact]
+        public void PacketReplyIsHandedOnWholeForThe2000SeriesPacketToCheck()
+        {
+            var serial = new byte[] { 1, 2, 3, 4 };
+            var data = new byte[] { 0x11, 0x22, 0x33, 0x44 };
+            var header = BitConverter.GetBytes(256).Concat(BitConverter.GetBytes((short)data.Length)).Concat(data).ToArray();
+            var crc = new CRCGenerator(CRCGenerator.CRCType.CCITT).Generate(header.Concat(serial).ToArray());
+            var reply = new byte[] { 0xAA, 0xAA }.Concat(header).Concat(crc).Concat(new byte[] { 0xBB, 0xBB }).ToArray();
+            var stream = new LoopbackStream(reply) { SerialBytes = serial };
+
+            var command = new Command2000Series(true).ReadPacket(256, data.Length);
+            command.ByteSendPauseDuration = 0;
+            Assert.True(stream.SendCommandCollectResponse(command, out byte[] response));
+
+            var packet = new Device_2000Series.Packet2000Series(response, command.PerformValidation, serial);
+            Assert.True(packet.PacketValid);
+            Assert.Equal(data, packet.DataBytes);
+        }
+
+        [Fact]
+        public void PingerTakesOfflineALoggerThatNoLongerAnswersTheWake()
+        {
+            Device device = Device.CreateVirtualDevice(Device.DeviceModel.RHTemp2000);
+            device.StreamProvider = new LoggerDevice.Provider { Stream = new LoopbackStream(new byte[0]) };
+            using (new DevicePingerEnhanced(device, true))
+            {
+                var waited = System.Diagnostics.Stopwatch.StartNew();
+                while (device.COMConnected && waited.ElapsedMilliseconds < 30000)
+                    System.Threading.Thread.Sleep(100);
+            }
+            Assert.False(device.COMConnected);
+        }
+
+        [Fact]
         public void CrcTestAcceptsOnlyAnIntactFrame()
         {
             var crc = new CRCGenerator(CRCGenerator.CRCType.CCITT);

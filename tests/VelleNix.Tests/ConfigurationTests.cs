@@ -67,6 +67,21 @@ namespace VelleNix.Tests
             parameter.Value = 0x0A0B;
             Assert.Equal(new byte[] { 0x0B, 0x0A, 0x00, 0x00 }, parameter.ConfigBytes);
         }
+
+        [Fact]
+        public void AwakeTime_ReadsItsThreeBytes_NotTheStopDateAfterThem()
+        {
+            // The 1000-series layout: awake time at 52 to 54, the stop date from 55.
+            var bytes = new byte[64];
+            bytes[52] = 0x10;
+            bytes[53] = 0x0E;
+            bytes[55] = 0xFF;
+            var collection = new ConfigParameterCollection(bytes);
+            var awake = new AwakeTimeConfigParameter(52);
+            collection[ConfigTypes.AwakeTime] = awake;
+
+            Assert.Equal(System.TimeSpan.FromHours(1), awake.AwakeTime);
+        }
     }
 
     /// <summary>

@@ -100,6 +100,7 @@ namespace VelleNix.Tests
                 (byte)COMCommand.GetConfiguration,
                 (byte)COMCommand.ToggleConfig,
                 (byte)COMCommand.WriteDeviceID,
+                (byte)COMCommand.GetConfiguration,
                 (byte)COMCommand.WriteStartDelay,
                 (byte)COMCommand.ToggleConfig,
                 (byte)COMCommand.GetConfiguration,
@@ -108,6 +109,21 @@ namespace VelleNix.Tests
             Assert.Equal("NEWID", System.Text.Encoding.ASCII.GetString(idFrame.Skip(1).Take(5).ToArray()));
             Assert.Equal("NEWID", device.ID);
             Assert.False(device.IsBusy);
+        }
+
+        [Fact]
+        public void StartLeavesTheLoggerWithTheStartDelayOfTheSettings()
+        {
+            Device logger = Temp101();
+            logger.SetStartDelay(600);
+            var stream = new LoggerStream(logger);
+            Device device = Attach(logger, stream);
+
+            Device settings = device.Clone();
+            settings.SetStartDelay(120);
+            device.Start(false, settings);
+
+            Assert.Equal(120, ((TimeConfigParameter)device.ConfigParameters[ConfigTypes.StartDelay]).Value, 0);
         }
 
         [Fact]

@@ -17,6 +17,11 @@ namespace VelleNix.Communications
         internal const int HID_UART_SUCCESS = 0x00;
 
         /// <summary>
+        /// HidUart_Read got fewer bytes than asked for before its timeout; the bytes read are good.
+        /// </summary>
+        internal const int HID_UART_READ_TIMED_OUT = 0x12;
+
+        /// <summary>
         /// Options of HidUart_GetString.
         /// </summary>
         internal const byte HID_UART_GET_SERIAL_STR = 0x04;
@@ -222,7 +227,11 @@ namespace VelleNix.Communications
         internal static uint Read(IntPtr handle, ref byte[] buffer, int count)
         {
             uint read = 0;
-            Check(CP2110_DLL.HidUart_Read(handle, buffer, (uint)Math.Min(count, buffer.Length), ref read));
+            int result = CP2110_DLL.HidUart_Read(handle, buffer, (uint)Math.Min(count, buffer.Length), ref read);
+            if (result != CP2110_DLL.HID_UART_READ_TIMED_OUT)
+            {
+                Check(result);
+            }
             return read;
         }
 

@@ -206,9 +206,22 @@ namespace VelleNix.Communications
             {
                 _providers[key] = provider;
             }
+            // A MiWi manager was handed OnExceptionThrown when it was made; it is hooked once.
+            provider.ExceptionThrown -= OnExceptionThrown;
             provider.ExceptionThrown += OnExceptionThrown;
-            provider.Enabled = true;
-            Raise(InterfaceAttached, provider);
+            // The provider looks for loggers once the program has heard of it and hooked its
+            // LoggerAttached, so no logger is found before anyone listens.
+            Raise(InterfaceAttached, provider, () =>
+            {
+                lock (_sync)
+                {
+                    if (!_providers.ContainsValue(provider))
+                    {
+                        return;
+                    }
+                }
+                provider.Enabled = true;
+            });
         }
 
         private static void RemoveProvider(string key)
@@ -228,20 +241,21 @@ namespace VelleNix.Communications
             Raise(InterfaceRemoved, provider);
         }
 
-        private static void Raise(DeviceProviderChangedDelegate handler, DeviceProviderBase provider)
+        private static void Raise(DeviceProviderChangedDelegate handler, DeviceProviderBase provider, Action then = null)
         {
-            if (handler == null)
+            if (handler == null && then == null)
             {
                 return;
             }
             SynchronizationContext context = SyncToken;
             if (context == null)
             {
-                handler(provider);
+                handler?.Invoke(provider);
+                then?.Invoke();
             }
             else
             {
-                context.Post(state => handler(provider), null);
+                context.Post(state => { handler?.Invoke(provider); then?.Invoke(); }, null);
             }
         }
 

@@ -130,8 +130,8 @@ namespace VelleNix.Communications
         }
 
         /// <summary>
-        /// Serial number of the attached device. Validated replies carry a CRC over their data
-        /// followed by these bytes; commands that ask for it are sent the same way.
+        /// Serial number of the attached device. Commands that ask for it (ValidateWithSerial) are
+        /// sent, and their replies checked, with a CRC over their data followed by these bytes.
         /// </summary>
         internal byte[] SerialBytes { get; set; } = new byte[0];
 
@@ -281,9 +281,10 @@ namespace VelleNix.Communications
                         continue;
                     }
                     DataReceivedMonitor?.Invoke(received);
-                    if (command.PerformValidation && command.ExpectedResponseLength > 0)
+                    // A reply with OverrideRXValidation is handed on whole: its reader checks it.
+                    if (command.PerformValidation && command.ExpectedResponseLength > 0 && !command.OverrideRXValidation)
                     {
-                        if (!command.OverrideRXValidation && !ResponseIsValid(received))
+                        if (!ResponseIsValid(received, command.ValidateWithSerial))
                         {
                             continue;
                         }
@@ -322,7 +323,11 @@ namespace VelleNix.Communications
             }
         }
 
-        private bool ResponseIsValid(byte[] received)
+        /// <summary>
+        /// True when the reply ends with the CRC of its data, followed by the serial number bytes
+        /// when the command is validated with them (as <see cref="ValidateCommand"/> sends it).
+        /// </summary>
+        private bool ResponseIsValid(byte[] received, bool validateWithSerial)
         {
             if (received.Length < CRC.Length)
             {
@@ -330,7 +335,10 @@ namespace VelleNix.Communications
             }
             int dataLength = received.Length - CRC.Length;
             List<byte> crcInput = received.Take(dataLength).ToList();
-            crcInput.AddRange(SerialBytes);
+            if (validateWithSerial)
+            {
+                crcInput.AddRange(SerialBytes);
+            }
             return CRC.Generate(crcInput.ToArray()).SequenceEqual(received.Skip(dataLength));
         }
 

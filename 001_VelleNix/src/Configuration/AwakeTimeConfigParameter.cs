@@ -9,7 +9,7 @@ namespace VelleNix.Configuration
     internal partial class AwakeTimeConfigParameter : ConfigurationParameter
     {
         internal AwakeTimeConfigParameter(int location)
-            : base("Awake Time", location, 4)
+            : base("Awake Time", location, 3)
         {
         }
 
