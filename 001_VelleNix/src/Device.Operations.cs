@@ -153,7 +153,7 @@ namespace VelleNix
 
                 OnStatusChanged(Resources.ApplyingDeviceSettings);
                 ToggleConfiguration(true);
-                foreach (ConfigurationParameter parameter in GetChangedConfigParameters(device))
+                foreach (ConfigurationParameter parameter in device.GetChangedConfigParameters(this))
                 {
                     if (!Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(parameter)))
                     {
@@ -186,15 +186,16 @@ namespace VelleNix
 
         /// <summary>
         /// The parameters whose bytes differ between this device and <paramref name="device"/>,
-        /// as <paramref name="device"/> holds them.
+        /// as this device holds them (the properties dialog asks its edited clone against the
+        /// logger it was read from).
         /// </summary>
         internal ReadOnlyCollection<ConfigurationParameter> GetChangedConfigParameters(Device device)
         {
             List<ConfigurationParameter> changedParameters = new List<ConfigurationParameter>();
-            for (int i = 0; i < device.ConfigParameters.Count; i++)
+            for (int i = 0; i < ConfigParameters.Count; i++)
             {
-                ConfigurationParameter changed = device.ConfigParameters[i];
-                ConfigurationParameter current = ConfigParameters[i];
+                ConfigurationParameter changed = ConfigParameters[i];
+                ConfigurationParameter current = device.ConfigParameters[i];
                 if (changed != null && changed.AssociatedCommand != 0
                     && (current == null || !changed.ConfigBytes.SequenceEqual(current.ConfigBytes)))
                 {
@@ -218,7 +219,7 @@ namespace VelleNix
                 UpdateConfiguration();
                 OnStatusChanged(Resources.ApplyingDeviceSettings);
                 ToggleConfiguration(true);
-                foreach (ConfigurationParameter parameter in GetChangedConfigParameters(device))
+                foreach (ConfigurationParameter parameter in device.GetChangedConfigParameters(this))
                 {
                     if (!Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(parameter)))
                     {

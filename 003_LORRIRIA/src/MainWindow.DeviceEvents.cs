@@ -76,6 +76,13 @@ namespace LORRIRIA
 
         private void Device_StopCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            // StopAsync hands a failed stop back through the completion args: it is logged, not audited.
+            if (e.Error != null)
+            {
+                AppendLogError(new MTDeviceError((Device)sender, e.Error.GetInnerMessage()));
+                return;
+            }
+
             var context = new DeviceStoppedContext { sender = (Device)sender, owner = this };
             this.Dispatcher.BeginInvoke(new Action(context.HandleDeviceStopped));
         }

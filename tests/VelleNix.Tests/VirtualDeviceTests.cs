@@ -27,6 +27,19 @@ namespace VelleNix.Tests
         }
 
         [Fact]
+        public void AnEditedClonesChangedSettingsAreItsOwnValues()
+        {
+            // The properties dialog writes what its edited clone reports against the logger it read.
+            Device logger = Device.CreateVirtualDevice(Device.DeviceModel.Temp101A);
+            logger.ID = "Fridge";
+            Device clone = logger.Clone();
+            clone.ID = "Freezer 9";
+
+            var changed = Assert.Single(clone.GetChangedConfigParameters(logger));
+            Assert.Same(clone.ConfigParameters[Configuration.ConfigTypes.DeviceID], changed);
+        }
+
+        [Fact]
         public void EveryModelTheFactoryKnowsGivesAVirtualDeviceWithItsFactoryDefaults()
         {
             var failed = new List<string>();

@@ -1055,7 +1055,8 @@ namespace LORRIRIA.Workflows.WorkFlowTriggers
             foreach (RecurrenceDayOfWeek weekRecOff in Enum.GetValues(typeof(RecurrenceDayOfWeek)))
             {
                 day = weekRecOff;
-                if ((weekdays & day) == day)
+                // None (no bit) is in every set of days and names no day.
+                if (day != RecurrenceDayOfWeek.None && (weekdays & day) == day)
                 {
                     weekRecOffdescs.Add(day.GetDescription());
                 }
