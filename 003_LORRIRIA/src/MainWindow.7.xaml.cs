@@ -324,11 +324,15 @@ namespace LORRIRIA
         }
 
         /// <summary>
-        /// Queues a downloaded dataset for CheckImportQueue, which stores it and, when show is set,
-        /// adds it to a report.
+        /// A downloaded dataset is counted and audited as the workflow and cloud downloads do it,
+        /// marked done in its download batch, and queued for CheckImportQueue, which stores it and,
+        /// when show is set, adds it to a report.
         /// </summary>
         private void ProcessDownload(Dataset dataset, bool show)
         {
+            UsageStatistics.StatisticsManager.UsageStats.AppendDownloadStatistics(dataset);
+            Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.DownloadedDataFromDeviceFormat, dataset.Device.SerialNumber, dataset.Device.ID));
+            MarkDownloadComplete(dataset.Device, dataset, batchDownloadDeviceGroups.FirstOrDefault(a => a.ContainsKey(dataset.Device)));
             datasetImportQueue.Add(new Tuple<Dataset, bool>(dataset, show));
         }
 

@@ -170,6 +170,7 @@ namespace LORRIRIA
             {
                 dialog.PrintDocument(paginator, CurrentReport.Title);
             }
+            Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.PrintedReportFormat, CurrentReport.Title));
         }
         #endregion
 
@@ -560,6 +561,7 @@ namespace LORRIRIA
             foreach (var device in lstDevices.SelectedItems.OfType<MiWiDevice>().Where(a => !a.IsMine).ToList())
             {
                 device.Claim();
+                Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ClaimedDeviceFormat, device.SerialNumber, device.ID));
             }
         }
 
@@ -568,6 +570,7 @@ namespace LORRIRIA
             foreach (var device in lstDevices.SelectedItems.OfType<MiWiDevice>().Where(a => a.IsMine).ToList())
             {
                 device.Release();
+                Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ReleasedDeviceFormat, device.SerialNumber, device.ID));
             }
         }
 
@@ -674,6 +677,7 @@ namespace LORRIRIA
                 if (device.IsRealtimeReading)
                 {
                     device.StopRealtime();
+                    Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ManuallyStoppedRealTimeForDeviceFormat, device.SerialNumber, device.ID));
                     RemoveRealtimeDataset(RealtimeAlarming.RealtimeDatasets.FirstOrDefault(a => a.Dataset.Device.Equals(device)));
                 }
                 else if (device.IsRunning || device.IsArmed)
@@ -704,6 +708,7 @@ namespace LORRIRIA
             foreach (var device in lstDevices.SelectedItems.Cast<Device>().ToList())
             {
                 device.Reset();
+                Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ResetDeviceFormat, device.SerialNumber, device.ID));
             }
         }
 
