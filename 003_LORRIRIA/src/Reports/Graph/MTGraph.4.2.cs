@@ -181,6 +181,11 @@ namespace LORRIRIA.Reports.Graph
                 // This runs only when views were actually passed in, so the time base changes only
                 // after providers exist for them.
                 UpdateTimeBase();
+                // Axes created for the new views have to pick up an active vertical lock.
+                if (isVerticalLocked)
+                {
+                    LockVerticalAxis();
+                }
             }
         }
 
