@@ -77,9 +77,9 @@ namespace LORRIRIA
             var argsValid = args.Count > 1;
             if (argsValid)
             {
-                // Arguments containing "EXPANDED" in any letter case are left out of the file
-                // list.
-                var fileList = args.Where(a => !a.ToUpper().Contains("EXPANDED")).ToList();
+                // The program path and arguments containing "EXPANDED" in any letter case are left
+                // out of the file list.
+                var fileList = args.Skip(1).Where(a => !a.ToUpper().Contains("EXPANDED")).ToList();
 
                 UIOpenFile(fileList);
             }

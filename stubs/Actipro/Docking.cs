@@ -1,8 +1,9 @@
 // Stand-in for Actipro Docking (ActiproSoftware.Windows.Controls.Docking: DockSite, DockingWindow,
 // DocumentWindow, TabbedMdiHost, Workspace, SplitContainer, Switcher, DockSiteLayoutSerializer), which
 // no registry here serves. The dock site holds its document windows in a tab control; opening, activating
-// and closing a window raise the dock site's events; the primary document is the document last activated;
-// the layout serializer saves the list of open windows.
+// and closing a window raise the dock site's events; a window's tab menu (Close, Close All But This, Close All
+// Documents) raises MenuOpening; the primary document is the document last activated; the layout serializer
+// saves the list of open windows.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -76,9 +77,10 @@ namespace ActiproSoftware.Windows.Controls.Docking
     {
         protected DockingWindow()
         {
+            ContextMenu = new ContextMenu();
         }
 
-        protected DockingWindow(DockSite dockSite)
+        protected DockingWindow(DockSite dockSite) : this()
         {
             DockSite = dockSite;
         }
@@ -127,6 +129,24 @@ namespace ActiproSoftware.Windows.Controls.Docking
         public void MoveToNewVerticalContainer()
         {
             DockSite?.MoveToNewContainer(this);
+        }
+
+        /// <summary>The tab's menu: Close, Close All But This, Close All Documents; the dock site's MenuOpening may add to it.</summary>
+        protected override void OnContextMenuOpening(ContextMenuEventArgs e)
+        {
+            ContextMenu.Items.Clear();
+            AddMenuItem("Close", () => Close());
+            AddMenuItem("Close All But This", () => DockSite?.CloseWindows(DockSite.Documents.Where(w => w != this)));
+            AddMenuItem("Close All Documents", () => DockSite?.CloseWindows(DockSite.Documents));
+            DockSite?.RaiseEvent(new DockingMenuEventArgs(DockSite.MenuOpeningEvent, this, DockingMenuKind.TabContextMenu, ContextMenu));
+            base.OnContextMenuOpening(e);
+        }
+
+        private void AddMenuItem(string header, Action action)
+        {
+            var item = new MenuItem { Header = header };
+            item.Click += (s, e) => action();
+            ContextMenu.Items.Add(item);
         }
     }
 

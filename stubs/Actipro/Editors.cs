@@ -321,9 +321,13 @@ namespace ActiproSoftware.Windows.Controls.Editors.Primitives
             Text = FormatValue(Value);
         }
 
-        /// <summary>Takes the typed text as the value; text that does not parse puts the value back.</summary>
+        /// <summary>Takes the typed text as the value; text that does not parse puts the value back, text not edited keeps it.</summary>
         private void Commit()
         {
+            if (Text == FormatValue(Value))
+            {
+                return;
+            }
             if (string.IsNullOrWhiteSpace(Text))
             {
                 Value = default(T);

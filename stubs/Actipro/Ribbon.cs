@@ -233,8 +233,9 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
     public delegate void ExecuteRoutedEventHandler(object sender, ExecuteRoutedEventArgs e);
 
     /// <summary>
-    /// A ribbon button; it can be checked like a toggle button. It shows its Label when it has no Content and
-    /// its screen tip texts as its tool tip; Click passes the command parameter.
+    /// A ribbon button; it can be checked like a toggle button (one bound to a command only through the command
+    /// parameter). It shows its Label when it has no Content and its screen tip texts as its tool tip; Click passes
+    /// the command parameter.
     /// </summary>
     public class Button : ToggleButton
     {
@@ -282,6 +283,15 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
             if (Label != null && DependencyPropertyHelper.GetValueSource(this, ContentProperty).BaseValueSource == BaseValueSource.Default)
             {
                 Content = Label;
+            }
+        }
+
+        /// <summary>A button bound to a command shows the checked state the command sets, not one of its own.</summary>
+        protected override void OnToggle()
+        {
+            if (Command == null)
+            {
+                base.OnToggle();
             }
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for Actipro Wizard (ActiproSoftware.Windows.Controls.Wizard: Wizard, AeroWizard, WizardPage),
 // which no registry here serves. A Wizard is a Selector of WizardPage items showing the selected page;
-// Back/Next/Finish/Cancel move through the pages, raising the selection events the pages handle.
+// Back/Next/Finish/Cancel move through the pages, raising the selection events the pages handle; Cancel also
+// closes the window holding the wizard.
 using System;
 using System.Linq;
 using System.Windows;
@@ -286,9 +287,11 @@ namespace ActiproSoftware.Windows.Controls.Wizard
             RaiseEvent(new RoutedEventArgs(FinishEvent, this));
         }
 
+        /// <summary>Raises Cancel and closes the window holding the wizard.</summary>
         public void CancelWizard()
         {
             RaiseEvent(new RoutedEventArgs(CancelEvent, this));
+            Window.GetWindow(this)?.Close();
         }
 
         private WizardPage PageAt(int index)

@@ -274,7 +274,7 @@ namespace Microsoft.Research.DynamicDataDisplay
             }
         }
 
-        private void Follow(DataRect masterVisible)
+        internal void Follow(DataRect masterVisible)
         {
             DataRect own = Viewport.Visible;
             switch (ConjunctionMode)
@@ -340,8 +340,28 @@ namespace Microsoft.Research.DynamicDataDisplay
 
         public CoordinateTransform Transform => new CoordinateTransform(Visible, Output);
 
-        /// <summary>Shows all the data the plotter's graphs hold.</summary>
+        /// <summary>
+        /// Shows all the data the plotter's graphs hold, with the graphs of the dependent plotters added to it;
+        /// each dependent plotter is fitted to its own graphs and then follows this one.
+        /// </summary>
         public void FitToView()
+        {
+            DataRect bounds = DataBounds();
+            var dependents = Plotter.Children.OfType<DependentPlotter>().ToList();
+            foreach (DependentPlotter dependent in dependents)
+            {
+                DataRect dependentBounds = dependent.Viewport.DataBounds();
+                dependent.Viewport.Fit(dependentBounds);
+                bounds = Union(bounds, dependentBounds);
+            }
+            Fit(bounds);
+            foreach (DependentPlotter dependent in dependents)
+            {
+                dependent.Follow(Visible);
+            }
+        }
+
+        private DataRect DataBounds()
         {
             DataRect bounds = DataRect.Empty;
             foreach (IPlotterElement element in Plotter.Children)
@@ -351,6 +371,11 @@ namespace Microsoft.Research.DynamicDataDisplay
                     bounds = Union(bounds, graph.GetDataBounds());
                 }
             }
+            return bounds;
+        }
+
+        private void Fit(DataRect bounds)
+        {
             if (!bounds.IsEmpty)
             {
                 fitting = true;

@@ -42,9 +42,10 @@ namespace LORRIRIA.Reports.Grid
             ReportItem = content;
             DataContext = ReportItem;
             // The window shows the report's own view (chart, grid or statistics) under the
-            // report's title.
+            // report's title, which follows a rename.
             Content = ReportItem.Content;
             Title = ReportItem.Title;
+            ReportItem.PropertyChanged += (s, e) => { if (e.PropertyName == "Title") Title = ReportItem.Title; };
             AllowDrop = true;
 
             var UIReportContent = ReportItem.Content as UIElement;
