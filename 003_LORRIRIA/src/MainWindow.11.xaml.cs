@@ -135,13 +135,15 @@ namespace LORRIRIA
                     {
                         string incompatibleDeviceList = string.Join(Environment.NewLine, unsupported.Select(x => "\t" + x.Item1.ToDisplayString()));
                         var units = unsupported.SelectMany(x => x.Item2).Distinct();
-                        var message = new CloudAccountMessageVM(new ViewService(new CloudAccountMessageBox() { Owner = this }),
+                        // The view model closes the box that is shown.
+                        CloudAccountMessageBox unitMismatchMessageBox = new CloudAccountMessageBox() { Owner = this };
+                        var message = new CloudAccountMessageVM(new ViewService(unitMismatchMessageBox),
                                                                 CloudRes.DeviceIncompatibleWithCloud,
                                                                 string.Format(CloudRes.DeviceNotCompatibleWithCloudAndHasUnits + Environment.NewLine + " {0} " + Environment.NewLine +
                                                                               CloudRes.UnitsLabel + Environment.NewLine + "{1}" + Environment.NewLine + "{2}",
                                                                               incompatibleDeviceList, GetUnitList(units),
                                                                               CloudRes.PleaseRefertoCloudWhitePaper));
-                        CloudAccountMessageBox unitMismatchMessageBox = new CloudAccountMessageBox() { Owner = this, DataContext = message };
+                        unitMismatchMessageBox.DataContext = message;
                         unitMismatchMessageBox.ShowDialog();
                     });
 
@@ -154,10 +156,12 @@ namespace LORRIRIA
                 {
                     Dispatcher.Invoke(() =>
                     {
-                        var message = new CloudAccountMessageVM(new ViewService(new CloudAccountMessageBox() { Owner = this }),
+                        // The view model closes the box that is shown.
+                        CloudAccountMessageBox cloudCountExceededeMessageBox = new CloudAccountMessageBox() { Owner = this };
+                        var message = new CloudAccountMessageVM(new ViewService(cloudCountExceededeMessageBox),
                                                                 CloudRes.CannotEnableCloudMonitoring,
                                                                 string.Format(CloudRes.CannotCloudEnableCountExceededFormat, maxDeviceCount));
-                        CloudAccountMessageBox cloudCountExceededeMessageBox = new CloudAccountMessageBox() { Owner = this, DataContext = message };
+                        cloudCountExceededeMessageBox.DataContext = message;
                         cloudCountExceededeMessageBox.ShowDialog();
                     });
                     _devicesToCloud.RemoveMany(selected);
@@ -209,14 +213,16 @@ namespace LORRIRIA
                     Dispatcher.Invoke(() =>
                     {
                         string incompatibleDeviceList = String.Join(Environment.NewLine, unsupported.Select(x => "\t" + x.Item1.ToDisplayString()));
-                        var message = new CloudAccountMessageVM(new ViewService(new CloudAccountMessageBox() { Owner = this }),
+                        // The view model closes the box that is shown.
+                        CloudAccountMessageBox incompatibleMessageBox = new CloudAccountMessageBox() { Owner = this };
+                        var message = new CloudAccountMessageVM(new ViewService(incompatibleMessageBox),
                                                                 CloudRes.DeviceIncompatibleWithCloud,
                                                                 string.Format(CloudRes.DeviceNotCompatibleWithCloudAndHasUnits + Environment.NewLine + " {0} " + Environment.NewLine +
                                                                               CloudRes.UnitsLabel + Environment.NewLine + " {1} " + Environment.NewLine + " {2} ",
                                                                               incompatibleDeviceList,
                                                                               string.Join(", ", unsupported.SelectMany(x => x.Item2).Select(x => x.Type.ToString()).Distinct()),
                                                                               CloudRes.PleaseRefertoCloudWhitePaper));
-                        CloudAccountMessageBox incompatibleMessageBox = new CloudAccountMessageBox() { Owner = this, DataContext = message };
+                        incompatibleMessageBox.DataContext = message;
                         incompatibleMessageBox.ShowDialog();
                     });
                 }

@@ -18,6 +18,7 @@ namespace ObdaLio
         private readonly Button _cancelButton;
         private readonly bool _showPercent;
         private BackgroundWorker _worker;
+        private DoWorkEventArgs _workArgs;
         private bool _completed;
 
         /// <param name="message">The text shown above the progress bar.</param>
@@ -35,7 +36,7 @@ namespace ObdaLio
             panel.Children.Add(new TextBlock { Text = message, TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 0, 0, 8) });
             _progressBar = new ProgressBar { Height = 18, Minimum = 0, Maximum = 100 };
             panel.Children.Add(_progressBar);
-            _percentText = new TextBlock { HorizontalAlignment = HorizontalAlignment.Center, Visibility = Visibility.Collapsed };
+            _percentText = new TextBlock { HorizontalAlignment = HorizontalAlignment.Center, Visibility = showPercent ? Visibility.Visible : Visibility.Collapsed };
             panel.Children.Add(_percentText);
             _cancelButton = new Button { Content = "Cancel", MinWidth = 75, Margin = new Thickness(0, 8, 0, 0), HorizontalAlignment = HorizontalAlignment.Right, Visibility = Visibility.Collapsed };
             _cancelButton.Click += (s, e) => Cancel();
@@ -56,7 +57,10 @@ namespace ObdaLio
             }
         }
 
-        /// <summary> Shows the cancel button; the work sees a cancel through IsCanceled. </summary>
+        /// <summary>
+        /// Shows the cancel button; the work sees a cancel through IsCanceled, the worker's
+        /// CancellationPending or its DoWorkEventArgs.Cancel.
+        /// </summary>
         public bool SupportsCancellation
         {
             get { return _cancelButton.Visibility == Visibility.Visible; }
@@ -101,7 +105,11 @@ namespace ObdaLio
             Error = null;
             _completed = false;
             _worker = new BackgroundWorker { WorkerSupportsCancellation = true, WorkerReportsProgress = true };
-            _worker.DoWork += work;
+            _worker.DoWork += (s, e) =>
+            {
+                _workArgs = e;
+                work(s, e);
+            };
             _worker.ProgressChanged += (s, e) => UpdateProgress(e.ProgressPercentage);
             _worker.RunWorkerCompleted += Worker_RunWorkerCompleted;
             Loaded += (s, e) => _worker.RunWorkerAsync(argument);
@@ -114,6 +122,8 @@ namespace ObdaLio
             {
                 _cancelButton.IsEnabled = false;
                 _worker.CancelAsync();
+                if (_workArgs != null)
+                    _workArgs.Cancel = true;
             }
         }
 
