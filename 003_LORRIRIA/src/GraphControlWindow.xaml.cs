@@ -43,10 +43,11 @@ namespace LORRIRIA
             ICollectionView view = GraphItems.Items;
             if (view != null)
             {
-                // Clear before adding so that repeated DataContext changes do not stack a second
-                // level of grouping on HeaderMode.
+                // One group per channel header text (the device's serial, ID or name, as its
+                // HeaderMode picks), which the group header's checkbox matches. Clear before adding
+                // so that repeated DataContext changes do not stack a second level of grouping.
                 view.GroupDescriptions.Clear();
-                view.GroupDescriptions.Add(new PropertyGroupDescription("HeaderMode"));
+                view.GroupDescriptions.Add(new PropertyGroupDescription("ChannelHeaderText"));
             }
             ResetObserver();
         }

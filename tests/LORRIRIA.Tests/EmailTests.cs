@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -40,6 +41,17 @@ namespace LORRIRIA.Tests
             Assert.Contains(session, l => l.StartsWith("RCPT TO:", StringComparison.OrdinalIgnoreCase) && l.Contains("<lab@example.com>"));
             Assert.Contains(session, l => l.StartsWith("Subject:", StringComparison.OrdinalIgnoreCase) && l.Contains("Alarm: Freezer 2"));
             Assert.Contains("Channel 1 above 30", session);
+        }
+
+        // The recipient pickers offer Preferences.Contacts.Except(recipients): a recipient loaded from its own
+        // file is another instance with the same address, and must not be offered again.
+        [Fact]
+        public void ContactsWithTheSameAddressAreLeftOutByExcept()
+        {
+            var saved = new LORRIRIA.Email.Contact { Display = "Ops", Email = "ops@example.com" };
+            var loaded = (LORRIRIA.Email.Contact)saved.Clone();
+            var other = new LORRIRIA.Email.Contact { Display = "Lab", Email = "lab@example.com" };
+            Assert.Equal(new[] { other }, new[] { saved, other }.Except(new[] { loaded }));
         }
 
         // Answers one SMTP session and returns every line the client sent.

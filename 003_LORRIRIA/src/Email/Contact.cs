@@ -90,6 +90,12 @@ namespace LORRIRIA.Email {
     public bool Equals(Contact other) => other != null && string.Compare(Email, other.Email) == 0;
 
     /// <summary>
+    /// Hashes the <seealso cref="Email"/> the way <seealso cref="Equals(Contact)"/> compares it, so
+    /// Except and other hashed look-ups find equal contacts that are different instances.
+    /// </summary>
+    public override int GetHashCode() => Email == null ? 0 : StringComparer.CurrentCulture.GetHashCode(Email);
+
+    /// <summary>
     /// Creates a copy of the contact.
     /// </summary>
     public object Clone() {

@@ -197,8 +197,8 @@ namespace LORRIRIA.Helper_Classes
             // A worker is queued only when none is flagged as active.
             if (!_SendThreadActive)
             {
-                ThreadPool.QueueUserWorkItem(SendThread);
                 _SendThreadActive = true;
+                ThreadPool.QueueUserWorkItem(SendThread);
             }
         }
 
