@@ -15,7 +15,7 @@ namespace LORRIRIA.Reports.Graph
         /// <summary>
         /// Manages the value lines of the given graph; lines are listed by their full label.
         /// </summary>
-        public ValueLinePropertiesVM(MTGraph report) : base(report, "FullLabel")
+        public ValueLinePropertiesVM(MTGraph report) : base(report, "Item.FullLabel")
         {
         }
 

@@ -27,7 +27,7 @@ namespace LORRIRIA.Reports.Statistics
         #region Constructors
 
         public DefaultStatisticsManagementVM()
-            : base(Properties.StatisticsRes.DefaultStatistics, true)
+            : base("Item.Name", true)
         {
             // Edits are made on the copy from DeepCopy, not on Preferences.DefaultStatistics
             // itself.

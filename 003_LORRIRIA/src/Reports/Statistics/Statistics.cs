@@ -288,7 +288,7 @@ namespace LORRIRIA.Reports.Statistics
 		/// <summary>
 		/// Manages the statistics of the given view; items are listed by their Name.
 		/// </summary>
-		public StatisticsManagementVM(MTStatisticsView report) : base(report, "Name")
+		public StatisticsManagementVM(MTStatisticsView report) : base(report, "Item.Name")
 		{
 		}
 

@@ -15,7 +15,7 @@ namespace LORRIRIA.Reports
         /// <summary>
         /// Manages the time marker collections of the given report; items are listed by their Name.
         /// </summary>
-        public TimeMarkerCollectionManagementVM(MTReport report) : base(report, "Name")
+        public TimeMarkerCollectionManagementVM(MTReport report) : base(report, "Item.Name")
         {
         }
 
