@@ -173,12 +173,12 @@ namespace LORRIRIA
             {
                 report.RecalculateCoolingFlags(true);
 
-                // Autoscroll is disabled only when no dataset left in the graph belongs to a
-                // device still reading in realtime.
+                // Autoscroll is disabled only when no dataset left in the graph is still
+                // monitored in realtime (their devices are clones, never reading themselves).
                 if (report.Type == ReportType.Graph)
                 {
                     // Disables the auto scrolling if the real time dataset is not in the report
-                    if (report.Children.OfType<DatasetViewState>().All(a => !a.Dataset.Device.IsRealtimeReading))
+                    if (report.Children.OfType<DatasetViewState>().All(a => !RealtimeAlarming.RealtimeDatasets.Any(r => r.Dataset == a.Dataset)))
                         (report as LORRIRIA.Reports.Graph.MTGraph).DisableHorizontalAutoscrolling();
                 }
             }

@@ -28,6 +28,7 @@ namespace LORRIRIA
             device.PropertyChanged += Device_PropertyChanged;
             device.StopCompleted += Device_StopCompleted;
             device.RealTimeReadingCompleted += Device_RealTimeReadingCompleted;
+            device.ErrorThrown += Device_ErrorThrown;
 
             var miWiDevice = device as MiWiDevice;
             if (miWiDevice != null)
@@ -39,6 +40,7 @@ namespace LORRIRIA
             device.PropertyChanged -= Device_PropertyChanged;
             device.StopCompleted -= Device_StopCompleted;
             device.RealTimeReadingCompleted -= Device_RealTimeReadingCompleted;
+            device.ErrorThrown -= Device_ErrorThrown;
 
             var miWiDevice = device as MiWiDevice;
             if (miWiDevice != null)
@@ -94,6 +96,14 @@ namespace LORRIRIA
         private void Device_RealTimeReadingCompleted(object sender, RealTimeReadingsRetrievedEventArgs e)
         {
             realtimeReadingsQueue.Add(new Tuple<Device, IList<Device.ReadingValue>>((Device)sender, e.Readings));
+        }
+
+        /// <summary>
+        /// An error of the device's own background work (a failed real-time reading) goes to the log.
+        /// </summary>
+        private void Device_ErrorThrown(object sender, Exception e)
+        {
+            AppendLogError(new MTDeviceError((Device)sender, e.GetInnerMessage()));
         }
 
         /// <summary>
