@@ -208,6 +208,7 @@ namespace VelleNix
                 if (((TxPacket)sender).Succeeded)
                 {
                     BelongsTo = BelongsEnum.Me;
+                    OnPropertyChanged(nameof(IsMine));
                 }
             }));
         }
@@ -222,6 +223,7 @@ namespace VelleNix
                 if (((TxPacket)sender).Succeeded)
                 {
                     BelongsTo = BelongsEnum.Null;
+                    OnPropertyChanged(nameof(IsMine));
                 }
             }));
         }

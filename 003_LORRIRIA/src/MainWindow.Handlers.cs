@@ -534,19 +534,26 @@ namespace LORRIRIA
 
             lock (addRemoveLock)
             {
-                if (!Devices.Contains(device))
-                {
-                    Devices.Add(device);
-                }
-
                 // A wireless device back online before its offline timeout is no longer timed out.
+                // Its manager made a new device for it, so the offline one it replaces (the same
+                // serial number) leaves the list and the timeouts.
                 var miwiDevice = device as MiWiDevice;
                 if (miwiDevice != null)
                 {
                     lock (_offlineTimeoutDictionary)
                     {
-                        _offlineTimeoutDictionary.Remove(miwiDevice);
+                        foreach (MiWiDevice offline in _offlineTimeoutDictionary.Keys.Where(d => d.Equals(miwiDevice)).ToList())
+                        {
+                            _offlineTimeoutDictionary.Remove(offline);
+                            if (!ReferenceEquals(offline, miwiDevice))
+                                Devices.Remove(offline);
+                        }
                     }
+                }
+
+                if (!Devices.Contains(device))
+                {
+                    Devices.Add(device);
                 }
 
                 // A wireless device kept in the list while offline was unsubscribed when it went.

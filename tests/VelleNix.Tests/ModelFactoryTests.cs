@@ -96,6 +96,95 @@ DAQXP16=DAQXP WRHTempGrow=WRHTempOffline WCO2Grow=WCO2RHTempOffline";
             }
         }
 
+        // A MiWi manager (one that never opened its radio) with one wireless logger, kept under its
+        // long address as the manager's announce handling keeps it.
+        private static Communications.MiWiManager ManagerWithLogger(out MiWiDevice device)
+        {
+            var manager = (Communications.MiWiManager)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Communications.MiWiManager));
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var attached = new Dictionary<string, Device>();
+            typeof(Communications.DeviceProviderBase).GetField("_attachedDevices", flags).SetValue(manager, attached);
+            typeof(Communications.MiWiManager).GetField("lockObj", flags).SetValue(manager, new object());
+            typeof(Communications.MiWiManager).GetField("_configCache", flags).SetValue(manager, new Dictionary<ulong, byte[]>());
+            device = (MiWiDevice)Device.GetNewLogger(ModelInformation.CreateDefaultModelInfo(Device.DeviceModel.WTemp), manager, new CommandMiWi());
+            device.MyAddress = new Communications.MiWi.MiWiAddressStruct(1, 2, 0xACE3480000000001UL);
+            attached.Add(device.MyAddress.LongAddress.ToString(), device);
+            return manager;
+        }
+
+        // A logger that leaves the manager is forgotten under the key it was kept by, so when it
+        // announces again the manager makes it anew and tells the program.
+        [Fact]
+        public void AWirelessLoggerThatLeavesItsManagerIsForgotten()
+        {
+            var manager = ManagerWithLogger(out MiWiDevice device);
+
+            manager.DeviceSignalExit(device);
+
+            Assert.Empty(manager.Devices);
+        }
+
+        // The claim goes out with the logger's next contact; its acknowledgement makes the logger
+        // this computer's and says so to those who watch the device (the program's list).
+        [Fact]
+        public void AnAcknowledgedClaimMakesTheLoggerMineAndSaysSo()
+        {
+            ManagerWithLogger(out MiWiDevice device);
+            var changed = new List<string>();
+            device.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            device.PacketSendSuspended = false;
+
+            device.Claim();
+            device.ProcessWirelessPing(new byte[0], 0, 0, 0);
+            device.ReceiveACK(0);
+
+            Assert.True(device.IsMine);
+            Assert.Contains(nameof(MiWiDevice.IsMine), changed);
+        }
+
+        // A radio port that takes every frame and answers none.
+        private sealed class QuietRadio : Communications.CommStream
+        {
+            internal QuietRadio() : base("TEST", Communications.eBaudRates.br500000) { }
+            internal override bool IsOpen => true;
+            protected override int BytesToRead => 0;
+            internal override void Open() { }
+            internal override void Close() { }
+            protected override void FlushInputBuffer() { }
+            protected override void FlushOutputBuffer() { }
+            protected override void SetBaudRate() { }
+            protected override void PortWrite(byte[] data, int offset, int count) { }
+            protected override int PortRead(byte[] data, int offset, int count) => 0;
+            internal override bool SendCommandCollectResponse(Command.CommandStruct command) => true;
+        }
+
+        // The wireless diagnostics' multi-ping sends the manager's ping and counts the pong it draws
+        // (the reply the single ping hears) as the answer.
+        [Fact]
+        public void MultiPingCountsThePongItsPingDraws()
+        {
+            var manager = (Communications.MiWiManager)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Communications.MiWiManager));
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            typeof(Communications.MiWiManager).GetField("PacketReceivers", flags).SetValue(manager, new Dictionary<Communications.MiWi.PacketReceivedEvent, Communications.MiWi.PacketDirection>());
+            typeof(Communications.MiWiManager).GetField("mCommandSet", flags).SetValue(manager, new CommandRFC101A());
+            manager.Stream = new QuietRadio();
+            var target = new Communications.MiWi.MiWiAddressStruct(0x1234, 0x0100);
+            bool? succeeded = null;
+            using (var done = new System.Threading.ManualResetEventSlim())
+            {
+                new Communications.MiWi.MultiPinger(target, manager, (s, e) => { succeeded = ((Communications.MiWi.MultiPinger)s).Succeeded; done.Set(); }, 1).Start();
+
+                // header, PAN ID and short address of the target, command, no long address, RSSI, LQI
+                var frame = new List<byte> { 0x2A, 0x34, 0x12, 0x00, 0x01, (byte)Communications.MiWi.MiWiCommands.REPORT_HWPONG };
+                frame.AddRange(Enumerable.Repeat((byte)0xFF, 8));
+                frame.AddRange(new byte[] { 0x40, 0x80 });
+                typeof(Communications.MiWiManager).GetMethod("ParseMiWiPacket", flags).Invoke(manager, new object[] { new Communications.MiWi.RxPacket(frame.ToArray()) });
+
+                Assert.True(done.Wait(5000));
+            }
+            Assert.True(succeeded);
+        }
+
         // The factory picks the class by firmware revision, and caps the older hardware's
         // configuration at 256 bytes.
         [Theory]

@@ -64,12 +64,13 @@ namespace VelleNix.Communications.MiWi
         /// </summary>
         protected override void OnStart()
         {
-            // in multi-pinger we register a receiver for the ping command instead of request finished
+            // in multi-pinger we register a receiver for the ping's reply (the pong that
+            // MiWiManager.Ping draws, as Pinger hears it) instead of request finished
             // since the last receiver is removed when a request is finished
             _manager.RegisterPacketReceiver(
                 new PacketDirection(PacketReceived,
                                     Recipient,
-                                    MiWiCommands.APPLAYER_PING));
+                                    MiWiCommands.REPORT_HWPONG));
             // start the request
             Send();
             // The receiver is registered before the first ping goes out, so an early reply is not
