@@ -118,10 +118,9 @@ namespace LORRIRIA
                 var query = tempDB.Datasets.Where(n => n.Serial.Equals(serial) && n.DeviceType.Equals(deviceType));
                 foreach (var set in query)
                 {
-                    // The caller's start date is turned into local time before the ticks are
-                    // compared, so the stored value and the argument must both come from the same
-                    // clock.
-                    isDuplicate = set.StartTime.FromUTCBinary().Ticks == startDate.ToLocalTime().Ticks
+                    // The stored start reads back as UTC, so the caller's start date is turned into
+                    // UTC before the ticks are compared.
+                    isDuplicate = set.StartTime.FromUTCBinary().Ticks == startDate.ToUniversalTime().Ticks
                         && (triggeredData || set.Readings >= readings && set.IsRealtime == isRealtime);
                     if (isDuplicate)
                     {

@@ -245,7 +245,7 @@ namespace LORRIRIA
                        where s.Serial.Equals(device.SerialNumber)
                        select s)
                     .AsEnumerable()
-                    .Where(s => Math.Abs((s.StartTime.FromUTCBinary() - device.StartDate).TotalMinutes) < 5)
+                    .Where(s => Math.Abs((s.StartTime.FromUTCBinary() - device.StartDate.ToUniversalTime()).TotalMinutes) < 5)
                     .OrderByDescending(s => s.DownloadTime)
                     .FirstOrDefault();
             }

@@ -122,7 +122,7 @@ namespace LORRIRIA
             IEnumerable<Report> result = null;
             using (var tempDB = GetNewDBEntity())
             {
-                var found = tempDB.Reports.Include("DatasetViewStates").Where(predicate).ToArray();
+                var found = tempDB.Reports.Include("Collection.DatasetViewStates").Where(predicate).ToArray();
                 result = found;
             }
             return result;

@@ -449,8 +449,8 @@ namespace LORRIRIA
         }
 
         /// <summary>
-        /// Changes only the copies tracked by tempDB; the caller's objects get only OldDirectory
-        /// set. The caller decides when to save.
+        /// Changes only the copies tracked by tempDB (OldDirectory too, so the restore finds the
+        /// folder); the caller's objects get only OldDirectory set. The caller decides when to save.
         /// </summary>
         private static void MoveDatasetsInternal(IEnumerable<Dataset> datasets, DSDirectory destination, MTDBEntities tempDB)
         {
@@ -475,6 +475,7 @@ namespace LORRIRIA
                 // Stores the full path from before the move, such as "Site\Run1\" for a folder
                 // Run1 under Site under the hidden root.
                 set.OldDirectory = GetWholeDirectoryString(set.Directory);
+                tempSet.OldDirectory = set.OldDirectory;
 
                 tempSet.Directory = destination;
                 // A move out of the bin into any other folder is logged as a restore; a move from
@@ -572,6 +573,7 @@ namespace LORRIRIA
                 }
 
                 report.OldDirectory = GetWholeDirectoryString(report.Directory);
+                tempReport.OldDirectory = report.OldDirectory;
 
                 tempReport.Directory = destination;
                 if (fromFolder != null && fromFolder == RecycleRPTDirectory)
@@ -1278,7 +1280,8 @@ namespace LORRIRIA
 
             using (var tempDB = GetNewDBEntity())
             {
-                var query = tempDB.Collections.Include("DatasetViewStates");
+                // The views' datasets are included too, since the bin test below runs in memory.
+                var query = tempDB.Collections.Include("DatasetViewStates.Dataset");
                 var collection = query.First(rc => rc.CollectionID == viewID);
                 if (collection.Data != null)
                 {
