@@ -39,6 +39,30 @@ namespace VelleNix.Tests
             Assert.Same(PSIA.Instance, Unit.GetUnitFromBase(UnitBase.PSIA));
             Assert.Same(WaterActivity.Instance, Unit.GetUnitFromBase(UnitBase.WaterActivity));
         }
+
+        [Fact]
+        public void EngineeringUnit_CopiedByTheFormatter_RecomputesGainAndOffsetWhenAScalePointIsEdited()
+        {
+            var unit = new EngineeringUnit(Volts.Instance);
+            unit.ReferenceUnitScale.High = 20;
+            unit.ReferenceUnitScale.Low = 4;
+            unit.EngineeringUnitScale.High = 100;
+            Assert.Equal(6.25, unit.Gain, 9);
+            Assert.Equal(-25, unit.Offset, 9);
+
+            EngineeringUnit copy;
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            using (var stream = new System.IO.MemoryStream())
+            {
+                formatter.Serialize(stream, unit);
+                stream.Position = 0;
+                copy = (EngineeringUnit)formatter.Deserialize(stream);
+            }
+
+            copy.ReferenceUnitScale.Low = 0;
+            Assert.Equal(5, copy.Gain, 9);
+            Assert.Equal(0, copy.Offset, 9);
+        }
     }
 
     /// <summary>

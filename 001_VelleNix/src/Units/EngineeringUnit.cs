@@ -163,9 +163,10 @@ namespace VelleNix.Units
                     case Constants.Gain: Gain = info.GetDouble(Constants.Gain); break;
                     case Constants.Offset: Offset = info.GetDouble(Constants.Offset); break;
                     // GetObjectData writes the scales after Gain and Offset, so these replace the
-                    // scales that those setters recomputed.
-                    case Constants.RefUnitScale: _referenceUnitScale = (Scale)info.GetValue(Constants.RefUnitScale, typeof(Scale)); break;
-                    case Constants.EngUnitScale: _engineeringUnitScale = (Scale)info.GetValue(Constants.EngUnitScale, typeof(Scale)); break;
+                    // scales that those setters recomputed. The setters hook the restored scales so
+                    // that editing their points recomputes gain and offset.
+                    case Constants.RefUnitScale: ReferenceUnitScale = (Scale)info.GetValue(Constants.RefUnitScale, typeof(Scale)); break;
+                    case Constants.EngUnitScale: EngineeringUnitScale = (Scale)info.GetValue(Constants.EngUnitScale, typeof(Scale)); break;
                 }
             }
 

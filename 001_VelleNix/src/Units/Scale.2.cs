@@ -51,9 +51,7 @@ namespace VelleNix.Units
                 if (value == _Low)
                     return;
                 _Low = value;
-                // The notification carries the field name "_Low", not the property name "Low".
-                // Listeners must match on that string.
-                base.OnPropertyChanged("_Low");
+                base.OnPropertyChanged("Low");
             }
         }
 
@@ -69,8 +67,7 @@ namespace VelleNix.Units
                 if (value == _High)
                     return;
                 _High = value;
-                // As with Low, the notification carries the field name "_High".
-                base.OnPropertyChanged("_High");
+                base.OnPropertyChanged("High");
             }
         }
     }

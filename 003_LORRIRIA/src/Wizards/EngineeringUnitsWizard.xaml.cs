@@ -72,13 +72,13 @@ namespace LORRIRIA.Wizards
                     if (!device.Channels[i].HasEngineeringUnits)
                         continue;
 
-                    // Like an imported unit, it is based on the channel's sensor unit and takes the
+                    // Like an imported unit, it is based on the channel's display unit and takes the
                     // device serial number as its name.
                     entries.Add(new RateSettingModel()
                     {
                         ChannelNumber = i + 1,
                         ReferenceChannel = device.Channels[i],
-                        Unit = new EngineeringUnit(device.Channels[i].SensorUnit, false) { Name = device.SerialNumber }
+                        Unit = new EngineeringUnit(device.Channels[i].DisplayUnit, false) { Name = device.SerialNumber }
                     });
                 }
             }
