@@ -318,6 +318,7 @@ namespace LORRIRIA
             //Hook onto the datasettree item activated event
             DirViewTree.Activated += ViewTree_Activated;
             DirViewTree.ExplorerDragImport += DatasetViewTree_ExplorerDragImport;
+            DirViewTree.Tree.SelectedItemChanged += folderTree_SelectedItemChanged;
 
             //Bind the Directory Context Menu to this window
             DataContext = this;

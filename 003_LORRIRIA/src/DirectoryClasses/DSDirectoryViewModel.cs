@@ -263,7 +263,7 @@ namespace LORRIRIA.DirectoryClasses
 
             DatabaseManager.RefreshObjects(Directory.Datasets);
 
-            OnPropertyChanged("ReportImagePath");
+            OnPropertyChanged("Datasets");
             OnPropertyChanged("PreviewText");
         }
 
@@ -298,7 +298,7 @@ namespace LORRIRIA.DirectoryClasses
                     break;
             }
             // This is raised for every action, including ones the switch ignores.
-            OnPropertyChanged("ReportImagePath");
+            OnPropertyChanged("Datasets");
         }
         #endregion
 

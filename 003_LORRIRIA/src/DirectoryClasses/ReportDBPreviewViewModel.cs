@@ -70,6 +70,10 @@ namespace LORRIRIA.DirectoryClasses
                     OnPropertyChanged(CREATED_DATE);
                     break;
 
+                case nameof(Report.CreateUser):
+                    OnPropertyChanged(CREATION_USER);
+                    break;
+
                 case nameof(Report.Modified):
                     OnPropertyChanged(MODIFIED_DATE);
                     break;

@@ -276,10 +276,15 @@ namespace LORRIRIA.Printing
                     // Later horizontal pages continue the same rows to the right. Sections shown
                     // on the first horizontal page are Hidden, not Collapsed, so they keep their
                     // height and the grid rows line up with that page. The signature footer
-                    // appears only on the first horizontal page.
+                    // appears only on the first horizontal page; it is Hidden too, so later
+                    // horizontal pages fit no more rows than the first.
                     if (horizontalPage > 1)
                     {
-                        _template.SecureFooter.Visibility = Visibility.Collapsed;
+                        if (_template.SecureFooter.Visibility == Visibility.Visible)
+                        {
+                            _template.SecureFooter.Visibility = Visibility.Hidden;
+                        }
+
                         if (_template.SummaryPanel.Visibility == Visibility.Visible)
                         {
                             _template.SummaryPanel.Visibility = Visibility.Hidden;
@@ -492,8 +497,13 @@ namespace LORRIRIA.Printing
             }
 
             // Pages are rendered into a fresh template, not the one left in its last measuring
-            // state.
+            // state. The created-by and modified-by rows were measured on the first page while
+            // security is on, so the fresh template shows them too.
             _template = CreatePrintTemplate();
+            if (Secure.IsEnabled)
+            {
+                _template.CreatedByLabel.Visibility = (_template.CreatedByValue.Visibility = (_template.LastModifiedLabel.Visibility = (_template.LastModifiedValue.Visibility = Visibility.Visible)));
+            }
             _isPageCountValid = true;
         }
 

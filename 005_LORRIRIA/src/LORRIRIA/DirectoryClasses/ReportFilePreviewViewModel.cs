@@ -38,15 +38,29 @@ namespace LORRIRIA.DirectoryClasses
             // property with that name.
             switch (e.PropertyName)
             {
-                // A change of the report id is raised as a change of the signer.
-                case "id": 
+                // A change of the signer is raised under the signer and the signed flag.
+                case nameof(ReportFileDB.SignedUser):
                     OnPropertyChanged(nameof(SignedUser));
+                    OnPropertyChanged(nameof(IsSigned));
                     break;
                 case "SignatureId": 
                     OnPropertyChanged(nameof(IsSigned));
                     break;
                 case "Title":
+                    OnPropertyChanged(nameof(Title));
                     OnPropertyChanged(nameof(PreviewName));
+                    break;
+                case nameof(ReportFileDB.Created):
+                    OnPropertyChanged(nameof(CreatedDate));
+                    break;
+                case nameof(ReportFileDB.Modified):
+                    OnPropertyChanged(nameof(ModifiedDate));
+                    break;
+                case nameof(ReportFileDB.CreateUser):
+                    OnPropertyChanged(nameof(CreationUser));
+                    break;
+                case nameof(ReportFileDB.ModifiedUser):
+                    OnPropertyChanged(nameof(LastModifiedUser));
                     break;
                 default:
                     OnPropertyChanged(e.PropertyName);
