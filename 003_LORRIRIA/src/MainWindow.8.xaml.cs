@@ -60,13 +60,13 @@ namespace LORRIRIA {
         #region Logout
 
         private void miLogout_Click(object sender, ExecutedRoutedEventArgs e) {
-            logoutInProgress = true;
             //ask about save and/or download
             if (!ConfirmDownloadAndSave())
                 return;
             //ask about workspace save and/or download
             if (!ConfirmMultiSave(null))
                 return;
+            logoutInProgress = true;
 
             //close all reports
             foreach (DocumentWindow dw in dockSite.DocumentWindows.Where(a => a is ReportWindow).ToArray())
@@ -104,7 +104,8 @@ namespace LORRIRIA {
                 } else if (System.Windows.MessageBox.Show(string.Format(Properties.SecurityRes.ConfirmOverWriteSignature, report.SignedUser), Properties.Resources.ReportAlreadySigned, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Exclamation) == System.Windows.MessageBoxResult.Yes)
                 {
                     var val = UIResign(CurrentReport);
-                    Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ReSignedReportFormat, CurrentReport.Title));
+                    if (val)
+                        Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ReSignedReportFormat, CurrentReport.Title));
                     return val;
                 }
             }

@@ -302,6 +302,8 @@ namespace LORRIRIA.Security
 
 			this.IsUserInEditMode = true;
 			this.txtUsername.IsEnabled = true;
+			// Editing the "Admin" account leaves the group box disabled; a new user picks its group.
+			this.comboGroup.IsEnabled = true;
 			this.CurrentUser = new User();
 			// A new user starts in the first group.
 			this.comboGroup.SelectedIndex = 0;
