@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using LORRIRIA.Helper_Classes;
 using LORRIRIA.Reports.DSViewStates;
 using VelleNix;
 using Xunit;
@@ -90,6 +94,27 @@ namespace LORRIRIA.Tests
             // an input whose dataset is missing enters as NaN
             Assert.True(double.IsNaN(new Average().Of(1, double.NaN)));
             Assert.True(double.IsNaN(new Abs().Of(3, double.NaN)));
+        }
+
+        private static T SavedAndLoaded<T>(T channel)
+        {
+            var formatter = new BinaryFormatter(SerializerHelper.GetSurrogateSelector(null), new StreamingContext(StreamingContextStates.Persistence));
+            using (var stream = new MemoryStream())
+            {
+                formatter.Serialize(stream, channel);
+                stream.Position = 0;
+                return (T)formatter.Deserialize(stream);
+            }
+        }
+
+        [Fact]
+        public void ASavedMathChannelLoadsBackWithItsSettings()
+        {
+            // each kind the report stores is rebuilt through its own deserialization constructor
+            Assert.Equal(AveragingMode.ValueLast, SavedAndLoaded(new DSViewStateSubChannel { AveragingMode = AveragingMode.ValueLast }).AveragingMode);
+            Assert.IsType<DSViewStateMathAverage>(SavedAndLoaded(new DSViewStateMathAverage()));
+            Assert.Equal(120, SavedAndLoaded(new F0SterilizationSingleMathChannel { Tref = 120 }).Tref);
+            Assert.Equal(600, SavedAndLoaded(new A0SterilizationSingleMathChannel()).trefSeconds);
         }
     }
 }

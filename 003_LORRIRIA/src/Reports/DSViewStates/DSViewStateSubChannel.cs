@@ -13,6 +13,8 @@ namespace LORRIRIA.Reports.DSViewStates
             this.Title = MathChannelRes.SubtractionChannelName;
         }
 
+        protected DSViewStateSubChannel(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+
         public override string Description
         {
             get

@@ -14,6 +14,9 @@ namespace LORRIRIA.Reports.DSViewStates
     [Serializable]
     public class PasteurizationSingleMathChannel : SterilizationSingleMathChannel
     {
+        public PasteurizationSingleMathChannel() { }
+        protected PasteurizationSingleMathChannel(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+
         #region Overrides
 
         /// <summary>

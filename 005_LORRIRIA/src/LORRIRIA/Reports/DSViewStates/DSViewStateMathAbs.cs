@@ -14,6 +14,8 @@ namespace LORRIRIA.Reports.DSViewStates
             Title = MathChannelRes.AbsoluteValueChannelName;
         }
 
+        protected DSViewStateMathAbs(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+
         public override string Description
         {
             get { return MathChannelRes.AbsoluteValueChannelDesc; }

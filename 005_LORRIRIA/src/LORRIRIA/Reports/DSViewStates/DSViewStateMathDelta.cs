@@ -12,6 +12,8 @@ namespace LORRIRIA.Reports.DSViewStates
             Title = Properties.MathChannelRes.DeltaChannelName;
         }
 
+        protected DSViewStateMathDelta(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+
         public override string Description
         {
             get { return Properties.MathChannelRes.DeltaChannelDesc; }

@@ -12,6 +12,8 @@ namespace LORRIRIA.Reports.DSViewStates
             Title = Properties.MathChannelRes.MinChannelName;
         }
 
+        protected DSViewStateMinChannel(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+
         public override string Description
         {
             get { return Properties.MathChannelRes.MinChannelDesc; }

@@ -6,6 +6,9 @@ namespace LORRIRIA.Reports.DSViewStates
     [Serializable]
     public class F0SterilizationSingleMathChannel : SterilizationSingleMathChannel
     {
+        public F0SterilizationSingleMathChannel() { }
+        protected F0SterilizationSingleMathChannel(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+
         protected override void SetTitle()
         {
             this.Title = StringResolver.GetString(1311423529);

@@ -6,6 +6,9 @@ namespace LORRIRIA.Reports.DSViewStates
     [Serializable]
     public class FdSterilizationSingleMathChannel : SterilizationSingleMathChannel
     {
+        public FdSterilizationSingleMathChannel() { }
+        protected FdSterilizationSingleMathChannel(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+
         protected override void SetTitle()
         {
             this.Title = StringResolver.GetString(1311423568);

@@ -6,6 +6,9 @@ namespace LORRIRIA.Reports.DSViewStates
     [Serializable]
     public class FhSterilizationSingleMathChannel : SterilizationSingleMathChannel
     {
+        public FhSterilizationSingleMathChannel() { }
+        protected FhSterilizationSingleMathChannel(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+
         protected override void SetTitle()
         {
             this.Title = StringResolver.GetString(1311434591);
