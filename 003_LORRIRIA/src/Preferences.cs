@@ -210,7 +210,7 @@ namespace LORRIRIA
 			{
 				if (defaultStats == null)
 				{
-					if (File.Exists(Path.Combine(PrefDir, defaultStatsFile)))
+					if (File.Exists(PrefDir + defaultStatsFile))
 					{
 						defaultStats = LoadFile<ObservableCollection<Statistic>>(defaultStatsFile, true);
 					}
@@ -471,7 +471,7 @@ namespace LORRIRIA
 			PrefDir = Properties.Settings.Default.PrefDir;
 			if (string.IsNullOrWhiteSpace(PrefDir))
 			{
-				Properties.Settings.Default.PrefDir = PrefDir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\" + PrivateLabel.PrivateLabel.LabelingInformation.DirectoryRelativePath;
+				Properties.Settings.Default.PrefDir = PrefDir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\" + PrivateLabel.PrivateLabel.LabelingInformation.DirectoryRelativePath + @"\";
 				Properties.Settings.Default.Save();
 
 				if (!Directory.Exists(PrefDir))

@@ -186,6 +186,30 @@ namespace LORRIRIA.Tests
             }
         }
 
+        [Fact]
+        public void ASavedAllConditionsWorkflowLoadsBackAsAllConditionsAndADuplicateKeepsItsSettings()
+        {
+            var workflow = new WorkFlow { Name = "Both", TriggerMode = WorkFlowTriggerMode.And, OverrideDefaultSettings = true, Settings = new WorkflowSettings { ActionRetryCount = 7 } };
+            workflow.Triggers.Add(new DeviceConnectedWorkFlowTrigger { Target = new AllDevicesWorkFlowTarget() });
+            workflow.Actions.Add(new StopDeviceWorkFlowAction());
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                Helper_Classes.SerializerHelper.SerializePreferencesFile(file, new System.Collections.ObjectModel.ObservableCollection<WorkFlow> { workflow });
+                var loaded = Assert.Single((System.Collections.ObjectModel.ObservableCollection<WorkFlow>)Helper_Classes.SerializerHelper.DeserializePreferencesFile(file));
+                Assert.Equal(WorkFlowTriggerMode.And, loaded.TriggerMode);
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+
+            var duplicate = workflow.Clone();
+            Assert.True(duplicate.OverrideDefaultSettings);
+            Assert.Equal(7, duplicate.Settings.ActionRetryCount);
+            Assert.NotSame(workflow.Settings, duplicate.Settings);
+        }
+
         class CountingAction : WorkFlowAction
         {
             public readonly bool Fails;

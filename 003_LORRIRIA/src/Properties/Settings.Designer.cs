@@ -36,7 +36,7 @@ namespace LORRIRIA.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool AllowBluetoothSearch {
             get {
                 return ((bool)(this["AllowBluetoothSearch"]));
@@ -48,7 +48,7 @@ namespace LORRIRIA.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool AllowSerialSearch {
             get {
                 return ((bool)(this["AllowSerialSearch"]));
@@ -60,7 +60,7 @@ namespace LORRIRIA.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool AllowUSBSearch {
             get {
                 return ((bool)(this["AllowUSBSearch"]));

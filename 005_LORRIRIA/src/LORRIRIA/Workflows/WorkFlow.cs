@@ -837,10 +837,12 @@ namespace LORRIRIA.Workflows
         /// <returns>A clone of the specified workflow.</returns>
         public WorkFlow Clone()
         {
-            // The clone starts disabled, with its own trigger subscription. Settings and
-            // OverrideDefaultSettings keep their defaults.
+            // The clone starts disabled, with its own trigger subscription and its own copy of
+            // the settings.
             WorkFlow result = new WorkFlow();
             result.AllowManualStart = AllowManualStart;
+            result.OverrideDefaultSettings = OverrideDefaultSettings;
+            result.Settings = Settings == null ? null : new WorkflowSettings(Settings);
             result.Name = Name;
             foreach (var action in Actions)
                 result.Actions.Add(action.Clone());
@@ -878,7 +880,6 @@ namespace LORRIRIA.Workflows
             Status = _deserializedEnabled ? WorkflowStatus.Ready : WorkflowStatus.Disabled;
             // When true, the setter starts the timer, sets Ready and computes the next run time.
             Enabled = _deserializedEnabled;
-            TriggerMode = WorkFlowTriggerMode.Or;
             UpdateNextRunTime();
         }
 
