@@ -632,6 +632,7 @@ namespace VelleNix
         /// <summary>
         /// The readings of every channel taken at one time.
         /// </summary>
+        [Serializable]
         public class ReadingValue
         {
             public ReadingValue()
@@ -677,6 +678,7 @@ namespace VelleNix
             /// <summary>
             /// Raised when the annotation of one of the channel values changes.
             /// </summary>
+            [field: NonSerialized]
             internal event Helpers.AnnotationChangedEventHandler AnnotationChanged;
 
             internal void OnAnnotationChanged(ReadingData data)
@@ -701,6 +703,7 @@ namespace VelleNix
         /// <summary>
         /// Value of one channel in one reading.
         /// </summary>
+        [Serializable]
         public class ReadingData
         {
             public ReadingData(double value)

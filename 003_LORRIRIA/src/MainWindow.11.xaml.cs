@@ -415,7 +415,7 @@ namespace LORRIRIA
         }
 
         /// <summary>
-        /// Appends the accepted readings to the dataset.
+        /// Appends the accepted readings to the dataset and stores them with it.
         /// </summary>
         /// <param name="dataset">The dataset.</param>
         /// <param name="acceptedReadings">The accepted readings.</param>
@@ -424,6 +424,7 @@ namespace LORRIRIA
             // Readings are added on the UI thread; the open view is refreshed only when a DS
             // directory is selected.
             Dispatcher.Invoke(() => dataset.AddReadings(acceptedReadings));
+            DatabaseManager.ImportRealTimeReadings(acceptedReadings, dataset);
             if (DirectoryVM.SelectedDirectory is DSDirectoryViewModel)
             {
                 ((DSDirectoryViewModel)DirectoryVM.SelectedDirectory).RefreshDataset(dataset);
