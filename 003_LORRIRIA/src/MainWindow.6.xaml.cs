@@ -339,6 +339,8 @@ namespace LORRIRIA
                 }
             }
 
+            PurgeOlderRtHandles();
+
             // The timer is re-armed 100 ms after the queues empty. This restarts the polling cycle
             // that began in Window_Loaded.
             importQueueTimer.Change(100, Timeout.Infinite);

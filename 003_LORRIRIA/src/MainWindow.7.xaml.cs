@@ -163,6 +163,7 @@ namespace LORRIRIA
             if (dataset == null)
                 return;
 
+            dataset.StopTimer?.Dispose();
             // Update the realtime dataset erases all datapoints from the database
             DatabaseManager.UpdateRealtimeDatasetPoints(dataset.Dataset);
             // The dataset is dropped from realtime monitoring after its stored points are updated.

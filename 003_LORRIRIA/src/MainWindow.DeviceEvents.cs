@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ActiproSoftware.Windows.Controls.Ribbon;
@@ -28,6 +29,7 @@ namespace LORRIRIA
             device.PropertyChanged += Device_PropertyChanged;
             device.StopCompleted += Device_StopCompleted;
             device.RealTimeReadingCompleted += Device_RealTimeReadingCompleted;
+            device.StopRealTimeReadingCompleted += Device_StopRealTimeReadingCompleted;
             device.ErrorThrown += Device_ErrorThrown;
 
             var miWiDevice = device as MiWiDevice;
@@ -40,6 +42,7 @@ namespace LORRIRIA
             device.PropertyChanged -= Device_PropertyChanged;
             device.StopCompleted -= Device_StopCompleted;
             device.RealTimeReadingCompleted -= Device_RealTimeReadingCompleted;
+            device.StopRealTimeReadingCompleted -= Device_StopRealTimeReadingCompleted;
             device.ErrorThrown -= Device_ErrorThrown;
 
             var miWiDevice = device as MiWiDevice;
@@ -96,6 +99,14 @@ namespace LORRIRIA
         private void Device_RealTimeReadingCompleted(object sender, RealTimeReadingsRetrievedEventArgs e)
         {
             realtimeReadingsQueue.Add(new Tuple<Device, IList<Device.ReadingValue>>((Device)sender, e.Readings));
+        }
+
+        /// <summary>
+        /// A device that ended its real time (stopped, or stopped by itself) ends its real-time dataset.
+        /// </summary>
+        private void Device_StopRealTimeReadingCompleted(object sender, EventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(() => RemoveRealtimeDataset(RealtimeAlarming.RealtimeDatasets.FirstOrDefault(a => a.Dataset.Device.Equals(sender)))));
         }
 
         /// <summary>
