@@ -541,7 +541,9 @@ namespace VelleNix
                 due = TimeSpan.Zero;
             }
             StartRealTimeDate = DateTime.Now + due;
-            realTimer = new Timer(OnRealTimeTimer, null, due, TimeSpan.FromSeconds(realtimeInterval));
+            // A wireless logger reports its readings by itself (MiWiDevice.AddIncomingPacket).
+            if (!(this is MiWiDevice))
+                realTimer = new Timer(OnRealTimeTimer, null, due, TimeSpan.FromSeconds(realtimeInterval));
         }
 
         /// <summary>
@@ -604,6 +606,15 @@ namespace VelleNix
             {
                 Monitor.Exit(_sync);
             }
+        }
+
+        /// <summary>
+        /// Raises <see cref="RealTimeReadingCompleted"/> with readings the logger sent by itself.
+        /// </summary>
+        protected void OnRealTimeReadingCompleted(RealTimeReadingsRetrievedEventArgs e)
+        {
+            LastRealTimeValue = e.Readings[e.Readings.Count - 1];
+            RealTimeReadingCompleted?.Invoke(this, e);
         }
 
         /// <summary>

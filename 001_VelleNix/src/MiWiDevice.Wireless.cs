@@ -5,6 +5,7 @@ using System.Threading;
 using VelleNix.Communications;
 using VelleNix.Communications.MiWi;
 using VelleNix.Configuration;
+using VelleNix.Helpers;
 using VelleNix.Properties;
 
 namespace VelleNix
@@ -47,6 +48,11 @@ namespace VelleNix
         private byte[] _debugInfo = new byte[0];
         private bool _packetSendSuspended = true;
         private uint _lastAlarmReportValue;
+
+        /// <summary>
+        /// Configuration bytes asked for in one message; the reply fits one radio packet.
+        /// </summary>
+        private const int ConfigurationReplyLength = 64;
 
         /// <summary>
         /// Raised when the logger reports that an alarm became active, or that its alarm was
@@ -249,13 +255,79 @@ namespace VelleNix
         }
 
         /// <summary>
+        /// Asks the logger for its configuration over the radio, a part at a time from the start;
+        /// each reply asks for the next part (<see cref="AddIncomingPacket"/>).
+        /// </summary>
+        internal override void UpdateConfiguration()
+        {
+            UpdatedConfiguration = false;
+            RequestConfiguration(0);
+        }
+
+        private void RequestConfiguration(int offset)
+        {
+            Enqueue(new TxPacket(((CommandMiWi)CommandSet).GetConfiguration(offset, Math.Min(ConfigurationReplyLength, CommandSet.ConfigurationLength - offset))));
+        }
+
+        /// <summary>
+        /// Real time over the radio: the logger is told to report a reading every
+        /// <paramref name="readingRate"/> seconds (its wireless status, sent with its next contact).
+        /// </summary>
+        public override void StartRealtime(int readingRate, DateTime firstStartSampleDate)
+        {
+            base.StartRealtime(readingRate, firstStartSampleDate);
+            WriteWirelessStatus((ushort)readingRate, true);
+        }
+
+        /// <summary>
+        /// The logger is told to stop reporting its readings.
+        /// </summary>
+        public override void StopRealtime()
+        {
+            base.StopRealtime();
+            WriteWirelessStatus(WirelessStatus.SlowUpdateInterval, false);
+        }
+
+        private void WriteWirelessStatus(ushort interval, bool reportEnabled)
+        {
+            WirelessStatus.SlowUpdateInterval = interval;
+            WirelessStatus.ReportEnabled = reportEnabled;
+            Enqueue(new TxPacket(CommandSet.WriteConfigParameter(WirelessStatus)));
+        }
+
+        /// <summary>
         /// A packet the logger sent in reply to a command. An alarm report (alarm active or alarm
         /// silenced) is acknowledged with the four bytes that follow its code and raises
-        /// <see cref="WirelessAlarm"/>.
+        /// <see cref="WirelessAlarm"/>. A reading report (code, reading time in device seconds,
+        /// the reading's bytes) is raised as a real-time reading and acknowledged with its time; a
+        /// configuration reply (code, offset low byte first, count, the bytes) lands at its offset.
         /// </summary>
         internal void AddIncomingPacket(RxPacket packet)
         {
             MiWiCommands report = packet.Payload.Length > 0 ? (MiWiCommands)packet.Payload[0] : MiWiCommands.REPORT_TYPE_MIWI_STACK;
+            if (report == MiWiCommands.REPORT_TXM_READING || report == MiWiCommands.REPORT_TXM_READING_ENH || report == MiWiCommands.REPORT_TXM_READING_WITH_WRAP)
+            {
+                DateTime time = BitConverter.ToUInt32(packet.Payload, 1).ToMTTime();
+                ReadingValue reading = TranslateRealTimeReading(packet.Payload.Skip(5).Take(ReadingByteLength).ToArray());
+                reading.TimeStamp = time.ToLocalTime();
+                Enqueue(new TxPacket(((CommandMiWi)CommandSet).ACKReading(true, time)));
+                SendQueuedPackets();
+                OnRealTimeReadingCompleted(new MiWiRealTimeReadingsRetrievedEventArgs(new[] { reading }, packet.Payload));
+                return;
+            }
+            if (report == MiWiCommands.REPORT_TXM_CONFIGURATION_SEND)
+            {
+                int end = BitConverter.ToUInt16(packet.Payload, 1) + packet.Payload[3];
+                if (end < CommandSet.ConfigurationLength)
+                    RequestConfiguration(end);
+                ProcessWirelessPing(packet.Payload, 4, end - packet.Payload[3], packet.Payload[3]);
+                if (end >= CommandSet.ConfigurationLength)
+                {
+                    UpdateConfigurationParameters();
+                    UpdatedConfiguration = true;
+                }
+                return;
+            }
             if (report == MiWiCommands.REPORT_TXM_ALARM_ACTIVE || report == MiWiCommands.REPORT_TXM_ALARM_SILENCED)
             {
                 bool triggered = report == MiWiCommands.REPORT_TXM_ALARM_ACTIVE;
