@@ -22,6 +22,18 @@ namespace LORRIRIA
         {
             ((ListBoxItem)sender).IsSelected = true;
         }
+        /// <summary>
+        /// The log's selection is the view model's SelectedTriggers, which Acknowledge and Clear
+        /// current act on.
+        /// </summary>
+        private void TriggeredAlarms_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var selected = ((RealTimeLogAlarmRuleViewModel)DataContext).SelectedTriggers;
+            foreach (AlarmTriggeredViewModel alarm in e.RemovedItems)
+                selected.Remove(alarm);
+            foreach (AlarmTriggeredViewModel alarm in e.AddedItems)
+                selected.Add(alarm);
+        }
         private void IconlessWindow_Closing(object sender, CancelEventArgs e)
         {
             // Cancel so the window can be shown again later.

@@ -105,7 +105,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Add other device in list.
+        ///   Looks up a localized string similar to AddOtherDeviceInList.
         /// </summary>
         internal static string AddOtherDeviceInList {
             get {
