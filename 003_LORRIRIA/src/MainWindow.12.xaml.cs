@@ -319,6 +319,7 @@ namespace LORRIRIA
                             datasets = datasets.Concat(new Dataset[] { realtimeDataset.Dataset });
                         }
                         timestampContext.existingTimestamps = datasets
+                            .Where(dataset => dataset != null)
                             .SelectMany(dataset => dataset.Readings.Select(reading => reading.TimeStamp.ToUniversalTime()))
                             .Distinct()
                             .ToList();

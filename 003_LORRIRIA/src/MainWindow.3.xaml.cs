@@ -219,12 +219,11 @@ namespace LORRIRIA
 			if (!CheckAccountConnectivity())
 				return;
 
-			// The Where is deferred, so it runs again each time it is enumerated below, reading
-			// connection, ownership and claim state at that moment. The two counts are read once,
-			// before the claim, and the quota message shows them.
+			// The selection and the two counts are read once, before the claim; the quota message
+			// shows the counts.
 			var args = new
 			{
-				selected = lstDevices.SelectedItems.Cast<VelleNix.Device>().ToArray().Where(a => a.COMConnected && a.IsMine() && !CloudManager.Manager.LoggersClaimedByMyAccount.Contains(a.SerialNumber)),
+				selected = lstDevices.SelectedItems.Cast<VelleNix.Device>().Where(a => a.COMConnected && a.IsMine() && !CloudManager.Manager.LoggersClaimedByMyAccount.Contains(a.SerialNumber)).ToArray(),
 				currentDeviceCount = CloudManager.Manager.LoggersClaimedByMyAccount.Length,
 				maxDeviceCount = CloudManager.Manager.MaximumAllowedLoggers
 			};
@@ -329,7 +328,7 @@ namespace LORRIRIA
 
 			var args = new
 			{
-				selected = lstDevices.SelectedItems.Cast<VelleNix.Device>().ToArray().Where(a => a.IsMine() && CloudManager.Manager.LoggersClaimedByMyAccount.Contains(a.SerialNumber))
+				selected = lstDevices.SelectedItems.Cast<VelleNix.Device>().Where(a => a.IsMine() && CloudManager.Manager.LoggersClaimedByMyAccount.Contains(a.SerialNumber)).ToArray()
 			};
 
 			// Marking these devices makes CloudRemoveDevice_CanExecute skip them until the

@@ -10,7 +10,7 @@ namespace LORRIRIA.Cloud
 
         public CloudDownloadDialog()
         {
-            // Fixed-size window that sizes itself to its two buttons.
+            // Fixed-size window that sizes itself to its content.
             InitializeComponent();
         }
 

@@ -306,6 +306,7 @@ namespace LORRIRIA.Cloud
             }
             else
             {
+                Status = string.Empty;
                 IsRetryVisible = false;
                 return true;
             }

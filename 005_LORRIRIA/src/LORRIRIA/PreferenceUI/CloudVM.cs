@@ -1,13 +1,16 @@
 using System;
 
+using ObdaLio.Helpers;
+using PRIRONOR.Cloud.Common;
 using LORRIRIA.Cloud;
 using LORRIRIA.Helper_Classes;
+using LORRIRIA.Properties;
 
 namespace LORRIRIA.PreferenceUI
 {
     /// <summary>
     /// The cloud tab of the settings dialog: the cloud account name and the server the cloud
-    /// client talks to. The log-in key is left as it is stored.
+    /// client talks to, the log-in (which stores the key the start signs in with) and the sign-up page.
     /// </summary>
     public class CloudVM : ViewModelViewServiceBase, IDisposable
     {
@@ -15,6 +18,8 @@ namespace LORRIRIA.PreferenceUI
             : base(viewService)
         {
             _login = login;
+            _logInCommand = new RelayCommand(_ => LogIn());
+            _createAccountCommand = new RelayCommand(_ => Helpers.OpenBrowser(PrivateLabel.PrivateLabel.LabelingInformation.CloudInfo.SignupUrl));
         }
 
         #region Variables
@@ -23,7 +28,17 @@ namespace LORRIRIA.PreferenceUI
         private bool _useCustomServer;
         private string _customServerAndPort;
         private bool _unlimitedUploadRetries;
+        private readonly RelayCommand _logInCommand;
+        private readonly RelayCommand _createAccountCommand;
         #endregion
+
+        public string Username
+        {
+            get { return _username; }
+            set { _username = value; }
+        }
+        public RelayCommand LogInCommand { get { return _logInCommand; } }
+        public RelayCommand CreateAccountCommand { get { return _createAccountCommand; } }
 
         #region Public Methods
         /// <summary>
@@ -58,6 +73,25 @@ namespace LORRIRIA.PreferenceUI
             {
                 CloudManager.UpdateServerConfig();
             }
+        }
+
+        /// <summary>
+        /// Saves the tab, points the client at its server and signs in with the name and password;
+        /// on success the key the start signs in with is stored.
+        /// </summary>
+        private void LogIn()
+        {
+            SaveChanges();
+            CloudManager.UpdateServerConfig();
+            var result = CloudManager.Manager.Login(_username, _login.GetPassword());
+            if (!result.IsSuccess())
+            {
+                ViewService.ShowMessage(CloudRes.CannotConnect.AddCloudResultCode(result), CloudRes.LoginRequired);
+                return;
+            }
+            var config = Preferences.CloudConfiguration;
+            config.Key = _username;
+            Preferences.CloudConfiguration = config;
         }
 
         /// <summary>
