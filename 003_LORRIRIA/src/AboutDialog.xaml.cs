@@ -23,10 +23,10 @@ namespace LORRIRIA
             // constructor are the ones the window keeps.
             SoftwareVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
             UpdateSoftwareVersion();
+            UpdateUser();
 
-            // GetAssemblyName reads the file from disk and throws if it is missing or not an
-            // assembly, which stops the dialog from opening.
-            DLLVersion = System.Reflection.AssemblyName.GetAssemblyName("VelleNix.Communications.dll").Version.ToString();
+            // The version of the device library as loaded.
+            DLLVersion = typeof(VelleNix.Communications.CP2102_USB).Assembly.GetName().Version.ToString();
 
             Version driverVersion;
             Version.TryParse(VelleNix.Communications.CP2102_USB.DriverVersionString, out driverVersion);

@@ -290,7 +290,7 @@ namespace LORRIRIA
                 }
             }
             else
-                AppendLogError(new MTError(string.Format(LORRIRIA.Properties.Resources.ProblemOccurredWithInterfaceFormat, (provider as ICOMStreamProvider).Stream.Name), e, gb.A(1023679905), e.Message));
+                AppendLogError(new MTError(string.Format(LORRIRIA.Properties.Resources.ProblemOccurredWithInterfaceFormat, (provider as ICOMStreamProvider)?.Stream.Name), e, gb.A(1023679905), e.Message));
         }
 
         private void CommManager_InterfaceAttached(DeviceProviderBase manager)
@@ -314,6 +314,10 @@ namespace LORRIRIA
 
             manager.LoggerAttached += Device_LoggerAttached;
             manager.LoggerRemoved += Device_LoggerRemoved;
+            // A radio or Bluetooth manager searches from its start, so loggers it found before
+            // these handlers were hooked are listed here.
+            foreach (Device device in manager.AttachedDevices)
+                Device_LoggerAttached(device);
 
             // Announces only when the manager is already enabled.
             if (miwi != null && manager.Enabled)

@@ -314,6 +314,7 @@ namespace LORRIRIA
 
             //Pass the MTErrorsVM to the ErrorDailog so we can bind the Dialog to it's properties
             errorDlg.DataContext = ErrorsVM;
+            errorDlg.CommandBindings.AddRange(ErrorsVM.CommandBindings);
 
             //Hook onto the datasettree item activated event
             DirViewTree.Activated += ViewTree_Activated;
@@ -412,6 +413,7 @@ namespace LORRIRIA
 
         private void Secure_TrialCheckInitialized(object sender, EventArgs e)
         {
+            Dispatcher.Invoke(new Action(RefreshLockedState));
         }
 
         #region SECURE

@@ -248,7 +248,7 @@ namespace LORRIRIA {
 
         #region Collections
         private void CreateCollection_Click(object sender, ExecuteRoutedEventArgs e) {
-            DatabaseManager.RPTRoot.Children.Add(new RPTCollectionDirectory { Name = LORRIRIA.Properties.Resources.NewCollection});
+            DatabaseManager.CreateFolder(DatabaseManager.RPTRoot, LORRIRIA.Properties.Resources.NewCollection, true);
             e.Handled = true;
         }
         #endregion

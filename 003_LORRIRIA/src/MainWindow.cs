@@ -261,7 +261,9 @@ namespace LORRIRIA
         
         private void Button_Click(object sender, ExecuteRoutedEventArgs e)
         {
-            (sender as Button).IsChecked = true;
+            // "Library" shows or hides the library panel and is checked while it shows.
+            libraryPanel.Visibility = libraryPanel.Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
+            (sender as Button).IsChecked = libraryPanel.Visibility == Visibility.Visible;
         }
 
         private void ReportDevicePropertiesCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)

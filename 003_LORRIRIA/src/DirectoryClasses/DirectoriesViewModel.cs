@@ -19,8 +19,8 @@ namespace LORRIRIA.DirectoryClasses
 
         #region Constructors
         /// <summary>
-        /// The dataset root comes first, then the report root; each is shown only if its flag is
-        /// set.
+        /// The dataset root comes first, then the report root and the open collection files; each
+        /// is shown only if its flag is set.
         /// </summary>
         public DirectoriesViewModel(bool showDatasets, bool showReports)
         {
@@ -33,6 +33,7 @@ namespace LORRIRIA.DirectoryClasses
             if (showReports)
             {
                 _directories.Add(new RPTHiddenRootDirectoryViewModel(DatabaseManager.RPTRoot, null));
+                _directories.Add(new RPTCollectionFileDirectoryViewModel());
                 _rptSearchResults = new RPTSearchResultsViewModel { SearchReports = new ObservableCollection<ReportDBPreviewViewModel>() };
             }
 

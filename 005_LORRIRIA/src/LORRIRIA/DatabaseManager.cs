@@ -263,9 +263,10 @@ namespace LORRIRIA
 
         /// <summary>
         /// The new folder gets the same kind as its parent, so a dataset tree and a report tree
-        /// never share a node. Any parent that is not a DSDirectory gets a report folder.
+        /// never share a node. Any parent that is not a DSDirectory gets a report folder, or a
+        /// report collection when <paramref name="collection"/> is set.
         /// </summary>
-        public static void CreateFolder(Directory parent, String name)
+        public static void CreateFolder(Directory parent, String name, bool collection = false)
         {
             var lockObject = dbLock;
 
@@ -287,7 +288,7 @@ namespace LORRIRIA
                     }
                     else
                     {
-                        parent.Children.Add(new RPTDirectory { Name = name });
+                        parent.Children.Add(collection ? new RPTCollectionDirectory { Name = name } : new RPTDirectory { Name = name });
                     }
 
                     tempDB.SaveChanges();
