@@ -166,6 +166,8 @@ namespace LORRIRIA
             if (culture == null) culture = new CultureInfo("en-US");
             comboLanguages.SelectedValue = culture;
 
+            LoadGraphNamingInclude();
+
             CVM.LoadSettings();
             IVM.LoadSettings();
             CloudVM.LoadSettings();
@@ -262,7 +264,13 @@ namespace LORRIRIA
             if (culture != null)
                 Properties.Settings.Default.Culture = culture.LCID;
 
+            Properties.Settings.Default.GraphNamingInclude = (int)((cbTitleDeviceType.IsChecked == true ? GraphNamingInclude.Type : 0)
+                | (cbTitleSerial.IsChecked == true ? GraphNamingInclude.Serial : 0)
+                | (cbTitleDeviceID.IsChecked == true ? GraphNamingInclude.ID : 0)
+                | (cbTitleDLDate.IsChecked == true ? GraphNamingInclude.DownloadDate : 0));
+
             CVM.SaveChanges();
+            chkInterfaceSelection_Changed(this, null);
             IVM.SaveChanges();
             CloudVM.SaveChanges();
             EmailTestSettingsVM.SaveChanges();
@@ -498,7 +506,20 @@ namespace LORRIRIA
                 Properties.Settings.Default.GridBG = Color.FromName(Properties.Settings.Default.Properties["GridBG"].DefaultValue.ToString());
                 Properties.Settings.Default.LineThickness = int.Parse(Properties.Settings.Default.Properties["LineThickness"].DefaultValue.ToString());
                 Properties.Settings.Default.Save();
+                LoadGraphNamingInclude();
             }
+        }
+
+        /// <summary>
+        /// The title check boxes show the bits of GraphNamingInclude; SaveSettings writes them back.
+        /// </summary>
+        private void LoadGraphNamingInclude()
+        {
+            var include = (GraphNamingInclude)Properties.Settings.Default.GraphNamingInclude;
+            cbTitleDeviceType.IsChecked = include.HasFlag(GraphNamingInclude.Type);
+            cbTitleSerial.IsChecked = include.HasFlag(GraphNamingInclude.Serial);
+            cbTitleDeviceID.IsChecked = include.HasFlag(GraphNamingInclude.ID);
+            cbTitleDLDate.IsChecked = include.HasFlag(GraphNamingInclude.DownloadDate);
         }
 
         private void btnAbout_Click(object sender, RoutedEventArgs e)
@@ -620,6 +641,8 @@ namespace LORRIRIA
                 enabledInterfaces |= SearchInterfaces.COM;
             if (Properties.Settings.Default.AllowUSBSearch)
                 enabledInterfaces |= SearchInterfaces.USB;
+            if (Properties.Settings.Default.AllowBluetoothSearch)
+                enabledInterfaces |= SearchInterfaces.Bluetooth;
 
             CommManager.EnabledInterfaces = enabledInterfaces;
         }
