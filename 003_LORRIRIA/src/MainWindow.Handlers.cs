@@ -449,8 +449,7 @@ namespace LORRIRIA
 
         private void ManageEngineeringUnits_Click(object sender, ExecutedRoutedEventArgs e)
         {
-            var devices = new ObservableCollection<Device>(lstDevices.SelectedItems.Cast<Device>());
-            new EngineeringUnitsDialog(devices) { Owner = this }.ShowDialog();
+            new EngineeringUnitsDialog(Devices) { Owner = this }.ShowDialog();
         }
 
         private void ManageRealtimeAlarmRules_Click(object sender, ExecutedRoutedEventArgs e)
@@ -586,9 +585,32 @@ namespace LORRIRIA
             new DevicePropertiesDialog(lstDevices.SelectedItems.Cast<Device>().ToArray(), false) { Owner = this }.ShowDialog();
         }
 
+        /// <summary>
+        /// Writes the engineering unit the user picks to every engineering-unit channel of the
+        /// selected devices, as the properties dialog does for one.
+        /// </summary>
         private void cmiApplyEngineeringUnits_Click(object sender, ExecutedRoutedEventArgs e)
         {
-            ManageEngineeringUnits_Click(sender, e);
+            var unit = LORRIRIA.Controls.ComboBoxSelectionWindow.ShowDialog(Preferences.EngineeringUnits, Commands.Device_ApplyEngineeringUnit, Properties.Resources.EngineeringUnit) as VelleNix.Units.EngineeringUnit;
+            if (unit == null)
+                return;
+
+            var devices = lstDevices.SelectedItems.Cast<Device>().ToArray();
+            var progress = new ObdaLio.ProgressDialog(Properties.Resources.WritingSettingsEllipsis, false) { Owner = this, IsIndeterminate = true };
+            if (!progress.RunWorkerThreadShowDialog((s, we) =>
+            {
+                foreach (var device in devices)
+                {
+                    // Each logger gets a clone of itself with only the unit changed, so its own
+                    // settings are kept.
+                    var clone = device.Clone();
+                    foreach (var channel in clone.Channels.Where(a => a.HasEngineeringUnits))
+                        channel.EngineeringUnit = unit;
+                    device.WriteSettings(clone);
+                    Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ModifiedSettingsOnDeviceFormat, device.SerialNumber, device.ID));
+                }
+            }) && progress.Error != null)
+                MessageBox.Show(progress.Error.GetBaseException().Message, Properties.Resources.UnableToWriteSettings, MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
         /// <summary>
