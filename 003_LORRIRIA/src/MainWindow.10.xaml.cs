@@ -76,6 +76,9 @@ namespace LORRIRIA
 
         private void ApplyCurrentCulture()
         {
+            // The language saved by the options dialog is applied as at start.
+            WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture = new System.Globalization.CultureInfo(Properties.Settings.Default.Culture);
+
             // Set before updating services so resource lookups on this thread use the chosen
             // language.
             Thread.CurrentThread.CurrentUICulture = WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture;

@@ -1,7 +1,7 @@
 // Stand-in for WPFLocalizeExtension (LocalizeDictionary, ResxLocalizationProvider, LocExtension, FELoc),
 // which no registry here serves. Setting LocalizeDictionary.Instance.Culture sets the current thread's
-// culture and UI culture and raises PropertyChanged("Culture"); a lookup reads the named assembly's own
-// .resx through a ResourceManager in that culture.
+// culture and UI culture and raises PropertyChanged("Culture") and then ("Language"), the name the main
+// window listens for; a lookup reads the named assembly's own .resx through a ResourceManager in that culture.
 using System;
 using System.Collections.Concurrent;
 using System.ComponentModel;
@@ -52,6 +52,7 @@ namespace WPFLocalizeExtension.Engine
                 Thread.CurrentThread.CurrentCulture = value;
                 Thread.CurrentThread.CurrentUICulture = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Culture)));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Language"));
             }
         }
 
