@@ -260,9 +260,9 @@ namespace LORRIRIA
             }
 
             var currentTheme = LORRIRIA.Properties.Settings.Default.CurrentThemeName;
-            // These two themes store their accent separately, so the full name is joined here; for
-            // example, Office2013BlueSky with accent Red gives Office2013BlueSkyRed.
-            if (currentTheme == "Office2013BlueSky" || currentTheme == "Office2010Silver")
+            // The options dialog stores the accent of these two themes separately, so the full name
+            // is joined here; for example, MetroLight with accent AccentRed gives MetroLightAccentRed.
+            if (currentTheme == Theme.MetroLight.Name || currentTheme == Theme.MetroWhite.Name)
             {
                 currentTheme += LORRIRIA.Properties.Settings.Default.CurrentThemeAccent;
             }
@@ -272,15 +272,16 @@ namespace LORRIRIA
                 currentTheme = "BlueSky";
             }
 
-            // With "Automatic", no theme is set directly; the automatic theme list is registered
-            // once and ThemeManager picks from it.
-            if (currentTheme != "Automatic")
+            // With the system theme (VS2008Auto), no theme is set directly; the automatic theme
+            // list the options dialog registers is registered once and ThemeManager picks from it.
+            // "Auto" is set as it is, as the dialog does.
+            if (currentTheme != Theme.VS2008Auto.Name)
             {
                 ThemeManager.CurrentTheme = currentTheme;
             }
             else if (!ThemeManager.HasAutomaticThemes)
             {
-                ThemeManager.RegisterAutomaticThemes("BlueSky", "Office2016Black", "Office2016");
+                ThemeManager.RegisterAutomaticThemes(Theme.MetroWhite.Name, Theme.MetroDark.Name, Theme.HighContrast.Name);
             }
 
             ThemeManager.AreNativeThemesEnabled = true;
