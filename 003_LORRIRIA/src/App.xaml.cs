@@ -288,6 +288,8 @@ namespace LORRIRIA
 
         void Application_Startup(object sender, StartupEventArgs e)
         {
+            Helper_Classes.UITaskFactoryHelper.Initialize();
+
             try
             {
                 // The setter throws on systems that do not support one of these protocols; the

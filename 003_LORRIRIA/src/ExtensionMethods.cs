@@ -509,6 +509,7 @@ internal static class ExtensionMethods
         WorkflowSettings ws = new WorkflowSettings();
         ws.IsActionRetryEnabled = vm.IsActionRetryEnabled;
         ws.ActionRetryCount = vm.ActionRetryCount;
+        ws.IsFailureEmailEnabled = vm.IsFailureEmailEnabled;
         ws.EmailRecipients = vm.EmailRecipients.ToArray();
         return ws;
     }

@@ -225,7 +225,14 @@ namespace LORRIRIA.Security
                 return;
             }
 
-            Secure.ResetPassword(username);
+            try
+            {
+                Secure.ResetPassword(username);
+            }
+            catch (ArgumentException exc)
+            {
+                MessageBox.Show(exc.Message);
+            }
         }
     }
 }

@@ -135,6 +135,14 @@ namespace LORRIRIA.Security
             return LoginValidationResult.Valid;
         }
 
+        internal static LoginValidationResult LogInUser(User user, string password, DateTime utcNow)
+        {
+            var result = ValidateLogin(user, password);
+            if (result == LoginValidationResult.Valid && GetLockoutTimeRemaining(user, utcNow) <= TimeSpan.Zero)
+                CurrentUser = user;
+            return result;
+        }
+
         public static bool AuthenticateCurrentUser(string password)
         {
             return CurrentUser != null && VerifyPassword(CurrentUser, password);

@@ -245,16 +245,12 @@ namespace LORRIRIA.Security
         #region Log in / out
 
         /// <summary>
-        /// Checks the name and password and, when they are valid, makes that user the current
-        /// user. Lockout is checked by the caller.
+        /// Checks the name and password and, when they are valid and the account is not locked
+        /// out, makes that user the current user. The caller tells a locked account why.
         /// </summary>
         public static LoginValidationResult LogInUser(string username, string password)
         {
-            var user = FindUser(username);
-            var result = ValidateLogin(user, password);
-            if (result == LoginValidationResult.Valid)
-                CurrentUser = user;
-            return result;
+            return LogInUser(FindUser(username), password, DateTime.UtcNow);
         }
 
         /// <summary>
@@ -388,7 +384,8 @@ namespace LORRIRIA.Security
 
         /// <summary>
         /// Gives the user a new random password that has to be changed at the next login, and
-        /// mails it to the user's address. Nothing changes when the mail can't be sent.
+        /// mails it to the user's address. Nothing changes when the mail can't be sent: that
+        /// throws ArgumentException.
         /// </summary>
         public static void ResetPassword(string username)
         {
@@ -423,10 +420,20 @@ namespace LORRIRIA.Security
                 DatabaseManager.UpdateSecureAdminPass(user.Username, oldHash, user.PasswordHash);
         }
 
+        /// <summary>
+        /// A mail that can't be sent throws ArgumentException, as the other refusals do.
+        /// </summary>
         private static void SendPassword(User user, string password)
         {
-            EmailHelper.Send(user.Email, SecurityRes.TemporaryPasswordEmailSubject,
-                string.Format(SecurityRes.TemporaryPasswordEmailBodyFormat, user.Username, password));
+            try
+            {
+                EmailHelper.Send(user.Email, SecurityRes.TemporaryPasswordEmailSubject,
+                    string.Format(SecurityRes.TemporaryPasswordEmailBodyFormat, user.Username, password));
+            }
+            catch (Exception ex)
+            {
+                throw new ArgumentException(string.Format(Resources.UnableToSendEmailFormat, user.Email), ex);
+            }
         }
 
         /// <summary>
@@ -493,21 +500,14 @@ namespace LORRIRIA.Security
 
         /// <summary>
         /// Creates an account with a random password that is mailed to the user and has to be
-        /// changed at the first login.
+        /// changed at the first login. No account is stored when the mail can't be sent.
         /// </summary>
         public static void CreateUser(string username, long groupID, string firstName, string lastName, string email)
         {
-            string password = CreateTemporaryPassword();
-            var user = AddUser(username, password, groupID, firstName, lastName, email);
-            lock (_dbLock)
-            {
-                user.PasswordLastChanged = 0;
-                _secureDb.SaveChanges();
-            }
-            SendPassword(user, password);
+            AddUser(username, CreateTemporaryPassword(), groupID, firstName, lastName, email, true);
         }
 
-        private static User AddUser(string username, string password, long groupID, string firstName, string lastName, string email)
+        private static User AddUser(string username, string password, long groupID, string firstName, string lastName, string email, bool temporary = false)
         {
             if (string.IsNullOrWhiteSpace(username))
                 throw new ArgumentException(SecurityRes.UsernameCannotBeEmpty);
@@ -523,6 +523,11 @@ namespace LORRIRIA.Security
                 user = User.CreateUser(0, groupID, username, string.Empty, string.Empty, firstName ?? string.Empty,
                     lastName ?? string.Empty, email ?? string.Empty, 0, 0, true, 0);
                 SetPassword(user, password, DateTime.UtcNow);
+                if (temporary)
+                {
+                    user.PasswordLastChanged = 0;
+                    SendPassword(user, password);
+                }
                 _secureDb.AddToUsers(user);
                 _secureDb.SaveChanges();
             }

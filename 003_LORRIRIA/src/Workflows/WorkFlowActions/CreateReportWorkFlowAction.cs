@@ -31,6 +31,12 @@ namespace LORRIRIA.Workflows.WorkFlowActions
         private const string DatabaseFolderPropertyString = "DatabaseFolder";
         private const string DescriptionPropertyString = "Description";
 
+        /// <summary>
+        /// The start of each saved file's name: the download time, without the "/" and ":" a file
+        /// name can't hold, and the workflow name.
+        /// </summary>
+        private const string FileNameFormat = "{0:yyyy-MM-dd HH-mm-ss}-{1}";
+
         #region Fields (5) 
 
         private ReportCreationTypes _reportCreationTypes;
@@ -343,7 +349,7 @@ namespace LORRIRIA.Workflows.WorkFlowActions
                                                            // workflow name. For a workflow "Daily" and a graph,
                                                            // the name becomes "<download time>-Daily - <graph
                                                            // title>" plus the lowercased extension.
-                                                           var fileName = string.Format("{0}-{1}", datasets.First().DownloadTime, workflowName);
+                                                           var fileName = string.Format(FileNameFormat, datasets.First().DownloadTime, workflowName);
                                                            const string fileNameWithExtensionFormat = "{0} - {1}";
                                                            var dirPath = FilePath;
                                                            foreach (var rpt in reports)

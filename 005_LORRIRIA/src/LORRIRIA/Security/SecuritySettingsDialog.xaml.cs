@@ -577,7 +577,14 @@ namespace LORRIRIA.Security
 					return;
 				}
 
-				Secure.ResetPassword(user.Username);
+				try
+				{
+					Secure.ResetPassword(user.Username);
+				}
+				catch (ArgumentException exc)
+				{
+					MessageBox.Show(exc.Message);
+				}
 			}
 		}
 

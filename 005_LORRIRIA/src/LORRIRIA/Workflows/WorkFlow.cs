@@ -777,19 +777,20 @@ namespace LORRIRIA.Workflows
                     string.Join(LocalizeDictionary.Instance.Culture.TextInfo.ListSeparator + " ", ((AggregateException)LastException).Flatten().InnerExceptions.Select(a => a.GetInnerMessage()).Distinct())
                     : string.Join(LocalizeDictionary.Instance.Culture.TextInfo.ListSeparator + " ", LastException.GetInnerMessage());
                 LastRunResult = string.Format(WorkflowsRes.ActionFailedFormat, LastFailedAction.Name, errorMessage);
-                // The notification is always added, plus one e-mail per configured recipient. The
-                // recipient list is copied with ToArray before use.
+                // The notification is always added, plus one e-mail per configured recipient when
+                // failure e-mail is enabled. The recipient list is copied with ToArray before use.
                 List<WorkflowFailureAction> actions = new List<WorkflowFailureAction>();
 
                 // Defaults
                 actions.Add(new NotificationWorkflowFailureAction());
 
                 // Configured
-                foreach (var recipient in settings.EmailRecipients.ToArray())
-                {
-                    WorkflowFailureAction action = new EmailWorkflowFailureAction() { Contact = recipient };
-                    actions.Add(action);
-                }
+                if (settings.IsFailureEmailEnabled)
+                    foreach (var recipient in settings.EmailRecipients.ToArray())
+                    {
+                        WorkflowFailureAction action = new EmailWorkflowFailureAction() { Contact = recipient };
+                        actions.Add(action);
+                    }
 
                 // Execute
                 foreach (var action in actions)
