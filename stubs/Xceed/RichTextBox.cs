@@ -1,6 +1,10 @@
-// Stand-in for Xceed.Wpf.Toolkit RichTextBox, RichTextBoxFormatBar and RichTextBoxFormatBarManager
-// (Extended WPF Toolkit), which no registry here serves. The box is WPF's RichTextBox; the format bar is
-// a tool bar of bold/italic/underline/list buttons that appears above the box while text is selected.
+// Stand-in for Xceed.Wpf.Toolkit RichTextBox, ITextFormatter, XamlFormatter, RichTextBoxFormatBar and
+// RichTextBoxFormatBarManager (Extended WPF Toolkit), which no registry here serves. The box is WPF's
+// RichTextBox whose bindable Text is its document written by its TextFormatter (XAML: a Section); the
+// format bar is a tool bar of bold/italic/underline/list buttons that appears above the box while text is
+// selected.
+using System.IO;
+using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -16,6 +20,85 @@ namespace Xceed.Wpf.Toolkit
 {
     public class RichTextBox : System.Windows.Controls.RichTextBox
     {
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register(
+            nameof(Text), typeof(string), typeof(RichTextBox),
+            new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((RichTextBox)d).ShowText(),
+                null, true, System.Windows.Data.UpdateSourceTrigger.LostFocus));
+
+        private ITextFormatter textFormatter = new XamlFormatter();
+        private bool syncing;
+
+        /// <summary>The document as its TextFormatter writes it; setting it loads the document.</summary>
+        public string Text
+        {
+            get => (string)GetValue(TextProperty);
+            set => SetValue(TextProperty, value);
+        }
+
+        public ITextFormatter TextFormatter
+        {
+            get => textFormatter;
+            set
+            {
+                textFormatter = value;
+                ShowText();
+            }
+        }
+
+        protected override void OnTextChanged(TextChangedEventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (!syncing)
+            {
+                syncing = true;
+                SetCurrentValue(TextProperty, TextFormatter.GetText(Document));
+                syncing = false;
+            }
+        }
+
+        private void ShowText()
+        {
+            if (!syncing)
+            {
+                syncing = true;
+                TextFormatter.SetText(Document, Text);
+                syncing = false;
+            }
+        }
+    }
+
+    public interface ITextFormatter
+    {
+        string GetText(FlowDocument document);
+
+        void SetText(FlowDocument document, string text);
+    }
+
+    /// <summary>Writes and reads the document as WPF's XAML text format, whose root is a Section.</summary>
+    public class XamlFormatter : ITextFormatter
+    {
+        public string GetText(FlowDocument document)
+        {
+            using (var stream = new MemoryStream())
+            {
+                new TextRange(document.ContentStart, document.ContentEnd).Save(stream, DataFormats.Xaml);
+                return Encoding.UTF8.GetString(stream.ToArray());
+            }
+        }
+
+        public void SetText(FlowDocument document, string text)
+        {
+            var range = new TextRange(document.ContentStart, document.ContentEnd);
+            if (string.IsNullOrEmpty(text))
+            {
+                range.Text = string.Empty;
+                return;
+            }
+            using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(text)))
+            {
+                range.Load(stream, DataFormats.Xaml);
+            }
+        }
     }
 
     public interface IRichTextBoxFormatBar
