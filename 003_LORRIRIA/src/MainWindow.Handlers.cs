@@ -157,10 +157,11 @@ namespace LORRIRIA
 
         private void ShowPrintPreview(object sender, ExecutedRoutedEventArgs e)
         {
-            var dialog = new PrintDialog();
-            using (var paginator = ReportPaginator.GetPaginator(CurrentReport, PrintHelper.GetPrintSize(dialog.PrintTicket)))
+            var options = Preferences.PrintSettings.GetSettings(CurrentReport.Type);
+            using (var paginator = ReportPaginator.GetPaginator(CurrentReport, PrintHelper.GetPrintSize(options.PrintTicket)))
+            using (var model = new PrintPreviewViewModel(paginator, options, Preferences.PrintSettings.ShowLegend))
             {
-                PrintHelper.PrintPreview(this, paginator);
+                new PrintPreviewWindow(model) { Owner = this }.ShowDialog();
             }
         }
 
