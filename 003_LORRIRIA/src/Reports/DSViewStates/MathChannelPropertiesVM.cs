@@ -165,7 +165,7 @@ namespace LORRIRIA.Reports.DSViewStates
                     AvailableMathChannels.Add(test);
             }
 
-            foreach (ViewStateMathChannel ax in AvailableMathChannels)
+            foreach (ViewStateMathChannel ax in AvailableMathChannels.ToArray())
             {
                 if (!outputs.Contains(ax))
                     AvailableMathChannels.Remove(ax); 
