@@ -287,6 +287,7 @@ namespace LORRIRIA.Database
         public MTDBEntities(string connectionString) : 
                 base(connectionString, "MTDBEntities")
         {
+            this.ContextOptions.LazyLoadingEnabled = true;
         }
         /// <summary>
         /// Initialize a new MTDBEntities object.
@@ -294,6 +295,7 @@ namespace LORRIRIA.Database
         public MTDBEntities(global::System.Data.EntityClient.EntityConnection connection) : 
                 base(connection, "MTDBEntities")
         {
+            this.ContextOptions.LazyLoadingEnabled = true;
         }
 
         private global::System.Data.Objects.ObjectSet<Collection> _Collections;

@@ -202,7 +202,7 @@ namespace LORRIRIA.DirectoryClasses
             {
                 if (_previewImage == null)
                 {
-                    _previewImage = new BitmapImage(new Uri(@"pack://application:,,,/MT.Resources;component/Resources/Images/Report32.png"));
+                    _previewImage = new BitmapImage(new Uri(@"pack://application:,,,/LORRIRIA;component/Resources/Images/Report32.png"));
                 }
                 return _previewImage;
             }

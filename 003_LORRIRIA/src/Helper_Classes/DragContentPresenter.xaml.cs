@@ -8,6 +8,11 @@ namespace LORRIRIA.Helper_Classes
     /// </summary>
     public partial class DragContentPresenter : UserControl
     {
+        public DragContentPresenter()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Both properties are registered with UserControl as owner rather than this class.
         /// </summary>

@@ -277,6 +277,11 @@ namespace LORRIRIA.Helper_Classes
                 switch (mbr)
                 {
                     case MessageBoxResult.Yes:
+                        if (r.LastSaveDestination == SaveDestination.None)
+                        {
+                            save = UISave(r);
+                            break;
+                        }
                         try
                         {
                             // Saves to the report's last destination; the audit entry is chosen

@@ -78,7 +78,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Flag: {0}.
+        ///   Looks up a localized string similar to Flag .
         /// </summary>
         internal static string Flag {
             get {

@@ -222,7 +222,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Auto save extension.
+        ///   Looks up a localized string similar to .xlsx.
         /// </summary>
         internal static string AutoSaveExtension {
             get {
@@ -2994,7 +2994,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Sanitizer regex string: {0}.
+        ///   Looks up a localized string similar to [{0}]+.
         /// </summary>
         internal static string SanitizerRegexString {
             get {

@@ -222,7 +222,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Email action sub date.
+        ///   Looks up a localized string similar to $Date.
         /// </summary>
         internal static string EmailActionSubDate {
             get {
@@ -240,7 +240,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Email action sub ID.
+        ///   Looks up a localized string similar to $ID.
         /// </summary>
         internal static string EmailActionSubID {
             get {
@@ -258,7 +258,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Email action sub interval.
+        ///   Looks up a localized string similar to $Interval.
         /// </summary>
         internal static string EmailActionSubInterval {
             get {
@@ -276,7 +276,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Email action sub name.
+        ///   Looks up a localized string similar to $Name.
         /// </summary>
         internal static string EmailActionSubName {
             get {
@@ -294,7 +294,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Email action sub readings.
+        ///   Looks up a localized string similar to $Readings.
         /// </summary>
         internal static string EmailActionSubReadings {
             get {
@@ -312,7 +312,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Email action sub serial.
+        ///   Looks up a localized string similar to $Serial.
         /// </summary>
         internal static string EmailActionSubSerial {
             get {
@@ -330,7 +330,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Email action sub time.
+        ///   Looks up a localized string similar to $Time.
         /// </summary>
         internal static string EmailActionSubTime {
             get {
@@ -348,7 +348,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Email action sub trigger desc.
+        ///   Looks up a localized string similar to $TriggerDesc.
         /// </summary>
         internal static string EmailActionSubTriggerDesc {
             get {
@@ -366,7 +366,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Email action sub trigger name.
+        ///   Looks up a localized string similar to $TriggerName.
         /// </summary>
         internal static string EmailActionSubTriggerName {
             get {
@@ -384,7 +384,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Email action text 1.
+        ///   Looks up a localized string similar to &lt;Section xmlns="http://schemas.microsoft.com/winfx/2006/xaml/presentation"&gt;&lt;Paragraph&gt;.
         /// </summary>
         internal static string EmailActionText1 {
             get {
@@ -393,7 +393,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Email action text 2.
+        ///   Looks up a localized string similar to $Name ($Serial): $TriggerDesc, $Date $Time.
         /// </summary>
         internal static string EmailActionText2 {
             get {
@@ -402,7 +402,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Email action text 3.
+        ///   Looks up a localized string similar to &lt;/Paragraph&gt;&lt;/Section&gt;.
         /// </summary>
         internal static string EmailActionText3 {
             get {

@@ -1075,6 +1075,7 @@ namespace LORRIRIA
                 var mtReport = (MTReport)SerializerHelper.DeserializeFromDB(report.Data.Data);
 
                 mtReport.DatabaseKey = reportID;
+                mtReport.LastSaveDestination = SaveDestination.Database;
                 return mtReport;
             }
         }

@@ -8,7 +8,7 @@ namespace LORRIRIA.Security.Legacy
     public partial class AuditTrailGrid : UserControl
     {
         /// <summary>
-        /// The matching XAML holds only an empty Grid.
+        /// The matching XAML shows its DataView in a read-only grid.
         /// </summary>
         public AuditTrailGrid()
         {

@@ -24,7 +24,7 @@ namespace LORRIRIA.Helper_Classes
             get
             {
                 if (_previewImage == null)
-                    _previewImage = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/Omega_Base;component/Images/chartmap.ico"));
+                    _previewImage = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/LORRIRIA;component/Images/chartmap.ico"));
                 return _previewImage;
             }
         }
