@@ -1005,7 +1005,7 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Device disconnected: {0}.
+        ///   Looks up a localized string similar to Device disconnected.
         /// </summary>
         internal static string DeviceDisconnected {
             get {
