@@ -1076,6 +1076,7 @@ namespace LORRIRIA
                 var mtReport = (MTReport)SerializerHelper.DeserializeFromDB(report.Data.Data);
 
                 mtReport.DatabaseKey = reportID;
+                mtReport.LastSaveDestination = SaveDestination.Database;
                 return mtReport;
             }
         }
