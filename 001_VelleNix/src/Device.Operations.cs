@@ -151,6 +151,13 @@ namespace VelleNix
                     ResetDevice();
                 }
 
+                // Settings set up on another logger (several started at once) keep this logger's own ID and serial number.
+                if (device.SerialNumber != SerialNumber)
+                {
+                    device.ID = ID;
+                    device.SerialNumber = SerialNumber;
+                }
+
                 OnStatusChanged(Resources.ApplyingDeviceSettings);
                 ToggleConfiguration(true);
                 foreach (ConfigurationParameter parameter in device.GetChangedConfigParameters(this))

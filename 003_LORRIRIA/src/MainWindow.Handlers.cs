@@ -460,7 +460,13 @@ namespace LORRIRIA
 
         private void MonitorCommunications_Click(object sender, ExecutedRoutedEventArgs e)
         {
-            new DirectCommunicationDialog { Owner = this }.Show();
+            var selected = lstDevices.SelectedItem as Device;
+            if (selected == null)
+                return;
+            var viewModel = new CommunicationsPacketViewModel(selected.Stream);
+            var dialog = new DirectCommunicationDialog { Owner = this, DataContext = viewModel };
+            dialog.Closed += (s, args) => viewModel.Dispose();
+            dialog.Show();
         }
         #endregion
 
@@ -605,6 +611,8 @@ namespace LORRIRIA
             var template = (Device)dialog.DataContext;
             foreach (var device in devices)
             {
+                if (!PromptPassword(device))
+                    continue;
                 StartDevice(device, dialog.IsDelay, template.Clone(), UsageStatistics.UsageStatistics.StartType.FullStart);
             }
         }
@@ -616,6 +624,8 @@ namespace LORRIRIA
         {
             foreach (var device in lstDevices.SelectedItems.Cast<Device>().ToList())
             {
+                if (!PromptPassword(device))
+                    continue;
                 StartDevice(device, false, device.Clone(), UsageStatistics.UsageStatistics.StartType.QuickStart);
             }
         }
@@ -632,6 +642,9 @@ namespace LORRIRIA
                 {
                     device.WaitUntilNotBusy();
                     device.Start(delayStart, configDevice);
+                    // The armed logger is refreshed from its start time until it runs (StartRefreshCallback).
+                    if (delayStart)
+                        delayStartTimers[device] = new Timer(StartRefreshCallback, device, (long)Math.Max(0, (device.StartDate.ToUniversalTime() - DateTime.UtcNow).TotalMilliseconds), 60000);
                     StatisticsManager.UsageStats.AppendStartStatistics(configDevice, startType);
                     Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.StartedDeviceFormat, device.SerialNumber, device.ID));
                 }
@@ -681,6 +694,8 @@ namespace LORRIRIA
         {
             foreach (var device in lstDevices.SelectedItems.Cast<Device>().ToList())
             {
+                if (!PromptPassword(device))
+                    continue;
                 if (device.IsRealtimeReading)
                 {
                     device.StopRealtime();
@@ -702,6 +717,8 @@ namespace LORRIRIA
         {
             foreach (var device in lstDevices.SelectedItems.Cast<Device>().ToList())
             {
+                if (!PromptPassword(device))
+                    continue;
                 var worker = new BackgroundWorker();
                 worker.DoWork += workerDownload_DoWork;
                 worker.RunWorkerCompleted += workerDownload_RunWorkerCompleted;
@@ -714,6 +731,8 @@ namespace LORRIRIA
         {
             foreach (var device in lstDevices.SelectedItems.Cast<Device>().ToList())
             {
+                if (!PromptPassword(device))
+                    continue;
                 device.Reset();
                 Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ResetDeviceFormat, device.SerialNumber, device.ID));
             }

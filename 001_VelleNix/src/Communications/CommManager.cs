@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO.Ports;
 using System.Linq;
 using System.Threading;
 using VelleNix.Communications.Bluetooth;
@@ -21,6 +22,8 @@ namespace VelleNix.Communications
         private const int SearchInterval = 2000;
 
         private const string BluetoothKey = "BT";
+
+        private const string COMKey = "COM:";
 
         private static readonly object _sync = new object();
         private static readonly Dictionary<string, DeviceProviderBase> _providers = new Dictionary<string, DeviceProviderBase>();
@@ -126,7 +129,7 @@ namespace VelleNix.Communications
 
         private static SearchInterfaces KindOf(string key)
         {
-            return key == BluetoothKey ? SearchInterfaces.Bluetooth : SearchInterfaces.USB;
+            return key == BluetoothKey ? SearchInterfaces.Bluetooth : key.StartsWith(COMKey) ? SearchInterfaces.COM : SearchInterfaces.USB;
         }
 
         private static bool IsEnabled(SearchInterfaces kind)
@@ -153,6 +156,13 @@ namespace VelleNix.Communications
                     foreach (string serial in USBHIDStreamBase.GetDevices(CP2102_USB.eDeviceType.Any))
                     {
                         present["HID:" + serial] = () => new SingleDeviceProvider(USBFactory.GetUSBHIDStream(serial));
+                    }
+                }
+                if (IsEnabled(SearchInterfaces.COM))
+                {
+                    foreach (string port in SerialPort.GetPortNames())
+                    {
+                        present[COMKey + port] = () => new SingleDeviceProvider(new COMPortStream(port));
                     }
                 }
                 if (IsEnabled(SearchInterfaces.Bluetooth))

@@ -257,6 +257,13 @@ namespace LORRIRIA.Wizards
             BackgroundWorker worker = new BackgroundWorker();
             worker.DoWork += new DoWorkEventHandler((object a, DoWorkEventArgs b) =>
             {
+                // The confirmed reset empties the logger before the entered values are set, as it
+                // reads the logger's configuration back.
+                if (!IsResetOptional || resetBeforeCal)
+                {
+                    device.Reset();
+                }
+
                 foreach (CalibrationModel setting in this.calibrationInfo.CalibrationSettings)
                 {
                     // The coefficients are written as entered. Index 0 is the offset, and index 1
@@ -289,11 +296,11 @@ namespace LORRIRIA.Wizards
                     }
                 }
 
-                // The date and the reset choice are passed only when reset is optional. Otherwise
-                // the date picker's value is ignored.
+                // The date is passed only when reset is optional. Otherwise the date picker's value
+                // is ignored.
                 if (IsResetOptional)
                 {
-                    device.WriteCalibration(calibrationDate, resetBeforeCal);
+                    device.WriteCalibration(calibrationDate);
                 }
                 else
                 {
