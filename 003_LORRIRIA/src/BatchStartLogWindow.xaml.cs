@@ -19,6 +19,7 @@ namespace LORRIRIA
     {
         private Timer delayTimer;
         private Device template;
+        private Device reference;
         private Device.DeviceModel templateModel;
         private int busyThreads;
         private bool isDelay;
@@ -29,10 +30,11 @@ namespace LORRIRIA
         /// The delay timer is armed here rather than on load, so it counts from the moment the
         /// window is created.
         /// </summary>
-        public BatchStartLogWindow(Device templateDevice, bool copySettings, bool delayStart)
+        public BatchStartLogWindow(Device templateDevice, Device referenceDevice, bool copySettings, bool delayStart)
         {
             InitializeComponent();
             template = templateDevice;
+            reference = referenceDevice;
             templateModel = templateDevice.ModelInformation.Model;
             isDelay = delayStart;
             writeSettings = copySettings;
@@ -143,8 +145,9 @@ namespace LORRIRIA
             Device device = e.Argument as Device;
             if (!device.IsMine()) { return; }
             device.WaitUntilNotBusy();
-            // Work on a clone, so the per-device overrides below never change the template.
-            Device configDevice = template.Clone();
+            // The device's own settings with those the start dialog changed in the template, as the
+            // properties dialog writes them; the per-device overrides below never change the template.
+            Device configDevice = DevicePropertiesDialog.CopyClonedSettingsToDevice(template, reference, device, start: true);
             if (device.IsRunning || device.IsArmed)
             {
                 AddLine(String.Format(Properties.BatchStartRes.DeviceAlreadyRunningOrWaitingToStartFormat, device.SerialNumber, device.ID));

@@ -863,7 +863,7 @@ namespace LORRIRIA
 						if (realDevice.IsRunning || realDevice.IsArmed || realDevice.IsRealtimeReading || realDevice.IsBusy)
 							if (!cloneDevice.GetChangedConfigParameters(referenceDevice).Any((a) => { return a.UpdateOn == UpdateOn.WhileRunning; }))
 								continue;
-						Device writeDevice = CopyClonedSettingsToDevice(realDevice);
+						Device writeDevice = CopyClonedSettingsToDevice(cloneDevice, referenceDevice, realDevice, triggerEdgeChanged, engUnitStatusChanged, engUnitChanged);
 
 						realDevice.WriteSettingsAsync(writeDevice);
 						Secure.WriteToAuditTrail(String.Format(AuditTrailRes.ModifiedSettingsOnDeviceFormat, realDevice.SerialNumber, realDevice.ID));
@@ -925,7 +925,7 @@ namespace LORRIRIA
 						if (a.IsRunning || a.IsArmed || a.IsRealtimeReading || a.IsBusy)
 							if (!cloneDevice.GetChangedConfigParameters(referenceDevice).Any((o) => { return o.UpdateOn == UpdateOn.WhileRunning; }))
 								return;
-						Device writeDevice = CopyClonedSettingsToDevice(a);
+						Device writeDevice = CopyClonedSettingsToDevice(cloneDevice, referenceDevice, a, triggerEdgeChanged, engUnitStatusChanged, engUnitChanged);
 
 						a.WriteSettings(writeDevice);
 						Secure.WriteToAuditTrail(String.Format(AuditTrailRes.ModifiedSettingsOnDeviceFormat, a.SerialNumber, a.ID));
@@ -971,19 +971,21 @@ namespace LORRIRIA
 
 		/// <summary>
 		/// Builds the object written to one device: a clone of that device with only the changed
-		/// parameters overlaid by type, so its own ID and other untouched settings survive.
+		/// parameters overlaid by type, so its own ID and other untouched settings survive. The
+		/// starts (<paramref name="start"/>) build each device's settings with it too, with the
+		/// parameters written at start.
 		/// </summary>
-		private Device CopyClonedSettingsToDevice(Device device)
+		internal static Device CopyClonedSettingsToDevice(Device cloneDevice, Device referenceDevice, Device device, bool triggerEdgeChanged = false, bool engUnitStatusChanged = false, bool engUnitChanged = false, bool start = false)
 		{
 			// This is a deferred query, re-evaluated each time it is enumerated below.
-			var changedParams = cloneDevice.GetChangedConfigParameters(referenceDevice).Where(a => a.UpdateOn == UpdateOn.Configuration || a.UpdateOn == UpdateOn.WhileRunning);
+			var changedParams = cloneDevice.GetChangedConfigParameters(referenceDevice).Where(a => a.UpdateOn == UpdateOn.Configuration || a.UpdateOn == UpdateOn.WhileRunning || (start && a.UpdateOn == UpdateOn.Start));
 
 			Device devReal = device.Clone();
 
 			foreach (var param in changedParams)
 			{
 				var paramReal = devReal.ConfigParameters.Where(
-					a => a != null && (a.UpdateOn == UpdateOn.Configuration || a.UpdateOn == UpdateOn.WhileRunning) &&
+					a => a != null && (a.UpdateOn == UpdateOn.Configuration || a.UpdateOn == UpdateOn.WhileRunning || (start && a.UpdateOn == UpdateOn.Start)) &&
 						a.GetType() == param.GetType());
 
 				foreach (var realParam in paramReal)

@@ -622,7 +622,7 @@ namespace LORRIRIA
 
         /// <summary>
         /// The dialog only fills its template device (its DataContext); each selected device is
-        /// started with a copy of it.
+        /// started with its own settings and those the dialog changed, as the properties dialog writes them.
         /// </summary>
         private void Start_Click(object sender, ExecutedRoutedEventArgs e)
         {
@@ -636,7 +636,7 @@ namespace LORRIRIA
             {
                 if (!PromptPassword(device))
                     continue;
-                StartDevice(device, dialog.IsDelay, template.Clone(), UsageStatistics.UsageStatistics.StartType.FullStart);
+                StartDevice(device, dialog.IsDelay, DevicePropertiesDialog.CopyClonedSettingsToDevice(template, dialog.ReferenceDevice, device, start: true), UsageStatistics.UsageStatistics.StartType.FullStart);
             }
         }
 
@@ -687,7 +687,7 @@ namespace LORRIRIA
             if (dialog.ShowDialog() != true)
                 return;
 
-            new BatchStartLogWindow((Device)dialog.DataContext, dialog.WriteSettings, dialog.IsDelay) { Owner = this }.ShowDialog();
+            new BatchStartLogWindow((Device)dialog.DataContext, dialog.ReferenceDevice, dialog.WriteSettings, dialog.IsDelay) { Owner = this }.ShowDialog();
         }
 
         /// <summary>

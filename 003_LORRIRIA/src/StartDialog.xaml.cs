@@ -24,6 +24,7 @@ namespace LORRIRIA
             currentDevices = devices;
             currentDevice = devices[0];
             templateDevice = currentDevice.Clone();
+            ReferenceDevice = templateDevice.Clone();
             this.DataContext = templateDevice;
             // One log-time row per distinct name and major revision, ordered by name then
             // revision; each row works on a Clone of the first device in its group.
@@ -86,6 +87,12 @@ namespace LORRIRIA
         {
             get { return cbBatchWriteSettings.IsChecked.Value; }
         }
+
+        /// <summary>
+        /// The first device's settings as they were before the dialog changed its template: each
+        /// device is started with its own settings and those the template changed from these.
+        /// </summary>
+        public VelleNix.Device ReferenceDevice { get; private set; }
 
         void logTimer_Tick(object sender, EventArgs e)
         {
