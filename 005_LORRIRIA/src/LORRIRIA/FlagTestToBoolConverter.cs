@@ -25,7 +25,7 @@ namespace LORRIRIA
             // Flips the parameter bit in the value from the last Convert call, e.g. stored 5 with
             // parameter 4 returns 1.
             _value ^= num;
-            return _value;
+            return targetType.IsEnum ? Enum.ToObject(targetType, _value) : _value;
         }
     }
 }
