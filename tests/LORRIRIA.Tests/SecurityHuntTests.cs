@@ -1,0 +1,38 @@
+using System.Globalization;
+using System.Threading;
+using LORRIRIA.Cloud;
+using PRIRONOR.Cloud.Common;
+using Xunit;
+
+namespace LORRIRIA.Tests
+{
+    /// <summary>
+    /// Faults found following the start, security, library and cloud jobs from the main window.
+    /// </summary>
+    public class SecurityHuntTests
+    {
+        [Fact]
+        public void TheAuditEntryForALineColourNamesTheChannelAndTheGraph()
+        {
+            // As MainWindow's line colour command writes it: the channel's title, then the graph's.
+            string entry = string.Format(LORRIRIA.Properties.AuditTrailRes.ChangedLineColorOfGraphChannelFormat, "Probe 1", "Cold room");
+
+            Assert.Contains("Probe 1", entry);
+            Assert.Contains("Cold room", entry);
+        }
+
+        [Fact]
+        public void ARefusedCloudCallIsShownWithItsResultCode()
+        {
+            // Signed out, the download dialog's summary is refused (AuthenticationFailed, 10).
+            CloudManager.UpdateServerConfig();
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            var dialog = new CloudDownloadVM(null);
+            for (int i = 0; i < 100 && !dialog.IsRetryVisible; i++)
+                Thread.Sleep(100);
+
+            Assert.True(dialog.IsRetryVisible);
+            Assert.Contains(((int)CloudResult.AuthenticationFailed).ToString(CultureInfo.InvariantCulture), dialog.Status);
+        }
+    }
+}
