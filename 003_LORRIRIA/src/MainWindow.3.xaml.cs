@@ -229,8 +229,8 @@ namespace LORRIRIA
 			};
 
 			// Marking these devices before the task starts makes CloudAddDevice_CanExecute skip
-			// them while the claim is in flight. Entries leave the set only when the response
-			// lists their serial number.
+			// them while the claim is in flight. Entries leave the set when the response lists
+			// their serial number, or all of them when the claim fails.
 			_devicesToCloud.AddMany(args.selected);
 
 			// ClaimLoggers blocks, so it runs off the UI thread. Results come back through
@@ -282,6 +282,7 @@ namespace LORRIRIA
 					}
 					else if (result.Code == CloudResult.ExceededCloudCapacity)
 					{
+						_devicesToCloud.RemoveMany(args.selected);
 						string errorMessage = String.Format(MTCommon.Properties.Resources.CheckDataUploadQuotaMessage, args.currentDeviceCount, args.maxDeviceCount);
 						DebugOut.WriteLine("Main.cs", "Exceeded Claim Quota - " + errorMessage);
 
@@ -292,6 +293,7 @@ namespace LORRIRIA
 					}
 					else
 					{
+						_devicesToCloud.RemoveMany(args.selected);
 						if (Secure.IsTrialExpired)
 						{
 							loggerphaseview.UpdateAllUploadState(Status.TrialExpired);
@@ -332,7 +334,7 @@ namespace LORRIRIA
 			};
 
 			// Marking these devices makes CloudRemoveDevice_CanExecute skip them until the
-			// response lists their serial number.
+			// response lists their serial number, or the release fails.
 			_devicesToUncloud.AddMany(args.selected);
 
 			Task.Factory.StartNew(() =>
@@ -377,6 +379,7 @@ namespace LORRIRIA
 					}
 					else
 					{
+						_devicesToUncloud.RemoveMany(args.selected);
 						if (Secure.IsTrialExpired)
 						{
 							loggerphaseview.UpdateAllUploadState(Status.TrialExpired);
