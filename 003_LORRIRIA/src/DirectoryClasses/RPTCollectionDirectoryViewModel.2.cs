@@ -14,7 +14,7 @@ using System.Windows.Input;
 namespace LORRIRIA.DirectoryClasses
 {
     /// <summary>
-    /// Tree node for a report collection stored as a database folder. The folder's Collection-type
+    /// Tree node for a report collection stored as a database folder. The folder's CollectionHeader-type
     /// report acts as the header that holds the name and signature, and the other reports are the
     /// members.
     /// </summary>
@@ -29,8 +29,8 @@ namespace LORRIRIA.DirectoryClasses
             // before the header is resolved.
             int count = this.Reports.Count();
             var header = Directory as RPTDirectory;
-            // Only the first Collection-type report in the folder is used as the header.
-            Report rpt = header.Reports.FirstOrDefault(a => a.Type == (long)ReportType.Collection);
+            // Only the first CollectionHeader-type report in the folder is used as the header.
+            Report rpt = header.Reports.FirstOrDefault(a => a.Type == (long)ReportType.CollectionHeader);
 
             if (rpt != null)
             {
@@ -50,6 +50,18 @@ namespace LORRIRIA.DirectoryClasses
             // null argument here.
             _collection = new MTReportCollection(Directory as RPTCollectionDirectory);
 
+        }
+        protected override void InitializeCommandsInternal()
+        {
+            base.InitializeCommandsInternal();
+            _menuItems.Add(null);
+            CommandViewModel save = new CommandViewModel(new SaveCollectionCommand(this), Resources.SaveToFile);
+            LocalizationHelpers.BindLocalizedStringToObject(save, nameof(Resources.SaveToFile), nameof(save.Name));
+            _menuItems.Add(save);
+            CommandViewModel properties = new CommandViewModel(new ShowPropertiesCommand(_header), Resources.ViewProperties);
+            LocalizationHelpers.BindLocalizedStringToObject(properties, nameof(Resources.ViewProperties), nameof(properties.Name));
+            _menuItems.Add(properties);
+            _menuItems.Add(new CommandViewModel(new SignCommand(_header), "Sign"));
         }
         public override string Name
         {
@@ -79,10 +91,10 @@ namespace LORRIRIA.DirectoryClasses
                     // the list is built from whatever is already loaded.
                     if (Directory.CanLoadReports())
                     {
-                        Directory.Reports.Load();
+                        DatabaseManager.PopulateFolder(_directory);
                     }
                     _sets = new ObservableCollection<ReportDBPreviewViewModel>(
-                        DatabaseManager.GetReportsFromDirectory(Directory).Where(a => a.Type != (long)ReportType.Collection).Select(val =>
+                        DatabaseManager.GetReportsFromDirectory(Directory).Where(a => a.Type != (long)ReportType.CollectionHeader).Select(val =>
                         {
                             var copy = val;
                             return new ReportDBPreviewViewModel(copy,_childCommands);
@@ -102,7 +114,7 @@ namespace LORRIRIA.DirectoryClasses
             {
                 // Changes to the header itself are ignored so they never count as membership
                 // changes.
-                if ((e.Element as Report).Type!= (byte) ReportType.Collection)
+                if ((e.Element as Report).Type!= (byte) ReportType.CollectionHeader)
                 {
                     switch (e.Action)
                     {
@@ -153,7 +165,7 @@ namespace LORRIRIA.DirectoryClasses
         }
         protected override Uri IconURI
         {
-            get { return new Uri("ReportCollection.ico", UriKind.Absolute); }
+            get { return new Uri("pack://application:,,,/Images/ReportCollection.ico", UriKind.Absolute); }
         }
         #region IReportPreview
         public override string PreviewText

@@ -146,11 +146,15 @@ namespace LORRIRIA.DirectoryClasses
 
         protected override DBDirectoryViewModel CreateViewModelChild(Directory child)
         {
-            // Recycle bin folders get their own view model. Any other child is cast with as,
-            // giving null if it is not an RPTDirectory.
+            // Recycle bin and collection folders get their own view models. Any other child is cast
+            // with as, giving null if it is not an RPTDirectory.
             if (child is RPTRecycleDirectory)
             {
                 return new RPTRecycleDirectoryViewModel(child as RPTRecycleDirectory, this);
+            }
+            if (child is RPTCollectionDirectory)
+            {
+                return new RPTCollectionDirectoryViewModel(child as RPTCollectionDirectory, this);
             }
             return new RPTDirectoryViewModel(child as RPTDirectory, this);
         }
