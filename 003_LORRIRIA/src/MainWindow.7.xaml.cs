@@ -369,7 +369,7 @@ namespace LORRIRIA
                 RealtimeAlarming.RealtimeDatasets.Add(new RealtimeDataset(dataset, endTime));
 
             // Send to the database
-            RealTimeDeviceSaveFolderPair pair = RealtimeAlarming.InitialSaveLocations.FirstOrDefault(a => a.Device == device);
+            RealTimeDeviceSaveFolderPair pair = RealtimeAlarming.InitialSaveLocations.FirstOrDefault(a => a.Device.Equals(device));
             LORRIRIA.Database.DSDirectory directory = null;
             // A pending initial save folder is used once and then removed. Later datasets for the
             // same device are imported with a null directory.
