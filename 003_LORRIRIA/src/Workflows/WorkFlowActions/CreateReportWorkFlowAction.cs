@@ -90,30 +90,30 @@ namespace LORRIRIA.Workflows.WorkFlowActions
         public bool SaveToFile
         {
             get { return (_reportSaveLocations & ReportSaveLocations.File) == ReportSaveLocations.File; }
-            set { _reportSaveLocations = value ? _reportSaveLocations | ReportSaveLocations.File : _reportSaveLocations & ~ReportSaveLocations.File; OnPropertyChanged(nameof(SaveToFile)); }
+            set { _reportSaveLocations = value ? _reportSaveLocations | ReportSaveLocations.File : _reportSaveLocations & ~ReportSaveLocations.File; UpdateDescription(); OnPropertyChanged(nameof(SaveToFile)); }
         }
         public bool SaveToDatabase
         {
             get { return (_reportSaveLocations & ReportSaveLocations.Database) == ReportSaveLocations.Database; }
-            set { _reportSaveLocations = value ? _reportSaveLocations | ReportSaveLocations.Database : _reportSaveLocations & ~ReportSaveLocations.Database; OnPropertyChanged(nameof(SaveToDatabase)); }
+            set { _reportSaveLocations = value ? _reportSaveLocations | ReportSaveLocations.Database : _reportSaveLocations & ~ReportSaveLocations.Database; UpdateDescription(); OnPropertyChanged(nameof(SaveToDatabase)); }
         }
 
         public bool CreateGraph
         {
             get { return (_reportCreationTypes & ReportCreationTypes.Graph) == ReportCreationTypes.Graph; }
-            set { _reportCreationTypes = value ? _reportCreationTypes | ReportCreationTypes.Graph : _reportCreationTypes & ~ReportCreationTypes.Graph; OnPropertyChanged(nameof(CreateGraph)); }
+            set { _reportCreationTypes = value ? _reportCreationTypes | ReportCreationTypes.Graph : _reportCreationTypes & ~ReportCreationTypes.Graph; UpdateDescription(); OnPropertyChanged(nameof(CreateGraph)); }
         }
 
         public bool CreateDataTable
         {
             get { return (_reportCreationTypes & ReportCreationTypes.Grid) == ReportCreationTypes.Grid; }
-            set { _reportCreationTypes = value ? _reportCreationTypes | ReportCreationTypes.Grid : _reportCreationTypes & ~ReportCreationTypes.Grid; OnPropertyChanged(nameof(CreateDataTable)); }
+            set { _reportCreationTypes = value ? _reportCreationTypes | ReportCreationTypes.Grid : _reportCreationTypes & ~ReportCreationTypes.Grid; UpdateDescription(); OnPropertyChanged(nameof(CreateDataTable)); }
         }
 
         public bool CreateStatistics
         {
             get { return (_reportCreationTypes & ReportCreationTypes.Statistics) == ReportCreationTypes.Statistics; }
-            set { _reportCreationTypes = value ? _reportCreationTypes | ReportCreationTypes.Statistics : _reportCreationTypes & ~ReportCreationTypes.Statistics; OnPropertyChanged(nameof(CreateStatistics)); }
+            set { _reportCreationTypes = value ? _reportCreationTypes | ReportCreationTypes.Statistics : _reportCreationTypes & ~ReportCreationTypes.Statistics; UpdateDescription(); OnPropertyChanged(nameof(CreateStatistics)); }
         }
         public string FilePath
         {
