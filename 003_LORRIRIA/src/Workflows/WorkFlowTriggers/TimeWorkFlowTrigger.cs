@@ -513,7 +513,7 @@ namespace LORRIRIA.Workflows.WorkFlowTriggers
                         if (ByPattern)
                         {
                             // Yearly by pattern matches on the month and the weekday pattern.
-                            return (int)MonthOfYear == now.Month &&
+                            return (now.Year - firstTriggerTime.Year).Mod(YearInterval) == 0 && (int)MonthOfYear == now.Month &&
                                 now.DayOfWeek == DayOfWeek &&
                                 MatchWeekOfMonth(now, WeekOfMonth);
                         }
@@ -521,7 +521,7 @@ namespace LORRIRIA.Workflows.WorkFlowTriggers
                         {
                             // Unlike the monthly case, the day is not clamped here, so a day past
                             // the month's end never matches.
-                            return (int)MonthOfYear == now.Month &&
+                            return (now.Year - firstTriggerTime.Year).Mod(YearInterval) == 0 && (int)MonthOfYear == now.Month &&
                                 DayInterval == now.Day;
                         }
                     }
