@@ -473,7 +473,7 @@ namespace LORRIRIA.Workflows.WorkFlowTriggers
             var firstTriggerTime = GetFirstTriggerTime();
             // Only the hour and minute are compared, so any moment in the matching minute passes.
             // Example: 16:45:00 through 16:45:59.
-            if (!MatchTime(now, firstTriggerTime))
+            if (!MatchTime(now, firstTriggerTime) || now.Date < firstTriggerTime.Date)
             {
                 return false;
             }
