@@ -17,6 +17,10 @@ namespace LORRIRIA.Reports.Graph
         private double _value;
         private Unit _baseUnit;
 
+        public FixedValueLine()
+        {
+        }
+
         private FixedValueLine(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {

@@ -87,7 +87,7 @@ namespace LORRIRIA.Reports.Grid
                 // index is declared inside the loop, so each delegate captures its own column
                 // number. Declaring it outside the loop would make every delegate read the last
                 // column.
-                properties.Add(new PropertyDescription(string.Format("ValueColumn{0}", index), _sourceGrid.GetColumnHeaderString(index),
+                properties.Add(new PropertyDescription(string.Format("Values[{0}].Value", index), _sourceGrid.GetColumnHeaderString(index),
                         delegate(object a)
                         {
                             // Rows that are not data rows yield an empty cell instead of throwing.
@@ -116,7 +116,7 @@ namespace LORRIRIA.Reports.Grid
                 if (_sourceGrid.ColVisibleNumber)
                 {
                     namedColProperties.Add(new Tuple<int,PropertyDescription>(_sourceGrid.Grid.ColumnReading.DisplayIndex,
-                        new PropertyDescription("ReadingColumn", LORRIRIA.Properties.Resources.Reading,  
+                        new PropertyDescription("RowNumber", LORRIRIA.Properties.Resources.Reading,  
                         delegate(object a)
                         {
                             if (!(a is MTDataGridRow))
@@ -129,7 +129,7 @@ namespace LORRIRIA.Reports.Grid
                 if (_sourceGrid.ColVisibleDate)
                 {
                     namedColProperties.Add(new Tuple<int, PropertyDescription>(_sourceGrid.Grid.ColumnDate.DisplayIndex,
-                        new PropertyDescription("TimeColumn", LORRIRIA.Properties.Resources.Date,  
+                        new PropertyDescription("Time", LORRIRIA.Properties.Resources.Date,  
                         delegate(object a)
                         {
                             if (!(a is MTDataGridRow))
@@ -147,7 +147,7 @@ namespace LORRIRIA.Reports.Grid
                     if (_sourceGrid.ColVisibleTime)
                     {
                         namedColProperties.Add(new Tuple<int,PropertyDescription>(_sourceGrid.Grid.ColumnTime.DisplayIndex, 
-                            new PropertyDescription("TimeColumn", LORRIRIA.Properties.Resources.Time, 
+                            new PropertyDescription("Time", LORRIRIA.Properties.Resources.Time, 
                             delegate(object a)
                             {
                                 if (!(a is MTDataGridRow))
@@ -161,7 +161,7 @@ namespace LORRIRIA.Reports.Grid
                     if (_sourceGrid.ColVisibleTimeZone)
                     {
                         namedColProperties.Add(new Tuple<int,PropertyDescription>(_sourceGrid.Grid.ColumnTimeZone.DisplayIndex,
-                           new PropertyDescription("TimeColumn", LORRIRIA.Properties.Resources.TimeZone,  
+                           new PropertyDescription("Time", LORRIRIA.Properties.Resources.TimeZone,  
                            delegate(object a)
                            {
                                if (!(a is MTDataGridRow))
@@ -175,7 +175,7 @@ namespace LORRIRIA.Reports.Grid
                     if (_sourceGrid.ColVisibleDelta)
                     {
                         namedColProperties.Add(new Tuple<int,PropertyDescription>( _sourceGrid.Grid.deltaColumn.DisplayIndex,
-                            new PropertyDescription("TimeColumn", LORRIRIA.Properties.Resources.Delta, 
+                            new PropertyDescription("Time", LORRIRIA.Properties.Resources.Delta, 
                             delegate(object a)
                             {
                                 if (!(a is MTDataGridRow))
@@ -189,7 +189,7 @@ namespace LORRIRIA.Reports.Grid
                     if (_sourceGrid.ColVisibleAlarms)
                     {
                         namedColProperties.Add(new Tuple<int,PropertyDescription>( _sourceGrid.Grid.ColumnAlarms.DisplayIndex,
-                            new PropertyDescription("Alarms", LORRIRIA.Properties.AlarmRuleRes.Alarms,
+                            new PropertyDescription("AlarmAggregator.Alarms", LORRIRIA.Properties.AlarmRuleRes.Alarms,
                             delegate(object a)
                             {
                                 if (!(a is MTDataGridRow))

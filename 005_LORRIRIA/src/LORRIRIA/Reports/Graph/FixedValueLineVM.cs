@@ -49,6 +49,9 @@ namespace LORRIRIA.Reports.Graph
             set
             {
                 FixedValueLine item = (Item as FixedValueLine);
+                // A new line takes its base from the first unit chosen.
+                if (item.BaseUnit == null)
+                    item.BaseUnit = (value as EngineeringUnit)?.ReferenceUnit ?? value;
                 if (item.BaseUnit != null)
                 {
                     // If the chosen unit is not a conversion of the current base unit, replace the
