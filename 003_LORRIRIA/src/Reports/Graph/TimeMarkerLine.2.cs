@@ -252,6 +252,33 @@ namespace LORRIRIA.Reports.Graph
             base.Refresh();
         }
 
+        /// <summary>
+        /// The line takes the marker's time and look and follows the marker and the report's
+        /// datasets while it is attached.
+        /// </summary>
+        protected override void ProcessReportAttached()
+        {
+            RecalculatePrecision();
+            Format = Report.Children.DateFormat;
+            DisplayLabel = _marker.Label;
+            LabelPosition = _marker.LabelPosition;
+            AllowDragging = _marker.AllowDragging;
+            IsLabelUserVisible = _marker.DisplayLabel;
+            DisplayTime = _marker.DisplayTime;
+            Thickness = _marker.Thickness;
+            LineBrush = _marker.Brush;
+            IsUserVisible = _marker.IsVisible;
+            Time = _marker.Time;
+            _marker.PropertyChanged += marker_PropertyChanged;
+            Report.Children.CollectionChanged += Children_CollectionChanged;
+        }
+
+        protected override void ProcessReportDetached()
+        {
+            _marker.PropertyChanged -= marker_PropertyChanged;
+            Report.Children.CollectionChanged -= Children_CollectionChanged;
+        }
+
         private void Chart_GotFocus(object sender, RoutedEventArgs e)
         {
             UpdateLabelPlacement();
