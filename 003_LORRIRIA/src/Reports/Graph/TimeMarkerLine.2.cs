@@ -253,13 +253,11 @@ namespace LORRIRIA.Reports.Graph
         }
 
         /// <summary>
-        /// The line takes the marker's time and look and follows the marker and the report's
-        /// datasets while it is attached.
+        /// The line takes the marker's time and look and follows the marker while it is attached.
         /// </summary>
         protected override void ProcessReportAttached()
         {
             RecalculatePrecision();
-            Format = Report.Children.DateFormat;
             DisplayLabel = _marker.Label;
             LabelPosition = _marker.LabelPosition;
             AllowDragging = _marker.AllowDragging;
@@ -270,13 +268,11 @@ namespace LORRIRIA.Reports.Graph
             IsUserVisible = _marker.IsVisible;
             Time = _marker.Time;
             _marker.PropertyChanged += marker_PropertyChanged;
-            Report.Children.CollectionChanged += Children_CollectionChanged;
         }
 
         protected override void ProcessReportDetached()
         {
             _marker.PropertyChanged -= marker_PropertyChanged;
-            Report.Children.CollectionChanged -= Children_CollectionChanged;
         }
 
         private void Chart_GotFocus(object sender, RoutedEventArgs e)
