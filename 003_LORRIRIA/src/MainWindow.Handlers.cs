@@ -756,8 +756,16 @@ namespace LORRIRIA
             {
                 if (!PromptPassword(device))
                     continue;
-                device.Reset();
-                Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ResetDeviceFormat, device.SerialNumber, device.ID));
+                // A logger that fails the reset is logged as a failed start is; the program goes on.
+                try
+                {
+                    device.Reset();
+                    Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ResetDeviceFormat, device.SerialNumber, device.ID));
+                }
+                catch (Exception ex)
+                {
+                    AppendLogError(new MTDeviceError(device, ex.GetInnerMessage()));
+                }
             }
         }
 
