@@ -106,7 +106,7 @@ namespace LORRIRIA
         /// </summary>
         private void Device_StopRealTimeReadingCompleted(object sender, EventArgs e)
         {
-            Dispatcher.BeginInvoke(new Action(() => RemoveRealtimeDataset(RealtimeAlarming.RealtimeDatasets.FirstOrDefault(a => a.Dataset.Device.Equals(sender)))));
+            Dispatcher.BeginInvoke(new Action(() => RemoveRealtimeDataset(RealtimeAlarming.RealtimeDatasets.FirstOrDefault(a => a.Dataset.Device.Equals((Device)sender)))));
         }
 
         /// <summary>
