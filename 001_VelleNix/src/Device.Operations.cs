@@ -192,7 +192,7 @@ namespace VelleNix
         }
 
         /// <summary>
-        /// The parameters whose bytes differ between this device and <paramref name="device"/>,
+        /// The parameters that differ between this device and <paramref name="device"/> (Equals re-encodes both first),
         /// as this device holds them (the properties dialog asks its edited clone against the
         /// logger it was read from).
         /// </summary>
@@ -204,7 +204,7 @@ namespace VelleNix
                 ConfigurationParameter changed = ConfigParameters[i];
                 ConfigurationParameter current = device.ConfigParameters[i];
                 if (changed != null && changed.AssociatedCommand != 0
-                    && (current == null || !changed.ConfigBytes.SequenceEqual(current.ConfigBytes)))
+                    && (current == null || !changed.Equals(current)))
                 {
                     changedParameters.Add(changed);
                 }
