@@ -1,12 +1,16 @@
 using System.Linq;
+using System.Reflection;
 using LoggerDevice;
+using VelleNix.Communications;
+using VelleNix.Communications.Bluetooth;
 using VelleNix.Configuration;
 using Xunit;
 
 namespace VelleNix.Tests
 {
     /// <summary>
-    /// A logger's settings as the properties dialog writes them, on a stand-in logger.
+    /// A logger's settings as the properties dialog writes them, on a stand-in logger; a logger
+    /// leaving its provider.
     /// </summary>
     public class DeviceHuntTests
     {
@@ -30,6 +34,29 @@ namespace VelleNix.Tests
             AlarmSettings written = device.Channels.First(c => c.AlarmSettings != null).AlarmSettings;
             Assert.InRange(written.AlarmSetpoint.High, 29.9, 30.1);
             Assert.True(written.Status.IsHighAlarmEnabled);
+        }
+    
+        [Fact]
+        public void ABluetoothLoggerThatGoesOfflineLeavesItsProviderSoItCanBeListedAgain()
+        {
+            var provider = new BluetoothDeviceProvider(new BluetoothProviderStream());
+            try
+            {
+                // The provider lists a logger under its Bluetooth id, as its advertisement handling does.
+                Device logger = Device.CreateVirtualDevice(Device.DeviceModel.BTemp);
+                typeof(BluetoothDeviceProvider).GetMethod("OnLoggerAttached", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(string), typeof(Device) }, null)
+                    .Invoke(provider, new object[] { "BT-1", logger });
+                Assert.Single(provider.AttachedDevices);
+
+                // As a logger that goes offline tells its provider (Device.MakeOffline).
+                provider.DeviceSignalExit(logger);
+
+                Assert.Empty(provider.AttachedDevices);
+            }
+            finally
+            {
+                provider.Dispose();
+            }
         }
     }
 }

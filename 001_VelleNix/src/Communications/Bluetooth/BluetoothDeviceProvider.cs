@@ -120,6 +120,13 @@ namespace VelleNix.Communications.Bluetooth
                 {
                     stream.Close();
                 }
+
+                // The base forgets a logger by its serial number; this provider keeps its loggers
+                // under their Bluetooth id, so a returning logger is made anew.
+                lock (_attachedDevices)
+                {
+                    _attachedDevices.Remove(deviceId);
+                }
             }
 
             base.OnLoggerRemoved(device);
