@@ -80,12 +80,14 @@ namespace LORRIRIA.Helper_Classes
             {
                 using (IMessageSender sender = CreateMailSender())
                 {
-                    while (_toSend.Count > 0)
+                    while (true)
                     {
                         EmailMessage2 message = null;
 
                         lock (_toSend)
                         {
+                            // Cleared under the lock: a message queued after this starts a new worker.
+                            if (_toSend.Count == 0) { _SendThreadActive = false; break; }
                             message = _toSend[0];
                             _toSend.RemoveAt(0);
                         }
@@ -113,9 +115,6 @@ namespace LORRIRIA.Helper_Classes
                         // Waits 100 ms between consecutive messages.
                         Thread.Sleep(100);
                     }
-
-                    // Clearing the flag lets the next SendAsync start a new worker.
-                    _SendThreadActive = false;
                 }
             }
             catch (Exception e)

@@ -454,7 +454,9 @@ namespace LORRIRIA.Workflows.VMs
             // loop each evaluate it.
             if (_isNew)
             {
-                var conflictingWorkFlows = Preferences.Workflows.Where(w => w.Enabled && w.ContainsConflictingDevices(this.WorkFlow));
+                // The edited conditions' targets: WorkFlow's triggers are only written after this check.
+                var targets = Triggers.Select(a => a.TargetVM.SelectedTarget);
+                var conflictingWorkFlows = Preferences.Workflows.Where(w => w.Enabled && w.Triggers.Any(t => targets.Any(target => t.Target.IsSimilar(target))));
                 if (conflictingWorkFlows.Any())
                 {
                     var conflictingDevicesString = new StringBuilder();
