@@ -175,6 +175,21 @@ namespace LORRIRIA.Reports.Graph
             return (providers.Count() == 1) ? providers.First().View.Resolution : base.GetResolution(precision);
         }
 
+        protected override void ProcessReportAttached()
+        {
+            base.ProcessReportAttached();
+            Report.Children.CollectionChanged += Children_CollectionChanged;
+            foreach (ViewStateBase channel in Report.Children)
+                channel.PropertyChanged += channel_PropertyChanged;
+        }
+        protected override void ProcessReportDetached()
+        {
+            base.ProcessReportDetached();
+            Report.Children.CollectionChanged -= Children_CollectionChanged;
+            foreach (ViewStateBase channel in Report.Children)
+                channel.PropertyChanged -= channel_PropertyChanged;
+        }
+
         private void Children_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (e.NewItems != null)
@@ -203,7 +218,8 @@ namespace LORRIRIA.Reports.Graph
             switch (e.PropertyName) {
                 case "Unit":
                 case "Visible":
-                    if (Report != null && Plotter != null)
+                    // A new line has no base unit until one is chosen.
+                    if (Report != null && Plotter != null && BaseUnit != null)
                     {
                         if (Plotter.Visibility != Visibility.Visible || Plotter as DependentPlotter == null)
                             UpdatePlotter();

@@ -278,9 +278,10 @@ namespace LORRIRIA.Reports.Graph
         protected override void ProcessReportDetached()
         {
             base.ProcessReportDetached();
-            // The collection is cleared while the handler is still attached, so the handler runs
-            // for the change before it is detached.
-            this.Channels.Clear();
+            // The channels are removed one by one while the handler is still attached, so it
+            // unhooks each (a Clear's Reset carries no old items).
+            foreach (DataGraphProvider provider in this.Channels.ToArray())
+                this.Channels.Remove(provider);
             this.Channels.CollectionChanged -= this.Channels_CollectionChanged;
         }
 
