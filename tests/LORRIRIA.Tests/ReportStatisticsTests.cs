@@ -150,6 +150,12 @@ namespace LORRIRIA.Tests
         }
 
         [Fact]
+        public void TimeToAThresholdOnAViewWithoutReadingsIsNotAvailable()
+        {
+            Assert.Equal("N/A", new AscendingTimeToThresholdStatistic { Unit = TemperatureC.Instance, Threshold = 30 }.GetResult(Set(), false));
+        }
+
+        [Fact]
         public void LethalityCountsEachIntervalAtItsCoolerEnd()
         {
             // F0: 1 a minute at 121.1 °C, ten times that every 10 °C above, nothing below 100 °C

@@ -21,7 +21,7 @@ namespace LORRIRIA.Reports.Graph
         /// <summary>
         /// When a channel is checked or unchecked, visibility is recomputed. If the line is
         /// visible, it takes that channel's unit and refreshes precision before recalculating. A
-        /// unit change only recalculates.
+        /// unit change takes the channel's new unit and recalculates.
         /// </summary>
         protected void channel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -43,7 +43,10 @@ namespace LORRIRIA.Reports.Graph
                     case "Unit":
                         UpdateCanBeVisible();
                         if (IsVisible)
+                        {
+                            Unit = channel.Unit;
                             OnCalculationChanged();
+                        }
                         break;
                 }
             }

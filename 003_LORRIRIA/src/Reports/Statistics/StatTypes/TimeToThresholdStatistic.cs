@@ -19,6 +19,9 @@ namespace LORRIRIA.Reports.Statistics.StatTypes
             if (Unit == null || (!Unit.ConversionTypes.Contains(set.ViewState.Unit.Type) &&
                                 !Unit.AllConversionsEU().Contains(set.ViewState.Unit))) return "N/A";
 
+            //If its empty there is no result
+            if (set.Values.Count == 0) return "N/A";
+
             var duration = TimeSpan.Zero;
             
             var startTime = set.ViewState.Time[set.StartIndex].ToUniversalTime();

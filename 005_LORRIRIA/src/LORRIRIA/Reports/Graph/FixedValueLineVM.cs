@@ -19,7 +19,7 @@ namespace LORRIRIA.Reports.Graph
             }
 
             // Check to see if the current unit is in the list of available units.
-            if (!_availableUnits.Contains(item.Unit))
+            if (item.Unit != null && !_availableUnits.Contains(item.Unit))
             {
                 // Keeps the line's own unit selectable even when no view uses it.
                 _availableUnits.Add(item.Unit);
