@@ -54,10 +54,12 @@ namespace LORRIRIA
             switch (CurrentReport.LastSaveDestination)
             {
                 case Reports.SaveDestination.File:
+                case Reports.SaveDestination.Collection:
                     try
                     {
                         CurrentReport.Save();
-                        Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.SavedReportToFileFormat, CurrentReport.Title, CurrentReport.LastSaveLocation));
+                        if (CurrentReport.LastSaveDestination == Reports.SaveDestination.File)
+                            Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.SavedReportToFileFormat, CurrentReport.Title, CurrentReport.LastSaveLocation));
                     }
                     catch (Exception ex)
                     {

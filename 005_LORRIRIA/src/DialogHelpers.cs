@@ -146,7 +146,7 @@ static class DialogHelpers
         {
             return true;
         }
-        else if (report.DatabaseKey > 0)
+        else if (report.DatabaseKey > 0 && report.LastSaveDestination != SaveDestination.Collection)
         {
             //Report was opened from the Database
             report.Save(SaveDestination.Database);
@@ -168,6 +168,11 @@ static class DialogHelpers
                 // A selection that is not a report directory, or no selection, falls back to the
                 // report root.
                 RPTDirectory directory = viewModel != null ? viewModel.Directory : DatabaseManager.RPTRoot;
+                // A report from a collection holds its place there as its key: it is added as new.
+                if (report.LastSaveDestination == SaveDestination.Collection)
+                {
+                    report.DatabaseKey = 0;
+                }
                 report.Save(SaveDestination.Database, directory);
 
                 Secure.WriteToAuditTrail(String.Format(LORRIRIA.Properties.AuditTrailRes.SavedReportToDBFormat, report.Title));

@@ -25,9 +25,12 @@ namespace LORRIRIA.DirectoryClasses
         public RPTCollectionDirectoryViewModel(RPTCollectionDirectory directory, RPTDirectoryViewModel parent)
             : base(directory, parent)
         {
-            // Reading Reports here builds the member list and subscribes to association changes
-            // before the header is resolved.
-            int count = this.Reports.Count();
+            // The folder's reports are loaded so the header is found; the member list is built
+            // when Reports is read, after the child commands exist.
+            if (Directory.CanLoadReports())
+            {
+                DatabaseManager.PopulateFolder(_directory);
+            }
             var header = Directory as RPTDirectory;
             // Only the first CollectionHeader-type report in the folder is used as the header.
             Report rpt = header.Reports.FirstOrDefault(a => a.Type == (long)ReportType.CollectionHeader);
@@ -61,7 +64,9 @@ namespace LORRIRIA.DirectoryClasses
             CommandViewModel properties = new CommandViewModel(new ShowPropertiesCommand(_header), Resources.ViewProperties);
             LocalizationHelpers.BindLocalizedStringToObject(properties, nameof(Resources.ViewProperties), nameof(properties.Name));
             _menuItems.Add(properties);
-            _menuItems.Add(new CommandViewModel(new SignCommand(_header), "Sign"));
+            CommandViewModel sign = new CommandViewModel(new SignCommand(_header), Resources.Sign);
+            LocalizationHelpers.BindLocalizedStringToObject(sign, nameof(Resources.Sign), nameof(sign.Name));
+            _menuItems.Add(sign);
         }
         public override string Name
         {
@@ -203,9 +208,9 @@ namespace LORRIRIA.DirectoryClasses
             }
             public bool CanExecute(object parameter)
             {
-                return true;
+                return Secure.CurrentUserHasPermission(UserPermissions.SavePrintDatasets);
             }
-            public event EventHandler CanExecuteChanged { add { } remove { } }
+            public event EventHandler CanExecuteChanged { add { CommandManager.RequerySuggested += value; } remove { CommandManager.RequerySuggested -= value; } }
             public void Execute(object parameter)
             {
                 _owner.SaveCollection();
@@ -221,9 +226,9 @@ namespace LORRIRIA.DirectoryClasses
             }
             public bool CanExecute(object parameter)
             {
-                return true;
+                return !Secure.IsTrialExpired;
             }
-            public event EventHandler CanExecuteChanged { add { } remove { } }
+            public event EventHandler CanExecuteChanged { add { CommandManager.RequerySuggested += value; } remove { CommandManager.RequerySuggested -= value; } }
             public void Execute(object parameter)
             {
                 var window = new ReportPropertiesWindow();
@@ -241,9 +246,9 @@ namespace LORRIRIA.DirectoryClasses
             }
             public bool CanExecute(object parameter)
             {
-                return true;
+                return Secure.IsEnabled && !_report.IsSigned && !_report.IsLocked && Secure.CurrentUserHasPermission(UserPermissions.SignReports) && !Secure.IsTrialExpired;
             }
-            public event EventHandler CanExecuteChanged { add { } remove { } }
+            public event EventHandler CanExecuteChanged { add { CommandManager.RequerySuggested += value; } remove { CommandManager.RequerySuggested -= value; } }
             public void Execute(object parameter)
             {
                 var dialog = new ElectronicSignatureDialog();

@@ -145,7 +145,7 @@ namespace LORRIRIA.Helper_Classes
             
             if (!a.Modified && a.LastSaveDestination == SaveDestination.Database)//already saved, no changes
                 return true;
-            else if (a.DatabaseKey > 0)
+            else if (a.DatabaseKey > 0 && a.LastSaveDestination != SaveDestination.Collection)
             {
                 a.Save(SaveDestination.Database);
                 Secure.WriteToAuditTrail(string.Format(LORRIRIA.Properties.AuditTrailRes.SavedReportToDBFormat, a.Title));
@@ -164,6 +164,9 @@ namespace LORRIRIA.Helper_Classes
                     // into the report root.
                     MTDB.RPTDirectory di = vm != null ? vm.Directory : DatabaseManager.RPTRoot;
 
+                    // A report from a collection holds its place there as its key: it is added as new.
+                    if (a.LastSaveDestination == SaveDestination.Collection)
+                        a.DatabaseKey = 0;
                     a.Save(SaveDestination.Database, di);
                     Secure.WriteToAuditTrail(string.Format(LORRIRIA.Properties.AuditTrailRes.SavedReportToDBFormat, a.Title));
                     return true;

@@ -3228,6 +3228,15 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Sign.
+        /// </summary>
+        internal static string Sign {
+            get {
+                return ResourceManager.GetString("Sign", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Specify a name for your template colon.
         /// </summary>
         internal static string SpecifyANameForYourTemplateColon {
