@@ -148,7 +148,14 @@ namespace VelleNix
                 UpdateConfiguration();
                 if (RequiresResetBeforeWriteSettings(device))
                 {
-                    ResetDevice();
+                    // A model with no way to empty itself starts without the reset (its data is kept).
+                    try
+                    {
+                        ResetDevice();
+                    }
+                    catch (NotSupportedException)
+                    {
+                    }
                 }
 
                 // Settings set up on another logger (several started at once) keep this logger's own ID and serial number.
@@ -313,15 +320,23 @@ namespace VelleNix
         }
 
         /// <summary>
-        /// Empties the logger: the write address and the wrap count go back to 0.
+        /// Empties the logger: the write address and the wrap count go back to 0, each written
+        /// where the model gives it a write command. A model whose write address has none has no
+        /// way to empty itself here (NotSupportedException); a model that can empty itself
+        /// otherwise (an erase, a radio command) overrides this.
         /// </summary>
         protected virtual void ResetDevice()
         {
+            ConfigurationParameter address = ConfigParameters[ConfigTypes.Address];
+            if (address == null || address.AssociatedCommand == 0)
+            {
+                throw new NotSupportedException(ExceptionsRes.UnableToResetDevice);
+            }
             OnStatusChanged(Resources.ResettingDevice);
             ToggleConfiguration(true);
             SetAddress(0);
-            Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(ConfigParameters[ConfigTypes.Address]));
-            if (Features.HasWraparound && ConfigParameters[ConfigTypes.Wrap] != null)
+            Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(address));
+            if (Features.HasWraparound && ConfigParameters[ConfigTypes.Wrap] != null && ConfigParameters[ConfigTypes.Wrap].AssociatedCommand != 0)
             {
                 SetWraps(0);
                 Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(ConfigParameters[ConfigTypes.Wrap]));
@@ -659,7 +674,9 @@ namespace VelleNix
 
         /// <summary>
         /// Translates the downloaded bytes into readings, one every reading period from the start
-        /// date of <paramref name="clone"/> (this device when none is given).
+        /// date of <paramref name="clone"/> (this device when none is given). Once the memory has
+        /// wrapped, the readings start at the oldest one kept, at the write address, stamped after
+        /// the readings written over (the wraps before the last, and the readings before the write address).
         /// </summary>
         internal virtual Dataset TranslateDataToReading(byte[] data, bool ignoreStartTime = false, Device clone = null)
         {
@@ -668,10 +685,17 @@ namespace VelleNix
             DateTime timeStamp = device.StartDate;
             double seconds = device.ReadingRate.Seconds;
             int length = device.ReadingByteLength;
+            int memory = length > 0 ? data.Length / length * length : 0;
+            int first = 0;
+            if (device.Wraps > 0 && memory > 0)
+            {
+                first = device.Address / length * length % memory;
+                timeStamp = timeStamp.AddTicks((long)(((device.Wraps - 1L) * memory + first) / length * seconds * TimeSpan.TicksPerSecond));
+            }
             for (int index = 0; length > 0 && index + length <= data.Length; index += length)
             {
                 byte[] readingBytes = new byte[length];
-                Array.Copy(data, index, readingBytes, 0, length);
+                Array.Copy(data, (first + index) % memory, readingBytes, 0, length);
                 ReadingValue value = new ReadingValue { TimeStamp = timeStamp };
                 device.TranslateReadingFromBytes(value, readingBytes);
                 dataset.AddReading(value);

@@ -122,6 +122,21 @@ namespace VelleNix.Tests
         }
 
         [Fact]
+        public void AReplyReadAfterACommandSentWithNoReplyLengthReachesThePacketMonitor()
+        {
+            Device logger = Device.CreateVirtualDevice(Device.DeviceModel.Temp101);
+            var stream = new LoggerDevice.LoggerStream(logger);
+            var received = new List<byte>();
+            stream.DataReceivedMonitor += data => received.AddRange(data);
+
+            // As direct communication sends a typed command; its reply is read as it arrives.
+            stream.SendCommandCollectResponse(new Command.CommandStruct(new byte[] { (byte)COMCommand.GetModelInfo }, 0, 0, 0, 1));
+            stream.ReadData();
+
+            Assert.Equal(logger.ModelInformation.Bytes, received);
+        }
+
+        [Fact]
         public void PingerTakesOfflineALoggerThatNoLongerAnswersTheWake()
         {
             Device device = Device.CreateVirtualDevice(Device.DeviceModel.RHTemp2000);

@@ -142,6 +142,29 @@ namespace VelleNix.Tests
         }
 
         [Fact]
+        public void AWrappedMemoryDownloadsFromTheOldestReadingKeptStampedAfterTheReadingsWrittenOver()
+        {
+            // A Temp110 with 2 KB (1024 readings) that has wrapped once and written 2 readings over:
+            // its write address (byte 4) holds the oldest reading kept, the memory counts up from there.
+            Device defaults = Device.CreateVirtualDevice(Device.DeviceModel.Temp110);
+            byte[] modelInfo = (byte[])defaults.ModelInformation.Bytes.Clone();
+            modelInfo[3] = 0x80;
+            Device logger = Device.CreateVirtualDevice(modelInfo, defaults.Configuration);
+            ((AddressConfigParameter)logger.ConfigParameters[ConfigTypes.Address]).Value = 4;
+            ((WrapConfigParameter)logger.ConfigParameters[ConfigTypes.Wrap]).Value = 1;
+            byte[] memory = Enumerable.Range(0, 1024).SelectMany(i => new[] { (byte)((i + 1022) % 1024 >> 8), (byte)((i + 1022) % 1024) }).ToArray();
+            Device device = Attach(logger, new LoggerStream(logger) { Memory = memory });
+            device.IsWrapEnabled = true;
+
+            Dataset dataset = device.Download(false);
+
+            double[] values = dataset.Readings.Select(r => r.ChannelValues[0].Value).ToArray();
+            Assert.Equal(1024, values.Length);
+            Assert.Equal(values.OrderBy(v => v), values);
+            Assert.Equal(device.StartDate.AddTicks(2 * device.ReadingRate.Interval.Ticks), dataset.Readings[0].TimeStamp);
+        }
+
+        [Fact]
         public void RealtimeReadsThePresentValueFromTheLoggerUntilStopped()
         {
             Device logger = Temp101();

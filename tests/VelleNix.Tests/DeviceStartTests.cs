@@ -8,8 +8,8 @@ using Xunit;
 namespace VelleNix.Tests
 {
     /// <summary>
-    /// The start of several loggers with one set of settings, and the calibration wizard's
-    /// reset-then-write, on stand-in loggers.
+    /// The start of several loggers with one set of settings, the reset of a logger with no way
+    /// to empty itself, and the write of an entered calibration, on stand-in loggers.
     /// </summary>
     public class DeviceStartTests
     {
@@ -48,20 +48,31 @@ namespace VelleNix.Tests
         }
 
         [Fact]
-        public void CalibrationAfterTheResetWritesTheEnteredOffsetToTheEmptiedLogger()
+        public void AResetOfALoggerWithNoWayToEmptyItselfFailsAndSendsNothingWhileAStartSkipsIt()
         {
             LoggerStream stream;
             Device device = Attach("LAB", "3333333", 6, out stream);
 
-            // As the calibration wizard does: the reset first, then the entered values, written as entered.
-            device.Reset();
+            // The model gives its write address no write command: the reset the user starts fails, the start's is skipped.
+            Exception reset = Assert.Throws<NotSupportedException>(() => device.Reset());
+            device.Start(false, device.Clone());
+
+            Assert.Equal(Properties.ExceptionsRes.UnableToResetDevice, reset.Message);
+            Assert.DoesNotContain(stream.Frames, f => f[0] == 0);
+            Assert.Contains(stream.Frames, f => f[0] == (byte)COMCommand.WriteStartDelay);
+            Assert.True(device.HasData);
+        }
+
+        [Fact]
+        public void CalibrationWritesTheEnteredOffsetAsEntered()
+        {
+            LoggerStream stream;
+            Device device = Attach("LAB", "3333333", 6, out stream);
+
             device.MeasurementChannels[0].Calibration[0] = 0.5;
             device.WriteCalibration(DateTime.Today);
 
-            // The reset's write of the zero write address comes before the calibration.
             int calibration = stream.Frames.FindIndex(f => f[0] == (byte)COMCommand.WriteCalibration);
-            byte resetCommand = (byte)device.ConfigParameters[ConfigTypes.Address].AssociatedCommand;
-            Assert.InRange(stream.Frames.FindIndex(f => f.Count > 1 && f[0] == resetCommand && f.Skip(1).All(b => b == 0)), 0, calibration - 1);
             Device entered = Device.CreateVirtualDevice(Device.DeviceModel.Temp101);
             CalibrationInfo offset = entered.MeasurementChannels[0].Calibration;
             offset[0] = 0.5;

@@ -187,7 +187,8 @@ namespace VelleNix.Communications
         }
 
         /// <summary>
-        /// Reads every byte that has arrived.
+        /// Reads every byte that has arrived and reports them to <see cref="DataReceivedMonitor"/>
+        /// (the packet monitor reads a reply that comes after its command with no reply length).
         /// </summary>
         internal byte[] ReadData()
         {
@@ -196,6 +197,10 @@ namespace VelleNix.Communications
             if (read < data.Length)
             {
                 Array.Resize(ref data, read);
+            }
+            if (data.Length > 0)
+            {
+                DataReceivedMonitor?.Invoke(data);
             }
             return data;
         }
