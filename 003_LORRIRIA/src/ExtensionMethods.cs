@@ -201,9 +201,9 @@ internal static class ExtensionMethods
         return Encoding.ASCII.GetString(array2);
     }
 
-    private static readonly byte[] DesKey = { 0, 0, 0, 0, 0, 0, 0, 0 };
+    private static readonly byte[] DesKey = { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08 };
 
-    private static readonly byte[] DesIV = new byte[] { 0, 0, 0, 0, 0, 0, 0, 0 };
+    private static readonly byte[] DesIV = new byte[] { 0x08, 0x07, 0x06, 0x05, 0x04, 0x03, 0x02, 0x01 };
 
     /// <summary>
     /// Get a templated child from a control.

@@ -78,6 +78,7 @@ namespace LORRIRIA
         {
             // The language saved by the options dialog is applied as at start.
             WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture = new System.Globalization.CultureInfo(Properties.Settings.Default.Culture);
+            Thread.CurrentThread.CurrentCulture = Helpers.SystemCulture;
 
             // Set before updating services so resource lookups on this thread use the chosen
             // language.

@@ -593,8 +593,9 @@ namespace LORRIRIA
         }
 
         /// <summary>
-        /// Writes the engineering unit the user picks to every engineering-unit channel of the
-        /// selected devices, as the properties dialog does for one.
+        /// Writes the engineering unit the user picks to the engineering-unit channels of its
+        /// reference type on the selected devices whose password is given, as the properties
+        /// dialog does for one.
         /// </summary>
         private void cmiApplyEngineeringUnits_Click(object sender, ExecutedRoutedEventArgs e)
         {
@@ -602,7 +603,7 @@ namespace LORRIRIA
             if (unit == null)
                 return;
 
-            var devices = lstDevices.SelectedItems.Cast<Device>().ToArray();
+            var devices = lstDevices.SelectedItems.Cast<Device>().Where(PromptPassword).ToArray();
             var progress = new ObdaLio.ProgressDialog(Properties.Resources.WritingSettingsEllipsis, false) { Owner = this, IsIndeterminate = true };
             if (!progress.RunWorkerThreadShowDialog((s, we) =>
             {
@@ -611,7 +612,7 @@ namespace LORRIRIA
                     // Each logger gets a clone of itself with only the unit changed, so its own
                     // settings are kept.
                     var clone = device.Clone();
-                    foreach (var channel in clone.Channels.Where(a => a.HasEngineeringUnits))
+                    foreach (var channel in clone.Channels.Where(a => a.HasEngineeringUnits && a.DisplayUnit.Type == unit.ReferenceUnit.Type))
                         channel.EngineeringUnit = unit;
                     device.WriteSettings(clone);
                     Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ModifiedSettingsOnDeviceFormat, device.SerialNumber, device.ID));

@@ -87,9 +87,8 @@ namespace LORRIRIA {
             this.CommandBindings.Add(new CommandBinding(  DeviceCommands.Claim, Claim_Click, Claim_CanExecute));
             this.CommandBindings.Add(new CommandBinding(  DeviceCommands.Release, Release_Click, Release_CanExecute));
             this.CommandBindings.Add(new CommandBinding(  DeviceCommands.Locate, Locate_Click, Locate_CanExecute));
-            // DefaultStart only gets a CanExecute check here. Starting a device through it runs no
-            // handler in this window, unlike CustomStart, QuickStart, RealtimeStart and BatchStart
-            // below.
+            // DefaultStart only gets a CanExecute check here: it is the Home tab's Start menu, whose
+            // items CustomStart, QuickStart, RealtimeStart and BatchStart below start the devices.
             this.CommandBindings.Add(new CommandBinding( DeviceCommands.DefaultStart, null, StartCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding( DeviceCommands.CustomStart, Start_Click, CustomStartCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding( DeviceCommands.QuickStart, QuickStart_Click, QuickStartCommand_CanExecute));

@@ -46,6 +46,13 @@ namespace LORRIRIA.Tests
         // The recipient pickers offer Preferences.Contacts.Except(recipients): a recipient loaded from its own
         // file is another instance with the same address, and must not be offered again.
         [Fact]
+        public void TheSavedMailPasswordEncryptsAndDecryptsBack()
+        {
+            // Options OK and the e-mail settings keep the password through these (a weak DES key is refused).
+            Assert.Equal("s3cret pass", ExtensionMethods.Decrypt(ExtensionMethods.Encrypt("s3cret pass")));
+        }
+
+        [Fact]
         public void ContactsWithTheSameAddressAreLeftOutByExcept()
         {
             var saved = new LORRIRIA.Email.Contact { Display = "Ops", Email = "ops@example.com" };

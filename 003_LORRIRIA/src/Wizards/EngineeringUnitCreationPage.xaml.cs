@@ -32,6 +32,8 @@ namespace LORRIRIA.Wizards
             {
                 WizardEntryModel helper = (WizardEntryModel)this.Wizard.Tag;
                 this.NextPage = this.Wizard.FindName(CONSTANT.WizardPage.EngineeringUnitDescLabelPulse) as WizardPage;
+                // Back from a later unit returns to the previous unit's naming page.
+                this.PreviousPage = helper.CurrentIndex > 0 ? this.NextPage : null;
                 eu = helper.GetEntries()[helper.CurrentIndex];
             }
             // Single Eng Unit
@@ -123,15 +125,12 @@ namespace LORRIRIA.Wizards
                             e.Cancel = true;
                             return;
                         }
-
-                        // Increment to next eng unit if available
-                        if (helper.CurrentIndex < helper.GetEntries().Count - 1)
-                        {
-                            // The index moves before the next page initialises. On the last unit
-                            // it stays put.
-                            helper.CurrentIndex++;
-                            return;
-                        }
+                    }
+                    // The naming page moves on to the next unit; going back, the index moves to
+                    // the previous unit before its naming page initialises.
+                    else if (helper.CurrentIndex > 0)
+                    {
+                        helper.CurrentIndex--;
                     }
                 }
                 else if (this.Wizard.Tag is RateSettingModel)

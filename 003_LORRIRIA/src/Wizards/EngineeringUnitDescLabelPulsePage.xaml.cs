@@ -62,7 +62,7 @@ namespace LORRIRIA.Wizards
         #region Private
 
         /// <summary>
-        /// Reloads the page from Wizard.Tag. No NextPage is set here.
+        /// Reloads the page from Wizard.Tag. NextPage is set only for multiple units.
         /// </summary>
         private void InitializePage()
         {
@@ -72,16 +72,11 @@ namespace LORRIRIA.Wizards
             if (this.Wizard.Tag is WizardEntryModel)
             {
                 WizardEntryModel helper = (WizardEntryModel)this.Wizard.Tag;
-                // In multiple mode Back leads to the first creation page for index 0, and to the
-                // pulse creation page for later units.
-                if (helper.CurrentIndex == 0)
-                {
-                    this.PreviousPage = this.Wizard.FindName(CONSTANT.WizardPage.EngineeringUnitCreation) as WizardPage;
-                }
-                else
-                {
-                    this.PreviousPage = this.Wizard.FindName(CONSTANT.WizardPage.EngineeringUnitCreationPulse) as WizardPage;
-                }
+                // In multiple mode Back leads to this unit's creation page, and Next to the
+                // creation page of the next unit while there is one.
+                this.PreviousPage = this.Wizard.FindName(CONSTANT.WizardPage.EngineeringUnitCreation) as WizardPage;
+                this.NextPage = this.PreviousPage;
+                this.NextButtonEnabled = helper.CurrentIndex < helper.GetEntries().Count - 1;
                 eu = helper.GetEntries()[helper.CurrentIndex];
             }
             // Single Eng Unit
@@ -112,15 +107,15 @@ namespace LORRIRIA.Wizards
             {
                 if (this.Wizard.Tag is WizardEntryModel)
                 {
-                    // Going back steps CurrentIndex down one. It stops at 0.
-                    bool bGoingBack = (e.SelectionFlags & WizardSelectionFlags.GoToPrevious) == WizardSelectionFlags.GoToPrevious;
+                    // Going on steps CurrentIndex up one, to the next unit to scale.
+                    bool bGoingToNext = (e.SelectionFlags & WizardSelectionFlags.GoToNext) == WizardSelectionFlags.GoToNext;
                     WizardEntryModel helper = (WizardEntryModel)this.Wizard.Tag;
-                    if (bGoingBack)
+                    if (bGoingToNext)
                     {
-                        if (helper.CurrentIndex > 0)
+                        if (helper.CurrentIndex < helper.GetEntries().Count - 1)
                         {
                             int i = helper.CurrentIndex;
-                            helper.CurrentIndex = i - 1;
+                            helper.CurrentIndex = i + 1;
                         }
                     }
                 }

@@ -35,13 +35,18 @@ namespace LORRIRIA.Wizards
         /// <summary>
         /// Offers the devices that have a channel able to take an engineering unit. Leaving the
         /// selection page puts one unit per such channel in a <see cref="WizardEntryModel"/>.
+        /// Without such a device it is the parameterless wizard.
         /// </summary>
-        public EngineeringUnitsWizard(ObservableCollection<Device> devices)
+        public EngineeringUnitsWizard(ObservableCollection<Device> devices) : this()
         {
-            this.InitializeComponent();
+            List<Device> engineeringDevices = devices.Where(d => d.Channels.Any(c => c.HasEngineeringUnits)).ToList();
+            if (engineeringDevices.Count == 0)
+                return;
 
             this.wizard.Tag = new WizardEntryModel();
-            this.lstDevices.ItemsSource = devices.Where(d => d.Channels.Any(c => c.HasEngineeringUnits)).ToList();
+            this.lstDevices.ItemsSource = engineeringDevices;
+            this.wizard.SelectedPage = this.deviceSelectionPage;
+            this.inputMethodPage.BackButtonEnabled = true;
         }
 
         #endregion Constructors
