@@ -44,10 +44,10 @@ namespace VelleNix
     internal abstract partial class MiWiDevice : IWirelessDevice
     {
         private readonly List<TxPacket> _sendQueue = new List<TxPacket>();
-        private readonly List<RxPacket> _incomingPackets = new List<RxPacket>();
         private byte[] _debugInfo = new byte[0];
         private bool _packetSendSuspended = true;
         private uint _lastAlarmReportValue;
+        private AirStream _airStream;
 
         /// <summary>
         /// Configuration bytes asked for in one message; the reply fits one radio packet.
@@ -220,6 +220,19 @@ namespace VelleNix
         }
 
         /// <summary>
+        /// The logger reports this computer's radio as the coordinator it reports to: it is on this
+        /// network, so it is mine.
+        /// </summary>
+        internal void OnMyNetwork()
+        {
+            if (BelongsTo != BelongsEnum.Me)
+            {
+                BelongsTo = BelongsEnum.Me;
+                OnPropertyChanged(nameof(IsMine));
+            }
+        }
+
+        /// <summary>
         /// Gives the logger up: once it acknowledged, it belongs to no computer.
         /// </summary>
         internal void Release()
@@ -301,6 +314,7 @@ namespace VelleNix
         /// <see cref="WirelessAlarm"/>. A reading report (code, reading time in device seconds,
         /// the reading's bytes) is raised as a real-time reading and acknowledged with its time; a
         /// configuration reply (code, offset low byte first, count, the bytes) lands at its offset.
+        /// Other reports have nothing that reads them and are not kept.
         /// </summary>
         internal void AddIncomingPacket(RxPacket packet)
         {
@@ -336,14 +350,60 @@ namespace VelleNix
                 Enqueue(new TxPacket(triggered ? commands.ACKAlarm(_lastAlarmReportValue) : commands.ACKAlarmSilenced(_lastAlarmReportValue)));
                 SendQueuedPackets();
                 WirelessAlarm?.Invoke(this, new WirelessAlarmEventArgs(triggered, packet.ArrivalTime));
-                return;
             }
+        }
 
-            lock (_incomingPackets)
+        /// <summary>
+        /// The logger is reached over the air, not through the radio stick (the manager's stream):
+        /// what an operation writes (start, stop, reset, settings) is queued and goes out with the
+        /// logger's next contact, as its claim does.
+        /// </summary>
+        internal override CommStream Stream => Manager == null ? base.Stream : _airStream ?? (_airStream = new AirStream(this));
+
+        /// <summary>
+        /// A wireless start: the wrap and trigger-edge choices of <paramref name="device"/> that
+        /// differ from the logger's go out first (ToggleWrap, ToggleTriggerEdge), then the start.
+        /// </summary>
+        public override void Start(bool delayStart, Device device)
+        {
+            CommandMiWi commands = (CommandMiWi)CommandSet;
+            if (device.IsWrapEnabled != IsWrapEnabled)
             {
-                _incomingPackets.Add(packet);
-                Monitor.PulseAll(_incomingPackets);
+                Enqueue(new TxPacket(commands.ToggleWrap(device.IsWrapEnabled)));
             }
+            if (device.StatusFlags.TriggerEdge != StatusFlags.TriggerEdge)
+            {
+                Enqueue(new TxPacket(commands.ToggleTriggerEdge(device.StatusFlags.TriggerEdge)));
+            }
+            base.Start(delayStart, device);
+        }
+
+        /// <summary>
+        /// A wireless reset: the logger is told to reset its download to now (ResetDownload).
+        /// </summary>
+        protected override void ResetDevice()
+        {
+            OnStatusChanged(Resources.ResettingDevice);
+            Enqueue(new TxPacket(((CommandMiWi)CommandSet).ResetDownload(DateTime.UtcNow)));
+            UpdateConfiguration();
+        }
+
+        /// <summary>
+        /// The time zone and start date go out over the air (an immediate start starts now). The
+        /// 2000-series override sets the logger's clock by timing its writes to the second and reads
+        /// each write back, which a logger reached only at its contacts (every 10 - 60 s) cannot do.
+        /// </summary>
+        protected override void WriteStartDate(bool armImmediate, LaunchDateTimeZoneConfigParameter ltParam, StartDateConfigParameter sdParam, TimeConfigParameter startParam = null)
+        {
+            if (!armImmediate)
+            {
+                sdParam.Value = DateTime.UtcNow;
+            }
+            if (ltParam != null)
+            {
+                Enqueue(new TxPacket(CommandSet.WriteConfigParameter(ltParam)));
+            }
+            Enqueue(new TxPacket(CommandSet.WriteConfigParameter(sdParam)));
         }
 
         /// <summary>
@@ -371,6 +431,44 @@ namespace VelleNix
             if (!packet.Succeeded)
             {
                 throw new TimeoutException(ExceptionsRes.DeviceNotReady);
+            }
+        }
+
+        /// <summary>
+        /// The logger's port over the air: a command is queued for the logger's next contact and
+        /// sent again with each contact until the logger acknowledges it (or it expires); no reply
+        /// is read over it.
+        /// </summary>
+        private sealed class AirStream : CommStream
+        {
+            private readonly MiWiDevice _device;
+
+            internal AirStream(MiWiDevice device) : base("MiWi")
+            {
+                _device = device;
+            }
+
+            internal override bool IsOpen => true;
+            protected override int BytesToRead => 0;
+            internal override void Open() { }
+            internal override void Close() { }
+            protected override void FlushInputBuffer() { }
+            protected override void FlushOutputBuffer() { }
+            protected override void SetBaudRate() { }
+            protected override void PortWrite(byte[] data, int offset, int count) { }
+            protected override int PortRead(byte[] data, int offset, int count) => 0;
+            internal override bool Wake() => true;
+
+            internal override bool SendCommandCollectResponse(Command.CommandStruct command)
+            {
+                _device.Enqueue(new TxPacket(command));
+                return true;
+            }
+
+            internal override bool SendCommandCollectResponse(Command.CommandStruct command, out byte[] response)
+            {
+                response = new byte[0];
+                return false;
             }
         }
 

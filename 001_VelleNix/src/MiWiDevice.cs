@@ -1,4 +1,5 @@
 using System;
+using VelleNix.Configuration;
 
 namespace VelleNix
 {
@@ -14,6 +15,17 @@ namespace VelleNix
         }
 
         #endregion Constructors
+
+        /// <summary>
+        /// As the offline class: the wireless status (update interval, reporting) that the
+        /// announce and the real time read and write.
+        /// </summary>
+        protected override void LoadConfigParameters()
+        {
+            base.LoadConfigParameters();
+            ConfigParameters[ConfigTypes.WirelessStatus] = new MiWiWirelessStatusConfigParameter(120);
+            Features.IsWireless = true;
+        }
 
         /// <summary>
         /// Seconds between wireless updates for the update rate setting (0 - 100 %): 0 % is the

@@ -677,9 +677,15 @@ namespace VelleNix.Communications
 
             tDevice.ReceiveACK(pkt.Payload[0]);
 
-            // An unowned logger that reports another network's endpoint has its queue purged and
-            // is claimed. Its configuration is then requested once, unless it is busy.
-            if (tDevice.BelongsTo == BelongsEnum.Null)
+            // A logger that reports this manager's address as its endpoint is on this network: it
+            // is mine. Unless it belongs to another, one that reports another endpoint has its queue
+            // purged and is claimed (again), and its configuration is asked for with each announce
+            // until it is whole, unless it is busy.
+            if (tDevice.MyEndPointAddress.ShortsEqual(MyAddress))
+            {
+                tDevice.OnMyNetwork();
+            }
+            if (tDevice.BelongsTo != BelongsEnum.NotMe)
             {
                 if (!tDevice.MyEndPointAddress.ShortsEqual(MyAddress))
                 {
