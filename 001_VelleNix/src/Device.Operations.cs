@@ -223,7 +223,7 @@ namespace VelleNix
         /// Writes the settings of <paramref name="device"/> (a clone the user has changed) to the
         /// logger without starting it.
         /// </summary>
-        internal void WriteSettings(Device device)
+        internal virtual void WriteSettings(Device device)
         {
             try
             {

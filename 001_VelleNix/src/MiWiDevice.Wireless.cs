@@ -366,6 +366,22 @@ namespace VelleNix
         /// </summary>
         public override void Start(bool delayStart, Device device)
         {
+            WriteChoices(device);
+            base.Start(delayStart, device);
+        }
+
+        /// <summary>
+        /// A wireless settings write: the wrap and trigger-edge choices of <paramref name="device"/>
+        /// that differ from the logger's go out first, then the settings.
+        /// </summary>
+        internal override void WriteSettings(Device device)
+        {
+            WriteChoices(device);
+            base.WriteSettings(device);
+        }
+
+        private void WriteChoices(Device device)
+        {
             CommandMiWi commands = (CommandMiWi)CommandSet;
             if (device.IsWrapEnabled != IsWrapEnabled)
             {
@@ -375,7 +391,6 @@ namespace VelleNix
             {
                 Enqueue(new TxPacket(commands.ToggleTriggerEdge(device.StatusFlags.TriggerEdge)));
             }
-            base.Start(delayStart, device);
         }
 
         /// <summary>
