@@ -58,6 +58,10 @@ namespace LORRIRIA
                 }
             }
 
+            // With no folder selected the dialog stays open, as it does for a refused folder.
+            if (_vm.SelectedDirectory == null)
+                return;
+
             this.SelectedDirectory = _vm.SelectedDirectory;
 
             // Setting DialogResult closes the dialog, and ShowDialog then returns true.

@@ -165,8 +165,7 @@ static class DialogHelpers
             if (temp.ShowDialog() == true)
             {
                 RPTDirectoryViewModel viewModel = temp.SelectedDirectory as RPTDirectoryViewModel;
-                // A selection that is not a report directory, or no selection, falls back to the
-                // report root.
+                // A selection that is not a report directory falls back to the report root.
                 RPTDirectory directory = viewModel != null ? viewModel.Directory : DatabaseManager.RPTRoot;
                 // A report from a collection holds its place there as its key: it is added as new.
                 if (report.LastSaveDestination == SaveDestination.Collection)
