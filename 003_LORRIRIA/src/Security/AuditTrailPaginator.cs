@@ -473,8 +473,8 @@ namespace LORRIRIA.Security
 
                 GridSetColumns(grid, _source.Properties.Skip(columnStartIndices[currentPage]).Take(nextColumn - currentStart));
 
-                // A page whose first row block starts past the last row gets a hidden view.
-                if (minColumn > TotalRows)
+                // A view past the last row block (the last page holds fewer blocks) is hidden.
+                if (currentColumn >= sources.Count)
                     view.Visibility = Visibility.Hidden;
 
                 else
