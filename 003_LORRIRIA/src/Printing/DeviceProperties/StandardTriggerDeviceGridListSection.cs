@@ -85,7 +85,7 @@ namespace LORRIRIA.Printing.DeviceProperties
 
                 var subsection1 = new GridListSubsection();
                 var entries1 = new List<GridListEntry>();
-                double low = (double)unitConverter.Convert(new object[] { triggerSettings.StartSetpoint.Low, channel, source.ReadingRate.Seconds, source.EngineeringUnitStatus, DefaultPrecision }, typeof(double), false, CultureInfo.CurrentCulture);
+                double low = (double)unitConverter.Convert(new object[] { triggerSettings.Setpoint.Low, channel, source.ReadingRate.Seconds, source.EngineeringUnitStatus, DefaultPrecision }, typeof(double), false, CultureInfo.CurrentCulture);
 
                 entries1.Add(enableLowValue);
                 entries1.Add(standardConverter.GenerateEntry(Properties.Resources.LowSetpointColon, low, unitFormat));
