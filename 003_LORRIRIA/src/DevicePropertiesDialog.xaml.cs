@@ -158,6 +158,7 @@ namespace LORRIRIA
 		private bool _passiveApplySettings;
 		private bool _wroteBoardWChannel;
 		private bool _justWroteID;
+		private bool _resetBeforeWrite;
 		private bool validatingTrigger;
 		#endregion
 
@@ -837,7 +838,8 @@ namespace LORRIRIA
 				}
 			}
 
-			if (RequiresResetBeforeConfig())
+			_resetBeforeWrite = RequiresResetBeforeConfig();
+			if (_resetBeforeWrite)
 			{
 				message = Properties.Resources.ConfirmResetDevicesApplyChanges;
 				string title = Properties.Resources.ConfirmResetSelectedDevicesTitle;
@@ -927,6 +929,9 @@ namespace LORRIRIA
 								return;
 						Device writeDevice = CopyClonedSettingsToDevice(cloneDevice, referenceDevice, a, triggerEdgeChanged, engUnitStatusChanged, engUnitChanged);
 
+						// The reset the user chose comes first; a logger that cannot be emptied fails here with its error.
+						if (_resetBeforeWrite && a.RequiresResetBeforeWriteSettings(writeDevice))
+							a.Reset();
 						a.WriteSettings(writeDevice);
 						Secure.WriteToAuditTrail(String.Format(AuditTrailRes.ModifiedSettingsOnDeviceFormat, a.SerialNumber, a.ID));
 					}

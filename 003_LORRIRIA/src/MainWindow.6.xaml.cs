@@ -339,6 +339,10 @@ namespace LORRIRIA
                 }
             }
 
+            // The rules are also checked against the monitored datasets on each pass, so a
+            // no-readings rule raises when no batch arrives.
+            RealtimeAlarming.CheckAlarmRules(null, ex => AppendLogError(ex));
+
             PurgeOlderRtHandles();
 
             // The timer is re-armed 100 ms after the queues empty. This restarts the polling cycle

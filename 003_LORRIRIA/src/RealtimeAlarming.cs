@@ -152,13 +152,14 @@ namespace LORRIRIA
 
         #region Alarm rules
         /// <summary>
-        /// Once <paramref name="dataset"/> got new readings, evaluates the enabled alarm rules in
-        /// order against it and the monitored datasets, and runs the actions of each rule that
-        /// raises. A met rule with an IgnoreFurtherRules action stops the rules after it.
+        /// Once <paramref name="dataset"/> got new readings (or, with null, on the main window's
+        /// import tick, so no-readings rules raise while every logger is silent), evaluates the
+        /// enabled alarm rules in order against it and the monitored datasets, and runs the actions
+        /// of each rule that raises. A met rule with an IgnoreFurtherRules action stops the rules after it.
         /// </summary>
         internal static void CheckAlarmRules(Dataset dataset, Action<Exception> logError)
         {
-            List<Dataset> datasets = RealtimeDatasets.Select(a => a.Dataset).Union(new[] { dataset }).ToList();
+            List<Dataset> datasets = RealtimeDatasets.Select(a => a.Dataset).Union(new[] { dataset }).Where(a => a != null).ToList();
             foreach (AlarmRule rule in Preferences.AlarmRules.Where(a => a.Enabled).ToList())
             {
                 try
