@@ -1019,6 +1019,10 @@ namespace LORRIRIA
 
 			devReal.UpdateConfigurationParameters();
 
+			// The wrap choice is a status flag, not a parameter: a changed one is carried too.
+			if (cloneDevice.IsWrapEnabled != referenceDevice.IsWrapEnabled)
+				devReal.IsWrapEnabled = cloneDevice.IsWrapEnabled;
+
 			if (devReal.Features.AlarmFeatures.HasAlarm)
 			{
 				// Alarm settings are copied for every channel by index, whether or not they
