@@ -263,7 +263,9 @@ namespace VelleNix
                 throw new NotSupportedException(ExceptionsRes.DeviceDoesNotHavePasswordCapabilites);
             }
             Device device = Clone();
-            device.Password = new PasswordConfigParameter(password.Location, Endianness.BigEndian);
+            PasswordConfigParameter cleared = new PasswordConfigParameter(password.Location, password.Endian);
+            cleared.SetPassword(null);
+            device.Password = cleared;
             WriteSettings(device);
         }
 

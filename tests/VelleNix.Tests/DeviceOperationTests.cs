@@ -84,6 +84,18 @@ namespace VelleNix.Tests
         }
 
         [Fact]
+        public void ASetPasswordIsClearedOnTheLogger()
+        {
+            Device device = Find(RunningRHTemp2000());
+            device.WritePassword("secret");
+            Assert.True(device.IsPasswordSet);
+
+            device.ClearPassword();
+
+            Assert.False(device.IsPasswordSet);
+        }
+
+        [Fact]
         public void StartWritesOnlyTheChangedSettingsInsideTheConfigurationWindowThenTheStartDelay()
         {
             Device logger = Temp101();
