@@ -136,16 +136,10 @@ namespace LORRIRIA
             var themeAccent = Properties.Settings.Default.CurrentThemeAccent;
 
             // Blank or "Auto" (what SaveSettings writes when no theme is selected) shows as
-            // MetroLight with no accent. A stored VS2008Auto shows as MetroWhite, so the
-            // system-theme entry is never preselected.
+            // MetroLight with no accent. A stored VS2008Auto selects the system-theme entry.
             if (string.IsNullOrWhiteSpace(theme) || theme == "Auto")
             {
                 theme = Theme.MetroLight.Name;
-                themeAccent = string.Empty;
-            }
-            else if (theme == Theme.VS2008Auto.Name)
-            {
-                theme = Theme.MetroWhite.Name;
                 themeAccent = string.Empty;
             }
 
@@ -216,21 +210,9 @@ namespace LORRIRIA
             }
             else
             {
-                // With no accent, MetroLight is saved as MetroWhite and MetroWhite as
-                // HighContrast. The accent is appended only to MetroLight and MetroWhite, so
-                // HighContrast and the Metro dark themes never get one.
+                // The chosen theme is saved as it is. The accent is appended only to MetroLight
+                // and MetroWhite, so HighContrast and the Metro dark themes never get one.
                 var themeAccent = comboThemeAccent.SelectedValue?.ToString();
-                if (string.IsNullOrWhiteSpace(themeAccent))
-                {
-                    if (theme == Theme.MetroLight.Name)
-                    {
-                        theme = Theme.MetroWhite.Name;
-                    }
-                    else if (theme == Theme.MetroWhite.Name)
-                    {
-                        theme = Theme.HighContrast.Name;
-                    }
-                }
 
                 // The automatic themes are unregistered before an explicit theme is set, so they
                 // don't override it.
@@ -241,9 +223,7 @@ namespace LORRIRIA
 
                 if (theme == Theme.MetroLight.Name || theme == Theme.MetroWhite.Name)
                 {
-                    // The active theme name is the base name followed by the accent name. A
-                    // MetroWhite choice with no accent never reaches here, since it has already
-                    // become HighContrast.
+                    // The active theme name is the base name followed by the accent name.
                     ThemeManager.CurrentTheme = theme + themeAccent;
                 }
                 else
