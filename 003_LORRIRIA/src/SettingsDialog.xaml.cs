@@ -154,9 +154,10 @@ namespace LORRIRIA
 
             var curCulture = Properties.Settings.Default.Culture;
             var configCulture = new CultureInfo(curCulture);
-            // Cultures are matched on the two-letter language only, so a stored region variant
-            // selects the first supported culture of that language. With no match, en-US is used.
-            var culture = LocalizationHelpers.SupportedCultures.FirstOrDefault(a => (a as System.Globalization.CultureInfo).TwoLetterISOLanguageName.Equals(configCulture.TwoLetterISOLanguageName, StringComparison.InvariantCultureIgnoreCase));
+            // A supported culture is selected as stored. Otherwise cultures are matched on the
+            // two-letter language only, so a stored region variant selects the first supported
+            // culture of that language. With no match, en-US is used.
+            var culture = LocalizationHelpers.SupportedCultures.FirstOrDefault(a => a.LCID == configCulture.LCID) ?? LocalizationHelpers.SupportedCultures.FirstOrDefault(a => (a as System.Globalization.CultureInfo).TwoLetterISOLanguageName.Equals(configCulture.TwoLetterISOLanguageName, StringComparison.InvariantCultureIgnoreCase));
             if (culture == null) culture = new CultureInfo("en-US");
             comboLanguages.SelectedValue = culture;
 
