@@ -352,9 +352,10 @@ namespace LORRIRIA
                 try
                 {
                     // If Lock throws InvalidOperationException, no audit entry is written and the
-                    // reason is shown to the user.
+                    // reason is shown to the user. A failed save leaves the report unlocked: no entry.
                     CurrentReport.Lock(dialog.Input);
-                    Secure.WriteToAuditTrail(string.Format(AuditTrailRes.LockedReportFormat, CurrentReport.Title));
+                    if (CurrentReport.IsLocked)
+                        Secure.WriteToAuditTrail(string.Format(AuditTrailRes.LockedReportFormat, CurrentReport.Title));
                 }
                 catch (InvalidOperationException ex)
                 {

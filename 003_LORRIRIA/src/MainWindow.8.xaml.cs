@@ -124,7 +124,7 @@ namespace LORRIRIA {
         private bool UIResign(MTReport toSign) {
             //get user password
             var esDlg = new ElectronicSignatureDialog { Owner = this };
-            return (esDlg.ShowDialog().Value) ? CurrentReport.Sign(esDlg.Signature) : false;
+            return (esDlg.ShowDialog().Value) ? toSign.Sign(esDlg.Signature) : false;
         }
 
         #endregion

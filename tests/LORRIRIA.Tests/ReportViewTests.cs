@@ -30,5 +30,17 @@ namespace LORRIRIA.Tests
 
             Assert.Equal(new ViewStateMathChannel[] { third }, vm.AvailableMathChannels.ToArray());
         }
+
+        [Fact]
+        public void TimeMarkersReadTheFormatOfTheDatasetsJustAdded()
+        {
+            // the format the collection takes from its datasets is there when its change is announced
+            var set = new VelleNix.Dataset(VelleNix.Device.CreateVirtualDevice(VelleNix.Device.DeviceModel.Temp101A), new VelleNix.Device.ReadingRateInfo(0.5), new System.Collections.Generic.List<VelleNix.Device.ReadingValue>());
+            var children = new LORRIRIA.Reports.DataViewChildrenCollection();
+            string seen = null;
+            children.CollectionChanged += (s, e) => seen = children.DateFormat;
+            children.Add(new LORRIRIA.Reports.DatasetViewState(set, 0, set.Device.Channels[0].SensorUnit));
+            Assert.Equal(children.DateFormat, seen);
+        }
     }
 }

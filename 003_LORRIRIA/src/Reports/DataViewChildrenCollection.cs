@@ -288,6 +288,7 @@ namespace LORRIRIA.Reports
 
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {
+            UpdateDateTimeFormat();
             base.OnCollectionChanged(e);
             OnDatasetCollectionChanged();
         }
