@@ -408,9 +408,10 @@ namespace LORRIRIA.Reports.Graph
 
 		private void FinalizeInit()
 		{
-			// Runs after Children may have been replaced by a base report's, so the handler
-			// attaches to the UnitView actually in use.
+			// Runs after Children and the marker collections may have been replaced by a base
+			// report's or a restored one, so the handlers attach to the ones actually in use.
 			Children.UnitView.PropertyChanged += UnitView_PropertyChanged;
+			TimeMarkerCollections.CollectionChanged += TimeMarkerCollections_CollectionChanged;
 		}
 
 		private void SetDefaults()
@@ -420,7 +421,6 @@ namespace LORRIRIA.Reports.Graph
 			Annotations.CollectionChanged += Annotations_CollectionChanged;
 			annotationVMs = new List<GraphAnnotationViewModel>();
 			_valueLines.CollectionChanged += ValueLines_CollectionChanged;
-			TimeMarkerCollections.CollectionChanged += TimeMarkerCollections_CollectionChanged;
 
 			_normaliser = new GraphDatasetNormaliser(this);
 			_normaliser.Changed += _normaliser_Changed;

@@ -382,10 +382,6 @@ namespace LORRIRIA.Reports.Grid
                 ColWidthAlarms = info.GetInt32(COLUMN_WIDTH_ALARMS);
                 ColLocationAlarms = info.GetInt32(COLUMN_LOCATION_ALARMS);
             }
-            
-            // The observer is created after the base constructor, so Children and its date-range
-            // model exist by then.
-            InitializeTimesliceObserver();
         }
 
         /// <summary>
@@ -846,6 +842,9 @@ namespace LORRIRIA.Reports.Grid
         [OnDeserialized]
         private void OnDeserialization(StreamingContext ctxt)
         {
+            // The observer watches the restored children's date range, which the report's own
+            // OnDeserialized (run first) has put in place of the constructor's.
+            InitializeTimesliceObserver();
             // Staged widths and positions are applied by index, up to the shorter of the column
             // count and the saved array length. Extra saved entries are ignored, and columns
             // without a saved entry keep their defaults.
