@@ -58,6 +58,9 @@ namespace LORRIRIA.Reports
                     case "Thickness":
                         Thickness = info.GetDouble(si.Name);
                         break;
+                    case "AllowDragging":
+                        AllowDragging = info.GetBoolean(si.Name);
+                        break;
                     case "DisplayLabel":
                         DisplayLabel = info.GetBoolean(si.Name);
                         break;
