@@ -268,11 +268,13 @@ namespace LORRIRIA.Reports.Graph
             IsUserVisible = _marker.IsVisible;
             Time = _marker.Time;
             _marker.PropertyChanged += marker_PropertyChanged;
+            Report.Children.CollectionChanged += Children_CollectionChanged;
         }
 
         protected override void ProcessReportDetached()
         {
             _marker.PropertyChanged -= marker_PropertyChanged;
+            Report.Children.CollectionChanged -= Children_CollectionChanged;
         }
 
         private void Chart_GotFocus(object sender, RoutedEventArgs e)
