@@ -253,11 +253,13 @@ namespace LORRIRIA.Reports.Graph
         }
 
         /// <summary>
-        /// The line takes the marker's time and look and follows the marker while it is attached.
+        /// The line takes the marker's time and look and follows the marker and the report's
+        /// datasets while it is attached.
         /// </summary>
         protected override void ProcessReportAttached()
         {
             RecalculatePrecision();
+            Format = Report.Children.DateFormat;
             DisplayLabel = _marker.Label;
             LabelPosition = _marker.LabelPosition;
             AllowDragging = _marker.AllowDragging;
