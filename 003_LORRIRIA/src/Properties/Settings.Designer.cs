@@ -888,7 +888,7 @@ namespace LORRIRIA.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool UpgradeTheme {
             get {
                 return ((bool)(this["UpgradeTheme"]));
@@ -900,7 +900,7 @@ namespace LORRIRIA.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool UpgradeThemeName {
             get {
                 return ((bool)(this["UpgradeThemeName"]));
