@@ -454,9 +454,10 @@ namespace LORRIRIA
 		/// </summary>
 		internal static void SaveGridColumnInfo()
 		{
-			SaveFile(deviceGridLayoutFile, deviceGridColumnInfo);
-			SaveFile(dsGridLayoutFile, datasetGridColumnInfo);
-			SaveFile(reportGridLayoutFile, reportGridColumnInfo);
+			// Through the properties, so a grid not shown this session keeps its saved layout.
+			SaveFile(deviceGridLayoutFile, DeviceGridColumnInfo);
+			SaveFile(dsGridLayoutFile, DatasetGridColumnInfo);
+			SaveFile(reportGridLayoutFile, ReportGridColumnInfo);
 		}
 
 		/// <summary>
