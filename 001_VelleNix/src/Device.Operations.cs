@@ -411,13 +411,17 @@ namespace VelleNix
         }
 
         /// <summary>
-        /// Takes <paramref name="inBuffer"/> as the configuration image and updates every parameter
-        /// and the status flags from it.
+        /// Takes <paramref name="inBuffer"/> as the configuration image and updates every parameter,
+        /// the channels' calibration and the status flags from it.
         /// </summary>
         internal virtual void UpdateConfigurationParameters(byte[] inBuffer)
         {
             CheckInitializeConfiguration();
             ConfigParameters.Update(inBuffer);
+            foreach (Channel channel in MeasurementChannels)
+            {
+                channel.Calibration?.Update(ConfigParameters);
+            }
             TranslateStatusFlags();
             OnPropertyChanged(string.Empty);
         }
@@ -479,13 +483,13 @@ namespace VelleNix
         internal virtual void WriteCalibration(DateTime calTime, bool setFactoryDefault)
         {
             ConfigurationParameter dateParameter = ConfigParameters[ConfigTypes.CalibrationDate];
-            int location = MeasurementChannels.Where(c => c.Calibration != null).Select(c => c.Calibration.Location).DefaultIfEmpty(dateParameter.Location).Min();
-            WriteCalibrationToDevice(location, CalibrationByteLength, calTime, setFactoryDefault);
+            WriteCalibrationToDevice(dateParameter.Location, dateParameter.Length, calTime, setFactoryDefault);
         }
 
         /// <summary>
-        /// Sets the calibration date, and the factory calibration when asked, and writes
-        /// <paramref name="byteLength"/> configuration bytes from <paramref name="byteLocation"/> with the calibration command.
+        /// Sets the calibration date, and the factory calibration when asked, and writes the
+        /// <paramref name="byteLength"/> configuration bytes from <paramref name="byteLocation"/> (the date, or the
+        /// calibration ID and date) and the channels' calibration that follows them with the calibration command.
         /// </summary>
         protected void WriteCalibrationToDevice(int byteLocation, int byteLength, DateTime calTime, bool setFactoryDefault)
         {
@@ -499,8 +503,8 @@ namespace VelleNix
                 }
                 OnStatusChanged(Resources.WritingCalibration);
                 CalibrationDate = calTime;
-                byte[] bytes = new byte[byteLength];
-                Array.Copy(Configuration, byteLocation, bytes, 0, byteLength);
+                byte[] bytes = new byte[byteLength + CalibrationByteLength];
+                Array.Copy(Configuration, byteLocation, bytes, 0, bytes.Length);
                 ToggleConfiguration(true);
                 if (!Stream.SendCommandCollectResponse(CommandSet.WriteCalibration(bytes)))
                 {

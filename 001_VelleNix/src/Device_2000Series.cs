@@ -1005,8 +1005,8 @@ namespace VelleNix
         {
             int byteLength = ConfigParameters[ConfigTypes.CalibrationDate].Length + ConfigParameters[ConfigTypes.CalibrationID].Length;
             // The calibration ID (2 bytes at 128) and date (2 bytes at 130) are adjacent, so one
-            // 4-byte write from the ID location covers both. Both exist only when
-            // RequiresCalibration is set.
+            // write from the ID location covers both and the channels' calibration after them (from 132).
+            // Both exist only when RequiresCalibration is set.
             int byteLocation = ConfigParameters[ConfigTypes.CalibrationID].Location;
             WriteCalibrationToDevice(byteLocation, byteLength, calTime, setFactoryDefault);
         }

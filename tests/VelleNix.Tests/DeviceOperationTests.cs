@@ -95,6 +95,26 @@ namespace VelleNix.Tests
             Assert.False(device.IsPasswordSet);
         }
 
+        [Theory]
+        [InlineData(Device.DeviceModel.Temp101, "1234567")]
+        [InlineData(Device.DeviceModel.RHTemp2000, "123456789")]
+        public void CalibrationWritesTheEnteredOffsetAndDateAsTheyReadBack(Device.DeviceModel model, string serialNumber)
+        {
+            LoggerStream stream = Logger(model, serialNumber, false);
+            Device device = Find(stream);
+
+            device.MeasurementChannels[0].Calibration[0] = 0.5;
+            device.WriteCalibration(new DateTime(2024, 3, 4));
+
+            // The logger keeps the written block from its start (the date, or the calibration ID and date).
+            byte[] image = (byte[])stream.Configuration.Clone();
+            ConfigurationParameter start = device.ConfigParameters[ConfigTypes.CalibrationID] ?? device.ConfigParameters[ConfigTypes.CalibrationDate];
+            stream.Frames.Single(f => f[0] == (byte)COMCommand.WriteCalibration).Skip(1).ToList().CopyTo(image, start.Location);
+            Device written = Device.CreateVirtualDevice(device.ModelInformation.Bytes, image);
+            Assert.Equal(0.5, written.MeasurementChannels[0].Calibration[0], 2);
+            Assert.Equal(new DateTime(2024, 3, 4), written.CalibrationDate.Date);
+        }
+
         [Fact]
         public void StartWritesOnlyTheChangedSettingsInsideTheConfigurationWindowThenTheStartDelay()
         {
@@ -151,6 +171,18 @@ namespace VelleNix.Tests
 
             Assert.Equal(new[] { 25.0, 10.0, -5.0 }, dataset.Readings.Select(r => r.ChannelValues[0].Value));
             Assert.False(device.IsBusy);
+        }
+
+        [Fact]
+        public void TheLoggersCalibrationIsReadWithItsConfigurationAndCalibratesTheDownload()
+        {
+            // 25 °C in memory; the logger's offset of 0.5 °C is taken off each reading.
+            Device logger = Temp101(2);
+            logger.MeasurementChannels[0].Calibration[0] = 0.5;
+            Device device = Attach(logger, new LoggerStream(logger) { Memory = new byte[] { 0x19, 0x00 } });
+
+            Assert.Equal(0.5, device.MeasurementChannels[0].Calibration[0]);
+            Assert.Equal(24.5, device.Download(false).Readings.Single().ChannelValues[0].Value);
         }
 
         [Fact]

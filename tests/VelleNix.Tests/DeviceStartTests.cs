@@ -8,8 +8,8 @@ using Xunit;
 namespace VelleNix.Tests
 {
     /// <summary>
-    /// The start of several loggers with one set of settings, the reset of a logger with no way
-    /// to empty itself, and the write of an entered calibration, on stand-in loggers.
+    /// The start of several loggers with one set of settings and the reset of a logger with no way
+    /// to empty itself, on stand-in loggers.
     /// </summary>
     public class DeviceStartTests
     {
@@ -61,22 +61,6 @@ namespace VelleNix.Tests
             Assert.DoesNotContain(stream.Frames, f => f[0] == 0);
             Assert.Contains(stream.Frames, f => f[0] == (byte)COMCommand.WriteStartDelay);
             Assert.True(device.HasData);
-        }
-
-        [Fact]
-        public void CalibrationWritesTheEnteredOffsetAsEntered()
-        {
-            LoggerStream stream;
-            Device device = Attach("LAB", "3333333", 6, out stream);
-
-            device.MeasurementChannels[0].Calibration[0] = 0.5;
-            device.WriteCalibration(DateTime.Today);
-
-            int calibration = stream.Frames.FindIndex(f => f[0] == (byte)COMCommand.WriteCalibration);
-            Device entered = Device.CreateVirtualDevice(Device.DeviceModel.Temp101);
-            CalibrationInfo offset = entered.MeasurementChannels[0].Calibration;
-            offset[0] = 0.5;
-            Assert.Equal(entered.Configuration.Skip(offset.Location).Take(offset.ByteLength), stream.Frames[calibration].Skip(1).Take(offset.ByteLength));
         }
     }
 }
