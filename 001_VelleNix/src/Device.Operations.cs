@@ -412,7 +412,7 @@ namespace VelleNix
 
         /// <summary>
         /// Takes <paramref name="inBuffer"/> as the configuration image and updates every parameter,
-        /// the channels' calibration and the status flags from it.
+        /// the channels' calibration and engineering units and the status flags from it.
         /// </summary>
         internal virtual void UpdateConfigurationParameters(byte[] inBuffer)
         {
@@ -421,6 +421,10 @@ namespace VelleNix
             foreach (Channel channel in MeasurementChannels)
             {
                 channel.Calibration?.Update(ConfigParameters);
+                if (channel.EngineeringUnitConfigParameter != null)
+                {
+                    channel.EngineeringUnitConfigParameter.Parent = ConfigParameters;
+                }
             }
             TranslateStatusFlags();
             OnPropertyChanged(string.Empty);

@@ -186,6 +186,18 @@ namespace VelleNix.Tests
         }
 
         [Fact]
+        public void TheLoggersEngineeringUnitIsReadWithItsConfiguration()
+        {
+            // A 3-character unit "PSI" (no separate label) in the Bridge110's block at 40.
+            Device logger = Device.CreateVirtualDevice(Device.DeviceModel.Bridge110);
+            new byte[] { 0x03, (byte)'P', (byte)'S', (byte)'I' }.CopyTo(logger.Configuration, 40);
+
+            Device device = Find(new LoggerStream(logger));
+
+            Assert.Equal("PSI", device.MeasurementChannels.First(c => c.HasEngineeringUnits).EngineeringUnit.Label);
+        }
+
+        [Fact]
         public void AWrappedMemoryDownloadsFromTheOldestReadingKeptStampedAfterTheReadingsWrittenOver()
         {
             // A Temp110 with 2 KB (1024 readings) that has wrapped once and written 2 readings over:
