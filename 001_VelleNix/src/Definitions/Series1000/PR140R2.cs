@@ -132,9 +132,9 @@ namespace VelleNix.Definitions.Series1000
         // 12:00:00.400 gives 12:00:00.200 before rounding.
         var capturedTime = now.AddTicks((DateTime.UtcNow - now).Ticks / 2).Round();
         var data = new byte[channels.Sum(b => b.Length)];
-        // The reply goes in at the total length of every channel after the first two. With only
-        // this model's pressure channel, that is zero.
-        returnBytes.CopyTo(data, channels.Skip(2).Reverse().Sum(b => b.Length));
+        // The reply (the raw pair, the last two channels) goes in after every other channel: after
+        // this model's pressure channel.
+        returnBytes.CopyTo(data, channels.Reverse().Skip(2).Sum(b => b.Length));
         int fieldIdx = 0, index = 0;
         foreach (var channel in channels)
         {
