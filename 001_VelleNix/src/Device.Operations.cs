@@ -426,6 +426,8 @@ namespace VelleNix
                     channel.EngineeringUnitConfigParameter.Parent = ConfigParameters;
                 }
             }
+            // Alarm settings are read through their channel's calibration: they are read again with the one just read.
+            ConfigParameters.Update(inBuffer);
             TranslateStatusFlags();
             OnPropertyChanged(string.Empty);
         }

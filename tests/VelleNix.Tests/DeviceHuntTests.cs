@@ -35,6 +35,22 @@ namespace VelleNix.Tests
             Assert.InRange(written.AlarmSetpoint.High, 29.9, 30.1);
             Assert.True(written.Status.IsHighAlarmEnabled);
         }
+
+        [Fact]
+        public void AnAlarmIsReadThroughTheLoggersOwnCalibration()
+        {
+            // The logger has a 0.5 offset and its high alarm at 30, stored in its raw units.
+            Device logger = Device.CreateVirtualDevice(Device.DeviceModel.CryoTemp);
+            logger.MeasurementChannels[0].Calibration[0] = 0.5;
+            AlarmSettings alarm = logger.Channels[0].AlarmSettings;
+            alarm.AlarmSetpoint.High = 30;
+            logger.ConfigParameters[ConfigTypes.AlarmSettings].UpdateBytes();
+
+            // As a provider's search makes the device of the logger it finds.
+            Device device = Device.Identify(new Provider { Stream = new LoggerStream(logger) });
+
+            Assert.Equal(30, device.Channels[0].AlarmSettings.AlarmSetpoint.High, 1);
+        }
     
         [Fact]
         public void ABluetoothLoggerThatGoesOfflineLeavesItsProviderSoItCanBeListedAgain()
