@@ -488,8 +488,10 @@ namespace VelleNix
         /// </summary>
         internal virtual void WriteCalibration(DateTime calTime, bool setFactoryDefault)
         {
+            // The date leads the channels' calibration; a model with no date parameter writes from its first channel's.
             ConfigurationParameter dateParameter = ConfigParameters[ConfigTypes.CalibrationDate];
-            WriteCalibrationToDevice(dateParameter.Location, dateParameter.Length, calTime, setFactoryDefault);
+            int location = dateParameter?.Location ?? MeasurementChannels.Where(c => c.Calibration != null).Select(c => c.Calibration.Location).DefaultIfEmpty(0).Min();
+            WriteCalibrationToDevice(location, dateParameter?.Length ?? 0, calTime, setFactoryDefault);
         }
 
         /// <summary>
