@@ -411,12 +411,22 @@ namespace VelleNix
         }
 
         /// <summary>
-        /// Takes <paramref name="inBuffer"/> as the configuration image and updates every parameter
-        /// and the status flags from it.
+        /// Takes <paramref name="inBuffer"/> as the configuration image and updates every parameter,
+        /// the channels' calibration and engineering units and the status flags from it.
         /// </summary>
         internal virtual void UpdateConfigurationParameters(byte[] inBuffer)
         {
             CheckInitializeConfiguration();
+            ConfigParameters.Update(inBuffer);
+            foreach (Channel channel in MeasurementChannels)
+            {
+                channel.Calibration?.Update(ConfigParameters);
+                if (channel.EngineeringUnitConfigParameter != null)
+                {
+                    channel.EngineeringUnitConfigParameter.Parent = ConfigParameters;
+                }
+            }
+            // Alarm settings are read through their channel's calibration: they are read again with the one just read.
             ConfigParameters.Update(inBuffer);
             TranslateStatusFlags();
             OnPropertyChanged(string.Empty);
@@ -478,14 +488,16 @@ namespace VelleNix
         /// </summary>
         internal virtual void WriteCalibration(DateTime calTime, bool setFactoryDefault)
         {
+            // The date leads the channels' calibration; a model with no date parameter writes from its first channel's.
             ConfigurationParameter dateParameter = ConfigParameters[ConfigTypes.CalibrationDate];
-            int location = MeasurementChannels.Where(c => c.Calibration != null).Select(c => c.Calibration.Location).DefaultIfEmpty(dateParameter.Location).Min();
-            WriteCalibrationToDevice(location, CalibrationByteLength, calTime, setFactoryDefault);
+            int location = dateParameter?.Location ?? MeasurementChannels.Where(c => c.Calibration != null).Select(c => c.Calibration.Location).DefaultIfEmpty(0).Min();
+            WriteCalibrationToDevice(location, dateParameter?.Length ?? 0, calTime, setFactoryDefault);
         }
 
         /// <summary>
-        /// Sets the calibration date, and the factory calibration when asked, and writes
-        /// <paramref name="byteLength"/> configuration bytes from <paramref name="byteLocation"/> with the calibration command.
+        /// Sets the calibration date, and the factory calibration when asked, and writes the
+        /// <paramref name="byteLength"/> configuration bytes from <paramref name="byteLocation"/> (the date, or the
+        /// calibration ID and date) and the channels' calibration that follows them with the calibration command.
         /// </summary>
         protected void WriteCalibrationToDevice(int byteLocation, int byteLength, DateTime calTime, bool setFactoryDefault)
         {
@@ -499,8 +511,8 @@ namespace VelleNix
                 }
                 OnStatusChanged(Resources.WritingCalibration);
                 CalibrationDate = calTime;
-                byte[] bytes = new byte[byteLength];
-                Array.Copy(Configuration, byteLocation, bytes, 0, byteLength);
+                byte[] bytes = new byte[byteLength + CalibrationByteLength];
+                Array.Copy(Configuration, byteLocation, bytes, 0, bytes.Length);
                 ToggleConfiguration(true);
                 if (!Stream.SendCommandCollectResponse(CommandSet.WriteCalibration(bytes)))
                 {
