@@ -240,6 +240,15 @@ namespace VelleNix
                         throw new TimeoutException(ExceptionsRes.UnableToWriteSettings);
                     }
                 }
+                // A unit block (no configuration parameter) that differs goes out with its own command, once a block.
+                foreach (EngineeringUnitParameter unit in device.MeasurementChannels.Select(c => c.EngineeringUnitConfigParameter).Where(p => p != null).GroupBy(p => p.Location).Select(g => g.First()))
+                {
+                    if (!unit.ConfigBytes.SequenceEqual(Configuration.Skip(unit.Location).Take(unit.Length))
+                        && !Stream.SendCommandCollectResponse(CommandSet.WriteEngineeringUnits(unit.ConfigBytes)))
+                    {
+                        throw new TimeoutException(ExceptionsRes.UnableToWriteSettings);
+                    }
+                }
                 ToggleConfiguration(false);
                 UpdateConfiguration();
                 StopOperation(true);

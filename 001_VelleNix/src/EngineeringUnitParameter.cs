@@ -44,6 +44,7 @@ internal class EngineeringUnitParameter : Configuration.TranslatableParameter
         set {
             if (ReferenceEquals(value, _engineeringUnit)) return;
             _engineeringUnit = value;
+            TranslateToBytes();
             OnPropertyChanged(nameof(Unit));
         }
     }

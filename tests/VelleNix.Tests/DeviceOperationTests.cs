@@ -190,11 +190,28 @@ namespace VelleNix.Tests
         {
             // A 3-character unit "PSI" (no separate label) in the Bridge110's block at 40.
             Device logger = Device.CreateVirtualDevice(Device.DeviceModel.Bridge110);
-            new byte[] { 0x03, (byte)'P', (byte)'S', (byte)'I' }.CopyTo(logger.Configuration, 40);
+            new byte[] { 0x03, (byte)'P', (byte)'S', (byte)'I' }.Concat(new byte[13]).ToArray().CopyTo(logger.Configuration, 40);
 
             Device device = Find(new LoggerStream(logger));
 
             Assert.Equal("PSI", device.MeasurementChannels.First(c => c.HasEngineeringUnits).EngineeringUnit.Label);
+        }
+
+        [Fact]
+        public void AnEngineeringUnitSetOnTheSettingsIsWrittenAsItsBlock()
+        {
+            Device logger = Device.CreateVirtualDevice(Device.DeviceModel.Bridge110);
+            var stream = new LoggerStream(logger);
+            Device device = Attach(logger, stream);
+            Device settings = device.Clone();
+            Channels.Channel channel = settings.MeasurementChannels.First(c => c.HasEngineeringUnits);
+            var unit = new VelleNix.Units.EngineeringUnit(channel.DisplayUnit.Base) { Label = "PSI" };
+            channel.EngineeringUnit = unit;
+
+            device.WriteSettings(settings);
+
+            List<byte> block = stream.Frames.Single(f => f[0] == (byte)COMCommand.DEVICE_COMMAND_WRITE_ENGINEERING_UNITS);
+            Assert.Contains("PSI", System.Text.Encoding.ASCII.GetString(block.ToArray()));
         }
 
         [Fact]
