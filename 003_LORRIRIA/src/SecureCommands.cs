@@ -1,5 +1,6 @@
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
 using ActiproSoftware.Windows.Controls.Ribbon;
+using LORRIRIA.Properties;
 
 namespace LORRIRIA
 {
@@ -18,12 +19,11 @@ namespace LORRIRIA
                 // being attached more than once.
                 if (sign == null) {
                     sign = new RibbonCommand("SignReport", typeof(Ribbon),
-                        string.Empty, "pack://application:,,,/MT;component/Graphics/Tasks.PNG",
+                        Resources.Sign, "pack://application:,,,/MT;component/Graphics/Tasks.PNG",
                         "pack://application:,,,/MT;component/Graphics/Tasks.PNG", string.Empty);
-                    // HeaderText and ToolTipText come from the SecurityRes resources, but
-                    // Description comes from Resources. Moving one of these strings to another
-                    // resource table means changing this call to match.
-                    LocalizationHelpers.BindLocalizedStringToObject(sign, "HeaderText", "SecurityRes");
+                    // The label the ribbon shows (the command's Text) is bound to its Resources text,
+                    // so it follows the language; the binding reads the Resources table only.
+                    LocalizationHelpers.BindLocalizedStringToObject(sign, nameof(Resources.Sign), nameof(sign.Text));
                     LocalizationHelpers.BindLocalizedStringToObject(sign, "Description", "Resources");
                     LocalizationHelpers.BindLocalizedStringToObject(sign, "ToolTipText", "SecurityRes");
                 }
@@ -38,9 +38,9 @@ namespace LORRIRIA
             {
                 if (lockReport == null) {
                     lockReport = new RibbonCommand("Lock", typeof(Ribbon),
-                        string.Empty, "pack://application:,,,/MT;component/Graphics/Secure_Lock.png",
+                        Resources.Lock, "pack://application:,,,/MT;component/Graphics/Secure_Lock.png",
                         "pack://application:,,,/MT;component/Graphics/Secure_Lock.png", string.Empty);
-                    LocalizationHelpers.BindLocalizedStringToObject(lockReport, "HeaderText", "SecurityRes");
+                    LocalizationHelpers.BindLocalizedStringToObject(lockReport, nameof(Resources.Lock), nameof(lockReport.Text));
                     LocalizationHelpers.BindLocalizedStringToObject(lockReport, "Description", "Resources");
                     LocalizationHelpers.BindLocalizedStringToObject(lockReport, "ToolTipText", "SecurityRes");
                 }
@@ -55,9 +55,9 @@ namespace LORRIRIA
             {
                 if (unlockReport == null) {
                     unlockReport = new RibbonCommand("Unlock", typeof(Ribbon),
-                        string.Empty, "pack://application:,,,/MT;component/Graphics/Secure_Unlock.png",
+                        Resources.Unlock, "pack://application:,,,/MT;component/Graphics/Secure_Unlock.png",
                         "pack://application:,,,/MT;component/Graphics/Secure_Unlock.png", string.Empty);
-                    LocalizationHelpers.BindLocalizedStringToObject(unlockReport, "HeaderText", "SecurityRes");
+                    LocalizationHelpers.BindLocalizedStringToObject(unlockReport, nameof(Resources.Unlock), nameof(unlockReport.Text));
                     LocalizationHelpers.BindLocalizedStringToObject(unlockReport, "Description", "Resources");
                     LocalizationHelpers.BindLocalizedStringToObject(unlockReport, "ToolTipText", "SecurityRes");
                 }
@@ -72,8 +72,10 @@ namespace LORRIRIA
             {
                 if (changePassword == null) {
                     changePassword = new RibbonCommand("ChangePassword", typeof(Ribbon),
-                        string.Empty, "pack://application:,,,/MT;component/Graphics/ChangePassword.png",
+                        SecurityRes.ChangePassword, "pack://application:,,,/MT;component/Graphics/ChangePassword.png",
                         "pack://application:,,,/MT;component/Graphics/ChangePassword.png", string.Empty);
+                    // Its label is a SecurityRes text, which the binding does not read, so it keeps
+                    // the label given above.
                     LocalizationHelpers.BindLocalizedStringToObject(changePassword, "HeaderText", "SecurityRes");
                     LocalizationHelpers.BindLocalizedStringToObject(changePassword, "Description", "Resources");
                     LocalizationHelpers.BindLocalizedStringToObject(changePassword, "ToolTipText", "SecurityRes");
@@ -92,8 +94,8 @@ namespace LORRIRIA
                     // No image paths are passed, so this command shows no icon, unlike the other
                     // commands.
                     securitySettings = new RibbonCommand("SecuritySettings", typeof(Ribbon),
-                        string.Empty, string.Empty, string.Empty, string.Empty);
-                    LocalizationHelpers.BindLocalizedStringToObject(securitySettings, "HeaderText", "SecurityRes");
+                        Resources.SecuritySettings, string.Empty, string.Empty, string.Empty);
+                    LocalizationHelpers.BindLocalizedStringToObject(securitySettings, nameof(Resources.SecuritySettings), nameof(securitySettings.Text));
                     LocalizationHelpers.BindLocalizedStringToObject(securitySettings, "Description", "Resources");
                     LocalizationHelpers.BindLocalizedStringToObject(securitySettings, "ToolTipText", "SecurityRes");
                 }
@@ -108,9 +110,9 @@ namespace LORRIRIA
             {
                 if (logOut == null) {
                     logOut = new RibbonCommand("LogOut", typeof(Ribbon),
-                        string.Empty, "pack://application:,,,/MT;component/Graphics/LogOut.png",
+                        Resources.LogOut, "pack://application:,,,/MT;component/Graphics/LogOut.png",
                         "pack://application:,,,/MT;component/Graphics/LogOut.png", string.Empty);
-                    LocalizationHelpers.BindLocalizedStringToObject(logOut, "HeaderText", "SecurityRes");
+                    LocalizationHelpers.BindLocalizedStringToObject(logOut, nameof(Resources.LogOut), nameof(logOut.Text));
                     LocalizationHelpers.BindLocalizedStringToObject(logOut, "Description", "Resources");
                     LocalizationHelpers.BindLocalizedStringToObject(logOut, "ToolTipText", "SecurityRes");
                 }

@@ -2067,6 +2067,24 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Lock.
+        /// </summary>
+        internal static string Lock {
+            get {
+                return ResourceManager.GetString("Lock", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Log out.
+        /// </summary>
+        internal static string LogOut {
+            get {
+                return ResourceManager.GetString("LogOut", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Lost contact with device.
         /// </summary>
         internal static string LostContactWithDevice {
@@ -3093,6 +3111,15 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Security settings.
+        /// </summary>
+        internal static string SecuritySettings {
+            get {
+                return ResourceManager.GetString("SecuritySettings", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Select application.
         /// </summary>
         internal static string SelectApplication {
@@ -3926,6 +3953,15 @@ namespace LORRIRIA.Properties {
         internal static string UnknownDevice {
             get {
                 return ResourceManager.GetString("UnknownDevice", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock.
+        /// </summary>
+        internal static string Unlock {
+            get {
+                return ResourceManager.GetString("Unlock", resourceCulture);
             }
         }
 
