@@ -33,9 +33,9 @@ namespace LORRIRIA {
             if(datasetGridColumnInfo.Count > 0)
                 this.grid.ColumnInfo = datasetGridColumnInfo;
             else if(System.Windows.Data.CollectionViewSource.GetDefaultView(this.grid.ItemsSource) != null) {
-                // Clearing first keeps the descending Collected order as the only sort key.
+                // Clearing first keeps the descending start time order as the only sort key.
                 this.grid.Items.SortDescriptions.Clear();
-                this.grid.Items.SortDescriptions.Add(new SortDescription("Collected", ListSortDirection.Descending));
+                this.grid.Items.SortDescriptions.Add(new SortDescription("Start_Time", ListSortDirection.Descending));
             }
         }
 
