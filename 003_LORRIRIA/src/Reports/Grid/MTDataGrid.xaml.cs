@@ -52,14 +52,6 @@ namespace LORRIRIA.Reports.Grid
 			column.Refresh();
 		}
 
-		public override void OnApplyTemplate()
-		{
-			base.OnApplyTemplate();
-			// A converter parameter is fixed when the binding is made, so the delta binding is made
-			// here, after MTGrid has given the column its sync object, as printing binds it.
-			this.deltaColumn.Binding = new Binding( "Time" ) { Converter = TimeDeltaSingleValueConverter.Instance, ConverterParameter = this.deltaColumn.TimeSync };
-		}
-
 		protected override DependencyObject GetContainerForItemOverride()
 		{
 			var container = base.GetContainerForItemOverride();

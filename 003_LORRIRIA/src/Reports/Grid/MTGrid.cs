@@ -1292,6 +1292,7 @@ namespace LORRIRIA.Reports.Grid
             // The delta column shares this grid's time-sync object, so UpdateTimeDelta changes
             // reach the column without rebinding.
             dgrid.deltaColumn.TimeSync = _timeDeltaSync;
+            dgrid.deltaColumn.Binding = new Binding("Time") { Converter = TimeDeltaSingleValueConverter.Instance, ConverterParameter = _timeDeltaSync };
             return dgrid;
         }
 
