@@ -55,13 +55,13 @@ namespace LORRIRIA.DirectoryClasses
             LocalizationHelpers.BindLocalizedStringToObject(ReportPropertiesCommand, nameof(Properties.Resources.ViewProperties), nameof(ReportPropertiesCommand.Name));
             // Reading DeleteReportsCommand here creates it lazily. This command set is handed to
             // every report preview in the folder.
-            _childCommands = new CommandsViewModel(OpenReportsCommand, moveReports, renameReport, null, saveReport, null, DeleteReportsCommand);
+            _childCommands = new CommandsViewModel(OpenReportsCommand, moveReports, renameReport, null, saveReport, null, DeleteReportsCommand, null, ReportPropertiesCommand);
         }
 
         void ViewProperties(IReportPreview report)
         {
             ReportPropertiesWindow window = new ReportPropertiesWindow();
-            window.DataContext = report;
+            window.DataContext = report.GetReport();
             window.ShowDialog();
         }
 
