@@ -259,8 +259,8 @@ namespace LORRIRIA
         }
 
         /// <summary>
-        /// The graph's menu buttons (default background and line colours, unit, time slice, channel
-        /// grouping): their menus act on the current graph, so they open while it can be edited.
+        /// The graph's menu buttons (default background and line colours, unit, channel grouping) and
+        /// its time slice: they act on the current graph, so they are enabled while it can be edited.
         /// </summary>
         private void GraphMenuCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
@@ -285,6 +285,18 @@ namespace LORRIRIA
         private void Timeslice_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             GraphMenuCommand_CanExecute(sender, e);
+        }
+
+        /// <summary>
+        /// Turns the current report's time slice on and off. A slice never given a range is first
+        /// set to the data's extent, as saving the report does.
+        /// </summary>
+        private void Timeslice_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            var timeslice = CurrentReport.Children.DateRangeVM;
+            if (timeslice.StartDate == default(DateTime) || timeslice.EndDate == default(DateTime))
+                timeslice.ZoomSliceToExtents.Execute(null);
+            timeslice.Visible = !timeslice.Visible;
         }
 
         private void TimesliceSelectTimeScale_CanExecute(object sender, CanExecuteRoutedEventArgs e)

@@ -117,15 +117,16 @@ namespace LORRIRIA {
             this.CommandBindings.Add(new CommandBinding( GraphCommands.HorizontalZoom, HorizonalZoomCommand_Executed, HorizonalZoomCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding( GraphCommands.VerticalZoom, VerticalZoomCommand_Executed, VerticalZoomCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding( GraphCommands.ZoomAll, ZoomAllCommand_Executed, ZoomAllCommand_CanExecute));
-            // ApplyDefaultBackgroundColor, ApplyUnit, ApplyDefaultLineColor, Timeslice and
-            // ApplyChannelGrouping are bound with a null Executed handler, so this window only
-            // controls whether they are enabled.
+            // ApplyDefaultBackgroundColor, ApplyDefaultLineColor and ApplyChannelGrouping are bound
+            // with a null Executed handler, so this window only controls whether they are enabled.
+            // ApplyUnit is the Graph tab's unit menu, whose items are the current report's unit
+            // commands, so it too only gets a CanExecute check.
             this.CommandBindings.Add(new CommandBinding(  GraphCommands.ApplyDefaultBackgroundColor, null, ApplyDefaultBackgroundColorCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding(  GraphCommands.ApplyBackgroundColor, ApplyBackgroundColorCommand_Executed, ApplyBackgroundColorCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding(  GraphCommands.ApplyUnit, null, ApplyUnitCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding(  GraphCommands.ApplyDefaultLineColor, null, ApplyDefaultLineColorCommand_CanExecute));
             this.CommandBindings.Add(new CommandBinding(  GraphCommands.ApplyLineColor, ApplyLineColorCommand_Executed, ApplyLineColorCommand_CanExecute));
-            this.CommandBindings.Add(new CommandBinding(  GraphCommands.Timeslice, null, Timeslice_CanExecute));
+            this.CommandBindings.Add(new CommandBinding(  GraphCommands.Timeslice, Timeslice_Executed, Timeslice_CanExecute));
             this.CommandBindings.Add(new CommandBinding(  GraphCommands.TimesliceSelectTimeScale, TimesliceSelectTimeScale_Execute, TimesliceSelectTimeScale_CanExecute));
             this.CommandBindings.Add(new CommandBinding(  GraphCommands.SetScale, SetScale_Executed, SetScale_CanExecute));
             this.CommandBindings.Add(new CommandBinding(  GraphCommands.LockVertical, LockVertical_Executed, LockVertical_CanExecute));
