@@ -148,14 +148,7 @@ namespace VelleNix
                 UpdateConfiguration();
                 if (RequiresResetBeforeWriteSettings(device))
                 {
-                    // A model with no way to empty itself starts without the reset (its data is kept).
-                    try
-                    {
-                        ResetDevice();
-                    }
-                    catch (NotSupportedException)
-                    {
-                    }
+                    ResetDevice();
                 }
 
                 // Settings set up on another logger (several started at once) keep this logger's own ID and serial number.
@@ -332,25 +325,20 @@ namespace VelleNix
 
         /// <summary>
         /// Empties the logger: the write address and the wrap count go back to 0, each written
-        /// where the model gives it a write command. A model whose write address has none has no
-        /// way to empty itself here (NotSupportedException); a model that can empty itself
-        /// otherwise (an erase, a radio command) overrides this.
+        /// with an EEPROM write at its place in the configuration image (the image's locations are
+        /// the EEPROM's addresses), then the configuration is read back.
         /// </summary>
         protected virtual void ResetDevice()
         {
             ConfigurationParameter address = ConfigParameters[ConfigTypes.Address];
-            if (address == null || address.AssociatedCommand == 0)
-            {
-                throw new NotSupportedException(ExceptionsRes.UnableToResetDevice);
-            }
             OnStatusChanged(Resources.ResettingDevice);
             ToggleConfiguration(true);
             SetAddress(0);
-            Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(address));
-            if (Features.HasWraparound && ConfigParameters[ConfigTypes.Wrap] != null && ConfigParameters[ConfigTypes.Wrap].AssociatedCommand != 0)
+            Stream.SendCommandCollectResponse(CommandSet.WriteEEPROMData(address.Location, address.ConfigBytes));
+            if (Features.HasWraparound && ConfigParameters[ConfigTypes.Wrap] != null)
             {
                 SetWraps(0);
-                Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(ConfigParameters[ConfigTypes.Wrap]));
+                Stream.SendCommandCollectResponse(CommandSet.WriteEEPROMData(ConfigParameters[ConfigTypes.Wrap].Location, ConfigParameters[ConfigTypes.Wrap].ConfigBytes));
             }
             ToggleConfiguration(false);
             UpdateConfiguration();

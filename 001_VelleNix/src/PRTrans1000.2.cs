@@ -285,10 +285,10 @@ namespace VelleNix
 
         protected override void ResetDevice()
         {
-            // The erase empties the logger (it throws on failure); the configuration is then read
-            // back. The base reset is not run: this model has no write command for the address.
+            // Erase runs before the base reset and throws on failure, so a failed erase skips the
+            // base reset.
             Erase();
-            UpdateConfiguration();
+            base.ResetDevice();
         }
 
         private void Erase()

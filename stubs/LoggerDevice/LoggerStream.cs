@@ -16,7 +16,8 @@ namespace LoggerDevice
     /// A logger on a port, made from a device of its model: answers the wake with its command
     /// set's byte, hands out its model information, configuration image, the readings in its
     /// memory (from the big-endian address of the packet request) and its present reading.
-    /// A written parameter lands in the image where the model keeps it; a written stop date
+    /// A written parameter lands in the image where the model keeps it, an EEPROM write's data at
+    /// its address (little-endian in bytes 1-2, count in bytes 3-4, data from byte 5); a written stop date
     /// also stops it (the running bit 6 of the status word, as the 2000 series reads it).
     /// </summary>
     internal sealed class LoggerStream : CommStream
@@ -83,6 +84,7 @@ namespace LoggerDevice
                 case COMCommand.GetConfiguration: reply = Configuration; break;
                 case COMCommand.ReadPacket: reply = Memory.Skip(f.Skip(1).Aggregate(0, (a, b) => a << 8 | b)); break;
                 case COMCommand.ReadValue: reply = Present; break;
+                case COMCommand.DEVICE_COMMAND_WRITE_EEPROM_DATA: f.Skip(5).Take(f[3] | f[4] << 8).ToList().CopyTo(Configuration, f[1] | f[2] << 8); break;
                 default:
                     if (_locations.TryGetValue(f[0], out location)) f.Skip(1).ToList().CopyTo(Configuration, location);
                     if (f[0] == (byte)COMCommand.WriteStopDate) Configuration[0] &= 0xBF;

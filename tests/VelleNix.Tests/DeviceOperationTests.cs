@@ -96,6 +96,24 @@ namespace VelleNix.Tests
         }
 
         [Theory]
+        [InlineData(Device.DeviceModel.Temp101)]
+        [InlineData(Device.DeviceModel.RHTemp2000)]
+        public void AResetEmptiesALoggerHoldingReadings(Device.DeviceModel model)
+        {
+            // Readings up to write address 6; a model with wraparound has also written its memory over once.
+            Device logger = Device.CreateVirtualDevice(model);
+            ((AddressConfigParameter)logger.ConfigParameters[ConfigTypes.Address]).Value = 6;
+            if (logger.Features.HasWraparound) ((WrapConfigParameter)logger.ConfigParameters[ConfigTypes.Wrap]).Value = 1;
+            Device device = Find(new LoggerStream(logger, logger is Device_2000Series ? WakeResponse.BB_2000Unprotected : WakeResponse.AA_101));
+            Assert.True(device.HasData);
+
+            device.Reset();
+
+            Assert.Equal(0, device.Address);
+            Assert.False(device.HasData);
+        }
+
+        [Theory]
         [InlineData(Device.DeviceModel.Temp101, "1234567")]
         [InlineData(Device.DeviceModel.RHTemp2000, "123456789")]
         public void CalibrationWritesTheEnteredOffsetAndDateAsTheyReadBack(Device.DeviceModel model, string serialNumber)
@@ -103,6 +121,8 @@ namespace VelleNix.Tests
             LoggerStream stream = Logger(model, serialNumber, false);
             Device device = Find(stream);
 
+            // As the calibration wizard and the calibration date do: the reset first, then the write.
+            device.Reset();
             device.MeasurementChannels[0].Calibration[0] = 0.5;
             device.WriteCalibration(new DateTime(2024, 3, 4));
 

@@ -8,8 +8,7 @@ using Xunit;
 namespace VelleNix.Tests
 {
     /// <summary>
-    /// The start of several loggers with one set of settings and the reset of a logger with no way
-    /// to empty itself, on stand-in loggers.
+    /// The start of several loggers with one set of settings, on stand-in loggers.
     /// </summary>
     public class DeviceStartTests
     {
@@ -45,22 +44,6 @@ namespace VelleNix.Tests
             Assert.Equal("FREEZ", second.ID);
             Assert.Equal("2222222", second.SerialNumber);
             Assert.Equal(120, ((TimeConfigParameter)second.ConfigParameters[ConfigTypes.StartDelay]).Value, 0);
-        }
-
-        [Fact]
-        public void AResetOfALoggerWithNoWayToEmptyItselfFailsAndSendsNothingWhileAStartSkipsIt()
-        {
-            LoggerStream stream;
-            Device device = Attach("LAB", "3333333", 6, out stream);
-
-            // The model gives its write address no write command: the reset the user starts fails, the start's is skipped.
-            Exception reset = Assert.Throws<NotSupportedException>(() => device.Reset());
-            device.Start(false, device.Clone());
-
-            Assert.Equal(Properties.ExceptionsRes.UnableToResetDevice, reset.Message);
-            Assert.DoesNotContain(stream.Frames, f => f[0] == 0);
-            Assert.Contains(stream.Frames, f => f[0] == (byte)COMCommand.WriteStartDelay);
-            Assert.True(device.HasData);
         }
     }
 }
