@@ -10,24 +10,27 @@ namespace LORRIRIA.Exporters {
         /// <summary>
         /// Exports a grid: each worksheet starts with the description rows (title, dates, duration
         /// and the channel header texts) and the column headers on row PREDEFINED_ROWS, followed
-        /// by the readings: number, time, then one column per view. Time markers become marker
-        /// rows at their place among the readings. With cropToSelected only the selected readings
-        /// are written. Readings beyond maxRows go on further worksheets, and the chart, when
-        /// asked for, plots the first worksheet.
+        /// by the readings: number, time, then one column per visible view. Time markers become
+        /// marker rows at their place among the readings. With cropToSelected only the readings
+        /// and markers the grid shows (those in the time slice) are written. Readings beyond
+        /// maxRows go on further worksheets, and the chart, when asked for, plots the first
+        /// worksheet.
         /// </summary>
         protected void ExportGrid(MTGrid grid, bool generateChart, bool cropToSelected, int maxRows) {
             string dtFormat = Helpers.GetDateTimeFormat();
             string dtFormatXl = dtFormat.Replace("tt", "AM/PM");
-            int channelCount = grid.Children.Count;
+            // Hidden views are left out, as the grid and its printout leave them out; the chart
+            // names its series after the visible views in this order.
+            var views = Enumerable.Range(0, grid.Children.Count).Where(i => grid.Children[i].Visible).ToList();
+            int channelCount = views.Count;
 
             var rows = grid.List.ToList();
             var dataRows = rows.OfType<MTDataGridRow>().ToList();
             // Positions (among the data rows) of the readings left out.
             var indexFilter = new List<int>();
             if (cropToSelected) {
-                var selected = new HashSet<object>(grid.Grid.SelectedItems.Cast<object>());
                 for (int i = 0; i < dataRows.Count; i++) {
-                    if (!selected.Contains(dataRows[i])) {
+                    if (dataRows[i].Visibility != System.Windows.Visibility.Visible) {
                         indexFilter.Add(i);
                     }
                 }
@@ -41,7 +44,7 @@ namespace LORRIRIA.Exporters {
             int dataIndex = 0;
             for (int sheet = 1; sheet <= worksheetCount; sheet++) {
                 SelectWorksheet(sheet);
-                WriteGridDescription(grid, dataRows, dtFormatXl);
+                WriteGridDescription(grid, views, dataRows, dtFormatXl);
 
                 // The rows of this worksheet: up to maxRows kept readings, with the markers that
                 // stand before them.
@@ -52,7 +55,7 @@ namespace LORRIRIA.Exporters {
                 for (; rowIndex < rows.Count && kept < maxRows * sheet; rowIndex++) {
                     var marker = rows[rowIndex] as MTGridMarkerRow;
                     if (marker != null) {
-                        if (!cropToSelected) {
+                        if (!cropToSelected || marker.Visibility == System.Windows.Visibility.Visible) {
                             markers.Add(new Tuple<int, MTGridMarkerRow>(sheetRows.Count, marker));
                         }
                         continue;
@@ -89,7 +92,8 @@ namespace LORRIRIA.Exporters {
 
                 for (int c = 0; c < channelCount; c++) {
                     var values = new object[count, 1];
-                    PopulateDataArray(values, sheetRows.Select(r => c < r.Values.Count && r.Values[c] != null ? (object)r.Values[c].HighPoint : null), sheetFilter);
+                    int v = views[c];
+                    PopulateDataArray(values, sheetRows.Select(r => v < r.Values.Count && r.Values[v] != null ? (object)r.Values[v].HighPoint : null), sheetFilter);
                     PopulateCellsChunkyStyle(firstRow, PREDEFINED_COLUMNS + 1 + c, values);
                 }
 
@@ -117,7 +121,7 @@ namespace LORRIRIA.Exporters {
         /// <summary>
         /// Writes the description rows and the column headers of a grid worksheet.
         /// </summary>
-        private void WriteGridDescription(MTGrid grid, IList<MTDataGridRow> dataRows, string dtFormatXl) {
+        private void WriteGridDescription(MTGrid grid, IList<int> views, IList<MTDataGridRow> dataRows, string dtFormatXl) {
             int row = 1;
             int dataCol = 2;
             DateTime start = dataRows.Count > 0 ? dataRows[0].Time : DateTime.MinValue;
@@ -144,15 +148,15 @@ namespace LORRIRIA.Exporters {
 
             // The channel header texts stand on the last description row, above their columns;
             // the chart names each series by this text and the column header below it.
-            for (int c = 0; c < grid.Children.Count; c++) {
-                var view = grid.Children[c];
+            for (int c = 0; c < views.Count; c++) {
+                var view = grid.Children[views[c]];
                 PopulateCell(row, PREDEFINED_COLUMNS + 1 + c, view.ChannelHeaderText);
                 PopulateCell(PREDEFINED_ROWS, PREDEFINED_COLUMNS + 1 + c, string.Format("{0}-{1}", view.Title, view.Unit.Label));
             }
 
             PopulateCell(PREDEFINED_ROWS, 1, Resources.Reading);
             PopulateCell(PREDEFINED_ROWS, 2, Resources.DateAndTime);
-            SelectCellRange(new Tuple<int, int>(PREDEFINED_ROWS, 1), new Tuple<int, int>(1, PREDEFINED_COLUMNS + grid.Children.Count));
+            SelectCellRange(new Tuple<int, int>(PREDEFINED_ROWS, 1), new Tuple<int, int>(1, PREDEFINED_COLUMNS + views.Count));
             SetFontStyleSelectedCells(FontStyles.Bold);
             FormatSelectedCellsAsDataHeaders();
         }

@@ -23,7 +23,6 @@ namespace LORRIRIA.Exporters
         {
             using (PdfDocument document = new PdfDocument())
             {
-                paginator.ComputePageCount();
                 for (int i = 0; i < paginator.PageCount; i++)
                 {
                     using (DocumentPage page = paginator.GetPage(i))
