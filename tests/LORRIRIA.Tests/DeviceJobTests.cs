@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using LORRIRIA;
 using LORRIRIA.Alarming;
 using VelleNix;
@@ -56,6 +58,21 @@ namespace LORRIRIA.Tests
             var packet = new CommunicationPacket(time, new byte[] { 0x0A, 0xFF, 0x00 }, SerialDirection.PCTransmit, false);
 
             Assert.Equal(time.ToString() + Environment.NewLine + "0A FF 00 ", packet.ToString());
+        }
+
+        [Fact]
+        public void ASavedSettingsTemplateReadsBackAsItsLoggersModelAndConfiguration()
+        {
+            Device device = Device.CreateVirtualDevice(Device.DeviceModel.Temp101A);
+            var stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, new DevTemplate { Name = "Freezer", Device = device });
+            stream.Position = 0;
+
+            var read = (DevTemplate)new BinaryFormatter().Deserialize(stream);
+
+            Assert.Equal("Freezer", read.Name);
+            Assert.Equal(device.ModelInformation.Model, read.Device.ModelInformation.Model);
+            Assert.Equal(device.Configuration, read.Device.Configuration);
         }
     }
 }
