@@ -90,6 +90,11 @@ namespace LORRIRIA.Email {
     public bool Equals(Contact other) => other != null && string.Compare(Email, other.Email) == 0;
 
     /// <summary>
+    /// Compares as <seealso cref="Equals(Contact)"/>, so a loaded copy selects its contact in a list.
+    /// </summary>
+    public override bool Equals(object obj) => Equals(obj as Contact);
+
+    /// <summary>
     /// Hashes the <seealso cref="Email"/> the way <seealso cref="Equals(Contact)"/> compares it, so
     /// Except and other hashed look-ups find equal contacts that are different instances.
     /// </summary>
