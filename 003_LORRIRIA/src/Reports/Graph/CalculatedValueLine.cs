@@ -19,7 +19,7 @@ namespace LORRIRIA.Reports.Graph
         protected abstract double GetCalculatedValue();
 
         /// <summary>
-        /// When a channel is checked or unchecked, visibility is recomputed. If the line is
+        /// When a channel is shown or hidden (its Visible), visibility is recomputed. If the line is
         /// visible, it takes that channel's unit and refreshes precision before recalculating. A
         /// unit change takes the channel's new unit and recalculates.
         /// </summary>
@@ -30,7 +30,7 @@ namespace LORRIRIA.Reports.Graph
             {
                 switch (e.PropertyName)
                 {
-                    case "IsChecked":
+                    case "Visible":
                         UpdateCanBeVisible();
                         if (IsVisible)
                         {

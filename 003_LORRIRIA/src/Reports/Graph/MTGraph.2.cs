@@ -44,9 +44,10 @@ namespace LORRIRIA.Reports.Graph
                 {
                     Unit dispUnit = info.DisplayUnit;
                     IEnumerable<DataGraphProvider> group = info.Providers
-                        .Where(a => a.View.Unit == dispUnit);
+                        .Where(a => a.View.Unit.Base.Equals(dispUnit.Base));
                     int matches = group.Count();
-                    // An axis where no provider still shows its display unit is left as it is.
+                    // An axis where no provider shares its display unit's base is left as it is;
+                    // when all of them now show one unit, the axis takes that unit.
                     if (matches == 0)
                         continue;
                     if (matches == info.Providers.Count)
@@ -230,9 +231,9 @@ namespace LORRIRIA.Reports.Graph
                 {
                     if (ProcessRemoveItem != null)
                         ProcessRemoveItem(item);
-                    // The entry for a removed item is found by comparing its Header with the item
-                    // itself.
-                    CommandViewModel command = commands.FirstOrDefault(a => a.Parameter.Equals(item));
+                    // The entry for a removed item is found by its parameter, the item itself; the
+                    // separator and an item no longer shown are passed over.
+                    CommandViewModel command = commands.FirstOrDefault(a => a != null && a.Parameter == (object)item);
                     if (command != null)
                     {
                         // Remove from our list

@@ -263,7 +263,7 @@ namespace LORRIRIA.Reports.Graph
             TextBlock block = new TextBlock();
             block.DataContext = info;
             block.TextAlignment = TextAlignment.Center;
-            block.SetBinding(TextBlock.TextProperty, new CultureAwareBinding("Name"));
+            block.SetBinding(TextBlock.TextProperty, new CultureAwareBinding("DisplayUnit.Label"));
 
             newTitle.Content = block;
             newTitle.Refresh();
