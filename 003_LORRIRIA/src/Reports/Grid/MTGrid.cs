@@ -1331,10 +1331,11 @@ namespace LORRIRIA.Reports.Grid
         {
             TaggableDataGridTextColumn clickedCol = (sender as DataGridCell).Column as TaggableDataGridTextColumn;
             // A double-click with no selected row does nothing. The clicked column's Index is its
-            // view's position in Children.
+            // view's position in Children. The grid's index skips the rows a date range hides, so
+            // the selected row's own position in List is passed.
             if (this.Grid.SelectedIndex != -1)
             {
-                SelectIndex(Grid.SelectedIndex, clickedCol.Index);
+                SelectIndex(List.IndexOf(Grid.SelectedItem as MTGridRow), clickedCol.Index);
             }
         }
         
