@@ -135,6 +135,23 @@ namespace VelleNix.Tests
             Assert.Equal(new DateTime(2024, 3, 4), written.CalibrationDate.Date);
         }
 
+        [Theory]
+        [InlineData(Device.DeviceModel.Temp101, "1234567", "7654321")]
+        [InlineData(Device.DeviceModel.RHTemp2000, "123456789", "900000000")]
+        public void AWrittenSerialNumberReadsBackAsWritten(Device.DeviceModel model, string oldSerialNumber, string serialNumber)
+        {
+            // Numeric serials this large are stored shifted; they read back as numbers, not as a letter and digits.
+            LoggerStream stream = Logger(model, oldSerialNumber, false);
+            Device device = Find(stream);
+
+            device.WriteSerialNumber(serialNumber);
+
+            byte[] image = (byte[])stream.Configuration.Clone();
+            ConfigurationParameter parameter = device.ConfigParameters[ConfigTypes.SerialNumber];
+            stream.Frames.Single(f => f[0] == (byte)COMCommand.DEVICE_COMMAND_SET_SERIAL_NUMBER).Skip(1).Take(parameter.Length).ToList().CopyTo(image, parameter.Location);
+            Assert.Equal(serialNumber, Device.CreateVirtualDevice(device.ModelInformation.Bytes, image).SerialNumber);
+        }
+
         [Fact]
         public void StartWritesOnlyTheChangedSettingsInsideTheConfigurationWindowThenTheStartDelay()
         {

@@ -95,9 +95,9 @@ namespace VelleNix.Configuration
         internal static string TranslateSerial3ToReading(byte[] b)
         {
             // In the 3-byte form the upper seven bits of the third byte hold the serial character,
-            // and its low bit is bit 16 of the number. A letter or digit there marks an
-            // alphanumeric serial.
-            if (char.IsLetterOrDigit((char)(b[2] >> 1)))
+            // and its low bit is bit 16 of the number. A capital letter or digit there marks an
+            // alphanumeric serial; a shifted numeric serial reads as a lowercase one.
+            if (char.IsLetterOrDigit((char)(b[2] >> 1)) && !char.IsLower((char)(b[2] >> 1)))
                 return TranslateAlphanumericSerial3ToReading(b);
 
             return TranslateNumericSerial3ToReading(b);
@@ -154,9 +154,10 @@ namespace VelleNix.Configuration
         public static string TranslateSerial4ToReading(byte[] SerialBytes)
         {
             byte[] b = SerialBytes;
-            // In the 4-byte form the fourth byte is the serial character itself, and the lower
-            // three bytes hold the number.
-            if (char.IsLetterOrDigit((char)b[3]))
+            // In the 4-byte form the fourth byte is the serial character itself (a capital letter
+            // or digit; a shifted numeric serial reads as a lowercase one), and the lower three
+            // bytes hold the number.
+            if (char.IsLetterOrDigit((char)b[3]) && !char.IsLower((char)b[3]))
                 return TranslateAlphanumericSerial4ToReading(SerialBytes);
 
             return TranslateNumericSerial4ToReading(SerialBytes);
