@@ -13,7 +13,7 @@ internal class EngineeringUnitParameter : Configuration.TranslatableParameter
 {
    private int _shortDescriptionLength;
     private Unit _channelUnit;
-   private EngineeringUnit _engineeringUnit;
+   private protected EngineeringUnit _engineeringUnit;
 
     internal EngineeringUnitParameter(int offset, int length, Configuration.ConfigParameterCollection parent, Unit chanUnit)
     : base(offset, length)

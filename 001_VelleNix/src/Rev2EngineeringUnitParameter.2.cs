@@ -23,7 +23,7 @@ namespace VelleNix
         /// </summary>
         protected override void TranslateToParameter(byte[] data)
         {
-            Unit = new EngineeringUnit(ChannelDisplayUnit.Base);
+            _engineeringUnit = new EngineeringUnit(ChannelDisplayUnit.Base);
 
             var alarmTriggered = BitConverter.ToInt16(data, 1);
             // A positive flag leaves the unit as a plain base unit with default gain and offset.
