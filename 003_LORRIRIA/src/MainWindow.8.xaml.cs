@@ -241,7 +241,7 @@ namespace LORRIRIA {
         #region Close
 
         private void miCloseCurrent_Click(object sender, RoutedEventArgs e) {
-            dockSite.DocumentWindows.OfType<ReportWindow>().First(a => a.IsSelected).Close();
+            dockSite.DocumentWindows.OfType<ReportWindow>().First(IsCurrentReportWindow).Close();
         }
 
         #endregion
