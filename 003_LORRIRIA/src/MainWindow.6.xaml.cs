@@ -286,8 +286,8 @@ namespace LORRIRIA
                 var states = new System.Collections.Generic.List<Reports.DatasetViewState>(); //default, no properties
 
                 // The dataset is looked up by its device (and, for reading-reporting devices, the
-                // start date). Monitored realtime datasets come first, then loaded datasets, then
-                // the device's own realtime dataset.
+                // start date). Monitored realtime datasets come first, then loaded realtime
+                // datasets, then the device's own realtime dataset.
                 RealtimeDataset realtimeDataset = RealtimeAlarming.RealtimeDatasets.FirstOrDefault(a => IsDatasetOfDevice(a.Dataset, realtimeDevice));
                 if (realtimeDataset != null)
                 {
@@ -295,7 +295,7 @@ namespace LORRIRIA
                 }
                 else
                 {
-                    dataset = RepositoryHub.Dataset.LoadedItems.FirstOrDefault(p => IsDatasetOfDevice(p, realtimeDevice)) ?? DatabaseManager.GetRealtimeDataset(realtimeDevice);
+                    dataset = RepositoryHub.Dataset.LoadedItems.FirstOrDefault(p => p.IsRealtime && IsDatasetOfDevice(p, realtimeDevice)) ?? DatabaseManager.GetRealtimeDataset(realtimeDevice);
 
                     if (dataset != null)
                     {
