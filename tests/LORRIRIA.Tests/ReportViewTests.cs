@@ -42,5 +42,13 @@ namespace LORRIRIA.Tests
             children.Add(new LORRIRIA.Reports.DatasetViewState(set, 0, set.Device.Channels[0].SensorUnit));
             Assert.Equal(children.DateFormat, seen);
         }
+
+        [Fact]
+        public void ReadingsTakenFasterThanOnceASecondShowFractionsOfASecond()
+        {
+            // the time format of a report's grid time column, graph axis and time markers follows its fastest reading rate
+            Assert.Contains("ss.ff", LORRIRIA.Reports.MTReport.GetTimeBaseString(0.25));
+            Assert.DoesNotContain(".f", LORRIRIA.Reports.MTReport.GetTimeBaseString(1));
+        }
     }
 }

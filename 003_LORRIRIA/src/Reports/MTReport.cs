@@ -1403,10 +1403,10 @@ namespace LORRIRIA.Reports
 			String timeBaseString = Helpers.GetTimeFormat(); //default to the general datetime
 			if (sigDigits != null)
 			{
-				// Zero digits leaves the default format. The pattern only matches a format that
-				// ends in a dot followed by f characters.
+				// Zero digits leaves the default format. The fraction follows the seconds, so
+				// HH:mm:ss with 0.25 s readings becomes HH:mm:ss.ff.
 				if (sigDigits.Length > 0)
-					timeBaseString = Regex.Replace(timeBaseString, "[.](f)+$", @"$1" + sigDigits);
+					timeBaseString = Regex.Replace(timeBaseString, "(s+)", @"$1." + sigDigits);
 			}
 
 			return timeBaseString;
