@@ -33,6 +33,13 @@ namespace VelleNix.Tests
         }
 
         [Fact]
+        public void Resistance_AnRtdReadingConvertsToTemperature()
+        {
+            // The RTD method an RTD channel passes (not a thermistor's coefficients)
+            Assert.Equal(100, TempOhms.Instance.Convert(138.5055, TemperatureC.Instance, ResistanceConversionMethod.Rtd), 2);
+        }
+
+        [Fact]
         public void Registry_FindsUnitsByTheirBase()
         {
             Assert.Same(TemperatureF.Instance, Unit.GetUnitFromBase(UnitBase.DegreesF));

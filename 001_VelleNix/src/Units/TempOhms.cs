@@ -46,12 +46,12 @@ namespace VelleNix.Units
                 throw new ArgumentException(String.Format(ExceptionsRes.CannotConvertUnitFormat, this.Description, UnitTo.Description));
             }
 
-            // With no arguments, with None, or with an undefined method value, the 100 Ω RTD curve
-            // is used. Any other defined method is treated as a thermistor.
+            // With no arguments, or with any method but Thermistor (None, Rtd), the 100 Ω RTD curve
+            // is used.
             double celcius;
 
             // no conversion method
-            if (arguments.Length == 0 || (ResistanceConversionMethod)arguments[0] == ResistanceConversionMethod.None || !Enum.IsDefined(typeof(ResistanceConversionMethod), (ResistanceConversionMethod)arguments[0]))
+            if (arguments.Length == 0 || (ResistanceConversionMethod)arguments[0] != ResistanceConversionMethod.Thermistor)
             {
                 // assume rtd
                 celcius = ToRtdTemp(value, -1);

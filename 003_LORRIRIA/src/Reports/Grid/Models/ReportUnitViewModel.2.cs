@@ -285,7 +285,7 @@ namespace LORRIRIA.Reports.Grid.Models
                     // Builds the union first and then intersects it with each view's conversions.
                     // For example, {V, mV} and {mV, kV} leave {mV}.
                     foreach (var a in 
-                        selectedItems.SelectMany(a => a.ViewBaseUnit.AllConversionsEU()))
+                        selectedItems.SelectMany(a => UnitExtensions.AllConversionsEU(a.ViewBaseUnit)))
                     {
                         if (!allWantedUnits.Contains(a))
                         {
@@ -293,7 +293,7 @@ namespace LORRIRIA.Reports.Grid.Models
                         }
                     }
 
-                    foreach (var a in selectedItems.Select(a => a.ViewBaseUnit.AllConversionsEU()))
+                    foreach (var a in selectedItems.Select(a => UnitExtensions.AllConversionsEU(a.ViewBaseUnit)))
                     {
                         allWantedUnits = allWantedUnits.Intersect(a).ToList();
                     }
