@@ -60,5 +60,14 @@ namespace VelleNix.Tests
             data[0] ^= 1;
             Assert.False(crc.Test(data));
         }
+
+        [Fact]
+        public void ATypeBThermocoupleReadingShowsItsTemperatureBetween250And700Degrees()
+        {
+            // 1.2419 mV is 500 °C on the type B reference table.
+            var channel = new VelleNix.Channels.Type4ThermocoupleChannel { ThermocoupleType = VelleNix.Configuration.ThermocoupleTypes.B };
+
+            Assert.InRange(channel.ConvertToDisplayUnit(1.2419), 499.9, 500.1);
+        }
     }
 }
