@@ -3390,6 +3390,15 @@ namespace LORRIRIA.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Stop low setpoint colon.
+        /// </summary>
+        internal static string StopLowSetpointColon {
+            get {
+                return ResourceManager.GetString("StopLowSetpointColon", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Str configuration.
         /// </summary>
         internal static string StrConfiguration {

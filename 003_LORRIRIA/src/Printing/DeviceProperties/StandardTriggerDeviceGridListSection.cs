@@ -65,7 +65,7 @@ namespace LORRIRIA.Printing.DeviceProperties
 
                 entries1.Add(enableLowValue);
                 entries1.Add(standardConverter.GenerateEntry(Properties.Resources.StartLowSetpointColon, low, unitFormat));
-                entries1.Add(standardConverter.GenerateEntry(Properties.Resources.StartHighSetpointColon, highSetpoint, unitFormat));
+                entries1.Add(standardConverter.GenerateEntry(Properties.Resources.StopLowSetpointColon, highSetpoint, unitFormat));
                 subsection1.Entries = entries1;
                 subsections.Add(subsection1);
             }
