@@ -21,7 +21,7 @@ namespace LORRIRIA.Reports.Graph
         {
             _channelsVM = new DGPSelectEnableItemCollectionVM(channels);
             var view = CollectionViewSource.GetDefaultView(_channelsVM.Items);
-            view.GroupDescriptions.Add(new PropertyGroupDescription("View.Device.SerialNumber"));
+            view.GroupDescriptions.Add(new PropertyGroupDescription("Item.View.Device.SerialNumber"));
             view.Filter = FilterView;
             _channelsView = view;
         }
