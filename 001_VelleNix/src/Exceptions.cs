@@ -67,16 +67,13 @@ namespace VelleNix
     /// The firmware revision a device reports is not one its model class supports.
     /// </summary>
     [Serializable]
-    public class DeviceRevisionNotSupportedException : VelleNixException
+    public class DeviceRevisionNotSupportedException : DeviceNotSupportedException
     {
-        public DeviceRevisionNotSupportedException(string message) : base(message) { }
+        public DeviceRevisionNotSupportedException(string message) : base(message, null) { }
 
-        internal DeviceRevisionNotSupportedException(string message, ModelInformation modelInformation) : base(message)
+        internal DeviceRevisionNotSupportedException(string message, ModelInformation modelInformation) : base(message, modelInformation)
         {
-            ModelInformation = modelInformation;
         }
-
-        internal ModelInformation ModelInformation { get; private set; }
     }
 
     /// <summary>
