@@ -188,5 +188,18 @@ namespace LORRIRIA.Tests
             change.LineFitMethod = LineFitMethod.LeastSquares;
             Assert.Equal("10", change.GetResult(set, false));
         }
+
+        [Fact]
+        public void CoolingFlagsWithNoneSavedStartEmptyInCelsius()
+        {
+            // as Preferences makes them when no cooling flags file exists (it took a constructor the
+            // collection lacked, so opening any report threw)
+            var flags = ((CoolingFlagCollection)Activator.CreateInstance(typeof(CoolingFlagCollection))).DeepCopy();
+            Assert.Empty(flags.Flags);
+            // the default-flags editor seeds a flag; a switch to °F converts it
+            flags.Flags.Add(new CoolingFlag("Flag1", 50));
+            flags.Unit = TemperatureF.Instance;
+            Assert.Equal(122, flags.Flags[0].Threshold, 6);
+        }
     }
 }

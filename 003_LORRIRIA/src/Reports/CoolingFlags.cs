@@ -76,6 +76,13 @@ namespace LORRIRIA.Reports
             _unit = unit;
         }
 
+        /// <summary>
+        /// What Preferences makes when no cooling flags are saved yet: no flags, thresholds in °C.
+        /// </summary>
+        public CoolingFlagCollection() : this(TemperatureC.Instance)
+        {
+        }
+
         CoolingFlagCollection(CoolingFlagCollection collection)
         {
             // Unit is set while Flags is still empty, so ConvertValues has nothing to convert
