@@ -52,6 +52,41 @@ namespace VelleNix.Tests
             }
         }
 
+        /// <summary>
+        /// A HID port (the library's own read) whose reply comes one report per poll.
+        /// </summary>
+        private sealed class HidReportPort : USBHIDStreamBase
+        {
+            private readonly Queue<byte[]> _pending = new Queue<byte[]>();
+            private readonly byte[][] _reports;
+
+            internal HidReportPort(params byte[][] reports) : base("HID", "HID", eBaudRates.br9600)
+            {
+                _reports = reports;
+            }
+
+            private List<byte> Input => (List<byte>)typeof(USBHIDStreamBase).GetField("mInputBuffer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(this);
+
+            internal override bool IsOpen => false;
+            internal override void Open() { }
+            internal override void Close() { }
+            protected override void FlushInputBuffer() => Input.Clear();
+            protected override void FlushOutputBuffer() { }
+            protected override void PortWrite(byte[] data, int offset, int count)
+            {
+                foreach (byte[] report in _reports) _pending.Enqueue(report);
+            }
+
+            protected override int BytesToRead
+            {
+                get
+                {
+                    if (Input.Count == 0 && _pending.Count > 0) Input.AddRange(_pending.Dequeue());
+                    return Input.Count;
+                }
+            }
+        }
+
         private static byte[] WithCrc(byte[] data, byte[] serial)
         {
             var crc = new CRCGenerator(CRCGenerator.CRCType.CCITT).Generate(data.Concat(serial).ToArray());
@@ -119,6 +154,16 @@ namespace VelleNix.Tests
             var packet = new Device_2000Series.Packet2000Series(response, command.PerformValidation, serial);
             Assert.True(packet.PacketValid);
             Assert.Equal(data, packet.DataBytes);
+        }
+
+        [Fact]
+        public void AReplyThatReachesAHidPortInSeveralReportsIsReadWhole()
+        {
+            using (var stream = new HidReportPort(new byte[] { 1, 2 }, new byte[] { 3, 4 }))
+            {
+                Assert.True(stream.SendCommandCollectResponse(new Command.CommandStruct(new byte[] { (byte)COMCommand.GetModelInfo }, 4, 0, 50, 1), out byte[] response));
+                Assert.Equal(new byte[] { 1, 2, 3, 4 }, response);
+            }
         }
 
         [Fact]

@@ -374,9 +374,13 @@ namespace VelleNix.Communications
             {
                 if (BytesToRead > 0)
                 {
-                    int read = PortRead(received, count, Math.Min(BytesToRead, received.Length - count));
+                    // Each part is read into a buffer of its own: a HID port reads its offset in its
+                    // own input buffer and writes from the start of the one it is handed.
+                    byte[] part = new byte[Math.Min(BytesToRead, received.Length - count)];
+                    int read = PortRead(part, 0, part.Length);
                     if (read > 0)
                     {
+                        Array.Copy(part, 0, received, count, read);
                         count += read;
                         sinceLastByte.Restart();
                         continue;
