@@ -53,6 +53,29 @@ namespace VelleNix.Tests
         }
     
         [Fact]
+        public void ACableLoggerWhoseSerialNumberWasRewrittenLeavesItsProviderWhenItGoesOffline()
+        {
+            var provider = new SingleDeviceProvider(new LoggerStream(Device.CreateVirtualDevice(Device.DeviceModel.Temp101)));
+            try
+            {
+                Device device = Device.Identify(provider);
+                typeof(SingleDeviceProvider).GetMethod("OnLoggerAttached", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(Device) }, null)
+                    .Invoke(provider, new object[] { device });
+
+                // As a serial number write reads the new serial back; then the logger is taken away.
+                device.SerialNumber = "7654321";
+                provider.DeviceSignalExit(device);
+
+                // Kept, the logger would hold the cable's provider, which searches only while empty.
+                Assert.Empty(provider.AttachedDevices);
+            }
+            finally
+            {
+                provider.Dispose();
+            }
+        }
+
+        [Fact]
         public void ABluetoothLoggerThatGoesOfflineLeavesItsProviderSoItCanBeListedAgain()
         {
             var provider = new BluetoothDeviceProvider(new BluetoothProviderStream());

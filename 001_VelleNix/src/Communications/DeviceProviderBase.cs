@@ -93,7 +93,12 @@ namespace VelleNix.Communications
         {
             lock (_attachedDevices)
             {
-                _attachedDevices.Remove(device.SerialNumber);
+                // Found by the device, not its serial number: a serial number write changes the
+                // serial the logger was kept under.
+                foreach (string key in _attachedDevices.Where(entry => entry.Value == device).Select(entry => entry.Key).ToList())
+                {
+                    _attachedDevices.Remove(key);
+                }
             }
             LoggerRemoved?.Invoke(device);
             Device.OnLoggerRemoved(device);

@@ -1116,8 +1116,8 @@ namespace VelleNix.Communications
                     DebugOut.WriteFormat(DebugMessageHeader, "Unconfigured logger removed: {0}, {1}", tDevice.SerialNumber, tDevice.MyAddress);
                 }
 
-                // The base forgets a logger by its serial number; this manager keeps its loggers
-                // under their long address (AddOrUpdateLogger), so a returning logger is made anew.
+                // This manager keeps its loggers under their long address (AddOrUpdateLogger), so a
+                // returning logger is made anew.
                 lock (_attachedDevices)
                 {
                     _attachedDevices.Remove(tDevice.MyAddress.LongAddress.ToString());

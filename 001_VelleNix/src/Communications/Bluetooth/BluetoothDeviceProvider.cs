@@ -121,8 +121,8 @@ namespace VelleNix.Communications.Bluetooth
                     stream.Close();
                 }
 
-                // The base forgets a logger by its serial number; this provider keeps its loggers
-                // under their Bluetooth id, so a returning logger is made anew.
+                // This provider keeps its loggers under their Bluetooth id, so a returning logger
+                // is made anew.
                 lock (_attachedDevices)
                 {
                     _attachedDevices.Remove(deviceId);
