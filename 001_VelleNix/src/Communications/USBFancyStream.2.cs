@@ -11,6 +11,14 @@ namespace VelleNix.Communications
         {
         }
 
+        /// <summary>
+        /// Puts the rate a search tries on the open port, as the docking stations do.
+        /// </summary>
+        protected override void SetBaudRate()
+        {
+            CP2102_USB.SetBaudRate(USBHandle, BaudRate);
+        }
+
         #region Private Fields
         
         /// <summary>

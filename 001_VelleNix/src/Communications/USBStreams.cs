@@ -50,5 +50,14 @@ namespace VelleNix.Communications.USB
             : base(serial, USBDevice.IFC200.ToString(), new eBaudRates[0])
         {
         }
+
+        /// <summary>
+        /// Puts the rate a search tries on the open port, as the docking stations do (the port opens
+        /// at the first rate of all, 600 baud).
+        /// </summary>
+        protected override void SetBaudRate()
+        {
+            CP2102_USB.SetBaudRate(USBHandle, BaudRate);
+        }
     }
 }
