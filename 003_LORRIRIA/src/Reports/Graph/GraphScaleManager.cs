@@ -53,7 +53,7 @@ namespace LORRIRIA.Reports.Graph
                     }
                     else
                     {
-                        units = baseUnit.AllConversionsEU();
+                        units = UnitExtensions.AllConversionsEU(baseUnit);
                     }
                     //Figure out y min and y max
                     var displayYMin = graph.Normaliser[displayUnit.Base].Denormalise(info.Plotter.Visible.YMin);

@@ -132,7 +132,7 @@ namespace LORRIRIA.Reports.Graph
             // Check if unit is valid for current value
             Unit currentUnit = this.SelectedItem;
             // Only units the selected unit converts to count; any other unit returns false.
-            if (currentUnit.AllConversionsEU().Contains(_fromUnit))
+            if (UnitExtensions.AllConversionsEU(currentUnit).Contains(_fromUnit))
             {
                 // Convert
                 storedValue = currentUnit.Convert(value, _fromUnit);
@@ -167,7 +167,7 @@ namespace LORRIRIA.Reports.Graph
             Unit newUnit = this.SelectedItem;
 
             // Convert FROM max and min
-            if (_fromUnit.AllConversionsEU().Contains(newUnit))
+            if (UnitExtensions.AllConversionsEU(_fromUnit).Contains(newUnit))
             {
                 // Update locker
                 _isManuallyUpdating = true;

@@ -378,6 +378,11 @@ namespace LORRIRIA.Reports.Graph
                 RemoveAnnotation(DatasetAnnotations, datasetAnnotation.DGPAnnotation.VSAnnotation.Index);
             }
 
+            foreach (DGPAnnotationViewModel coolingFlag in CoolingFlags.ToArray())
+            {
+                RemoveAnnotation(CoolingFlags, coolingFlag.DGPAnnotation.VSAnnotation.Index);
+            }
+
             NormalisedReadings.Dispose();
             View.Annotations.CollectionChanged -= DataGraphProvider_CollectionChanged;
             View.PropertyChanged -= view_PropertyChanged;
@@ -608,7 +613,7 @@ namespace LORRIRIA.Reports.Graph
         {
             switch (e.PropertyName)
             {
-                case "IsSelected":
+                case "SelectedIndex":
                     SelectedIndex = View.SelectedIndex;
                     break;
 
