@@ -107,6 +107,15 @@ namespace LORRIRIA.Tests
         }
 
         [Fact]
+        public void AReadingAtTheThresholdReachesIt()
+        {
+            var freezer = Logger("A1001");
+            Add(freezer, 30);
+            Assert.True(Raises(Rule(true, Condition("A1001", AlarmRuleThreshold.Above, 30)), freezer));
+            Assert.True(Raises(Rule(true, Condition("A1001", AlarmRuleThreshold.Below, 30)), freezer));
+        }
+
+        [Fact]
         public void ACustomFrequencyRaisesAgainAfterItsTimeWhileMet()
         {
             var freezer = Logger("A1001");

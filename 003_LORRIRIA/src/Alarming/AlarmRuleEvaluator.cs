@@ -91,7 +91,7 @@ namespace LORRIRIA.Alarming
         /// <summary>
         /// Readings are compared in the condition's unit. ChangesBy is met when the last reading
         /// differs from the one before by at least Reading (either way). Above and Below are met
-        /// when the readings up to the last one have stayed beyond Reading for Amount readings, or
+        /// when the readings up to the last one have stayed at or beyond Reading for Amount readings, or
         /// for Amount of time from the first such reading to the last.
         /// </summary>
         private static MetAlarmCondition CheckReadings(AlarmCondition condition, Dataset dataset)
@@ -110,7 +110,7 @@ namespace LORRIRIA.Alarming
                 return Math.Abs(change) >= condition.Reading ? new ChangesByMetAlarmCondition(dataset, last, channel, unit) : null;
             }
 
-            // Walks back from the last reading while the readings stay beyond the threshold, and
+            // Walks back from the last reading while the readings reach the threshold (HasReachedAlarmThreshold), and
             // stops at the first reading from which the state has held long enough.
             double seconds = condition.GetTimeThresholdInSeconds();
             for (int first = last; first >= 0 && IsBeyond(condition, Value(dataset, first, channel, unit)); first--)
@@ -126,7 +126,7 @@ namespace LORRIRIA.Alarming
 
         private static bool IsBeyond(AlarmCondition condition, double value)
         {
-            return condition.Threshold == AlarmRuleThreshold.Above ? value > condition.Reading : value < condition.Reading;
+            return value.HasReachedAlarmThreshold(condition);
         }
 
         private static double Value(Dataset dataset, int index, int channel, Unit unit)
