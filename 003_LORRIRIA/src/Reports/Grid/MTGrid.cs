@@ -1362,15 +1362,12 @@ namespace LORRIRIA.Reports.Grid
             // least as many values as view 0.
             foreach (var tt in Children[0].Time)
             {
-                // As in the merged path, at most one marker is placed before each reading, and
-                // markers after the final reading are dropped.
-                if ((temp = markers.ListFirstOrDefault()) != null)
+                // As in the merged path, every marker at or before this reading is placed before
+                // it, and markers after the final reading are dropped.
+                while ((temp = markers.ListFirstOrDefault()) != null && temp.Time.ToUniversalTime() <= tt.ToUniversalTime())
                 {
-                    if (temp.Time.ToUniversalTime() <= tt.ToUniversalTime())
-                    {
-                        tempList.Add(new MTGridMarkerRow(temp));
-                        markers.RemoveAt(0);
-                    }
+                    tempList.Add(new MTGridMarkerRow(temp));
+                    markers.RemoveAt(0);
                 }
 
                 var alarmLocation = Children.Select(a => new Alarms.ViewStateAlarmLocation(a, i)).ToArray();
@@ -1439,16 +1436,12 @@ namespace LORRIRIA.Reports.Grid
                 }
                 #endregion
 
-                // At most one marker is emitted per data row. If several markers fall before the
-                // same reading, the extras are pushed down to later rows. Markers later than the
-                // last reading are never added here.
-                if ((markerTemp = markers.ListFirstOrDefault()) != null)
+                // Every marker at or before this row's time is emitted before it. Markers later
+                // than the last reading are never added here.
+                while ((markerTemp = markers.ListFirstOrDefault()) != null && markerTemp.Time.ToUniversalTime() <= displayTime)
                 {
-                    if (markerTemp.Time.ToUniversalTime() <= displayTime)
-                    {
-                        tempList.Add(new MTGridMarkerRow(markerTemp));
-                        markers.RemoveAt(0);
-                    }
+                    tempList.Add(new MTGridMarkerRow(markerTemp));
+                    markers.RemoveAt(0);
                 }
 
                 // Merging is done in UTC so readings from different offsets line up. The row
@@ -1740,10 +1733,10 @@ namespace LORRIRIA.Reports.Grid
                         // though the other views' readings at that index may belong to different
                         // times.
                         var alarmLocation = Children.Select(a => new Alarms.ViewStateAlarmLocation(a, index)).ToArray();
-                        // The new row's number is its list position plus one, i + 2. Rows after it
-                        // keep their old numbers, and marker rows before it also count toward the
-                        // position, so numbering can drift until the next full Populate.
-                        List.Insert(i + 1, new MTDataGridRow(i + 2, time, newValues, new ReportAlarmAggregator(alarmLocation, time)));
+                        // The new row is numbered after the data row it follows; marker rows are
+                        // not numbered. Rows after it keep their old numbers until the next full
+                        // Populate.
+                        List.Insert(i + 1, new MTDataGridRow(row.RowNumber + 1, time, newValues, new ReportAlarmAggregator(alarmLocation, time)));
                         break;
                     }
                 }
