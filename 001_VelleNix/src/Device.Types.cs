@@ -483,10 +483,11 @@ namespace VelleNix
         public enum DeviceTriggerType
         {
             Standard,
+            // The PRTrans1000's two-point trigger is the standard one the properties dialog handles.
+            PrTrans1000 = Standard,
             BoardR,
             ShockR3,
             TSR101,
-            PrTrans1000,
             BarometricPressure,
         }
 

@@ -280,9 +280,10 @@ namespace LORRIRIA
 		/// </summary>
 		private void InitializeSliderRanges()
 		{
-			if (cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.PrTrans1000)
+			if (cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.Standard)
 			{
-				// A PRTrans1000 has its trigger on channel 0.
+				// A Standard trigger type is taken to mean the device is a PRTrans1000 with the
+				// trigger on channel 0. The cast throws for any other type.
 				Channel triggerChannel = ((PRTrans1000)this.cloneDevice).Channels[0];
 				Unit preferenceUnit = UnitConverter.GetPreferenceUnit(triggerChannel, false, false);
 
@@ -1093,7 +1094,7 @@ namespace LORRIRIA
 
 		private void triggerValue_SourceUpdated(object sender, DataTransferEventArgs e)
 		{
-			if (cloneDevice.Features.TriggerFeatures.HasTrigger && cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.PrTrans1000)
+			if (cloneDevice.Features.TriggerFeatures.HasTrigger && cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.Standard)
 			{
 				if (!validatingTrigger)
 					cloneDevice.UpdateTriggerSettings(rbTwoPointMode.IsChecked == true ? TriggerMode.TwoPoint : TriggerMode.Window);
@@ -1157,7 +1158,7 @@ namespace LORRIRIA
 			startHigh = Math.Max(startHigh, lowerMin);
 			startHigh = Math.Min(startHigh, upperMax);
 
-			if (this.cloneDevice.Features.TriggerFeatures.HasTrigger && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.PrTrans1000)
+			if (this.cloneDevice.Features.TriggerFeatures.HasTrigger && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.Standard)
 			{
 				var t = (PRTrans1000)this.cloneDevice;
 				startHigh = t.RoundTriggerSetting(startHigh);
@@ -1245,7 +1246,7 @@ namespace LORRIRIA
 			stopHigh = Math.Max(stopHigh, upperMax);
 			stopHigh = Math.Min(stopHigh, lowerMin);
 
-			if (this.cloneDevice.Features.TriggerFeatures.HasTrigger && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.PrTrans1000)
+			if (this.cloneDevice.Features.TriggerFeatures.HasTrigger && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.Standard)
 			{
 				var t = (PRTrans1000)this.cloneDevice;
 				startHigh = t.RoundTriggerSetting(startHigh);
@@ -1323,7 +1324,7 @@ namespace LORRIRIA
 			startLow = Math.Max(startLow, lowerMin);
 			startLow = Math.Min(startLow, upperMax);
 
-			if (this.cloneDevice.Features.TriggerFeatures.HasTrigger && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.PrTrans1000)
+			if (this.cloneDevice.Features.TriggerFeatures.HasTrigger && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.Standard)
 			{
 				var t = (PRTrans1000)this.cloneDevice;
 				startHigh = t.RoundTriggerSetting(startHigh);
@@ -1407,7 +1408,7 @@ namespace LORRIRIA
 			stopLow = Math.Max(stopLow, upperMax);
 			stopLow = Math.Min(stopLow, lowerMin);
 
-			if (this.cloneDevice.Features.TriggerFeatures.HasTrigger && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.PrTrans1000)
+			if (this.cloneDevice.Features.TriggerFeatures.HasTrigger && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.Standard)
 			{
 				var t = (PRTrans1000)this.cloneDevice;
 				startHigh = t.RoundTriggerSetting(startHigh);
@@ -1478,7 +1479,7 @@ namespace LORRIRIA
 
 		/// <summary>
 		/// Enabling high re-runs the start-high clamp so the newly active setpoints are put in
-		/// order. On a PRTrans1000 trigger, disabling high forces low on, so at least one side stays
+		/// order. On a Standard trigger, disabling high forces low on, so at least one side stays
 		/// enabled.
 		/// </summary>
 		private void cbToggleTriggerHigh_Click(object sender, RoutedEventArgs e)
@@ -1488,12 +1489,12 @@ namespace LORRIRIA
 			if (source.IsChecked.Value)
 				this.slTriggerTPStart_UpperValueChanged(this.slTriggerTPStart, new RoutedEventArgs());
 
-			if (!source.IsChecked.Value && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.PrTrans1000)
+			if (!source.IsChecked.Value && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.Standard)
 				this.cloneDevice.TriggerSettings.Status.IsLowTriggerEnabled = true;
 		}
 
 		/// <summary>
-		/// Enabling low re-runs the start-low clamp. On a PRTrans1000 trigger, disabling low forces
+		/// Enabling low re-runs the start-low clamp. On a Standard trigger, disabling low forces
 		/// high on.
 		/// </summary>
 		private void cbToggleTriggerLow_Click(object sender, RoutedEventArgs e)
@@ -1503,7 +1504,7 @@ namespace LORRIRIA
 			if (source.IsChecked.Value)
 				this.slTriggerTPStart_LowerValueChanged(this.slTriggerTPStart, new RoutedEventArgs());
 
-			if (!source.IsChecked.Value && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.PrTrans1000)
+			if (!source.IsChecked.Value && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.Standard)
 				this.cloneDevice.TriggerSettings.Status.IsHighTriggerEnabled = true;
 		}
 
@@ -1511,7 +1512,7 @@ namespace LORRIRIA
 		{
 			// A changed sample count is run through UpdateTriggerSettings once focus leaves the
 			// box.
-			if (this.cloneDevice.Features.TriggerFeatures.HasTrigger && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.PrTrans1000)
+			if (this.cloneDevice.Features.TriggerFeatures.HasTrigger && this.cloneDevice.Features.TriggerFeatures.TriggerType == VelleNix.Device.DeviceTriggerType.Standard)
 				this.cloneDevice.UpdateTriggerSettings(this.rbTwoPointMode.IsChecked == true ? TriggerMode.TwoPoint : TriggerMode.Window);
 		}
 
