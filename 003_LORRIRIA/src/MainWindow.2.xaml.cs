@@ -24,25 +24,25 @@ namespace LORRIRIA
         private void RegisterNonUICommands()
         {
             RibbonCommandUIProvider openProvider = new RibbonCommandUIProvider(string.Empty, "/VelleNix.VelleNixInterface;component/images/ribbon/open.ico", "");
-            LocalizationHelpers.BindLocalizedStringToObject(openProvider, Commands.Open_Load, "Label");
+            LocalizationHelpers.BindLocalizedStringToObject(openProvider, nameof(Commands.Open_Load), "Label");
             RibbonCommandUIProvider saveProvider = new RibbonCommandUIProvider(string.Empty, "/VelleNix.VelleNixInterface;component/images/ribbon/save.ico", "");
-            LocalizationHelpers.BindLocalizedStringToObject(saveProvider, Commands.Save_Load, "Label");
+            LocalizationHelpers.BindLocalizedStringToObject(saveProvider, nameof(Commands.Save_Load), "Label");
             LocalizationHelpers.BindLocalizedStringToObject(saveProvider, "", "");
             RibbonCommandUIProvider saveAsProvider = new RibbonCommandUIProvider(string.Empty, "/VelleNix.VelleNixInterface;component/images/ribbon/save_as.ico", "");
-            LocalizationHelpers.BindLocalizedStringToObject(saveAsProvider, Commands.SaveAs_Load, "Label");
+            LocalizationHelpers.BindLocalizedStringToObject(saveAsProvider, nameof(Commands.SaveAs_Load), "Label");
             LocalizationHelpers.BindLocalizedStringToObject(saveAsProvider, "", "");
             RibbonCommandUIProvider printProvider = new RibbonCommandUIProvider(string.Empty, "/VelleNix.VelleNixInterface;component/images/ribbon/print.ico", "");
-            LocalizationHelpers.BindLocalizedStringToObject(printProvider, Commands.Print_Load, "Label");
-            LocalizationHelpers.BindLocalizedStringToObject(printProvider, Commands.Print_ToolTip, "Description");
+            LocalizationHelpers.BindLocalizedStringToObject(printProvider, nameof(Commands.Print_Load), "Label");
+            LocalizationHelpers.BindLocalizedStringToObject(printProvider, nameof(Commands.Print_ToolTip), "Description");
             RibbonCommandUIProvider printPreviewProvider = new RibbonCommandUIProvider(string.Empty, "/VelleNix.VelleNixInterface;component/images/ribbon/print_preview.ico", "");
-            LocalizationHelpers.BindLocalizedStringToObject(printPreviewProvider, Commands.PrintPreview_Load, "Label");
-            LocalizationHelpers.BindLocalizedStringToObject(printPreviewProvider, Commands.PrintPreview_ToolTip, "Description");
+            LocalizationHelpers.BindLocalizedStringToObject(printPreviewProvider, nameof(Commands.PrintPreview_Load), "Label");
+            LocalizationHelpers.BindLocalizedStringToObject(printPreviewProvider, nameof(Commands.PrintPreview_ToolTip), "Description");
             RibbonCommandUIProvider closeProvider = new RibbonCommandUIProvider(string.Empty, "/VelleNix.VelleNixInterface;component/images/ribbon/close.ico", "");
-            LocalizationHelpers.BindLocalizedStringToObject(closeProvider, Commands.Close_Load, "Label");
-            LocalizationHelpers.BindLocalizedStringToObject(closeProvider, Commands.Close_ToolTip, "Description");
+            LocalizationHelpers.BindLocalizedStringToObject(closeProvider, nameof(Commands.Close_Load), "Label");
+            LocalizationHelpers.BindLocalizedStringToObject(closeProvider, nameof(Commands.Close_ToolTip), "Description");
             RibbonCommandUIProvider helpProvider = new RibbonCommandUIProvider();
-            LocalizationHelpers.BindLocalizedStringToObject(helpProvider, Commands.Help_Load, "Label");
-            LocalizationHelpers.BindLocalizedStringToObject(helpProvider, Commands.Help_ToolTip, "Description");
+            LocalizationHelpers.BindLocalizedStringToObject(helpProvider, nameof(Commands.Help_Load), "Label");
+            LocalizationHelpers.BindLocalizedStringToObject(helpProvider, nameof(Commands.Help_ToolTip), "Description");
             // Each provider gives its command a ribbon label and icon. The Help provider has no
             // image.
             RibbonCommandUIManager.Register(ApplicationCommands.Open, openProvider);
