@@ -688,12 +688,13 @@ namespace VelleNix
         /// date of <paramref name="clone"/> (this device when none is given). Once the memory has
         /// wrapped, the readings start at the oldest one kept, at the write address, stamped after
         /// the readings written over (the wraps before the last, and the readings before the write address).
+        /// Times step in UTC, so a daylight-saving change inside the readings keeps the period.
         /// </summary>
         internal virtual Dataset TranslateDataToReading(byte[] data, bool ignoreStartTime = false, Device clone = null)
         {
             Device device = clone ?? this;
             Dataset dataset = new Dataset(device, device.ReadingRate, data);
-            DateTime timeStamp = device.StartDate;
+            DateTime timeStamp = device.StartDate.ToUniversalTime();
             double seconds = device.ReadingRate.Seconds;
             int length = device.ReadingByteLength;
             int memory = length > 0 ? data.Length / length * length : 0;
@@ -707,7 +708,7 @@ namespace VelleNix
             {
                 byte[] readingBytes = new byte[length];
                 Array.Copy(data, (first + index) % memory, readingBytes, 0, length);
-                ReadingValue value = new ReadingValue { TimeStamp = timeStamp };
+                ReadingValue value = new ReadingValue { TimeStamp = timeStamp.ToLocalTime() };
                 device.TranslateReadingFromBytes(value, readingBytes);
                 dataset.AddReading(value);
                 timeStamp = timeStamp.AddTicks((long)(seconds * TimeSpan.TicksPerSecond));
@@ -723,14 +724,14 @@ namespace VelleNix
         internal virtual Dataset TranslateRealtimeDataToReading(byte[] data, ReadingRateInfo readingRate, DateTime startTime, DateTime downloadTime)
         {
             Dataset dataset = new Dataset(this, readingRate, data, true);
-            DateTime timeStamp = startTime;
+            DateTime timeStamp = startTime.ToUniversalTime();
             double seconds = readingRate.Seconds;
             int length = ReadingByteLength;
             for (int index = 0; length > 0 && index + length <= data.Length; index += length)
             {
                 byte[] readingBytes = new byte[length];
                 Array.Copy(data, index, readingBytes, 0, length);
-                ReadingValue value = new ReadingValue { TimeStamp = timeStamp };
+                ReadingValue value = new ReadingValue { TimeStamp = timeStamp.ToLocalTime() };
                 TranslateReadingFromBytes(value, readingBytes);
                 dataset.AddReading(value);
                 timeStamp = timeStamp.AddTicks((long)(seconds * TimeSpan.TicksPerSecond));
