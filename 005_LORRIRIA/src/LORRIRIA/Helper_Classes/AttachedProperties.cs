@@ -6,7 +6,7 @@ namespace LORRIRIA.Helper_Classes
     public class AttachedProperties
     {
         public static DependencyProperty RegisterCommandBindingsProperty = DependencyProperty.RegisterAttached(
-     "RegisterCommandBindingsProperty", typeof(CommandBindingCollection), typeof(AttachedProperties),
+     "RegisterCommandBindings", typeof(CommandBindingCollection), typeof(AttachedProperties),
          new PropertyMetadata(null, OnRegisterCommandBindingChanged));
 
         public static void SetRegisterCommandBindings(UIElement element, CommandBindingCollection value)
