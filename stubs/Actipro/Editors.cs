@@ -222,13 +222,13 @@ namespace ActiproSoftware.Windows.Controls.Editors.Primitives
             new FrameworkPropertyMetadata(default(T), FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged));
 
         public static readonly DependencyProperty MinimumProperty = DependencyProperty.Register(
-            nameof(Minimum), typeof(T), typeof(PartEditBoxBase<T>), new PropertyMetadata(default(T)));
+            nameof(Minimum), typeof(T), typeof(PartEditBoxBase<T>), new PropertyMetadata(DoubleDefault(double.MinValue)));
 
         public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register(
-            nameof(Maximum), typeof(T), typeof(PartEditBoxBase<T>), new PropertyMetadata(default(T)));
+            nameof(Maximum), typeof(T), typeof(PartEditBoxBase<T>), new PropertyMetadata(DoubleDefault(double.MaxValue)));
 
         public static readonly DependencyProperty SmallChangeProperty = DependencyProperty.Register(
-            nameof(SmallChange), typeof(T), typeof(PartEditBoxBase<T>), new PropertyMetadata(default(T)));
+            nameof(SmallChange), typeof(T), typeof(PartEditBoxBase<T>), new PropertyMetadata(DoubleDefault(1.0)));
 
         public static readonly DependencyProperty FormatProperty = DependencyProperty.Register(
             nameof(Format), typeof(string), typeof(PartEditBoxBase<T>), new PropertyMetadata(null, (d, e) => ((PartEditBoxBase<T>)d).ShowValue()));
@@ -238,6 +238,9 @@ namespace ActiproSoftware.Windows.Controls.Editors.Primitives
 
         public static readonly RoutedEvent ValueChangedEvent = EventManager.RegisterRoutedEvent(
             nameof(ValueChanged), RoutingStrategy.Bubble, typeof(RoutedPropertyChangedEventHandler<T>), typeof(PartEditBoxBase<T>));
+
+        /// <summary>A DoubleEditBox's Minimum, Maximum and SmallChange default to a double (the program's wrappers register theirs as double with these defaults); the others' to null.</summary>
+        private static object DoubleDefault(double value) => typeof(T) == typeof(double?) ? (object)value : null;
 
         public event RoutedPropertyChangedEventHandler<T> ValueChanged
         {
