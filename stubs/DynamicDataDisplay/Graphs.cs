@@ -104,7 +104,7 @@ namespace Microsoft.Research.DynamicDataDisplay
 
         public Pen LinePen { get; set; } = new Pen(Brushes.Blue, 1);
 
-        /// <summary>Raised when the chart cursor selects a point of this graph or leaves it.</summary>
+        /// <summary>Raised when the chart cursor selects a point of this graph.</summary>
         public event EventHandler<Charts.Navigation.CursorCoordinateEventArgs> CursorSelectionChanged;
 
         internal void RaiseCursorSelectionChanged(Charts.Navigation.CursorCoordinateEventArgs e)
@@ -217,17 +217,12 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation
 
         public LineGraph SelectedGraph { get; private set; }
 
+        /// <summary>Selects point index of graph, which raises the graph's CursorSelectionChanged; a null graph selects none.</summary>
         public void Select(int index, LineGraph graph)
         {
-            LineGraph previous = SelectedGraph;
             SelectedIndex = index;
             SelectedGraph = graph;
-            var args = new CursorCoordinateEventArgs(index, graph);
-            previous?.RaiseCursorSelectionChanged(args);
-            if (graph != null && graph != previous)
-            {
-                graph.RaiseCursorSelectionChanged(args);
-            }
+            graph?.RaiseCursorSelectionChanged(new CursorCoordinateEventArgs(index, graph));
         }
 
         public void DeSelect()
