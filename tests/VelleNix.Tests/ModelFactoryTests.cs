@@ -142,22 +142,6 @@ DAQXP16=DAQXP WRHTempGrow=WRHTempOffline WCO2Grow=WCO2RHTempOffline";
             Assert.Contains(nameof(MiWiDevice.IsMine), changed);
         }
 
-        // A radio port that takes every frame and answers none.
-        private sealed class QuietRadio : Communications.CommStream
-        {
-            internal QuietRadio() : base("TEST", Communications.eBaudRates.br500000) { }
-            internal override bool IsOpen => true;
-            protected override int BytesToRead => 0;
-            internal override void Open() { }
-            internal override void Close() { }
-            protected override void FlushInputBuffer() { }
-            protected override void FlushOutputBuffer() { }
-            protected override void SetBaudRate() { }
-            protected override void PortWrite(byte[] data, int offset, int count) { }
-            protected override int PortRead(byte[] data, int offset, int count) => 0;
-            internal override bool SendCommandCollectResponse(Command.CommandStruct command) => true;
-        }
-
         // The wireless diagnostics' multi-ping sends the manager's ping and counts the pong it draws
         // (the reply the single ping hears) as the answer.
         [Fact]
@@ -167,7 +151,7 @@ DAQXP16=DAQXP WRHTempGrow=WRHTempOffline WCO2Grow=WCO2RHTempOffline";
             var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
             typeof(Communications.MiWiManager).GetField("PacketReceivers", flags).SetValue(manager, new Dictionary<Communications.MiWi.PacketReceivedEvent, Communications.MiWi.PacketDirection>());
             typeof(Communications.MiWiManager).GetField("mCommandSet", flags).SetValue(manager, new CommandRFC101A());
-            manager.Stream = new QuietRadio();
+            manager.Stream = new WirelessOperationTests.Radio();
             var target = new Communications.MiWi.MiWiAddressStruct(0x1234, 0x0100);
             bool? succeeded = null;
             using (var done = new System.Threading.ManualResetEventSlim())

@@ -21,7 +21,7 @@ namespace VelleNix.Tests
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.NonPublic;
 
         // A radio stick that keeps every frame it is given and answers none.
-        sealed class Radio : CommStream
+        internal sealed class Radio : CommStream
         {
             internal readonly List<byte[]> Frames = new List<byte[]>();
             internal Radio() : base("TEST", eBaudRates.br500000) { }
