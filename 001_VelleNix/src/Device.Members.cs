@@ -79,11 +79,12 @@ namespace VelleNix
         protected string DefaultID { get; set; } = string.Empty;
 
         /// <summary>
-        /// Whether each reading starts with a time stamp of <see cref="DeviceFeatures.TimestampByteLength"/> bytes.
+        /// Whether each reading starts with a time stamp of <see cref="DeviceFeatures.TimestampByteLength"/> bytes:
+        /// the boards whose readings are time-stamped.
         /// </summary>
         protected bool NeedsTimeStamps
         {
-            get { return Features.TimestampByteLength > 0; }
+            get { return Features.TimeStampedReadings; }
         }
 
         /// <summary>

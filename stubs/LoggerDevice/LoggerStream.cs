@@ -1,6 +1,7 @@
 // Stand-in for a data logger on a port (this machine has none): a CommStream that answers the
 // library's own commands from its own state (model information, the configuration image as written,
 // the readings in its memory, its present reading). A device is not rebuilt here.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -15,7 +16,8 @@ namespace LoggerDevice
     /// <summary>
     /// A logger on a port, made from a device of its model: answers the wake with its command
     /// set's byte, hands out its model information, configuration image, the readings in its
-    /// memory (from the big-endian address of the packet request) and its present reading.
+    /// memory (from the big-endian address of the 101's packet request, or as the 2000 series' packet) and its
+    /// present reading.
     /// A written parameter lands in the image where the model keeps it, an EEPROM write's data at
     /// its address (little-endian in bytes 1-2, count in bytes 3-4, data from byte 5); a written stop date
     /// also stops it (the running bit 6 of the status word, as the 2000 series reads it).
@@ -82,7 +84,9 @@ namespace LoggerDevice
                 case COMCommand.DEVICE_COMMAND_WAKE: reply = new[] { _wake }; break;
                 case COMCommand.GetModelInfo: reply = _modelInfo; break;
                 case COMCommand.GetConfiguration: reply = Configuration; break;
-                case COMCommand.ReadPacket: reply = Memory.Skip(f.Skip(1).Aggregate(0, (a, b) => a << 8 | b)); break;
+                case COMCommand.ReadPacket:
+                    reply = _wake == (byte)WakeResponse.AA_101 ? Memory.Skip(f.Skip(1).Aggregate(0, (a, b) => a << 8 | b)) : Packet(f[1] | f[2] << 8 | f[3] << 16 | f[4] << 24, f[5] | f[6] << 8);
+                    break;
                 case COMCommand.ReadValue: reply = Present; break;
                 case COMCommand.DEVICE_COMMAND_WRITE_EEPROM_DATA: f.Skip(5).Take(f[3] | f[4] << 8).ToList().CopyTo(Configuration, f[1] | f[2] << 8); break;
                 default:
@@ -91,6 +95,18 @@ namespace LoggerDevice
                     break;
             }
             foreach (byte b in reply ?? Enumerable.Empty<byte>()) _rx.Enqueue(b);
+        }
+
+        /// <summary>
+        /// A 2000-series packet of the memory from the address: AA AA, the address (4 bytes) and length (2 bytes)
+        /// little-endian, the data, a CRC-CCITT over those and the stream's serial number bytes, BB BB.
+        /// </summary>
+        private IEnumerable<byte> Packet(int address, int length)
+        {
+            List<byte> body = BitConverter.GetBytes(address).Concat(BitConverter.GetBytes((short)length))
+                .Concat(Memory.Skip(address).Concat(new byte[length]).Take(length)).ToList();
+            byte[] crc = CRC.Generate(body.Concat(SerialBytes).ToList());
+            return new byte[] { 0xAA, 0xAA }.Concat(body).Concat(crc).Concat(new byte[] { 0xBB, 0xBB });
         }
     }
 

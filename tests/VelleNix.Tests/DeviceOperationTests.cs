@@ -275,6 +275,38 @@ namespace VelleNix.Tests
         }
 
         [Fact]
+        public void AnRHTemp2000HoldingReadingsDownloadsThemFromItsPackets()
+        {
+            // 25, 24 and 23 °C (with 50 %RH) in 1/256; the logger answers each packet read with its framed packet.
+            Device logger = Device.CreateVirtualDevice(Device.DeviceModel.RHTemp2000);
+            ((SerialNumberConfigParameter)logger.ConfigParameters[ConfigTypes.SerialNumber]).Value = "123456789";
+            ((AddressConfigParameter)logger.ConfigParameters[ConfigTypes.Address]).Value = 12;
+            Device device = Find(new LoggerStream(logger, WakeResponse.BB_2000Unprotected) { Memory = new byte[] { 0x00, 0x19, 0x00, 0x32, 0x00, 0x18, 0x00, 0x32, 0x00, 0x17, 0x00, 0x32 } });
+
+            Dataset dataset = device.Download(false);
+
+            Assert.Equal(new[] { 25.0, 24.0, 23.0 }, dataset.Readings.Select(r => r.ChannelValues[0].Value));
+        }
+
+        [Fact]
+        public void AMicroTempR4GivesItsPresentReadingInRealTime()
+        {
+            Device logger = Device.CreateVirtualDevice(Device.DeviceModel.MicroTempR4);
+            // 650: tenths of a degree above -40 °C
+            Device device = Find(new LoggerStream(logger, WakeResponse.BB_2000Unprotected) { Present = new byte[] { 0x8A, 0x02 } });
+            double value = double.NaN;
+            using (var read = new ManualResetEventSlim())
+            {
+                device.RealTimeReadingCompleted += (s, e) => { value = e.Readings[0].ChannelValues[0].Value; read.Set(); };
+                device.StartRealtime(1);
+                Assert.True(read.Wait(5000));
+                device.StopRealtime();
+            }
+
+            Assert.Equal(25.0, value, 1);
+        }
+
+        [Fact]
         public void RealtimeReadsThePresentValueFromTheLoggerUntilStopped()
         {
             Device logger = Temp101();

@@ -263,6 +263,8 @@ namespace VelleNix.Communications
         {
             response = new byte[0];
             ValidateCommand(ref command);
+            // A reply that its reader checks (OverrideRXValidation) carries its CRC even when the command is not validated.
+            if (command.OverrideRXValidation && !command.PerformValidation && command.ExpectedResponseLength > 0) command.ExpectedResponseLength += CRC.Length;
             byte[] frame = command.CommandBytes.ToArray();
             int attempts = Math.Max(1, command.Retries);
 
