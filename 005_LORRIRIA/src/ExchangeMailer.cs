@@ -22,6 +22,8 @@ internal sealed class ExchangeMailer : IMessageSender, IDisposable
     /// <param name="password">Password to use</param>
     public ExchangeMailer(string username, string password)
     {
+        // Self-signed Exchange certificates (untrusted root only) are accepted, as the callback below has it.
+        System.Net.ServicePointManager.ServerCertificateValidationCallback = CertificateValidationCallBack;
         // The service is fixed to the Exchange 2007 SP1 schema for every request.
         this.service = new ExchangeService(ExchangeVersion.Exchange2007_SP1);
         // A blank user name leaves Credentials unset, so the service falls back to its default

@@ -61,6 +61,40 @@ namespace LORRIRIA.Tests
             Assert.Equal(new[] { other }, new[] { saved, other }.Except(new[] { loaded }));
         }
 
+        // An on-site Exchange server often has a self-signed certificate: the Exchange mailer accepts it
+        // (an untrusted root that is its own issuer), and still refuses a certificate for another host.
+        [Fact]
+        public void AnExchangeMailerAcceptsTheServersSelfSignedCertificate()
+        {
+            // CN=exchange.local, its own issuer, valid to 2125
+            var cert = new System.Security.Cryptography.X509Certificates.X509Certificate2(Convert.FromBase64String(
+                "MIICEDCCAXmgAwIBAgIUBSOv0psokZQmA6FYDVY1Q3ArYskwDQYJKoZIhvcNAQELBQAwGTEXMBUGA1UEAwwOZXhjaGFuZ2UubG9j" +
+                "YWwwIBcNMjYxMjEzMjM0ODMzWhgPMjEyNjExMTkyMzQ4MzNaMBkxFzAVBgNVBAMMDmV4Y2hhbmdlLmxvY2FsMIGfMA0GCSqGSIb3" +
+                "DQEBAQUAA4GNADCBiQKBgQDjXJ+pXxgJ1aVH5YzgqfUbA2XZHjM3XNimnzRVHlHbTq9c8zA6spSj9nrE9d+SZ15Jm2Do/BDKur7w" +
+                "LGsIlIRozPOEo3XQWKIHE/hGZV0RZIUIorcDNB1TO4Qk9OlinYr/xMImJ8zTyavMVwtU5AL1ICqxD51P2zLKdNevSvdHawIDAQAB" +
+                "o1MwUTAdBgNVHQ4EFgQUw07KnBc7uyrCA/wzFwGoJ9oJ2McwHwYDVR0jBBgwFoAUw07KnBc7uyrCA/wzFwGoJ9oJ2McwDwYDVR0T" +
+                "AQH/BAUwAwEB/zANBgkqhkiG9w0BAQsFAAOBgQBTbc4xlqjcBqYNHe1oINTOSx62LWlep/Hr9zEdsHKOEtxxaRa+pqlURyZ86Qkh" +
+                "zEubZdWJU11uF6c62y1VubKc3TfVQ8RE/HvuHrNq/9mzwPSMbPxnoXOd26oFaZae11Ogt2glUQ0on9RJUVecGiOuHqcCfdfrmdXX" +
+                "jHFO5uSA9g=="));
+            var chain = new System.Security.Cryptography.X509Certificates.X509Chain();
+            chain.ChainPolicy.RevocationMode = System.Security.Cryptography.X509Certificates.X509RevocationMode.NoCheck;
+            chain.Build(cert);
+            try
+            {
+                using (new ExchangeMailer(string.Empty, string.Empty))
+                {
+                    var check = ServicePointManager.ServerCertificateValidationCallback;
+                    Assert.NotNull(check);
+                    Assert.True(check(this, cert, chain, System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors));
+                    Assert.False(check(this, cert, chain, System.Net.Security.SslPolicyErrors.RemoteCertificateNameMismatch));
+                }
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback = null;
+            }
+        }
+
         // Answers one SMTP session and returns every line the client sent.
         static List<string> Serve(TcpListener listener)
         {
