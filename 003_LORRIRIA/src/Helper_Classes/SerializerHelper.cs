@@ -79,7 +79,7 @@ namespace LORRIRIA.Helper_Classes
 
             if (helper is DBSerializerHelper)
             {
-                deviceSelector.AddSurrogate(typeof(DataViewChildrenCollection), new StreamingContext(StreamingContextStates.All, helper), new LORRIRIA.Serializer.DataViewChildrenCollectionSurrogate());
+                deviceSelector.AddSurrogate(typeof(DataViewChildrenCollection), new StreamingContext(StreamingContextStates.All, helper), new DataViewChildrenCollectionSerializationSurrogate());
             }
             else
             {
