@@ -308,7 +308,7 @@ internal static class ExtensionMethods
     /// </summary>
     internal static bool IsValidEmail(this string value)
     {
-        const String nameRegex = @"^[^\s&<>]{1,100}@";
+        const String nameRegex = @"(?=[^\s&<>]{1,100}@)";
         const String emailRegex = @"\w+([-+.']\w+)*@\w+([-.']\w+)*\.\w+([-.]\w+)*";
         var regex = new Regex(@"^" + nameRegex + emailRegex + @"$");
         return regex.IsMatch(value);

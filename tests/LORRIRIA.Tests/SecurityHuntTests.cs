@@ -22,6 +22,14 @@ namespace LORRIRIA.Tests
         }
 
         [Fact]
+        public void TheAccountSetupTakesAPlainEmailAddressAndRefusesAMalformedOne()
+        {
+            Assert.True("jane@example.com".IsValidEmail());
+            Assert.False("jane@doe@example.com".IsValidEmail());
+            Assert.False("jane doe@example.com".IsValidEmail());
+        }
+
+        [Fact]
         public void ARefusedCloudCallIsShownWithItsResultCode()
         {
             // Signed out, the download dialog's summary is refused (AuthenticationFailed, 10).
