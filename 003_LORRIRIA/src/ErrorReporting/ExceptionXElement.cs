@@ -35,8 +35,10 @@ namespace LORRIRIA.ErrorReporting
             // A null exception throws here, including when it is reached through a nested call.
             if (exception == null) throw new ArgumentNullException("exception");
             // The element is named after the full type name with dots turned into dashes, e.g.
-            // System.IO.IOException becomes System-IO-IOException.
-            XElement node = new XElement(exception.GetType().ToString().Replace(".", "-"));
+            // System.IO.IOException becomes System-IO-IOException. A character no XML name may
+            // hold (the '+' of a nested type, a generic type's brackets) is encoded, as
+            // XElement refuses it.
+            XElement node = new XElement(System.Xml.XmlConvert.EncodeLocalName(exception.GetType().ToString().Replace(".", "-")));
 
 
             if (exception.Message != null)
