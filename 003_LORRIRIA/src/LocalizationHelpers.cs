@@ -93,6 +93,9 @@ namespace LORRIRIA
                 // The Actipro texts are set again after each culture change so the controls pick
                 // up the texts of the new language.
                 LocalizeActiproStrings();
+                // The unit preferences' no-preference entry, read from the resources when they
+                // were built, takes the new language too.
+                Preferences.UpdateNoPrefText();
             }
         }
 
