@@ -44,6 +44,18 @@ namespace LORRIRIA.Tests
         }
 
         [Fact]
+        public void AViewsHeaderTextFollowsItsHeaderMode()
+        {
+            // a grid rebuilds its column headers when a view announces ChannelHeaderText
+            var set = new VelleNix.Dataset(VelleNix.Device.CreateVirtualDevice(VelleNix.Device.DeviceModel.Temp101A), new VelleNix.Device.ReadingRateInfo(1), new System.Collections.Generic.List<VelleNix.Device.ReadingValue>());
+            var view = new LORRIRIA.Reports.DatasetViewState(set, 0, set.Device.Channels[0].SensorUnit);
+            var changed = new System.Collections.Generic.List<string>();
+            view.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            view.HeaderMode = view.HeaderMode == LORRIRIA.Reports.ViewStateHeaderMode.DeviceName ? LORRIRIA.Reports.ViewStateHeaderMode.DeviceID : LORRIRIA.Reports.ViewStateHeaderMode.DeviceName;
+            Assert.Contains(nameof(view.ChannelHeaderText), changed);
+        }
+
+        [Fact]
         public void ReadingsTakenFasterThanOnceASecondShowFractionsOfASecond()
         {
             // the time format of a report's grid time column, graph axis and time markers follows its fastest reading rate

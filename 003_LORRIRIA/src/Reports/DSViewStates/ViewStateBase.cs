@@ -289,8 +289,9 @@ namespace LORRIRIA.Reports.DSViewStates
                 if (_headerMode == value) return;
                 _headerMode = value;
                 OnPropertyChanged(SerializationKeys.HeaderMode);
-                // HeaderText depends on HeaderMode, so bindings to it are refreshed too.
-                OnPropertyChanged(@"HeaderText");
+                // ChannelHeaderText depends on HeaderMode, so bindings to it (a grid's column
+                // headers) are refreshed too.
+                OnPropertyChanged(nameof(ChannelHeaderText));
 
                 Modified = true;
             }
