@@ -500,7 +500,10 @@ namespace LORRIRIA.Reports
                         _passHash = info.GetString("PasswordHash");
                         break;
                     case "CoolingFlags":
-                        CoolingFlags = (CoolingFlagCollection) info.GetValue("CoolingFlags", typeof(CoolingFlagCollection));
+                        // Set through the field, as the entries above are: the property would stamp
+                        // the opening user and time over the restored ones (a grid report has no
+                        // initializing flag of its own yet).
+                        _coolingFlags = (CoolingFlagCollection) info.GetValue("CoolingFlags", typeof(CoolingFlagCollection));
                         break;
                     case "TimeMarkerCollections":
                         _tempMarkers = (TimeMarkerCollection[])info.GetValue("TimeMarkerCollections", typeof(TimeMarkerCollection[]));
