@@ -56,6 +56,19 @@ namespace LORRIRIA.Tests
         }
 
         [Fact]
+        public void ANoteAddedToAnAnnotatedReadingShowsBothNotes()
+        {
+            // an alarm's note goes on its own line after the reading's earlier note (MetAlarmCondition.Annotate)
+            var value = new VelleNix.Device.ReadingData(20, VelleNix.Device.ReadingStatus.OK, "First");
+            var reading = new VelleNix.Device.ReadingValue(new[] { value }, new System.DateTime(2026, 1, 1, 0, 0, 0, System.DateTimeKind.Utc));
+            var set = new VelleNix.Dataset(VelleNix.Device.CreateVirtualDevice(VelleNix.Device.DeviceModel.Temp101A), new VelleNix.Device.ReadingRateInfo(10), new System.Collections.Generic.List<VelleNix.Device.ReadingValue> { reading });
+            var view = new LORRIRIA.Reports.DatasetViewState(set, 0, set.Device.Channels[0].SensorUnit);
+            Assert.Single(view.Values);
+            value.Annotation = "First\nSecond";
+            Assert.Equal("First\nSecond", view.DatasetAnnotations[0].AnnotationText);
+        }
+
+        [Fact]
         public void ReadingsTakenFasterThanOnceASecondShowFractionsOfASecond()
         {
             // the time format of a report's grid time column, graph axis and time markers follows its fastest reading rate

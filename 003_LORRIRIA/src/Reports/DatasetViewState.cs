@@ -246,9 +246,9 @@ namespace LORRIRIA.Reports
         }
 
         /// <summary>
-        /// Toggles a note at the reading's position: an existing entry is removed, otherwise one is
-        /// added with the reading's current text. Reading numbers start at 1, so reading 5 maps to
-        /// index 4.
+        /// Shows the reading's current note at its position: an existing entry is replaced by one
+        /// with the reading's current text (a note appended to it shows both), or removed when
+        /// the note was cleared. Reading numbers start at 1, so reading 5 maps to index 4.
         /// </summary>
         void reading_AnnotationChanged(VelleNix.Device.ReadingValue reading, VelleNix.Helpers.AnnotationChangedEventArgs e)
         {
@@ -258,7 +258,8 @@ namespace LORRIRIA.Reports
                 if (DatasetAnnotations.ContainsKey(index))
                 {
                     DatasetAnnotations.Remove(index);
-                    return;
+                    if (string.IsNullOrEmpty(reading.ChannelValues[ChannelIndex].Annotation))
+                        return;
                 }
                 var annot = new VSAnnotation(index, reading.ChannelValues[ChannelIndex].Annotation);
                 DatasetAnnotations.Add(index, annot);
