@@ -26,7 +26,7 @@ namespace Converters
             if (wraps == 0)
                 return string.Empty;
 
-            return " | " + (wraps == 1 ? LORRIRIA.Properties.Resources.WrapSingle : string.Format(LORRIRIA.Properties.Resources.WrapsMultiFormat, wraps)) + "]";
+            return wraps == 1 ? LORRIRIA.Properties.Resources.WrapSingle : string.Format(LORRIRIA.Properties.Resources.WrapsMultiFormat, wraps);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter,
