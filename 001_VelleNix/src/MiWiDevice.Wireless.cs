@@ -221,11 +221,11 @@ namespace VelleNix
 
         /// <summary>
         /// The logger reports this computer's radio as the coordinator it reports to: it is on this
-        /// network, so it is mine.
+        /// network, so it is mine (unless it was released here).
         /// </summary>
         internal void OnMyNetwork()
         {
-            if (BelongsTo != BelongsEnum.Me)
+            if (BelongsTo == BelongsEnum.Null)
             {
                 BelongsTo = BelongsEnum.Me;
                 OnPropertyChanged(nameof(IsMine));
@@ -233,7 +233,8 @@ namespace VelleNix
         }
 
         /// <summary>
-        /// Gives the logger up: once it acknowledged, it belongs to no computer.
+        /// Gives the logger up: once it acknowledged, it is not this computer's, so the manager
+        /// does not claim it back.
         /// </summary>
         internal void Release()
         {
@@ -241,7 +242,7 @@ namespace VelleNix
             {
                 if (((TxPacket)sender).Succeeded)
                 {
-                    BelongsTo = BelongsEnum.Null;
+                    BelongsTo = BelongsEnum.NotMe;
                     OnPropertyChanged(nameof(IsMine));
                 }
             }));

@@ -114,20 +114,49 @@ namespace VelleNix.Tests
         {
             var radio = new Radio();
             MiWiManager manager = Manager(radio, out MiWiDevice logger);
+
+            Announce(manager, logger, manager.MyAddress, 0);
+            Assert.True(logger.IsMine);
+            logger.PurgeSendQueue();
+            Announce(manager, logger, manager.MyAddress, 0);
+
+            Assert.False(logger.SendQueueEmpty);
+        }
+
+        // A released logger stays released: its next announces, which acknowledge the release,
+        // make it mine neither with this manager's address as its endpoint nor with another's
+        // (where the manager claims a logger), and ask it nothing.
+        [Fact]
+        public void AReleasedLoggerIsNotClaimedBack()
+        {
+            var radio = new Radio();
+            MiWiManager manager = Manager(radio, out MiWiDevice logger);
+            logger.OnMyNetwork();
+            logger.Release();
+            Contact(logger, radio);
+            byte release = radio.Frames[0][11];
+
+            foreach (MiWiAddressStruct endPoint in new[] { manager.MyAddress, new MiWiAddressStruct(7, 0, 0xACE3480000000700UL) })
+            {
+                Announce(manager, logger, endPoint, release);
+                Assert.False(logger.IsMine);
+                Assert.True(logger.SendQueueEmpty);
+            }
+        }
+
+        // The logger's announce: its address, the sequence it acknowledges (payload byte 0) and
+        // the endpoint it reports to (from payload byte 17), handled as the manager's radio hands
+        // it on.
+        static void Announce(MiWiManager manager, MiWiDevice logger, MiWiAddressStruct endPoint, byte acknowledged)
+        {
             var frame = new List<byte> { 0x2A, 1, 0, 2, 0, (byte)MiWiCommands.REPORT_ANNOUNCE_LOGGER };
             frame.AddRange(logger.MyAddress.LongAddressBytes);
             var payload = new byte[59];
-            manager.MyAddress.Bytes.CopyTo(payload, 17);
+            payload[0] = acknowledged;
+            endPoint.Bytes.CopyTo(payload, 17);
             frame.AddRange(payload);
             frame.AddRange(new CRCGenerator(CRCGenerator.CRCType.CCITT).Generate(frame.Skip(5).ToList()));
-            MethodInfo announce = typeof(MiWiManager).GetMethod("ProcessPacketLoggerAnnounce", Flags);
-
-            announce.Invoke(manager, new object[] { new RxPacket(frame.ToArray()) });
-            Assert.True(logger.IsMine);
-            logger.PurgeSendQueue();
-            announce.Invoke(manager, new object[] { new RxPacket(frame.ToArray()) });
-
-            Assert.False(logger.SendQueueEmpty);
+            typeof(MiWiManager).GetMethod("ProcessPacketLoggerAnnounce", Flags).Invoke(manager, new object[] { new RxPacket(frame.ToArray()) });
         }
     }
 }

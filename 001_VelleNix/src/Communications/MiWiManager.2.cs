@@ -678,7 +678,8 @@ namespace VelleNix.Communications
             tDevice.ReceiveACK(pkt.Payload[0]);
 
             // A logger that reports this manager's address as its endpoint is on this network: it
-            // is mine. Unless it belongs to another, one that reports another endpoint has its queue
+            // is mine, unless released here. Unless it belongs to another or was released, one that
+            // reports another endpoint has its queue
             // purged and is claimed (again), and its configuration is asked for with each announce
             // until it is whole, unless it is busy.
             if (tDevice.MyEndPointAddress.ShortsEqual(MyAddress))
