@@ -554,10 +554,12 @@ namespace VelleNix
         }
 
         /// <summary>
-        /// Makes the pinger that tells when the logger is taken away; models that support it override.
+        /// Makes the pinger that tells when the logger is taken away: it wakes the logger each second,
+        /// so a logger taken off its cable goes offline.
         /// </summary>
         protected virtual void AddPinger()
         {
+            DevPinger = new DevicePingerEnhanced(this, true);
         }
 
         /// <summary>

@@ -75,6 +75,28 @@ namespace VelleNix.Tests
             }
         }
 
+        // A 101-series logger taken off its cable goes offline, so the cable's provider, which
+        // searches only while it holds no logger, finds the next one plugged in.
+        [Fact]
+        public void ACableLoggerTakenOffItsCableGoesOffline()
+        {
+            var provider = new Provider { Stream = new LoggerStream(Device.CreateVirtualDevice(Device.DeviceModel.Temp101)) };
+            Device device = Device.Identify(provider);
+            try
+            {
+                // A port no logger answers on.
+                provider.Stream = new WirelessOperationTests.Radio();
+                for (int i = 0; i < 150 && device.COMConnected; i++)
+                    System.Threading.Thread.Sleep(100);
+
+                Assert.False(device.COMConnected);
+            }
+            finally
+            {
+                device.Dispose();
+            }
+        }
+
         [Fact]
         public void ABluetoothLoggerThatGoesOfflineLeavesItsProviderSoItCanBeListedAgain()
         {
