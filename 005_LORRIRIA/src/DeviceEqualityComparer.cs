@@ -15,7 +15,7 @@ internal sealed class DeviceEqualityComparer : IEqualityComparer<VelleNix.Device
 
     public int GetHashCode(VelleNix.Device obj)
     {
-        // Hashes by the device alone, so devices equal here always share the base device hash.
-        return obj.GetHashCode();
+        // Hashes by the serial number, which devices equal here share (Device.Equals compares it).
+        return obj.SerialNumber.GetHashCode();
     }
 }

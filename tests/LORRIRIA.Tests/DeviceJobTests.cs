@@ -74,5 +74,15 @@ namespace LORRIRIA.Tests
             Assert.Equal(device.ModelInformation.Model, read.Device.ModelInformation.Model);
             Assert.Equal(device.Configuration, read.Device.Configuration);
         }
+
+        [Fact]
+        public void CloudSeriesOfOneLoggerRunGroupIntoOneDataset()
+        {
+            Device device = Device.CreateVirtualDevice(Device.DeviceModel.Temp101A);
+            device.SerialNumber = "A12345";
+            var series = new[] { 1, 2 }.Select(i => Device.CreateVirtualDevice(device.ModelInformation.Bytes, device.Configuration));
+
+            Assert.Single(series.GroupBy(d => d, new global::DeviceEqualityComparer()));
+        }
     }
 }
