@@ -512,7 +512,7 @@ namespace LORRIRIA
             Visibility viz = Visibility.Visible, hide = Visibility.Collapsed;
 
             sepSecure.Visibility = (Security.Secure.HasUser) ? Visibility.Visible : Visibility.Collapsed;
-            miChangePassword.Visibility = miLogout.Visibility = (Security.Secure.HasUser) ? viz : hide;
+            miChangePassword.Visibility = miChangeUserInfo.Visibility = miLogout.Visibility = (Security.Secure.HasUser) ? viz : hide;
 
             btnToggleLock.Visibility = Security.Secure.CurrentUserHasPermission(Security.UserPermissions.LockUnlockReports) ? Visibility.Visible : Visibility.Collapsed;
             btnSign.Visibility = Security.Secure.CurrentUserHasPermission(Security.UserPermissions.SignReports) ? Visibility.Visible : Visibility.Collapsed;
