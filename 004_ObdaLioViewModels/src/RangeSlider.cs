@@ -35,13 +35,16 @@ namespace ObdaLio
 
         private readonly Slider _lowerSlider;
         private readonly Slider _upperSlider;
+        // Set while this control moves its parts itself, so a part's echo (clamped to its range)
+        // is not written back into LowerValue/UpperValue and their bound source.
+        private bool _updatingParts;
 
         public RangeSlider()
         {
             _lowerSlider = new Slider { Minimum = Minimum, Maximum = Maximum, Value = LowerValue, TickFrequency = TickFrequency, IsSnapToTickEnabled = true };
             _upperSlider = new Slider { Minimum = Minimum, Maximum = Maximum, Value = UpperValue, TickFrequency = TickFrequency, IsSnapToTickEnabled = true };
-            _lowerSlider.ValueChanged += (s, e) => LowerValue = e.NewValue;
-            _upperSlider.ValueChanged += (s, e) => UpperValue = e.NewValue;
+            _lowerSlider.ValueChanged += (s, e) => { if (!_updatingParts) LowerValue = e.NewValue; };
+            _upperSlider.ValueChanged += (s, e) => { if (!_updatingParts) UpperValue = e.NewValue; };
             RowDefinitions.Add(new RowDefinition());
             RowDefinitions.Add(new RowDefinition());
             SetRow(_upperSlider, 1);
@@ -96,12 +99,14 @@ namespace ObdaLio
             var slider = (RangeSlider)d;
             if (slider._lowerSlider == null)
                 return;
+            slider._updatingParts = true;
             foreach (Slider part in new[] { slider._lowerSlider, slider._upperSlider })
             {
                 part.Minimum = slider.Minimum;
                 part.Maximum = slider.Maximum;
                 part.TickFrequency = slider.TickFrequency;
             }
+            slider._updatingParts = false;
             slider.CoerceValue(LowerValueProperty);
             slider.CoerceValue(UpperValueProperty);
         }
@@ -121,8 +126,10 @@ namespace ObdaLio
         private static void OnLowerValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var slider = (RangeSlider)d;
+            slider._updatingParts = true;
             if (slider._lowerSlider != null)
                 slider._lowerSlider.Value = (double)e.NewValue;
+            slider._updatingParts = false;
             slider.CoerceValue(UpperValueProperty);
             slider.RaiseEvent(new RoutedEventArgs(LowerValueChangedEvent, slider));
         }
@@ -130,8 +137,10 @@ namespace ObdaLio
         private static void OnUpperValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var slider = (RangeSlider)d;
+            slider._updatingParts = true;
             if (slider._upperSlider != null)
                 slider._upperSlider.Value = (double)e.NewValue;
+            slider._updatingParts = false;
             slider.CoerceValue(LowerValueProperty);
             slider.RaiseEvent(new RoutedEventArgs(UpperValueChangedEvent, slider));
         }
