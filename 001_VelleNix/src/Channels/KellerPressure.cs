@@ -17,6 +17,10 @@ namespace VelleNix.Channels
             : base(subtype, Endianness.LittleEndian, new CalCalcTwoPoint(), "Pressure")
         {
             Length = 2;
+            // SensorRange is set by TranslatePressureSubtype; readings may run 12 % past it, and
+            // its span is 64000 counts.
+            AbsoluteRange = SensorRange.ExtendByPercent(12);
+            Resolution = CalculateResolution(SensorRange, 64000);
         }
 
         internal override double TranslateBytesToReading(byte[] bytes, int offset)

@@ -38,7 +38,7 @@ namespace LORRIRIA.Wizards
             // object. Index 0 is therefore not a unit.
             var units = new List<object>();
             units.Add(LORRIRIA.Properties.Resources.CustomParentheses);
-            units.AddRange(VelleNix.Units.EngineeringUnit.GetCompatibleUnits(UnitType.None).Cast<object>());
+            units.AddRange(VelleNix.Units.EngineeringUnit.GetCompatibleUnits(UnitType.Pulses).Cast<object>());
             this.comboDestUnit.ItemsSource = units;
         }
 
