@@ -387,7 +387,7 @@ namespace VelleNix
 
                     TranslateReadingFromBytes(value, bytes, false);
 
-                    if (index == preTriggerSamples)
+                    if (currentPosition == preTriggerSamples)
                         value.ChannelValues[0].Status = ReadingStatus.TriggerStart;
 
                     // This is set after the trigger-start mark, so a reading that meets both

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace VelleNix.Tests
+{
+    /// <summary>
+    /// Families' downloads translated as the download hands them their memory.
+    /// </summary>
+    public class DeviceHunt2Tests
+    {
+        [Fact]
+        public void APRTrans1000TriggerMarksTheReadingAtTheTriggerTime()
+        {
+            // One trigger record: its time (0 ms after the start), 32 pre-trigger slots of which the
+            // first 2 are empty, 10 readings after the trigger, then erased memory.
+            Device device = Device.CreateVirtualDevice(Device.DeviceModel.PRTrans1000);
+            device.TriggerCount = 1;
+            var data = new List<byte> { 0, 0, 0, 0 };
+            data.AddRange(new byte[4]);
+            data.AddRange(Enumerable.Repeat(new byte[] { 0x01, 0x00 }, 40).SelectMany(b => b));
+            data.AddRange(Enumerable.Repeat((byte)0xFF, 256 - data.Count));
+
+            Dataset dataset = device.TranslateDataToReading(data.ToArray(), false, device);
+
+            // 30 readings before the trigger, so the 31st is taken at the trigger time.
+            Assert.Equal(40, dataset.Readings.Count);
+            Assert.Equal(30, dataset.Readings.ToList().FindIndex(r => r.ChannelValues[0].Status == Device.ReadingStatus.TriggerStart));
+        }
+    }
+}
