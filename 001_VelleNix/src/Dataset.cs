@@ -97,6 +97,7 @@ namespace VelleNix
 
         /// <summary>
         /// Adds <paramref name="readings"/> to the end, in order, and raises <see cref="DataPointsAdded"/> once.
+        /// A device that annotates its readings (a sensor unplugged or back, a reset) does so as each is added.
         /// </summary>
         public void AddReadings(IList<Device.ReadingValue> readings)
         {
@@ -104,6 +105,7 @@ namespace VelleNix
             {
                 _readings.Add(reading);
                 reading.Number = _readings.Count;
+                (Device as Helpers.IAnnotation)?.CreateAnnotation(_readings);
             }
             DataPointsAdded?.Invoke(this, new DataPointsAddedEventArgs(readings));
         }

@@ -27,5 +27,20 @@ namespace VelleNix.Tests
             Assert.Equal(40, dataset.Readings.Count);
             Assert.Equal(30, dataset.Readings.ToList().FindIndex(r => r.ChannelValues[0].Status == Device.ReadingStatus.TriggerStart));
         }
+
+        [Fact]
+        public void A2000SeriesSensorUnpluggedAndBackIsMarkedInTheDownload()
+        {
+            // Three QuadRTD2000 readings (four 3-byte channels); the first probe answers "unplugged" (1) in the second.
+            Device device = Device.CreateVirtualDevice(Device.DeviceModel.QuadRTD2000);
+            byte[] good = { 0x31, 0x32, 0x33, 0x31, 0x32, 0x33, 0x31, 0x32, 0x33, 0x31, 0x32, 0x33 };
+            byte[] unplugged = { 0x01, 0x00, 0x00, 0x31, 0x32, 0x33, 0x31, 0x32, 0x33, 0x31, 0x32, 0x33 };
+
+            Dataset dataset = device.TranslateDataToReading(good.Concat(unplugged).Concat(good).ToArray(), false, device);
+
+            // The last good reading before is marked unplugged, the first good one after breaks the line.
+            Assert.False(string.IsNullOrEmpty(dataset.Readings[0].ChannelValues[0].Annotation));
+            Assert.Equal(Device.ReadingStatus.Discontinuity, dataset.Readings[2].ChannelValues[0].Status);
+        }
     }
 }
