@@ -824,7 +824,8 @@ namespace VelleNix
         /// </summary>
         private Device.ReadingStatus GetReadingStatusTwoByteSigned(int reading)
         {
-            switch (reading)
+            // The reading comes assembled unsigned (0 to 65535); its codes are those of its signed 16-bit value.
+            switch ((short)reading)
             {
                 case -32768:
                     return Device.ReadingStatus.UnderRange;

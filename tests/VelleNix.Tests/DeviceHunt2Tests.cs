@@ -42,5 +42,17 @@ namespace VelleNix.Tests
             Assert.False(string.IsNullOrEmpty(dataset.Readings[0].ChannelValues[0].Annotation));
             Assert.Equal(Device.ReadingStatus.Discontinuity, dataset.Readings[2].ChannelValues[0].Status);
         }
+
+        [Fact]
+        public void AThermocoupleLoggerInMillivoltsReadsAnUnpluggedSensor()
+        {
+            // A VFC2000 (RTD, then thermocouple) set to millivolts: the thermocouple answers the signed code 0x8001.
+            Device device = Device.CreateVirtualDevice(Device.DeviceModel.VFC2000);
+            ((Configuration.ThermocoupleTypeConfigParameter)device.ConfigParameters[Configuration.ConfigTypes.SpecialDeviceType]).Value = Configuration.ThermocoupleTypes.Millivolts;
+
+            Device.ReadingValue reading = device.TranslateRealTimeReading(new byte[] { 0x00, 0x19, 0x01, 0x80 });
+
+            Assert.Equal(Device.ReadingStatus.Unplugged, reading.ChannelValues[1].Status);
+        }
     }
 }
