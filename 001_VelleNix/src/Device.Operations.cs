@@ -785,6 +785,8 @@ namespace VelleNix
             int offset = 0;
             foreach (Channel channel in MeasurementChannels)
             {
+                // A humidity channel is corrected by the temperature read before it, as the 128-byte family hands it on.
+                if (channel is Units.ITemp && values.Count > 0) ((Units.ITemp)channel).Temperature = values[values.Count - 1].Value;
                 double value = channel.TranslateBytesToReading(data, offset);
                 if (!ignoreCalibration)
                 {

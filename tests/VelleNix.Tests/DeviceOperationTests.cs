@@ -211,6 +211,21 @@ namespace VelleNix.Tests
         }
 
         [Fact]
+        public void AnRHTemp101sHumidityIsCorrectedByTheTemperatureReadWithIt()
+        {
+            // 25 °C, then 120 counts of humidity
+            Device logger = Device.CreateVirtualDevice(Device.DeviceModel.RHTemp101);
+            ((AddressConfigParameter)logger.ConfigParameters[ConfigTypes.Address]).Value = 3;
+            Device device = Attach(logger, new LoggerStream(logger) { Memory = new byte[] { 0x19, 0x00, 120 } });
+
+            Device.ReadingValue reading = device.Download(false).Readings.Single();
+
+            Channels.Channel humidity = device.MeasurementChannels[1];
+            ((Units.ITemp)humidity).Temperature = reading.ChannelValues[0].Value;
+            Assert.Equal(humidity.Calibrate(humidity.TranslateBytesToReading(new byte[] { 120 }, 0)), reading.ChannelValues[1].Value, 6);
+        }
+
+        [Fact]
         public void TheLoggersCalibrationIsReadWithItsConfigurationAndCalibratesTheDownload()
         {
             // 25 °C in memory; the logger's offset of 0.5 °C is taken off each reading.
