@@ -159,10 +159,15 @@ namespace LORRIRIA.Reports.Grid
             DateTime currentDateTimeCorrectLocale = current.ToUniversalTime();
             DateTime StartingTimeCorrectLocale = StartingTime.ToUniversalTime();
             TimeSpan DeltaSpan = currentDateTimeCorrectLocale - StartingTimeCorrectLocale;
-            // Only positive offsets get an explicit plus sign. Zero gets none.
+            // A custom TimeSpan format drops the sign, so it is added here: "+" after the epoch,
+            // "-" before it. Zero gets none.
             if (DeltaSpan.TotalMilliseconds > 0)
             {
                 return "+" + string.Format(TimeFormatString, DeltaSpan);
+            }
+            if (DeltaSpan.TotalMilliseconds < 0)
+            {
+                return "-" + string.Format(TimeFormatString, DeltaSpan);
             }
             return string.Format(TimeFormatString, DeltaSpan);
         }
