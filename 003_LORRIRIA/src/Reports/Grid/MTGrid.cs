@@ -1213,21 +1213,21 @@ namespace LORRIRIA.Reports.Grid
                             // The view's own point index is turned into a position in List, which
                             // mixes marker rows and merged rows from all views.
                             var selIndex = this.IndexViewToAbsolute(((ViewStateBase)viewSender).SelectedIndex, (ViewStateBase)viewSender);
-                            // With a date range active, rows before the range are collapsed, so
-                            // the grid position is the list position minus firstVisibleRow. For
-                            // example, list position 40 with a first visible row of 25 selects
-                            // grid row 15. The result is clamped at 0 for points before the range.
+                            // The grid lists only the rows it shows (those outside a date range,
+                            // hidden markers and rows with readings of hidden views only are
+                            // filtered out), so the row's place is looked up among the grid's
+                            // items. With a date range active, a point outside it selects row 0.
                             if (Children.DateRangeVM.Visible)
                             {
                                 // Important:
                                 //    When a time range is applied, we need to be sure to remove
                                 //    the offset between the gird time range and the true absolute index before setting 
                                 //    the selected index.
-                                Grid.SelectedIndex = Math.Max(0, selIndex - firstVisibleRow);
+                                Grid.SelectedIndex = Math.Max(0, Grid.Items.IndexOf(List[selIndex]));
                             }
                             else
                             {
-                                Grid.SelectedIndex = selIndex;
+                                Grid.SelectedIndex = selIndex < 0 ? -1 : Grid.Items.IndexOf(List[selIndex]);
                             }
                             if (Grid.SelectedIndex > -1)
                             {
@@ -1590,8 +1590,7 @@ namespace LORRIRIA.Reports.Grid
             }
 
             int index = 0;
-            // firstVisibleRow is recomputed on every call. It stays -1 when nothing is shown, and
-            // the selection sync subtracts it.
+            // firstVisibleRow is recomputed on every call. It stays -1 when nothing is shown.
             firstVisibleRow = -1;
             DateTime start = Children.DateRangeVM.StartDate.ToUniversalTime();
             DateTime end = Children.DateRangeVM.EndDate.ToUniversalTime();
@@ -1748,7 +1747,7 @@ namespace LORRIRIA.Reports.Grid
         private TimeDeltaSyncObject _timeDeltaSync = new TimeDeltaSyncObject();
 
         /// <summary>
-        /// Index of the first visible row in the list; offsets the grid selection when a time range is applied.
+        /// Index of the first visible row in the list.
         /// </summary>
         private int firstVisibleRow = -1;
 
@@ -1761,13 +1760,14 @@ namespace LORRIRIA.Reports.Grid
         private int IndexViewToAbsolute(int index, ViewStateBase view)
         {
             // An out-of-range view index maps to row 0, not -1. If no row has exactly the required
-            // time, IndexOf of null returns -1.
+            // time, IndexOf of null returns -1. A marker row at the same time (placed before the
+            // reading) is passed over: the reading's own row is wanted.
             if (index < 0 || index > view.Time.Count - 1)
             {
                 return 0;
             }
             DateTime requiredTime = view.Time[index];
-            return List.IndexOf(List.FirstOrDefault(a => a.Time == requiredTime));
+            return List.IndexOf(List.FirstOrDefault(a => a is MTDataGridRow && a.Time == requiredTime));
         }
     }
 }
