@@ -404,9 +404,10 @@ namespace LORRIRIA.Reports.Graph
             SetCursor();
             SetVerticalAxis();
 
-            // The shared line thickness is copied only when exactly one provider is selected.
+            // The shared line thickness is copied only when exactly one provider is selected; the
+            // aggregator is made on first use.
             if (Providers.Count(a => a.View.IsSelected) == 1 && SelectedGraph != null)
-                _aggregator.LineThickness = this.SelectedGraph.LineThickness;
+                DGVAggregator.LineThickness = this.SelectedGraph.LineThickness;
         }
 
         #endregion
