@@ -595,12 +595,13 @@ namespace LORRIRIA.Reports.Graph
         private void UpdateTimeBase()
         {
             // The date format is embedded in a composite format string, so any braces it contains
-            // are read as placeholders. The result is then used as a DateTime custom format.
-            string stringFormat = "{0}" + Helpers.GetShortDateFormat();
+            // are read as placeholders. The result is then used as a DateTime custom format: the
+            // time on one line and the date under it.
+            string stringFormat = "{0}\n" + Helpers.GetShortDateFormat();
 
             if (LORRIRIA.Properties.Settings.Default.ShowTimeZone)
             {
-                // tt adds the AM/PM designator and zz the UTC offset in hours, on a second line.
+                // tt adds the AM/PM designator and zz the UTC offset in hours, on a line of their own.
                 stringFormat += "\n tt zz";
             }
 
