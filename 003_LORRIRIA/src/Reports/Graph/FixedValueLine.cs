@@ -177,7 +177,12 @@ namespace LORRIRIA.Reports.Graph
 
         protected override void ProcessReportAttached()
         {
+            // A line read back from a saved report got its unit before it had a report: it goes on
+            // its unit's axis, and its value is worked out again once the base has set the
+            // rounding resolution (rounded before, it read NaN and was not drawn).
+            UpdatePlotter();
             base.ProcessReportAttached();
+            UpdateValue();
             Report.Children.CollectionChanged += Children_CollectionChanged;
             foreach (ViewStateBase channel in Report.Children)
                 channel.PropertyChanged += channel_PropertyChanged;
