@@ -101,6 +101,11 @@ namespace LORRIRIA.Workflows.VMs
                         {
                             selection = new DeviceAndSerialWorkFlowTarget(deviceDialog.Model, deviceDialog.Serial);
                         }
+                        else if (deviceDialog.UseID)
+                        {
+                            // The logger picked by the ID the dialog took
+                            selection = new DeviceIDWorkFlowTarget() { DeviceID = deviceDialog.ID };
+                        }
                         else
                         {
                             selection = new DeviceTypeWorkFlowTarget(deviceDialog.Model);
