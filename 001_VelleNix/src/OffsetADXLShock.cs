@@ -74,7 +74,7 @@ namespace VelleNix
             {
                 // After the reversal bytes[0] is the high byte. The array passed in is reordered
                 // in place.
-                if (Endian == Endianness.BigEndian)
+                if (Endian == Endianness.LittleEndian)
                 {
                     Array.Reverse(bytes);
                 }
@@ -288,9 +288,9 @@ namespace VelleNix
                 tempBytes[0] = (byte)(setBytes >> 8);
                 tempBytes[1] = (byte)setBytes;
 
-                // This mirrors the decoder, which reverses Big-endian input before reading
+                // This mirrors the decoder, which reverses little-endian input before reading
                 // bytes[0] as the high byte.
-                if (Endian == Endianness.BigEndian)
+                if (Endian == Endianness.LittleEndian)
                 {
                     Array.Reverse(tempBytes);
                 }

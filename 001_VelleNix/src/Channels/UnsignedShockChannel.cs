@@ -123,13 +123,13 @@ namespace VelleNix.Channels
         #region Methods
         internal override double TranslateBytesToReading(byte[] bytes, int startIndex)
         {
-            // Bytes are copied first so reversing for big-endian never alters the caller's buffer.
+            // Bytes are copied first so reversing for little-endian never alters the caller's buffer.
             byte[] input = new byte[2];
             Array.Copy(bytes, startIndex, input, 0, 2);
 
-            // The formula below reads input[0] as the high byte, so big-endian input is reversed
+            // The formula below reads input[0] as the high byte, so little-endian input is reversed
             // before use.
-            if (Endianness == Endianness.BigEndian)
+            if (Endianness == Endianness.LittleEndian)
             {
                 Array.Reverse(input);
             }
@@ -167,9 +167,9 @@ namespace VelleNix.Channels
             tmp[0] = (byte)(result >> 8);
             tmp[1] = (byte)result;
 
-            if (Endianness == Endianness.BigEndian)
+            if (Endianness == Endianness.LittleEndian)
             {
-                // For BigEndian data, change to LittleEndian, then copy
+                // For LittleEndian data, put the low byte first, then copy
                 Array.Reverse(tmp);
             }
 
