@@ -126,7 +126,7 @@ namespace VelleNix.Definitions.Series1000
       var offset = channels.Reverse().Take(2).Sum(b => b.Length);
       var bytes = new byte[] { 122 };
 
-      if (Stream.SendCommandCollectResponse(new Command.CommandStruct(bytes, offset, 100, 1000, 3), out var returnBytes))
+      if (Stream.SendCommandCollectResponse(new Command.CommandStruct(bytes, offset, 100, 1000, 3, true, true), out var returnBytes))
       {
         // Stamped at the midpoint of send and reply, then rounded. Sent 12:00:00.000 and answered
         // 12:00:00.400 gives 12:00:00.200 before rounding.
