@@ -8,7 +8,11 @@ namespace VelleNix
     /// </summary>
     internal abstract partial class Device_1000R : Device_BoardR
     {
-        internal Device_1000R(ModelInformation modelInformation) : base(modelInformation)
+        // The factory picks a 1000 series class by the logger's revision (a PR140 up to major 5 or
+        // above it, a HiTemp140 up to 8 or above it and so on), so the revision it hands on is the
+        // one supported.
+        internal Device_1000R(ModelInformation modelInformation)
+            : this(modelInformation, new ModelInformation.SupportedRevisions(modelInformation.Revision.Major, modelInformation.Revision.Minor, modelInformation.Revision.Minor))
         {
         }
 

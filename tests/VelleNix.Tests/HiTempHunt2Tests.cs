@@ -73,14 +73,22 @@ namespace VelleNix.Tests
         }
 
         [Fact]
+        public void RevisionTwoLoggersAreMadeForTheRevisionsTheFactoryPicksThemFor()
+        {
+            // The factory's thresholds: a PR140 up to major 5 and above it, a HiTemp140 above 8, a TC101A above 3.
+            Assert.IsType<PR140>(Device.CreateVirtualDevice((int)Device.DeviceModel.PR140, "REV5.0", 0, "MEM128K"));
+            Assert.IsType<Definitions.Series1000.PR140R2>(Device.CreateVirtualDevice((int)Device.DeviceModel.PR140, "REV6.0", 0, "MEM128K"));
+            Assert.IsType<Definitions.Series1000.HiTemp140R2>(Device.CreateVirtualDevice((int)Device.DeviceModel.HiTemp140, "REV9.0", 0, "MEM128K"));
+            Assert.IsType<Definitions.Series101AR.TC101A22>(Device.CreateVirtualDevice((int)Device.DeviceModel.TC101A, "REV4.0", 0, "MEM128K"));
+        }
+
+        [Fact]
         public void APR140R2CalibrationReadingIsAskedForWithItsCrc()
         {
-            // A PR140 on the revision-2 board (made as it is, see the report on its revisions); the
-            // linearisation page asks it for its raw pressure and temperature.
-            var info = ModelInformation.ParseModelInformation((int)Device.DeviceModel.PR140, "REV3.0", 0, "MEM128K");
-            Device device = new Definitions.Series1000.PR140R2(info);
-            device.CommandSet = new Command { ConfigurationLength = 512 };
-            device.UpdateConfigurationParameters(new byte[512]);
+            // A PR140 of firmware 6 (the revision-2 board); the linearisation page asks it for its
+            // raw pressure and temperature.
+            Device device = Device.CreateVirtualDevice((int)Device.DeviceModel.PR140, "REV6.0", 0, "MEM128K");
+            device.CommandSet = new Command { ConfigurationLength = device.Configuration.Length };
             var port = new CalibrationPort(device.Configuration);
             device.StreamProvider = new Provider { Stream = port };
 

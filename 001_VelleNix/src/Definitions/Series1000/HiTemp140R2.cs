@@ -6,7 +6,7 @@ namespace VelleNix.Definitions.Series1000
 	class HiTemp140R2 : Device1000SeriesR2
 	{
 		internal HiTemp140R2(ModelInformation modelInformation)
-			: base(modelInformation, new ModelInformation.SupportedRevisions(1, 0, 0))
+			: base(modelInformation)
 		{
 		}
 

@@ -21,8 +21,10 @@ namespace VelleNix.Definitions.Series101AR
         /// </summary>
         private const int SECONDS_DAY = 86400;
 
+        // The factory picks an A22 class by the logger's revision (a TC101A above major 3 and so
+        // on), so the revision it hands on is the one supported.
         internal Device101A22Series(ModelInformation modelInformation)
-            : base(modelInformation, new ModelInformation.SupportedRevisions(1, 0, 0), false, true)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(modelInformation.Revision.Major, modelInformation.Revision.Minor, modelInformation.Revision.Minor), false, true)
         {
         }
 
