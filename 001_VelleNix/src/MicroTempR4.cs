@@ -12,8 +12,10 @@ namespace VelleNix
     {
         #region Constructors
 
+        // Odd and even majors are both made (the range and name follow Major % 2), so the
+        // logger's own revision is the one supported.
         internal MicroTempR4(ModelInformation modelInformation)
-            : this(modelInformation, new ModelInformation.SupportedRevisions(4, 0, 0))
+            : this(modelInformation, new ModelInformation.SupportedRevisions(modelInformation.Revision.Major, modelInformation.Revision.Minor, modelInformation.Revision.Minor))
         {
         }
 

@@ -10,8 +10,10 @@ namespace VelleNix
 {
     internal abstract class MultichannelR4Device : Device_2000Series
     {
+        // The models on this board come in several firmware majors (a TCTempX of major 6 or above
+        // reads at the 0.5 rates), so the logger's own revision is the one supported.
         internal MultichannelR4Device(ModelInformation modelInformation)
-            : base(modelInformation, new ModelInformation.SupportedRevisions(new[] { new ModelInformation.SupportedRevision(4, 0, 2), new ModelInformation.SupportedRevision(5, 0, 0) }))
+            : base(modelInformation, new ModelInformation.SupportedRevisions(modelInformation.Revision.Major, modelInformation.Revision.Minor, modelInformation.Revision.Minor))
         {
         }
 

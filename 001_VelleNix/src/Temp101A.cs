@@ -8,8 +8,10 @@ namespace VelleNix
 {
     internal class Temp101A : Device_BoardR
     {
+        // The factory hands this class the older boards of its model by major revision, so
+        // the logger's own revision is the one supported.
         internal Temp101A(ModelInformation modelInformation)
-            : base(modelInformation, new ModelInformation.SupportedRevisions(new[] { new ModelInformation.SupportedRevision(3, 0, 2), new ModelInformation.SupportedRevision(4, 0, 2) }), false, true)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(modelInformation.Revision.Major, modelInformation.Revision.Minor, modelInformation.Revision.Minor), false, true)
         {
         }
 

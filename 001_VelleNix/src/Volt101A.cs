@@ -4,8 +4,10 @@ namespace VelleNix
 {
     internal class Volt101A : Device_BoardR
     {
+        // The factory hands this class the older boards of its model by major revision, so
+        // the logger's own revision is the one supported.
         internal Volt101A(ModelInformation modelInformation)
-            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 1), false, true)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(modelInformation.Revision.Major, modelInformation.Revision.Minor, modelInformation.Revision.Minor), false, true)
         {
         }
 

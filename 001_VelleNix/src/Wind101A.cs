@@ -7,8 +7,10 @@ namespace VelleNix
     /// </summary>
     internal class Wind101A : Device_BoardR
     {
+        // The factory hands this class the older boards of its model by major revision, so
+        // the logger's own revision is the one supported.
         internal Wind101A(ModelInformation modelInformation)
-            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0), false, true)
+            : base(modelInformation, new ModelInformation.SupportedRevisions(modelInformation.Revision.Major, modelInformation.Revision.Minor, modelInformation.Revision.Minor), false, true)
         {
         }
 

@@ -9,8 +9,10 @@ namespace VelleNix.Definitions
     /// </summary>
     internal class WCO2RHTemp : BoardWMiWiDevice, ICO2
     {
+        // The CO2 channel follows the minor revision (2 and above), so the logger's own
+        // revision is the one supported.
         internal WCO2RHTemp(ModelInformation modelInformation)
-            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0))
+            : base(modelInformation, new ModelInformation.SupportedRevisions(modelInformation.Revision.Major, modelInformation.Revision.Minor, modelInformation.Revision.Minor))
         {
         }
 

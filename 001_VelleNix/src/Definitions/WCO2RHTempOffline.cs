@@ -7,8 +7,10 @@ namespace VelleNix.Definitions
     /// </summary>
     internal class WCO2RHTempOffline : BoardWMiWiDeviceOffline, ICO2
     {
+        // The CO2 channel follows the minor revision (2 and above), so the logger's own
+        // revision is the one supported.
         internal WCO2RHTempOffline(ModelInformation modelInformation)
-            : base(modelInformation, new ModelInformation.SupportedRevisions(3, 0, 0))
+            : base(modelInformation, new ModelInformation.SupportedRevisions(modelInformation.Revision.Major, modelInformation.Revision.Minor, modelInformation.Revision.Minor))
         {
         }
 

@@ -5,7 +5,7 @@ namespace VelleNix.Definitions.Series1000
     class LCS140 : HiTemp140X2
     {
         internal LCS140(ModelInformation modelInformation)
-            : base(modelInformation, new ModelInformation.SupportedRevisions(4, 0, 1))
+            : base(modelInformation)
         {
         }
 
