@@ -128,10 +128,12 @@ namespace LORRIRIA.Security
         {
             if (user == null)
                 return LoginValidationResult.InvalidUsername;
-            if (!user.IsActive)
-                return LoginValidationResult.Deactivated;
+            // The password is checked first: the e-signature dialog takes every result but an
+            // invalid name or password as a signature.
             if (!VerifyPassword(user, password))
                 return LoginValidationResult.InvalidPassword;
+            if (!user.IsActive)
+                return LoginValidationResult.Deactivated;
             return LoginValidationResult.Valid;
         }
 
