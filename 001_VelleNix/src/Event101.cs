@@ -10,6 +10,8 @@ namespace VelleNix
         internal Event101(ModelInformation modelInformation)
             : base(modelInformation)
         {
+            // Its channel takes engineering units, kept at 40 as a Bridge110 keeps them.
+            Features.HasEngineeringUnits = true;
         }
 
         protected override void InitializeName()

@@ -237,11 +237,13 @@ namespace VelleNix.Tests
             Assert.Equal(24.5, device.Download(false).Readings.Single().ChannelValues[0].Value);
         }
 
-        [Fact]
-        public void TheLoggersEngineeringUnitIsReadWithItsConfiguration()
+        [Theory]
+        [InlineData(Device.DeviceModel.Bridge110)]
+        [InlineData(Device.DeviceModel.Volt101)]
+        public void TheLoggersEngineeringUnitIsReadWithItsConfiguration(Device.DeviceModel model)
         {
-            // A 3-character unit "PSI" (no separate label) in the Bridge110's block at 40.
-            Device logger = Device.CreateVirtualDevice(Device.DeviceModel.Bridge110);
+            // A 3-character unit "PSI" (no separate label) in the 64-byte family's block at 40.
+            Device logger = Device.CreateVirtualDevice(model);
             new byte[] { 0x03, (byte)'P', (byte)'S', (byte)'I' }.Concat(new byte[13]).ToArray().CopyTo(logger.Configuration, 40);
 
             Device device = Find(new LoggerStream(logger));
