@@ -1,13 +1,15 @@
 namespace LORRIRIA.Reports.DSViewStates
 {
     /// <summary>
-    /// Where the humidity ratio channel takes its temperature from.
+    /// Where the humidity ratio channel takes its temperature from: the chosen channels, or the
+    /// two channels of an LCS device (named Device by one version's code and LCSDevice by the
+    /// other's, one value that a saved report holds as 1).
     /// </summary>
     public enum TemperatureSource
     {
         Channels,
         Device,
-        LCSDevice
+        LCSDevice = Device
     }
 
     /// <summary>
