@@ -49,15 +49,15 @@ namespace VelleNix.Communications.MiWi
         }
 
         /// <summary>
-        /// Stores the signal strength and link quality a pong from a beacon arrived with.
+        /// Stores the signal strength and link quality a pong from a beacon arrived with, in percent
+        /// as the beacon's UpdateMYRSSI scales them.
         /// </summary>
         internal void ProcessRSSI(RxPacket packet)
         {
             RFC1000Beacon beacon = Get(packet.Address.LongAddress);
             if (beacon != null)
             {
-                beacon.MyRSSI = packet.RSSI;
-                beacon.MyLQI = packet.LQI;
+                beacon.UpdateMYRSSI(packet.RSSI, packet.LQI);
             }
         }
 
