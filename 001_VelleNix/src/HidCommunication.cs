@@ -13,10 +13,10 @@ namespace VelleNix
             internal const string HiTemp140 = "HiTemp140";
             internal const string HiTemp140_Plus = "HiTemp140_Plus";
             internal const string HiTemp140_FP = "HiTemp140_FP";
-            internal const string HiTemp140X2_FP = "HiTemp140X2_FP";
-            internal const string HiTemp140X2_FP_PT = "HiTemp140X2_FP_PT";
-            internal const string HiTemp140X2_TD_FP = "HiTemp140X2_TD_FP";
-            internal const string HiTemp140X2_TD_PT = "HiTemp140X2_TD_PT";
+            internal const string HiTemp140X2_FP = "HiTemp140X2-FP";
+            internal const string HiTemp140X2_FP_PT = "HiTemp140X2-FP-PT";
+            internal const string HiTemp140X2_TD_FP = "HiTemp140X2-TD-FP";
+            internal const string HiTemp140X2_TD_PT = "HiTemp140X2-TD-PT";
         }
 
         /// <summary>

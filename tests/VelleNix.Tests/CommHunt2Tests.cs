@@ -29,5 +29,15 @@ namespace VelleNix.Tests
             Assert.Equal(50.0, beacon.MyRSSI);
             Assert.Equal(25.0, beacon.MyLQI);
         }
+
+        [Fact]
+        public void AHiTemp140X2FPLoggerIsNamedAsTheProgramNamesItsModel()
+        {
+            Device.DeviceModel model = Device.DeviceModel.HiTemp140X2_FP;
+
+            Device device = Device.GetNewLogger(ModelInformation.CreateDefaultModelInfo(model), null, Command.GetCommandSet(model));
+
+            Assert.StartsWith("HiTemp140X2-FP ", device.Name);
+        }
     }
 }
