@@ -54,6 +54,22 @@ namespace VelleNix.Tests
             return new LoggerStream(logger, logger is Device_2000Series ? WakeResponse.BB_2000Unprotected : WakeResponse.AA_101);
         }
 
+        /// <summary>
+        /// Starts real time, takes the first channel's value of the first reading, and stops.
+        /// </summary>
+        private static double FirstRealtimeValue(Device device)
+        {
+            double value = double.NaN;
+            using (var read = new ManualResetEventSlim())
+            {
+                device.RealTimeReadingCompleted += (s, e) => { value = e.Readings[0].ChannelValues[0].Value; read.Set(); };
+                device.StartRealtime(1);
+                Assert.True(read.Wait(5000));
+                device.StopRealtime();
+            }
+            return value;
+        }
+
         private static LoggerStream RunningRHTemp2000() => Logger(Device.DeviceModel.RHTemp2000, "123456789", true);
 
         [Theory]
@@ -311,14 +327,7 @@ namespace VelleNix.Tests
             Device logger = Device.CreateVirtualDevice(Device.DeviceModel.MicroTempR4);
             // 650: tenths of a degree above -40 °C
             Device device = Find(new LoggerStream(logger, WakeResponse.BB_2000Unprotected) { Present = new byte[] { 0x8A, 0x02 } });
-            double value = double.NaN;
-            using (var read = new ManualResetEventSlim())
-            {
-                device.RealTimeReadingCompleted += (s, e) => { value = e.Readings[0].ChannelValues[0].Value; read.Set(); };
-                device.StartRealtime(1);
-                Assert.True(read.Wait(5000));
-                device.StopRealtime();
-            }
+            double value = FirstRealtimeValue(device);
 
             Assert.Equal(25.0, value, 1);
         }
@@ -328,14 +337,7 @@ namespace VelleNix.Tests
         {
             Device logger = Temp101();
             Device device = Attach(logger, new LoggerStream(logger) { Present = new byte[] { 0x19, 0x00 } });
-            double value = double.NaN;
-            using (var read = new ManualResetEventSlim())
-            {
-                device.RealTimeReadingCompleted += (s, e) => { value = e.Readings[0].ChannelValues[0].Value; read.Set(); };
-                device.StartRealtime(1);
-                Assert.True(read.Wait(5000));
-                device.StopRealtime();
-            }
+            double value = FirstRealtimeValue(device);
 
             Assert.Equal(25.0, value);
             Assert.False(device.IsRealtimeReading);
