@@ -198,6 +198,8 @@ namespace VelleNix
 
             returnStatus.IsEnabled = isEnabled;
             returnStatus.IsActive = isActive;
+            returnStatus.IsHighActive = isHighActive;
+            returnStatus.IsLowActive = isLowActive;
             returnStatus.IsHighAlarmEnabled = isHighAlarmEnabled;
             returnStatus.IsHighWarnEnabled = isHighWarnEnabled;
             returnStatus.IsLowAlarmEnabled = isLowAlarmEnabled;

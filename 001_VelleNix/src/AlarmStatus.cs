@@ -204,14 +204,15 @@ namespace VelleNix
         /// </summary>
         internal AlarmStatus Clone()
         {
-            // IsHighActive and IsLowActive are not copied and keep their default of false in the
-            // clone. The clone is built through the setters, so assigning IsEnabled = false to a
-            // fresh instance is a no-op and clears nothing.
+            // The clone is built through the setters, so assigning IsEnabled = false to a fresh
+            // instance is a no-op and clears nothing.
             AlarmStatus newStatus = new AlarmStatus
             {
                 AllowClear = _allowClear,
                 IsEnabled = _isEnabled,
                 IsActive = _isActive,
+                IsHighActive = _isHighActive,
+                IsLowActive = _isLowActive,
                 IsHighAlarmEnabled = _isHighAlarmEnabled,
                 IsHighWarnEnabled = _isHighWarnEnabled,
                 IsLowAlarmEnabled = _isLowAlarmEnabled,
