@@ -339,7 +339,27 @@ namespace VelleNix
             using (GZipStream gz = new GZipStream(s, CompressionMode.Decompress))
             {
                 BinaryFormatter bw = new BinaryFormatter();
+                bw.Binder = new FirmwareImageBinder();
                 return (MemoryMapper)bw.Deserialize(gz);
+            }
+        }
+
+        /// <summary>
+        /// Limits firmware image deserialization to the types a firmware image contains
+        /// </summary>
+        private sealed class FirmwareImageBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type[] allowed = { typeof(MemoryMapper), typeof(Byte[]), typeof(String), typeof(Int32), typeof(Double), typeof(DateTime) };
+                foreach (Type t in allowed)
+                {
+                    if (t.FullName == typeName)
+                    {
+                        return t;
+                    }
+                }
+                throw new SerializationException(typeName);
             }
         }
         private MemoryMapper DeSerializeFirmwareImage(FileInfo f)
