@@ -520,8 +520,9 @@ namespace VelleNix
                 // always carries the new target.
                 SetSupportedModel(deviceInfo);
                 SetCreationDate(DateTime.UtcNow);
-                // Stamped as 2.0 so readers of this image also load the minimum revision.
-                SetFileVersion(2.0);
+                // Stamped as 2.0 so readers of this image also load the minimum revision, or as
+                // 1.0 when there is no minimum revision to store.
+                SetFileVersion(targetDeviceRevision != null ? 2.0 : 1.0);
                 SetTargetName(friendlyDeviceName);
                 SetMinSupported(targetDeviceRevision);
             }
@@ -539,7 +540,8 @@ namespace VelleNix
                 info.AddValue(f.A(-1943380026), (object)SupportedModel.Bytes);
                 info.AddValue(f.A(-1943380003), CreationDate.ToUniversalTime());
                 info.AddValue(f.A(-1943379986), FileVersion);
-                info.AddValue(f.A(-1943382016), (object)MinSupported.Bytes);
+                if (MinSupported != null)
+                    info.AddValue(f.A(-1943382016), (object)MinSupported.Bytes);
             }
 
             #endregion
