@@ -31,7 +31,8 @@ namespace VelleNix
 
             // The bytes are reversed around the integer conversion, so the shift is added to the
             // integer and the channel receives bytes in its own order.
-            Array.Copy(config, offset, configEdit, 0, length);
+            // A one-byte channel is stored in the low (second) of the two config bytes.
+            Array.Copy(config, offset + (length == 1 ? 1 : 0), configEdit, 0, length);
             Array.Reverse(configEdit);
             deviceConvert = ((configEdit.ToInt32() + referenceShift)).ToByteArray(length);
             Array.Reverse(deviceConvert);
@@ -56,7 +57,7 @@ namespace VelleNix
             deviceConvert = this.ReferenceChannel.TranslateReadingToBytes(deviceConvert, reading, 0);
             int byteCount = 0;
             // One- and two-byte channels always write two config bytes, high byte first. Any other
-            // length is copied unshifted.
+            // length is shifted and written in the channel's own byte order.
             if(length == 1)
             {
                 // The high byte is zero. A negative difference keeps only its low byte through the
@@ -75,6 +76,9 @@ namespace VelleNix
             }
             else
             {
+                Array.Reverse(deviceConvert);
+                deviceConvert = ((deviceConvert.ToInt32() - referenceShift)).ToByteArray(length);
+                Array.Reverse(deviceConvert);
                 CopyToConfig(deviceConvert, offset, length);
             }
         }
