@@ -144,9 +144,11 @@ namespace VelleNix
                 abytReadingBytes[Offset + 3] = (Byte)0x00;      //autoclear at highest level, if set to 100/250 then we'll have the same ranges
             }
 
-            // Written high byte first whatever the Endianness setting, unlike the decode above.
+            // Written in the byte order given by the Endianness setting, matching the decode above.
             abytReadingBytes[Offset] = (Byte)((iValue >> 8) & 0xFF);
             abytReadingBytes[Offset + 1] = (Byte)(iValue & 0xFF);
+            if (Endianness == Endianness.LittleEndian)
+                Array.Reverse(abytReadingBytes, Offset, 2);
             return abytReadingBytes;
         }
 
@@ -356,9 +358,9 @@ namespace VelleNix
 
         internal override Byte[] TranslateReadingToBytes(Byte[] abytReadingBytes, Double value, Int32 Offset)
         {
-            // Stores the floored value directly. No ReferenceValue or 16384 scale is applied on
-            // this side.
-            double iValue = Math.Floor(value);
+            // Applies the inverse of the decode scale, ReferenceValue and 16384, and rounds the
+            // result to a whole count.
+            double iValue = Math.Round(value * ReferenceValue * 16384.0);
             UInt32 iSpectralIntensity = 0;
             // Negative input becomes 0 and input above 2^32 - 1 saturates. The middle branch sets
             // bit 31 and adds the remainder, which gives the same 32-bit pattern as the floored
@@ -373,11 +375,11 @@ namespace VelleNix
                 iSpectralIntensity = UInt32.MaxValue;
 
             byte b = 0;
-            // Bytes go out most significant first. With Length below 4, only the top Length bytes
+            // Bytes go out most significant first. With Length below 4, only the low Length bytes
             // of the 32-bit value are written.
             for (int x = 0; x < Length; x++)
             {
-                switch (x)
+                switch (x + 4 - Length)
                 {
                     case 0:
                         b = (Byte)((iSpectralIntensity >> 24) & 0xFF);
@@ -1066,12 +1068,11 @@ namespace VelleNix
         #region Methods
 
         /// <summary>
-        /// The read tests bit 0 of the byte at Offset+4, while the write below changes bit 0 at
-        /// Offset.
+        /// The read tests bit 0 of the byte at Offset, the same bit the write below changes.
         /// </summary>
         internal override double TranslateBytesToReading(byte[] abytReadingBytes, int Offset)
         {
-            if (abytReadingBytes[Offset + 4].BitTest(0)) return 1; //State.Up
+            if (abytReadingBytes[Offset].BitTest(0)) return 1; //State.Up
             
             return 0;  //State.Down
         }

@@ -30,9 +30,10 @@ namespace VelleNix.Channels
 
         internal override byte[] TranslateReadingToBytes(byte[] buffer, double reading, int index)
         {
+            // Inverse of the read scale, 16384 and ReferenceValue, rounded to a whole count.
             // Negative input stores 0, and anything above 2^32 - 1 saturates. In between,
-            // including the top-bit branch, the stored value equals the floored reading.
-            double tempGs = Math.Floor(reading);
+            // including the top-bit branch, the stored value equals that count.
+            double tempGs = Math.Round(reading * ReferenceValue * 16384);
             uint gsInt;
             byte buff;
 
@@ -53,11 +54,11 @@ namespace VelleNix.Channels
                 gsInt = UInt32.MaxValue;
             }
             buff = 0;
-            // Bytes come from the most significant end, so with Length below 4 the low bytes are
-            // dropped.
+            // Bytes go out most significant first. With Length below 4, only the low Length bytes
+            // are written, as the read takes them.
             for (int i = 0; i < Length; i++)
             {
-                switch (i)
+                switch (i + 4 - Length)
                 {
                     case 0:
                         buff = (byte)(gsInt >> 24);
