@@ -52,7 +52,7 @@ namespace VelleNix.Channels
                     conversionFactor = 2;
                     break;
                 case 5:
-                    conversionFactor = 0.02;
+                    conversionFactor = 1;
                     break;
                 case 4:
                     conversionFactor = 0.5;
