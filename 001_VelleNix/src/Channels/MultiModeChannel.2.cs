@@ -102,10 +102,13 @@ namespace VelleNix.Channels
             {
                 return Mode != ChannelMode.Disabled;
             }
-            // Any assignment, true or false, disables the channel.
+            // Assigning false disables the channel; assigning true keeps the current mode.
             set
             {
-                this.Mode = ChannelMode.Disabled;
+                if (!value)
+                {
+                    this.Mode = ChannelMode.Disabled;
+                }
             }
         }
 
