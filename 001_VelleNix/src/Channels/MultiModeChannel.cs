@@ -76,7 +76,7 @@ namespace VelleNix.Channels
         public override bool Enabled
         {
             get { return Mode != ChannelMode.Disabled; }
-            set { Mode = ChannelMode.Disabled; }
+            set { if (!value) Mode = ChannelMode.Disabled; }
         }
 
         public bool IsEngineeringUnitEnabled
