@@ -243,13 +243,15 @@ namespace VelleNix.Channels
         /// <returns>translated bytes</returns>
         internal override byte[] TranslateReadingToBytes(byte[] data, double reading, int index)
         {
-            // Clamping to AbsoluteRange keeps the count inside the span that reads back correctly.
+            // Clamping to AbsoluteRange, and the count to 43690, keeps the count inside the span that reads back correctly.
             if (reading < AbsoluteRange.Minimum)
                 reading = AbsoluteRange.Minimum;
             if (reading > AbsoluteRange.Maximum)
                 reading = AbsoluteRange.Maximum;
 
             Int32 adc = (int)(_max * (reading / ReferenceRange / (10.0 / (ReferenceValue / 1000))));
+            if (adc > 43690)
+                adc = 43690;
             byte[] resultBytes = new byte[2];
             // Bytes are built little-endian and reversed for big-endian devices, the mirror of the
             // read path.
