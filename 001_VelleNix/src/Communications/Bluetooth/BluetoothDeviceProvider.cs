@@ -258,6 +258,10 @@ namespace VelleNix.Communications.Bluetooth
 
                 // Blocks the timer thread until the lookup completes.
                 BluetoothDevice device = BluetoothDevice.FromIdAsync(deviceId).Result;
+                if (device == null)
+                {
+                    continue;
+                }
                 if (device.Gatt.IsConnected)
                 {
                     DebugOut.Write(nameof(BluetoothDeviceProvider), deviceId + " is already connected. Advertisement ignored.");
