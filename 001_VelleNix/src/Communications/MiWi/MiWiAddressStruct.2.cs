@@ -102,13 +102,13 @@ namespace VelleNix.Communications.MiWi
         }
 
         /// <summary>
-        /// An all-ones long address counts as extended.
+        /// Any long address other than all ones counts as extended.
         /// </summary>
         bool isExtended
         {
             get
             {
-                return LongAddress == ulong.MaxValue;
+                return LongAddress != ulong.MaxValue;
             }
         }
 
@@ -172,9 +172,8 @@ namespace VelleNix.Communications.MiWi
 
         public static bool operator ==(MiWiAddressStruct left, MiWiAddressStruct right)
         {
-            // Both operands must be all ones for the second clause to apply, which makes their
-            // long addresses equal. So the result depends only on the short address and the PAN
-            // ID.
+            // When both operands have extended long addresses, those must match as well. Otherwise
+            // the result depends only on the short address and the PAN ID.
             if ((!left.isExtended || !right.isExtended) || (left.LongAddress == right.LongAddress))
                 if (left.ShortAddress == right.ShortAddress && left.PANID == right.PANID)
                     return true;
