@@ -223,7 +223,7 @@ namespace VelleNix.Communications.MiWi
         /// <returns>Integer hash value</returns>
         public override Int32 GetHashCode()
         {
-            return base.GetHashCode();
+            return ((Int32)PANID << 16) | ShortAddress;
         }
 
         /// <summary>
