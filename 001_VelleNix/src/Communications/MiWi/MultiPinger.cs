@@ -137,10 +137,9 @@ namespace VelleNix.Communications.MiWi
         /// <returns>String.</returns>
         public String GetResultsString()
         {
-            // At least one successful ping is required, because Min, Max and Average throw on an
-            // empty trip list.
+            // With no successful ping the trip list is empty, so the trip times are reported as zero.
             return String.Format("Ping {0} completed {1} trips, {2} success, {3} failed, {4:0.0}% loss, {5:0.0}ms-{6:0.0}ms, avg {7:0.0}ms",
-                Recipient, _mPacketsSent, SucceededPackets, FailedPackets, (this.FailedPackets / (Double)_mPacketsSent * 100), _mTripTimes.Min(p => p.TotalMilliseconds), _mTripTimes.Max(p => p.TotalMilliseconds), _mTripTimes.Average(p => p.TotalMilliseconds));
+                Recipient, _mPacketsSent, SucceededPackets, FailedPackets, (this.FailedPackets / (Double)_mPacketsSent * 100), _mTripTimes.Select(p => p.TotalMilliseconds).DefaultIfEmpty(0).Min(), _mTripTimes.Select(p => p.TotalMilliseconds).DefaultIfEmpty(0).Max(), _mTripTimes.Select(p => p.TotalMilliseconds).DefaultIfEmpty(0).Average());
         }
     }
 }
