@@ -183,6 +183,7 @@ namespace VelleNix.Communications.MiWi
                         else
                         {
                             //ready for the next 64 bytes
+                            ResetTimer();
                             SendBootloaderPacket(Position + packet.Payload[3]);
                         }
                         break;
@@ -207,6 +208,7 @@ namespace VelleNix.Communications.MiWi
                         else
                         {
                             //tell client to get another 1536 bytes
+                            ResetTimer();
                             SendBootloaderPacket(FlashPosition);
                         }
                         break;
