@@ -66,8 +66,8 @@ namespace VelleNix.Communications.MiWi
         /// <returns>True while retries remain</returns>
         protected override bool OnTick()
         {
-            // The count is never reset, so the limit covers the whole transfer. Ticks with counts
-            // 0 to 4 resend, and the sixth tick returns false so the base class fails the run.
+            // The count is cleared on each acknowledged chunk or buffer, so the limit covers a stall.
+            // Ticks with counts 0 to 4 resend, and the sixth tick returns false so the base class fails the run.
             if(_retryCount++ > 4)
             {
                 return false;
@@ -102,6 +102,7 @@ namespace VelleNix.Communications.MiWi
                         // A CRC mismatch is also ignored, so the same chunk is resent on timeout.
                         if (!BinaryExtensions.ByteArraySequenceEqual(_crc.Generate(thisChunk), crc))
                             break;
+                        _retryCount = 0;
                         
                         // Offset 1472 + 64 = 1536 fills the buffer, so the buffer is committed
                         // with a CRC over all 1536 bytes instead of sending the next chunk.
@@ -121,6 +122,7 @@ namespace VelleNix.Communications.MiWi
                         // The next buffer starts at the next multiple of 1536. 33792 is 22
                         // buffers.
                         _bufferValue = _bufferValue + 1536;
+                        _retryCount = 0;
                         if (_bufferValue >= 33792)
                         {
                             Console.WriteLine("Write Successful");
