@@ -199,7 +199,9 @@ namespace VelleNix.Communications.MiWi
 
                 byte[] payload = new byte[_payloadmatch.Length];
                 // Only a prefix the length of _payloadmatch is compared. A packet payload shorter
-                // than that makes Array.Copy throw ArgumentException.
+                // than that does not match.
+                if (packet.Payload.Length < _payloadmatch.Length)
+                    return false;
                 Array.Copy(packet.Payload, 0, payload, 0, _payloadmatch.Length);
                 if (!_payloadmatch.IsEqualTo(payload))
                     return false;
