@@ -123,8 +123,12 @@ namespace VelleNix.Communications.MiWi
 
             if (UseFilteredPayload)
             {
-                // Only the leading bytes are compared. A payload shorter than the filter makes
-                // Array.Copy throw.
+                // Only the leading bytes are compared. A payload shorter than the filter does not
+                // pass.
+                if (rx.Payload.Length < _filteredPayload.Length)
+                {
+                    return false;
+                }
                 byte[] payloadHeader = new byte[_filteredPayload.Length];
                 Array.Copy(rx.Payload, 0, payloadHeader, 0, _filteredPayload.Length);
                 if (!_filteredPayload.IsEqualTo(payloadHeader))
