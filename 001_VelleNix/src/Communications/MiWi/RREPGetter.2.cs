@@ -46,7 +46,7 @@ namespace VelleNix.Communications.MiWi
         {
             // The receiver is registered before the first request is sent, so an immediate reply
             // is not missed.
-            _manager.RegisterPacketReceiver(new PacketDirection(PacketReceived, Recipient, MiWiCommands.PingResponse));
+            _manager.RegisterPacketReceiver(new PacketDirection(PacketReceived, Recipient, MiWiCommands.RREPGroup));
             SendRREPRequestNumberPacket(Recipient, _startIndex);
             _currentIndex = _startIndex;
             StartTimer(2000);
