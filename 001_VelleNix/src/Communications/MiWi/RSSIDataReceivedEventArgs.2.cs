@@ -28,7 +28,7 @@ namespace VelleNix.Communications.MiWi
         {
             // Take and Skip never throw on short input: fewer bytes give shorter collections.
             // packetBytes is enumerated once for each collection.
-            MaxRSSI = new ReadOnlyCollection<byte>(packetBytes.Take(16).ToList());
+            MaxRSSI = new ReadOnlyCollection<byte>(packetBytes.Skip(count: 33).Take(count: 16).ToList());
             MinRSSI = new ReadOnlyCollection<byte>(packetBytes.Skip(count: 1).Take(count: 16).ToList());
             AverageRSSI = new ReadOnlyCollection<byte>(packetBytes.Skip(count: 17).Take(count: 16).ToList());
         }
