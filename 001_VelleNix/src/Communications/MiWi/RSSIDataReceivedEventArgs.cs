@@ -12,7 +12,7 @@ namespace VelleNix.Communications.MiWi
     {
         public RSSIDataReceivedEventArgs(System.Collections.Generic.IEnumerable<byte> packetBytes)
         {
-            MaxRSSI = new ReadOnlyCollection<byte>(packetBytes.Take(16).ToList());
+            MaxRSSI = new ReadOnlyCollection<byte>(packetBytes.Skip(33).Take(16).ToList());
             MinRSSI = new ReadOnlyCollection<byte>(packetBytes.Skip(1).Take(16).ToList());
             AverageRSSI = new ReadOnlyCollection<byte>(packetBytes.Skip(17).Take(16).ToList());
         }
