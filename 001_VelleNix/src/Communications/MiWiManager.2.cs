@@ -364,8 +364,8 @@ namespace VelleNix.Communications
                 // at a time.
                 if (ProcessMutex.WaitOne(0))
                 {
-                    ProcessRxDataStream();
-                    ProcessMutex.ReleaseMutex();
+                    try { ProcessRxDataStream(); }
+                    finally { ProcessMutex.ReleaseMutex(); }
                 }
                 else
                 {
@@ -923,7 +923,7 @@ namespace VelleNix.Communications
         {
             //Ordinarily the lowest address should be the network master.
             //Prefer the network master to dictate time - deny everyone else if you are on the same network.
-            if (p.Address.LongAddress < MyAddress.LongAddress)
+            if (p.Address.LongAddress > MyAddress.LongAddress)
             {
                 DebugTextRX("received APPLAYER_CLOCKSET_REQUEST from higher node {0}, sending APPLAYER_CLOCKSET_RESPONSE", p.Address);
 
