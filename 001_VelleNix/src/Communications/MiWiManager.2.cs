@@ -218,14 +218,20 @@ namespace VelleNix.Communications
                 ProcessSendQueue();
                 ServiceLoggerTimer();
                 ServiceClockSetTimer();
-
-                Timer t = _MasterTimer;
-                if (t != null)
-                    t.Change(MASTER_TIMER_INTERVAL_MILLISECONDS, System.Threading.Timeout.Infinite);
             }
             catch (Exception E)
             {
                 OnExceptionThrown(E);
+            }
+            finally
+            {
+                try
+                {
+                    Timer t = _MasterTimer;
+                    if (t != null)
+                        t.Change(MASTER_TIMER_INTERVAL_MILLISECONDS, System.Threading.Timeout.Infinite);
+                }
+                catch (ObjectDisposedException) { }
             }
         }
 

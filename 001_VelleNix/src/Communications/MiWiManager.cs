@@ -318,7 +318,7 @@ namespace VelleNix.Communications
         {
             // The timer is one-shot and is re-armed only after all four tasks finish, so callbacks
             // never overlap. The *_SECONDS counters in the tasks count these roughly one-second
-            // cycles. If any task throws, the change call is skipped and the timer is not
+            // cycles. If any task throws, the exception is reported and the timer is still
             // re-armed.
             try
             {
@@ -326,13 +326,19 @@ namespace VelleNix.Communications
                 ProcessSendQueue();
                 ServiceLoggerTimer();
                 ServiceClockSetTimer();
-
-                Timer MT = _MasterTimer;
-                MT?.Change(MASTER_TIMER_INTERVAL_MILLISECONDS, Timeout.Infinite);
             }
             catch (Exception ex)
             {
                 OnExceptionThrown(ex);
+            }
+            finally
+            {
+                try
+                {
+                    Timer MT = _MasterTimer;
+                    MT?.Change(MASTER_TIMER_INTERVAL_MILLISECONDS, Timeout.Infinite);
+                }
+                catch (ObjectDisposedException) { }
             }
         }
 
