@@ -38,7 +38,7 @@ namespace VelleNix.Communications.OctPro
             // Inverse of ToDateTimeFromLinuxEpoch: ticks times 1000 over 10000, so 1 s (10000000
             // ticks) becomes 1000000. Dates before 1970 give negative ticks, which wrap when cast
             // to ulong.
-            return BitConverter.GetBytes(((ulong)((value - LinuxEpoch).Ticks * 1000) / 10000));
+            return BitConverter.GetBytes((ulong)((value - LinuxEpoch).Ticks / 10));
         }
 
         internal static DateTime ToFileDateTimeFromLinuxEpoch(this byte[] bytes, int offset, bool isUTC)
@@ -139,7 +139,7 @@ namespace VelleNix.Communications.OctPro
             // Resolution is 1/16 °C. For example, upper 0x01 and lower 0x90 give 16 + 9 = 25.0.
             float result = ( msb << 4) + lsb / 16.0F;
             if ((msb & 0x10) == 0x10)       // TA < 0 if UpperByte.4 = 1
-                result = 256 - result;
+                result -= 512;
             return result;
         }
 
