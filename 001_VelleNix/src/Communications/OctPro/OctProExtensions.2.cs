@@ -18,10 +18,9 @@ namespace VelleNix.Communications.OctPro
         internal static DateTime ToDateTimeFromLinuxEpoch(this byte[] bytes, int offset)
         {
             // get 64 bit valuetime (milliseconds)
-            ulong valueTime = (BitConverter.ToUInt64(bytes, offset) * 10000 / 1000);
-            // One millisecond is 10000 ticks, so the multiply by 10000 and divide by 1000 gives a
-            // tenth of the ticks it should. For example, 5000 becomes 50000 ticks, which is 5 ms
-            // instead of 5 s.
+            ulong valueTime = (BitConverter.ToUInt64(bytes, offset) * 10);
+            // Each unit becomes 10 ticks, one microsecond, as ToBytesLinuxEpoch writes it. For
+            // example, 5000 becomes 50000 ticks, which is 5 ms.
             long totalTime = LinuxEpoch.Ticks + (long)valueTime;
 
             // Out-of-range sums fall back to the epoch itself, so AddTicks below never throws.

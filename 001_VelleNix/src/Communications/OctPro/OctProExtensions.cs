@@ -16,7 +16,7 @@ namespace VelleNix.Communications.OctPro {
         /// after the epoch.
         /// </summary>
         internal static DateTime ToDateTimeFromLinuxEpoch(this byte[] b, int offset) {
-            UInt64 milliSec = BitConverter.ToUInt64(b, offset) * 10000 / 1000;
+            UInt64 milliSec = BitConverter.ToUInt64(b, offset) * 10;
 
             long ticks = EpochDateTime.Ticks + (long)milliSec;
             // The unsigned compare also catches sums that wrapped negative. Any out-of-range value
@@ -32,7 +32,7 @@ namespace VelleNix.Communications.OctPro {
         /// Inverse of the reader above: ticks divided by ten give microseconds. For example,
         /// 10,000,000 ticks (1 s) gives 1,000,000.
         /// </summary>
-        internal static byte[] ToBytesLinuxEpoch(this DateTime date) => BitConverter.GetBytes((UInt64)((date - EpochDateTime).Ticks * 1000) / 10000);
+        internal static byte[] ToBytesLinuxEpoch(this DateTime date) => BitConverter.GetBytes((UInt64)((date - EpochDateTime).Ticks / 10));
 
         /// <summary>
         /// File timestamps are signed milliseconds, not microseconds. When keepUTC is false the
@@ -96,7 +96,7 @@ namespace VelleNix.Communications.OctPro {
             // Each lower-byte step is 1/16 °C. For example, upper 0x01 and lower 0x90 give 16 + 9
             // = 25 °C.
             float result = (tupper << 4) + (float)lower / 16;
-            if ((tupper & 0x10) == 0x10) { result = 256 - result; }
+            if ((tupper & 0x10) == 0x10) { result -= 512; }
             return result;
         }
 
