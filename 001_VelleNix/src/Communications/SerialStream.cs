@@ -153,7 +153,7 @@ namespace VelleNix.Communications
 
         public override string GetComport()
         {
-            return serialPort.PortName;
+            return strComport;
         }
 
         /// <summary>
