@@ -14,7 +14,7 @@ namespace VelleNix.Communications
         #region Fields
 
         private Timer m_SearchForNewDevicesTimer;
-        private bool m_SearchDetected = false;
+        private volatile bool m_SearchDetected = false;
         private bool _isDisposed;
         Mutex m_SearchMutex = new Mutex();
 
@@ -354,7 +354,7 @@ namespace VelleNix.Communications
                 {
                 }
                 
-                while (m_SearchDetected) { };
+                while (m_SearchDetected) { Thread.Sleep(1); };
             }
 
             var tempComStream = _stream;

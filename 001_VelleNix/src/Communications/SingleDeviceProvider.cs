@@ -18,7 +18,7 @@ namespace VelleNix.Communications
 
         Timer timer;
 
-        bool timerEnabled;
+        volatile bool timerEnabled;
 
         bool searching;
 
@@ -364,7 +364,7 @@ namespace VelleNix.Communications
                 catch (ObjectDisposedException) { }
 
                 //spin while we wait for search to finish.
-                while (timerEnabled) { }
+                while (timerEnabled) { Thread.Sleep(1); }
             }
 
             CommStream p = _stream;
