@@ -14,6 +14,7 @@ namespace VelleNix.Communications
         private NetworkStream streamCarrier;
         private List<byte> streamInBuffer;
         private Timer dataCheck;
+        private readonly object streamLock = new object();
         private bool _MTU;
         /// <summary>
         /// Polling runs only while this is true; SetMTU keeps the timer in step with it.
@@ -76,12 +77,19 @@ namespace VelleNix.Communications
             {
                 if (streamCarrier != null)
                 {
-                    // DataAvailable is captured before draining, so the event fires once per tick
-                    // and only when bytes arrived.
-                    bool dataAvailable = streamCarrier.DataAvailable;
-                    while (streamCarrier.DataAvailable)
+                    bool dataAvailable = false;
+                    lock (streamLock)
                     {
-                        streamInBuffer.Add((byte)streamCarrier.ReadByte());
+                        if (MTU)
+                        {
+                            // DataAvailable is captured before draining, so the event fires once per tick
+                            // and only when bytes arrived.
+                            dataAvailable = streamCarrier.DataAvailable;
+                            while (streamCarrier.DataAvailable)
+                            {
+                                streamInBuffer.Add((byte)streamCarrier.ReadByte());
+                            }
+                        }
                     }
                     if (dataAvailable)
                     {
@@ -124,7 +132,7 @@ namespace VelleNix.Communications
             if (client.Connected)
             {
                 // Polling is stopped before the stream and socket are closed.
-                SetMTU(false);
+                lock (streamLock) SetMTU(false);
                 streamCarrier.Close();
                 client.Close();
             }
@@ -134,6 +142,7 @@ namespace VelleNix.Communications
         /// </summary>
         public override void Dispose()
         {
+            lock (streamLock) SetMTU(false);
             TcpClient tmpClient = client;
             if (tmpClient != null)
             {
@@ -153,11 +162,11 @@ namespace VelleNix.Communications
         /// <summary>
         /// Returns the number of bytes in the stream's buffer
         /// </summary>
-        protected override int BytesToRead { get { return this.streamInBuffer.Count; } }
+        protected override int BytesToRead { get { lock (streamLock) { return this.streamInBuffer.Count; } } }
         /// <summary>
         /// Clears any bytes in the stream's buffer
         /// </summary>
-        protected override void FlushInputBuffer() { this.streamInBuffer.Clear(); }
+        protected override void FlushInputBuffer() { lock (streamLock) { this.streamInBuffer.Clear(); } }
         /// <summary>
         /// Writes go straight to the NetworkStream, so nothing is held here to flush.
         /// </summary>
@@ -184,8 +193,11 @@ namespace VelleNix.Communications
         {
             // count must not exceed BytesToRead, or CopyTo throws. Bytes are copied before
             // removal, so the oldest bytes are consumed first.
-            this.streamInBuffer.CopyTo(0, b, index, count);
-            this.streamInBuffer.RemoveRange(0, count);
+            lock (streamLock)
+            {
+                this.streamInBuffer.CopyTo(0, b, index, count);
+                this.streamInBuffer.RemoveRange(0, count);
+            }
             // This always returns the requested count, never a shorter read.
             return count;
         }
