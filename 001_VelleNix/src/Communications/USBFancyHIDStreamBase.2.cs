@@ -70,6 +70,8 @@ namespace VelleNix.Communications
         /// </summary>
         protected void LEDBlinkTimerCallback(object state)
         {
+            try
+            {
             PrimaryLEDEnable = false;
             SecondaryLEDEnable = false;
 
@@ -78,6 +80,8 @@ namespace VelleNix.Communications
                 System.Threading.Thread.Sleep(125);
                 PrimaryLEDBlink();
             }
+            }
+            catch (InterfaceException) { }
         }
 
         #region IVelleNixBlinkLeds Members

@@ -97,6 +97,8 @@ namespace VelleNix.Communications
 
         protected void LEDBlinkTimerCallback(object _)
         {
+            try
+            {
             //turn off the LEDs
             PrimaryLEDEnable = false;
             SecondaryLEDEnable = false;
@@ -111,6 +113,11 @@ namespace VelleNix.Communications
                 //delay for a bit, then turn the lights back on.
                 Thread.Sleep(125);
                 PrimaryLEDBlink();
+            }
+            }
+            catch (InterfaceException)
+            {
+                //ignored, best effort.
             }
         }
 
