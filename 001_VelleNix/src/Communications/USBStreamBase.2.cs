@@ -280,11 +280,12 @@ namespace VelleNix.Communications
 
             // Re-armed after the work rather than set as periodic, so a slow DataCheck pushes the
             // next tick back instead of stacking calls.
-            if (_freeScanTimer != null)
+            Timer timer = _freeScanTimer;
+            if (timer != null)
             {
                 try
                 {
-                    _freeScanTimer.Change(DataCheckIntervalMS, Timeout.Infinite);
+                    timer.Change(DataCheckIntervalMS, Timeout.Infinite);
                 }
                 catch (ObjectDisposedException)
                 {
