@@ -317,13 +317,14 @@ namespace VelleNix.Communications
             {
             }
 
-            if (_dataCheckTimer != null)
+            var timer = _dataCheckTimer;
+            if (timer != null)
             {
                 try
                 {
                     // Re-arming after the work makes the interval count from the end of the
                     // previous poll.
-                    _dataCheckTimer.Change(DataCheckIntervalMS, Timeout.Infinite);
+                    timer.Change(DataCheckIntervalMS, Timeout.Infinite);
                 }
                 catch (ObjectDisposedException)
                 {
