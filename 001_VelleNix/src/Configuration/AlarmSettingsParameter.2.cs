@@ -410,6 +410,10 @@ namespace VelleNix.Configuration
                 other2.Settings.AlarmSetpoint.Low == Settings.AlarmSetpoint.Low &&
                 other2.Settings.AlarmSetpoint.High == Settings.AlarmSetpoint.High;
 
+            if (other2 == null)
+            {
+                return false;
+            }
             if (HasAlarmDelay)
             {
                 returnValue &= other2.Settings.Delay == Settings.Delay;
