@@ -28,9 +28,9 @@ namespace VelleNix.Configuration
         /// <param name="configurationBytes">the inital configuration bytes</param>
         public ConfigParameterCollection(byte[] configurationBytes)
         {
-            // Fixed at 66 slots, so each ConfigTypes value must cast to 0..65 or the indexer
-            // throws IndexOutOfRangeException. Unfilled slots stay null.
-            _parameters = new ConfigurationParameter[66];
+            // One slot per ConfigTypes value up to the largest, so each value casts to a valid
+            // index. Unfilled slots stay null.
+            _parameters = new ConfigurationParameter[Enum.GetValues(typeof(ConfigTypes)).Cast<object>().Max(v => Convert.ToInt32(v)) + 1];
 
             SetConfigurationBytes(configurationBytes);
         }
@@ -127,7 +127,7 @@ namespace VelleNix.Configuration
         }
 
         /// <summary>
-        /// The slot count never changes, so Add, Clear, Remove and CopyTo all throw, while the
+        /// The slot count never changes, so Add, Clear and Remove all throw, while the
         /// indexer setter can still replace slots.
         /// </summary>
         public void Add(ConfigurationParameter item) { throw new NotSupportedException(); }
@@ -140,7 +140,7 @@ namespace VelleNix.Configuration
             return _parameters.Contains(item);
         }
 
-        public void CopyTo(ConfigurationParameter[] array, int arrayIndex) { throw new NotSupportedException(); }
+        public void CopyTo(ConfigurationParameter[] array, int arrayIndex) { Array.Copy(_parameters, 0, array, arrayIndex, _parameters.Length); }
 
         /// <summary>
         /// Gets the number of parameters.
@@ -148,7 +148,7 @@ namespace VelleNix.Configuration
         /// <value>The number of parameters.</value>
         public int Count
         {
-            // Always 66, counting empty slots.
+            // Always the full slot count, counting empty slots.
             get { return _parameters.Length; }
         }
 
