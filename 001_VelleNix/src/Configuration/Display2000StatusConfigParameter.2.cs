@@ -136,7 +136,7 @@ namespace VelleNix.Configuration
 
             // 207 clears bits 4-5 before the mode bits are OR-ed in.
             config &= 207;
-            config |= (byte)((byte)BacklightMode & 48);
+            config |= (byte)(((byte)BacklightMode << 4) & 48);
 
             CopyToConfig(config, 0);
             // Contrast is stored offset by 0x30, so contrast 5 writes 53 and decoding subtracts
@@ -160,7 +160,7 @@ namespace VelleNix.Configuration
             // Backlight
             BacklightEnabled = bytes[0].BitTest(3);
 
-            value = bytes[0] & 48;
+            value = (bytes[0] & 48) >> 4;
             if (!Enum.IsDefined(typeof (BacklightMode), (BacklightMode) value))
                 this.BacklightMode = VelleNix.Configuration.BacklightMode.Invalid;
             else this.BacklightMode = (BacklightMode) value;
