@@ -64,16 +64,21 @@ namespace VelleNix.Configuration
         #region Override Methods
 
         /// <summary>
-        /// Creates a copy of the start date and time zone configuration parameter, or returns this instance when the start date is out of range.
+        /// Creates a copy of the start date and time zone configuration parameter.
         /// </summary>
         internal override ConfigurationParameter Clone()
         {
-            // Clone hands back this same instance, not a copy, when the stored date is before
-            // MTEPOCH or after 2032-01-01, so callers may end up sharing state.
+            // When the stored date is before MTEPOCH or after 2032-01-01, the copy takes the
+            // fields and bytes as they are instead of decoding the bytes.
             if (_launchDate.ToUniversalTime() < Extensions.MTEPOCH ||
                 _launchDate.ToUniversalTime() > new DateTime(2032, 1, 1))
             {
-                return this;
+                return new LaunchDateTimeZoneConfigParameter(Location, Length, Endian, _isUseSystemTime)
+                {
+                    ConfigBytes = GetConfigClone(),
+                    _timeZone = _timeZone,
+                    _launchDate = _launchDate
+                };
             }
             LaunchDateTimeZoneConfigParameter cpClone = new LaunchDateTimeZoneConfigParameter(Location, Length, Endian, _isUseSystemTime);
             // The copy takes its value from the config bytes, not from the fields.

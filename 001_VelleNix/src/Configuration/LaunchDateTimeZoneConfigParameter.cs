@@ -59,10 +59,18 @@ namespace VelleNix.Configuration
 
         internal override ConfigurationParameter Clone()
         {
-            // When the date is outside MTEPOCH..2032, this instance itself is returned instead of
-            // a copy.
+            // When the date is outside MTEPOCH..2032, the copy takes the fields and bytes as they
+            // are instead of decoding the bytes.
             if (learmDate.ToUniversalTime() < Extensions.MTEPOCH ||
-                learmDate.ToUniversalTime() > new DateTime(2032, 1, 1)) { return this; }
+                learmDate.ToUniversalTime() > new DateTime(2032, 1, 1))
+            {
+                return new LaunchDateTimeZoneConfigParameter(Location, Length, Endian, UseLaunchDateEpoch2000)
+                {
+                    ConfigBytes = GetConfigClone(),
+                    timezone = timezone,
+                    learmDate = learmDate
+                };
+            }
 
             var clone = new LaunchDateTimeZoneConfigParameter(Location, Length, Endian, UseLaunchDateEpoch2000);
             clone.Update(GetConfigClone());
