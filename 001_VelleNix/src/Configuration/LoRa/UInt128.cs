@@ -6,7 +6,7 @@ namespace VelleNix.Configuration.LoRa {
         internal ulong High, Low;       
 
         internal string ToHexString() {
-            return High.ToString("X8") + Low.ToString("X8");
+            return High.ToString("X16") + Low.ToString("X16");
         }
 
         /// <summary>
