@@ -12,7 +12,7 @@ namespace VelleNix.Configuration
     {
         private UInt16 _slowUpdateInterval;
         private Byte _rssi, _lqi;
-        private int _signalStrengthCat;
+        private int _signalStrengthCat = 3;
         private Boolean _reportEnabled;
 
         /// <summary>
