@@ -9,7 +9,20 @@ namespace VelleNix.Configuration.OctPro
         {
             // A null value is written as all spaces.
             string str = Value ?? string.Empty;
-            ConfigBytes = Encoding.UTF8.GetBytes(str.PadRight(Length));
+            byte[] text = Encoding.UTF8.GetBytes(str);
+            int count = Math.Min(text.Length, Length);
+            // Cut only between whole characters.
+            while (count > 0 && count < text.Length && (text[count] & 0xC0) == 0x80)
+            {
+                count--;
+            }
+            byte[] bytes = new byte[Length];
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                bytes[i] = (byte)' ';
+            }
+            Array.Copy(text, bytes, count);
+            ConfigBytes = bytes;
         }
 
         protected override void TranslateToParameter(byte[] b)
