@@ -28,9 +28,9 @@ namespace VelleNix.Configuration
             CalculateQuadraticCoefficients(coefficients, temperature, ref A, ref B, ref C);
             // When the discriminant is negative the square root is NaN, and that case returns 0.
             double d = System.Math.Sqrt(B * B - 4.0 * A * (C - pressure));
-            // The root is picked by the sign of B. A zero B or a NaN or infinite root gives 0, and
-            // the result is truncated toward zero.
-            return double.IsNaN(d) || double.IsInfinity(d) || B == 0.0 ? 0 : (int)(B > 0.0 ? (-B + d) / (2.0 * A) : (-B - d) / (2.0 * A));
+            // The root is picked by the sign of B; a zero A gives the linear root. A zero B or a
+            // NaN or infinite root gives 0, and the result is truncated toward zero.
+            return double.IsNaN(d) || double.IsInfinity(d) || B == 0.0 ? 0 : A == 0.0 ? (int)((pressure - C) / B) : (int)(B > 0.0 ? (-B + d) / (2.0 * A) : (-B - d) / (2.0 * A));
         }
 
         private static void CalculateQuadraticCoefficients(

@@ -41,6 +41,12 @@ namespace VelleNix.Configuration
                 return 0;
             }
 
+            if (a == 0)
+            {
+                // Linear case: y = b * x + c
+                return (int)((y - c) / b);
+            }
+
             if (b > 0)
             {
                 // Return the positive root if the 'b' is positive
