@@ -116,10 +116,10 @@ namespace VelleNix.Configuration
         /// <param name="serialBytes">Serial Bytes.</param>
         internal static string TranslateSerial3ToReading(byte[] serialBytes)
         {
-            // The upper 7 bits of byte 2 hold the prefix character. If that character is a letter
+            // The upper 7 bits of byte 2 hold the prefix character. If that character is an uppercase letter
             // or digit, the serial is alphanumeric. Values below 0x600000 keep it below '0', so
             // they decode as numeric.
-            if (char.IsLetterOrDigit((char)(serialBytes[2] >> 1)))
+            if (char.IsLetterOrDigit((char)(serialBytes[2] >> 1)) && !char.IsLower((char)(serialBytes[2] >> 1)))
             {
                 return TranslateAlphanumericSerial3ToReading(serialBytes);
             }
@@ -174,8 +174,8 @@ namespace VelleNix.Configuration
         /// <param name="SerialBytes">Serial Bytes.</param>
         public static string TranslateSerial4ToReading(byte[] SerialBytes)
         {
-            // A letter or digit in the top byte marks a prefix followed by a 24-bit value.
-            if (char.IsLetterOrDigit((char)SerialBytes[(3)])) //Top-byte contains a prefix, 3 bytes of value follow
+            // An uppercase letter or digit in the top byte marks a prefix followed by a 24-bit value.
+            if (char.IsLetterOrDigit((char)SerialBytes[(3)]) && !char.IsLower((char)SerialBytes[(3)])) //Top-byte contains a prefix, 3 bytes of value follow
             {
                 return TranslateAlphanumericSerial4ToReading(SerialBytes);
             }
