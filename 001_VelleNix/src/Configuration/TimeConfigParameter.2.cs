@@ -104,7 +104,7 @@ namespace VelleNix.Configuration
                 ticksPerDay = TicksPerDay;
 
             // Assigns the field directly, so reading does not rewrite the bytes.
-            _value = (double)ticks * (SECONDS_IN_DAY / ticksPerDay);
+            _value = (double)ticks * ((double)SECONDS_IN_DAY / ticksPerDay);
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace VelleNix.Configuration
             if (ticksPerDay <= 0)
                 ticksPerDay = TicksPerDay;
 
-            int value = (int)(_value * (ticksPerDay / SECONDS_IN_DAY));
+            int value = (int)(_value * ((double)ticksPerDay / SECONDS_IN_DAY));
 
             // Zero is written as 1, and values at or above 15552000 as 15552001, mirroring the
             // read clamps.
