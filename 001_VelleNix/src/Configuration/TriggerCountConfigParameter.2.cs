@@ -15,6 +15,8 @@ namespace VelleNix.Configuration
         {
             // The clone keeps the source's location, length and byte order, then copies its config
             // bytes, so edits to the copy leave the original untouched.
-            return new TriggerCountConfigParameter(Location, Length, Endian).Update(GetConfigClone());
+            var clone = new TriggerCountConfigParameter(Location, Length, Endian);
+            clone.Update(GetConfigClone());
+            return clone;
         }
 }  }
