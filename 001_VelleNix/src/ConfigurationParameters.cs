@@ -112,9 +112,9 @@ namespace VelleNix
 
         internal override ConfigurationParameter Clone()
         {
-            // Value is assigned as the same array reference, so this clone and the original share
-            // the enable bytes.
-            return new ChannelEnable(this.Location, this.Length, this.Endian, this.FullConfigurationBytes.Clone() as byte[]) { Value = Value };
+            // Value is assigned as a copy of the array, so this clone and the original do not
+            // share the enable bytes.
+            return new ChannelEnable(this.Location, this.Length, this.Endian, this.FullConfigurationBytes.Clone() as byte[]) { Value = Value.Clone() as byte[] };
         }
     }
 
