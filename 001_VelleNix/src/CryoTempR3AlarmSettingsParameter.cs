@@ -48,16 +48,17 @@ namespace VelleNix
         }
 
         /// <summary>
-        /// The delay is a 2-byte unsigned tick count. Seconds = ticks × 86400 / TicksPerDay; with a
+        /// The delay is an unsigned tick count, 4 bytes for a cumulative delay and 2 bytes otherwise. Seconds = ticks × 86400 / TicksPerDay; with a
         /// TicksPerDay of 172800, 10 ticks read as 5 seconds.
         /// </summary>
         protected override double TranslateDelayToParameter(int index, byte[] settings)
         {
-            int byteLength = 2;
+            int byteLength = HasCumulativeDelay ? 4 : 2;
             byte[] data = new byte[byteLength];
             Array.Copy(settings, index, data, 0, byteLength);
 
-            return BitConverter.ToUInt16(data, 0) * (86400d / TicksPerDay);
+            double ticks = HasCumulativeDelay ? BitConverter.ToUInt32(data, 0) : BitConverter.ToUInt16(data, 0);
+            return ticks * (86400d / TicksPerDay);
         }
 
         protected override void TranslateDelayToBytes(int index, double value)
