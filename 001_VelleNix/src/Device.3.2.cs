@@ -456,11 +456,12 @@ namespace VelleNix
             // Exceptions are delivered through the completion args instead of being thrown on the
             // pool thread. Cancelled reflects the context's CancellationPending at this point.
             var completedArgs = new AsyncCompletedEventArgs(exceptionToReturn, AsyncOpContext.CancellationPending, null);
-            this.CurrentAsyncOperation.PostOperationCompleted((object e) => OnStartCompleted((AsyncCompletedEventArgs)e), completedArgs);
+            var operation = this.CurrentAsyncOperation;
 
-            // The args are already built and posted, so clearing the fields here does not affect
+            // The args and the operation are already captured, so clearing the fields here does not affect
             // the pending callback.
             DisposeAsync();
+            operation.PostOperationCompleted((object e) => OnStartCompleted((AsyncCompletedEventArgs)e), completedArgs);
         }
 
         /// <summary>
@@ -490,9 +491,10 @@ namespace VelleNix
             }
 
             var completedArgs = new AsyncCompletedEventArgs(exceptionToReturn, AsyncOpContext.CancellationPending, null);
-            this.CurrentAsyncOperation.PostOperationCompleted((object e) => OnStopCompleted((AsyncCompletedEventArgs)e), completedArgs);
+            var operation = this.CurrentAsyncOperation;
 
             DisposeAsync();
+            operation.PostOperationCompleted((object e) => OnStopCompleted((AsyncCompletedEventArgs)e), completedArgs);
         }
 
         /// <summary>
@@ -519,9 +521,10 @@ namespace VelleNix
             }
 
             var completedArgs = new AsyncCompletedEventArgs(exceptionToReturn, AsyncOpContext.CancellationPending, null);
-            this.CurrentAsyncOperation.PostOperationCompleted((object e) => OnRefreshCompleted((AsyncCompletedEventArgs)e), completedArgs);
+            var operation = this.CurrentAsyncOperation;
 
             DisposeAsync();
+            operation.PostOperationCompleted((object e) => OnRefreshCompleted((AsyncCompletedEventArgs)e), completedArgs);
         }
 
         /// <summary>
@@ -560,9 +563,10 @@ namespace VelleNix
             }
 
             var completedArgs = new DownloadCompletedEventArgs(exceptionToReturn, AsyncOpContext.CancellationPending, ds);
-            this.CurrentAsyncOperation.PostOperationCompleted((object e) => OnDownloadCompleted((DownloadCompletedEventArgs)e), completedArgs);
+            var operation = this.CurrentAsyncOperation;
 
             DisposeAsync();
+            operation.PostOperationCompleted((object e) => OnDownloadCompleted((DownloadCompletedEventArgs)e), completedArgs);
         }
 
         /// <summary>
@@ -592,9 +596,10 @@ namespace VelleNix
             }
 
             var completedArgs = new AsyncCompletedEventArgs(exceptionToReturn, AsyncOpContext.CancellationPending, null);
-            this.CurrentAsyncOperation.PostOperationCompleted((object e) => OnResetCompleted((AsyncCompletedEventArgs)e), completedArgs);
+            var operation = this.CurrentAsyncOperation;
 
             DisposeAsync();
+            operation.PostOperationCompleted((object e) => OnResetCompleted((AsyncCompletedEventArgs)e), completedArgs);
         }
 
         public void Start()
