@@ -146,11 +146,11 @@ namespace VelleNix
         internal List<byte> GetFirmwareByteStream()
         {
             var bytesToSend = new List<byte>();
-            foreach (var val in this.FirmwareInfo.MemoryMap)
+            for (int i = 0; i < this.FirmwareInfo.MemoryMap.Length; i++)
             {
-                if (!this._reservedLocations.IsReserved(val))
+                if (!this._reservedLocations.IsReserved(i))
                 {
-                    bytesToSend.Add(val);
+                    bytesToSend.Add(this.FirmwareInfo.MemoryMap[i]);
                 }
             }
             return bytesToSend;
