@@ -958,7 +958,7 @@ namespace VelleNix
             // three tries before it throws.
             for (int idx = 0; idx < 3; idx++)
             {
-                Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(ConfigParameters[ConfigTypes.LaunchDateTimeZone]));
+                Stream.SendCommandCollectResponse(CommandSet.WriteConfigParameter(tzPara));
 
                 UpdateConfiguration();
                 if (((LaunchDateTimeZoneConfigParameter)ConfigParameters[ConfigTypes.LaunchDateTimeZone]).TimeZone.eTimeZone == tzPara.TimeZone.eTimeZone)
