@@ -755,7 +755,7 @@ namespace VelleNix
                 case 2:
                     if (sensorIsTemp)
                     {
-                        return this.GetReadingStatusTwoByteSigned(reading);
+                        return this.GetReadingStatusTwoByteSigned(unchecked((short)reading));
                     }
                     else
                     {
