@@ -297,9 +297,9 @@ namespace VelleNix
         /// </summary>
         protected virtual void InitializeCompatibleRevisions(ModelInformation.SupportedRevisions omittedRevisions)
         {
-            // For major 3, the own revision goes in as an exact entry, then one 3.x range. Minor 1
-            // or 2 gives 3.1 to 3.2, and any other minor gives 3.0 to 3.0. Example: 3.2 gives
-            // (3,2,2) and (3,1,2); 3.5 gives (3,5,5) and (3,0,0).
+            // For major 3, the own revision goes in as an exact entry. Minor 1 or 2 also adds the
+            // range 3.1 to 3.2, and any other minor adds nothing more. Example: 3.2 gives
+            // (3,2,2) and (3,1,2); 3.5 gives (3,5,5) only.
             int minorMin = 0;
             int minorMax = 0;
 
@@ -328,10 +328,13 @@ namespace VelleNix
                         break;
                 }
 
-                CompatibleRevisions.Add(new ModelInformation.SupportedRevision(
-                    3,
-                    minorMin,
-                    minorMax));
+                if (minorMax > 0)
+                {
+                    CompatibleRevisions.Add(new ModelInformation.SupportedRevision(
+                        3,
+                        minorMin,
+                        minorMax));
+                }
             }
             else
             {
