@@ -498,12 +498,14 @@ namespace VelleNix
             // CancellationPending is read after Start returns, so a cancel that arrives during the
             // call is still reported.
             var e = new AsyncCompletedEventArgs(error, context.CancellationPending, null);
-            // Completion is posted before DisposeAsync clears CurrentAsyncOperation and
-            // AsyncOpContext; reversing the order would leave nothing to post through.
+            // The operation is read before DisposeAsync clears CurrentAsyncOperation and
+            // AsyncOpContext, and completion is posted through it afterwards, so a handler that
+            // starts another operation keeps that operation's fields.
             // AsyncOperationManager.CreateOperation captures the caller's SynchronizationContext,
             // so OnStartCompleted runs there, not on the pool thread.
-            CurrentAsyncOperation.PostOperationCompleted(result => OnStartCompleted((AsyncCompletedEventArgs)result), e);
+            AsyncOperation operation = CurrentAsyncOperation;
             DisposeAsync();
+            operation.PostOperationCompleted(result => OnStartCompleted((AsyncCompletedEventArgs)result), e);
         }
 
         /// <summary>
