@@ -108,7 +108,7 @@ namespace VelleNix.Devices
             if (SensorRange.Minimum == -SensorRange.Maximum)
                 value = string.Format("[-{0} {1}-{0} {1}]", SensorRange.Maximum, Unit.Label);
             else
-                value = string.Format("[{0} {1}-{2} {1}]", SensorRange.Minimum, SensorRange.Maximum, Unit.Label);
+                value = string.Format("[{0} {2}-{1} {2}]", SensorRange.Minimum, SensorRange.Maximum, Unit.Label);
 
             return value;
         }
