@@ -50,16 +50,18 @@ namespace VelleNix
             }
         }
         /// <summary>
-        /// Assigning a new Scale here does not move the PropertyChanged subscription. Edits to the
-        /// new object therefore no longer recompute Gain and Offset, while the old object still
-        /// does.
+        /// Assigning a new Scale here moves the PropertyChanged subscription to the new object and
+        /// recomputes Gain and Offset from it.
         /// </summary>
         public Scale ReferenceUnitScale
         {
             get { return _referenceUnitScale; }
             set
             {
+                _referenceUnitScale.PropertyChanged -= UnitScale_PropertyChanged;
                 _referenceUnitScale = value;
+                _referenceUnitScale.PropertyChanged += UnitScale_PropertyChanged;
+                CalculateGainOffset();
                 OnPropertyChanged(nameof(ReferenceUnitScale));
             }
         }
@@ -68,7 +70,10 @@ namespace VelleNix
             get { return _engineeringUnitScale; }
             set
             {
+                _engineeringUnitScale.PropertyChanged -= UnitScale_PropertyChanged;
                 _engineeringUnitScale = value;
+                _engineeringUnitScale.PropertyChanged += UnitScale_PropertyChanged;
+                CalculateGainOffset();
                 OnPropertyChanged(nameof(EngineeringUnitScale));
             }
         }
@@ -243,9 +248,10 @@ namespace VelleNix
 
             UnitBase refUBase = (UnitBase)info.GetValue("RefBase", typeof(UnitBase));
             _referenceUnit = Unit.GetUnitFromBase(refUBase);
-            // These setters call CalculateScale against the default scales. The stored scales read
-            // just below then replace those results.
-            Gain = info.GetDouble("Gain");
+            // Gain is written to the base directly, since a stored gain may be negative. The Offset
+            // setter calls CalculateScale against the default scales. The stored scales read just
+            // below then replace those results.
+            base.Gain = info.GetDouble("Gain");
             Offset = info.GetDouble("Offset");
 
             // The scales were replaced after this() subscribed to the defaults, so the handlers
@@ -285,16 +291,19 @@ namespace VelleNix
         {
             // Maps the scale end points into the new reference unit, so the same physical range is
             // kept. Example: a reference range of 0 to 100 in one unit becomes 32 to 212 in the
-            // other, if the old unit converts that way. The new Scale has no PropertyChanged
-            // subscriber, and Gain and Offset are not recomputed.
+            // other, if the old unit converts that way. The new Scale is subscribed to, and Gain
+            // and Offset are recomputed.
             Unit oldReferenceUnit = _referenceUnit;
             _referenceUnit = newRefUnit;
 
+            _referenceUnitScale.PropertyChanged -= UnitScale_PropertyChanged;
             _referenceUnitScale = new Scale()
             {
                 Low = oldReferenceUnit.Convert(_referenceUnitScale.Low, _referenceUnit),
                 High = oldReferenceUnit.Convert(_referenceUnitScale.High, _referenceUnit)
             };
+            _referenceUnitScale.PropertyChanged += UnitScale_PropertyChanged;
+            CalculateGainOffset();
         }
 
         /// <summary>

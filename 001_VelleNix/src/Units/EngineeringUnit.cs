@@ -544,7 +544,7 @@ namespace VelleNix.Units
         internal void ConvertReferenceUnit(Unit convertTo)
         {
             // The previous reference unit converts the old endpoints, so the new scale marks the
-            // same physical points in the new unit. Gain and offset are not recomputed.
+            // same physical points in the new unit. Gain and offset are then recomputed from it.
             Unit previousReferenceUnit = _referenceUnit;
 
             _referenceUnit = convertTo;
@@ -558,6 +558,7 @@ namespace VelleNix.Units
             // The fresh scale needs its own subscription. Its initializer ran before this line, so
             // setting Low and High did not trigger a recalculation.
             _referenceUnitScale.PropertyChanged += new PropertyChangedEventHandler(UnitScale_PropertyChanged);
+            CalculateGainOffset();
         }
 
         private void CalculateGainOffset()
