@@ -67,10 +67,10 @@ namespace VelleNix
             }
             int length = bytes[0] & 0xF;
 
-            // Capping keeps 10 - length positive; a nibble of 10 to 15 would otherwise give a
+            // Capping keeps 10 - length non-negative; a nibble of 11 to 15 would otherwise give a
             // negative label array size.
-            if (length > 9) //max length
-                length = 9;
+            if (length > 10) //max length
+                length = 10;
 
             _unitNameLength = length;
             //Byte array for parameter string
