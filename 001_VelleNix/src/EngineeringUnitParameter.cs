@@ -59,8 +59,8 @@ internal class EngineeringUnitParameter : Configuration.TranslatableParameter
 
         var charCount = b[0] & 0x0F;
 
-        // Capped at 9 so the label always gets at least one of the ten shared bytes.
-        if (charCount > 9) charCount = 9;
+        // Capped at 10, the width of the bytes shared with the label.
+        if (charCount > 10) charCount = 10;
         _shortDescriptionLength = charCount;
 
         var data = new byte[_shortDescriptionLength];
