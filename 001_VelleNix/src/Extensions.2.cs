@@ -177,15 +177,15 @@ namespace VelleNix
                 Debugger.Break();
 
             // Seconds times multiplier are written in 4 or 8 bytes in BitConverter's machine
-            // order; endianness is not applied on this path.
+            // order, reversed for big-endian.
             if (isClockUTC)
             {
                 double value = b.SecondsSinceMTEpoch();
                 value *= multiplier;
-                if (bytes == 8)
-                    return BitConverter.GetBytes((ulong)value);
-                else
-                    return BitConverter.GetBytes((uint)value);
+                byte[] utc = bytes == 8 ? BitConverter.GetBytes((ulong)value) : BitConverter.GetBytes((uint)value);
+                if (endianness == Endianness.BigEndian)
+                    Array.Reverse(utc);
+                return utc;
             }
             else
             {

@@ -202,8 +202,8 @@ namespace VelleNix
         }
 
         /// <summary>
-        /// Absolute times are seconds times resolution, in 4 or 8 bytes and host order; endianness
-        /// is not applied. Relative times are always 4 bytes of whole seconds, with resolution and
+        /// Absolute times are seconds times resolution, in 4 or 8 bytes and host order, reversed
+        /// for big endian. Relative times are always 4 bytes of whole seconds, with resolution and
         /// bytesInDate ignored and bit 7 of the most significant byte set.
         /// </summary>
         internal static byte[] ToBytes(this DateTime time, bool absolute, Endianness endianness, int resolution, int bytesInDate = 4)
@@ -217,7 +217,10 @@ namespace VelleNix
 
                 sysT *= resolution;
 
-                return (bytesInDate == 8) ? BitConverter.GetBytes((ulong)sysT) : BitConverter.GetBytes((uint)sysT);
+                byte[] absoluteBytes = (bytesInDate == 8) ? BitConverter.GetBytes((ulong)sysT) : BitConverter.GetBytes((uint)sysT);
+                if (endianness == Endianness.BigEndian)
+                    Array.Reverse(absoluteBytes);
+                return absoluteBytes;
             }
 
             byte[] bytes = BitConverter.GetBytes((uint)time.SecondsSinceMTEpoch());
