@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Diagnostics;
+using System.Globalization;
 using VelleNix.Configuration;
 
 namespace VelleNix
@@ -121,7 +122,7 @@ namespace VelleNix
         internal static DateTime GetTime(string date)
         {
             DateTime startAt = new DateTime(1899, 12, 30, 0, 0, 0, DateTimeKind.Utc);
-            if (!Double.TryParse(date, out double days))
+            if (!Double.TryParse(date, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double days))
                 return MTCommon.Extensions.DateTimeExtensions.MinValueUTC;
 
             if (days > (DateTime.UtcNow - startAt).TotalDays)
@@ -130,7 +131,7 @@ namespace VelleNix
                     return MTCommon.Extensions.DateTimeExtensions.MinValueUTC;
 
                 date = date.Insert(5, ".");
-                if (!Double.TryParse(date, out days) || days > (DateTime.UtcNow - startAt).TotalDays)
+                if (!Double.TryParse(date, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out days) || days > (DateTime.UtcNow - startAt).TotalDays)
                     return MTCommon.Extensions.DateTimeExtensions.MinValueUTC;
             }
 
