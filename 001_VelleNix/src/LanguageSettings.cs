@@ -38,7 +38,7 @@ namespace VelleNix
                     _rm = CultureInfo.GetCultureInfo((int)value);
 
                     if (_rm.Name.Contains("zh"))
-                        Thread.CurrentThread.CurrentCulture = CultureInfo.CreateSpecificCulture("zh-CHN");
+                        Thread.CurrentThread.CurrentCulture = CultureInfo.CreateSpecificCulture("zh-CN");
                     else
                         Thread.CurrentThread.CurrentCulture = CultureInfo.CreateSpecificCulture(_rm.Name);
 
