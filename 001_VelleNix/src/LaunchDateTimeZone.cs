@@ -42,10 +42,13 @@ namespace VelleNix
         /// </summary>
         /// <returns>Copied configuration parameter.</returns>
         internal override ConfigurationParameter Clone() {
-            // Dates outside 2000–2032 return this same instance, not a copy, so changes to the
-            // result also affect the original.
-            if (this._launchDate < new DateTime(2000, 1, 1) || this.LaunchDate > new DateTime(2032, 1, 1))
-                return this;
+            // Dates outside 2000–2032 are copied field by field, so the bytes are not re-encoded.
+            if (this._launchDate < new DateTime(2000, 1, 1) || this.LaunchDate > new DateTime(2032, 1, 1)) {
+                LaunchDateTimeZone copy = new LaunchDateTimeZone(Location, Length, Endian, FullConfigurationBytes.Clone() as byte[], _systemTime);
+                copy._launchDate = this._launchDate;
+                copy._timeZone = this._timeZone;
+                return copy;
+            }
             return new LaunchDateTimeZone(Location, Length, Endian, FullConfigurationBytes.Clone() as byte[], _systemTime) { LaunchDate = this.LaunchDate, TimeZone = this.TimeZone };
         }
 
@@ -220,8 +223,7 @@ namespace VelleNix
         private void TranslateTimeZoneIdentifierSystemTimeToBytes() {
             TimeZones tmzn = _timeZone.eTimeZone;
             int intTZIdentifier = 0;
-            // For TimeZones.None nothing is written, because ConfigBytes is only assigned in the
-            // else branch.
+            // For TimeZones.None the bit-15 "no zone" flag is written.
             if (tmzn == TimeZones.None)
                 intTZIdentifier = (int)BitMask.Val15;
             else {
@@ -244,17 +246,17 @@ namespace VelleNix
 
                 // Clears bit 15, because a reader treats bit 15 as "no time zone".
                 intTZIdentifier &= 0x7FFF;        //clear last bit (must be zero for valid bias minutes analysis on receive)
-                byte[] bytTZBytes = new byte[Length];
-                intTZIdentifier.ToByteArray(2, 0).CopyTo(bytTZBytes, 0);
-                ConfigBytes = bytTZBytes;
             }
+            byte[] bytTZBytes = new byte[Length];
+            intTZIdentifier.ToByteArray(2, 0).CopyTo(bytTZBytes, 0);
+            ConfigBytes = bytTZBytes;
         }
 
         private void TranslateLaunchDateTimeZoneToBytes() {
             byte[] launchDateTimeZoneBytes;
             // Seconds since 2000-01-01. Dates before 2000 give a negative count that would set the
             // high bits.
-            int intSpanSinceEpoch = (int)(_launchDate.Subtract(new DateTime(2000, 1, 1))).TotalSeconds;
+            int intSpanSinceEpoch = _launchDate == DateTime.MinValue ? 0 : (int)(_launchDate.Subtract(new DateTime(2000, 1, 1))).TotalSeconds;
             byte[] launchDateBytes = intSpanSinceEpoch.ToByteArray(4, 0);
             if (Endian == Endianness.BigEndian)
                 Array.Reverse(launchDateBytes);
