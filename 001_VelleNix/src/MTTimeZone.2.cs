@@ -266,14 +266,33 @@ namespace VelleNix
             // Built first so it can serve as the result for both fallbacks below.
             TimeZoneInfo localTimeZone = ReadTimeZoneByBias(timeZoneBias, TimeZone.CurrentTimeZone.IsDaylightSavingTime(DateTime.Now), 0);
 
-            // Needs an exact, case-sensitive member name. The empty string returned for an unknown
-            // id is never defined.
-            if (!Enum.IsDefined(typeof(TimeZones), windowsName))
+            // Accepts an exact, case-sensitive member name or a full name listed in zoneNames. The
+            // empty string returned for an unknown id matches neither.
+            TimeZones zone = TimeZones.None;
+            bool found = Enum.IsDefined(typeof(TimeZones), windowsName);
+            if (found)
+            {
+                zone = (TimeZones)Enum.Parse(typeof(TimeZones), windowsName);
+            }
+            else
+            {
+                foreach (KeyValuePair<TimeZones, string> pair in zoneNames)
+                {
+                    if (pair.Value == windowsName)
+                    {
+                        zone = pair.Key;
+                        found = true;
+                        break;
+                    }
+                }
+            }
+
+            if (!found)
             {
                 return localTimeZone;
             }
 
-            TimeZoneInfo tz = ReadTimeZone((TimeZones)Enum.Parse(typeof(TimeZones), windowsName));
+            TimeZoneInfo tz = ReadTimeZone(zone);
             // Rejects a member whose encoded offset differs from the actual current offset.
             if (tz.Bias != timeZoneBias)
             {
