@@ -148,6 +148,7 @@ namespace VelleNix
                 if (value == _ReportEnabled) return;
                 _ReportEnabled = value;
                 OnPropertyChanged("ReportEnabled");
+                TranslateToBytes();
             }
         }
 
