@@ -111,7 +111,7 @@ namespace VelleNix
         public override bool IsCompatibleWithDevice(Device device)
         {
             return CompatibleModels.Contains(device.ModelInformation.Model) 
-                && ModelInformation.Revision.Major % 2 == device.ModelInformation.Revision.Major % 2;
+                && (ModelInformation.Revision.Major > 2) == (device.ModelInformation.Revision.Major > 2);
         }
         #endregion
     }

@@ -104,9 +104,9 @@ namespace VelleNix
 
         public override bool IsCompatibleWithDevice(Device device)
         {
-            // Needs the same model and the same major revision parity. For example, revision 3
-            // matches 1 or 5 but not 2 or 4.
-            return (CompatibleModels.Contains(device.ModelInformation.Model) && (ModelInformation.Revision.Major % 2) == (device.ModelInformation.Revision.Major % 2));
+            // Needs the same model and both major revisions on the same side of revision 2. For
+            // example, revision 3 matches 4 or 5 but not 1 or 2.
+            return (CompatibleModels.Contains(device.ModelInformation.Model) && (ModelInformation.Revision.Major > 2) == (device.ModelInformation.Revision.Major > 2));
         }
 
         #endregion Public Methods
