@@ -729,7 +729,7 @@ namespace VelleNix
             _memory = TranslateMemoryByte(memByte);
             // Blocks are stored minus one, so a field of 0 means one block.
             _memoryBlocks = (uint)((memByte & 0x78) >> 3) + 1;
-            _memoryBlockSize = (uint)1 << ((memByte & 0x07)) << 10;
+            _memoryBlockSize = (uint)1 << ((memByte & 0x07)) << 11;
         }
 
         /// <summary>
