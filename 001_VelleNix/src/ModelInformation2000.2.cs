@@ -44,7 +44,7 @@ namespace VelleNix
         {
             // The size is written in units of 1024 bytes, so a size under 1024 becomes 0.
             byte[] mem = BitConverter.GetBytes(Memory / 1024);
-            byte test = mem[3].BitSet(6);
+            mem[3] = mem[3].BitSet(6);
 
             return mem;
         }
