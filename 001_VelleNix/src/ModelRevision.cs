@@ -116,8 +116,8 @@ namespace VelleNix
         /// <returns>A 32-bit signed integer that is the hash code for this instance.</returns>
         public override int GetHashCode()
         {
-            // Multiplication binds tighter than ^, so this is Major ^ (Minor * Letter).
-            return (Major) ^ (Minor) * (int)Letter;
+            // Only Major and Minor are used, matching ==, which ignores Letter.
+            return (Major) ^ ((Minor) << 8);
         }
 
         /// <summary>
