@@ -58,8 +58,8 @@ namespace VelleNix
             var stopPoint = Settings.StopSetpoint.Low;
             var stopPointHigh = Settings.StopSetpoint.High;
 
-            // Two-point mode writes all four setpoints but no sample count; the offset still
-            // advances 16 bytes here against 20 in the other branch.
+            // Two-point mode writes all four setpoints and the sample count; the offset
+            // advances 20 bytes in both branches.
             if (Settings.Status.TriggerMode == TriggerMode.TwoPoint)
             {
                 TranslateSettingToBytes(offset, startPoint, Channels[0]);
@@ -69,6 +69,8 @@ namespace VelleNix
                 TranslateSettingToBytes(offset, stopPoint, Channels[0]);
                 offset += 4;
                 TranslateSettingToBytes(offset, stopPointHigh, Channels[0]);
+                offset += 4;
+                TranslateSampleCountToBytes(offset);
                 offset += 4;
             }
             else
