@@ -534,18 +534,17 @@ namespace VelleNix
             // Repeating it resets SensorUnit and DisplayUnit before they are replaced below.
             TranslatePressureSubtype(subtype);
             Description = "Water Level";
-            // SensorUnit becomes WaterInches here. The conversions in this class then convert from
-            // WaterInches to WaterInches and leave the value in the units of the base pressure
-            // scale.
+            // SensorUnit becomes WaterInches here. The conversions in this class convert between
+            // the water PSI of the base scale and WaterInches.
             SensorUnit = DisplayUnit = WaterInches.Instance;
             // Converts a PSI range into inches of water at 24 per PSI, so 100 becomes 2400.
             double range = TranslateLevelRange(ReferenceRange);
             Range absoluteRange = default(Range);
             absoluteRange.Maximum = 2 * range;
             SensorRange = new Range(0, range);
-            // Only the 100 range has the full -1x lower limit and the tabulated resolution. Every
-            // other range uses the -4 percent limit and the computed resolution.
-            if (ReferenceRange == 100)
+            // Only ReferenceValue 100 has the full -1x lower limit and the tabulated resolution.
+            // Every other ReferenceValue uses the -4 percent limit and the computed resolution.
+            if (ReferenceValue == 100)
             {
                 absoluteRange.Minimum = -1 * range;
                 Resolution = TranslateLevelResolution(ReferenceRange);
@@ -553,8 +552,8 @@ namespace VelleNix
             else
             {
                 absoluteRange.Minimum = -0.04 * range;
-                // The resolution comes from the pressure ReferenceRange, not from the level range.
-                Resolution = CalculateResolution(ReferenceRange, (double)0x200000 * (ReferenceValue / 10000.0));
+                // The resolution comes from the level range, not from the pressure ReferenceRange.
+                Resolution = CalculateResolution(range, (double)0x200000 * (ReferenceValue / 10000.0));
             }
             AbsoluteRange = absoluteRange;
         }
@@ -643,12 +642,12 @@ namespace VelleNix
         internal override double TranslateBytesToReading(byte[] abytReadingBytes, int Offset)
         {
             double value = base.TranslateBytesToReading(abytReadingBytes, Offset);
-            return SensorUnit.Convert(value, WaterInches.Instance);
+            return WaterPSI.Instance.Convert(value, WaterInches.Instance);
         }
 
         internal override byte[] TranslateReadingToBytes(byte[] abytReadingBytes, double value, int Offset)
         {
-            value = WaterInches.Instance.Convert(value, SensorUnit);
+            value = WaterInches.Instance.Convert(value, WaterPSI.Instance);
             return base.TranslateReadingToBytes(abytReadingBytes, value, Offset);
         }
     }

@@ -29,9 +29,9 @@ namespace VelleNix.Channels
             Range tempRange = default(Range);
             tempRange.Maximum = 2 * refVal;
             SensorRange = new Range(0, refVal);
-            // A 100 range allows readings down to minus the full level and uses the table
-            // resolution; other ranges allow only 4 percent below zero.
-            if (ReferenceRange == 100)
+            // A reference value of 100 allows readings down to minus the full level and uses the
+            // table resolution; other reference values allow only 4 percent below zero.
+            if (ReferenceValue == 100)
             {
                 tempRange.Minimum = -1 * refVal;
                 Resolution = TranslateLevelResolution(ReferenceRange); 
@@ -41,7 +41,7 @@ namespace VelleNix.Channels
                 tempRange.Minimum = -0.04 * refVal;
                 // Example: ReferenceValue 75 gives 75 / 10000 * 2097152 = 15728.64 counts.
                 double calibrationDatapoint = (ReferenceValue / 10000.0) * 2097152; //Midpoint of resistance value = 125% full scale
-                Resolution = CalculateResolution(ReferenceRange, calibrationDatapoint); 
+                Resolution = CalculateResolution(refVal, calibrationDatapoint); 
             }
             AbsoluteRange = tempRange;
         }
