@@ -78,7 +78,7 @@ namespace VelleNix
         protected override void InitializeName()
         {
             base.InitializeName();
-            Name = Constants.OctTempV2;
+            Name = "OctTemp2000";
         }
 
         protected override void Complete2000Name()

@@ -99,7 +99,7 @@ namespace VelleNix
         {
             base.InitializeName();
 
-            Name = "QuadTemp2000-V2";
+            Name = "QuadTemp2000";
         }
 
         /// <summary>
