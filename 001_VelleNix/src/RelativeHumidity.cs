@@ -42,8 +42,8 @@ namespace VelleNix
         {
             double res = 0.0;
             // The formulas below work in degrees Celsius, so the stored Temperature is converted
-            // to Celsius and written back before use.
-            Temperature = Unit.ConvertLinear(Temperature, TemperatureUnit, TemperatureC.Instance);
+            // to Celsius into a local copy before use.
+            double Temperature = Unit.ConvertLinear(this.Temperature, TemperatureUnit, TemperatureC.Instance);
 
             // Only dew point and absolute humidity are reachable from relative humidity. Any other
             // target type throws below.
