@@ -78,10 +78,10 @@ namespace VelleNix
 
         internal static string TranslateSerial3ToReading(byte[] SerialBytes)
         {
-            // The top 7 bits of the third byte hold the prefix character; a letter or digit there
-            // selects the prefixed layout, e.g. 0x82 >> 1 = 65, 'A'.
+            // The top 7 bits of the third byte hold the prefix character; a letter or digit there,
+            // other than a lowercase letter, selects the prefixed layout, e.g. 0x82 >> 1 = 65, 'A'.
             char MSB = (char)(SerialBytes[2] >> 1);
-            if (Char.IsLetterOrDigit(MSB))
+            if (Char.IsLetterOrDigit(MSB) && !Char.IsLower(MSB))
                 return TranslateAlphanumericSerial3ToReading(SerialBytes);
             else
                 return TranslateNumericSerial3ToReading(SerialBytes);
@@ -141,10 +141,10 @@ namespace VelleNix
 
         internal static string TranslateSerial4ToReading(byte[] SerialBytes)
         {
-            // The fourth byte is the prefix character when it is a letter or digit; the other
-            // three bytes hold the number.
+            // The fourth byte is the prefix character when it is a letter or digit other than a
+            // lowercase letter; the other three bytes hold the number.
             char MSB = (char)SerialBytes[3];
-            if (Char.IsLetterOrDigit(MSB))
+            if (Char.IsLetterOrDigit(MSB) && !Char.IsLower(MSB))
                 return TranslateAlphanumericSerial4ToReading(SerialBytes);
             else
                 return TranslateNumericSerial4ToReading(SerialBytes);
