@@ -83,7 +83,7 @@ namespace VelleNix
                     double volt = (ch.DisplayUnit as Temperature).ConvertReadingToVoltage(temp, (ch as ThermocoupleChannel).ThermocoupleType,
                         0, TemperatureC.Instance, ch.SensorUnit as VoltageTC);
                     outstring += "," + temp.ToString() + "," +
-                        ch.TranslateReadingToBytes(inputBytes, volt, 0).IsEqualTo(inputBytes).ToString() + volt.ToString() + "," + (volt - reading).ToString();
+                        ch.TranslateReadingToBytes(inputBytes, volt, 0).IsEqualTo(inputBytes).ToString() + "," + volt.ToString() + "," + (volt - reading).ToString();
                 }
                 sb.AppendLine(outstring);
             }
