@@ -60,7 +60,7 @@ namespace VelleNix
             // Bit 3 of the subtype picks the rate set: set gives rates from 10 seconds up, clear
             // includes the 5 second rate.
             if (((byte)ModelInformation.Subtype).BitTest(3))
-                base.LoadReadingRates(1.0);
+                LoadReadingRates(1.0);
             else
                 LoadReadingRates(0);
         }

@@ -55,7 +55,7 @@ namespace VelleNix
             // fastest. For example, subtype 0b1010 gives channel value 2 and fastest index 1.
             if (((byte)ModelInformation.Subtype).BitTest(3))
             {
-                base.LoadReadingRates(1);
+                LoadReadingRates(1);
             }
             else
             {
