@@ -354,8 +354,8 @@ namespace VelleNix.Units
                     case nameof(Offset): Offset = info.GetDouble(nameof(Offset)); break;
                     // Written to the field directly, so the stored Gain and Offset are not
                     // recomputed from the scale.
-                    case nameof(ReferenceUnitScale): _referenceUnitScale = (Scale)info.GetValue(nameof(ReferenceUnitScale), typeof(Scale)); break;
-                    case nameof(EngineeringUnitScale): _engineeringUnitScale = (Scale)info.GetValue(nameof(EngineeringUnitScale), typeof(Scale)); break;
+                    case nameof(ReferenceUnitScale): _referenceUnitScale = (Scale)info.GetValue(nameof(ReferenceUnitScale), typeof(Scale)); _referenceUnitScale.PropertyChanged += UnitScale_PropertyChanged; break;
+                    case nameof(EngineeringUnitScale): _engineeringUnitScale = (Scale)info.GetValue(nameof(EngineeringUnitScale), typeof(Scale)); _engineeringUnitScale.PropertyChanged += UnitScale_PropertyChanged; break;
                     default: break;
                 }
             }
