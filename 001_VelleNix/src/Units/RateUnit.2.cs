@@ -262,6 +262,18 @@ namespace VelleNix.Units
         {
             // The constructor recomputes gain and offset from the rate reference unit, so values
             // changed on this instance after construction are not carried over.
+            if (_ReferenceRateUnit == null)
+            {
+                // A deserialized unit has no rate reference unit, so its restored values are copied.
+                RateUnit copy = new RateUnit(ReferenceUnit, _ReferenceTime, _RateDescription, _RateLabel);
+                copy.Description = base.Description;
+                copy.Label = base.Label;
+                copy.Name = Name;
+                copy.Gain = Gain;
+                copy.Offset = Offset;
+                return copy;
+            }
+
             return new RateUnit(_ReferenceRateUnit, _ReferenceTime, _RateDescription, _RateLabel);
         }
 

@@ -277,7 +277,18 @@ namespace VelleNix.Units
         public RateUnit Clone()
         {
             // The copy is rebuilt from the original unit, so Gain and Offset are derived again
-            // rather than copied.
+            // rather than copied. A deserialized unit has no original unit, so its restored
+            // values are copied.
+            if (_unit == null)
+            {
+                RateUnit copy = new RateUnit(ReferenceUnit, _timeUnitInSeconds, this._rateString, _timeString);
+                copy.Description = base.Description;
+                copy.Label = base.Label;
+                copy.Name = Name;
+                copy.Gain = Gain;
+                copy.Offset = Offset;
+                return copy;
+            }
             return new RateUnit(_unit, _timeUnitInSeconds, this._rateString, _timeString);
         }
 
