@@ -67,8 +67,8 @@ namespace VelleNix
             else
             {
                 // The reference temperature must be in Celsius for the converter, so it is
-                // converted and stored back.
-                Temperature = Unit.ConvertLinear(Temperature, TemperatureUnit, TemperatureC.Instance);
+                // converted into a local value.
+                double refTempC = Unit.ConvertLinear(Temperature, TemperatureUnit, TemperatureC.Instance);
                 // The measured value is expressed in millivolts before it is added to the
                 // converter's voltage below.
                 double volts = Unit.ConvertLinear(value, this, TCMillivolts.Instance);
@@ -80,9 +80,9 @@ namespace VelleNix
                 // added to the measured voltage. The inverse of that sum gives the junction
                 // temperature.
                 if (usePolly)
-                    TCVolts = converter.TempToVoltage_Poly(Temperature);
+                    TCVolts = converter.TempToVoltage_Poly(refTempC);
                 else
-                    TCVolts = converter.TempToVoltage_Table(Temperature);
+                    TCVolts = converter.TempToVoltage_Table(refTempC);
                 // The sum has to be formed before the inverse lookup. Converting the measured
                 // voltage alone would leave out the reference temperature.
                 double Volts2 = (volts + TCVolts);
