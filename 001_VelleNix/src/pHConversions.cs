@@ -23,7 +23,7 @@ namespace VelleNix
             double ph = 0;
 
             // temp arg needs celsius
-            this.Temperature = Unit.ConvertLinear(this.Temperature, this.TemperatureUnit, TemperatureC.Instance);
+            double tempC = Unit.ConvertLinear(this.Temperature, this.TemperatureUnit, TemperatureC.Instance);
 
             // needs millivolts
             ph = Unit.ConvertLinear(value, this, pHMillivolts.Instance);
@@ -38,7 +38,7 @@ namespace VelleNix
             // This is -2303·R/F, in mV per kelvin, about -0.1984. At 25 °C a slope of about -59.16
             // mV per pH results, so +59.16 mV gives pH 6.0.
             double slope = ((-(2303) * (GasConst)) / (n * Faraday));
-            ph = 7 + ph / (slope * (Temperature + 273.15));
+            ph = 7 + ph / (slope * (tempC + 273.15));
 
             // The result is clamped to the range -1 to 15.
             if (ph > 15) ph = 15;
