@@ -213,14 +213,14 @@ namespace PRIRONOR.Cloud.Common
         }
 
         /// <summary>
-        /// Finds the highest numeric suffix among basename_*.log files. A suffix that is not a
+        /// Finds the highest numeric suffix among basename_*.extension files. A suffix that is not a
         /// number counts as 0.
         /// </summary>
         private string getFileName(bool newFile)
         {
             int num = -1;
-            // The search always uses ".log", not _extension, so numbering only follows .log files.
-            foreach (string file in Directory.GetFiles(this._dir, this._basename + "*.log", SearchOption.TopDirectoryOnly))
+            // The search uses _extension, so numbering follows files of this log's extension.
+            foreach (string file in Directory.GetFiles(this._dir, this._basename + "*." + this._extension, SearchOption.TopDirectoryOnly))
                 num = Math.Max(num, Path.GetFileNameWithoutExtension(file).Substring(this._basename.Length).ToInt(0));
             // With files _000 to _003 present, a new file gives _004 and the current file is _003.
             // With no files, num is -1, so a new file gives _000 and the current file is also
