@@ -53,7 +53,7 @@ namespace PRIRONOR.Cloud.Common
                 tdes.Key = _getKeyHash();
                 tdes.Mode = CipherMode.ECB;
 
-                byte[] utf8bytes = Encoding.ASCII.GetBytes(strToEncrypt);
+                byte[] utf8bytes = Encoding.UTF8.GetBytes(strToEncrypt);
                 byte[] bytes = tdes.CreateEncryptor().TransformFinalBlock(utf8bytes, 0, utf8bytes.Length);
                 return HttpRequestArgs.Base64.Encode(bytes);
             }
@@ -83,7 +83,7 @@ namespace PRIRONOR.Cloud.Common
 
                     var decryptor = tdes.CreateDecryptor();
                     byte[] utf8Bytes = decryptor.TransformFinalBlock(bytes, 0, bytes.Length);
-                    retval = Encoding.ASCII.GetString(utf8Bytes);
+                    retval = Encoding.UTF8.GetString(utf8Bytes);
                 }
             }
             catch (Exception)
