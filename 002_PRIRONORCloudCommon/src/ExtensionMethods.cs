@@ -137,7 +137,11 @@ namespace PRIRONOR.Cloud.Common
                 msZip.Position = 0;
                 using (GZipStream gzip = new GZipStream(msZip, CompressionMode.Decompress))
                 {
-                    gzip.Read(bytNotZipped, 0, bytNotZipped.Length);
+                    int total = 0, n;
+                    while (total < bytNotZipped.Length && (n = gzip.Read(bytNotZipped, total, bytNotZipped.Length - total)) > 0)
+                    {
+                        total += n;
+                    }
                 }
                 return Encoding.UTF8.GetString(bytNotZipped);
             }
@@ -216,7 +220,7 @@ namespace PRIRONOR.Cloud.Common
                 {
                     sb.Append(wordnumber.ToString());
                 }
-                else if (System.Array.IndexOf(_numbersPrefixes, thisword.ToLower()) > -1)
+                else if (i + 1 < words.Length && System.Array.IndexOf(_numbersPrefixes, thisword.ToLower()) > -1)
                 {
                     sb.Append(thisword + "-" + words[i + 1].ToLower());
                     i++;
@@ -512,7 +516,7 @@ namespace PRIRONOR.Cloud.Common
         public static string ToUtcISOString(this DateTime dateTime)
         {
             var s = dateTime.ToString("o");
-            var Z = (s.Substring(s.IndexOf(".")) == ".0000000") ? "Z" : "";
+            var Z = (dateTime.Kind == DateTimeKind.Unspecified) ? "Z" : "";
             return s + Z;
         }
 
