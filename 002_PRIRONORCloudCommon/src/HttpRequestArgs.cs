@@ -91,7 +91,7 @@ namespace PRIRONOR.Cloud.Common
         {
             // Base64.Encode appends a trailing '+', which Decode uses as the marker that the text
             // was URI-escaped.
-            string encxml = Base64.Encode(Encoding.ASCII.GetBytes(xml));
+            string encxml = Base64.Encode(Encoding.UTF8.GetBytes(xml));
             Add(Keys.encxml, encxml);
         }
 
