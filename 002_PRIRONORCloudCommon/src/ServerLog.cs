@@ -79,14 +79,14 @@ namespace PRIRONOR.Cloud.Common
                 }
                 catch { }
 
-                _header = _header + " AcctId(" + AccountId.ToString() + ") UserId(" + UserId.ToString() + ") Email(" + UserEmail + ") IP(" + HttpHelpers.GetUserIP(rq) + ") UserAgent(" + rq.UserAgent + ") URL(" + _url + ")";
+                _header = _header + " AcctId(" + AccountId.ToString() + ") UserId(" + UserId.ToString() + ") Email(" + UserEmail + ") IP(" + HttpHelpers.GetUserIP(rq) + ") UserAgent(" + rq.UserAgent + ") URL(" + _url.Split('?')[0] + ")";
 
                 if (!string.IsNullOrEmpty(qps.ToString()))
                     _header = _header + Environment.NewLine + qps.ToString();
                 _rqProps = Environment.NewLine + "\t\t\t\t\tRequest:" + Environment.NewLine + VelleNix.Extensions.PropertyList(rq, 6);
                 // Passing the constructor's active flag means an inactive log records the URL line
                 // only if something else turns it on.
-                Append(httpContext.Request.Url.AbsoluteUri, active);
+                Append(httpContext.Request.Url.GetLeftPart(UriPartial.Path), active);
                 Finish();
             }
         }
