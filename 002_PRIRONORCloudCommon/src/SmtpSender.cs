@@ -68,9 +68,10 @@ namespace PRIRONOR.Cloud.Common
                         ServicePointManager.ServerCertificateValidationCallback +=
                             delegate (object sender, X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors)
                         {
-                            // A host-name mismatch is tolerated, but any other chain error
-                            // rejects; the subject must then contain Match, compared
-                            // case-insensitively.
+                            // Other connections keep the default check. For SMTP a host-name mismatch
+                            // is tolerated, but any other chain error rejects; the subject must then
+                            // contain Match, compared case-insensitively.
+                            if (!(sender is SmtpClient)) return sslPolicyErrors == SslPolicyErrors.None;
                             if ((sslPolicyErrors & ~SslPolicyErrors.RemoteCertificateNameMismatch) != SslPolicyErrors.None) return false;
                             return certificate.Subject.ToLower().Contains(_credinfo.Match.ToLower());
                         };
