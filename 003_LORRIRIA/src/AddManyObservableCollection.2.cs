@@ -115,6 +115,7 @@ namespace LORRIRIA
 
         protected virtual void OnCollectionChangedAM(NotifyCollectionChangedEventArgs e)
         {
+            OnPropertyChanged("Count");
             OnPropertyChanged("Items");
         }
 
@@ -189,6 +190,14 @@ namespace LORRIRIA
             PropertyChangedEventHandler eh = this.propertyChanged;
             if (eh != null)
                 eh(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        protected override void OnPropertyChanged(PropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            PropertyChangedEventHandler eh = this.propertyChanged;
+            if (eh != null)
+                eh(this, e);
         }
 
         /// <summary>
