@@ -177,13 +177,13 @@ namespace LORRIRIA
 			Func<AlarmAction, CC, bool> testEmails = (a, b) =>
 			{
 				AlarmAction testAction = a;
-				return testAction.Contact == null || String.IsNullOrWhiteSpace(testAction.Contact.Email) || b.Count(c => c.Contact != null && c.Contact.Email.Equals(testAction.Contact.Email)) > 1;
+				return testAction.Contact == null || String.IsNullOrWhiteSpace(testAction.Contact.Email) || b.Count(c => c.Contact != null && testAction.Contact.Email.Equals(c.Contact.Email)) > 1;
 			};
 
 			Func<AlarmAction, CC, bool> testExe = (a, b) =>
 			{
 				AlarmAction testAction = a;
-				return String.IsNullOrWhiteSpace(testAction.ExecutablePath) || b.Count(c => c.ExecutablePath.Equals(testAction.ExecutablePath)) > 1;
+				return String.IsNullOrWhiteSpace(testAction.ExecutablePath) || b.Count(c => testAction.ExecutablePath.Equals(c.ExecutablePath)) > 1;
 			};
 
 			// At most one popup and one IgnoreFurtherRules action are allowed.
