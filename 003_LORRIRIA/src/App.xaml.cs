@@ -409,7 +409,7 @@ namespace LORRIRIA
                     File.Copy("HCDB.sqlite", Preferences.PrefDir + "HCDB.sqlite");
                 }
             }
-            else if (File.Exists(Preferences.PrefDir + "HCLDB.sqlite") == false)
+            if (File.Exists(Preferences.PrefDir + "HCLDB.sqlite") == false)
             {
                 if (File.Exists("HCLDB.sqlite") == false)
                 {
