@@ -55,7 +55,8 @@ namespace LORRIRIA
                     ts = TimeSpan.FromMilliseconds(int.MaxValue);
 
                 // A period of Infinite makes this a one-shot timer.
-                delayTimer = new Timer(delayTimer_Elapsed, null, (int)ts.TotalMilliseconds, Timeout.Infinite);
+                delayTimer = new Timer(delayTimer_Elapsed, null, Timeout.Infinite, Timeout.Infinite);
+                delayTimer.Change((int)ts.TotalMilliseconds, Timeout.Infinite);
             }
         }
 
@@ -157,7 +158,7 @@ namespace LORRIRIA
         {
             // Counted before the checks below, so an early return is still balanced by the
             // decrement in RunWorkerCompleted.
-            busyThreads++;
+            Interlocked.Increment(ref busyThreads);
             VelleNix.Device current = e.Argument as VelleNix.Device;
             // Devices that do not match are skipped without a log line.
             if (current.ModelInformation.Model != templateModel || !current.IsMine())
@@ -213,7 +214,7 @@ namespace LORRIRIA
         /// </summary>
         private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            busyThreads--;
+            Interlocked.Decrement(ref busyThreads);
         }
         #endregion
 
