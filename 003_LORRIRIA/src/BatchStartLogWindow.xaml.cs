@@ -25,6 +25,7 @@ namespace LORRIRIA
         private bool isDelay;
         private bool writeSettings = false;
         private bool isCancelling;
+        private volatile bool startTimeReached;
         
         /// <summary>
         /// The delay timer is armed here rather than on load, so it counts from the moment the
@@ -57,7 +58,8 @@ namespace LORRIRIA
                     timeToDelay = TimeSpan.FromMilliseconds((double)Int32.MaxValue);
                 }
                 // A period of -1 makes the timer fire only once.
-                delayTimer = new Timer(delayTimer_Elapsed, null, (int)timeToDelay.TotalMilliseconds, -1);
+                delayTimer = new Timer(delayTimer_Elapsed, null, -1, -1);
+                delayTimer.Change((int)timeToDelay.TotalMilliseconds, -1);
             }
         }
 
@@ -81,6 +83,8 @@ namespace LORRIRIA
             // Subscribe before starting the devices already attached, so devices plugged in
             // afterwards are started too.
             DeviceManager.AttachedDevices.CollectionChanged += AttachedDevices_CollectionChanged;
+            if (startTimeReached)
+                DeviceManager.AttachedDevices.CollectionChanged -= AttachedDevices_CollectionChanged;
             foreach (var device in DeviceManager.AttachedDevices.Where(d => template.IsCompatibleWithDevice(d) && d.IsMine()))
             {
                 Start(device);
@@ -95,6 +99,7 @@ namespace LORRIRIA
         {
             // Disables any further callbacks from the timer.
             delayTimer.Change(-1, -1);
+            startTimeReached = true;
             DeviceManager.AttachedDevices.CollectionChanged -= AttachedDevices_CollectionChanged;
             AddLine(Properties.BatchStartRes.BatchStartTimeReached);
         }
