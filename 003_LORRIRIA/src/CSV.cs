@@ -285,6 +285,7 @@ namespace LORRIRIA
             // ParseFile needs Device for the start date and at least one reading for real-time
             // data; both are ensured above.
             ParseFile(artifact);
+            if (artifact.Dataset == null) { return null; }
             return artifact;
         }
         /// <summary>
