@@ -94,7 +94,9 @@ namespace LORRIRIA
                 // also land here. The flag limits saving to header clicks.
                 if (this.isPossibleSortChange)
                 {
-                    this.SaveColumnInfo();
+                    // Deferred so that a click moving the sort to another column saves after both
+                    // the old column is cleared and the new one is set.
+                    this.Dispatcher.BeginInvoke(new Action(this.SaveColumnInfo));
                 }
 
                 this.isPossibleSortChange = false;
