@@ -53,10 +53,15 @@ static class DataMigration
             var tableNamesApp = GetTableNames(connApp);
 
             // A table in the user's file that the bundled copy lacks forces a rebuild. In that
-            // case the column comparison and table clearing below are skipped.
+            // case the column comparison below is skipped, but the same tables are still cleared.
             if (tableNamesApp.Any(p => !tableNamesLocal.Contains(p)))
             {
                 shouldRebuildTables = true;
+                foreach (var tableName in tableNamesLocal.Where(t => tableNamesApp.Contains(t) && (t == "Batteries" || t == "EVENT" || t == "MAINBOARD" || t == "SV_REPORT")))
+                {
+                    cmd.CommandText = string.Format(@"delete from {0}", tableName);
+                    cmd.ExecuteNonQuery();
+                }
             }
             else
             {
