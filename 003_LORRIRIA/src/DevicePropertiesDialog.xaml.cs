@@ -553,8 +553,9 @@ namespace LORRIRIA
 			PasswordDialog passwordDialog = new PasswordDialog(currentDevices[0], false) { Owner = this };
 
 			passwordDialog.ShowDialog();
-			if (passwordDialog.DialogResult.Value)
-				MessageBox.Show(Properties.Resources.PasswordSuccessfullyWritten);
+			if (!passwordDialog.DialogResult.Value)
+				return;
+			MessageBox.Show(Properties.Resources.PasswordSuccessfullyWritten);
 
 			// The clone takes a copy of the device's password parameter so it matches what the
 			// device now holds.
@@ -626,7 +627,8 @@ namespace LORRIRIA
 					MessageBox.Show(Properties.Resources.OneOrMoreDevicesDisconnectedChangesNotApplied, Properties.Resources.UnableToWriteSettings);
 				}
 				//if ID was saved already dont attempt to write again or it will go back to the old ID
-				else if (!_justWroteID)
+				else if (!_justWroteID || triggerEdgeChanged || engUnitStatusChanged || engUnitChanged ||
+					cloneDevice.GetChangedConfigParameters(referenceDevice).Any(a => !(a is DeviceIDConfigParameter) && (a.UpdateOn == UpdateOn.Configuration || a.UpdateOn == UpdateOn.WhileRunning)))
 				{
 					//If settings failed to apply, don't allow user to dialog to be closed
 					if (!ApplySettings(false))
@@ -765,6 +767,7 @@ namespace LORRIRIA
 		private bool ApplySettings(bool waitForCompletion)
 		{
 			changes.Clear();
+			_justWroteID = false;
 
 			string message = string.Empty;
 			List<Device> notConnectedDevices = new List<Device>(currentDevices.Where((a) =>
@@ -852,7 +855,7 @@ namespace LORRIRIA
 			// BoardW devices are written asynchronously, without a progress dialog, when called
 			// from OK or when a wireless channel changes. The method returns true before the
 			// writes finish.
-			if (cloneDevice is BoardWMiWiDeviceOffline && changedParams != null && currentDevices.OfType<BoardWMiWiDevice>().Any())
+			if (cloneDevice is BoardWMiWiDeviceOffline && changedParams != null && currentDevices.All(d => d is BoardWMiWiDevice))
 			{
 				var param = changedParams.OfType<MiWiBoardWWirelessStatusConfigParameter>().FirstOrDefault();
 				bool wroteBoardWChannel = param != null && currentDevices.OfType<BoardWMiWiDevice>().Any((a) => ((BoardWMiWiDevice)a).WirelessStatus is MiWiBoardWWirelessStatusConfigParameter && ((MiWiBoardWWirelessStatusConfigParameter)((BoardWMiWiDevice)a).WirelessStatus).Channel != param.Channel);
