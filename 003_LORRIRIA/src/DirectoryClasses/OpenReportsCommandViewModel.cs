@@ -67,7 +67,7 @@ public class OpenReportsCommandViewModel : CommandViewModel
         // collection change.
         _windowReference.Dispatcher.BeginInvoke((Action)delegate
         {
-            OnPropertyChanged("CanExecute");
+            OnPropertyChanged("ChildCommands");
         });
     }
 
