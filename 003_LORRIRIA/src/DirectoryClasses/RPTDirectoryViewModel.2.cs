@@ -382,6 +382,8 @@ namespace LORRIRIA.DirectoryClasses
 
     public class RPTHiddenRootDirectoryViewModel : RPTDirectoryViewModel
     {
+        public RPTHiddenRootDirectoryViewModel(RPTDirectory directory, RPTDirectoryViewModel parent) : base(directory, parent) { }
+
         /// <summary>
         /// The root uses a fixed packed resource icon.
         /// </summary>
