@@ -207,7 +207,7 @@ namespace LORRIRIA.DirectoryClasses
                     }
                     break;
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
-                    foreach (ReportFileDB report in e.OldItems)
+                    foreach (var report in e.OldItems.Cast<ReportFileDB>().Where(a => a.Type != ReportType.CollectionHeader))
                     {
                         // Each removed report is matched by reference to the view model that wraps
                         // it. First throws if no wrapper matches.

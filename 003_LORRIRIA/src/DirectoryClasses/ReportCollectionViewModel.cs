@@ -98,10 +98,10 @@ namespace LORRIRIA.DirectoryClasses
                     break;
                 case NotifyCollectionChangedAction.Remove:
                     // remove the preview from the local collection.
-                    foreach (ReportFileDB report in e.OldItems)
+                    foreach (var report in e.OldItems.Cast<ReportFileDB>().Where(a=> a.Type != ReportType.CollectionHeader))
                     {
                         // Matches by reference; First throws if a removed report has no preview in
-                        // the list, including a header.
+                        // the list.
                         var preview = _sets.First(a=> (object)a.Report == (object)report);
                         _sets.Remove(preview);
                     }
