@@ -27,8 +27,8 @@ namespace LORRIRIA.DirectoryClasses
 
         void _report_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            // Every name ends up raised under the same name, so the specific cases only matter if
-            // one of them is later given extra work.
+            // Most names are raised under the same name; report names that differ from this view
+            // model's property names are raised under the view model's names instead.
             switch(e.PropertyName)
             {
                 case ReportFileDB.ColorSchemePropName:
@@ -39,6 +39,15 @@ namespace LORRIRIA.DirectoryClasses
                     break;
                 case ReportFileDB.SeriesPropName:
                     OnPropertyChanged(ReportFileDB.SeriesPropName);
+                    break;
+                case nameof(ReportFileDB.ModifiedUser):
+                    OnPropertyChanged(nameof(LastModifiedUser));
+                    break;
+                case nameof(ReportFileDB.Modified):
+                    OnPropertyChanged(nameof(ModifiedDate));
+                    break;
+                case nameof(ReportFileDB.CreateUser):
+                    OnPropertyChanged(nameof(CreationUser));
                     break;
                 default:
                     OnPropertyChanged(e.PropertyName);
