@@ -277,6 +277,7 @@ namespace LORRIRIA
             units.Add(Properties.Resources.CustomParentheses);
             IEnumerable<Unit> compatibleUnits = EngineeringUnit.GetCompatibleUnits(ru.Type);
             units.AddRange(compatibleUnits.Cast<Unit>());
+            bool customWasSelected = this.comboDestUnit.SelectedItem != null && this.comboDestUnit.SelectedItem.Equals(Properties.Resources.CustomParentheses);
             this.comboDestUnit.ItemsSource = units;
 
             if (this.comboDestUnit.DataContext != null)
@@ -284,7 +285,7 @@ namespace LORRIRIA
                 //custom is a option so if custom was selected re-select it.
                 EngineeringUnit currentDestUnit = this.lstEngineeringUnits.SelectedValue as EngineeringUnit;
                 // Replacing ItemsSource loses the custom selection, so it is restored by index 0.
-                if (this.comboDestUnit.DataContext == currentDestUnit && this.comboDestUnit.SelectedItem != null && this.comboDestUnit.SelectedItem.Equals(Properties.Resources.CustomParentheses))
+                if (this.comboDestUnit.DataContext == currentDestUnit && customWasSelected)
                 {
                     this.comboDestUnit.SelectedIndex = 0;
                 }
