@@ -126,9 +126,9 @@ namespace LORRIRIA
                 DateTime now = DateTime.Now;
                 long DateStamp = now.ToFileTime();
                 // The stamp is ToFileTime, which counts 100-ns intervals since 1601 UTC. The user
-                // name is joined directly after the folder text.
-                string[] s = { dir.ToString(), Environment.UserName, @"\LORRIRIAExceptionReport-", DateStamp.ToString(), ".txt" };
-                string directory = String.Concat(s);
+                // name starts the file name inside the folder.
+                string[] s = { Environment.UserName, "-LORRIRIAExceptionReport-", DateStamp.ToString(), ".txt" };
+                string directory = System.IO.Path.Combine(dir.FullName, String.Concat(s));
                 File.WriteAllText(directory, SerializeException(e));
 
                 return directory;
