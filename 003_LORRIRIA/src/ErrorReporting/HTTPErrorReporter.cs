@@ -92,9 +92,9 @@ namespace LORRIRIA.ErrorReporting
 
             String boundary = "----------------------------" + tickStamp;
 
-            // Content-Type tells the server that a binary file is incoming.
-            // Content-Disposition tells the server which form field the file belongs to.
-            String prefix = "\r\n--" + boundary + "\r\nContent-Type: " + CONTENT_TYPE + "\r\nContent-Disposition: form-data; name=\"" + PARAM_NAME + "\"\r\n";
+            // Content-Type, written after this prefix, tells the server what kind of file is incoming.
+            // Content-Disposition tells the server which form field the file belongs to and its file name.
+            String prefix = "\r\n--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + PARAM_NAME + "\"; filename=\"" + file + "\"\r\n";
             // The final delimiter carries two trailing dashes, which end the multipart body.
             String suffix = "\r\n--" + boundary + "--\r\n";
 
@@ -113,7 +113,7 @@ namespace LORRIRIA.ErrorReporting
             try
             {
                 stream.Write (prefix);
-                stream.Write (string.Format ("Content-Type: text/plain; charset=UTF-8; name=\"{0}\"; filename=\"{1}\"\r\n\r\n", "report", file, "txt"));
+                stream.Write ("Content-Type: text/plain; charset=UTF-8\r\n\r\n");
                 stream.Write (fileText);
 
                 stream.Write (suffix);
