@@ -67,6 +67,7 @@ namespace LORRIRIA.Exporters
 
             // Alerts are suppressed while sheets are deleted so no confirmation prompt blocks the
             // automation. They are restored at the end of this method.
+            bool previousDisplayAlerts = app.DisplayAlerts;
             app.DisplayAlerts = false;
             currentWorkbook = app.Workbooks.Add(System.Type.Missing);
 
@@ -103,7 +104,7 @@ namespace LORRIRIA.Exporters
             }
 
             currentWorksheet = currentWorkbook.Worksheets[1];
-            app.DisplayAlerts = true;
+            app.DisplayAlerts = previousDisplayAlerts;
             // Control of the instance is handed to the user so it stays open after the references
             // are released.
             app.UserControl = true;
@@ -297,8 +298,9 @@ namespace LORRIRIA.Exporters
             const int firstColumnNumber = 8;
 
             // Chart ranges use column B as the time column. The formatter returns a single cell
-            // when the end does not exceed the start, for example (8, 8) gives "B8".
-            string cellFormat = "B{0}";
+            // when the end does not exceed the start, for example (8, 8) gives "{0}8", where the
+            // placeholder is later replaced by a column letter.
+            string cellFormat = "{{0}}{0}";
             string cellRangeSeparator = ":";
             Func<int, int, string> cellRangeFormatter = (a, b) =>
             {
@@ -347,7 +349,7 @@ namespace LORRIRIA.Exporters
             string previousSeriesCellFormula = string.Join(", ", seriesColumnRanges);
             int seriesCount = channelCount;
 
-            string seriesCellFormula = string.Format(previousSeriesCellFormula, "$AB1");
+            string seriesCellFormula = string.Format(previousSeriesCellFormula, "B");
             string seriesValueCellFormula = string.Empty;
             var currentChannel = predefinedColumns + 1;
 

@@ -89,6 +89,7 @@ namespace LORRIRIA.Exporters
 
             // Alerts stay off while excess sheets are deleted so that Delete does not ask for
             // confirmation.
+            bool previousDisplayAlerts = this.app.DisplayAlerts;
             this.app.DisplayAlerts = false;
 
             currentWorkbook = app.Workbooks.Add();
@@ -129,7 +130,7 @@ namespace LORRIRIA.Exporters
             }
 
             this.currentWorksheet = currentWorkbook.Worksheets[1];
-            this.app.DisplayAlerts = true;
+            this.app.DisplayAlerts = previousDisplayAlerts;
             this.app.UserControl = true;
         }
 
