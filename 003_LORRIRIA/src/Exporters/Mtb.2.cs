@@ -643,9 +643,9 @@ namespace LORRIRIA.Exporters
 			for (var j = 0; j < blockMeasurementCount; j++)
 			{
 				// Only slots that pass this test take the next virtual channel, and channelIndex
-				// advances only for them. For the 8-channel model that means blocks 0 to 7 and 15
+				// advances only for them. For the 8-channel model that means blocks 0 to 7 and 16
 				// to 19.
-				if (j < prefixChannels || j >= blockMeasurementCount - suffixChannels - 1)
+				if (j < prefixChannels || j >= blockMeasurementCount - suffixChannels)
 				{
 					var mtc = dgp.Channels[channelIndex++] as MultiModeChannel;
 					var channelOffsets = offsets.Channels[j];

@@ -278,10 +278,11 @@ namespace LORRIRIA.Exporters
             for (var i = 0; i < channelCount; i++)
             {
                 // Picks which header channel blocks become device channels, and channelIndex packs
-                // them with no gaps. S8 takes all 8 blocks. Plain S20 takes all 20, because 15 is
-                // below 16. The 8-analog S20 variant takes blocks 0-7 and 15-19 (20 - 4 - 1 = 15),
-                // so header block 15 lands in device channel 8 and blocks 8-14 are skipped.
-                if (i < analogChannelCount || i >= channelCount - digitalChannelOffset - 1)
+                // them with no gaps. S8 takes all 8 blocks. Plain S20 takes all 20, because its
+                // 16 analog blocks reach the digital blocks at 16. The 8-analog S20 variant takes
+                // blocks 0-7 and 16-19 (20 - 4 = 16), so header block 16 lands in device channel 8
+                // and blocks 8-15 are skipped.
+                if (i < analogChannelCount || i >= channelCount - digitalChannelOffset)
                 {
                     var channel = device.Channels[channelIndex++] as MultiModeChannel;
                     var channelOffset = offsets.Channels[i];
