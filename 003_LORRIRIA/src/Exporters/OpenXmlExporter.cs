@@ -258,11 +258,14 @@ namespace LORRIRIA.Exporters
 
             //Clean Up Chart
             var lineChartNode = ch.ChartXml.DocumentElement.GetElementsByTagName("c:lineChart")[0];
+            if (lineChartNode != null)
+            {
             // These are plain text replacements on the chart XML. The first removes every marker
             // element with val 1, and the second inserts autoUpdate before each thickness element.
             // They only match EPPlus's exact serialized text.
             lineChartNode.InnerXml = lineChartNode.InnerXml.Replace("<c:marker val=\"1\"/>", "");
             lineChartNode.InnerXml = lineChartNode.InnerXml.Replace("<c:thickness", "<c:autoUpdate val=\"1\"/>\r\n\t\t\t\t\t<c:thickness");
+            }
 
         }
 
