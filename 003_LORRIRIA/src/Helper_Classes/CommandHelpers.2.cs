@@ -5,7 +5,7 @@ using System.Windows.Media;
 
 namespace LORRIRIA.Helper_Classes
 {
-    public static class CommandHelpers
+    public static partial class CommandHelpers
     {
         /// <summary>
         /// The registered name does not match the Get/Set accessor names, so XAML attached-property
