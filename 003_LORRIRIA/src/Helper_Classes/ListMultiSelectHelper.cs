@@ -52,6 +52,8 @@ namespace LORRIRIA.Helper_Classes
         static void ReSetSelectedItems(Selector selector)
         {
             var collection = GetSelectedItems(selector);
+            if (collection == null)
+                return;
             System.Collections.IList selectedList = null;
             // The bound list is cleared, then refilled from the current selection. A Selector that
             // is neither a MultiSelector nor a ListBox leaves it empty.
