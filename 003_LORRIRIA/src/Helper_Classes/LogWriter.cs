@@ -61,13 +61,13 @@ namespace LORRIRIA.Helper_Classes
                 DateTime today = DateTime.Today;
                 if ((_stream == null) || ((today != _currentDate)) || _pathChanged)
                 {
-                    _pathChanged=false;
                     _currentDate = today;
 
                     Directory.CreateDirectory(_logFolderPath);
 
                     //Initialize the stream
                     InitializeStream();
+                    _pathChanged=false;
                 }
 
                 string dateTimeFormat = Helpers.GetDateTimeFormat();
@@ -89,6 +89,7 @@ namespace LORRIRIA.Helper_Classes
             if (_stream != null)
             {
                 _stream.Close();
+                _stream = null;
             }
 
             // Gives prefix_yyyy.MM.dd with zero padding, so month 3 becomes "03". The formatter's

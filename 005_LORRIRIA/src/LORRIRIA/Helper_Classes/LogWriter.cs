@@ -66,10 +66,10 @@ namespace LORRIRIA.Helper_Classes
                 DateTime now = DateTime.Today;
                 if (_stream == null || now != _currentDate || _pathChanged)
                 {
-                    _pathChanged = false;
                     this._currentDate = now;
                     Directory.CreateDirectory(_logFolderPath);
                     InitializeStream();
+                    _pathChanged = false;
                 }
 
                 DateTime timestamp = DateTime.Now;
@@ -85,7 +85,10 @@ namespace LORRIRIA.Helper_Classes
         private void InitializeStream()
         {
             if (_stream != null)
+            {
                 _stream.Close();
+                _stream = null;
+            }
 
             // Month and day are not zero-padded, so month 3 gives "_3_" rather than "_03_".
             var filename = string.Format("{0}_{1}_{2}_{3}", _formatter.FileNamePrefix, _currentDate.Year, _currentDate.Month, _currentDate.Day);
