@@ -26,13 +26,15 @@ namespace LORRIRIA.Helper_Classes
         private static T GetValue(IEnumerable<T> values)
         {
             T value = null;
+            bool first = true;
             foreach (var item in values)
             {
-                if (value == null)
+                if (first)
                 {
                     value = item;
+                    first = false;
                 }
-                if (!value.Equals(item))
+                if (!Equals(value, item))
                 {
                     return null;
                 }
