@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Interop;
+using System.Runtime.InteropServices;
 using System.Windows.Controls;
 using LORRIRIA.Properties;
 
@@ -33,6 +34,9 @@ namespace LORRIRIA
         /// </summary>
         int refreshTime = 5;
         Device_2000Series currentDevice;
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         public LCDScreenshotDialog(Device device)
         {
@@ -65,11 +69,18 @@ namespace LORRIRIA
                 IntPtr hBitmap = bm.GetHbitmap();
                 // LoadImage also runs on a thread-pool thread from refreshCallback, so the image
                 // source is set on the UI thread through the dispatcher.
-                this.Dispatcher.Invoke(new Action(delegate
-                    {
-                        imgScreenshot.Source = Imaging.CreateBitmapSourceFromHBitmap(bm.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                    })
-                );
+                try
+                {
+                    this.Dispatcher.Invoke(new Action(delegate
+                        {
+                            imgScreenshot.Source = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        })
+                    );
+                }
+                finally
+                {
+                    DeleteObject(hBitmap);
+                }
             }            
         }
 
@@ -139,13 +150,24 @@ namespace LORRIRIA
         {
             // Re-arms from refreshTime on every tick, so a new value from the box applies to the
             // next interval.
-            timer.Change(refreshTime * 1000, -1);
+            Timer t = timer;
+            if (t == null)
+                return;
+            try
+            {
+                t.Change(refreshTime * 1000, -1);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
             LoadImage();
         }
 
         private void refreshTime_ValueChanged(object sender, EventArgs e)
         {
-            refreshTime = txtRefreshTime.Value.Value;
+            if (txtRefreshTime.Value.HasValue)
+                refreshTime = txtRefreshTime.Value.Value;
         }
 
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)

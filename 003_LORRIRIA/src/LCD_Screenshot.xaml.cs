@@ -143,8 +143,19 @@ namespace LORRIRIA
         private void refreshCallback(Object sender)
         {
             // Re-arms before capturing, using the current refreshTime, so interval changes take
-            // effect on the next tick.
-            timer.Change(refreshTime * 1000, -1);
+            // effect on the next tick. A tick that runs after the dialog has stopped the timer
+            // does nothing.
+            Timer t = timer;
+            if (t == null)
+                return;
+            try
+            {
+                t.Change(refreshTime * 1000, -1);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
             LoadImage();
         }
 
