@@ -42,8 +42,9 @@ namespace LORRIRIA
 
         private void Copy_Click(object sender, RoutedEventArgs e)
         {
-            // Puts nothing useful on the clipboard if no image has been loaded yet.
-            Clipboard.SetImage(imgScreenshot.Source as BitmapSource);
+            // Does nothing if no image has been loaded yet.
+            if (imgScreenshot.Source is BitmapSource)
+                Clipboard.SetImage((BitmapSource)imgScreenshot.Source);
         }
 
         private void LoadImage()
