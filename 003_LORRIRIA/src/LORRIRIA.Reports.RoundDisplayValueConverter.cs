@@ -17,7 +17,7 @@ namespace LORRIRIA
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             // If either number fails to parse, the raw value is returned unformatted.
-            if (!double.TryParse(values[0].ToString(), out double valueToFormat) || !double.TryParse(values[1].ToString(), out double roundTo))
+            if (!double.TryParse(values[0]?.ToString(), out double valueToFormat) || !double.TryParse(values[1]?.ToString(), out double roundTo))
             {
                 // bail
                 return values[0];
