@@ -92,9 +92,9 @@ namespace LORRIRIA
             }
             else
             {
-                // The date is formatted in its own kind, with no time zone conversion. The system
+                // A UTC date is converted to local time; other kinds are formatted as they are. The system
                 // zone abbreviation is appended after a space.
-                return date.ToString(Helpers.GetDateTimeFormat()) + " " + VelleNix.MTTimeZone.GetSystemTimezoneAbbreviation();
+                return (date.Kind == DateTimeKind.Utc ? date.ToLocalTime() : date).ToString(Helpers.GetDateTimeFormat()) + " " + VelleNix.MTTimeZone.GetSystemTimezoneAbbreviation();
             }
         }
 
