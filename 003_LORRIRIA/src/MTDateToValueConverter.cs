@@ -54,9 +54,9 @@ namespace LORRIRIA
 
             // The output is the formatted date, then the list separator of the localization
             // culture rather than the culture passed in, then the system zone abbreviation. The
-            // date is written without conversion, so the zone label only fits a value that is
-            // already local.
-            return dateTime.ToString(LORRIRIA.Helpers.GetDateTimeFormat()) + LocalizeDictionary.Instance.Culture.TextInfo.ListSeparator + VelleNix.MTTimeZone.GetSystemTimezoneAbbreviation();
+            // date of UTC kind is converted to local time first, so the zone label fits it.
+            var shownDateTime = dateTime.Kind == DateTimeKind.Utc ? dateTime.ToLocalTime() : dateTime;
+            return shownDateTime.ToString(LORRIRIA.Helpers.GetDateTimeFormat()) + LocalizeDictionary.Instance.Culture.TextInfo.ListSeparator + VelleNix.MTTimeZone.GetSystemTimezoneAbbreviation();
         }
 
         /// <summary>
