@@ -106,7 +106,7 @@ namespace LORRIRIA
                     foreach (var channel in device.Channels)
                     {
                         Unit sensorUnit = (Unit)channel.SensorUnit;
-                        if (!supportedUnits.Contains(sensorUnit.Type))
+                        if (supportedUnits == null || !supportedUnits.Contains(sensorUnit.Type))
                         {
                             unsupportedSensorUnits.Add(sensorUnit);
                         }
@@ -591,9 +591,9 @@ namespace LORRIRIA
                     // to the next file.
                     foreach (var file in files)
                     {
-                        LORRIRIA.Reports.MTReport report = ((MTFFReport)VelleNixFileFormat.Load(file)).Report;
                         try
                         {
+                            LORRIRIA.Reports.MTReport report = ((MTFFReport)VelleNixFileFormat.Load(file)).Report;
                             ExcelExporter excel = new ExcelExporter(report);
                             excel.MaxRowsPerWorksheet = maxRows;
                             var excelFile = Path.ChangeExtension(report.LastSaveLocation, LORRIRIA.Properties.Resources.AutoSaveExtension);
