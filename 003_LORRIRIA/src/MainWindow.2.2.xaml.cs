@@ -47,15 +47,15 @@ namespace LORRIRIA
             // UI as it was.
             ct.ThrowIfCancellationRequested();
 
-            UpdateRibbonMenu(RibbonGroupVisibility.Modal);
+            Dispatcher.Invoke(() => UpdateRibbonMenu(RibbonGroupVisibility.Modal));
             List<string> unclaimed;
 
             var deviceStatuses = devices.Select(d => new DeviceDownloadStatus(d)).ToList();
 
             ImportData(deviceStatuses, true, out unclaimed);
 
-            this.Cursor = Cursors.Arrow;
-            UpdateRibbonMenu(RibbonGroupVisibility.Home);
+            Dispatcher.Invoke(() => { this.Cursor = Cursors.Arrow; });
+            Dispatcher.Invoke(() => UpdateRibbonMenu(RibbonGroupVisibility.Home));
 
             // These literals must match the status text set in ImportData exactly, or the affected
             // devices drop out of the summary messages.
@@ -66,7 +66,7 @@ namespace LORRIRIA
             List<string> dupes = deviceStatuses.Where(c => c.IsDupe == true).Select(d => d.Device.SerialNumber).ToList();
 
             // need to explicitly call this as well; otherwise the ribbon buttons don't enable properly
-            ribbon.InvalidateArrange();
+            Dispatcher.Invoke(() => ribbon.InvalidateArrange());
 
             // The summaries are shown on the UI thread because this method runs from a pool
             // thread. Each list is only aggregated when it is non-empty, because Aggregate throws
@@ -123,9 +123,8 @@ namespace LORRIRIA
                     {
                         selected = App.LocalSettings.DeviceCache.GetSelected(HostWallet.Wallet);
                         // Runs only when the first selected device has no configuration dialog
-                        // open. The outer loop repeats while the selection is non-empty, and it
-                        // ends when GetSelected returns an empty list or a caught exception is
-                        // thrown.
+                        // open. The outer loop body runs once, and a caught exception ends it
+                        // early.
                         if (selected != null && selected.Count > 0 && (EditConfigurationRollBack.HasFlag(selected.First().SerialNumber) == false))
                         {
                             App.LocalSettings.DeviceCache.UpdateDevices(selected, DateTime.Now, this);
@@ -152,7 +151,7 @@ namespace LORRIRIA
                                 }
                             });
                         }
-                    } while (selected.Count > 0);
+                    } while (false);
                 }
                 catch (VelleNix.InterfaceException) { }
                 catch (VelleNix.ConnectionException) { }
@@ -650,7 +649,7 @@ namespace LORRIRIA
                 int waitIntervalMilliseconds = 100; // check every 100 ms
                 // Polls at most 20 times (2000 / 100) and sleeps 100 ms after each empty answer,
                 // so the worst-case wait is about two seconds. If no attempt returns a non-empty
-                // list, the last answer is what the unit checks below use.
+                // list, the last answer is what the unit checks below use, with null read as empty.
                 for (int ms = 0; ms < maxWaitMilliseconds; ms += waitIntervalMilliseconds)
                 {
                     supportedUnits = CloudManager.Manager.GetSupportedUnitTypes();
@@ -660,6 +659,7 @@ namespace LORRIRIA
                     }
                     System.Threading.Thread.Sleep(waitIntervalMilliseconds);
                 }
+                supportedUnits = supportedUnits ?? new VelleNix.Units.UnitType[0];
                 
                 List<Tuple<Device, List<Unit>>> incompatibleConfigs = new List<Tuple<Device, List<Unit>>>();
                 List<Device> compatibleDevices = new List<Device>();
@@ -905,9 +905,9 @@ namespace LORRIRIA
             {
                 List<DeviceDownloadStatus> downloadResults = new List<DeviceDownloadStatus>();
                 List<string> unclaimed = new List<string>();
-                // Each entry is split on '|' into two parts. Only the first part is used to build
-                // a download status.
-                var filePairs = App.DownloadFiles.Select(r => Tuple.Create(r.Split('|')[0], r.Split('|')[1]));
+                // Each entry after the marker is split on '|' into two parts. Only the first part
+                // is used to build a download status.
+                var filePairs = App.DownloadFiles.Skip(1).Select(r => Tuple.Create(r.Split('|')[0], r.Split('|')[1]));
                 ThreadPool.QueueUserWorkItem((state) =>
                 {
                     foreach (var pair in filePairs)
@@ -921,11 +921,11 @@ namespace LORRIRIA
                     }
 
                     // These lines run on the pool thread after all entries have been imported.
-                    // Only the duplicate message is sent to the dispatcher.
-                    Cursor = Cursors.Arrow;
+                    // The cursor, ribbon and messages are sent to the dispatcher.
+                    Dispatcher.Invoke(() => { Cursor = Cursors.Arrow; });
 
-                    UpdateRibbonMenu(RibbonGroupVisibility.Home);
-                    DisplayUnclaimedDevices(unclaimed);
+                    Dispatcher.Invoke(() => UpdateRibbonMenu(RibbonGroupVisibility.Home));
+                    Dispatcher.Invoke(() => DisplayUnclaimedDevices(unclaimed));
 
                     var dupes = downloadResults.Where(d => d.IsDupe == true).Select(d => d.Device.SerialNumber).ToList();
                     if (dupes.Count > 0)
@@ -1225,13 +1225,18 @@ namespace LORRIRIA
             {
                 var desktopWindows = ReportsContainer.DockingWindows;
 
-                // For the active report only, true means it has unsaved changes or that no windows
-                // are open. A saved active report gives false.
+                // For the active report only, an unsaved report is offered a save first. True
+                // means the close goes on, and Cancel gives false.
                 if (desktopWindows.Count > 0 && !(ReportsContainer.ActiveWindow as ReportWindow).ReportItem.IsSaved())
                 {
-                    closing = true;
+                    MessageBoxResult result = MessageBox.Show(this, Properties.Resources.SaveChangesToReportQuery + Environment.NewLine + (ReportsContainer.ActiveWindow as ReportWindow).ReportItem.Title, Properties.Resources.ProgramName, MessageBoxButton.YesNoCancel, MessageBoxImage.Warning, MessageBoxResult.Yes);
+                    if (result == MessageBoxResult.Yes)
+                    {
+                        this.SaveReportWindow();
+                    }
+                    closing = result != MessageBoxResult.Cancel;
                 }
-                else if (desktopWindows.Count() == 0)
+                else
                 {
                     closing = true;
                 }
@@ -1843,9 +1848,7 @@ device.LoggerStatus == "Battery,"
                 }
                 catch (Exception err)
                 {
-                    // All logs on the device are deleted before the error is reported. This
-                    // happens for every exception type that reaches this handler.
-                    device.DeleteAllLogs();
+                    // The error is reported for every exception type that reaches this handler.
 
                     string mes = err.GetInnerMessage();
 
@@ -2006,9 +2009,12 @@ device.LoggerStatus == "Battery,"
             }
             catch (Exception error)
             {
-                // Any failure here, including in ImportData, is only written to debug output, and
-                // the cursor and ribbon are then left unchanged.
+                // Any failure here, including in ImportData, is written to debug output and shown
+                // to the user, and the cursor and ribbon are put back.
                 Debug.WriteLine(error);
+                MessageBox.Show(error.GetInnerMessage(), LORRIRIA.Properties.Resources.DownloadError, MessageBoxButton.OK, MessageBoxImage.Warning);
+                Cursor = Cursors.Arrow;
+                UpdateRibbonMenu(RibbonGroupVisibility.Home);
             }
         }
 
@@ -2089,6 +2095,10 @@ device.LoggerStatus == "Battery,"
                     if (d.Device is A2100 && (d.Dataset == null || ((A2100)d.Device).GetSeriesCount() == 0))
                     {
                         d.Device.Status = LoggerStatus.NoDataAvailable;
+                        continue;
+                    }
+                    if (d.Dataset == null)
+                    {
                         continue;
                     }
                     //A2100 device logger state is not updated after a download, this will update the 
@@ -2249,11 +2259,11 @@ device.LoggerStatus == "Battery,"
 
         private void OnCloseDocumentWindow(object sender, CancelEventArgs e)
         {
-            // The window close is cancelled unless the check returns true. The report is still
-            // cleared and disposed afterwards, whichever way the check came out.
+            // The window close is cancelled unless the check returns true. The report is only
+            // cleared and disposed when the close goes on.
             e.Cancel = !this.SaveReportsVerify();
 
-            if (sender is ReportWindow)
+            if (!e.Cancel && sender is ReportWindow)
             {
                 var report = (sender as ReportWindow).ReportItem;
                 report.ClearReport();
