@@ -167,7 +167,7 @@ namespace LORRIRIA
 
             // Devices that implement IReadingReportingDevice are left running. The query is
             // evaluated when the loop runs.
-            var devsRTR = devs.Where(a => !(a is IReadingReportingDevice) && a.IsRealtimeReading);
+            var devsRTR = devs.Where(a => a != null && !(a is IReadingReportingDevice) && a.IsRealtimeReading);
 
             foreach (Device dev in devsRTR)
             {
