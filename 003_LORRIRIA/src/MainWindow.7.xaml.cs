@@ -220,6 +220,7 @@ namespace LORRIRIA
                     Dataset data = device.Download(clear);
                     if (data == null)
                     {
+                        MarkDownloadComplete(device);
                         // This message box is shown from the worker thread, not through the
                         // Dispatcher.
                         MessageBox.Show(string.Format(Properties.Resources.DeviceDoesNotContainDataFormat, device.SerialNumber, device.ID), Properties.Resources.NoDataToDownload);
