@@ -257,7 +257,7 @@ namespace LORRIRIA
                 openFileDlg.DefaultExt = VelleNixFileFormat.Extension;
 
                 // Display OpenFileDialog by calling ShowDialog method
-                DialogResult result = openFileDlg.ShowDialog();
+                DialogResult result = Dispatcher.Invoke<DialogResult>(() => openFileDlg.ShowDialog());
 
                 if (result == System.Windows.Forms.DialogResult.OK)
                 {
