@@ -12,7 +12,7 @@ namespace LORRIRIA
         /// </summary>
         static OptionsBoxItem()
         {
-            // The empty-string default keeps the getter's ToString from failing when no header is
+            // The empty-string default gives an empty header when none is
             // set. AffectsRender redraws the item when the header changes.
             HeaderProperty = DependencyProperty.Register("Header", typeof(string), typeof(OptionsBoxItem), new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.AffectsRender));
 
@@ -30,9 +30,9 @@ namespace LORRIRIA
         {
             get
             {
-                // Setting Header to null makes this getter throw, because ToString is called on a
-                // null value.
-                return GetValue(HeaderProperty).ToString();
+                // The value is cast rather than converted, so a null Header reads back as
+                // null.
+                return (string)GetValue(HeaderProperty);
             }
             set
             {
