@@ -138,6 +138,7 @@ namespace LORRIRIA.Printing
             {
                 if (_FontSize == value) return;
                 _FontSize = value;
+                _cachedColumnWidths = null;
                 _isPageCountValid = false;
             }
         }
@@ -152,8 +153,9 @@ namespace LORRIRIA.Printing
                 if (_cachedColumnWidths == null)
                 {
                     _cachedColumnWidths = new Dictionary<PropertyDescription, double>();
-                    // Widths are measured once, on first use, from the data current at that time.
-                    // Changing the font size or the data later does not rebuild this cache.
+                    // Widths are measured on first use, from the data current at that time, and
+                    // again after a font size change. Changing the data later does not rebuild
+                    // this cache.
                     UpdateColumnWidths();
                 }
                 return _cachedColumnWidths;

@@ -119,7 +119,7 @@ namespace LORRIRIA.Printing
         /// </summary>
         public int MaxPageColumns { get => maxAllowedColumns; set { if (maxAllowedColumns == value) return; maxAllowedColumns = value; _isPageCountValid = false; } }
 
-        public int FontSize { get => _FontSize; set { if (_FontSize == value) return; _FontSize = value; _isPageCountValid = false; } }
+        public int FontSize { get => _FontSize; set { if (_FontSize == value) return; _FontSize = value; _cachedColumnWidths = null; _isPageCountValid = false; } }
 
         /// <summary>
         /// Gets the cached column widths dictionary, 
