@@ -71,7 +71,7 @@ namespace LORRIRIA.Printing
         private double _columnMargin;
 
         /// <summary>
-        /// Widths per column, measured once on first read and reused. The first read is in
+        /// Widths per column, measured on first read and reused until FontSize changes. The first read is in
         /// Repaginate after CreatePrintTemplate has set Font and TypeFace, which the measuring
         /// uses.
         /// </summary>
@@ -130,6 +130,8 @@ namespace LORRIRIA.Printing
                 if (_FontSize != value)
                 {
                     _FontSize = value;
+                    _cachedDatasetColumnWidths = null;
+                    _cachedStatisticColumnWidths = null;
                     _isPageCountValid = false;
                 }
             }
@@ -374,8 +376,8 @@ namespace LORRIRIA.Printing
                     }
 
                     // An empty statistics table shows its header and grid with every column and no
-                    // rows, and ends the run after this vertical page.
-                    if (_statisticsGridSource.DataObject.Count == 0)
+                    // rows once all dataset rows are placed, and ends the run after this vertical page.
+                    if (_statisticsGridSource.DataObject.Count == 0 && datasetStartingIndex >= _datasetGridSource.DataObject.Count)
                     {
                         _template.StatHeader.Visibility = Visibility.Visible;
                         _template.StatisticsGridPanel.Visibility = Visibility.Visible;
@@ -475,8 +477,8 @@ namespace LORRIRIA.Printing
                     _firstPageWithStatistics = _pageViewModels.Count;
                 }
 
-                // The run ends when every statistics row is placed.
-                if (currentStatisticsColStart >= _statisticsGridSource.DataObject.Count)
+                // The run ends when every statistics row and every dataset row is placed.
+                if (currentStatisticsColStart >= _statisticsGridSource.DataObject.Count && currentDatasetColStart >= _datasetGridSource.DataObject.Count)
                 {
                     flag = true;
                 }
