@@ -166,7 +166,7 @@ namespace LORRIRIA.Printing
         /// <summary>
         /// Applies the current settings to the paginator and rebuilds the preview. If rendering
         /// fails, the previous page size and padding are put back and the preview is built again
-        /// from them. That second build is not guarded, so a failure there propagates.
+        /// from them. If that second build also fails, only an error message is shown.
         /// </summary>
         private void ForceDocumentRefresh()
         {
@@ -190,7 +190,15 @@ namespace LORRIRIA.Printing
             {
                 Paginator.PageSize = oldSize;
                 Paginator.Padding = oldPadding;
-                Document = GetPrintDocument(Paginator.GetPreviewPaginator());
+                try
+                {
+                    Document = GetPrintDocument(Paginator.GetPreviewPaginator());
+                }
+                catch (Exception retryEx)
+                {
+                    MessageBox.Show(PrintingRes.UnableToLoadPrintPreviewColon + "\n" + retryEx.GetInnerMessage(), Resources.UnableToLoad);
+                    return;
+                }
 
                 MessageBox.Show(PrintingRes.UnableToLoadPrintPreviewColon + "\n" + ex.GetInnerMessage() +
                                 System.Environment.NewLine + System.Environment.NewLine +

@@ -178,7 +178,7 @@ namespace LORRIRIA.Printing
         /// <summary>
         /// Pushes the current settings into the paginator and rebuilds the preview. If the build
         /// fails, the previous size and padding are put back and the preview is rebuilt with them.
-        /// That second build is outside the try.
+        /// If that second build also fails, only an error message is shown.
         /// </summary>
         private void ForceDocumentRefresh()
         {
@@ -203,7 +203,15 @@ namespace LORRIRIA.Printing
                 Paginator.PageSize = prevSize;
                 Paginator.Padding = prevPaging;
 
-                Document = GetPrintDocument(Paginator.GetPreviewPaginator());
+                try
+                {
+                    Document = GetPrintDocument(Paginator.GetPreviewPaginator());
+                }
+                catch (Exception retryError)
+                {
+                    MessageBox.Show(PrintingRes.UnableToLoadPrintPreviewColon + Environment.NewLine + Environment.NewLine + retryError.GetInnerMessage(), Resources.UnableToLoad);
+                    return;
+                }
 
                 MessageBox.Show(PrintingRes.UnableToLoadPrintPreviewColon + Environment.NewLine + Environment.NewLine + e.GetInnerMessage() + Environment.NewLine + Environment.NewLine + PrintingRes.PreviousSettingsRestored, Resources.UnableToLoad);
             }
