@@ -230,8 +230,8 @@ namespace LORRIRIA
         protected override void OnClosing(CancelEventArgs e)
         {
             base.OnClosing(e);
-            // Reordering never writes Preferences itself, so moves are kept only by this save on
-            // close. Setting DialogResult in btnStart_Click also closes the window and comes
+            // The current rules are saved again on close. Setting DialogResult in btnStart_Click
+            // also closes the window and comes
             // through here.
             Preferences.AlarmRules = Rules.DeepCopy();
         }
@@ -410,6 +410,7 @@ namespace LORRIRIA
                 return;
 
             Rules.Move(oldIndex, newIndex);
+            Preferences.AlarmRules = Rules.DeepCopy();
 
         }
 
