@@ -77,6 +77,12 @@ namespace LORRIRIA.Reports.DSViewStates
         {
             var indices = new int[Datasets.Count];
 
+            if (times.Count == 0)
+            {
+                ClearAndRecalculate();
+                return;
+            }
+
             DateTime currentDT = times.Last();
             // One tick later, so readings at exactly the last computed time count as already
             // consumed.
@@ -120,6 +126,9 @@ namespace LORRIRIA.Reports.DSViewStates
 
             // Any input with fewer than two readings gives no points.
             if (Datasets.Any(a => (a != null) && (a.Readings.Count < 2)))
+                return 0;
+
+            if (!_Datasets.Any(a => a != null))
                 return 0;
 
             var count = 0;
