@@ -331,9 +331,9 @@ namespace LORRIRIA.Reports.DSViewStates
             // Wet bulb is capped at dry bulb, so a wet-bulb reading above dry bulb is computed as
             // saturation.
             wbTempC = Math.Min(wbTempC, tempC);
-            // A NaN pressure sample, including the fixed-value case, falls back to PressureValue
+            // A NaN pressure sample, or the fixed-value source, falls back to PressureValue
             // in PressureUnit converted to pascals.
-            if (double.IsNaN(pressurePascals))
+            if (double.IsNaN(pressurePascals) || PressureSource != PressureSource.Channel)
             {
                 pressurePascals = PressureUnit.Convert(PressureValue, PascalsA.Instance);
             }

@@ -309,10 +309,10 @@ namespace LORRIRIA.Reports.DSViewStates
 			wetBulb = Math.Min(wetBulb, 200.0);
 			wetBulb = Math.Max(wetBulb, -100.0);
 			wetBulb = Math.Min(wetBulb, dryBulb);
-			// A NaN pressure slot falls back to the fixed PressureValue, converted from
-			// PressureUnit to absolute pascals. This covers the Value source, where the pressure
-			// slot normally holds no dataset.
-			if (double.IsNaN(pressure))
+			// A NaN pressure slot, or the Value source, falls back to the fixed PressureValue,
+			// converted from PressureUnit to absolute pascals. Under the Value source a dataset
+			// left in the pressure slot is not used.
+			if (double.IsNaN(pressure) || PressureSource != PressureSource.Channel)
 			{
 				pressure = pressureUnit.Convert(PressureValue, VelleNix.Units.PascalsA.Instance);
 			}
