@@ -40,9 +40,9 @@ namespace LORRIRIA.Reports.DSViewStates
             : this()
         {
             #region annotations
-            // Notes are restored only when the state is not persisted, matching the save side,
+            // Notes are restored only for file contexts, matching the save side,
             // which writes them only for file contexts.
-            if (ctxt.State != StreamingContextStates.Persistence)
+            if (ctxt.State == StreamingContextStates.File)
             {
                 VSAnnotation[] annotations = (VSAnnotation[])info.GetValue("_annotations", typeof(VSAnnotation[]));
                 Annotations = new AnnotationDictionary();
