@@ -383,9 +383,9 @@ namespace LORRIRIA.Reports.DSViewStates
 
         protected ViewStateBase(SerializationInfo info, StreamingContext ctxt) : this()
         {
-            // Annotations are written only for File contexts. On read they are skipped for
-            // Persistence contexts, and otherwise each one is keyed by its own Index.
-            if (ctxt.State != StreamingContextStates.Persistence)
+            // Annotations are written only for File contexts. On read they are likewise read only
+            // for File contexts, and each one is keyed by its own Index.
+            if (ctxt.State == StreamingContextStates.File)
             {
 #pragma warning disable 618
                 var annotations = (VSAnnotation[]) info.GetValue(SerializationKeys.Annotations, typeof(VSAnnotation[]));
