@@ -54,6 +54,8 @@ namespace LORRIRIA.Reports
                 // The placeholder is second from last because the unit was added after it. With
                 // three channel arguments, Count is 5 and the index is 3.
                 var indexOfArg = convArgs.Count - 2;
+                if (toUnit is RateUnit)
+                    convArgs.Add(set.Device.ReadingRate.Seconds);
                 for (var i = 0; i < set.Readings.Count; i++)
                 {
 
