@@ -93,7 +93,8 @@ namespace LORRIRIA.Reports
                 foreach (DatasetSummaryVM d in e.OldItems)
                 {
                     d.PropertyChanged -= SummaryChanged;
-                    d.Dispose();
+                    if (!Contains(d))
+                        d.Dispose();
                 }
             UpdateProperties();
         }
