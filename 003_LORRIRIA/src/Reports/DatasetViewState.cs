@@ -73,8 +73,9 @@ namespace LORRIRIA.Reports
 
             // A saved unit that no longer fits this channel is replaced by the sensor unit, and
             // Modified is cleared so the fallback is not treated as a user edit.
-            ViewBaseUnit = Dataset.Device.Channels[_channel].SensorUnit;
-            if (!ValidateUnit(Unit))
+            if (Dataset != null)
+                ViewBaseUnit = Dataset.Device.Channels[_channel].SensorUnit;
+            if (Dataset != null && !ValidateUnit(Unit))
             {
                 Unit = Dataset.Device.Channels[_channel].SensorUnit;
                 Modified = false;
@@ -336,6 +337,7 @@ namespace LORRIRIA.Reports
             // the new count.
             _values = null; //lazy initialize to update
             _status = null;
+            _alarms = null;
 
             OnPropertyChanged("DATASET");
 
