@@ -7,6 +7,15 @@ namespace LORRIRIA.Reports.Graph
     /// </summary>
     public class GraphSelectionChangedEventArgs : EventArgs
     {
+        public GraphSelectionChangedEventArgs()
+        {
+        }
+
+        public GraphSelectionChangedEventArgs(int index)
+        {
+            Index = index;
+        }
+
         public int Index { get; private set; }
     }
 }
