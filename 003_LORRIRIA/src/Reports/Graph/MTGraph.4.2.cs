@@ -94,7 +94,7 @@ namespace LORRIRIA.Reports.Graph
             // The time base is taken from the reading rates of all datasets, so adding or removing
             // datasets can change it.
             string timeBase = GetTimeBaseString(Children.Datasets.Select(d => d.ReadingRate.Seconds));
-            return string.Format(format, timeBase, Helpers.GetShortDateFormat(), useNewlines ? Environment.NewLine : "a");
+            return string.Format(format, timeBase, Helpers.GetShortDateFormat(), useNewlines ? Environment.NewLine : "a", TimeZoneInfo.Local.StandardName);
         }
 
         #region region BaseUnit --> Plotter
