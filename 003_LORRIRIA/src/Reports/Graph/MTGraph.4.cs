@@ -391,7 +391,7 @@ namespace LORRIRIA.Reports.Graph
             ViewStateMathChannel mathChannel = graph.View as ViewStateMathChannel;
 
             //check for empty units
-            if (!Providers.Any(g => (g.IsVisibleMT) && ((mathChannel == null) || (mathChannel.Datasets.Count > 0))))
+            if (!Providers.Any(g => (g.IsVisibleMT) && (g.View.Unit.Type == graph.View.Unit.Type) && (g.View.ViewBaseUnit.Type == graph.View.ViewBaseUnit.Type) && (!(g.View is ViewStateMathChannel) || ((g.View as ViewStateMathChannel).Datasets.Count > 0))))
             {
                 AxisInfo info = axes.FirstOrDefault(a => (a.DisplayUnit.Type == graph.View.Unit.Type) && (a.BaseUnit.Type == graph.View.ViewBaseUnit.Type));
                 RemoveVerticalAxis(info, isHiding);
