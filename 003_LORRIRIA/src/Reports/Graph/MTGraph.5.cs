@@ -416,7 +416,7 @@ namespace LORRIRIA.Reports.Graph
             }
 
             // Uncheck all but the current graph
-            foreach (ViewStateBase stateToUncheck in this.Children.Where(val => val != this._cursorGraph.View))
+            foreach (ViewStateBase stateToUncheck in this.Children.Where(val => val != provider.View))
             {
                 stateToUncheck.IsSelected = false;
             }
