@@ -117,7 +117,7 @@ namespace LORRIRIA.Reports.Graph
                 
                 // Without a plotter, a graph with children or a main horizontal axis, the
                 // rectangle passes through unchanged.
-                if (plotter == null || (plotter.DataContext as MTGraph)?.Children == null || plotter.MainHorizontalAxis == null)
+                if (plotter == null || (plotter.DataContext as MTGraph)?.Children == null || !(plotter.DataContext as MTGraph).Children.Any() || plotter.MainHorizontalAxis == null)
                     return newDataRect;
 
                 // This is the newest timestamp across all children. A child with no times

@@ -147,7 +147,7 @@ namespace LORRIRIA.Reports.Graph
 
 				// Without a plotter, a graph with children or a horizontal axis, the request
 				// passes through unchanged.
-				if (plotter == null || (plotter.DataContext as MTGraph)?.Children == null || plotter.MainHorizontalAxis == null)
+				if (plotter == null || (plotter.DataContext as MTGraph)?.Children == null || !(plotter.DataContext as MTGraph).Children.Any() || plotter.MainHorizontalAxis == null)
 				{
 					return newDataRect;
 				}
