@@ -260,6 +260,12 @@ namespace LORRIRIA.Reports.Graph
 
             // Clearing while the handler is still attached lets it recompute, leaving CanBeVisible
             // false.
+            foreach (DataGraphProvider provider in Channels)
+            {
+                provider.PropertyChanged -= provider_PropertyChanged;
+                provider.View.ViewPointsChanged -= channel_ViewPointsChanged;
+                provider.View.PropertyChanged -= channel_PropertyChanged;
+            }
             Channels.Clear();
             Channels.CollectionChanged -= Channels_CollectionChanged;
         }
