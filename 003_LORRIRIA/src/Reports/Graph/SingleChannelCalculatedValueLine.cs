@@ -90,16 +90,20 @@ namespace LORRIRIA.Reports.Graph
 
             if (_tempChannel != null)
             {
-                // If no provider has that view, Channel stays null. The held view is cleared, so a
-                // later reattach does not restore it.
+                // If no provider has that view, Channel stays null and the held view is kept, so
+                // it can still be saved or matched on a later reattach.
                 Channel = Report.Providers.FirstOrDefault(p => p.View == _tempChannel);
-                _tempChannel = null;
+                if (Channel != null)
+                    _tempChannel = null;
             }
         }
 
         protected override void ProcessReportDetached()
         {
             base.ProcessReportDetached();
+
+            if (_channel != null)
+                _tempChannel = _channel.View;
 
             Channel = null;
         }
@@ -126,9 +130,9 @@ namespace LORRIRIA.Reports.Graph
         {
             base.GetObjectData(info, context);
 
-            // Requires a channel. The id is written under "Channel", the key the deserializing
-            // constructor reads.
-            long dsvsID = (context.Context as ISerializerDestination).StoreObject(Channel.View);
+            // Uses the channel's view, or the held view when no channel is set. The id is written
+            // under "Channel", the key the deserializing constructor reads.
+            long dsvsID = (context.Context as ISerializerDestination).StoreObject(Channel != null ? Channel.View : _tempChannel);
 
             info.AddValue("Channel", dsvsID);
         }

@@ -110,10 +110,11 @@ namespace LORRIRIA.Reports.Graph
 
             if (_tempChannel != null)
             {
-                // If no provider of this report wraps the saved view state, Channel becomes null.
-                // Clearing the temp makes a later reattach skip this lookup.
+                // If no provider of this report wraps the saved view state, Channel becomes null
+                // and the view state is kept, so the line can still be saved.
                 Channel = Report.Providers.FirstOrDefault(p => p.View == _tempChannel);
-                _tempChannel = null;
+                if (Channel != null)
+                    _tempChannel = null;
             }
         }
 
@@ -162,9 +163,10 @@ namespace LORRIRIA.Reports.Graph
         {
             base.GetObjectData(info, context);
 
-            // The channel's view is stored through the serializer destination and referenced by
-            // id. The deserializing constructor resolves the same id with FetchDSVS.
-            var id = (context.Context as ISerializerDestination).StoreObject(Channel.View);
+            // The channel's view, or the held one when no channel is set, is stored through the
+            // serializer destination and referenced by id. The deserializing constructor resolves
+            // the same id with FetchDSVS.
+            var id = (context.Context as ISerializerDestination).StoreObject(Channel != null ? Channel.View : _tempChannel);
             info.AddValue("ChannelID", id);
         }
         #endregion
