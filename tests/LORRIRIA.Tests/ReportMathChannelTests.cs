@@ -34,6 +34,7 @@ namespace LORRIRIA.Tests
                 {
                     _Datasets.Add(set);
                     channelIndices.Add(0);
+                    set.DataPointsAdded += set_DataPointAdded;
                 }
                 ViewBaseUnit = Unit = inputs[0].Device.Channels[0].SensorUnit;
             }
@@ -49,10 +50,14 @@ namespace LORRIRIA.Tests
         }
 
         private static Dataset Readings(int firstSecond, params double[] values)
+            => Readings(Device.CreateVirtualDevice(Device.DeviceModel.Temp101A), firstSecond, values);
+
+        // Every channel of the device reads the same value at each instant.
+        private static Dataset Readings(Device device, int firstSecond, params double[] values)
         {
             var start = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(firstSecond);
-            var readings = values.Select((v, i) => new Device.ReadingValue(new List<Device.ReadingData> { new Device.ReadingData(v) }, start.AddSeconds(10 * i))).ToList();
-            return new Dataset(Device.CreateVirtualDevice(Device.DeviceModel.Temp101A), new Device.ReadingRateInfo(10), readings);
+            var readings = values.Select((v, i) => new Device.ReadingValue(device.Channels.Select(c => new Device.ReadingData(v)).ToList(), start.AddSeconds(10 * i))).ToList();
+            return new Dataset(device, new Device.ReadingRateInfo(10), readings);
         }
 
         [Fact]
@@ -78,6 +83,45 @@ namespace LORRIRIA.Tests
             Assert.Equal(new double[] { 15, 20, 25 }, interpolated.Values.Select(v => v.Value));
             Assert.Equal(new[] { 5, 10, 15 }, interpolated.Time.Select(t => (int)(t - a.Time[0]).TotalSeconds));
             Assert.Equal(new double[] { 10, 20, 20 }, new Sub(AveragingMode.ValueLast, a, b).Values.Select(v => v.Value));
+        }
+
+        [Fact]
+        public void AMathChannelOverLoggingInputsFillsInOnceEachInputHasTwoReadings()
+        {
+            // A at 0, 10, 20 s; B's first reading at 5 s, its second arriving at 15 s
+            var a = Readings(0, 20, 30, 40);
+            var b = Readings(5, 10);
+            var sub = new Sub(AveragingMode.Interpolation, a, b);
+            Assert.Empty(sub.Values);
+
+            b.AddReading(new Device.ReadingValue(new List<Device.ReadingData> { new Device.ReadingData(10) }, a.Time[0].AddSeconds(15)));
+
+            Assert.Equal(new double[] { 15, 20, 25 }, sub.Values.Select(v => v.Value));
+        }
+
+        [Fact]
+        public void RelativeHumidityOnAFixedPressureIgnoresAPressureChannelLeftInItsSlot()
+        {
+            var dry = Readings(0, 25, 25);
+            var wet = Readings(0, 18, 18);
+            var fixedOnly = new RHMathChannel();
+            fixedOnly.AssignDataset(dry, 0, 0);
+            fixedOnly.AssignDataset(wet, 0, 1);
+
+            // a logger read half an atmosphere; the user picked it, then went back to the fixed value
+            var pressureDevice = Device.CreateVirtualDevice(Device.DeviceModel.PRHTemp101);
+            int p = Enumerable.Range(0, pressureDevice.Channels.Count).First(i => pressureDevice.Channels[i].SensorUnit.Type == VelleNix.Units.UnitType.AbsolutePressure);
+            double half = VelleNix.Units.PascalsA.Instance.Convert(50662.5, pressureDevice.Channels[p].SensorUnit);
+            var rh = new RHMathChannel();
+            rh.AssignDataset(dry, 0, 0);
+            rh.AssignDataset(wet, 0, 1);
+            rh.PressureSource = PressureSource.Channel;
+            rh.AssignDataset(Readings(pressureDevice, 0, half, half), p, 2);
+            var onChannel = rh.Values.Select(v => v.Value).ToArray();
+            rh.PressureSource = PressureSource.Value;
+
+            Assert.NotEqual(fixedOnly.Values.Select(v => v.Value), onChannel);
+            Assert.Equal(fixedOnly.Values.Select(v => v.Value), rh.Values.Select(v => v.Value));
         }
 
         [Fact]

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using VelleNix.Channels;
 using VelleNix.Configuration;
 using VelleNix.Units;
@@ -69,6 +71,28 @@ namespace VelleNix.Tests
             copy.ReferenceUnitScale.Low = 0;
             Assert.Equal(5, copy.Gain, 9);
             Assert.Equal(0, copy.Offset, 9);
+        }
+
+        // A rate unit read back from a saved file (a graph's display unit) can be copied, and the
+        // copy converts as the saved unit does.
+        [Fact]
+        public void ARateUnitReadBackFromAFileCanBeCopied()
+        {
+            var saved = (RateUnit)RateUnit.GetRateUnitFromTime(TemperatureC.Instance, 60);
+            RateUnit loaded;
+            using (var stream = new MemoryStream())
+            {
+                var formatter = new BinaryFormatter();
+                formatter.Serialize(stream, saved);
+                stream.Position = 0;
+                loaded = (RateUnit)formatter.Deserialize(stream);
+            }
+
+            RateUnit copy = loaded.Clone();
+
+            Assert.Equal(loaded.Gain, copy.Gain);
+            Assert.Equal(loaded.Offset, copy.Offset);
+            Assert.Equal(loaded.Label, copy.Label);
         }
     }
 

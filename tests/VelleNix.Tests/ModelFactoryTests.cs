@@ -193,5 +193,27 @@ DAQXP16=DAQXP WRHTempGrow=WRHTempOffline WCO2Grow=WCO2RHTempOffline";
 
             Assert.Throws<DeviceRevisionNotSupportedException>(() => Device.GetNewLogger(info, null, Command.GetCommandSet(Device.DeviceModel.PRHTemp101)));
         }
+
+        // A batch start from a MicroTemp template goes to the loggers of the template's variant
+        // (majors above 2 have the 100 °C range, majors up to 2 the 80 °C one), and no others.
+        [Fact]
+        public void AMicroTempTemplateMatchesOnlyLoggersOfItsVariant()
+        {
+            Device template = Device.CreateVirtualDevice((int)Device.DeviceModel.MicroTemp, "REV3.0", 0, "MEM32K");
+
+            Assert.True(template.IsCompatibleWithDevice(Device.CreateVirtualDevice((int)Device.DeviceModel.MicroTemp, "REV4.0", 0, "MEM32K")));
+            Assert.False(template.IsCompatibleWithDevice(Device.CreateVirtualDevice((int)Device.DeviceModel.MicroTemp, "REV1.0", 0, "MEM32K")));
+        }
+
+        // A TransiTempII whose subtype marks the 10-second variant offers no 5-second rate and
+        // starts at 10 seconds.
+        [Fact]
+        public void ATenSecondTransiTempIIOffersNoFiveSecondRate()
+        {
+            Device logger = Device.CreateVirtualDevice((int)Device.DeviceModel.TransiTempII, "REV2.0", 8, "MEM32K");
+
+            Assert.DoesNotContain(logger.SupportedReadingRates, rate => rate.Seconds == 5);
+            Assert.Equal(10, logger.ReadingRate.Seconds);
+        }
     }
 }
