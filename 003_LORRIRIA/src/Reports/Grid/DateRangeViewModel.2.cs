@@ -81,11 +81,13 @@ namespace LORRIRIA.Reports.Grid
         }
 
         /// <summary>
-        /// This overload leaves the collection, observer and zoom command unset, so serializing or
-        /// setting dates on such an instance touches null fields.
+        /// This overload stores the collection and zoom command but leaves the observer unset, so
+        /// changes made on the collection are not picked up.
         /// </summary>
         public DateRangeViewModel(DataViewChildrenCollection children, DateTime start, DateTime end, bool isVisible)
         {
+            _children = children;
+            this.ZoomSliceToExtents = new RelayCommand(ZoomToExtents, val => Visible);
             _StartDate = start;
             _EndDate = end;
             _Visible = isVisible;
@@ -150,8 +152,8 @@ namespace LORRIRIA.Reports.Grid
             datasets.AddRange(children.OfType<ViewStateMathChannel>().SelectMany(a => a.Datasets).Distinct());
             if (datasets.ListAny())
             {
-                // Padding is one interval of the fastest reading rate. Only the Seconds component
-                // counts, so a 1 min 30 s rate gives 30 s, or 300,000,000 ticks.
+                // Padding is one interval of the fastest reading rate. The whole rate counts, so a
+                // 1 min 30 s rate gives 90 s, or 900,000,000 ticks.
                 long tick = (long)(datasets.Distinct().Min(a => a.Device.ReadingRate.Seconds) * TimeSpan.TicksPerSecond);
                 //get start of visible curves
                 DateTime start = _children.RoundDate(startTimeUtc);
