@@ -49,6 +49,8 @@ namespace LORRIRIA.Reports.Grid
 
         public DateRangeViewModel(DataViewChildrenCollection children, DateTime start, DateTime end, Boolean isVisible)
         {
+            _children = children;
+            ZoomSliceToExtents = new RelayCommand(ZoomToExtents, val => Visible);
             _StartDate = start;
             _EndDate = end;
             _Visible = isVisible;
