@@ -79,7 +79,7 @@ namespace LORRIRIA.Reports.Grid
                             return null;
 
                         return (a as MTDataGridRow).Time;
-                    }), "d" + Helpers.GetShortDateFormat())));
+                    }), Helpers.GetShortDateFormat())));
 
                 if (_sourceGrid.ColVisibleTime)
                     pdList.Add(new Tuple<int, PropertyDescription>(_sourceGrid.Grid.ColumnTime.DisplayIndex, new PropertyDescription("Column['Children[0]']", LORRIRIA.Properties.Resources.Time, new Func<object, object>((a) =>
