@@ -154,7 +154,7 @@ namespace LORRIRIA.Reports.Grid.Models
         private void _providers_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             // A Replace fills both lists, so the new items are added before the old ones are
-            // removed. A Reset fills neither and changes nothing here.
+            // removed. A Reset fills neither, so every view is let go.
             if (e.NewItems != null)
             {
                 AddProviders(e.NewItems.OfType<ViewStateBase>());
@@ -162,6 +162,10 @@ namespace LORRIRIA.Reports.Grid.Models
             if (e.OldItems != null)
             {
                 RemoveProviders(e.OldItems.OfType<ViewStateBase>());
+            }
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                RemoveProviders(_viewObserver.Keys.ToList());
             }
         }
 

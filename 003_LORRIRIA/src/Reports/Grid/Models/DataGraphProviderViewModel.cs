@@ -117,6 +117,10 @@ namespace LORRIRIA.Reports.Grid.Models
             {
                 RemoveProviders(e.OldItems.OfType<ViewStateBase>());
             }
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                RemoveProviders(_viewObserver.Keys.ToList());
+            }
         }
 
         /// <summary>
