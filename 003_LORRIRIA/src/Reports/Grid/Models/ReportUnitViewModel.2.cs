@@ -198,8 +198,13 @@ namespace LORRIRIA.Reports.Grid.Models
                     this.RemoveProviders(e.OldItems.OfType<ViewStateBase>());
                     break;
 
-                // Reset, Replace and Move are not handled, so the observers are left as they are
-                // for those actions.
+                case NotifyCollectionChangedAction.Reset:
+                    this.RemoveProviders(_observer.Keys.ToList());
+                    this.AddProviders(_report);
+                    break;
+
+                // Replace and Move are not handled, so the observers are left as they are for
+                // those actions.
                 default:
                     if (Debugger.IsAttached)
                     {
@@ -241,8 +246,7 @@ namespace LORRIRIA.Reports.Grid.Models
 
                 var engineeringUnits = new List<EngineeringUnit>();
 
-                // This checks every dataset in the report, not only the selected ones.
-                IEnumerable<DatasetViewState> datasets = from a in this._report.OfType<DatasetViewState>() where VelleNix.Extensions.IsEngineeringUnitEnabled(a.Dataset.Device, a.ChannelIndex) select a;
+                IEnumerable<DatasetViewState> datasets = from a in selectedItems.OfType<DatasetViewState>() where VelleNix.Extensions.IsEngineeringUnitEnabled(a.Dataset.Device, a.ChannelIndex) select a;
 
                 if (datasets.Any())
                 {
@@ -308,6 +312,7 @@ namespace LORRIRIA.Reports.Grid.Models
                 if (allWantedUnits.Count == 0)
                 {
                     this.rPotentialUnits = new Collection<Unit>(allWantedUnits);
+                    this.PotentialUnitCommands.Clear();
                     this.UnitValid = false;
 
                     this.Unit = null;

@@ -169,7 +169,11 @@ namespace LORRIRIA.Reports.Grid.Models
                 case NotifyCollectionChangedAction.Remove:
                     RemoveProviders(e.OldItems.OfType<ViewStateBase>());
                     break;
-                // Reset, Replace and Move are not handled. They only break into an attached
+                case NotifyCollectionChangedAction.Reset:
+                    RemoveProviders(_observer.Keys.ToList());
+                    AddProviders(_report);
+                    break;
+                // Replace and Move are not handled. They only break into an attached
                 // debugger.
                 default:
                     if (Debugger.IsAttached) Debugger.Break();
@@ -204,7 +208,7 @@ namespace LORRIRIA.Reports.Grid.Models
                 var items = SelectedItems;
                 List<EngineeringUnit> itemEngineeringUnits = new List<EngineeringUnit>();
 
-                var selectedDatasets = _report.OfType<DatasetViewState>().Where(a => a.Dataset.Device.IsEngineeringUnitEnabled(a.ChannelIndex));
+                var selectedDatasets = items.OfType<DatasetViewState>().Where(a => a.Dataset.Device.IsEngineeringUnitEnabled(a.ChannelIndex));
 
                 if (selectedDatasets.Any())
                 {
@@ -274,6 +278,7 @@ namespace LORRIRIA.Reports.Grid.Models
                 if (units.Count == 0)
                 {
                     rPotentialUnits = new Collection<Unit>(units);
+                    PotentialUnitCommands.Clear();
                     UnitValid = false;
                     Unit = null;
                     Console.WriteLine("11111111111111");
