@@ -128,6 +128,8 @@ namespace LORRIRIA.Reports.Grid
             // Only strictly positive offsets get a plus sign.
             if (tsFromEpoch.TotalMilliseconds > 0)
                 return "t +" + string.Format(TimeFormatString, tsFromEpoch);
+            else if (tsFromEpoch.TotalMilliseconds < 0)
+                return "t -" + string.Format(TimeFormatString, tsFromEpoch.Duration());
             else
                 return "t " + string.Format(TimeFormatString, tsFromEpoch);
         }
