@@ -163,7 +163,7 @@ namespace LORRIRIA.Reports
             Window owner;
             var list = new List<TItem>();
             // Without a choice of types, an instance is added directly
-            if (_allAvailableItems.Count() <= 1) list.Add(Activator.CreateInstance(typeof(TItem)) as TItem);
+            if (_allAvailableItems.Count() <= 1) list.Add(_allAvailableItems.FirstOrDefault() ?? Activator.CreateInstance(typeof(TItem)) as TItem);
             else
             {
                 owner = obj as Window;

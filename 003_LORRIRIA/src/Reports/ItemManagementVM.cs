@@ -127,7 +127,8 @@ namespace LORRIRIA.Reports
             Window win = null;
             var list = new List<TItem>();
             // The selection dialog is shown only when there is more than one candidate; otherwise
-            // TItem itself is instantiated directly, so it must be creatable with no arguments.
+            // TItem itself is instantiated directly, so it must be creatable with no arguments,
+            // unless TItem is abstract, in which case the single candidate is used.
             // Cancelling the dialog adds nothing.
             if(_allAvailableItems.Count() > 1)
             {
@@ -138,6 +139,8 @@ namespace LORRIRIA.Reports
                     foreach (TItem i in dialog.SelectedItems)
                         list.Add(i);
             }
+            else if (typeof(TItem).IsAbstract && _allAvailableItems.Any())
+                list.Add(_allAvailableItems.First());
             else
                 list.Add(Activator.CreateInstance(typeof(TItem)) as TItem);
             foreach (var i in list)
