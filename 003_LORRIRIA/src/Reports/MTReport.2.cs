@@ -225,7 +225,7 @@ namespace LORRIRIA.Reports
 						_passHash = info.GetString("LORRIRIAReportP");
 						break;
 					case "LORRIRIAReportCD":
-						CoolingFlags = (CoolingFlagCollection)info.GetValue("LORRIRIAReportCD", typeof(CoolingFlagCollection));
+						_coolingFlags = (CoolingFlagCollection)info.GetValue("LORRIRIAReportCD", typeof(CoolingFlagCollection));
 						break;
 					case "LORRIRIAReportTM":
 						_tempMarkers = (TimeMarkerCollection[])info.GetValue("LORRIRIAReportTM", typeof(TimeMarkerCollection[]));
