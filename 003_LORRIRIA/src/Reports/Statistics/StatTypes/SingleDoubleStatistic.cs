@@ -70,9 +70,9 @@ namespace LORRIRIA.Reports.Statistics.StatTypes
         }
 
         /// <summary>
-        /// Runs before the fields are restored, so every loaded statistic shows its formatted name.
+        /// Runs after the fields are restored, so every loaded statistic shows its formatted name.
         /// </summary>
-        [OnDeserializing]
+        [OnDeserialized]
         private void OnDeserialized(StreamingContext context)
         {
             this.CalcChanged = true;
