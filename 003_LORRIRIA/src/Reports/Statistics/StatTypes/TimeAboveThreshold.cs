@@ -50,6 +50,7 @@ namespace LORRIRIA.Reports.Statistics.StatTypes
             var accumCalc = new TimeAboveThreshold();
             accumCalc.Threshold = Threshold;
             accumCalc.Unit = Unit;
+            accumCalc.IncludeThreshold = IncludeThreshold;
             return accumCalc;
         }
     }
