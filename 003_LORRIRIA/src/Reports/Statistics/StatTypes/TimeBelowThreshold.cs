@@ -43,6 +43,7 @@ namespace LORRIRIA.Reports.Statistics.StatTypes
             var accumCalc = new TimeBelowThreshold();
             accumCalc.Threshold = Threshold;
             accumCalc.Unit = Unit;
+            accumCalc.IncludeThreshold = IncludeThreshold;
             return accumCalc;
         }
     }
