@@ -43,6 +43,9 @@ namespace LORRIRIA.Reports
                     case "IsVisible":
                         IsVisible = info.GetBoolean(entry.Name);
                         break;
+                    case "AllowDragging":
+                        AllowDragging = info.GetBoolean(entry.Name);
+                        break;
                     case "Thickness":
                         Thickness = info.GetDouble(entry.Name);
                         break;
