@@ -215,7 +215,7 @@ namespace LORRIRIA
                 templateDevice.StopReading = (txtStopReadings.Value.GetValueOrDefault());
                 templateDevice.StopDate = VelleNix.Extensions.MTEPOCH;
             }
-            else if ((rbStartManual.IsChecked ?? false) && templateDevice.Features.PushbuttonType == VelleNix.Device.DevicePushbuttonType.DurationBased)
+            if ((rbStartManual.IsChecked ?? false) && templateDevice.Features.PushbuttonType == VelleNix.Device.DevicePushbuttonType.DurationBased)
                 templateDevice.SetStartDelay(tsManualDelay.Value.GetValueOrDefault().TotalSeconds);
 
             templateDevice.ReadingRate = (VelleNix.Device.ReadingRateInfo)comboReadingRate.SelectedItem;
@@ -364,7 +364,7 @@ namespace LORRIRIA
                     startDate = startDate.TruncateMilliseconds();
 
                     TimeSpan logTime = maxLogTime;
-                    if (rbStopTimed.IsChecked.Value)
+                    if (rbStopTimed.IsChecked.Value && dtTimedStop.Value.HasValue)
                         logTime = dtTimedStop.Value.Value - startDate;
                     else if (rbStopReadings.IsChecked.Value)
                         logTime = TimeSpan.FromSeconds(Math.Min((txtStopReadings.Value.GetValueOrDefault()) * readingRate, TimeSpan.MaxValue.TotalSeconds - 1d));
