@@ -186,9 +186,9 @@ namespace LORRIRIA
             List<object> list = new List<object>();
             if (channel.HasThermocouple)
             {
-                // With a voltage target in sensor mode, the value is snapped to the resolution
+                // With a temperature target in sensor mode, the value is snapped to the resolution
                 // step and then converted back to a voltage reading using the thermocouple type.
-                if (toUnit.Type == VelleNix.Units.UnitType.Voltage && !useDisplayUnit)
+                if (toUnit.Type == VelleNix.Units.UnitType.Temperature && !useDisplayUnit)
                 {
                     double arbitrary = channel.Resolution * channel.DisplayUnit.GetRelativeGain(toUnit);
                     valueToConvert = Math.Round(valueToConvert / arbitrary) * arbitrary;
