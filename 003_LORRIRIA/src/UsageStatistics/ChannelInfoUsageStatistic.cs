@@ -51,8 +51,8 @@ namespace LORRIRIA.UsageStatistics
 		/// </summary>
 		public void UpdateValues(double value)
 		{
-			this.MaxValue = Math.Max(this.MaxValue, value);
-			this.MinValue = Math.Min(this.MinValue, value);
+			this.MaxValue = this.Number == 0 ? value : Math.Max(this.MaxValue, value);
+			this.MinValue = this.Number == 0 ? value : Math.Min(this.MinValue, value);
 			this.Value += value;
 			this.Number++;
 		}
