@@ -314,6 +314,10 @@ namespace LORRIRIA.UsageStatistics
         /// <returns>Whether or not the X,Y,Width,Height are the same.</returns>
         public static bool operator ==(ScreenBounds left, ScreenBounds right)
         {
+            if (ReferenceEquals(left, right))
+                return true;
+            if (ReferenceEquals(left, null) || ReferenceEquals(right, null))
+                return false;
             // Compares the same four fields as Equals, so == and Equals agree for two non-null
             // bounds.
             if (left.X == right.X)
