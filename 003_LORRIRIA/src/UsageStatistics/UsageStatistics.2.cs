@@ -325,7 +325,7 @@ namespace LORRIRIA.UsageStatistics
             //Win Registry
             int iValue;
             // Set to -1 when the value can't be read.
-            if (Helpers.TryGetHKLMValue<int>(@"SYSTEM\CurrentControlSet\Services\USBFP\Enum", @"Count", out iValue))
+            if (Helpers.TryGetHKLMValue<int>(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full", @"Release", out iValue))
                 DotNetVersionReg = iValue;
             else
                 DotNetVersionReg = -1;
