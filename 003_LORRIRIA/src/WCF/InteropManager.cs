@@ -120,7 +120,8 @@ namespace LORRIRIA.WCF
                 if (smb == null)
                 {
                     smb = new ServiceMetadataBehavior();
-                    smb.HttpGetEnabled = true;
+                    smb.HttpGetEnabled = !settings.InteropUseHTTPS;
+                    smb.HttpsGetEnabled = settings.InteropUseHTTPS;
                     smb.MetadataExporter.PolicyVersion = PolicyVersion.Policy15;
                     httpHost.Description.Behaviors.Add(smb);
                 }
