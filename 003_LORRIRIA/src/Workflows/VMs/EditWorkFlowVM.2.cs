@@ -62,7 +62,7 @@ namespace LORRIRIA.Workflows.VMs
                 var last = Triggers.LastOrDefault();
                 var newTrigger = last == null ? new DeviceConnectedWorkFlowTrigger() : last.SelectedTrigger.Clone();
                 if (last != null)
-                    newTrigger.Target = last.TargetVM.SelectedTarget.Clone();
+                    newTrigger.Target = last.TargetVM.SelectedTarget == null ? null : last.TargetVM.SelectedTarget.Clone();
                 var triggerVM = new WorkFlowTriggerVM(newTrigger, ViewService);
                 Triggers.Add(triggerVM);
                 SelectedTriggerVM = triggerVM;
@@ -384,7 +384,9 @@ namespace LORRIRIA.Workflows.VMs
             // devices. Each conflicting name is listed, and anything but Yes aborts the save.
             if (_isNew)
             {
-                var wrfs = Preferences.Workflows.Where(w => w.Enabled && w.ContainsConflictingDevices(WorkFlow));
+                // The edited triggers' targets are checked: WorkFlow's triggers are only written on save.
+                var targets = Triggers.Select(a => a.TargetVM.SelectedTarget).ToList();
+                var wrfs = Preferences.Workflows.Where(w => w.Enabled && w.Triggers.Any(t => targets.Any(t.Target.IsSimilar)));
                 if (wrfs.Any())
                 {
                     var sb = new StringBuilder();

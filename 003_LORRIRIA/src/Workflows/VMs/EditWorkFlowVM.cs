@@ -71,7 +71,7 @@ namespace LORRIRIA.Workflows.VMs
                     // The new condition copies the last one, and its target is cloned so the two
                     // conditions never share one target instance.
                     trigger = lastTrigger.SelectedTrigger.Clone();
-                    trigger.Target = lastTrigger.TargetVM.SelectedTarget.Clone();
+                    trigger.Target = lastTrigger.TargetVM.SelectedTarget?.Clone();
                 }
 
                 var vm = new WorkFlowTriggerVM(trigger, ViewService);
