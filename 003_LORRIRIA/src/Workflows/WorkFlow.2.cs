@@ -791,9 +791,6 @@ namespace LORRIRIA.Workflows
             // sees no change and returns without setting Disabled.
             Enabled = _deserializedEnabled;
 
-            // The trigger mode is always reset to Or on load, regardless of the stored value.
-            TriggerMode = WorkFlowTriggerMode.Or;
-
             UpdateNextRunTime();
         }
 

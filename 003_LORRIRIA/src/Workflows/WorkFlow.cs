@@ -851,7 +851,6 @@ namespace LORRIRIA.Workflows
             // unchanged. A workflow loaded as disabled would otherwise keep the default status.
             Status = _deserializedEnabled ? WorkflowStatus.Ready : WorkflowStatus.Disabled;
             Enabled = _deserializedEnabled;
-            TriggerMode = WorkFlowTriggerMode.Or;
             UpdateNextRunTime();
         }
 
