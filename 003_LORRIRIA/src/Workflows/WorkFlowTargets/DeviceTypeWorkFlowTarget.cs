@@ -6,7 +6,8 @@ using LORRIRIA.Utility.Extensions;
 
 using Newtonsoft.Json.Linq;
 
-using VelleNix.Device;
+using Device = VelleNix.Device;
+using DeviceModel = VelleNix.Device.DeviceModel;
 
 namespace LORRIRIA.Workflows.WorkFlowTargets
 {
