@@ -60,8 +60,8 @@ namespace LORRIRIA.Workflows.WorkFlowTargets {
             if( target is AllDevicesWorkFlowTarget ) return true;
             // Any target naming the same serial, or one covering all loggers, overlaps with this
             // one.
-            if( target is DeviceAndSerialWorkFlowTarget && (target as DeviceAndSerialWorkFlowTarget).Serial.Equals(Serial, StringComparison.OrdinalIgnoreCase) ) return true;
-            if( target is SerialWorkFlowTarget && (target as SerialWorkFlowTarget).Serial.Equals(Serial, StringComparison.OrdinalIgnoreCase) ) return true;
+            if( target is DeviceAndSerialWorkFlowTarget && string.Equals((target as DeviceAndSerialWorkFlowTarget).Serial, Serial, StringComparison.OrdinalIgnoreCase) ) return true;
+            if( target is SerialWorkFlowTarget && string.Equals((target as SerialWorkFlowTarget).Serial, Serial, StringComparison.OrdinalIgnoreCase) ) return true;
             return false;
         }
 
