@@ -332,6 +332,8 @@ namespace LORRIRIA.Workflows.WorkFlowTriggers
                     return MatchWeeklyTrigger(now, firstTriggerDT);
 
                 case Recurrence.Yearly:
+                    if ((now.Year - firstTriggerDT.Year).Mod(YearInterval) != 0)
+                        return false;
                     if (ByPattern)
                     {
                         return (int)MonthOfYear == now.Month && now.DayOfWeek == DayOfWeek && MatchWeekOfMonth(now, WeekOfMonth);
@@ -552,7 +554,7 @@ namespace LORRIRIA.Workflows.WorkFlowTriggers
                 case Recurrence.Yearly:
                     bool v = YearInterval > 0;
                     if (!ByPattern)
-                        return v && DayInterval > 0 && (DayInterval <= DateTime.DaysInMonth(GetNextTriggerTime().Year,
+                        return v && DayInterval > 0 && DayInterval <= DateTime.DaysInMonth(2000, (int) MonthOfYear) && (DayInterval <= DateTime.DaysInMonth(GetNextTriggerTime().Year,
                                                                                             (int) MonthOfYear));
                     return v;
                 case Recurrence.OneOff:

@@ -747,7 +747,7 @@ namespace LORRIRIA.Workflows.WorkFlowTriggers
                 case Recurrence.Yearly:
                     var val = YearInterval > 0;
                     if (ByPattern) return val;
-                    if (val && DayInterval > 0)
+                    if (val && DayInterval > 0 && DayInterval <= DateTime.DaysInMonth(2000, (int)MonthOfYear))
                     {
                         var day = DayInterval;
                         var nextTime = GetNextTriggerTime();
