@@ -75,7 +75,7 @@ internal static class AppExtensions
     internal static MenuItem GetItemByName(this ContextMenu contextMenu, string name)
     {
         MenuItem matchingItem = null;
-        foreach (MenuItem menuItem in contextMenu.Items)
+        foreach (MenuItem menuItem in contextMenu.Items.OfType<MenuItem>())
         {
             if (menuItem.Name.Equals(name))
             {
@@ -97,7 +97,7 @@ internal static class AppExtensions
     internal static MenuItem GetSubItemByName(this MenuItem parent, string name)
     {
         MenuItem matchingItem = null;
-        foreach (MenuItem menuItem in parent.Items)
+        foreach (MenuItem menuItem in parent.Items.OfType<MenuItem>())
         {
             if (menuItem.Name.Equals(name))
             {
