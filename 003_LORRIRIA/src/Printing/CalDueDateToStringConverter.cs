@@ -24,8 +24,10 @@ namespace LORRIRIA.Printing
 
             DateTime calibrationDate = (DateTime)value;
 
-            // MTEPOCH stands for a calibration date that has not been set.
-            if (calibrationDate == VelleNix.Extensions.MTEPOCH)
+            // MTEPOCH (in UTC or local time) or the minimum date stands for a calibration date that has not been set.
+            if (calibrationDate == VelleNix.Extensions.MTEPOCH
+                || calibrationDate == VelleNix.Extensions.MTEPOCH.ToLocalTime()
+                || calibrationDate == DateTime.MinValue)
                 return Properties.Resources.Required;
 
             return ExtensionMethods.GetCalibrationDueDate(calibrationDate).ToString(Helpers.GetShortDateFormat());

@@ -34,8 +34,10 @@ namespace Converters
             System.DateTime calDate = device.CalibrationDate;
             #endregion
             #region Handle Calibration Date Type
-            // MTEPOCH stands for a calibration date that has not been set.
-            if (calDate == VelleNix.Extensions.MTEPOCH)
+            // MTEPOCH (in UTC or local time) or the minimum date stands for a calibration date that has not been set.
+            if (calDate == VelleNix.Extensions.MTEPOCH
+                || calDate == VelleNix.Extensions.MTEPOCH.ToLocalTime()
+                || calDate == System.DateTime.MinValue)
             {
                 return LORRIRIA.Properties.Resources.Required;
             }
