@@ -25,7 +25,7 @@ namespace Converters
             #region Prev
             var prev = value as DatasetPreviewViewModel;
 
-            if (value == null) return null;
+            if (prev == null) return null;
 
             // The string starts from the readings count, and nothing is added when there are zero
             // triggers.
