@@ -23,7 +23,7 @@ namespace LORRIRIA
             SolidColorBrush brush = (SolidColorBrush)(value as SolidColorBrush);
             // A null parameter converts to 0, and 0 means fully opaque. Otherwise the parameter
             // becomes the opacity, for example "0.5" gives half opacity.
-            double param = System.Convert.ToDouble(parameter);
+            double param = System.Convert.ToDouble(parameter, System.Globalization.CultureInfo.InvariantCulture);
             if(0 == param)
             {
                 opacity = 1.0;
