@@ -388,8 +388,9 @@ namespace LORRIRIA
         {
             using (var tempDB = GetNewDBEntity())
             {
-                // Matches the value against every stored property, not only credentials.
-                return tempDB.Properties.ToArray().Any(n => n.PropertyValue.Equals(pass));
+                // Matches the value against stored admin credentials only.
+                var prefix = StringResolver.GetString(1311444325);
+                return tempDB.Properties.ToArray().Any(n => n.PropertyName.StartsWith(prefix) && n.PropertyValue.Equals(pass));
             }
         }
 
