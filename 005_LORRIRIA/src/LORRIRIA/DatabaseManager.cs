@@ -1344,13 +1344,21 @@ namespace LORRIRIA
                     for (var i = 0; i < toRemove.Length; i++)
                     {
                         var key = toRemove[i];
-                        // The view state is first unlinked from the collection and then deleted,
-                        // so no link row is left pointing at a deleted view.
+                        // The view state is first unlinked from the collection and then deleted
+                        // unless another collection still uses it, so no link row is left pointing
+                        // at a deleted view.
                         var dvs = collection.DatasetViewStates.First(n => n.DatasetViewID == key);
 
+                        if (!dvs.Collections.IsLoaded)
+                            dvs.Collections.Load();
+                        var isShared = dvs.Collections.Any(l => l.CollectionID != collection.CollectionID);
+
                         collection.DatasetViewStates.Remove(dvs);
-                        //All annotations are deleted on a cascade
-                        tempDB.DeleteObject(dvs);
+                        if (!isShared)
+                        {
+                            //All annotations are deleted on a cascade
+                            tempDB.DeleteObject(dvs);
+                        }
                     }
 
                     foreach (var key in toAdd)
@@ -1491,7 +1499,7 @@ namespace LORRIRIA
 
         /// <summary>
         /// Writes each dataset's raw data to its own file in exportDir. The file name adds the
-        /// current file time, so repeated exports do not overwrite earlier ones.
+        /// dataset key and the current file time, so exports do not overwrite earlier ones.
         /// </summary>
         public static void MassExport(String exportDir)
         {
@@ -1500,7 +1508,7 @@ namespace LORRIRIA
                 foreach (var current in tempDB.Datasets)
                 {
                     // This reads every dataset's Data row as it goes, one query per dataset.
-                    File.WriteAllBytes(exportDir + @"\" + current.User_DeviceID + "-" + DateTime.Now.ToFileTime().ToString() + ".mad", current.Data.Data);
+                    File.WriteAllBytes(exportDir + @"\" + current.User_DeviceID + "-" + current.DatasetID + "-" + DateTime.Now.ToFileTime().ToString() + ".mad", current.Data.Data);
                 }
             }
         }
