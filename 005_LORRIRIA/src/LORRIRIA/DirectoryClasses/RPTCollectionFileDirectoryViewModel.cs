@@ -79,7 +79,7 @@ namespace LORRIRIA.DirectoryClasses
         {
             get
             {
-                return new Uri("Omega/Resources/FolderFileReportCollection.xaml", UriKind.Absolute);
+                return new Uri("pack://application:,,,/Omega/Resources/FolderFileReportCollection.xaml", UriKind.Absolute);
             }
         }
 
