@@ -8,7 +8,7 @@ namespace LORRIRIA.DirectoryClasses
     /// </summary>
     public class RPTHiddenRootDirectoryViewModel : RPTDirectoryViewModel
     {
-        protected override System.Uri IconURI => new System.Uri("Omega/Resources/FolderFileReportCollection.xaml", System.UriKind.Absolute);
+        protected override System.Uri IconURI => new System.Uri("pack://application:,,,/Omega/Resources/FolderFileReportCollection.xaml", System.UriKind.Absolute);
         public override bool IsRoot => true;
     }
 }
