@@ -291,6 +291,8 @@ namespace LORRIRIA.Exporters
 
             //Needed to modify ChartXML directly to ensure markers did not show
             var node = chart.ChartXml.DocumentElement.GetElementsByTagName("c:ser")[0];
+            if (node == null)
+                return;
             // Only the first series is edited. Its "no marker" setting becomes a size-5 circle
             // with no outline. The replacement only happens if the XML text matches exactly;
             // otherwise nothing changes.
