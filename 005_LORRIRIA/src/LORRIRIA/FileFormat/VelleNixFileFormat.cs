@@ -285,6 +285,18 @@ namespace LORRIRIA.FileFormat
             // Add in the length of the preview bytes
             if (_preview == null)
                 byteList.AddRange(BitConverter.GetBytes(0U));
+            else
+            {
+                PngBitmapEncoder encoder = new PngBitmapEncoder();
+                encoder.Frames.Add(BitmapFrame.Create(_preview));
+                using (MemoryStream ms = new MemoryStream())
+                {
+                    encoder.Save(ms);
+                    byte[] previewBytes = ms.ToArray();
+                    byteList.AddRange(BitConverter.GetBytes(previewBytes.Length));
+                    byteList.AddRange(previewBytes);
+                }
+            }
 
             //Add in the length of the header bytes
             byte[] headerBytes = Header.Serialise();
