@@ -49,6 +49,10 @@ namespace LORRIRIA
 					Thread.Sleep(interval);
 					waited += interval;
 				}
+				if (supportedTypes == null)
+				{
+					supportedTypes = new UnitType[0];
+				}
 				List<Tuple<Device, List<Unit>>> incompatible = new List<Tuple<Device, List<Unit>>>();
 				List<Device> compatible = new List<Device>();
 				foreach (Device device in devices)
@@ -57,8 +61,8 @@ namespace LORRIRIA
 					foreach (Channel channel in device.Channels)
 					{
 						Unit unit = channel.SensorUnit;
-						// If the poll above timed out with supportedTypes still null, this call
-						// throws before any device is enabled.
+						// If the poll above timed out with no list, supportedTypes is empty and
+						// every unit counts as unsupported.
 						if (!supportedTypes.Contains(unit.Type))
 						{
 							unsupportedUnits.Add(unit);
