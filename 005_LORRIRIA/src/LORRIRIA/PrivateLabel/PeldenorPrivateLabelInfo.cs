@@ -167,7 +167,7 @@ namespace LORRIRIA.PrivateLabel
                 // with the milliampere label. Every other unit base keeps its own label.
                 if (channel.SensorUnit.Base == UnitBase.Amperes)
                 {
-                    range *= 1000;
+                    range = (int)(1000 * channel.SensorRange.Maximum);
                     unit = Milliamperes.Instance.Label.ToUpper();
                 }
 
@@ -314,6 +314,7 @@ namespace LORRIRIA.PrivateLabel
             labels.Add(Device.DeviceModel.TCTempPressure, new DeviceLabelingInfo(StringResolver.GetString(1311496183), (a) =>
             {
                 nameFormat = StringResolver.GetString(1311497370);
+                labeled = false;
                 descFormat = LORRIRIA.Properties.PrivateLabelRes.TCTempPressRecorderRangeFormat;
                 range = (int)a.Channels[2].SensorRange.Maximum;
 
@@ -345,6 +346,7 @@ namespace LORRIRIA.PrivateLabel
             labels.Add(Device.DeviceModel.StrainGauge, new DeviceLabelingInfo(StringResolver.GetString(1311496171), (a) =>
             {
                 nameFormat = StringResolver.GetString(1311497407);
+                labeled = false;
                 descFormat = LORRIRIA.Properties.PrivateLabelRes.StrainGaugeRangeFormat;
                 // The maximum is scaled by 1000 before truncation. A Maximum of 0.025 gives 25,
                 // and 1 gives 1000. A value just below a case, such as 0.0249, truncates to 24 and
@@ -384,6 +386,7 @@ namespace LORRIRIA.PrivateLabel
             labels.Add(Device.DeviceModel.StrainGaugeB, new DeviceLabelingInfo(StringResolver.GetString(1311495681), (a) =>
             {
                 nameFormat = StringResolver.GetString(1311497442);
+                labeled = false;
                 descFormat = LORRIRIA.Properties.PrivateLabelRes.StrainGaugeRangeFormat;
                 range = (int)(1000 * a.Channels[0].SensorRange.Maximum);
 
@@ -673,6 +676,7 @@ namespace LORRIRIA.PrivateLabel
             labels.Add(Device.DeviceModel.TCRange, new DeviceLabelingInfo(StringResolver.GetString(1311495856), (a) =>
             {
                 nameFormat = StringResolver.GetString(1311497154);
+                labeled = false;
                 range = (int)a.Channels[0].SensorRange.Maximum;
 
                 var unitLabel = a.Channels[0].SensorUnit.Base == UnitBase.PSIA ?
