@@ -422,7 +422,7 @@ namespace LORRIRIA.PrivateLabel
             ImageSourceConverter imageSourceConverter = new ImageSourceConverter();
 
             // Our images are in the application directory, not the build directory, so we need to propend the drive/path information.
-            return imageSourceConverter.ConvertFromString(string.Format("pack://file:,,,/{0}", path)) as ImageSource;
+            return imageSourceConverter.ConvertFromString(string.Format("pack://siteoforigin:,,,/{0}", path)) as ImageSource;
         }
 
         /// <summary>
