@@ -148,7 +148,7 @@ namespace LORRIRIA
             {
                 // The filtered set is copied with ToArray because acknowledging removes each alarm
                 // from TriggeredAlarms, which may be the list being enumerated.
-                foreach (var alarm in alarms.Where(a => a.Conditions.SelectMany(m => m.Results).Any(r => r.LastReadingIndex > -1)).ToArray())
+                foreach (var alarm in alarms.Where(a => a.GetType() == typeof(AlarmTriggeredViewModel) && a.Conditions.SelectMany(m => m.Results).Any(r => r.LastReadingIndex > -1)).ToArray())
                 {
                     //Audit and Log Ack
                     string log = String.Format(AuditTrailRes.AlarmRuleAcknowledgedFormat, alarm.Rule.Name, alarm.TriggerTime, acknowledgementVM.Action, acknowledgementVM.Comments);

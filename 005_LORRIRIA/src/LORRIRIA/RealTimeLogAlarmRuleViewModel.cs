@@ -132,7 +132,7 @@ namespace LORRIRIA
 
                 // The same reading filter as the enable check: alarms with no reading are not
                 // annotated, audited or removed here.
-                foreach (var alarm in alarms.Where(a => a.Conditions.SelectMany(c => c.Results).Any(r => r.LastReadingIndex > -1)).ToArray())
+                foreach (var alarm in alarms.Where(a => a.GetType() == typeof(AlarmTriggeredViewModel) && a.Conditions.SelectMany(c => c.Results).Any(r => r.LastReadingIndex > -1)).ToArray())
                 {
                     string auditMsg = String.Format(AuditTrailRes.AlarmRuleAcknowledgedFormat, alarm.Rule.Name, alarm.TriggerTime, vm.Action, vm.Comments);
 
