@@ -408,9 +408,9 @@ namespace LORRIRIA.Reports.DSViewStates
         protected ViewStateBase(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext ctxt)
             : this()
         {
-            // Annotations are read only outside a persistence context. GetObjectData writes them
+            // Annotations are read only in the File context. GetObjectData writes them
             // only for the File context.
-            if (ctxt.State != System.Runtime.Serialization.StreamingContextStates.Persistence)
+            if (ctxt.State == System.Runtime.Serialization.StreamingContextStates.File)
             {
                 //Restore the annotations into this instance.
                 VSAnnotation[] annotationsArray = (VSAnnotation[])info.GetValue("Annotations", typeof(VSAnnotation[]));
