@@ -85,11 +85,11 @@ namespace LORRIRIA.Reports
         protected override void OnCollectionChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             base.OnCollectionChanged(e);
-            if (e.NewItems != null)
+            if (e.NewItems != null && e.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Move)
                 foreach (DatasetSummaryVM d in e.NewItems)
                     d.PropertyChanged += SummaryChanged;
 
-            if (e.OldItems != null)
+            if (e.OldItems != null && e.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Move)
                 foreach (DatasetSummaryVM d in e.OldItems)
                 {
                     d.PropertyChanged -= SummaryChanged;

@@ -76,12 +76,12 @@ namespace LORRIRIA.Reports
             base.OnCollectionChanged(e);
 
             // Monitor changes in each item property
-            if (e.NewItems != null)
+            if (e.NewItems != null && e.Action != NotifyCollectionChangedAction.Move)
                 foreach (DatasetSummaryVM item in e.NewItems)
                     item.PropertyChanged += SummaryChanged;
 
             // Stop monitoring changes in each old item property
-            if (e.OldItems != null)
+            if (e.OldItems != null && e.Action != NotifyCollectionChangedAction.Move)
                 foreach (DatasetSummaryVM item in e.OldItems)
                 {
                     item.PropertyChanged -= SummaryChanged;
