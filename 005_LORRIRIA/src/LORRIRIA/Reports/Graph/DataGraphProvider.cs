@@ -359,7 +359,7 @@ namespace LORRIRIA.Reports.Graph
             Rect full = ZoomBox;
             full.Height = 1;
             full.Y = 0;
-            Plotter.Viewport.Visible = ZoomBox.Zoom(ZoomBox.GetCenter(), 1.1);
+            Plotter.Viewport.Visible = full.Zoom(full.GetCenter(), 1.1);
         }
 
         public void Detach()
