@@ -148,6 +148,14 @@ namespace LORRIRIA.Reports.Graph
 		{
 			base.ProcessReportDetached();
 
+			foreach (DataGraphProvider provider in Channels)
+			{
+				provider.PropertyChanged -= provider_PropertyChanged;
+
+				provider.View.ViewPointsChanged -= channel_ViewPointsChanged;
+				provider.View.PropertyChanged -= channel_PropertyChanged;
+			}
+
 			Channels.Clear();
 			Channels.CollectionChanged -= Channels_CollectionChanged;
 		}
