@@ -27,8 +27,8 @@ namespace LORRIRIA.Reports.Graph
         #region Properties
 
         /// <summary>
-        /// Expects a non-null value, because its Item is passed straight to the line's Channel. The
-        /// line must be a SingleChannelCalculatedValueLine.
+        /// Its Item is passed to the line's Channel; null clears the Channel. The line must be a
+        /// SingleChannelCalculatedValueLine.
         /// </summary>
         public SelectedItemVM2<DataGraphProvider> SelectedChannel
         {
@@ -42,7 +42,7 @@ namespace LORRIRIA.Reports.Graph
                     return;
 
                 _selectedChannel = value;
-                (Item as SingleChannelCalculatedValueLine).Channel = _selectedChannel.Item;
+                (Item as SingleChannelCalculatedValueLine).Channel = _selectedChannel != null ? _selectedChannel.Item : null;
                 OnPropertyChanged("SelectedChannel");
             }
         }
