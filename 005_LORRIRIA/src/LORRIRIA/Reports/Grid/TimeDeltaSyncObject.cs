@@ -121,7 +121,7 @@ namespace LORRIRIA.Reports.Grid
             StringBuilder sb = new StringBuilder("{0:");
 
             if (Math.Abs(ts.TotalDays) >= 1)
-                sb.Append("%d.");
+                sb.Append(@"d\.");
             if (Math.Abs(ts.TotalHours) >= 1)
                 sb.Append(@"hh\:");
             if (Math.Abs(ts.TotalMinutes) >= 1)
@@ -132,7 +132,7 @@ namespace LORRIRIA.Reports.Grid
             int sigDigits = MTReport.GetNumberofSigDigits(MinTimeDeltaSeconds);
 
             if (sigDigits > 0)
-                sb.Append("." + new string('f', sigDigits));
+                sb.Append(@"\." + new string('f', sigDigits));
 
             sb.Append('}');
 
