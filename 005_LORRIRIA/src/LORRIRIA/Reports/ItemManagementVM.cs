@@ -176,7 +176,7 @@ namespace LORRIRIA.Reports
         private void DoAdd(object obj)
         {
             List<TItem> items = new List<TItem>();
-            // With at most one available type no dialog is shown and a plain TItem is created. The
+            // With at most one available type no dialog is shown and that type, or a plain TItem when none, is used. The
             // command parameter owns the dialog when it is a Window, and a cancelled dialog adds
             // nothing.
             if (_allAvailableItems.Count() > 1)
@@ -189,7 +189,7 @@ namespace LORRIRIA.Reports
             }
             else
             {
-                items.Add(Activator.CreateInstance(typeof(TItem)) as TItem);
+                items.Add(_allAvailableItems.FirstOrDefault() ?? Activator.CreateInstance(typeof(TItem)) as TItem);
             }
 
             foreach (TItem item in items)
