@@ -65,6 +65,7 @@ namespace LORRIRIA.Reports.Statistics.StatTypes
             var stat = new TimeAboveThreshold();
             stat.Threshold = this.Threshold;
             stat.Unit = this.Unit;
+            stat.IncludeThreshold = this.IncludeThreshold;
             return stat;
         }
     }
