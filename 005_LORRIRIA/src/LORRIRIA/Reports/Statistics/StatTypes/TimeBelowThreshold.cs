@@ -65,6 +65,7 @@ namespace LORRIRIA.Reports.Statistics.StatTypes
             var stat = new TimeBelowThreshold();
             stat.Threshold = this.Threshold;
             stat.Unit = this.Unit;
+            stat.IncludeThreshold = this.IncludeThreshold;
             return stat;
         }
     }
