@@ -25,6 +25,7 @@ namespace LORRIRIA.Security
 	{
 		private bool isNewUser;
 		private bool isNewGroup;
+		private bool groupSaveFailed;
 
 		/// <summary>
 		/// Dependency property attached to the <see cref="Users"/> property.
@@ -237,6 +238,8 @@ namespace LORRIRIA.Security
 					{
 						case MessageBoxResult.Yes:
 							this.SaveGroup();
+							if (this.groupSaveFailed)
+								return;
 							break;
 						case MessageBoxResult.No:
 							break;
@@ -708,6 +711,7 @@ namespace LORRIRIA.Security
 
 		private void SaveGroup()
 		{
+			this.groupSaveFailed = false;
 			var group = this.lstGroups.SelectedItem as Group;
 
 			if (group == null)
@@ -725,6 +729,7 @@ namespace LORRIRIA.Security
 			catch (ArgumentException e)
 			{
 				MessageBox.Show(string.Format(SecurityRes.UnableToUpdateGroupformat, e.Message));
+				this.groupSaveFailed = true;
 			}
 		}
 
