@@ -257,12 +257,9 @@ namespace LORRIRIA.Workflows.WorkFlowActions
         {
             var action = new CreateReportWorkFlowAction
             {
-                SaveToFile = SaveToFile,
-                SaveToDatabase = SaveToDatabase,
+                _reportSaveLocations = _reportSaveLocations,
 
-                CreateGraph = CreateGraph,
-                CreateDataTable = CreateDataTable,
-                CreateStatistics = CreateStatistics,
+                _reportCreationTypes = _reportCreationTypes,
 
                 DatabaseFolder = DatabaseFolder,
                 FilePath = FilePath
