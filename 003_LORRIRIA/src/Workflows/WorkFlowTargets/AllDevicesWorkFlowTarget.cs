@@ -79,7 +79,8 @@ namespace LORRIRIA.Workflows.WorkFlowTargets
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // All instances are equal, so they share one hash code.
+            return typeof(AllDevicesWorkFlowTarget).GetHashCode();
         }
         #endregion
 

@@ -52,8 +52,8 @@ namespace LORRIRIA.Workflows.WorkFlowTargets
 
         public override int GetHashCode()
         {
-            // Uses the base hash, so equal instances need not share a hash code.
-            return base.GetHashCode();
+            // All instances are equal, so they share one hash code.
+            return typeof(AllDevicesWorkFlowTarget).GetHashCode();
         }
 
         #endregion
