@@ -23,7 +23,7 @@ internal sealed class UnitValueConverter : IMultiValueConverter
         Object value = values[0];
         VelleNix.Units.Unit unit = values[1] as VelleNix.Units.Unit;
 
-        if (unit == null)
+        if (unit == null || value == null)
             return value;
 
         double dVal = 0;
