@@ -39,14 +39,14 @@ internal sealed class VersionTolerantBinder : SerializationBinder
 
         // References to this executable, with any version, are redirected to its current full name
         // and version.
-        Regex regexMy = new Regex(thisAssembly.Name + "(.+)" + "Version.+");
+        Regex regexMy = new Regex(thisAssembly.Name + "([^\\]]+)" + "Version[^\\]]+");
 
         if (regexMy.IsMatch(assemblyName))
             assemblyName = myfullname;
 
         typeName = regexMy.Replace(typeName, thisAssembly.Name + "$1" + "Version=" + thisAssembly.Version.ToString());
 
-        Regex regexMT = new Regex("VelleNix,.+");
+        Regex regexMT = new Regex("VelleNix,[^\\]]+");
 
         // Assembly references to VelleNix are redirected to the assembly that holds RenderTo.
         if (regexMT.IsMatch(assemblyName))
