@@ -75,5 +75,16 @@ namespace LORRIRIA.Tests
             Assert.Contains("ss.ff", LORRIRIA.Reports.MTReport.GetTimeBaseString(0.25));
             Assert.DoesNotContain(".f", LORRIRIA.Reports.MTReport.GetTimeBaseString(1));
         }
+
+        [Fact]
+        public void ADateRangeMadeWithItsDatesPassesANewEndToTheReport()
+        {
+            // a date range made with its dates (start, end, visible) writes a date set on it back to the report
+            var children = new LORRIRIA.Reports.DataViewChildrenCollection();
+            var start = new System.DateTime(2026, 1, 1, 0, 0, 0, System.DateTimeKind.Local);
+            var range = new LORRIRIA.Reports.Grid.DateRangeViewModel(children, start, start.AddHours(1), true);
+            range.EndDate = start.AddHours(2);
+            Assert.Equal(start.AddHours(2), children.EndTime);
+        }
     }
 }
