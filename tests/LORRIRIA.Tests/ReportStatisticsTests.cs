@@ -138,6 +138,25 @@ namespace LORRIRIA.Tests
         }
 
         [Fact]
+        public void ACopiedThresholdStatisticKeepsLeavingOutTheThreshold()
+        {
+            // as a statistic picked in the add dialog is cloned into the report
+            var set = Set(10, 20, 30, 40);
+            var above = new TimeAboveThreshold { Unit = TemperatureC.Instance, Threshold = 30, IncludeThreshold = false };
+            var below = new TimeBelowThreshold { Unit = TemperatureC.Instance, Threshold = 20, IncludeThreshold = false };
+            Assert.Equal(TimeSpan.FromMinutes(1), ((Statistic)above.Clone()).GetResult(set, false));
+            Assert.Equal(TimeSpan.Zero, ((Statistic)below.Clone()).GetResult(set, false));
+        }
+
+        [Fact]
+        public void AThresholdStatisticReadBackShowsItsThresholdInItsName()
+        {
+            // as a new statistics view copies the saved defaults; this threshold was never changed
+            var copy = new ObservableCollection<Statistic> { new TimeAboveThreshold() }.DeepCopy();
+            Assert.StartsWith("Reports time inclusive above threshold formatted name: 0", copy[0].Name);
+        }
+
+        [Fact]
         public void TimeToAThresholdRunsFromTheFirstReading()
         {
             var set = Set(10, 20, 30, 40);
