@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using LORRIRIA.Cloud;
@@ -27,6 +28,18 @@ namespace LORRIRIA.Tests
             Assert.True("jane@example.com".IsValidEmail());
             Assert.False("jane@doe@example.com".IsValidEmail());
             Assert.False("jane doe@example.com".IsValidEmail());
+        }
+
+        [Fact]
+        public void ADictionarySavedByAnotherVersionBindsToTheDictionaryOfTheTypesLoadedNow()
+        {
+            // As the binary formatter names it: each type argument with its assembly in full.
+            string saved = "System.Collections.Generic.Dictionary`2[" +
+                "[LORRIRIA.UsageStatistics.ChannelInfoUsageStatistic, LORRIRIA, Version=0.9.0.0, Culture=neutral, PublicKeyToken=null]," +
+                "[VelleNix.Device, VelleNix, Version=0.9.0.0, Culture=neutral, PublicKeyToken=null]]";
+
+            Assert.Equal(typeof(Dictionary<UsageStatistics.ChannelInfoUsageStatistic, VelleNix.Device>),
+                new VersionTolerantBinder().BindToType(typeof(Dictionary<,>).Assembly.FullName, saved));
         }
 
         [Fact]
