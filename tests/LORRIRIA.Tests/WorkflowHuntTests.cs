@@ -53,6 +53,16 @@ namespace LORRIRIA.Tests
         }
 
         [Fact]
+        public void AYearlyTimeTriggerOnADayItsMonthNeverHasIsInvalid()
+        {
+            // 30 February every year.
+            var trigger = TimeTrigger(("_Recurrence", Recurrence.Yearly), ("_Time", new DateTime(2035, 1, 10, 9, 30, 0)),
+                ("_DayInterval", 30), ("_MonthOfYear", RecurrenceMonthOfYear.February), ("_YearInterval", 1));
+
+            Assert.False(trigger.IsValid());
+        }
+
+        [Fact]
         public void ATimeTriggerDoesNotFireBeforeItsFirstRun()
         {
             // Every day at 09:30 from Wednesday 10 January 2035.
