@@ -37,9 +37,9 @@ namespace LORRIRIA.Tests
             var root = Path.Combine(Path.GetDirectoryName(SourceFile()), "..", "..");
             var files = new[]
             {
-                "003_LORRIRIA/src/Database/MTDBModel.Designer.cs", "003_LORRIRIA/src/Database/Directory.2.cs", "003_LORRIRIA/src/Database/LORRIRIA_CassDB_Model.cs",
-                "003_LORRIRIA/src/Database/MTDBEntity.Design.cs", "003_LORRIRIA/src/Database/Dataset.Designer.cs", "005_LORRIRIA/src/LORRIRIA/Database/Reports.Designer.cs",
-                "005_LORRIRIA/src/LORRIRIA/Database/Channel.cs", "005_LORRIRIA/src/LORRIRIA/Database/Annotation.cs",
+                "LORRIRIA/src/Database/MTDBModel.Designer.cs", "LORRIRIA/src/Database/Directory.2.cs", "LORRIRIA/src/Database/LORRIRIA_CassDB_Model.cs",
+                "LORRIRIA/src/Database/MTDBEntity.Design.cs", "LORRIRIA/src/Database/Dataset.Designer.cs", "LORRIRIA/src/Database/Reports.Designer.cs",
+                "LORRIRIA/src/Database/Channel.cs", "LORRIRIA/src/Database/Annotation.cs",
             }.Select(f => Path.Combine(root, f)).ToArray();
             var references = new[] { "System.dll", "System.Core.dll", "System.Data.dll", "System.Data.Entity.dll", "System.Runtime.Serialization.dll", "System.Xml.dll" };
             var built = new CSharpCodeProvider().CompileAssemblyFromFile(new CompilerParameters(references) { GenerateInMemory = true }, files);
