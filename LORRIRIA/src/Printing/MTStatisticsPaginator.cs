@@ -209,8 +209,8 @@ namespace LORRIRIA.Printing
             int verticalPage = 0;
             string secureSignature = string.Empty;
             string secureReason = string.Empty;
-            bool flag = false;
-            while (!flag)
+            bool isDone = false;
+            while (!isDone)
             {
                 ++verticalPage;
                 // The template is reused for every page, so all sections start collapsed and each
@@ -267,9 +267,9 @@ namespace LORRIRIA.Printing
                 }
 
                 // The horizontal page count is the larger of the two tables' column group counts.
-                int num2 = Math.Max(_datasetStartIndices.Count, _statsStartIndices.Count);
+                int horizontalPageCount = Math.Max(_datasetStartIndices.Count, _statsStartIndices.Count);
                 bool isHorizontal = false;
-                for (int horizontalPage = 1; horizontalPage <= num2; ++horizontalPage)
+                for (int horizontalPage = 1; horizontalPage <= horizontalPageCount; ++horizontalPage)
                 {
                     _template.DatasetGridPanel.Children.Clear();
                     _template.StatisticsGridPanel.Children.Clear();
@@ -362,8 +362,8 @@ namespace LORRIRIA.Printing
                             GridSetColumns(gridView, _datasetGridSource.ReoccurringProperties, CachedDatasetColumnWidths);
                             // Each side-by-side list takes up to that many rows. Example: 40 rows,
                             // 15 per list and 3 lists per page give 15, 15 and 10.
-                            int num3 = Math.Min((int)rowsPerColumn, _datasetGridSource.DataObject.Count - datasetStartingIndex);
-                            int nextIndex = datasetStartingIndex + num3;
+                            int rowCount = Math.Min((int)rowsPerColumn, _datasetGridSource.DataObject.Count - datasetStartingIndex);
+                            int nextIndex = datasetStartingIndex + rowCount;
                             NotifyingFakeList<DatasetSummaryVM> listItemsSource = new NotifyingFakeList<DatasetSummaryVM>(_datasetGridSource.DataObject, datasetStartingIndex, nextIndex);
                             datasetStartingIndex = nextIndex;
                             datasetSources.ItemsSources.Add(listItemsSource);
@@ -383,7 +383,7 @@ namespace LORRIRIA.Printing
                         _template.StatisticsGridPanel.Visibility = Visibility.Visible;
                         statsSources.ColumnStartIndex = 0;
                         statsSources.ColumnCount = _statisticsGridSource.Properties.Count;
-                        flag = true;
+                        isDone = true;
                     }
                     else if (currentStatisticsColStart < _statisticsGridSource.DataObject.Count && horizontalPage - 1 < _statsStartIndices.Count)
                     {
@@ -397,8 +397,8 @@ namespace LORRIRIA.Printing
                             _template.StatHeader.Visibility = Visibility.Visible;
                         }
 
-                        ListView listView3 = CreateListView(out var statsView);
-                        _template.StatisticsGridPanel.Children.Add(listView3);
+                        ListView statsListView = CreateListView(out var statsView);
+                        _template.StatisticsGridPanel.Children.Add(statsListView);
                         GridSetColumns(statsView, _statisticsGridSource.ReoccurringProperties, CachedStatisticColumnWidths);
                         // Statistics must start on the first horizontal page of a vertical row so
                         // all column groups stay aligned. If they do not start there, or the page
@@ -434,14 +434,14 @@ namespace LORRIRIA.Printing
                         isEvenStatisticsPage = true;
                         int index = horizontalPage - 1;
                         int firstIndex = _statsStartIndices[index];
-                        int num4 = _statisticsGridSource.Properties.Count;
+                        int endIndex = _statisticsGridSource.Properties.Count;
                         if (index + 1 < _statsStartIndices.Count)
                         {
-                            num4 = _statsStartIndices[index + 1];
+                            endIndex = _statsStartIndices[index + 1];
                         }
 
                         statsSources.ColumnStartIndex = firstIndex;
-                        statsSources.ColumnCount = num4 - firstIndex;
+                        statsSources.ColumnCount = endIndex - firstIndex;
                         // Only the row ranges are recorded here; GetPage builds these lists.
                         for (int i = 0; i < _statsColumnsPerPage; ++i)
                         {
@@ -450,10 +450,10 @@ namespace LORRIRIA.Printing
                                 break;
                             }
 
-                            int num5 = Math.Min((int)rowsPerColumn, _statisticsGridSource.DataObject.Count - currentRowStart);
-                            int num6 = currentRowStart + num5;
-                            NotifyingFakeList<StatisticsGridRow> listItemsSource = new NotifyingFakeList<StatisticsGridRow>(_statisticsGridSource.DataObject, currentRowStart, num6);
-                            currentRowStart = num6;
+                            int rowCount = Math.Min((int)rowsPerColumn, _statisticsGridSource.DataObject.Count - currentRowStart);
+                            int nextIndex = currentRowStart + rowCount;
+                            NotifyingFakeList<StatisticsGridRow> listItemsSource = new NotifyingFakeList<StatisticsGridRow>(_statisticsGridSource.DataObject, currentRowStart, nextIndex);
+                            currentRowStart = nextIndex;
                             statsSources.ItemsSources.Add(listItemsSource);
                         }
                     }
@@ -480,7 +480,7 @@ namespace LORRIRIA.Printing
                 // The run ends when every statistics row and every dataset row is placed.
                 if (currentStatisticsColStart >= _statisticsGridSource.DataObject.Count && currentDatasetColStart >= _datasetGridSource.DataObject.Count)
                 {
-                    flag = true;
+                    isDone = true;
                 }
             }
 
@@ -491,11 +491,11 @@ namespace LORRIRIA.Printing
             }
 
             int pageCount = _pageViewModels.Count;
-            int i2 = 1;
+            int pageNumber = 1;
             foreach (MTStatisticsPrintViewModel pageViewModel in _pageViewModels)
             {
                 // Numbered in list order, which is horizontal pages within each vertical page.
-                pageViewModel.PageFooter = string.Format(Properties.PrintingRes.PageNumFormat, i2++, pageCount);
+                pageViewModel.PageFooter = string.Format(Properties.PrintingRes.PageNumFormat, pageNumber++, pageCount);
             }
 
             // Pages are rendered into a fresh template, not the one left in its last measuring
@@ -618,9 +618,9 @@ namespace LORRIRIA.Printing
             // string.Format, so their formats are composite. Max throws on an empty sequence; the
             // caller returns before this when there are no rows. Example: widest text 50 gives 62;
             // widest text 5 gives 17, raised to 20.
-            double num = (TypeFace != null) ? ((format == null) ? strings.Max((object a) => MeasureTextWidth(a.ToString(), FontSize, TypeFace) + 12.0) : strings.Max((object a) => MeasureTextWidth((a is DateTime && format.IndexOf("tt", StringComparison.InvariantCultureIgnoreCase) >= 0) ? ((DateTime)a).ToString(format) : string.Format(format, a), FontSize, TypeFace) + 12.0)) : ((format == null) ? strings.Max((object a) => GetStringWidth(a.ToString(), FontSize, Font) + 12.0) : strings.Max((object a) => GetStringWidth((a is DateTime && format.IndexOf("tt", StringComparison.InvariantCultureIgnoreCase) >= 0) ? ((DateTime)a).ToString(format) : string.Format(format, a), FontSize, Font) + 12.0));
-            num = Math.Max(num, MIN_COLUMN_WIDTH);
-            return num;
+            double width = (TypeFace != null) ? ((format == null) ? strings.Max((object a) => MeasureTextWidth(a.ToString(), FontSize, TypeFace) + 12.0) : strings.Max((object a) => MeasureTextWidth((a is DateTime && format.IndexOf("tt", StringComparison.InvariantCultureIgnoreCase) >= 0) ? ((DateTime)a).ToString(format) : string.Format(format, a), FontSize, TypeFace) + 12.0)) : ((format == null) ? strings.Max((object a) => GetStringWidth(a.ToString(), FontSize, Font) + 12.0) : strings.Max((object a) => GetStringWidth((a is DateTime && format.IndexOf("tt", StringComparison.InvariantCultureIgnoreCase) >= 0) ? ((DateTime)a).ToString(format) : string.Format(format, a), FontSize, Font) + 12.0));
+            width = Math.Max(width, MIN_COLUMN_WIDTH);
+            return width;
         }
 
         private double GetStringWidth(string s, double fontSize, Typeface typeface)
@@ -640,16 +640,16 @@ namespace LORRIRIA.Printing
         /// </summary>
         public static double MeasureTextWidth(string s, double emSize, GlyphTypeface glyphTypeface)
         {
-            double num = 0.0;
+            double width = 0.0;
             for (int i = 0; i < s.Length; i++)
             {
                 if (glyphTypeface.CharacterToGlyphMap.TryGetValue(s[i], out ushort glyphIndex))
                 {
-                    num += glyphTypeface.AdvanceWidths[glyphIndex];
+                    width += glyphTypeface.AdvanceWidths[glyphIndex];
                 }
             }
 
-            return num * emSize;
+            return width * emSize;
         }
 
         /// <summary>
