@@ -56,69 +56,69 @@ namespace LORRIRIA.Security.Legacy
 
             // prepare sections
             var sections = SectionReader.ReadFile(filePath);
-            var ms = sections[SectionNames.Device].FirstOrDefault();
+            var deviceSection = sections[SectionNames.Device].FirstOrDefault();
             // Both model information and configuration are needed to build the virtual device.
             // Only the first of each is used.
-            if (ms == null || !ms[FieldNames.DeviceModelInformation].Any() || !ms[FieldNames.DeviceConfiguration].Any())
+            if (deviceSection == null || !deviceSection[FieldNames.DeviceModelInformation].Any() || !deviceSection[FieldNames.DeviceConfiguration].Any())
             {
                 throw new FileFormatException(LORRIRIA.Properties.Resources.FileIsMissingData);
             }
 
-            var MIBytes = ms[FieldNames.DeviceModelInformation].First().Bytes;
-            var CFGBytes = ms[FieldNames.DeviceConfiguration].First().Bytes;
+            var MIBytes = deviceSection[FieldNames.DeviceModelInformation].First().Bytes;
+            var CFGBytes = deviceSection[FieldNames.DeviceConfiguration].First().Bytes;
 
             // device
             var device = VelleNix.Device.CreateVirtualDevice(MIBytes, CFGBytes);
             Console.WriteLine(device.FullName);
 
             // datasets
-            var dps = sections[SectionNames.Dataset];
-            var dpsd = dps.FirstOrDefault();
-            var dess = sections[SectionNames.RealTime].FirstOrDefault();
+            var datasetSections = sections[SectionNames.Dataset];
+            var datasetSection = datasetSections.FirstOrDefault();
+            var realTimeSection = sections[SectionNames.RealTime].FirstOrDefault();
 
             // annotations
-            if (dpsd != null)
+            if (datasetSection != null)
             {
-                if (dpsd[FieldNames.DatasetData].Any())
+                if (datasetSection[FieldNames.DatasetData].Any())
                 {
-                    var dataBytes = dpsd[FieldNames.DatasetData].First().Bytes;
+                    var dataBytes = datasetSection[FieldNames.DatasetData].First().Bytes;
                     dataset = device.TranslateDataToReading(dataBytes, false, null);
                     if (sections[SectionNames.Annotations].Any())
                     {
                         var annotationSections = sections[SectionNames.Annotations].First().Subsections.ToList();
                         for (int i = 0; i < annotationSections.Count; i++)
                         {
-                            string rda = annotationSections[i].Bytes.ToUnicodeString();
-                            if (!string.IsNullOrWhiteSpace(rda))
+                            string annotationText = annotationSections[i].Bytes.ToUnicodeString();
+                            if (!string.IsNullOrWhiteSpace(annotationText))
                             {
                                 // Annotations are laid out like the readings, reading-major. With
                                 // 3 channels, entry 7 is reading 2, channel 1. Blank entries leave
                                 // the reading unannotated.
                                 int channelIndex = i % device.Channels.Count;
                                 int readingIndex = i / device.Channels.Count;
-                                dataset.Readings[readingIndex].ChannelValues[channelIndex].Annotation = rda;
+                                dataset.Readings[readingIndex].ChannelValues[channelIndex].Annotation = annotationText;
                             }
                         }
                     }
                 }
             }
 
-            if (dess != null)
+            if (realTimeSection != null)
             {
-                if (dess[FieldNames.RealTimeStartTime].Any() &&
-                    dess[FieldNames.RealTimeTimestamp].Any() &&
-                    dess[FieldNames.RealTimeValue].Any() &&
-                    dess[FieldNames.RealTimeAnnotation].Any())
+                if (realTimeSection[FieldNames.RealTimeStartTime].Any() &&
+                    realTimeSection[FieldNames.RealTimeTimestamp].Any() &&
+                    realTimeSection[FieldNames.RealTimeValue].Any() &&
+                    realTimeSection[FieldNames.RealTimeAnnotation].Any())
                 {
                     // A complete RealTime section replaces any dataset already built from the
                     // Dataset section, along with its annotations.
                     dataset = new Dataset(device, device.ReadingRate, true);
 
-                    DateTime _startTime = dess[FieldNames.RealTimeStartTime].First().Bytes.OADateToDateTime();
+                    DateTime _startTime = realTimeSection[FieldNames.RealTimeStartTime].First().Bytes.OADateToDateTime();
                     _startTime.ToLocalTime();
-                    List<Section> startTimes = dess[FieldNames.RealTimeTimestamp].ToList();
-                    List<Section> meandValues = dess[FieldNames.RealTimeValue].ToList();
-                    List<Section> annotations = dess[FieldNames.RealTimeAnnotation].ToList();
+                    List<Section> startTimes = realTimeSection[FieldNames.RealTimeTimestamp].ToList();
+                    List<Section> valueSections = realTimeSection[FieldNames.RealTimeValue].ToList();
+                    List<Section> annotations = realTimeSection[FieldNames.RealTimeAnnotation].ToList();
                     // When there is one annotation per timestamp, each annotation applies to every
                     // channel of that reading. Otherwise there is one annotation per value.
                     bool sharedAnnotation = annotations.Count == startTimes.Count;
@@ -132,9 +132,9 @@ namespace LORRIRIA.Security.Legacy
                         List<VelleNix.Device.ReadingData> readingData = new List<VelleNix.Device.ReadingData>();
                         for (int j = 0; j < device.Channels.Count; j++)
                         {
-                            var mv = meandValues[firstValue].Bytes;
+                            var valueBytes = valueSections[firstValue].Bytes;
                             string annotation = (sharedAnnotation ? annotations[i] : annotations[firstValue]).Bytes.ToUnicodeString();
-                            double doubleValue = BitConverter.ToDouble(mv, 0);
+                            double doubleValue = BitConverter.ToDouble(valueBytes, 0);
 
                             readingData.Add(new VelleNix.Device.ReadingData(doubleValue, default(VelleNix.Device.ReadingStatus), annotation));
                             firstValue++;
@@ -153,26 +153,26 @@ namespace LORRIRIA.Security.Legacy
 
             if (sections[SectionNames.TitleComment].Any())
             {
-                var ds = sections[SectionNames.TitleComment].First();
-                if (ds[FieldNames.ReportTitle].Any())
+                var titleSection = sections[SectionNames.TitleComment].First();
+                if (titleSection[FieldNames.ReportTitle].Any())
                 {
-                    title = ds[FieldNames.ReportTitle].First().Bytes.ToUnicodeString();
+                    title = titleSection[FieldNames.ReportTitle].First().Bytes.ToUnicodeString();
                 }
             }
             if (sections[SectionNames.Display].Any())
             {
                 int channelCount = 0;
-                var dis = sections[SectionNames.Display].First();
-                var chartColorSection = dis[FieldNames.ChartColor].FirstOrDefault();
-                var chartStartSection = dis[FieldNames.ChartStartTime].FirstOrDefault();
-                var chartEndSection = dis[FieldNames.ChartEndTime].FirstOrDefault();
-                var channelCountSection = dis[FieldNames.ChannelCount].FirstOrDefault();
-                var visibleSections = dis[FieldNames.ChannelVisible].ToList();
-                var unitSections = dis[FieldNames.ChannelUnitCode].ToList();
-                var minScaleSections = dis[FieldNames.ChannelMinimumScaleValue].ToList();
-                var maxScaleSections = dis[FieldNames.ChannelMaximumScaleValue].ToList();
-                var foreColorSections = dis[FieldNames.ChannelLineColor].ToList();
-                var drawWidthSections = dis[FieldNames.ChannelLineThickness].ToList();
+                var displaySection = sections[SectionNames.Display].First();
+                var chartColorSection = displaySection[FieldNames.ChartColor].FirstOrDefault();
+                var chartStartSection = displaySection[FieldNames.ChartStartTime].FirstOrDefault();
+                var chartEndSection = displaySection[FieldNames.ChartEndTime].FirstOrDefault();
+                var channelCountSection = displaySection[FieldNames.ChannelCount].FirstOrDefault();
+                var visibleSections = displaySection[FieldNames.ChannelVisible].ToList();
+                var unitSections = displaySection[FieldNames.ChannelUnitCode].ToList();
+                var minScaleSections = displaySection[FieldNames.ChannelMinimumScaleValue].ToList();
+                var maxScaleSections = displaySection[FieldNames.ChannelMaximumScaleValue].ToList();
+                var foreColorSections = displaySection[FieldNames.ChannelLineColor].ToList();
+                var drawWidthSections = displaySection[FieldNames.ChannelLineThickness].ToList();
 
                 if (chartColorSection != null)
                 {
@@ -213,67 +213,67 @@ namespace LORRIRIA.Security.Legacy
 
             if (sections[SectionNames.CoolingFlags].Any())
             {
-                var rts = sections[SectionNames.CoolingFlags].First();
-                var RTAt = rts[FieldNames.CoolingFlagUnitCode].FirstOrDefault();
-                var RTSDs = rts[FieldNames.CoolingFlagTemperature].ToList();
+                var coolingSection = sections[SectionNames.CoolingFlags].First();
+                var unitSection = coolingSection[FieldNames.CoolingFlagUnitCode].FirstOrDefault();
+                var temperatureSections = coolingSection[FieldNames.CoolingFlagTemperature].ToList();
                 // A cooling section must carry its unit. The temperatures may be absent, which
                 // gives an empty flag list.
-                if (RTAt == null) { throw new FileFormatException(LORRIRIA.Properties.Resources.FileIsMissingData); }
+                if (unitSection == null) { throw new FileFormatException(LORRIRIA.Properties.Resources.FileIsMissingData); }
                 coolingFlags.DisplayFlags = true;
-                coolingFlags.Unit = RTAt.Bytes.ToUnit();
+                coolingFlags.Unit = unitSection.Bytes.ToUnit();
                 int flagCount = 1;
-                foreach (var RTA in RTSDs)
+                foreach (var temperatureSection in temperatureSections)
                 {
                     // Flags are numbered from 1 in the order their temperatures appear.
-                    var dt = string.Format(LORRIRIA.Properties.CoolingFlagsRes.Flag + " {0}", flagCount++);
-                    var temperature = BitConverter.ToDouble(RTA.Bytes, 0);
-                    coolingFlags.Flags.Add(new Reports.CoolingFlag(dt, temperature));
+                    var flagName = string.Format(LORRIRIA.Properties.CoolingFlagsRes.Flag + " {0}", flagCount++);
+                    var temperature = BitConverter.ToDouble(temperatureSection.Bytes, 0);
+                    coolingFlags.Flags.Add(new Reports.CoolingFlag(flagName, temperature));
                 }
             }
 
-            DateTime csvTime = VelleNix.Extensions.MTEPOCH;
-            string dsDevice = string.Empty, dsCaldata = string.Empty;
+            DateTime creationTime = VelleNix.Extensions.MTEPOCH;
+            string creator = string.Empty, owner = string.Empty;
             if (sections[SectionNames.Signature].Any())
             {
-                var dss = sections[SectionNames.Signature].First();
-                var dssdn = dss[FieldNames.SignatureReportCreator].FirstOrDefault();
-                var dsscd = dss[FieldNames.SignatureOwner].FirstOrDefault();
-                var dstt = dss[FieldNames.SignatureCreationTime].FirstOrDefault();
-                var dssco = dss[FieldNames.ReportSignatureCount].FirstOrDefault();
+                var signatureSection = sections[SectionNames.Signature].First();
+                var creatorSection = signatureSection[FieldNames.SignatureReportCreator].FirstOrDefault();
+                var ownerSection = signatureSection[FieldNames.SignatureOwner].FirstOrDefault();
+                var creationTimeSection = signatureSection[FieldNames.SignatureCreationTime].FirstOrDefault();
+                var signatureCountSection = signatureSection[FieldNames.ReportSignatureCount].FirstOrDefault();
 
-                var dsaun = dss[FieldNames.SignatureUsername].ToList();
-                var dsaut = dss[FieldNames.SignatureFullName].ToList();
-                var dsaud = dss[FieldNames.SignatureDate].ToList();
-                var dsaui = dss[FieldNames.SignatureMeaning].ToList();
+                var usernameSections = signatureSection[FieldNames.SignatureUsername].ToList();
+                var fullNameSections = signatureSection[FieldNames.SignatureFullName].ToList();
+                var dateSections = signatureSection[FieldNames.SignatureDate].ToList();
+                var meaningSections = signatureSection[FieldNames.SignatureMeaning].ToList();
 
-                if (dssdn != null) { dsDevice = dssdn.Bytes.ToUnicodeString(); }
+                if (creatorSection != null) { creator = creatorSection.Bytes.ToUnicodeString(); }
                 // Without an Owner field, the creator is used as owner.
-                if (dsscd != null) { dsCaldata = dsscd.Bytes.ToUnicodeString(); } else { dsCaldata = dsDevice; }
+                if (ownerSection != null) { owner = ownerSection.Bytes.ToUnicodeString(); } else { owner = creator; }
                 // Without a creation time, the dataset's start time is used.
-                if (dstt != null) { csvTime = dstt.Bytes.OADateToDateTime().ToLocalTime(); } else { csvTime = dataset.StartTime; }
+                if (creationTimeSection != null) { creationTime = creationTimeSection.Bytes.OADateToDateTime().ToLocalTime(); } else { creationTime = dataset.StartTime; }
                 int sigCount = 0;
-                if (dssco != null)
+                if (signatureCountSection != null)
                 {
-                    sigCount = BitConverter.ToInt32(dssco.Bytes, 0);
+                    sigCount = BitConverter.ToInt32(signatureCountSection.Bytes, 0);
                     // Entries beyond the declared count are ignored. Fewer than the count rejects
                     // the file.
-                    if (dsaun.Count < sigCount || dsaut.Count < sigCount || dsaud.Count < sigCount || dsaui.Count < sigCount) { throw new FileFormatException(LORRIRIA.Properties.Resources.FileIsMissingData); }
+                    if (usernameSections.Count < sigCount || fullNameSections.Count < sigCount || dateSections.Count < sigCount || meaningSections.Count < sigCount) { throw new FileFormatException(LORRIRIA.Properties.Resources.FileIsMissingData); }
                 }
                 DateTime largestDate = DateTime.MinValue;
                 for (int i = 0; i < sigCount; i++)
                 {
-                    DateTime currentTime = dsaud[i].Bytes.OADateToDateTime().ToLocalTime();
+                    DateTime currentTime = dateSections[i].Bytes.OADateToDateTime().ToLocalTime();
                     // The strict comparison keeps only the latest signature. On equal dates, the
                     // earliest in file order wins. If the count is missing or zero, signature
                     // stays null.
                     if (currentTime > largestDate)
                     {
                         largestDate = currentTime;
-                        string username = dsaun[i].Bytes.ToUnicodeString();
-                        string fullname = dsaut[i].Bytes.ToUnicodeString();
+                        string username = usernameSections[i].Bytes.ToUnicodeString();
+                        string fullname = fullNameSections[i].Bytes.ToUnicodeString();
                         // The first space-separated token decides the owner flag. The remaining
                         // tokens form the ID.
-                        var installIDandOwner = dsaui[i].Bytes.ToUnicodeString().Split(' ');
+                        var installIDandOwner = meaningSections[i].Bytes.ToUnicodeString().Split(' ');
                         bool isOwner = !installIDandOwner[0].Equals("");
                         string signidOwnerID = string.Join("", installIDandOwner.Skip(1));
 
@@ -285,7 +285,7 @@ namespace LORRIRIA.Security.Legacy
             }
 
             // The report records this file as where it was last saved.
-            return new Reports.Graph.MTGraph(dataset, title, chartColor, chartStartTime, chartEndTime, visibleList, minScaleList, maxScaleList, foreColorList, drawWidthList, unitList, coolingFlags, dsDevice, dsCaldata, csvTime, signature) { LastSaveDestination = Reports.SaveDestination.File, LastSaveLocation = filePath };
+            return new Reports.Graph.MTGraph(dataset, title, chartColor, chartStartTime, chartEndTime, visibleList, minScaleList, maxScaleList, foreColorList, drawWidthList, unitList, coolingFlags, creator, owner, creationTime, signature) { LastSaveDestination = Reports.SaveDestination.File, LastSaveLocation = filePath };
         }
 
         private class Section
