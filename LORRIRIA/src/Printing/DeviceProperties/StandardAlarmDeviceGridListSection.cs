@@ -49,13 +49,13 @@ namespace LORRIRIA.Printing.DeviceProperties
             // The preferred unit label is computed once and shared by every setpoint row in this
             // section.
             var unitFormat = (string)UnitToPrefUnitLabelConverter.Instance.Convert(new object[] { channel, source.EngineeringUnitStatus }, typeof(string), false, System.Globalization.CultureInfo.CurrentCulture);
-            var bkgnd = new UnitConverter();
+            var unitConverter = new UnitConverter();
             var standardConverter = new UnitEntryGenerator();
             // Both setpoints are converted to the user's units before branching, because both
             // branches print them. The conversion takes the channel, the reading rate in seconds
             // and the engineering unit status.
-            double high = (double)bkgnd.Convert(new object[] { alarmSettings.AlarmSetpoint.High, channel, source.ReadingRate.Seconds, source.EngineeringUnitStatus }, typeof(double), false, System.Globalization.CultureInfo.CurrentCulture);
-            double low = (double)bkgnd.Convert(new object[] { alarmSettings.AlarmSetpoint.Low, channel, source.ReadingRate.Seconds, source.EngineeringUnitStatus }, typeof(double), false, System.Globalization.CultureInfo.CurrentCulture);
+            double high = (double)unitConverter.Convert(new object[] { alarmSettings.AlarmSetpoint.High, channel, source.ReadingRate.Seconds, source.EngineeringUnitStatus }, typeof(double), false, System.Globalization.CultureInfo.CurrentCulture);
+            double low = (double)unitConverter.Convert(new object[] { alarmSettings.AlarmSetpoint.Low, channel, source.ReadingRate.Seconds, source.EngineeringUnitStatus }, typeof(double), false, System.Globalization.CultureInfo.CurrentCulture);
             // With warnings supported, each setpoint row also shows its own enabled flag, and the
             // warning setpoints get a separate subsection after the alarm setpoints.
             if (source.Features.AlarmFeatures.HasAlarmWarning)
@@ -68,8 +68,8 @@ namespace LORRIRIA.Printing.DeviceProperties
 
                 var subsection1 = new GridListSubsection();
                 var entries1 = new List<GridListEntry>();
-                double warnHigh = (double)bkgnd.Convert(new object[] { alarmSettings.WarnSetpoint.High, channel, source.ReadingRate.Seconds, source.EngineeringUnitStatus }, typeof(double), false, System.Globalization.CultureInfo.CurrentCulture);
-                double warnLow = (double)bkgnd.Convert(new object[] { alarmSettings.WarnSetpoint.Low, channel, source.ReadingRate.Seconds, source.EngineeringUnitStatus }, typeof(double), false, System.Globalization.CultureInfo.CurrentCulture);
+                double warnHigh = (double)unitConverter.Convert(new object[] { alarmSettings.WarnSetpoint.High, channel, source.ReadingRate.Seconds, source.EngineeringUnitStatus }, typeof(double), false, System.Globalization.CultureInfo.CurrentCulture);
+                double warnLow = (double)unitConverter.Convert(new object[] { alarmSettings.WarnSetpoint.Low, channel, source.ReadingRate.Seconds, source.EngineeringUnitStatus }, typeof(double), false, System.Globalization.CultureInfo.CurrentCulture);
                 entries1.Add(converter.GenerateEntry(Properties.DevicePropertiesAlarmRes.WarnHigh, warnHigh, unitFormat, alarmSettings.Status.IsHighWarnEnabled));
                 entries1.Add(converter.GenerateEntry(Properties.DevicePropertiesAlarmRes.WarnLow, warnLow, unitFormat, alarmSettings.Status.IsLowWarnEnabled));
 
