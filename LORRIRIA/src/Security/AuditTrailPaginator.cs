@@ -275,14 +275,12 @@ namespace LORRIRIA.Security
         {
             Stopwatch sw = Stopwatch.StartNew();
 
-            var val = property.GetValues(_source.DataObject);
+            var values = property.GetValues(_source.DataObject);
 
             Console.WriteLine("get max column width: " + property.Heading + " done in: " + sw.ElapsedMilliseconds);
 
             // A column is at least as wide as its bold heading plus 8.
-            double result = math.Max(GetMaxColumnWidth(val, property.StringFormat), 8 + GetStringWidth(property.Heading, FontSize, new Typeface(Font.FontFamily, Font.Style, FontWeights.Bold, Font.Stretch)));
-
-            return result;
+            return math.Max(GetMaxColumnWidth(values, property.StringFormat), 8 + GetStringWidth(property.Heading, FontSize, new Typeface(Font.FontFamily, Font.Style, FontWeights.Bold, Font.Stretch)));
         }
 
 
@@ -310,20 +308,20 @@ namespace LORRIRIA.Security
 
         private AuditTrailTemplate PrepareGridElement()
         {
-            AuditTrailTemplate vis = new AuditTrailTemplate();
-            vis.Padding = Padding;
+            AuditTrailTemplate template = new AuditTrailTemplate();
+            template.Padding = Padding;
 
             // A single space gives the footer one line of height before measuring. The grid
             // panel's slot then leaves room for the page number set later.
-            vis.FooterText.Text = " ";
-            vis.FooterText.UpdateLayout();
-            vis.Measure(PageSize);
-            vis.Arrange(new Rect(new Point(0, 0), PageSize));
+            template.FooterText.Text = " ";
+            template.FooterText.UpdateLayout();
+            template.Measure(PageSize);
+            template.Arrange(new Rect(new Point(0, 0), PageSize));
             // Font and TypeFace are set here as a side effect. Column widths are measured with
             // them, so this must run before the first width calculation.
-            Font = new Typeface(vis.FontFamily.Source);
+            Font = new Typeface(template.FontFamily.Source);
             Font.TryGetGlyphTypeface(out TypeFace);
-            return vis;
+            return template;
         }
 
         private void UpdateColumnWidths()
@@ -486,11 +484,11 @@ namespace LORRIRIA.Security
 
                     // Rows get the heights measured across all columns in CreateSources, so each
                     // block keeps the split computed there. rowHeights is indexed by absolute row,
-                    // hence source.Start + exc.
-                    for (int exc = 0; exc < view.Items.Count; exc++)
+                    // hence source.Start + rowIndex.
+                    for (int rowIndex = 0; rowIndex < view.Items.Count; rowIndex++)
                     {
-                        var o = (view.ItemContainerGenerator.ContainerFromIndex(exc) as ListViewItem);
-                        o.Height = rowHeights[source.Start + exc];
+                        var item = (view.ItemContainerGenerator.ContainerFromIndex(rowIndex) as ListViewItem);
+                        item.Height = rowHeights[source.Start + rowIndex];
                     }
 
                     currentColumn++;
@@ -517,7 +515,7 @@ namespace LORRIRIA.Security
 
         private int FitColumn(int startIndex, out int maxAvailableColumns)
         {
-            AuditTrailTemplate vis = PrepareGridElement();
+            AuditTrailTemplate gridPanel = PrepareGridElement();
 
 
             // create list control
@@ -531,7 +529,7 @@ namespace LORRIRIA.Security
 
             view.SetValue(DockPanel.DockProperty, Dock.Left);
 
-            vis.GridPanel.Children.Add(view);
+            gridPanel.GridPanel.Children.Add(view);
 
             // The measuring view is bound to a window of rows 0 to 1, so fitting depends on the
             // header and the first row.
@@ -542,14 +540,14 @@ namespace LORRIRIA.Security
             int startOfColumnIndex = startIndex;
 
 
-            var gridLayout = LayoutInformation.GetLayoutSlot(vis.GridPanel);
+            var gridLayout = LayoutInformation.GetLayoutSlot(gridPanel.GridPanel);
 
             // maxHeight and maxWidth must be set before anything reads CachedColumnWidths, because
             // the first read runs UpdateColumnWidths, which caps every column by maxWidth. On the
             // first pass, the InitializeColumns call inside CanFitColumns below is that first
             // read.
-            maxHeight = gridLayout.Height - vis.Padding.Top - vis.Padding.Bottom;
-            maxWidth = gridLayout.Width - vis.Padding.Left - vis.Padding.Right;
+            maxHeight = gridLayout.Height - gridPanel.Padding.Top - gridPanel.Padding.Bottom;
+            maxWidth = gridLayout.Width - gridPanel.Padding.Left - gridPanel.Padding.Right;
             // Next, ensure the remaining columns on the page fits
             startOfColumnIndex = CanFitColumns(view, startOfColumnIndex, gridLayout.Width);
 
@@ -683,16 +681,12 @@ namespace LORRIRIA.Security
 
         private double GetStringWidth(string s, double fontSize, Typeface typeface)
         {
-            var backupCulture = Thread.CurrentThread.CurrentCulture;
-            // 1 is FlowDirection.RightToLeft and 0 is LeftToRight, following the current culture.
-            int flow = Thread.CurrentThread.CurrentCulture.TextInfo.IsRightToLeft ? 1 : 0;
+            var culture = Thread.CurrentThread.CurrentCulture;
+            // The flow direction follows the current culture.
+            FlowDirection flow = Thread.CurrentThread.CurrentCulture.TextInfo.IsRightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
 
             
-            var width = new FormattedText(s, backupCulture, (FlowDirection)flow, typeface, fontSize, Brushes.Black).Width;
-
-
-
-            return width;
+            return new FormattedText(s, culture, flow, typeface, fontSize, Brushes.Black).Width;
         }
 
         /// <summary>
@@ -708,8 +702,7 @@ namespace LORRIRIA.Security
                 if (glyphTypeface.CharacterToGlyphMap.ContainsKey(c))
                 {
                     ushort glyphIndex = glyphTypeface.CharacterToGlyphMap[c];
-                    double gw = glyphTypeface.AdvanceWidths[glyphIndex];
-                    width += gw;
+                    width += glyphTypeface.AdvanceWidths[glyphIndex];
                 }
             }
             return width * emSize;
