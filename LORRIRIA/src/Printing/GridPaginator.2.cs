@@ -364,8 +364,8 @@ namespace LORRIRIA.Printing
             for (int j = 0; j < columnsPerPage; j++)
             {
                 ListView view = new ListView { FontSize = FontSize };
-                GridView view1 = new GridView();
-                view.View = view1;
+                GridView gridView = new GridView();
+                view.View = gridView;
 
                 //Used to prevent a bug in print pagination when order of headers and columns is reversed.
                 DockPanel.SetDock(view, Dock.Left);
@@ -378,7 +378,7 @@ namespace LORRIRIA.Printing
                 if (j > 0)
                     view.Margin = new Thickness(ColumnMargin, context.Margin.Top, context.Margin.Right, context.Margin.Bottom);
 
-                GridSetColumns(view1, _gridSource.ReoccurringProperties);
+                GridSetColumns(gridView, _gridSource.ReoccurringProperties);
 
                 // The column group for this page is page modulo the group count. The index of that
                 // group and the index of the next one give the slice of Properties shown on this
@@ -387,7 +387,7 @@ namespace LORRIRIA.Printing
                 var index = columnStartIndices[colGroup];
                 var lastIndex = _gridSource.Properties.Count;
                 if (colGroup + 1 < columnStartIndices.Count) lastIndex = columnStartIndices[colGroup + 1];
-                GridSetColumns(view1, _gridSource.Properties.Skip(columnStartIndices[colGroup]).Take(lastIndex - index));
+                GridSetColumns(gridView, _gridSource.Properties.Skip(columnStartIndices[colGroup]).Take(lastIndex - index));
 
                 // Side-by-side views whose start lies past the data are hidden rather than
                 // removed. The remaining views keep their place in the dock order.
@@ -422,8 +422,8 @@ namespace LORRIRIA.Printing
             context.GridPanel.Children.Clear();
 
             ListView view = new ListView() { FontSize = FontSize };
-            GridView view1 = new GridView();
-            view.View = view1;
+            GridView gridView = new GridView();
+            view.View = gridView;
 
 
             //Used to prevent a bug in print pagination when order of headers and columns is reversed.
@@ -437,7 +437,7 @@ namespace LORRIRIA.Printing
             int columnIndex = startIndex;
             var gridLayout = LayoutInformation.GetLayoutSlot(context.GridPanel);
 
-            GridSetColumns(view1, _gridSource.ReoccurringProperties);
+            GridSetColumns(gridView, _gridSource.ReoccurringProperties);
             columnIndex = CanFitColumns(view, columnIndex, gridLayout.Width);
 
             // This counts how many copies of the grid fit across, with n views taking n * width +
@@ -462,8 +462,8 @@ namespace LORRIRIA.Printing
             context.GridPanel.Children.Clear();
 
             ListView view = new ListView() { FontSize = FontSize };
-            GridView view1 = new GridView();
-            view.View = view1;
+            GridView gridView = new GridView();
+            view.View = gridView;
 
 
             //Used to prevent a bug in print pagination when order of headers and columns is reversed.
@@ -471,7 +471,7 @@ namespace LORRIRIA.Printing
 
             context.GridPanel.Children.Add(view);
 
-            GridSetColumns(view1, _gridSource.ReoccurringProperties.Concat(_gridSource.Properties));
+            GridSetColumns(gridView, _gridSource.ReoccurringProperties.Concat(_gridSource.Properties));
 
             return FitGrid(view);
         }
