@@ -126,7 +126,7 @@ namespace LORRIRIA.DirectoryClasses
         private void OnDelete(object sender)
         {
             // Extremely rudimentary way to determine if item is in recycle bin already
-            bool altDelete = Directory is DSRecycleDirectory ? true : false;
+            bool altDelete = Directory is DSRecycleDirectory;
             
             DialogHelpers.ConfirmDatasetDelete(SelectedSets.Select(a => a.Dataset).ToArray(), altDelete);
         }

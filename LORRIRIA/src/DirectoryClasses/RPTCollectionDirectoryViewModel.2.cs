@@ -254,7 +254,7 @@ namespace LORRIRIA.DirectoryClasses
                 var dialog = new ElectronicSignatureDialog();
                 // ShowDialog returns a nullable bool; .Value throws if the dialog closes without a
                 // result.
-                if (((Window)dialog).ShowDialog().Value)
+                if (dialog.ShowDialog().Value)
                 {
                     _report.Sign(dialog.Signature);
                 }

@@ -94,7 +94,7 @@ namespace LORRIRIA.Printing
         {
             get
             {
-                return (Paginator.Report.Type == ReportType.Graph) ? true : false;
+                return Paginator.Report.Type == ReportType.Graph;
             }
         }
 
