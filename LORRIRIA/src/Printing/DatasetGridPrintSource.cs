@@ -16,7 +16,7 @@ namespace LORRIRIA.Printing
         private Reports.Statistics.MTStatisticsView _source;
         private IList<DatasetSummaryVM> _dataObject;
         private ReadOnlyCollection<PropertyDescription> _properties;
-        private ReadOnlyCollection<PropertyDescription> _reProperties;
+        private ReadOnlyCollection<PropertyDescription> _reoccurringProperties;
 
         public DatasetGridPrintSource(Reports.Statistics.MTStatisticsView report)
         {
@@ -61,7 +61,7 @@ namespace LORRIRIA.Printing
 
             // The main columns come from rep and the reoccurring ones from prop.
             _properties = new ReadOnlyCollection<PropertyDescription>(rep);
-            _reProperties = new ReadOnlyCollection<PropertyDescription>(prop);
+            _reoccurringProperties = new ReadOnlyCollection<PropertyDescription>(prop);
         }
 
         public ReadOnlyCollection<PropertyDescription> Properties
@@ -71,7 +71,7 @@ namespace LORRIRIA.Printing
 
         public ReadOnlyCollection<PropertyDescription> ReoccurringProperties
         {
-            get { return _reProperties; }
+            get { return _reoccurringProperties; }
         }
 
         public IList<DatasetSummaryVM> DataObject

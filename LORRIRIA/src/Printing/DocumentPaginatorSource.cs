@@ -7,14 +7,14 @@ namespace LORRIRIA.Printing
     /// </summary>
     public class DocumentPaginatorSource : System.Windows.Documents.IDocumentPaginatorSource
     {
-        private DocumentPaginator _pag;
+        private DocumentPaginator _paginator;
         public DocumentPaginatorSource(DocumentPaginator pag)
         {
-            _pag = pag;
+            _paginator = pag;
         }
         public DocumentPaginator DocumentPaginator
         {
-            get { return _pag; }
+            get { return _paginator; }
         }
     }
 }

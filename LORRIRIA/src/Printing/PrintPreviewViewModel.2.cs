@@ -311,7 +311,7 @@ namespace LORRIRIA.Printing
     {
         #region Fields
 
-        private OrientationITHolder[] _orientiations = new OrientationITHolder[] {
+        private OrientationITHolder[] _orientations = new OrientationITHolder[] {
                 new OrientationITHolder{Orientation = PageOrientation.Portrait, Text = PrintingRes.Portrait},new OrientationITHolder{Orientation = PageOrientation.Landscape, Text = PrintingRes.Landscape}
         };
 
@@ -439,7 +439,7 @@ namespace LORRIRIA.Printing
 
         public OrientationITHolder[] Orientations
         {
-            get { return _orientiations; }
+            get { return _orientations; }
         }
 
         public OrientationITHolder SelectedOrientation

@@ -29,13 +29,13 @@ namespace LORRIRIA.Security
     {
         private DataGrid _sourceGrid;
         private ReadOnlyCollection<PropertyDescription> _properties;
-        private ReadOnlyCollection<PropertyDescription> _reProperties;
+        private ReadOnlyCollection<PropertyDescription> _reoccurringProperties;
 
         public AuditTrailPrintSource(DataGrid sourceGrid)
         {
             _sourceGrid = sourceGrid;
             // An empty list rather than null, so callers can enumerate it without a check.
-            _reProperties = new ReadOnlyCollection<PropertyDescription>(new List<PropertyDescription>());
+            _reoccurringProperties = new ReadOnlyCollection<PropertyDescription>(new List<PropertyDescription>());
 
             var p = new List<PropertyDescription>();
 
@@ -71,7 +71,7 @@ namespace LORRIRIA.Security
         {
             get
             {
-                return _reProperties;
+                return _reoccurringProperties;
             }
         }
 
