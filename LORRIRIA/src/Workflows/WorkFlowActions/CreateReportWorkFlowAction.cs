@@ -385,8 +385,8 @@ namespace LORRIRIA.Workflows.WorkFlowActions
 
                                                        // Reports are disposed only after both saves have
                                                        // run, because the saves still use them.
-                                                       foreach (var report1 in reports)
-                                                           report1.Dispose();
+                                                       foreach (var rpt in reports)
+                                                           rpt.Dispose();
                                                    }).Wait();
         }
 
