@@ -280,7 +280,7 @@ namespace LORRIRIA.DirectoryClasses
                {
                    IsInEditMode = true;
                },
-            (object nullObj2) =>
+            (object nullObj) =>
             {
                 // Rename stays disabled while the folder is read-only.
                 return !IsReadOnly;

@@ -164,12 +164,12 @@ namespace LORRIRIA.Printing
                 while (pageTemplate.DesiredSize.Height < _printablePageArea.Size.Height && allItems.Count > 0)
                 {
                     var tuple = allItems.First();
-                    var header1 = tuple.Item1;
+                    var rowHeader = tuple.Item1;
                     var value = tuple.Item2;
                     pageTemplate.MainPanel.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
                     int rowIndex = pageTemplate.MainPanel.RowDefinitions.Count - 1;
-                    Grid.SetRow(header1, rowIndex);
-                    pageTemplate.MainPanel.Children.Add(header1);
+                    Grid.SetRow(rowHeader, rowIndex);
+                    pageTemplate.MainPanel.Children.Add(rowHeader);
 
                     if (value != null)
                     {
@@ -185,7 +185,7 @@ namespace LORRIRIA.Printing
                     {
                         // Undo exactly what was added: the children first, then the row definition
                         // at rowIndex.
-                        pageTemplate.MainPanel.Children.Remove(header1);
+                        pageTemplate.MainPanel.Children.Remove(rowHeader);
                         pageTemplate.MainPanel.Children.Remove(value);
                         pageTemplate.MainPanel.RowDefinitions.RemoveAt(rowIndex);
                     }

@@ -518,23 +518,23 @@ namespace LORRIRIA.Printing
         private void InitializeGridSizes<T>(IGridPrintSource<T> datasource, List<int> startIndices, Dictionary<PropertyDescription, double> cachedWidths, DockPanel panel, out int columnsPerPage, out double rowHeight)
         {
             rowHeight = 0.0;
-            int columnsPerPage2 = 0;
+            int fittedColumnsPerPage = 0;
             if (datasource.DataObject.Count > 0)
             {
-                int x = 0;
-                while (x < datasource.Properties.Count)
+                int startIndex = 0;
+                while (startIndex < datasource.Properties.Count)
                 {
-                    startIndices.Add(x);
-                    x = FitColumn(x, datasource, cachedWidths, panel, out columnsPerPage2, out rowHeight);
+                    startIndices.Add(startIndex);
+                    startIndex = FitColumn(startIndex, datasource, cachedWidths, panel, out fittedColumnsPerPage, out rowHeight);
                 }
 
                 if (startIndices.Count > 1)
                 {
-                    columnsPerPage2 = 1;
+                    fittedColumnsPerPage = 1;
                 }
             }
 
-            columnsPerPage = columnsPerPage2;
+            columnsPerPage = fittedColumnsPerPage;
         }
 
         /// <summary>
