@@ -205,7 +205,7 @@ namespace LORRIRIA.Reports.Graph
 
                 newPlotter = this.AddAxisToPlotter(axis, newTitle, nav, this.lastPlacement);
 
-                int num = this.tempPlaces[0].Item2;
+                int axisIndex = this.tempPlaces[0].Item2;
 
                 this.tempPlaces.RemoveAt(0);
 
@@ -214,11 +214,11 @@ namespace LORRIRIA.Reports.Graph
                     // PositionAxis puts its second element directly before its first. So on the
                     // left the title precedes the axis, and on the right the axis precedes the
                     // title.
-                    PositionAxis(axis, newTitle, newPlotter.LeftPanel, num, this.leftNums);
+                    PositionAxis(axis, newTitle, newPlotter.LeftPanel, axisIndex, this.leftNums);
                 }
                 else
                 {
-                    PositionAxis(newTitle, axis, newPlotter.RightPanel, num, this.rightNums);
+                    PositionAxis(newTitle, axis, newPlotter.RightPanel, axisIndex, this.rightNums);
                 }
             }
             else

@@ -156,15 +156,15 @@ namespace LORRIRIA.Reports.Graph
                             // Line colours are looked up by unit symbol, ignoring case. Views with
                             // a symbol that has no preference entry, and all non-dataset views,
                             // are drawn in black.
-                            UnitItem ui1 = Preferences.Units.FirstOrDefault(n => n.Subitems.OfType<Unit>().Any(u => String.Equals(view.Unit.Label, u.Label, StringComparison.OrdinalIgnoreCase)));
+                            UnitItem unitItem = Preferences.Units.FirstOrDefault(n => n.Subitems.OfType<Unit>().Any(u => String.Equals(view.Unit.Label, u.Label, StringComparison.OrdinalIgnoreCase)));
 
-                            if (ui1 == null)
+                            if (unitItem == null)
                             {
                                 linecolor = Colors.Black;
                             }
                             else
                             {
-                                linecolor = ui1.Color.Color;
+                                linecolor = unitItem.Color.Color;
                             }
                         }
                         else
@@ -204,10 +204,10 @@ namespace LORRIRIA.Reports.Graph
                     AddVerticalAxis(p);
                     // Adding an axis can move the others, so ticks are refreshed for every
                     // non-math provider.
-                    foreach (DataGraphProvider p2 in Providers.Where<DataGraphProvider>(q => !(q.View is ViewStateMathChannel)))
+                    foreach (DataGraphProvider provider in Providers.Where<DataGraphProvider>(q => !(q.View is ViewStateMathChannel)))
                     {
-                        UpdateTicks(p2);
-                        p2.Refresh();
+                        UpdateTicks(provider);
+                        provider.Refresh();
                     }
                 }
             }
@@ -239,10 +239,10 @@ namespace LORRIRIA.Reports.Graph
             // While disposing, the remaining providers are not redrawn.
             if (!this.IsDisposed)
             {
-                foreach (DataGraphProvider p2 in Providers.Where<DataGraphProvider>(q => !(q.View is ViewStateMathChannel)))
+                foreach (DataGraphProvider provider in Providers.Where<DataGraphProvider>(q => !(q.View is ViewStateMathChannel)))
                 {
-                    UpdateTicks(p2);
-                    p2.Refresh();
+                    UpdateTicks(provider);
+                    provider.Refresh();
                 }
             }
         }

@@ -305,19 +305,19 @@ namespace LORRIRIA.Reports.Graph
             if (_chart == null || SelectedGraph == null)
                 return;
 
-            var axisView1 = axes.FirstOrDefault(a => MatchesUnits(a, SelectedGraph.View.ViewBaseUnit, SelectedGraph.View.Unit));
-            if (axisView1 == null)
+            var axisView = axes.FirstOrDefault(a => MatchesUnits(a, SelectedGraph.View.ViewBaseUnit, SelectedGraph.View.Unit));
+            if (axisView == null)
                 return;
 
-            NumericAxis axis1 = axisView1.Axis;
+            NumericAxis axis = axisView.Axis;
 
             // Tick visibility needs a loaded chart and is updated only for a visible graph, but
             // the axis colour always follows the selected graph's line.
             if (_chart.IsLoaded && SelectedGraph.Visible)
-                UpdateVerticalTicksVisible(axisView1);
+                UpdateVerticalTicksVisible(axisView);
 
-            axis1.Foreground = SelectedGraph.LineBrush;
-            axisView1.Title.Foreground = axis1.Foreground;
+            axis.Foreground = SelectedGraph.LineBrush;
+            axisView.Title.Foreground = axis.Foreground;
         }
     }
 }
