@@ -34,7 +34,7 @@ namespace LORRIRIA.Reports.Graph
                 // A view starting left of LeftBound is replaced by one starting at LeftBound with
                 // width minWidthTicks; the vertical position and height are kept.
                 if (newDataRect.XMin < LeftBound)
-                    newDataRect = new Rect((double)LeftBound, newDataRect.YMin, minWidthTicks, newDataRect.Height);
+                    newDataRect = new Rect(LeftBound, newDataRect.YMin, minWidthTicks, newDataRect.Height);
                 
                 // The bottom edge may never sit above 1.5.
                 if (newDataRect.YMin > 1.5)

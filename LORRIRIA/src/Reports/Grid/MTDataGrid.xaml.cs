@@ -54,8 +54,7 @@ namespace LORRIRIA.Reports.Grid
 
 		protected override DependencyObject GetContainerForItemOverride()
 		{
-			var container = base.GetContainerForItemOverride();
-			return container;
+			return base.GetContainerForItemOverride();
 		}
 
 		#region Adorners

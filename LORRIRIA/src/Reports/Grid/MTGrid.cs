@@ -887,15 +887,15 @@ namespace LORRIRIA.Reports.Grid
         protected override void ViewStateRemoved(IList<ViewStateBase> removedViews)
         {
             base.ViewStateRemoved(removedViews);
-            foreach (var KVP in removedViews)
+            foreach (var removedView in removedViews)
             {
-                ViewStateBase view = KVP;
-                KVP.ViewPointsChanged -= this.state_ViewPointsChanged;
+                ViewStateBase view = removedView;
+                removedView.ViewPointsChanged -= this.state_ViewPointsChanged;
                 // A removed view with no column gives null, and removing null from both
                 // collections is a no-op.
-                var KVP1 = (from a in DisplayIndices where a.Tag == view select a).FirstOrDefault();
-                Grid.Columns.Remove(KVP1);
-                DisplayIndices.Remove(KVP1);
+                var column = (from a in DisplayIndices where a.Tag == view select a).FirstOrDefault();
+                Grid.Columns.Remove(column);
+                DisplayIndices.Remove(column);
             }
 
             // After disposal, the table is not rebuilt from the remaining views.
@@ -1180,11 +1180,11 @@ namespace LORRIRIA.Reports.Grid
                 // The view's position in Children maps one to one to its value column in
                 // DisplayIndices. The bounds check covers views whose column has not been added
                 // yet.
-                var index = Children.IndexOf((ViewStateBase)viewSender);
+                var index = Children.IndexOf(viewSender);
 
                 if (index < DisplayIndices.Count)
                 {
-                    var view = DisplayIndices[index];
+                    var column = DisplayIndices[index];
 
                     switch (args.PropertyName)
                     {
@@ -1192,12 +1192,12 @@ namespace LORRIRIA.Reports.Grid
                             // A resolution change only rebuilds the header text here. The
                             // binding's rounding parameter still holds the old resolution until
                             // UpdateColumns runs.
-                            view.Header = GetColumnHeaderString(index);
+                            column.Header = GetColumnHeaderString(index);
                             break;
                         case "Visible":
                             // Aggregate any changes, in case the new visibility status has changed 
                             //    the aggregated values.
-                            view.Visibility = viewSender.Visible ? Visibility.Visible : Visibility.Collapsed;
+                            column.Visibility = viewSender.Visible ? Visibility.Visible : Visibility.Collapsed;
                             // The array copy lets ReAggregate run while rows may raise change
                             // notifications during the loop.
                             foreach (MTDataGridRow marker in List.OfType<MTDataGridRow>().ToArray())
@@ -1212,7 +1212,7 @@ namespace LORRIRIA.Reports.Grid
                         case "SelectedIndex":
                             // The view's own point index is turned into a position in List, which
                             // mixes marker rows and merged rows from all views.
-                            var selIndex = this.IndexViewToAbsolute(((ViewStateBase)viewSender).SelectedIndex, (ViewStateBase)viewSender);
+                            var selIndex = this.IndexViewToAbsolute(viewSender.SelectedIndex, viewSender);
                             // The grid lists only the rows it shows (those outside a date range,
                             // hidden markers and rows with readings of hidden views only are
                             // filtered out), so the row's place is looked up among the grid's
