@@ -24,31 +24,31 @@ namespace LORRIRIA.Reports.Statistics.StatTypes
         {
             add
             {
-                EventHandler handler2;
-                EventHandler calculationChanged = this.calculationChangedHandler;
+                EventHandler expected;
+                EventHandler current = this.calculationChangedHandler;
                 // Lock-free add: if another thread swapped the delegate between the read and the
                 // exchange, the loop retries with the newer value, so no subscription is lost.
                 do
                 {
-                    handler2 = calculationChanged;
-                    EventHandler handler3 = (EventHandler) Delegate.Combine(handler2, value);
-                    calculationChanged = Interlocked.CompareExchange<EventHandler>(ref this.calculationChangedHandler, handler3, handler2);
+                    expected = current;
+                    EventHandler updated = (EventHandler) Delegate.Combine(expected, value);
+                    current = Interlocked.CompareExchange<EventHandler>(ref this.calculationChangedHandler, updated, expected);
                 }
-                while (calculationChanged != handler2);
+                while (current != expected);
             }
             remove
             {
-                EventHandler handler2;
-                EventHandler calculationChanged = this.calculationChangedHandler;
+                EventHandler expected;
+                EventHandler current = this.calculationChangedHandler;
                 // Same compare-and-swap retry as add, so a concurrent add or remove is not
                 // overwritten.
                 do
                 {
-                    handler2 = calculationChanged;
-                    EventHandler handler3 = (EventHandler) Delegate.Remove(handler2, value);
-                    calculationChanged = Interlocked.CompareExchange<EventHandler>(ref this.calculationChangedHandler, handler3, handler2);
+                    expected = current;
+                    EventHandler updated = (EventHandler) Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange<EventHandler>(ref this.calculationChangedHandler, updated, expected);
                 }
-                while (calculationChanged != handler2);
+                while (current != expected);
             }
         }
         public string UniqueName
