@@ -94,10 +94,10 @@ namespace LORRIRIA.Reports.DSViewStates
                     // The flag is restored to its earlier value rather than cleared. Unchecking
                     // the rejected item must not re-enter this handler, which would call
                     // RemoveDataset for a dataset that was never added.
-                    bool _isUpdating1 = _isUpdating;
+                    bool wasUpdating = _isUpdating;
                     _isUpdating = true;
                     e.Item.IsSelected = false;
-                    _isUpdating = _isUpdating1;
+                    _isUpdating = wasUpdating;
                 }
             }
             else

@@ -10,11 +10,11 @@ namespace LORRIRIA.Reports.DSViewStates
     public class SingleChannelMathChannelVM : MathChannelVM<SingleMathChannel>
     {
         private DatasetViewState _selectedChannel;
-        private readonly ICollectionView _channelslView;
+        private readonly ICollectionView _channelsView;
         public SingleChannelMathChannelVM(SingleMathChannel mathChannel, IEnumerable<DatasetViewState> channels)
             : base(mathChannel, channels)
         {
-            _channelslView = new CollectionViewSource { Source = ReportChannels }.View;
+            _channelsView = new CollectionViewSource { Source = ReportChannels }.View;
             // The source the math channel already holds shows as selected; the field is set
             // directly so the source is not removed and added again.
             _selectedChannel = ReportChannels.FirstOrDefault(ds => MathChannel.HasDataset(ds.Dataset, ds.ChannelIndex));
@@ -22,7 +22,7 @@ namespace LORRIRIA.Reports.DSViewStates
 
         public ICollectionView ChannelsView
         {
-            get { return this._channelslView; }
+            get { return this._channelsView; }
         }
 
         /// <summary>

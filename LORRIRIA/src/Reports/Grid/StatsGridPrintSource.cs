@@ -33,7 +33,7 @@ namespace LORRIRIA.Reports.Grid
         public StatsGridPrintSource(MTStatisticsView sourceGrid)
         {
             _source = sourceGrid;
-            var stat1 = new List<PropertyDescription>();
+            var properties = new List<PropertyDescription>();
             for (int i = 0; i < _source.Statistics.Count; i++)
             {
                 // The for variable is shared by all lambdas. Without this copy, each getter would
@@ -41,7 +41,7 @@ namespace LORRIRIA.Reports.Grid
                 var locali = i;
                 // The getter indexes Statistics again when it runs, so the list must keep the same
                 // order between construction and printing.
-                stat1.Add(new PropertyDescription("Stats[" + _source.Statistics[locali].UniqueName + "].Result",
+                properties.Add(new PropertyDescription("Stats[" + _source.Statistics[locali].UniqueName + "].Result",
                     _source.Statistics[locali].Name,
                     (a =>
                     {
@@ -58,8 +58,8 @@ namespace LORRIRIA.Reports.Grid
                     } )));
             }
 
-            var stat2 = new List<PropertyDescription>();
-            stat2.Add(new PropertyDescription("Name", Resources.ChannelName, (a => (a as StatisticsGridRow).Name)));
+            var reProperties = new List<PropertyDescription>();
+            reProperties.Add(new PropertyDescription("Name", Resources.ChannelName, (a => (a as StatisticsGridRow).Name)));
 
             // _source.Content must be a StatisticsWindow. Using the default view keeps the grid's
             // current sorting and filtering in the printout.
@@ -67,8 +67,8 @@ namespace LORRIRIA.Reports.Grid
             // Rows are captured once here, and rows with Visible false are left out. Later changes
             // to the grid do not reach this list.
             dataObject = view.OfType<StatisticsGridRow>().Where(a => a.Visible).ToList();
-            _properties = new ReadOnlyCollection<PropertyDescription>(stat1);
-            _reProperties = new ReadOnlyCollection<PropertyDescription>(stat2);
+            _properties = new ReadOnlyCollection<PropertyDescription>(properties);
+            _reProperties = new ReadOnlyCollection<PropertyDescription>(reProperties);
             
         }
 

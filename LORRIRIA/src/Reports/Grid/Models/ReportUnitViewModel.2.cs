@@ -255,8 +255,8 @@ namespace LORRIRIA.Reports.Grid.Models
                     // unit are skipped, and duplicates are removed with Equals.
                     if (selectedItems.GroupBy(_ => _.ViewBaseUnit.Type).Count() == 1)
                     {
-                        IEnumerable<EngineeringUnit> engineeringUnits1 = from dev in datasets select dev.Channel.EngineeringUnit;
-                        foreach (EngineeringUnit unit in engineeringUnits1.Where(a => !Preferences.EngineeringUnits.Any(b => b.ReferenceUnit == a.ReferenceUnit && b.IsSimilar(a, false))))
+                        IEnumerable<EngineeringUnit> datasetEngineeringUnits = from dev in datasets select dev.Channel.EngineeringUnit;
+                        foreach (EngineeringUnit unit in datasetEngineeringUnits.Where(a => !Preferences.EngineeringUnits.Any(b => b.ReferenceUnit == a.ReferenceUnit && b.IsSimilar(a, false))))
                         {
                             if (!engineeringUnits.Any(_ => _.Equals(unit)))
                             {
