@@ -254,7 +254,7 @@ namespace LORRIRIA.Reports
             DependencyProperty.Register(nameof(FlagsVM), typeof(CoolingFlagsViewModel),
             typeof(ObdaLio.IconlessWindow), new UIPropertyMetadata(null));
 
-        bool csr;
+        bool editingDefault;
 
         #endregion
 
@@ -275,8 +275,8 @@ namespace LORRIRIA.Reports
 
         public bool EditingDefault
         {
-            get => csr;
-            set => csr = value;
+            get => editingDefault;
+            set => editingDefault = value;
         }
 
         public CoolingFlagsViewModel FlagsVM

@@ -96,16 +96,16 @@ namespace LORRIRIA.Reports.Grid
             }
         }
 
-        private string dnt;
+        private string timeFormatString;
         public string TimeFormatString
         {
             get
             {
-                return dnt;
+                return timeFormatString;
             }
             private set
             {
-                dnt = value;
+                timeFormatString = value;
             }
         }
 
