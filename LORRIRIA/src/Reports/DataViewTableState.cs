@@ -27,20 +27,20 @@ namespace LORRIRIA.Reports
             Microsoft.Win32.OpenFileDialog d = new Microsoft.Win32.OpenFileDialog();
             if (d.ShowDialog().GetValueOrDefault())
             {
-                string[] temp = System.IO.File.ReadAllLines(d.FileName);
-                string[] lines;
-                List<DateTime> _times = new List<DateTime>();
-                List<DBox> _tempvals = new List<DBox>();
+                string[] fileLines = System.IO.File.ReadAllLines(d.FileName);
+                string[] fields;
+                List<DateTime> times = new List<DateTime>();
+                List<DBox> values = new List<DBox>();
 
-                foreach (string s in temp)
+                foreach (string line in fileLines)
                 {
-                    lines = s.Split(new char[] {','});
-                    _times.Add(DateTime.Parse(lines[1]));
-                    _tempvals.Add(new DBox(Double.Parse(lines[0])));
+                    fields = line.Split(new char[] {','});
+                    times.Add(DateTime.Parse(fields[1]));
+                    values.Add(new DBox(Double.Parse(fields[0])));
                 }
 
-                _values = new ObservableCollection<DBox>(_tempvals);
-                _time = _times;
+                _values = new ObservableCollection<DBox>(values);
+                _time = times;
             }
             ValueStringFormat = "F1";
         }

@@ -862,7 +862,7 @@ namespace LORRIRIA.Reports
 
                     if (i - 1 >= 0)
                     {
-                        double previousView = state.Values[i - 1].Value;
+                        double previous = state.Values[i - 1].Value;
 
                         // A crossing only counts after the series has first been above the current
                         // threshold. Until then the loop just watches for that rise.
@@ -873,18 +873,18 @@ namespace LORRIRIA.Reports
                         }
                         else
                         {
-                            double prevF = state.Unit.Convert(previousView, VelleNix.Units.TemperatureF.Instance);
-                            double CurrF = state.Unit.Convert(current, VelleNix.Units.TemperatureF.Instance);
+                            double prevF = state.Unit.Convert(previous, VelleNix.Units.TemperatureF.Instance);
+                            double currF = state.Unit.Convert(current, VelleNix.Units.TemperatureF.Instance);
                             // For the first flag of a sequence, the drop must be falling at this
                             // sample (current below previous) to qualify.
                             if (index == 0)
-                                wasLow = current < previousView;
+                                wasLow = current < previous;
                             else
                             {
                                 // The tolerance is 5 °F at or above 40 °F and 2 °F below it.
                                 // wasLow stays true only while the previous value is within that
                                 // margin of the lowest point seen since the last crossing.
-                                if (CurrF >= 40)
+                                if (currF >= 40)
                                 {
                                     wasLow = wasLow && ((prevF - lowestDataPoint) <= 5);  //if the same threshold is breached 2 times in a row => it is counted only once until the lowest point before the next time it is breached is more than 5 degrees apart from the temperature prior to crossing the threshold
                                 }

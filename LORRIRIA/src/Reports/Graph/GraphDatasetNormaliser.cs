@@ -256,11 +256,11 @@ namespace LORRIRIA.Reports.Graph
 
 		private Range GetChildRanges(Unit unit)
 		{
-			var childs = _cachedUnits.Keys.Where(a => a.UnitView.Unit.Base == unit.Base);
-			double Min = childs.Min(a => a.UnitView.Range.Minimum);
-			double Max = childs.Max(a => a.UnitView.Range.Maximum);
+			var children = _cachedUnits.Keys.Where(a => a.UnitView.Unit.Base == unit.Base);
+			double min = children.Min(a => a.UnitView.Range.Minimum);
+			double max = children.Max(a => a.UnitView.Range.Maximum);
 
-			return new Range(Min, Max);
+			return new Range(min, max);
 		}
 
 
