@@ -356,17 +356,17 @@ namespace LORRIRIA.Reports
                 if (Dataset == null) return true;
 
                 var deviceType = Dataset.Device.Channels[_channel].SensorUnit;
-                bool tf = true;
+                bool valid = true;
 
                 var eu = newUnit as VelleNix.Units.EngineeringUnit;
                 if (eu.ReferenceUnit is VelleNix.Units.EngineeringUnit)
                 {
-                    var ref_eu = eu.ReferenceUnit as VelleNix.Units.EngineeringUnit;
-                    tf &= deviceType.Type == ref_eu.ReferenceUnit.Type;
+                    var referenceEngineeringUnit = eu.ReferenceUnit as VelleNix.Units.EngineeringUnit;
+                    valid &= deviceType.Type == referenceEngineeringUnit.ReferenceUnit.Type;
                 }
-                else tf &= deviceType.ConversionTypes.Contains(eu.ReferenceUnit.Type);
+                else valid &= deviceType.ConversionTypes.Contains(eu.ReferenceUnit.Type);
 
-                return tf;
+                return valid;
             }
             else if (newUnit is VelleNix.Units.DerivedUnit)
             { return Dataset == null || Dataset.Device.Channels[_channel].SensorUnit.ConversionTypes.Contains((newUnit as VelleNix.Units.DerivedUnit).BaseUnit.ReferenceUnit.Type); }

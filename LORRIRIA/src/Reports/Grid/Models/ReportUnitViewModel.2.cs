@@ -105,7 +105,7 @@ namespace LORRIRIA.Reports.Grid.Models
         {
             if (!_isUpdating)
             {
-                bool r = this.RecalculateUnits();
+                this.RecalculateUnits();
             }
         }
 
