@@ -100,13 +100,12 @@ namespace VelleNix.Channels
                 Array.Reverse(data);
             }
 
-            int num = data.ToInt32();
+            int rawCount = data.ToInt32();
 
             // Raw 0 maps to -ReferenceRange - ReferenceValue and half scale maps to
             // -ReferenceValue. For example, with a range of 2500, a value of 0 and Length 2, raw
             // 49152 gives 2500 * (1.5 - 1) = 1250.
-            double value = (ReferenceRange * (((2.0 * num) / (double)BitRangeDivisor) - 1)) - ReferenceValue;
-            return value;
+            return (ReferenceRange * (((2.0 * rawCount) / BitRangeDivisor) - 1)) - ReferenceValue;
         }
 
         /// <summary>
@@ -120,21 +119,21 @@ namespace VelleNix.Channels
         {
             byte[] values = new byte[Length];
             // This is the inverse of the formula in TranslateBytesToReading.
-            int num = (int)Math.Round(BitRangeDivisor * ((reading + ReferenceValue) / ReferenceRange + 1) / 2);
+            int count = (int)Math.Round(BitRangeDivisor * ((reading + ReferenceValue) / ReferenceRange + 1) / 2);
 
             // The count is clamped to 0 through BitRangeDivisor - 1 so it fits in Length bytes.
             int maxValue = BitRangeDivisor - 1;
 
-            if (num < 0)
+            if (count < 0)
             {
-                num = 0;
+                count = 0;
             }
-            else if (num > maxValue)
+            else if (count > maxValue)
             {
-                num = maxValue;
+                count = maxValue;
             }
 
-            values = num.ToByteArray(Length);
+            values = count.ToByteArray(Length);
 
             if (Endianness == Endianness.BigEndian)
             {
