@@ -33,25 +33,25 @@ namespace VelleNix.Channels
         /// <returns></returns>
         protected double CalculateResolution(double referenceRange, double referenceValue)
         {
-            // The steps pick a resolution of 1, 2, 5 or 10 from num, which is ten times the
-            // mantissa of the range-to-value ratio rounded up.
+            // The steps pick a resolution of 1, 2, 5 or 10 from mantissaTenths, which is ten
+            // times the mantissa of the range-to-value ratio rounded up.
             double accuracy = referenceRange / referenceValue;
             double resolution;
-            int num = (int)Math.Ceiling(10.0 * accuracy.GetMantissa());
+            int mantissaTenths = (int)Math.Ceiling(10.0 * accuracy.GetMantissa());
 
-            if (num <= 10)
+            if (mantissaTenths <= 10)
             {
                 resolution = 1;
             }
-            else if (num <= 20)
+            else if (mantissaTenths <= 20)
             {
                 resolution = 2;
             }
-            else if (num <= 25)
+            else if (mantissaTenths <= 25)
             {
                 resolution = 5;
             }
-            else if (num <= 50)
+            else if (mantissaTenths <= 50)
             {
                 resolution = 5;
             }
