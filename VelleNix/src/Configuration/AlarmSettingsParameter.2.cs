@@ -256,22 +256,22 @@ namespace VelleNix.Configuration
             {
                 Array.Reverse(bytes);
             }
-            var tempUS = 0U;
+            var ticks = 0U;
             if (HasCumulativeDelay)
             {
-                tempUS = BitConverter.ToUInt32(bytes, 0);
+                ticks = BitConverter.ToUInt32(bytes, 0);
             }
             else
             {
-                tempUS = BitConverter.ToUInt16(bytes, 0);
-                if (tempUS > 0)
+                ticks = BitConverter.ToUInt16(bytes, 0);
+                if (ticks > 0)
                 {
-                    tempUS = (0x10000 - tempUS);
+                    ticks = (0x10000 - ticks);
                 }
             }
             // Converts ticks to seconds, so TicksPerDay must be nonzero. With 43200 ticks per day
             // each tick is 2 s, so 30 ticks give 60 s.
-            return tempUS * (86400.0 / TicksPerDay);
+            return ticks * (86400.0 / TicksPerDay);
         }
 
         /// <summary>
@@ -360,8 +360,8 @@ namespace VelleNix.Configuration
         /// <param name="delay">Delay of alarm in seconds.</param>
         protected virtual void TranslateDelayToBytes(int location, double delay)
         {
-            var num = HasCumulativeDelay ? 4 : 2;
-            var bytes = new byte[num];
+            var byteCount = HasCumulativeDelay ? 4 : 2;
+            var bytes = new byte[byteCount];
             // Converts seconds to ticks, clamps them to the field's range, then rounds. At 86400
             // ticks per day, 90.4 s gives 90 ticks, and a negative delay gives 0.
             delay = delay * (TicksPerDay / 86400.0);
@@ -374,21 +374,21 @@ namespace VelleNix.Configuration
             {
                 delay = limit;
             }
-            var tempUS = (int)Math.Round(delay);
+            var ticks = (int)Math.Round(delay);
 
             // Produces the countdown form the reader undoes: 60 ticks become 0xFFC4. Zero stays
             // zero, because 0x10000 would not fit in 2 bytes.
-            if (!HasCumulativeDelay && tempUS > 0)
+            if (!HasCumulativeDelay && ticks > 0)
             {
-                tempUS = 0x10000 - tempUS;
+                ticks = 0x10000 - ticks;
             }
-            bytes = tempUS.ToByteArray(num);
+            bytes = ticks.ToByteArray(byteCount);
             if (Endian == Endianness.BigEndian)
             {
                 Array.Reverse(bytes);
             }
 
-            CopyToConfig(bytes, location, num);
+            CopyToConfig(bytes, location, byteCount);
         }
 
         #endregion
