@@ -22,8 +22,8 @@ namespace VelleNix.Configuration
         protected override int TranslateBatteryStatusToParameter(byte[] data)
         {
             // 0.05 V per count, so the range is 0–12.75 V. For example, 160 gives 8.0 V.
-            double batteryPercentage = (double)data[1] * 0.05;
-            BatteryVoltage = batteryPercentage;
+            double batteryVoltage = data[1] * 0.05;
+            BatteryVoltage = batteryVoltage;
 
             int percentage;
 
@@ -39,7 +39,7 @@ namespace VelleNix.Configuration
             {
                 // The quartic fit is used only between 7 and 9.5 V and is clamped below. For
                 // example, 8.0 V gives about 37.03, which returns 37.
-                percentage = (int)(-1.5127 * Math.Pow(batteryPercentage, 4) + 39.179 * Math.Pow(batteryPercentage, 3) - 346.8 * Math.Pow(batteryPercentage, 2) + 1177.6 * batteryPercentage - 1052.2);
+                percentage = (int)(-1.5127 * Math.Pow(batteryVoltage, 4) + 39.179 * Math.Pow(batteryVoltage, 3) - 346.8 * Math.Pow(batteryVoltage, 2) + 1177.6 * batteryVoltage - 1052.2);
             }
 
             if (percentage > 100)
