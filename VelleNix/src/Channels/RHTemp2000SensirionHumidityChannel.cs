@@ -29,8 +29,8 @@ namespace VelleNix.Channels
         internal override byte[] TranslateReadingToBytes(byte[] byteArray, double value, int offset)
         {
             // Clamping to ±125 keeps value × 256 within ±32000, inside signed 16-bit range.
-            if (value > (double) 125)
-                value = (double) 125;
+            if (value > 125.0)
+                value = 125.0;
             else if (value < -125.0)
                 value = -125.0;
             value *= 256.0;

@@ -19,7 +19,7 @@ namespace VelleNix.Channels
         internal override double TranslateBytesToReading(byte[] b, int offSet)
         {
             // The two bytes are big-endian, high byte first, giving 0 to 65535 counts.
-            int readingCounts = (int)(b[offSet] << 8) + (int)b[offSet + 1];
+            int readingCounts = (b[offSet] << 8) + b[offSet + 1];
             // When bit 7 of the high byte is set, the word is a negative two's-complement value;
             // subtracting 65536 turns 0xFFFF into -1.
             if (b[offSet].BitTest(7))
@@ -28,7 +28,7 @@ namespace VelleNix.Channels
             }
             // Scales counts by 2500/1048575, so 32767 counts gives about 78.12 and -32768 gives
             // about -78.13.
-            return (double)2500 * ((double)readingCounts / (double)1048575);
+            return 2500 * ((double)readingCounts / 1048575);
         }
 
         /// <summary>
@@ -42,11 +42,11 @@ namespace VelleNix.Channels
 
             if (value < 0)
             {
-                if ((double)(convResult - 1) < (double)Int16.MinValue)
-                    convResult = (double)Int16.MinValue;
+                if (convResult - 1 < Int16.MinValue)
+                    convResult = Int16.MinValue;
             }
-            else if (convResult > (double)Int16.MaxValue)
-                convResult = (double)Int16.MaxValue;
+            else if (convResult > Int16.MaxValue)
+                convResult = Int16.MaxValue;
 
             // round
             int wordValue = (int)Math.Round(convResult);

@@ -48,7 +48,7 @@ namespace VelleNix.Configuration
         {
             // Raw byte in 10 mV steps above 1.5 V, so 0 to 255 covers 1.5 to 4.05 V. Example: 150
             // gives 3.0 V.
-            double voltage = (double)(bytes[1] / 100.0 + 1.5);
+            double voltage = bytes[1] / 100.0 + 1.5;
             BatteryVoltage = voltage;
 
             // Below 2.5 V the curve is skipped and charge reads 0.
