@@ -23,8 +23,7 @@ namespace VelleNix.Configuration
         {
             // Channels 11 to 25 are stored on the device as an offset from 11, so each fits in the
             // four-bit field in byte 4.
-            ReadOnlyCollection<byte> availableChannels = new ReadOnlyCollection<byte>(new List<byte>() { 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25 });
-            AvailableChannels = availableChannels;
+            AvailableChannels = new ReadOnlyCollection<byte>(new List<byte>() { 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25 });
         }
 
         /// <summary>
@@ -83,7 +82,7 @@ namespace VelleNix.Configuration
 
             // This reverses the encoding, so a high nibble of 0x4 gives channel 15. Assigning
             // through the setter re-encodes ConfigBytes.
-            Channel = (byte)((int)(configBytes[4] >> 4) + 11);
+            Channel = (byte)((configBytes[4] >> 4) + 11);
         }
 
         /// <summary>
