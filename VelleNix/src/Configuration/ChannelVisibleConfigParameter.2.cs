@@ -17,12 +17,11 @@ namespace VelleNix.Configuration
 
         internal override ConfigurationParameter Clone()
         {
-            var location = Location;
-            var dt = new ChannelVisibleConfigParameter(location, Length);
+            var clone = new ChannelVisibleConfigParameter(Location, Length);
             // Copies the current configuration so the clone can change without touching this
             // instance.
-            dt.Update(GetConfigClone());
-            return dt;
+            clone.Update(GetConfigClone());
+            return clone;
         }
     }
 }
