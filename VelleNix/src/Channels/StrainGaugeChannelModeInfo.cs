@@ -14,8 +14,7 @@ namespace VelleNix.Channels
         {
             // The cast comes first so the divisions are floating point. The net scale is 250 /
             // DataSizeDivisor.
-            var val = (double)reading / DataSizeDivisor / 4 * 1000;
-            return val;
+            return (double)reading / DataSizeDivisor / 4 * 1000;
         }
     }
 }
