@@ -44,8 +44,8 @@ namespace VelleNix.Units
         /// <summary>
         /// Initializes a new instance of the <see cref="EngineeringUnit"/> class.
         /// </summary>
-        public EngineeringUnit(bool flag = false) :
-            base(UnitType.None, flag)
+        public EngineeringUnit(bool readOnly = false) :
+            base(UnitType.None, readOnly)
         {
             Name = Strings.UserDefinedName;
 
