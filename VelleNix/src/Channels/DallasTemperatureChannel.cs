@@ -68,18 +68,18 @@ namespace VelleNix.Channels
                 return (computedReading / 2.0) - 40;
             }
 
-            byte[] temp = new byte[2];
+            byte[] rawBytes = new byte[2];
 
-            Array.Copy(bytes, offset, temp, 0, 2);
+            Array.Copy(bytes, offset, rawBytes, 0, 2);
 
             if (Endianness == Endianness.LittleEndian)
-                Array.Reverse(temp);
+                Array.Reverse(rawBytes);
 
             // Builds a signed 16-bit value from big-endian bytes, with bit 7 of the high byte as
             // the sign.
-            computedReading = (temp[0] & 0x7F) << 8;
-            computedReading += temp[1];
-            if (temp[0].BitTest(7))
+            computedReading = (rawBytes[0] & 0x7F) << 8;
+            computedReading += rawBytes[1];
+            if (rawBytes[0].BitTest(7))
                 computedReading -= 32768;
 
             // Raw counts are 1/256 °C with 0 at 0 °C; adding 14080 (55 * 256) shifts the zero to
@@ -93,7 +93,7 @@ namespace VelleNix.Channels
 
         internal override byte[] TranslateReadingToBytes(byte[] bytes, double reading, int offset)
         {
-            int temp;
+            int count;
 
             if (Length == 1)
             {
@@ -107,12 +107,12 @@ namespace VelleNix.Channels
                     reading = -40;
                 }
 
-                temp = (int)Math.Round(2 * (reading + 40));
+                count = (int)Math.Round(2 * (reading + 40));
 
-                if (temp < 0) temp = 0;
-                if (temp > 0xFF) temp = 0xFF;
+                if (count < 0) count = 0;
+                if (count > 0xFF) count = 0xFF;
 
-                bytes[offset] = (byte)temp;
+                bytes[offset] = (byte)count;
 
                 return bytes;
             }
@@ -129,22 +129,22 @@ namespace VelleNix.Channels
                 }
 
                 // Rounds to 1/16 °C, then rescales to 1/256 °C counts; e.g. 25 °C -> 1280 -> 6400.
-                temp = (int)Math.Round(16 * (reading + 55));
-                temp = (16 * temp) - 14080;
+                count = (int)Math.Round(16 * (reading + 55));
+                count = (16 * count) - 14080;
 
-                if (temp < -32768) temp = -32768;
-                if (temp > 32767) temp = 32767;
+                if (count < -32768) count = -32768;
+                if (count > 32767) count = 32767;
 
-                byte[] temp2 = new byte[2];
+                byte[] countBytes = new byte[2];
 
                 // Low byte first, reversed for big-endian.
-                temp2[0] = (byte)temp;
-                temp2[1] = (byte)(temp >> 8);
+                countBytes[0] = (byte)count;
+                countBytes[1] = (byte)(count >> 8);
 
                 if (Endianness == Endianness.BigEndian)
-                    Array.Reverse(temp2);
+                    Array.Reverse(countBytes);
 
-                Array.Copy(temp2, 0, bytes, offset, Length);
+                Array.Copy(countBytes, 0, bytes, offset, Length);
 
                 return bytes;
             }
