@@ -137,8 +137,7 @@ namespace VelleNix.Channels
             // Raw words are offset binary: 32768 is zero g. The centered count is scaled to a
             // fraction of full scale and divided by ReferenceValue. Example, range 0: raw 33768
             // gives 1000/65536/0.0076, about 2.0 g.
-            double value = ((((input[0] << 8) + input[1]) - 32768.0) / 65536.0) / ReferenceValue;
-            return value;
+            return ((((input[0] << 8) + input[1]) - 32768.0) / 65536.0) / ReferenceValue;
         }
         internal override byte[] TranslateReadingToBytes(byte[] bytes, double value, int startIndex)
         {
@@ -163,17 +162,17 @@ namespace VelleNix.Channels
                 bytes[startIndex + 3] = 0x00;
             }
 
-            byte[] tmp = new byte[2];
-            tmp[0] = (byte)(result >> 8);
-            tmp[1] = (byte)result;
+            byte[] resultBytes = new byte[2];
+            resultBytes[0] = (byte)(result >> 8);
+            resultBytes[1] = (byte)result;
 
             if (Endianness == Endianness.LittleEndian)
             {
                 // For LittleEndian data, put the low byte first, then copy
-                Array.Reverse(tmp);
+                Array.Reverse(resultBytes);
             }
 
-            tmp.CopyTo(bytes, startIndex);
+            resultBytes.CopyTo(bytes, startIndex);
             return bytes;
         }
 
