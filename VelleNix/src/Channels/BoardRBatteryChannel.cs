@@ -34,8 +34,7 @@ namespace VelleNix.Channels
         {
             // Dividing by 100.0 keeps the arithmetic in floating point, whereas integer division
             // would truncate. Byte 75 gives 0.75 + 1.5 = 2.25 V.
-            double reading = tempBytes[offset] / 100.0 + 1.5;
-            return reading;
+            return tempBytes[offset] / 100.0 + 1.5;
         }
 
         /// <summary>

@@ -38,8 +38,7 @@ namespace VelleNix.Channels
                 bytes[0] = 0x00;
             }
             var sensorReading = BitConverter.ToInt32(bytes, 0);
-            var value = ConvertToValue(sensorReading, gain);
-            return value;
+            return ConvertToValue(sensorReading, gain);
         }
 
         protected virtual double ConvertToValue(int sensorReading, byte gain)

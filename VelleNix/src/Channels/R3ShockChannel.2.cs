@@ -41,8 +41,7 @@ namespace VelleNix.Channels
             double value = BitConverter.ToInt16(data, offset);
             // Signed 16-bit count scaled by ReferenceValue, which is set only in Update, so
             // readings depend on a range having been selected first.
-            double reading = value * ReferenceValue;
-            return reading;
+            return value * ReferenceValue;
         }
 
         internal override byte[] TranslateReadingToBytes(byte[] bytes, double reading, int startIndex)

@@ -156,8 +156,7 @@ namespace VelleNix.Units
             // Non-positive resistance skips the log and uses x = 0, giving 1/a − 273.15.
             double x = resistance > 0 ? Math.Log(resistance) : 0;
             // The Steinhart–Hart form gives kelvin, and subtracting 273.15 yields Celsius.
-            double temp = (1 / (a + (b * x) + (c * Math.Pow(x, 3))) - 273.15);
-            return temp;
+            return (1 / (a + (b * x) + (c * Math.Pow(x, 3))) - 273.15);
         }
         #endregion
     }
