@@ -44,7 +44,7 @@ namespace VelleNix.Channels
 
         }
 
-        private double temp;
+        private double _temperature;
 
         public Temperature TemperatureUnit
         {
@@ -55,8 +55,8 @@ namespace VelleNix.Channels
         }
         public double Temperature
         {
-            get { return this.temp; }
-            set { this.temp = value; }
+            get { return this._temperature; }
+            set { this._temperature = value; }
         }
     }
 }

@@ -5,7 +5,7 @@ namespace VelleNix.Channels
 {
     internal class SensirionHumidityChannel : Channel, ITemp
     {
-        private double _temp;
+        private double _temperature;
 
         internal SensirionHumidityChannel()
             : base(Endianness.BigEndian, new CalCalcTwoPoint(), "Humidity")
@@ -80,8 +80,8 @@ namespace VelleNix.Channels
         /// </summary>
         public double Temperature
         {
-            get { return _temp; }
-            set { _temp = value; }
+            get { return _temperature; }
+            set { _temperature = value; }
         }
 
         #endregion ITemp Members
