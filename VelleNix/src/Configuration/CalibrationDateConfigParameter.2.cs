@@ -64,8 +64,8 @@ namespace VelleNix.Configuration
         private void TranslateSerialToReading(byte[] bytes)
         {
             DateTime tempDateTime = Extensions.MTEPOCH;
-            UInt32 temp = (UInt32)bytes.ToInt32();
-            tempDateTime = tempDateTime.AddDays(temp);
+            UInt32 days = (UInt32)bytes.ToInt32();
+            tempDateTime = tempDateTime.AddDays(days);
 
             // Day counts that land outside the years 2000 to 2064 fall back to MTEPOCH.
             if (tempDateTime.Year < 2000 || tempDateTime.Year > 2064)
