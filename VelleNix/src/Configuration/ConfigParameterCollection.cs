@@ -49,10 +49,10 @@ namespace VelleNix.Configuration
             // Re-encode first so the captured bytes match p's current property values. Then the
             // clone takes the slot, and the bytes are written at p.Location for p.Length bytes.
             p.UpdateBytes();
-            var temp = (byte[])p.ConfigBytes.Clone();
+            var parameterBytes = (byte[])p.ConfigBytes.Clone();
 
             this[type] = p.Clone();
-            Array.Copy(temp, 0, ConfigurationBytes, p.Location, p.Length);
+            Array.Copy(parameterBytes, 0, ConfigurationBytes, p.Location, p.Length);
 
             UpdateParameter(type);
         }
