@@ -320,7 +320,7 @@ namespace VelleNix.Configuration
             Array.Copy(tmp, 0, bytes, 0, 3);
 
             //shift the full right 8 bits and stick the character in the 8 vacant bits
-            //MTP-356 : OR with the last byte of bytes to not overwrite the 4th bit
+            //OR with the last byte of bytes to not overwrite the 4th bit
             bytes[2] = (byte)((serialChar << 1) | ((bytes[2]) & 1));
 
             return bytes;
