@@ -316,8 +316,8 @@ namespace VelleNix.Configuration
 
             //discard the last 8 bits from the serial number
             byte[] bytes = new byte[3];
-            byte[] tmp = BitConverter.GetBytes(serial);
-            Array.Copy(tmp, 0, bytes, 0, 3);
+            byte[] serialBytes = BitConverter.GetBytes(serial);
+            Array.Copy(serialBytes, 0, bytes, 0, 3);
 
             //shift the full right 8 bits and stick the character in the 8 vacant bits
             //OR with the last byte of bytes to not overwrite the 4th bit
@@ -340,11 +340,11 @@ namespace VelleNix.Configuration
             if (serial >= 0x600000)
                 serial += 0x600000;
 
-            byte[] tmp = BitConverter.GetBytes(serial);
+            byte[] serialBytes = BitConverter.GetBytes(serial);
 
             byte[] bytes = new byte[3];
             // The largest shifted value, 9999999 + 0x600000 = 0xF8967F, fits in these three bytes.
-            Array.Copy(tmp, 0, bytes, 0, 3);
+            Array.Copy(serialBytes, 0, bytes, 0, 3);
             return bytes;
         }
 
