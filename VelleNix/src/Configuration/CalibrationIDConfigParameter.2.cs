@@ -11,10 +11,7 @@ namespace VelleNix.Configuration
         {
             // Location, length and endian are carried over so the clone decodes the same bytes the
             // same way.
-            var loc = Location;
-            var len = Length;
-            var endian = this.Endian;
-            CalibrationIDConfigParameter newParameter = new CalibrationIDConfigParameter(loc, len, endian);
+            CalibrationIDConfigParameter newParameter = new CalibrationIDConfigParameter(Location, Length, this.Endian);
             newParameter.Update(GetConfigClone());
             return newParameter;
         }
