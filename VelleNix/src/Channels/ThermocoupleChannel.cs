@@ -93,8 +93,7 @@ namespace VelleNix.Channels
             // ConvertToDisplayUnit and ConvertToSensorUnit do.
             DisplayUnit = info.DisplayUnit;
             var range = info.MillivoltRange;
-            var abs = range;
-            sensorRange = abs;
+            sensorRange = range;
             AbsoluteRange = range;
             SensorRange = sensorRange;
             TemperatureRange = info.TemperatureRange;
