@@ -37,11 +37,11 @@ namespace LORRIRIA
             // Serialized before the lock is taken, to keep the locked section short.
             var value = SerializerHelper.SerializeToDB(report);
 
-            var obj = DatabaseManager.dbLock;
-            var flag = false;
+            var lockObject = DatabaseManager.dbLock;
+            var lockTaken = false;
             try
             {
-                Monitor.Enter(obj, ref flag);
+                Monitor.Enter(lockObject, ref lockTaken);
                 using (var tempDB = GetNewDBEntity())
                 {
                     tempDB.Directories.Attach(directory);
@@ -126,9 +126,9 @@ namespace LORRIRIA
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
-                    Monitor.Exit(obj);
+                    Monitor.Exit(lockObject);
                 }
             }
             return report.DatabaseKey;

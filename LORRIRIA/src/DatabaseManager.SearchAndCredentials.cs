@@ -78,11 +78,11 @@ namespace LORRIRIA
 
         public static void DeleteDataset(Dataset dataset)
         {
-            var obj = DatabaseManager.dbLock;
-            var flag = false;
+            var lockObject = DatabaseManager.dbLock;
+            var lockTaken = false;
             try
             {
-                Monitor.Enter(obj, ref flag);
+                Monitor.Enter(lockObject, ref lockTaken);
                 using (var tempDB = GetNewDBEntity())
                 {
                     // The dataset must not be tracked by another live context, or Attach throws.
@@ -93,9 +93,9 @@ namespace LORRIRIA
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
-                    Monitor.Exit(obj);
+                    Monitor.Exit(lockObject);
                 }
             }
         }
@@ -155,12 +155,12 @@ namespace LORRIRIA
         /// </summary>
         internal static void RefreshObjects(IEnumerable<IEntityWithKey> entities)
         {
-            var obj = DatabaseManager.dbLock;
-            var flag = false;
+            var lockObject = DatabaseManager.dbLock;
+            var lockTaken = false;
             isBusy = true;
             try
             {
-                Monitor.Enter(obj, ref flag);
+                Monitor.Enter(lockObject, ref lockTaken);
                 using (var tempDB = GetNewDBEntity())
                 {
                     foreach (var entityWithKey in entities)
@@ -176,9 +176,9 @@ namespace LORRIRIA
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
-                    Monitor.Exit(obj);
+                    Monitor.Exit(lockObject);
                 }
             }
             // Set outside finally, but the catch swallows every exception, so this line is always
@@ -196,11 +196,11 @@ namespace LORRIRIA
             {
                 return folder;
             }
-            var obj = DatabaseManager.dbLock;
-            var flag = false;
+            var lockObject = DatabaseManager.dbLock;
+            var lockTaken = false;
             try
             {
-                Monitor.Enter(obj, ref flag);
+                Monitor.Enter(lockObject, ref lockTaken);
                 using (var tempDB = GetNewDBEntity())
                 {
                     tempDB.Directories.Attach(folder);
@@ -232,9 +232,9 @@ namespace LORRIRIA
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
-                    Monitor.Exit(obj);
+                    Monitor.Exit(lockObject);
                 }
             }
             return folder;
