@@ -1438,8 +1438,7 @@ namespace LORRIRIA
             var data = SerializerHelper.SerializeToDB(view);
 
             long? dbKey;
-            // The cast through object lets the "as" test work across these view types.
-            var datasetView = (object)view as LORRIRIA.Reports.DatasetViewState;
+            var datasetView = view as LORRIRIA.Reports.DatasetViewState;
             if (datasetView != null)
             {
                 dbKey = ((IHaveDatabaseKey)datasetView.Dataset).DatabaseKey;
