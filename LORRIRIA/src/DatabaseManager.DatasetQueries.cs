@@ -25,16 +25,16 @@ namespace LORRIRIA
             using (var tempDB = GetNewDBEntity())
             {
                 // Datasets in the recycle bin are treated as missing.
-                var query1 = from result2 in tempDB.Datasets.Include("RealTimePoints").Include("Data") where result2.DirectoryID != RecycleDSDirectory.DirectoryID select result2;
-                var query2 = query1.FirstOrDefault(result2 => result2.DatasetID == datasetID);
+                var query1 = from n in tempDB.Datasets.Include("RealTimePoints").Include("Data") where n.DirectoryID != RecycleDSDirectory.DirectoryID select n;
+                var storedDataset = query1.FirstOrDefault(n => n.DatasetID == datasetID);
 
-                if (query2 == null)
+                if (storedDataset == null)
                 {
                     return null;
                 }
-                var deserializedObject = SerializerHelper.DeserializeFromDB(query2.Data.Data);
+                var deserializedObject = SerializerHelper.DeserializeFromDB(storedDataset.Data.Data);
                 result = ((DatasetHelper)deserializedObject).GetPopulatedDataset();
-                var queryArrayPreQueried = query2.RealTimePoints.ToArray();
+                var queryArrayPreQueried = storedDataset.RealTimePoints.ToArray();
                 if (queryArrayPreQueried.Length != 0)
                 {
                     // Each buffered point is added to the loaded dataset in the order the store
@@ -50,10 +50,10 @@ namespace LORRIRIA
                     }
                     // The stored count is set from the merged total, not increased, so a repeat
                     // run cannot count the same points twice.
-                    query2.Readings = result.Readings.Count;
-                    query2.Data.Data = SerializerHelper.SerializeToDB(result);
-                    query2.EndTime = result.EndTime.ToUTCBinary();
-                    ((IHaveDatabaseKey)result).DatabaseKey = query2.DatasetID;
+                    storedDataset.Readings = result.Readings.Count;
+                    storedDataset.Data.Data = SerializerHelper.SerializeToDB(result);
+                    storedDataset.EndTime = result.EndTime.ToUTCBinary();
+                    ((IHaveDatabaseKey)result).DatabaseKey = storedDataset.DatasetID;
                     DBImportDataset(result, tempDB, null);
                     tempDB.SaveChanges();
                 }

@@ -47,7 +47,7 @@ namespace LORRIRIA
                     tempDB.Directories.Attach(directory);
                     if (report.DatabaseKey <= 0)
                     {
-                        var report2 = new Report
+                        var newReport = new Report
                         {
                             Comment = report.Comment,
                             Created = report.CreatedDate.ToUTCBinary(),
@@ -69,13 +69,13 @@ namespace LORRIRIA
                             // collection key is not found.
                             var dbKey = ((IHaveDatabaseKey)report.Children).DatabaseKey;
                             var collection = tempDB.Collections.First(rc => rc.CollectionID == dbKey);
-                            report2.Collection = collection;
-                            tempDB.Reports.AddObject(report2);
+                            newReport.Collection = collection;
+                            tempDB.Reports.AddObject(newReport);
                         }
                         tempDB.SaveChanges();
                         // The key is written back so the next import of this report updates it
                         // instead of adding another.
-                        report.DatabaseKey = report2.ReportID;
+                        report.DatabaseKey = newReport.ReportID;
                     }
                     else
                     {
@@ -150,8 +150,8 @@ namespace LORRIRIA
             {
                 var query1 = from n in tempDB.Datasets.Include("Data") where n.DatasetID == dbKey select n;
                 // First() throws if the key points to a row that no longer exists.
-                var query3 = query1.First();
-                DatabaseExtensions.UpdateReadings(query3, dataset);
+                var storedDataset = query1.First();
+                DatabaseExtensions.UpdateReadings(storedDataset, dataset);
                 tempDB.SaveChanges();
                 return dbKey;
             }
@@ -284,18 +284,18 @@ namespace LORRIRIA
         /// </summary>
         public static long ImportDataset(VelleNix.Dataset dataset, DSDirectory directory = null)
         {
-            var num = -1L;
+            var datasetKey = -1L;
             lock (dbLock)
             {
                 using (var tempDB = GetNewDBEntity())
                 {
-                    num = DBImportDataset(dataset, tempDB, directory);
+                    datasetKey = DBImportDataset(dataset, tempDB, directory);
                     // DBImportDataset has already saved, so this second save normally has nothing
                     // left to write.
                     tempDB.SaveChanges();
                 }
             }
-            return num;
+            return datasetKey;
         }
         #endregion Datasets
     }
