@@ -56,13 +56,13 @@ namespace LORRIRIA
             }
 
             var query1 = from rtp in tempDB.RealTimePoints where rtp.DatasetID == set.DatasetID select rtp;
-            var query2 = query1.ToArray();
+            var realTimePoints = query1.ToArray();
 
-            if (query2.Length > 0)
+            if (realTimePoints.Length > 0)
             {
-                for (var i = 0; i < query2.Length; i++)
+                for (var i = 0; i < realTimePoints.Length; i++)
                 {
-                    tempDB.DeleteObject(query2[i]);
+                    tempDB.DeleteObject(realTimePoints[i]);
                 }
             }
             tempDB.Datasets.DeleteObject(set);
@@ -108,8 +108,7 @@ namespace LORRIRIA
                 // The predicate is turned into SQL, so it may only use members EF can translate.
                 // The results stay readable after the context is disposed only through the
                 // included view states.
-                var found = tempDB.Datasets.Include("DatasetViewStates").Where(predicate).ToArray();
-                result = found;
+                result = tempDB.Datasets.Include("DatasetViewStates").Where(predicate).ToArray();
             }
             return result;
         }
@@ -122,8 +121,7 @@ namespace LORRIRIA
             IEnumerable<Report> result = null;
             using (var tempDB = GetNewDBEntity())
             {
-                var found = tempDB.Reports.Include("Collection.DatasetViewStates").Where(predicate).ToArray();
-                result = found;
+                result = tempDB.Reports.Include("Collection.DatasetViewStates").Where(predicate).ToArray();
             }
             return result;
         }
@@ -144,8 +142,7 @@ namespace LORRIRIA
                 var serializer = new System.Runtime.Serialization.DataContractSerializer(value.GetType());
                 serializer.WriteObject(serializationStream, value);
                 serializationStream.Position = 0L;
-                var result = serializer.ReadObject(serializationStream);
-                return result;
+                return serializer.ReadObject(serializationStream);
             }
         }
 
