@@ -44,13 +44,13 @@ namespace LORRIRIA
             {
                 // The old child is detached before the new one is attached, so it does not remain
                 // in the visual tree.
-                if ((object)child != null)
+                if (child != null)
                 {
                     RemoveVisualChild(child);
                 }
 
                 child = value;
-                if ((object)child != null)
+                if (child != null)
                 {
                     AddVisualChild(child);
                 }

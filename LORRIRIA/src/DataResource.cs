@@ -17,7 +17,7 @@ namespace LORRIRIA
         {
             get
             {
-                return (object)GetValue(BindingTargetProperty);
+                return GetValue(BindingTargetProperty);
             }
             set
             {

@@ -32,7 +32,7 @@ internal sealed class RoundingConverter : IValueConverter
 
         // Snaps to the nearest multiple of the parameter, e.g. 23.47 with step 0.5 gives 23.5;
         // Math.Round rounds halves to even.
-        return Math.Round((double)(valueDouble / paramDouble)) * paramDouble;
+        return Math.Round(valueDouble / paramDouble) * paramDouble;
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
