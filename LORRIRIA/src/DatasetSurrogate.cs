@@ -17,26 +17,26 @@ internal sealed class DatasetSurrogate : ISerializationSurrogate
 	public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
 	{
 		VelleNix.Dataset dataset = obj as VelleNix.Dataset;
-		byte[] array = dataset.GetData().ToArray();
+		byte[] rawData = dataset.GetData().ToArray();
 		// Compact form only when raw bytes exist, or no readings need them; otherwise the
 		// dataset's own full serialization is used.
-		if (array != null && (array.Length != 0 || dataset.Readings.Count == 0))
+		if (rawData != null && (rawData.Length != 0 || dataset.Readings.Count == 0))
 		{
-			info.AddValue(StringResolver.GetString(1311466728), array);
+			info.AddValue(StringResolver.GetString(1311466728), rawData);
 			info.AddValue(StringResolver.GetString(1311472146), dataset.Device);
 			info.AddValue(StringResolver.GetString(1311463778), dataset.ReadingRate.Seconds);
 			// Times are stored in UTC and converted back to local on load.
 			info.AddValue(StringResolver.GetString(1311466319), dataset.StartTime.ToUniversalTime());
 			info.AddValue(StringResolver.GetString(1311463862), dataset.DownloadTime.ToUniversalTime());
 			info.AddValue(StringResolver.GetString(1311463851), dataset.IsRealtime);
-			List<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>> list = new List<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>>();
+			List<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>> metAlarms = new List<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>>();
 			ReadingList readings = dataset.Readings;
 			// Only readings with at least one met alarm threshold are visited.
-			foreach (ReadingValue item in readings.Where((ReadingValue ex) => ex.ChannelValues.Any((ReadingData e) => e != null && e.MetAlarmThresholds.Any())))
+			foreach (ReadingValue reading in readings.Where((ReadingValue ex) => ex.ChannelValues.Any((ReadingData e) => e != null && e.MetAlarmThresholds.Any())))
 			{
-				for (int i = 0; i < item.ChannelValues.Count; i++)
+				for (int i = 0; i < reading.ChannelValues.Count; i++)
 				{
-					ReadingData readingData = item.ChannelValues[i];
+					ReadingData readingData = reading.ChannelValues[i];
 					if (readingData == null)
 					{
 						continue;
@@ -45,18 +45,18 @@ internal sealed class DatasetSurrogate : ISerializationSurrogate
 					{
 						// Key is zero-based reading index and channel index, so reading number 5
 						// on channel 2 gives (4, 2).
-						Tuple<int, int> item2 = new Tuple<int, int>(item.Number - 1, i);
+						Tuple<int, int> key = new Tuple<int, int>(reading.Number - 1, i);
 						Tuple<int, double, Unit> valueToSerialize = new Tuple<int, double, Unit>((int)metAlarmThreshold.Type, metAlarmThreshold.Value, metAlarmThreshold.Unit);
-						KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>> item3 = new KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>(item2, valueToSerialize);
-						list.Add(item3);
+						KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>> entry = new KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>(key, valueToSerialize);
+						metAlarms.Add(entry);
 					}
 				}
 			}
 			// The alarm entry is written only when non-empty; on load a missing entry leaves an
 			// empty array.
-			if (CollectionHelpers.ListAny(list))
+			if (CollectionHelpers.ListAny(metAlarms))
 			{
-				info.AddValue(StringResolver.GetString(1311447108), list.ToArray());
+				info.AddValue(StringResolver.GetString(1311447108), metAlarms.ToArray());
 			}
 			return;
 		}
@@ -66,26 +66,26 @@ internal sealed class DatasetSurrogate : ISerializationSurrogate
 	public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
 	{
 		bool? hasRawData = null;
-		byte[] array = null;
+		byte[] rawData = null;
 		VelleNix.Device device = null;
 		DateTime downloadTime = default(DateTime);
 		bool isRealtime = false;
 		ReadingRateInfo newReadingRate = null;
 		DateTime startTime = default(DateTime);
 		// Starts empty so older data without alarm hits still loads.
-		IEnumerable<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>> enumerable = new KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>[0];
+		IEnumerable<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>> metAlarms = new KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>[0];
 		SerializationInfoEnumerator enumerator = info.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			string name = enumerator.Current.Name;
 			if (name == StringResolver.GetString(1311466728))
 			{
-				array = (byte[])info.GetValue(StringResolver.GetString(1311466728), typeof(byte[]));
+				rawData = (byte[])info.GetValue(StringResolver.GetString(1311466728), typeof(byte[]));
 				hasRawData = true;
 			}
 			else if (name == StringResolver.GetString(1311447108))
 			{
-				enumerable = (IEnumerable<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>>)info.GetValue(StringResolver.GetString(1311447108), typeof(IEnumerable<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>>));
+				metAlarms = (IEnumerable<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>>)info.GetValue(StringResolver.GetString(1311447108), typeof(IEnumerable<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>>));
 			}
 			else if (name == StringResolver.GetString(1311446354) || name == StringResolver.GetString(1311463330) || name == StringResolver.GetString(1311446337) || name == StringResolver.GetString(1311446350))
 			{
@@ -121,11 +121,11 @@ internal sealed class DatasetSurrogate : ISerializationSurrogate
 			if (isRealtime)
 			{
 				// Realtime data needs rate and start time supplied; stored data carries its own.
-				dataset = device.TranslateRealtimeDataToReading(array, newReadingRate, startTime, downloadTime);
+				dataset = device.TranslateRealtimeDataToReading(rawData, newReadingRate, startTime, downloadTime);
 			}
 			else
 			{
-				dataset = device.TranslateDataToReading(array, false, null);
+				dataset = device.TranslateDataToReading(rawData, false, null);
 				// The download time is restored after translation since the raw bytes do not
 				// supply it.
 				dataset.UpdateDownloadDate(downloadTime);
@@ -136,6 +136,6 @@ internal sealed class DatasetSurrogate : ISerializationSurrogate
 			dataset = VelleNix.Dataset.Create(info, context);
 		}
 		// Alarm hits travel alongside the dataset in the returned wrapper.
-		return new DatasetHelper(dataset, enumerable);
+		return new DatasetHelper(dataset, metAlarms);
 	}
 }
