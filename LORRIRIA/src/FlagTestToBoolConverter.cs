@@ -14,17 +14,17 @@ namespace LORRIRIA
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            int num = System.Convert.ToInt32(parameter);
+            int mask = System.Convert.ToInt32(parameter);
             _value = System.Convert.ToInt32(value);
-            return ((_value & num) != 0);
+            return ((_value & mask) != 0);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            int num = System.Convert.ToInt32(parameter);
+            int mask = System.Convert.ToInt32(parameter);
             // Flips the parameter bit in the value from the last Convert call, e.g. stored 5 with
             // parameter 4 returns 1.
-            _value ^= num;
+            _value ^= mask;
             return targetType.IsEnum ? Enum.ToObject(targetType, _value) : _value;
         }
     }
