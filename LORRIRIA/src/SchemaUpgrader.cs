@@ -29,7 +29,7 @@ internal static partial class SchemaUpgrader
         // The anonymous type is only there so the table list can be declared before the try block
         // and assigned inside it.
         var tables = new { localTableNames = (IEnumerable<string>)null };
-        bool bDo = false;
+        bool upgradeNeeded = false;
 
 
         var tempFile = prefDir + c_TEMP_DB_EXT;
@@ -58,9 +58,9 @@ internal static partial class SchemaUpgrader
 
             //if the user's db holds any table the program's db does not have, continue the upgrade process
             if (localDbTables.Any(s => !tables.localTableNames.Contains(s)))
-                bDo = true;
+                upgradeNeeded = true;
 
-            if (!bDo)
+            if (!upgradeNeeded)
             {
                 //first check that the column count matches.. if not we need the upgrade.. if they match then we need to verify column names
                 foreach (string tableName in tables.localTableNames)
@@ -75,7 +75,7 @@ internal static partial class SchemaUpgrader
                         // forces the move. Column matching is by exact, case-sensitive name only,
                         // so a type change alone is not detected.
                         if (appSchema.Rows.Count != userSchema.Rows.Count || appSchema.Rows.OfType<DataRow>().Any(r => !userSchema.Rows.OfType<DataRow>().Any(rs => rs["COLUMN_NAME"].ToString() == r["COLUMN_NAME"].ToString())))
-                            bDo = true;
+                            upgradeNeeded = true;
 
                         //must account for database clean up
                         if (tableName == c_TBL_READING
@@ -84,7 +84,7 @@ internal static partial class SchemaUpgrader
                             || tableName == c_TBL_DATABLOCK)
                         {
                             // This clears these tables in the temp copy, not the user's file. It
-                            // runs before bDo is fully settled, and if no move happens the temp
+                            // runs before upgradeNeeded is fully settled, and if no move happens the temp
                             // copy is left in place.
                             command.CommandText = string.Format("DELETE FROM {0}", tableName);
                             command.ExecuteNonQuery();
@@ -94,7 +94,7 @@ internal static partial class SchemaUpgrader
             }
 
             //move the data...
-            if (bDo)
+            if (upgradeNeeded)
             {
                 Console.WriteLine(StringResolver.GetString(1311464951));
 
