@@ -157,14 +157,14 @@ static class DialogHelpers
         else
         {
             //Prompt the user for Save Location
-            var temp = new TreeViewSelectWindow(false, true);
-            temp.AllowDeletedItemsSelection = false;
-            temp.Title = LORRIRIA.Properties.Resources.SelectFolder;
-            temp.Owner = owner;
+            var folderDialog = new TreeViewSelectWindow(false, true);
+            folderDialog.AllowDeletedItemsSelection = false;
+            folderDialog.Title = LORRIRIA.Properties.Resources.SelectFolder;
+            folderDialog.Owner = owner;
 
-            if (temp.ShowDialog() == true)
+            if (folderDialog.ShowDialog() == true)
             {
-                RPTDirectoryViewModel viewModel = temp.SelectedDirectory as RPTDirectoryViewModel;
+                RPTDirectoryViewModel viewModel = folderDialog.SelectedDirectory as RPTDirectoryViewModel;
                 // A selection that is not a report directory falls back to the report root.
                 RPTDirectory directory = viewModel != null ? viewModel.Directory : DatabaseManager.RPTRoot;
                 // A report from a collection holds its place there as its key: it is added as new.
@@ -380,8 +380,7 @@ static class DialogHelpers
         {
             if (treeView.SelectedDirectory is DBDirectoryViewModel)
             {
-                string temp = DatabaseExtensions.GetFullDirectoryPath((treeView.SelectedDirectory as DBDirectoryViewModel).Directory);
-                location = temp;
+                location = DatabaseExtensions.GetFullDirectoryPath((treeView.SelectedDirectory as DBDirectoryViewModel).Directory);
                 return true;
             }
         }
