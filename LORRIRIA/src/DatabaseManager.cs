@@ -663,16 +663,16 @@ namespace LORRIRIA
         private static T CheckCreateDirectory<T>(T parent, String name) where T : Directory, new()
         {
             var directoryName = name;
-            var temp = parent.Children.OfType<T>().FirstOrDefault(m => m.Name == directoryName);
-            if (temp == null)
+            var directory = parent.Children.OfType<T>().FirstOrDefault(m => m.Name == directoryName);
+            if (directory == null)
             {
-                temp = new T();
-                temp.Name = directoryName;
-                temp.Parent = (Directory)parent;
+                directory = new T();
+                directory.Name = directoryName;
+                directory.Parent = parent;
             }
-            parent.Children.Add(temp);
+            parent.Children.Add(directory);
 
-            return temp;
+            return directory;
         }
 
         public static void RestoreDeletedDatasets()
