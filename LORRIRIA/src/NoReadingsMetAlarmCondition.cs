@@ -32,10 +32,10 @@ namespace LORRIRIA
         {
             // Entries are scanned rather than read directly, so data without this entry
             // deserializes and leaves the time at DateTime.MinValue.
-            var temp = info.GetEnumerator();
-            while (temp.MoveNext())
+            var enumerator = info.GetEnumerator();
+            while (enumerator.MoveNext())
             {
-                var entry = temp.Current;
+                var entry = enumerator.Current;
                 if (entry.Name == LastReadingTimeSerializationName)
                 {
                     _lastReadingTime = info.GetDateTime(entry.Name);
