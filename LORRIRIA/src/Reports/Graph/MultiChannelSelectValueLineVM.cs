@@ -39,8 +39,7 @@ namespace LORRIRIA.Reports.Graph
             // select item from list
             foreach (var channel in item.Channels)
             {
-                var temp = channel;
-                var selectedItem = ChannelsVM.Items.FirstOrDefault(vm => vm.Item == temp);
+                var selectedItem = ChannelsVM.Items.FirstOrDefault(vm => vm.Item == channel);
                 if (selectedItem != null)
                 {
                     // Restores the saved selection before the handler is attached at the
