@@ -159,7 +159,7 @@ namespace LORRIRIA.Reports.DSViewStates
 			// -1 marks a slot with no channel assigned. HasDataset and AssignDataset silently
 			// ignore any index past these slots.
 			_Datasets.AddMany(Enumerable.Repeat<VelleNix.Dataset>(null, 3));
-			channelIndices.AddRange(Enumerable.Repeat(-1, 3));
+			channelIndices.AddRange(Enumerable.Repeat(DefaultChannelIndex, 3));
 		}
 
 		protected HumidityRatioMathChannel(SerializationInfo info, StreamingContext context)
@@ -230,7 +230,7 @@ namespace LORRIRIA.Reports.DSViewStates
 				channelIndices[dataIndex] = channelIndex;
 				// Slot 2 holds the pressure dataset. Changing it only alters results when pressure
 				// comes from a channel, so the recalculation is skipped otherwise.
-				if (dataIndex != 2 || PressureSource == PressureSource.Channel)
+				if (dataIndex != PressureIndex || PressureSource == PressureSource.Channel)
 				{
 					Recalculate();
 				}
@@ -239,7 +239,7 @@ namespace LORRIRIA.Reports.DSViewStates
 
 		public void ClearDataset(int dataIndex)
 		{
-			AssignDataset(null, -1, dataIndex);
+			AssignDataset(null, DefaultChannelIndex, dataIndex);
 		}
 
 		protected override VelleNix.Units.Unit GetUnit(int index)
@@ -248,10 +248,10 @@ namespace LORRIRIA.Reports.DSViewStates
 			{
 			default:
 				return Unit;
-			case 0:
-			case 1:
+			case DryBulbIndex:
+			case WetBulbIndex:
 				return VelleNix.Units.TemperatureC.Instance;
-			case 2:
+			case PressureIndex:
 			{
 				switch (PressureSource)
 				{
@@ -259,9 +259,9 @@ namespace LORRIRIA.Reports.DSViewStates
 					return VelleNix.Units.PascalsA.Instance;
 				case PressureSource.Channel:
 				{
-					int channelIndex = channelIndices[2];
+					int channelIndex = channelIndices[PressureIndex];
 					// This falls back to absolute pascals when no pressure dataset is assigned.
-					return Datasets[2]?.Device.Channels[channelIndex].DisplayUnit ?? VelleNix.Units.PascalsA.Instance;
+					return Datasets[PressureIndex]?.Device.Channels[channelIndex].DisplayUnit ?? VelleNix.Units.PascalsA.Instance;
 				}
 				}
 			}
@@ -270,15 +270,15 @@ namespace LORRIRIA.Reports.DSViewStates
 
 		protected override int GetSetLength()
 		{
-			VelleNix.Dataset dryBulbDataset = Datasets[0];
-			VelleNix.Dataset wetBulbDataset = Datasets[1];
+			VelleNix.Dataset dryBulbDataset = Datasets[DryBulbIndex];
+			VelleNix.Dataset wetBulbDataset = Datasets[WetBulbIndex];
 			if (dryBulbDataset == null || wetBulbDataset == null)
 			{
 				return 0;
 			}
 			// With no dry-bulb or wet-bulb dataset, or with a channel pressure source that has no
 			// dataset, the result has zero length.
-			if (PressureSource == PressureSource.Channel && Datasets[2] == null)
+			if (PressureSource == PressureSource.Channel && Datasets[PressureIndex] == null)
 			{
 				return 0;
 			}
@@ -292,9 +292,9 @@ namespace LORRIRIA.Reports.DSViewStates
 
 		protected override double DoCalculation(IList<double> values)
 		{
-			double dryBulb = values[0];
-			double wetBulb = values[1];
-			double pressure = values[2];
+			double dryBulb = values[DryBulbIndex];
+			double wetBulb = values[WetBulbIndex];
+			double pressure = values[PressureIndex];
 			VelleNix.Units.Unit pressureUnit = PressureUnit;
 			if (double.IsNaN(dryBulb) || double.IsNaN(wetBulb))
 			{
@@ -304,10 +304,10 @@ namespace LORRIRIA.Reports.DSViewStates
 			// range as the Min/MaxDryBulbTemperatureCelsius constants. The wet bulb is then capped
 			// at the dry bulb, so a wet-bulb reading above dry bulb is treated as saturated air
 			// rather than passed through.
-			dryBulb = Math.Min(dryBulb, 200.0);
-			dryBulb = Math.Max(dryBulb, -100.0);
-			wetBulb = Math.Min(wetBulb, 200.0);
-			wetBulb = Math.Max(wetBulb, -100.0);
+			dryBulb = Math.Min(dryBulb, MaxDryBulbTemperatureCelsius);
+			dryBulb = Math.Max(dryBulb, MinDryBulbTemperatureCelsius);
+			wetBulb = Math.Min(wetBulb, MaxDryBulbTemperatureCelsius);
+			wetBulb = Math.Max(wetBulb, MinDryBulbTemperatureCelsius);
 			wetBulb = Math.Min(wetBulb, dryBulb);
 			// A NaN pressure slot, or the Value source, falls back to the fixed PressureValue,
 			// converted from PressureUnit to absolute pascals. Under the Value source a dataset
@@ -318,7 +318,7 @@ namespace LORRIRIA.Reports.DSViewStates
 			}
 			else if (PressureSource == PressureSource.Channel)
 			{
-				VelleNix.Units.Unit unit = GetUnit(2);
+				VelleNix.Units.Unit unit = GetUnit(PressureIndex);
 				if (unit.Type == VelleNix.Units.UnitType.GagePressure)
 				{
 					// A gauge channel is made absolute by converting to gauge pascals and adding
