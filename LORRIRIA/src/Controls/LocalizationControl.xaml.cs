@@ -87,21 +87,21 @@ namespace LORRIRIA.Controls
             // so each can be parented again.
             this.ControlPanel.Children.Clear();
 
-            string c = this.Text;
+            string remainingText = this.Text;
             // A placeholder is one to three digits then '#', e.g. "Show 0# items from 1#" yields
             // label, control 0, label, control 1.
             const string RegexString = "[0-9]{1,3}#"; // numbers followed by # sign
-            while (!string.IsNullOrWhiteSpace(c))
+            while (!string.IsNullOrWhiteSpace(remainingText))
             {
                 string prefix = string.Empty;
-                Match m = Regex.Match(c, RegexString);
+                Match m = Regex.Match(remainingText, RegexString);
                 if (m.Success)
                 {
-                    prefix = c.Substring(0, m.Index);
+                    prefix = remainingText.Substring(0, m.Index);
                 }
                 else
                 {
-                    prefix = c;
+                    prefix = remainingText;
                 }
 
                 // Text between placeholders becomes a trimmed label; whitespace-only gaps produce
@@ -122,20 +122,20 @@ namespace LORRIRIA.Controls
 
                 const string RegexString2 = @"[0-9]{1,3}";
                 // The match is at most three digits, so the parse cannot overflow.
-                int i = int.Parse(Regex.Match(m.Value, RegexString2).Value);
+                int controlIndex = int.Parse(Regex.Match(m.Value, RegexString2).Value);
                 // An index beyond the collection stops the rebuild, dropping the rest of the text
                 // as well.
-                if (i >= this.Controls.Count)
+                if (controlIndex >= this.Controls.Count)
                 {
                     break;
                 }
 
-                FrameworkElement fe = this.Controls[i];
+                FrameworkElement fe = this.Controls[controlIndex];
                 // Any margin set on the control is replaced by the uniform spacing.
                 fe.Margin = new Thickness(2.5, 0, 2.5, 0);
                 this.ControlPanel.Children.Add(fe);
 
-                c = c.Substring(m.Index + m.Length);
+                remainingText = remainingText.Substring(m.Index + m.Length);
             }
 
             // The outer edges lose their spacing so the sentence lines up with surrounding
