@@ -121,11 +121,11 @@ namespace LORRIRIA.Reports
 
         private void BuildReportFromDB()
         {
-            var k = from report in _directory.Reports
-                    let serializableReport = RepositoryHub.Report.Fetch(report.ReportID)
-                    select serializableReport;
+            var storedReports = from report in _directory.Reports
+                                let serializableReport = RepositoryHub.Report.Fetch(report.ReportID)
+                                select serializableReport;
 
-            foreach (MTReport report in k)
+            foreach (MTReport report in storedReports)
             {
                 _helper.StoreObject(report);
 
