@@ -137,9 +137,9 @@ namespace LORRIRIA.FileFormat
         protected override IEnumerable<byte> GetReportBytes()
         {
                 // Create temporary byte array of report byte-encoded mtreport
-                ByteBinSerializerHelper x = new ByteBinSerializerHelper();
-                x.StoreObject((IReportModifications)this.Report);
-                byte[] reportBytes = SerializerHelper.SerializeToFile(x);
+                ByteBinSerializerHelper helper = new ByteBinSerializerHelper();
+                helper.StoreObject((IReportModifications)this.Report);
+                byte[] reportBytes = SerializerHelper.SerializeToFile(helper);
 
                 // Make temporary list of bytes then add to them the length of reportBytes byte[] and the bytes themselves.
                 List<byte> newReportBytes = new List<byte>();
