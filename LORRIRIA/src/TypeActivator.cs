@@ -17,10 +17,10 @@ static class TypeActivator
     public static IList<T> Activate<T>() where T : class, IComparable
     {
         Type[] derivedTypes = Assembly.GetAssembly(typeof(T)).GetTypes();
-        var q = derivedTypes.Where((t => (t == typeof(T) || t.IsSubclassOf(typeof(T))) && t.IsAbstract != true))
+        var instances = derivedTypes.Where((t => (t == typeof(T) || t.IsSubclassOf(typeof(T))) && t.IsAbstract != true))
                     .Select(t => Activator.CreateInstance(t, BindingFlags.Instance | BindingFlags.Public, null, null, System.Threading.Thread.CurrentThread.CurrentCulture) as T);
 
-        List<T> returnList = new List<T>(q);
+        List<T> returnList = new List<T>(instances);
         // Sort uses T's IComparable, so the order of the list depends on T's comparison and not on
         // the order of the types in the assembly.
         returnList.Sort();
