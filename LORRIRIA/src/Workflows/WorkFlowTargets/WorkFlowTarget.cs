@@ -552,8 +552,8 @@ namespace LORRIRIA.Workflows.WorkFlowTargets
         {
             if (obj == null) return 1;
 
-            WorkFlowTarget otherTempSensor = (WorkFlowTarget)obj;
-            return string.Compare(Name, otherTempSensor.Name);
+            WorkFlowTarget otherTarget = (WorkFlowTarget)obj;
+            return string.Compare(Name, otherTarget.Name);
         }
 
         public abstract bool IncludeInRule(VelleNix.Device d);
