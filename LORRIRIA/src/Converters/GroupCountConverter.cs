@@ -13,11 +13,11 @@ namespace Converters
     sealed class GroupCountConverter : IValueConverter
     {
         #region Singleton
-        static readonly GroupCountConverter ill = new GroupCountConverter();
+        static readonly GroupCountConverter instance = new GroupCountConverter();
 
         public static GroupCountConverter Instance
         {
-            get { return ill; }
+            get { return instance; }
         }
         #endregion
         

@@ -12,11 +12,11 @@ namespace Converters
     sealed class ShockRecordingConverter : IValueConverter
     {
         #region Singleton
-        static readonly ShockRecordingConverter ill = new ShockRecordingConverter();
+        static readonly ShockRecordingConverter instance = new ShockRecordingConverter();
 
         public static ShockRecordingConverter Instance
         {
-            get { return ill; }
+            get { return instance; }
         }
         #endregion
 

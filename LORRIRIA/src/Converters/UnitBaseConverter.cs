@@ -12,11 +12,11 @@ namespace Converters
     sealed class UnitBaseConverter : IValueConverter
     {
         #region Singleton
-        static readonly UnitBaseConverter ill = new UnitBaseConverter();
+        static readonly UnitBaseConverter instance = new UnitBaseConverter();
 
         public static UnitBaseConverter Instance
         {
-            get { return ill; }
+            get { return instance; }
         }
         #endregion
 

@@ -11,11 +11,11 @@ namespace Converters
     sealed class WrapCountConverter : IValueConverter
     {
         #region Singleton
-        static readonly WrapCountConverter ill = new WrapCountConverter();
+        static readonly WrapCountConverter instance = new WrapCountConverter();
 
         public static WrapCountConverter Instance
         {
-            get { return ill; }
+            get { return instance; }
         }
         #endregion
         public object Convert(object value, Type targetType, object parameter,
