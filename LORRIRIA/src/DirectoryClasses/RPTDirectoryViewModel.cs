@@ -37,9 +37,9 @@ namespace LORRIRIA.DirectoryClasses
             _menuItems.Add(null);
             // Deleting a folder moves it to the recycle bin, enabled only while CanDeleteFolder
             // holds.
-            CommandViewModel deleteO = new CommandViewModel(new RelayCommand(nullObj => DatabaseManager.MoveReportFolderToRecycleBin(Directory), nullObj => CanDeleteFolder), Properties.Resources.DeleteFolder);
-            LocalizationHelpers.BindLocalizedStringToObject(deleteO, nameof(Properties.Resources.DeleteFolder), nameof(deleteO.Name));
-            _menuItems.Add(deleteO);
+            CommandViewModel deleteFolderCommand = new CommandViewModel(new RelayCommand(nullObj => DatabaseManager.MoveReportFolderToRecycleBin(Directory), nullObj => CanDeleteFolder), Properties.Resources.DeleteFolder);
+            LocalizationHelpers.BindLocalizedStringToObject(deleteFolderCommand, nameof(Properties.Resources.DeleteFolder), nameof(deleteFolderCommand.Name));
+            _menuItems.Add(deleteFolderCommand);
             // Commands copy SelectedSets with ToArray when run, so later selection changes do not
             // affect a running command.
             OpenReportsCommand = new CommandViewModel(new RelayCommand(val => OpenReports(SelectedSets.ToArray()), Open_CanExecute), Properties.Resources.OpenReport);
