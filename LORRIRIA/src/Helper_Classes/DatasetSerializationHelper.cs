@@ -46,13 +46,13 @@ namespace LORRIRIA.Helper_Classes
                         var channelData = value.ChannelValues[i];
                         if (channelData != null)
                         {
-                            foreach (ReadingAlarmThreshold throwner in channelData.MetAlarmThresholds)
+                            foreach (ReadingAlarmThreshold metAlarmThreshold in channelData.MetAlarmThresholds)
                             {
                                 // Stores Number minus one, e.g. reading 3 on channel 1 gives key
                                 // (2, 1).
-                                var oned = new Tuple<int, int>(value.Number - 1, i);
-                                var tuple = new Tuple<int, double, Unit>((int) throwner.Type, throwner.Value, throwner.Unit);
-                                var pair = new KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>(oned, tuple);
+                                var key = new Tuple<int, int>(value.Number - 1, i);
+                                var tuple = new Tuple<int, double, Unit>((int) metAlarmThreshold.Type, metAlarmThreshold.Value, metAlarmThreshold.Unit);
+                                var pair = new KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>(key, tuple);
                                 list.Add(pair);
                             }
                         }
