@@ -39,18 +39,18 @@ namespace LORRIRIA.Helper_Classes
                 // Each entry maps (reading index, channel index) to (threshold type, value, unit).
                 var list = new List<KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>>();
                 
-                foreach (var value in dataset.Readings.Where(id => id.ChannelValues.Any(e => e?.MetAlarmThresholds.Any() == true)))
+                foreach (var reading in dataset.Readings.Where(r => r.ChannelValues.Any(e => e?.MetAlarmThresholds.Any() == true)))
                 {
-                    for (var i = 0; i < value.ChannelValues.Count; i++)
+                    for (var i = 0; i < reading.ChannelValues.Count; i++)
                     {
-                        var channelData = value.ChannelValues[i];
+                        var channelData = reading.ChannelValues[i];
                         if (channelData != null)
                         {
                             foreach (ReadingAlarmThreshold metAlarmThreshold in channelData.MetAlarmThresholds)
                             {
                                 // Stores Number minus one, e.g. reading 3 on channel 1 gives key
                                 // (2, 1).
-                                var key = new Tuple<int, int>(value.Number - 1, i);
+                                var key = new Tuple<int, int>(reading.Number - 1, i);
                                 var tuple = new Tuple<int, double, Unit>((int) metAlarmThreshold.Type, metAlarmThreshold.Value, metAlarmThreshold.Unit);
                                 var pair = new KeyValuePair<Tuple<int, int>, Tuple<int, double, Unit>>(key, tuple);
                                 list.Add(pair);
