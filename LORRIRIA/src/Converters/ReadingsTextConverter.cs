@@ -30,9 +30,6 @@ namespace Converters
             // The string starts from the readings count, and nothing is added when there are zero
             // triggers.
             string formatted = (prev).Readings.ToString();
-            var li = new System.Collections.Generic.List<string>();
-
-            li.Add((prev).Readings.ToString());
 
             if (prev.Triggers > 1)
                 formatted += " | " + string.Format(LORRIRIA.Properties.Resources.TriggersNumFormat, prev.Triggers) + "]";
