@@ -68,13 +68,12 @@ namespace PRIRONOR.Cloud.Common
                 try
                 {
                     ApiDefs.Fcns fcns = (ApiDefs.Fcns)Enum.Parse(typeof(ApiDefs.Fcns), this.Fcn);
-                    UserAuth.Fields fields1;
-                    if (UserAuth.Parse(qps.SafeValue(ApiDefs.Keys.userauth), out fields1))
+                    UserAuth.Fields fields;
+                    if (UserAuth.Parse(qps.SafeValue(ApiDefs.Keys.userauth), out fields))
                     {
-                        var acctIdAsStr = fields1.AcctId.Value.ToString();
-                        this.AccountId = fields1.AcctId.Value;
-                        this.UserId = fields1.UserId.Value;
-                        this.UserEmail = fields1.Email;
+                        this.AccountId = fields.AcctId.Value;
+                        this.UserId = fields.UserId.Value;
+                        this.UserEmail = fields.Email;
                     }
                 }
                 catch { }
@@ -123,26 +122,26 @@ namespace PRIRONOR.Cloud.Common
             public string SafeValue(ApiDefs.Keys key)
             {
                 if (this._ps != null)
-                    return this._ps.SafeValue((Enum)key);
+                    return this._ps.SafeValue(key);
                 return "";
             }
 
             public override string ToString()
             {
-                string str = "";
+                string text = "";
                 string[] allKeys = this._ps.AllKeys;
                 // Sort order puts fcn first, then keys containing "serial", then the others by
                 // ordinal name, and keys containing "xml" last. The comparison is not symmetric
                 // when both keys match the same rule.
                 Array.Sort<string>(allKeys, new Comparison<string>(QueryParamSource._compareKeys));
-                foreach (string index in allKeys)
+                foreach (string key in allKeys)
                 {
                     // Keys in the skip list are written as "..." so their values stay out of the
                     // log.
-                    string key = this._skips.Contains(index) ? "..." : this._ps.SafeValue(index);
-                    str = str + "{" + index + "=" + key + "} ";
+                    string value = this._skips.Contains(key) ? "..." : this._ps.SafeValue(key);
+                    text = text + "{" + key + "=" + value + "} ";
                 }
-                return str;
+                return text;
             }
 
             private static int _compareKeys(string s1, string s2)
@@ -196,10 +195,10 @@ namespace PRIRONOR.Cloud.Common
 
         public void Append(int indent, string line)
         {
-            string str = "";
+            string prefix = "";
             for (int index = 0; index < indent; ++index)
-                str += "   ";
-            this._append(str + line, true);
+                prefix += "   ";
+            this._append(prefix + line, true);
         }
 
         public void Append(Exception ex, string[] webResponseData=null)
@@ -221,15 +220,14 @@ namespace PRIRONOR.Cloud.Common
                         // with alwaysLog switches it on again.
                         _active = _originalActive;
                         List<string> stringList = new List<string>();
-                        string str1 = LogEnt.StartLine(_ts);
                         // A blank line and the batch start time separate each request block in the
                         // daily file.
-                        stringList.Add("\r\n" + str1);
-                        string str2 = "\t";
+                        stringList.Add("\r\n" + LogEnt.StartLine(_ts));
+                        string entryIndent = "\t";
                         if (_header != null)
                             stringList.Add(_header);
                         for (int index = 0; index < _ents.Count; ++index)
-                            stringList.Add(str2 + _ents[index].Line);
+                            stringList.Add(entryIndent + _ents[index].Line);
                         if (_result != null)
                             stringList.Add(_result);
                         Log.Add(stringList.ToArray());
