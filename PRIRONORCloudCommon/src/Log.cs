@@ -214,11 +214,11 @@ namespace PRIRONOR.Cloud.Common
                 }
             }
 
-            Exception exception1 = ex;
+            Exception messageException = ex;
             // Skips wrapper exceptions whose message only points to the inner exception, and uses
             // the first message with real content.
-            for (; exception1 != null && exception1.Message.Contains("inner exception for details"); exception1 = exception1.InnerException) {}
-            string exMsg = exception1 == null ? ex.Message : exception1.Message;
+            for (; messageException != null && messageException.Message.Contains("inner exception for details"); messageException = messageException.InnerException) {}
+            string exMsg = messageException == null ? ex.Message : messageException.Message;
 
             string body = methodInfo;
 

@@ -23,12 +23,12 @@ namespace PRIRONOR.Cloud.Common
 
         public static int FromDateTime(DateTime dt)
         {
-            double num = (dt-EPOCH).TotalSeconds;
+            double seconds = (dt-EPOCH).TotalSeconds;
             // Clamps to 0..int.MaxValue, so dates before 1970 map to 0 and dates after early 2038
             // map to int.MaxValue.
-            if (num < 0) num = 0;
-            if (num > MaxValue) num = MaxValue;
-            return (int)num;
+            if (seconds < 0) seconds = 0;
+            if (seconds > MaxValue) seconds = MaxValue;
+            return (int)seconds;
         }
 
         public static DateTime ToDateTime(this int tt)
