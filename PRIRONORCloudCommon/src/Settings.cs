@@ -71,8 +71,7 @@ namespace PRIRONOR.Cloud.Common
         {
             // The random first element makes each session id different for the same appkey.
             var pair = new string[] { Cryptor.Randstr(), appkey };
-            var encSession = Cryptor.EncryptMulti(pair);
-            return encSession;
+            return Cryptor.EncryptMulti(pair);
         }
 
         public static string GetAppkey(string sessionid)

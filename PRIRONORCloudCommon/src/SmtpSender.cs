@@ -31,8 +31,7 @@ namespace PRIRONOR.Cloud.Common
         /// </summary>
         public bool Send(string dest, string subject, string body, out Exception exception)
         {
-            string[] dests = new string[] { dest };
-            return Send(dests, subject, body, out exception);
+            return Send(new string[] { dest }, subject, body, out exception);
         }
 
         public bool Send(string[] dests, string subject, string body, out Exception exception)
