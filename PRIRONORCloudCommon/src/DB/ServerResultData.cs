@@ -815,7 +815,7 @@ namespace PRIRONOR.Cloud.Common.DB
                 // && binds tighter than ||, so this reads ((attached && Running) || Stopped) &&
                 // dsage < 300. A Stopped logger counts as connected even when it is not attached,
                 // as long as dsage is under 300.
-                connected = (attached && dvcstate == Mod.LoggerStates.Running || dvcstate == Mod.LoggerStates.Stopped) && dsage < 300;
+                connected = (attached && dvcstate == Mod.LoggerStates.Running || dvcstate == Mod.LoggerStates.Stopped) && dsage < Constants.Relay.DisconnectedTimeout;
 
                 // This writes the backing field rather than the dvcstate property. Going through
                 // the property would call updateConnected again from inside itself. Once the state
