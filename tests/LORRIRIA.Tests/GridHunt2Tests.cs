@@ -7,7 +7,7 @@ namespace LORRIRIA.Tests
     /// <summary>
     /// The report grid's Delta column: each reading's time from the chosen epoch.
     /// </summary>
-    public class GridHunt2Tests
+    public class ReportGridDeltaTests
     {
         [Fact]
         public void DeltaBeforeTheEpochIsNegative()

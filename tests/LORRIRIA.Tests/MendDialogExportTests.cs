@@ -15,7 +15,7 @@ namespace LORRIRIA.Tests
     /// The daily log files (LogWriter, as MainWindow's notifications log uses it), the report unit
     /// menu's common unit (TypeComparer) and the error report upload (HTTPErrorReporter).
     /// </summary>
-    public class MendDialogExportTests
+    public class LogUnitAndErrorUploadTests
     {
         [Fact]
         public void ALogThatCouldNotOpenItsNewFileWritesThereOnceItCan()

@@ -7,7 +7,7 @@ namespace LORRIRIA.Tests
     /// <summary>
     /// Faults found following the main window's general jobs: options, language, error reporting.
     /// </summary>
-    public class MiscHunt2Tests
+    public class ErrorReportTests
     {
         private class NestedFailure : Exception
         {

@@ -10,7 +10,7 @@ namespace LORRIRIA.Tests
     /// <summary>
     /// Faults found following the start, security, library and cloud jobs from the main window.
     /// </summary>
-    public class SecurityHuntTests
+    public class MainWindowJobTests
     {
         [Fact]
         public void TheAuditEntryForALineColourNamesTheChannelAndTheGraph()

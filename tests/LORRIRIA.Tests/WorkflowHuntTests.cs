@@ -13,7 +13,7 @@ namespace LORRIRIA.Tests
     /// description follows the reports and places ticked in its popup; a time trigger fires
     /// from its first run on, and a yearly one only in the years of its interval.
     /// </summary>
-    public class WorkflowHuntTests
+    public class WorkflowActionTriggerTests
     {
         [Fact]
         public void ACreateReportActionsDescriptionFollowsWhatIsTicked()

@@ -5,9 +5,9 @@ using Xunit;
 namespace LORRIRIA.Tests
 {
     /// <summary>
-    /// Code written after the first commit, checked against what its first-commit callers expect.
+    /// Code checked against what its callers expect.
     /// </summary>
-    public class WrittenNewHunt2Tests
+    public class LoginValidationTests
     {
         [Fact]
         public void ADeactivatedAccountWithAWrongPasswordIsRefusedAsAWrongPassword()

@@ -5,9 +5,9 @@ using Xunit;
 namespace LORRIRIA.Tests
 {
     /// <summary>
-    /// Faults found where code written after the first commit meets the first commit's callers.
+    /// Faults found where code meets its callers.
     /// </summary>
-    public class WrittenNewHunt3Tests
+    public class ReportGridUnitTests
     {
         [Fact]
         public void AReadingConvertedToANewUnitReachesTheGridsCell()

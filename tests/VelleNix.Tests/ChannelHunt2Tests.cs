@@ -6,7 +6,7 @@ namespace VelleNix.Tests
     /// <summary>
     /// Measurement channels: a Keller pressure channel's limits, a process logger's ranges.
     /// </summary>
-    public class ChannelHunt2Tests
+    public class MeasurementChannelTests
     {
         [Fact]
         public void AKellerPressureReadingInsideTheSensorRangeIsKept()

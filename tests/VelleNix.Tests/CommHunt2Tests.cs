@@ -3,9 +3,9 @@ using Xunit;
 namespace VelleNix.Tests
 {
     /// <summary>
-    /// Model names the program shows, from the written-new name table.
+    /// Model names the program shows, from its name table.
     /// </summary>
-    public class CommHunt2Tests
+    public class ModelNameTests
     {
         [Fact]
         public void AHiTemp140X2FPLoggerIsNamedAsTheProgramNamesItsModel()

@@ -3,9 +3,9 @@ using Xunit;
 namespace VelleNix.Tests
 {
     /// <summary>
-    /// Written-new core and model code against the first-commit code that calls it.
+    /// Core and model code against the code that calls it.
     /// </summary>
-    public class CoreHunt2Tests
+    public class PRTemp1001RevisionTests
     {
         [Fact]
         public void APRTemp1001OfAnotherRevisionIsNotRefused()

@@ -7,7 +7,7 @@ namespace VelleNix.Tests
     /// <summary>
     /// Families' downloads translated as the download hands them their memory.
     /// </summary>
-    public class DeviceHunt2Tests
+    public class DownloadTranslationTests
     {
         [Fact]
         public void APRTrans1000TriggerMarksTheReadingAtTheTriggerTime()

@@ -12,7 +12,7 @@ namespace VelleNix.Tests
     /// A logger's settings as the properties dialog writes them, on a stand-in logger; a logger
     /// leaving its provider.
     /// </summary>
-    public class DeviceHuntTests
+    public class LoggerSettingsTests
     {
         [Fact]
         public void AnAlarmEditedInTheSettingsIsWrittenToTheLogger()

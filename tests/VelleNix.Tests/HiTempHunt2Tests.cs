@@ -8,7 +8,7 @@ namespace VelleNix.Tests
     /// <summary>
     /// The high-temperature and 1000-series families' jobs as the program runs them.
     /// </summary>
-    public class HiTempHunt2Tests
+    public class HiTempSeries1000Tests
     {
         [Fact]
         public void RevisionTwoLoggersAreMadeForTheRevisionsTheFactoryPicksThemFor()

@@ -5,7 +5,7 @@ namespace VelleNix.Tests
     /// <summary>
     /// Loggers made for the firmware revisions the factory picks their classes for.
     /// </summary>
-    public class RevisionHunt2Tests
+    public class ModelRevisionTests
     {
         [Fact]
         public void LoggersOfTheRevisionsTheirClassesAreMadeForAreNotRefused()

@@ -7,7 +7,7 @@ namespace VelleNix.Tests
     /// Shock loggers of the 128-byte family (Shock101, UltraShock, TSR101): axis readings and
     /// their calibration offsets in the logger's byte order.
     /// </summary>
-    public class ShockHunt2Tests
+    public class ShockChannelTests
     {
         [Fact]
         public void ABigEndianShockAxisReadsItsHighByteFirst()
