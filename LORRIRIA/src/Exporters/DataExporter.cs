@@ -202,8 +202,7 @@ namespace LORRIRIA.Exporters {
         /// </summary>
         private int PopulateGrid(int startRowNum, IEnumerable<DataGridBoundColumn> columns, IEnumerable<object> dataRows, string dtFormat, string dtFormatXl) {
             int c = 0;
-            int result;
-            int r = 0;
+            int rowIndex = 0;
             var row = startRowNum;
             var dataRow = startRowNum + 1;
 
@@ -225,29 +224,29 @@ namespace LORRIRIA.Exporters {
                 int colIndex = 0;
                 foreach (DataGridBoundColumn column in columns) {
                     var binding = column.Binding as Binding;
-                    string str = binding.Path.Path;
+                    string path = binding.Path.Path;
                     // The column's converter is applied so the exported value matches what the
                     // grid displays.
-                    object evald = DataBinder.Eval(item, str, binding.Converter, binding.ConverterParameter);
-                    var tcv = evald.ToString();
+                    object cellValue = DataBinder.Eval(item, path, binding.Converter, binding.ConverterParameter);
+                    var cellText = cellValue.ToString();
 
                     // A column is marked as date/time if any of its cell texts parses with
                     // dtFormat. The whole column is then formatted; the stored indexes are 1-based
                     // column numbers.
-                    if (DateTime.TryParseExact(tcv, dtFormat, null, DateTimeStyles.None, out _)) {
+                    if (DateTime.TryParseExact(cellText, dtFormat, null, DateTimeStyles.None, out _)) {
                         if (!dateTimeColumnIndexes.Contains(colIndex + 1)) dateTimeColumnIndexes.Add(colIndex + 1);
                     }
                     // TimeSpan values are written as their text rather than as the raw value.
-                    if (evald is TimeSpan) {
-                        dataRowsArray[r, colIndex] = tcv;
+                    if (cellValue is TimeSpan) {
+                        dataRowsArray[rowIndex, colIndex] = cellText;
                     }
                     else {
-                        dataRowsArray[r, colIndex] = evald;
+                        dataRowsArray[rowIndex, colIndex] = cellValue;
                     }
 
                     colIndex++;
                 }
-                r++;
+                rowIndex++;
             }
             SelectCellRange(new Tuple<int, int>(row, 1), new Tuple<int, int>(dataRowsCount, columnsCount));
             PopulateSelectedCells(dataRowsArray);
@@ -259,8 +258,7 @@ namespace LORRIRIA.Exporters {
                 SelectCellRange(new Tuple<int, int>(dataRow, dateTimeColumn), new Tuple<int, int>(dataRowsCount, 1));
                 FormatSelectedCells(dtFormatXl);
             }
-            row = result = row + dataRowsCount;
-            return result;
+            return row + dataRowsCount;
         }
 
         private void FormatDateTimeCell(int row, int column, string format) {
@@ -271,7 +269,7 @@ namespace LORRIRIA.Exporters {
 
         private string CleanSheetName(string title, string format, string num) {
             // These are the characters a worksheet name may not contain.
-            string str = title
+            string cleanTitle = title
                     .Replace(@"[", string.Empty)
                     .Replace(@"]", string.Empty)
                     .Replace(@"\", string.Empty)
@@ -280,16 +278,16 @@ namespace LORRIRIA.Exporters {
                     .Replace(@"*", string.Empty)
                     .Replace(@":", string.Empty)
                     .Trim();
-            string result = string.Format(format, str, num).Trim();
+            string result = string.Format(format, cleanTitle, num).Trim();
 
             // Sheet names are limited to 31 characters. Only the title part is cut, so the
             // numbered suffix survives. With format "{0}" and an empty num the title is cut to its
             // first 31 characters.
             if (result.Length > 31) {
-                var staticLength = string.Format(format, string.Empty, num).TrimEnd();
-                var testPathLength = 31 - staticLength.Length;
-                var titleLength = str.Substring(0, testPathLength);
-                result = string.Format(format, titleLength, num).Trim();
+                var suffix = string.Format(format, string.Empty, num).TrimEnd();
+                var maxTitleLength = 31 - suffix.Length;
+                var shortTitle = cleanTitle.Substring(0, maxTitleLength);
+                result = string.Format(format, shortTitle, num).Trim();
             }
             return result;
         }
@@ -299,11 +297,11 @@ namespace LORRIRIA.Exporters {
         /// into consecutive rows of the first column, so data needs only as many rows as are kept.
         /// </summary>
         private void PopulateDataArray(object[,] data, IEnumerable<object> list, IEnumerable<int> indexFilter) {
-            int x = 0;
+            int nextRow = 0;
             int i = 0;
             foreach (var row in list) {
                 if (!indexFilter.Contains(i++)) {
-                    data[x++, 0] = row;
+                    data[nextRow++, 0] = row;
                 }
             }
         }
