@@ -165,21 +165,21 @@ namespace LORRIRIA
             }
             // The limits start slightly below the sheet maximum: -7 rows and -2 columns are kept
             // back from the format limit.
-            int MAXROWS = -7;
-            int MAXCOLS = -2;
+            int maxRows = -7;
+            int maxCols = -2;
             if (excelVersion == 11)
             {
                 // Excel version 11 has 65536 rows and 256 columns, so the limits become 65529 and
                 // 254.
-                MAXROWS += 65536;
-                MAXCOLS += 256;
+                maxRows += 65536;
+                maxCols += 256;
             }
             else
             {
                 // Every other version, including an undetected one (0 or less), gets 1048576 - 7 =
                 // 1048569 rows and 16384 - 2 = 16382 columns.
-                MAXROWS += 1048576;
-                MAXCOLS += 16384;
+                maxRows += 1048576;
+                maxCols += 16384;
             }
 
             OpenFileDialog ofd = new OpenFileDialog();
@@ -227,7 +227,7 @@ namespace LORRIRIA
                                         // Each worksheet gets half of the limits. For version 11
                                         // that is 32764 rows and 127 columns. Otherwise it is
                                         // 524284 rows and 8191 columns.
-                                        excelExporter.CreateWorkSheet(requestAndReport.Data, requestAndReport.ImportReport, (int)(MAXROWS / 2), (int)(MAXCOLS / 2), false, false);
+                                        excelExporter.CreateWorkSheet(requestAndReport.Data, requestAndReport.ImportReport, maxRows / 2, maxCols / 2, false, false);
                                     }
                                 }
                             }
@@ -319,20 +319,20 @@ namespace LORRIRIA
                     System.Collections.Generic.List<byte> memDmp = new System.Collections.Generic.List<byte>();
 
                     // Lines split only on Environment.NewLine, and empty lines are dropped.
-                    string[] strArray = viewModel.ReportText.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-                    for (int i = 0; i < strArray.Length; i++)
+                    string[] lines = viewModel.ReportText.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+                    for (int i = 0; i < lines.Length; i++)
                     {
-                        string str = strArray[i];
-                        if (validate.IsMatch(str))
+                        string line = lines[i];
+                        if (validate.IsMatch(line))
                         {
-                            string[] dataString = str.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                            for (int j = 0; j < dataString.Length; j++)
+                            string[] tokens = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                            for (int j = 0; j < tokens.Length; j++)
                             {
-                                string s = dataString[j];
+                                string token = tokens[j];
                                 // Each token must be one or two hex digits with no prefix.
                                 // Anything else makes Byte.Parse throw, and the catch below
                                 // reports it.
-                                memDmp.Add(Byte.Parse(s.Trim(), System.Globalization.NumberStyles.AllowHexSpecifier));
+                                memDmp.Add(Byte.Parse(token.Trim(), System.Globalization.NumberStyles.AllowHexSpecifier));
                             }
                         }
                     }
