@@ -144,8 +144,7 @@ namespace LORRIRIA
         {
             // The cast wraps negative hashes into the upper range, so the result is in 0 to 1; for
             // example, -1 becomes 4294967295, giving 1.0.
-            var color = (uint)text.GetHashCode() / (double)0xFFFFFFFF;
-            return color;
+            return (uint)text.GetHashCode() / (double)0xFFFFFFFF;
         }
 
         private void CheckBox_Checked(object sender, RoutedEventArgs e)

@@ -27,16 +27,12 @@ namespace LORRIRIA
 
         public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
         {
-            byte[] configuration = null;
-
             byte[] modelInformation = (byte[])info.GetValue(Resources.StrModelInformation, typeof(byte[]));
-            byte[] configInfo = (byte[])info.GetValue(Resources.StrConfiguration, typeof(byte[]));
+            byte[] configuration = (byte[])info.GetValue(Resources.StrConfiguration, typeof(byte[]));
             
-            configuration = configInfo;
             // Returns a new virtual device built from the stored bytes instead of filling obj; the
             // formatter uses the returned object.
-            Device deviceInfo = Device.CreateVirtualDevice(modelInformation, configuration);
-            return deviceInfo;
+            return Device.CreateVirtualDevice(modelInformation, configuration);
         }
     }
 }

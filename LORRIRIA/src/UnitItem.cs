@@ -197,16 +197,12 @@ namespace LORRIRIA
         /// </summary>
         internal VelleNix.Units.Unit GetUnit()
         {
-            VelleNix.Units.Unit unit = null;
-
             if (Subitems.Count == 2)
             {
-                unit = Subitems[1] as VelleNix.Units.Unit;
-                return unit;
+                return Subitems[1] as VelleNix.Units.Unit;
             }
 
-            unit = Subitems[PrefIndex] as VelleNix.Units.Unit;
-            return unit;
+            return Subitems[PrefIndex] as VelleNix.Units.Unit;
         }
 
         /// <summary>
