@@ -196,9 +196,9 @@ internal static class ExtensionMethods
     internal static string Decrypt(this string encryptedValue)
     {
         ICryptoTransform iCryptoTransform = new DESCryptoServiceProvider().CreateDecryptor(DesKey, DesIV);
-        byte[] array = Convert.FromBase64String(encryptedValue);
-        byte[] array2 = iCryptoTransform.TransformFinalBlock(array, 0, array.Length);
-        return Encoding.ASCII.GetString(array2);
+        byte[] encryptedBytes = Convert.FromBase64String(encryptedValue);
+        byte[] decryptedBytes = iCryptoTransform.TransformFinalBlock(encryptedBytes, 0, encryptedBytes.Length);
+        return Encoding.ASCII.GetString(decryptedBytes);
     }
 
     private static readonly byte[] DesKey = { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08 };
@@ -320,8 +320,7 @@ internal static class ExtensionMethods
     internal static bool IsModal(this Window window)
     {
         var fieldInfo = typeof(Window).GetField("_showingAsDialog", BindingFlags.NonPublic | BindingFlags.Instance);
-        var val = (bool)fieldInfo.GetValue(window);
-        return val;
+        return (bool)fieldInfo.GetValue(window);
     }
 
     internal static DateTime ToActualLocalTime(this DateTime utcTime, TimeSpan offset)
@@ -408,7 +407,7 @@ internal static class ExtensionMethods
     /// </summary>
     internal static int GetAmbientChannelIndex(this Device device, int ambientChannelRecord)
     {
-        if ((int)device.ModelInformation.Model == 378)
+        if (device.ModelInformation.Model == Device.DeviceModel.OctProAnalogS20)
         {
             // AC Input's ambient channel is always the last channel on the device
             return device.Channels.Count - 1;
