@@ -34,32 +34,32 @@ namespace LORRIRIA
         public object Convert(object value, Type targetType,
         object parameter, CultureInfo culture)
         {
-            Visibility TrueResult;
-            Visibility FalseResult;
+            Visibility nullResult;
+            Visibility nonNullResult;
 
-            bool flag;
+            bool showWhenNull;
 
             // A missing or unparsable parameter counts as false, so the default is to show the
             // element only when the value is present. Both a bool and a string such as "True"
             // parse.
-            if (parameter == null || !bool.TryParse(parameter.ToString(), out flag))
-                flag = false;
+            if (parameter == null || !bool.TryParse(parameter.ToString(), out showWhenNull))
+                showWhenNull = false;
 
-            if (flag == true)
+            if (showWhenNull == true)
             {
-                TrueResult = Visibility.Visible;
+                nullResult = Visibility.Visible;
                 // Collapsed rather than Hidden, so a hidden element also gives up its layout
                 // space.
-                FalseResult = Visibility.Collapsed;
+                nonNullResult = Visibility.Collapsed;
             }
             else
             {
-                FalseResult = Visibility.Visible;
-                TrueResult = Visibility.Collapsed;
+                nonNullResult = Visibility.Visible;
+                nullResult = Visibility.Collapsed;
             }
 
             // With parameter true, a null value gives Visible; with false, it gives Collapsed.
-            return value == null ? TrueResult : FalseResult;
+            return value == null ? nullResult : nonNullResult;
         }
     }
 }
