@@ -77,26 +77,26 @@ namespace LORRIRIA
         }
         private static void OnCurrentReportChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-           var _this = (MainWindow)d;
+           var window = (MainWindow)d;
             if (e.NewValue == null)
             {
-                _this.DocumentName = string.Empty;
+                window.DocumentName = string.Empty;
             }
-            var _report = e.NewValue as MTReport;
-            var _graph = _report as Reports.Graph.MTGraph;
-            var _Prop_dialog = Application.Current.Windows.OfType<ItemManagementDialog>().FirstOrDefault(sdialog => sdialog.DataContext is Reports.Graph.ValueLinePropertiesVM);
-            var _TimeMark_dialog = Application.Current.Windows.OfType<ItemManagementDialog>().FirstOrDefault(sdialog => sdialog.DataContext is Reports.TimeMarkerCollectionManagementVM);
-            if(_graph !=null)
+            var report = e.NewValue as MTReport;
+            var graph = report as Reports.Graph.MTGraph;
+            var valueLinesDialog = Application.Current.Windows.OfType<ItemManagementDialog>().FirstOrDefault(sdialog => sdialog.DataContext is Reports.Graph.ValueLinePropertiesVM);
+            var timeMarkersDialog = Application.Current.Windows.OfType<ItemManagementDialog>().FirstOrDefault(sdialog => sdialog.DataContext is Reports.TimeMarkerCollectionManagementVM);
+            if(graph !=null)
             {
-                _graph.ForceRefreshAxisGrid();
+                graph.ForceRefreshAxisGrid();
             }
-            if(_Prop_dialog != null)
+            if(valueLinesDialog != null)
             {
-                _Prop_dialog.DataContext = new Reports.Graph.ValueLinePropertiesVM(_graph);
+                valueLinesDialog.DataContext = new Reports.Graph.ValueLinePropertiesVM(graph);
             }
-            if(_TimeMark_dialog != null)
+            if(timeMarkersDialog != null)
             {
-                _TimeMark_dialog.DataContext = new Reports.TimeMarkerCollectionManagementVM(_report);
+                timeMarkersDialog.DataContext = new Reports.TimeMarkerCollectionManagementVM(report);
             }
 
         }
