@@ -70,7 +70,7 @@ namespace LORRIRIA
 
         public object EmptyContent
         {
-            get { return (object)GetValue(EmptyContentProperty); }
+            get { return GetValue(EmptyContentProperty); }
             set { SetValue(EmptyContentProperty, value); }
         }
         #endregion

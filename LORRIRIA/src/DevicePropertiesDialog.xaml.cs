@@ -858,7 +858,7 @@ namespace LORRIRIA
 			if (cloneDevice is BoardWMiWiDeviceOffline && changedParams != null && currentDevices.All(d => d is BoardWMiWiDevice))
 			{
 				var param = changedParams.OfType<MiWiBoardWWirelessStatusConfigParameter>().FirstOrDefault();
-				bool wroteBoardWChannel = param != null && currentDevices.OfType<BoardWMiWiDevice>().Any((a) => ((BoardWMiWiDevice)a).WirelessStatus is MiWiBoardWWirelessStatusConfigParameter && ((MiWiBoardWWirelessStatusConfigParameter)((BoardWMiWiDevice)a).WirelessStatus).Channel != param.Channel);
+				bool wroteBoardWChannel = param != null && currentDevices.OfType<BoardWMiWiDevice>().Any((a) => a.WirelessStatus is MiWiBoardWWirelessStatusConfigParameter && ((MiWiBoardWWirelessStatusConfigParameter)a.WirelessStatus).Channel != param.Channel);
 				if (!waitForCompletion || wroteBoardWChannel)
 				{
 					foreach (BoardWMiWiDevice realDevice in currentDevices)

@@ -11,7 +11,7 @@ namespace LORRIRIA.Helper_Classes
 
         public object Data
         {
-            get { return (object)this.GetValue(DataProperty); }
+            get { return this.GetValue(DataProperty); }
             set { this.SetValue(DataProperty, value); }
         }
         public static readonly DependencyProperty DataProperty = DependencyProperty.Register("Data", typeof(object), typeof(BindingProxy), new UIPropertyMetadata(null));
