@@ -49,39 +49,39 @@ namespace LORRIRIA.Exporters
 
             // Create an instance of the class that we wish to write
             PocketPCXML outFile = new PocketPCXML();
-            String tempString = string.Empty;
-            int temp = 0;
+            String bytesText = string.Empty;
+            int byteSum = 0;
             // Filling in properties
             foreach (byte ui in aryReceivedModelInfo)
             {
                 // Each byte is written in decimal with a trailing comma, for example {1,200} gives
                 // "1,200,". stringToBytes skips the empty last field this produces.
-                tempString += ui.ToString() + ",";
-                temp += ui;
+                bytesText += ui.ToString() + ",";
+                byteSum += ui;
             }
-            outFile.ModelInfoBytes = tempString;
+            outFile.ModelInfoBytes = bytesText;
             // The check is the byte sum modulo 256. For example, 200+100 = 300, and 300 & 0xFF =
             // 44.
-            outFile.ModelCheck = temp & 0xFF;
+            outFile.ModelCheck = byteSum & 0xFF;
             outFile.ModelLength = aryReceivedModelInfo.Length;
 
-            tempString = string.Empty;
-            temp = 0;
+            bytesText = string.Empty;
+            byteSum = 0;
             foreach (byte c in aryReceivedConfiguration)
             {
-                tempString += c.ToString() + ",";
-                temp += c;
+                bytesText += c.ToString() + ",";
+                byteSum += c;
             }
-            outFile.ConfigurationBytes = tempString;
-            outFile.ConfigCheck = temp & 0xFF;
+            outFile.ConfigurationBytes = bytesText;
+            outFile.ConfigCheck = byteSum & 0xFF;
             outFile.ConfigLength = aryReceivedConfiguration.Length;
 
-            temp = 0;
+            byteSum = 0;
             StringBuilder dataString = new StringBuilder(aryDataStream.Length * 4);
             foreach (byte b in aryDataStream)
             {
                 dataString.Append(b.ToString() + ",");
-                temp += b;
+                byteSum += b;
             }
 
             // The whole data stream goes into one packet, so the per-pack length equals the total
@@ -89,7 +89,7 @@ namespace LORRIRIA.Exporters
             Packet packet = new Packet();
             packet.PackNumber = 1;
             packet.PackData = dataString.ToString();
-            packet.PackDataCheck = temp & 0xFF;
+            packet.PackDataCheck = byteSum & 0xFF;
 
             outFile.TotalDataLength = aryDataStream.Length;
             outFile.DataLengthPerPack = aryDataStream.Length;
@@ -122,17 +122,16 @@ namespace LORRIRIA.Exporters
         {
             PocketPCXML file = Deserialize(filename);
 
-            byte[] ModelInfoArray = stringToBytes(file.ModelInfoBytes);
-            byte[] ConfigInfoArray = stringToBytes(file.ConfigurationBytes);
+            byte[] modelInfoBytes = stringToBytes(file.ModelInfoBytes);
+            byte[] configurationBytes = stringToBytes(file.ConfigurationBytes);
 
             // Reading accepts any number of packets, concatenating their data in array order.
-            var arr = file.Packets.SelectMany(s => stringToBytes(s.PackData)).ToArray();
+            var dataBytes = file.Packets.SelectMany(s => stringToBytes(s.PackData)).ToArray();
 
-            Device tm = Device.CreateVirtualDevice(stringToBytes(file.ModelInfoBytes), stringToBytes(file.ConfigurationBytes));
+            Device device = Device.CreateVirtualDevice(modelInfoBytes, configurationBytes);
 
-            var dataSet = tm.TranslateDataToReading(file.Packets.SelectMany(s => stringToBytes(s.PackData)).ToArray(), false);
-            var newSet = new Dataset(dataSet.Device, dataSet.ReadingRate, dataSet.Readings.ToList());
-            return newSet;
+            var dataSet = device.TranslateDataToReading(dataBytes, false);
+            return new Dataset(dataSet.Device, dataSet.ReadingRate, dataSet.Readings.ToList());
         }
 
         private static Boolean ValidateBytes(byte[] bytes, byte check, int length)
