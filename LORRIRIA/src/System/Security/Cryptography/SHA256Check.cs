@@ -77,7 +77,7 @@ namespace System.Security.Cryptography
             int numOfBlocks = paddedArray.Length / 16;
 
             UInt32[] W = new UInt32[64];
-            int bytesLength = (int)(originalHash.Length / 4);
+            int bytesLength = originalHash.Length / 4;
             UInt32[] originalHashValue = new UInt32[bytesLength];
 
             //Copy the hash value back to an int[].
@@ -164,13 +164,13 @@ namespace System.Security.Cryptography
             //copy the message bytes into big-endian words
             for (int i = 0; i < messageLength; i++)
             {
-                int index = (int)(i / 4);
+                int index = i / 4;
                 int offset = (3 - (i % 4));
                 paddedArray[index] |= (UInt32)(((byte)(originalMessage[i])) << (offset * 8));
             }
 
             //pad the matrix
-            int finalIndex = (int)(messageLength / 4);
+            int finalIndex = messageLength / 4;
             int finalOffset = (3 - (messageLength % 4));
             paddedArray[finalIndex] |= ((UInt32)0x80) << (finalOffset * 8);
 
