@@ -103,10 +103,10 @@ namespace LORRIRIA {
                     }
                 } else if (System.Windows.MessageBox.Show(string.Format(Properties.SecurityRes.ConfirmOverWriteSignature, report.SignedUser), Properties.Resources.ReportAlreadySigned, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Exclamation) == System.Windows.MessageBoxResult.Yes)
                 {
-                    var val = UIResign(CurrentReport);
-                    if (val)
+                    var resigned = UIResign(CurrentReport);
+                    if (resigned)
                         Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.ReSignedReportFormat, CurrentReport.Title));
-                    return val;
+                    return resigned;
                 }
             }
             return false;
@@ -193,8 +193,8 @@ namespace LORRIRIA {
             try {
                 if ((candidate = dockSite.Documents.FirstOrDefault(a => {
                     //is this file already opened?
-                    var val = a.ToolTip != null && a.ToolTip is string && (a.ToolTip as string).Equals(file);
-                    if (val)
+                    var isSameFile = a.ToolTip != null && a.ToolTip is string && (a.ToolTip as string).Equals(file);
+                    if (isSameFile)
                         return true;
                     if (a is LORRIRIA.Reports.Grid.ReportWindow) { return (a as LORRIRIA.Reports.Grid.ReportWindow).ReportItem.LastSaveDestination == SaveDestination.File && (a as LORRIRIA.Reports.Grid.ReportWindow).ReportItem.LastSaveLocation == file; }
                     return false;
