@@ -23,12 +23,12 @@ namespace LORRIRIA.Helper_Classes
         /// </summary>
         public bool Recalculate(IEnumerable<T> values)
         {
-            T? ret = Value;
+            T? oldValue = Value;
 
             Value = GetValue(values);
 
             //return true if value changed
-            return !(ret.Equals(Value));
+            return !(oldValue.Equals(Value));
         }
 
         /// <summary>
@@ -36,9 +36,7 @@ namespace LORRIRIA.Helper_Classes
         /// </summary>
         private static T? GetValue(IEnumerable<T> values)
         {
-            T temp = default(T);
-
-            T? ret = default(T?);
+            T? sharedValue = default(T?);
 
             // The first item seeds the result, then each later item must equal it; the first
             // mismatch returns null at once. For 3,3,3 the result is 3; for 3,4,3 it is null.
@@ -46,14 +44,13 @@ namespace LORRIRIA.Helper_Classes
             {
                 T? nullableT = new T?(loopValue);
 
-                if (!ret.HasValue)
+                if (!sharedValue.HasValue)
                 {
-                    ret = nullableT;
+                    sharedValue = nullableT;
                 }
                 else
                 {
-                    temp = ret.Value;
-                    if (temp.Equals(nullableT.Value))
+                    if (sharedValue.Value.Equals(nullableT.Value))
                     {
                         continue;
                     }
@@ -64,7 +61,7 @@ namespace LORRIRIA.Helper_Classes
                 }
             }
 
-            return ret;
+            return sharedValue;
         }
     }
 }
