@@ -270,8 +270,8 @@ namespace LORRIRIA
 			DevTemplate[] templates = DeviceTemplate.GetTemplates(this.cloneDevice);
 			if (templates != null)
 			{
-				foreach (DevTemplate temp in templates)
-					this.Templates.Add(temp);
+				foreach (DevTemplate template in templates)
+					this.Templates.Add(template);
 			}
 		}
 
@@ -457,10 +457,10 @@ namespace LORRIRIA
 			// new name is asked for.
 			if (cbTemplates.SelectedItem is DevTemplate)
 			{
-				DevTemplate temp = ((DevTemplate)cbTemplates.SelectedItem);
-				DeviceTemplate.SaveTemplate(device, temp.Name);
-				temp.Device = device;
-				cbTemplates.SelectedItem = temp;
+				DevTemplate template = ((DevTemplate)cbTemplates.SelectedItem);
+				DeviceTemplate.SaveTemplate(device, template.Name);
+				template.Device = device;
+				cbTemplates.SelectedItem = template;
 			}
 			else
 			{
