@@ -21,7 +21,7 @@ namespace LORRIRIA
         /// The currently selected devices
         /// </summary>
         private ObservableCollection<Device> currentDevices;
-        private ObservableCollection<AlarmRule> Rules; //gh #34
+        private ObservableCollection<AlarmRule> Rules;
 
         #endregion //Members
 
@@ -451,13 +451,12 @@ namespace LORRIRIA
             }
         }
 
-        //#161 to avoid the issue of showing a blank in the DataGrid, for an alarm, when a user checks the exhibit box itself....
+        // To avoid the issue of showing a blank in the DataGrid, for an alarm, when a user checks the exhibit box itself....
         private void CheckBox_GotFocus(object sender, RoutedEventArgs e)
         {
             lstRules.SelectedItem = (sender as CheckBox).DataContext;
         }
 
-        //#161
         private void CheckBox_Checked(object sender, RoutedEventArgs e)
         {
             AlarmRule rule = (sender as System.Windows.Controls.CheckBox).DataContext as AlarmRule;
@@ -469,7 +468,6 @@ namespace LORRIRIA
         }
 
 
-        //#161
         private void CheckBox_Unchecked(object sender, RoutedEventArgs e)
         {
             AlarmRule rule = (sender as System.Windows.Controls.CheckBox).DataContext as AlarmRule;
