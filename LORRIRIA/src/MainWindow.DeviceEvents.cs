@@ -126,7 +126,7 @@ namespace LORRIRIA
             if (!e.Triggered)
                 return;
 
-            var context = new WirelessAlarmContext { sender = sender, e = e, cen = this };
+            var context = new WirelessAlarmContext { sender = sender, e = e, owner = this };
             Task.Factory.StartNew(context.HandleAlarm);
         }
 
@@ -134,17 +134,17 @@ namespace LORRIRIA
         {
             public object sender;
             public WirelessAlarmEventArgs e;
-            public MainWindow cen;
+            public MainWindow owner;
         }
 
         /// <summary>
         /// The triggered wireless alarm: shown in the real-time alarm log on the UI thread.
         /// </summary>
-        private sealed class nu
+        private sealed class TriggeredAlarmContext
         {
             public AlarmTriggerdBoardWViewModel trigVM;
 
-            internal void ccw()
+            internal void ShowInAlarmLog()
             {
                 RealtimeAlarming.RuleVM.TriggeredAlarms.Add(trigVM);
                 RealtimeAlarming.ShowLog();

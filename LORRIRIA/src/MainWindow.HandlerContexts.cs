@@ -32,7 +32,7 @@ namespace LORRIRIA
         {
             internal void HandleAlarm()
             {
-                MainWindow.nu trigger = new MainWindow.nu();
+                MainWindow.TriggeredAlarmContext trigger = new MainWindow.TriggeredAlarmContext();
                 Device device = sender as Device;
                 MiWiDevice miWiDevice = device as MiWiDevice;
                 if (miWiDevice != null)
@@ -108,9 +108,9 @@ namespace LORRIRIA
                 };
                 // device as MiWiDevice yields null for devices of other types.
                 trigger.trigVM = new AlarmTriggerdBoardWViewModel(rule, activeConditions, device as MiWiDevice, RealtimeAlarming.RuleVM.ViewService);
-                // Dispatcher.Invoke is synchronous, so this thread waits for trigger.ccw to finish
+                // Dispatcher.Invoke is synchronous, so this thread waits for trigger.ShowInAlarmLog to finish
                 // on the UI thread before the alarm is cached, audited and logged.
-                cen.Dispatcher.Invoke(new Action(trigger.ccw));
+                owner.Dispatcher.Invoke(new Action(trigger.ShowInAlarmLog));
                 RealtimeAlarming.AddToAlarmLogCache(trigger.trigVM);
                 Secure.WriteToAuditTrail(string.Format(Properties.AuditTrailRes.AlarmRuleTriggeredFormat, rule.Name, device.SerialNumber, device.ID));
                 RealtimeAlarming.WriteLogEntry(rule, activeConditions);
@@ -188,7 +188,7 @@ namespace LORRIRIA
         private sealed class IncompatibleUnitsContext
         {
             public IEnumerable<Unit> units;
-            public MainWindow.oa unitContext;
+            public MainWindow.UnitListFormatter unitContext;
 
             internal void ShowIncompatibleMessage()
             {
@@ -196,7 +196,7 @@ namespace LORRIRIA
             }
         }
 
-        private sealed class oa
+        private sealed class UnitListFormatter
         {
             internal string GetUnitList(IEnumerable<Unit> units)
             {
@@ -261,17 +261,17 @@ namespace LORRIRIA
             /// </summary>
             internal void DownloadFromCloud(object sender, DoWorkEventArgs args)
             {
-                MainWindow.oq progress = new MainWindow.oq();
+                MainWindow.DownloadProgress progress = new MainWindow.DownloadProgress();
                 progress.worker = sender as BackgroundWorker;
                 progress.totalDownloadCount = deviceInfos.Length;
                 progress.currentDownloadCount = 0;
-                Action reportProgress = new Action(progress.cem);
+                Action reportProgress = new Action(progress.AdvanceProgress);
 
                 foreach (CloudDeviceVM info in deviceInfos)
                 {
-                    MainWindow.nt deviceContext = new MainWindow.nt();
+                    MainWindow.CloudDeviceFilter deviceContext = new MainWindow.CloudDeviceFilter();
                     deviceContext.deviceInfo = info;
-                    MainWindow.mv timestampContext = new MainWindow.mv();
+                    MainWindow.ExistingTimestampFilter timestampContext = new MainWindow.ExistingTimestampFilter();
                     if (progress.worker.CancellationPending)
                     {
                         return;
@@ -305,7 +305,7 @@ namespace LORRIRIA
                         DateTime firstTimestamp = series.Min(item => item.Readings.Min(reading => new DateTime(reading.TimestampTicks, DateTimeKind.Utc)));
                         // Stays -1 when the device has no live dataset.
                         long existingKey = -1L;
-                        RealtimeDataset realtimeDataset = RealtimeAlarming.RealtimeDatasets.FirstOrDefault(deviceContext.ccv);
+                        RealtimeDataset realtimeDataset = RealtimeAlarming.RealtimeDatasets.FirstOrDefault(deviceContext.IsDeviceDataset);
                         if (realtimeDataset != null)
                         {
                             existingKey = ((IHaveDatabaseKey)realtimeDataset.Dataset).DatabaseKey;
@@ -324,7 +324,7 @@ namespace LORRIRIA
                             .Distinct()
                             .ToList();
 
-                        List<DataDownloadSeries> newSeries = series.Where(timestampContext.caq).ToList();
+                        List<DataDownloadSeries> newSeries = series.Where(timestampContext.IsNewSeries).ToList();
                         // If any series was dropped as already present, the whole device is
                         // skipped with one logged error, even when some series were new.
                         if (newSeries.Count != series.Count())
@@ -351,7 +351,7 @@ namespace LORRIRIA
                                 seriesDevices.Add(new Tuple<Device, DataDownloadSeries>(virtualDevice, item));
                             }
 
-                            // Series whose virtual devices the bv comparer treats as equal are
+                            // Series whose virtual devices the DeviceEqualityComparer treats as equal are
                             // merged into a single dataset.
                             IEnumerable<IGrouping<Device, Tuple<Device, DataDownloadSeries>>> groups = seriesDevices.GroupBy(pair => pair.Item1, new global::DeviceEqualityComparer());
                             List<DeviceDownloadStatus> statuses = new List<DeviceDownloadStatus>();
@@ -394,34 +394,34 @@ namespace LORRIRIA
             }
         }
 
-        private sealed class oq
+        private sealed class DownloadProgress
         {
             public BackgroundWorker worker;
             public int totalDownloadCount;
             public int currentDownloadCount;
 
-            internal void cem()
+            internal void AdvanceProgress()
             {
                 currentDownloadCount++;
                 worker.ReportProgress((int)((double)currentDownloadCount / totalDownloadCount * 100.0));
             }
         }
 
-        private sealed class nt
+        private sealed class CloudDeviceFilter
         {
             public CloudDeviceVM deviceInfo;
 
-            internal bool ccv(RealtimeDataset dataset)
+            internal bool IsDeviceDataset(RealtimeDataset dataset)
             {
                 return dataset.Dataset.Device.SerialNumber == deviceInfo.SerialNumber;
             }
         }
 
-        private sealed class mv
+        private sealed class ExistingTimestampFilter
         {
             public List<DateTime> existingTimestamps;
 
-            internal bool caq(DataDownloadSeries series)
+            internal bool IsNewSeries(DataDownloadSeries series)
             {
                 return !series.Readings.Any(reading => existingTimestamps.Contains(new DateTime(reading.TimestampTicks, DateTimeKind.Utc)));
             }
