@@ -17,7 +17,7 @@ namespace LORRIRIA
             // Direct conversions come first. They are followed by each preference engineering unit
             // whose reference type matches, together with the units derived from its conversions
             // to other bases. Duplicates are not removed.
-            var ugg = unit.AllConversions;
+            var directConversions = unit.AllConversions;
             var matchingUnits = Preferences.EngineeringUnits.Where(a => a.ReferenceUnit.Type == unit.Type).Cast<VelleNix.Units.Unit>().ToList();
 
             retVal = new List<VelleNix.Units.Unit>();
@@ -30,7 +30,7 @@ namespace LORRIRIA
                 }
             }
 
-            return ugg.Concat(retVal);
+            return directConversions.Concat(retVal);
         }
 
         /// <summary>

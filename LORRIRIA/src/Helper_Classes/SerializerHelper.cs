@@ -64,9 +64,9 @@ namespace LORRIRIA.Helper_Classes
         /// </summary>
         internal static SurrogateSelector GetSurrogateSelector(ISerializerDestination helper)
         {
-            var ars = new SurrogateSelector();
+            var selector = new SurrogateSelector();
 
-            ars.AddSurrogate(typeof(Dataset), new StreamingContext(StreamingContextStates.All, helper), new DatasetSurrogate());
+            selector.AddSurrogate(typeof(Dataset), new StreamingContext(StreamingContextStates.All, helper), new DatasetSurrogate());
 
             DeviceSurrogateSelector deviceSelector = new DeviceSurrogateSelector();
             deviceSelector.AddSurrogate(typeof(Device), new StreamingContext(StreamingContextStates.All, helper), new DeviceSerializationSurrogate());
@@ -75,7 +75,7 @@ namespace LORRIRIA.Helper_Classes
             unitSelector.AddSurrogate(typeof(VelleNix.Units.Unit), new StreamingContext(StreamingContextStates.All, helper), new LORRIRIA.Settings.UnitSerializationSurrogate());
 
             deviceSelector.ChainSelector(unitSelector);
-            ars.ChainSelector(deviceSelector);
+            selector.ChainSelector(deviceSelector);
 
             if (helper is DBSerializerHelper)
             {
@@ -86,7 +86,7 @@ namespace LORRIRIA.Helper_Classes
                 deviceSelector.AddSurrogate(typeof(DataViewChildrenCollection), new StreamingContext(StreamingContextStates.All, helper), new DataViewChildrenCollectionSerializationSurrogate());
             }
 
-            return ars;
+            return selector;
         }
 
         /// <summary>
@@ -177,9 +177,9 @@ namespace LORRIRIA.Helper_Classes
 
         private static BinaryFormatter CreateBinaryFormatter(bool useUnitSelector)
         {
-            var ars = new SurrogateSelector();
+            var selector = new SurrogateSelector();
 
-            ars.AddSurrogate(typeof(Dataset), new StreamingContext(StreamingContextStates.All), new DatasetSurrogate());
+            selector.AddSurrogate(typeof(Dataset), new StreamingContext(StreamingContextStates.All), new DatasetSurrogate());
 
             DeviceSurrogateSelector deviceSelector = new DeviceSurrogateSelector();
             deviceSelector.AddSurrogate(typeof(Device), new StreamingContext(StreamingContextStates.All), new DeviceSerializationSurrogate());
@@ -192,9 +192,9 @@ namespace LORRIRIA.Helper_Classes
                 deviceSelector.ChainSelector(unitSelector);
             }
 
-            ars.ChainSelector(deviceSelector);
+            selector.ChainSelector(deviceSelector);
 
-            var binFormat = new BinaryFormatter(ars, new StreamingContext(StreamingContextStates.File))
+            var binFormat = new BinaryFormatter(selector, new StreamingContext(StreamingContextStates.File))
             {
                 AssemblyFormat = FormatterAssemblyStyle.Simple, // for deployment simplicity. avoid version matching. (to use default use: FormatterAssemblyStyle.Full)
                 Binder = new VersionTolerantBinder()

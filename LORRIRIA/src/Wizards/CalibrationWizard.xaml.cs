@@ -27,7 +27,7 @@ namespace LORRIRIA.Wizards
 
         private CalWizardInfo calibrationInfo;
         private bool isWriting;
-        private bool ees;
+        private bool isResetOptional;
 
         /// <summary>
         /// This must be set before the confirm page is reached. It picks the prompt, the date field
@@ -35,8 +35,8 @@ namespace LORRIRIA.Wizards
         /// </summary>
         public bool IsResetOptional
         {
-            get { return ees; }
-            set { ees = value; }
+            get { return isResetOptional; }
+            set { isResetOptional = value; }
         }
 
         #endregion Fields
