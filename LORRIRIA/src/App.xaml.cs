@@ -655,32 +655,32 @@ namespace LORRIRIA
         /// </summary>
         private void WriteRunInfo()
         {
-            Microsoft.VisualBasic.Devices.ComputerInfo ci = default;
-            bool Admin = default;
+            Microsoft.VisualBasic.Devices.ComputerInfo computerInfo = default;
+            bool isAdmin = default;
             OperatingSystem os = default;
             long starttime = default;
             string output = string.Empty;
             string elevationName;
             try
             {
-                ci = new Microsoft.VisualBasic.Devices.ComputerInfo();
+                computerInfo = new Microsoft.VisualBasic.Devices.ComputerInfo();
                 os = Environment.OSVersion;
 
                 starttime = sw.ElapsedMilliseconds;
                 output = output + "***  " + starttime.ToString() + "ms: Starting up..." + Environment.NewLine;
                 output = output + "Machine: " + Environment.MachineName + Environment.NewLine;
                 output = output + "OS: " + (Environment.Is64BitOperatingSystem ? "64-bit" : "32-bit") +
-                    " " + ci.OSFullName.Trim() + " " + os.ServicePack.Trim() + Environment.NewLine;
+                    " " + computerInfo.OSFullName.Trim() + " " + os.ServicePack.Trim() + Environment.NewLine;
                 try
                 {
-                    Admin = (new WindowsPrincipal(WindowsIdentity.GetCurrent())).
+                    isAdmin = (new WindowsPrincipal(WindowsIdentity.GetCurrent())).
                         IsInRole(WindowsBuiltInRole.Administrator);
                 }
                 catch
                 {
-                    Admin = false;
+                    isAdmin = false;
                 }
-                output = output + "Process Admin: " + (Admin ? "True" : "False") + Environment.NewLine;
+                output = output + "Process Admin: " + (isAdmin ? "True" : "False") + Environment.NewLine;
                 if (Helpers.IsVista)
                 {
                     output = output + "UAC Admin: " + (Helpers.VistaTools.IsElevated() ? "True" : "False") + Environment.NewLine;
@@ -731,11 +731,11 @@ namespace LORRIRIA
 
                 // Bytes are divided twice by 1024 to get MB; for example, 8589934592 bytes shows
                 // as 8192 MB.
-                output = output + "Free Physical Memory: " + Math.Round(((double)(ci.AvailablePhysicalMemory)) / 1024 / 1024).ToString()
-                    + " MB / " + Math.Round(((double)(ci.TotalPhysicalMemory)) / 1024 / 1024).ToString() + " MB" + Environment.NewLine;
+                output = output + "Free Physical Memory: " + Math.Round(((double)(computerInfo.AvailablePhysicalMemory)) / 1024 / 1024).ToString()
+                    + " MB / " + Math.Round(((double)(computerInfo.TotalPhysicalMemory)) / 1024 / 1024).ToString() + " MB" + Environment.NewLine;
 
-                output = output + "Free System Memory (Virtual): " + Math.Round(((double)(ci.AvailableVirtualMemory)) / 1024 / 1024).ToString()
-                    + " MB / " + Math.Round(((double)(ci.TotalVirtualMemory)) / 1024 / 1024).ToString() + " MB" + Environment.NewLine;
+                output = output + "Free System Memory (Virtual): " + Math.Round(((double)(computerInfo.AvailableVirtualMemory)) / 1024 / 1024).ToString()
+                    + " MB / " + Math.Round(((double)(computerInfo.TotalVirtualMemory)) / 1024 / 1024).ToString() + " MB" + Environment.NewLine;
             }
             catch { }
 
