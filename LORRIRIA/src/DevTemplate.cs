@@ -21,10 +21,10 @@ namespace LORRIRIA
         private DevTemplate(SerializationInfo info, StreamingContext context) : this()
         {
             Name = info.GetString(@"Name");
-            byte[] DeviceModel = (byte[])info.GetValue("DeviceModelInfo", typeof(byte[]));
-            byte[] DeviceConfig = (byte[])info.GetValue("DeviceConfig", typeof(byte[]));
+            byte[] modelInfo = (byte[])info.GetValue("DeviceModelInfo", typeof(byte[]));
+            byte[] configuration = (byte[])info.GetValue("DeviceConfig", typeof(byte[]));
 
-            Device = Device.CreateVirtualDevice(DeviceModel, DeviceConfig);
+            Device = Device.CreateVirtualDevice(modelInfo, configuration);
         }
 
         public string Name

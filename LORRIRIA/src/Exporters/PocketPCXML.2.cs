@@ -45,7 +45,7 @@ namespace LORRIRIA.Exporters
         public static void SerializeToXML(byte[] aryReceivedModelInfo, byte[] aryReceivedConfiguration, byte[] aryDataStream, String FileName)
         {
             // Create serializer
-            XmlSerializer Ser = new XmlSerializer(typeof(PocketPCXML));
+            XmlSerializer serializer = new XmlSerializer(typeof(PocketPCXML));
 
             // Create an instance of the class that we wish to write
             PocketPCXML outFile = new PocketPCXML();
@@ -105,16 +105,16 @@ namespace LORRIRIA.Exporters
             // Write Data to file
             using (StreamWriter writer = new StreamWriter(FileName))
             {
-                Ser.Serialize(writer, outFile, ns);
+                serializer.Serialize(writer, outFile, ns);
             }
         }
 
         public static PocketPCXML Deserialize(string filename)
         {
-            XmlSerializer Ser = new XmlSerializer(typeof(PocketPCXML));
+            XmlSerializer serializer = new XmlSerializer(typeof(PocketPCXML));
             using (StreamReader reader = new StreamReader(filename))
             {
-                return Ser.Deserialize(reader) as PocketPCXML;
+                return serializer.Deserialize(reader) as PocketPCXML;
             }
         }
 
