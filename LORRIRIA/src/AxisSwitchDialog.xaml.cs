@@ -359,8 +359,7 @@ namespace LORRIRIA
                     // An axis that is not yet in this panel takes the panel's placement before it
                     // is added.
                     var title = axis.Title;
-                    var axs = axis.Axis;
-                    axs.Placement = placement;
+                    axis.Axis.Placement = placement;
                     title.Placement = placement;
                 }
 
