@@ -138,7 +138,7 @@ namespace LORRIRIA
 
             // Start from no interfaces and add each enabled one once. If all three settings are
             // off, the value stays 0.
-            var searchInterfaces = (VelleNix.Communications.SearchInterfaces)0;
+            var searchInterfaces = VelleNix.Communications.SearchInterfaces.None;
             if (Properties.Settings.Default.AllowSerialSearch) searchInterfaces += (int)VelleNix.Communications.SearchInterfaces.COM;
             if (Properties.Settings.Default.AllowUSBSearch) searchInterfaces += (int)VelleNix.Communications.SearchInterfaces.USB;
             if (Properties.Settings.Default.AllowBluetoothSearch) searchInterfaces += (int)VelleNix.Communications.SearchInterfaces.Bluetooth;

@@ -617,7 +617,7 @@ namespace LORRIRIA
         private void chkInterfaceSelection_Changed(object sender, RoutedEventArgs e)
         {
             // Update Enabled Interfaces
-            var enabledInterfaces = (SearchInterfaces)0;
+            var enabledInterfaces = SearchInterfaces.None;
             if (Properties.Settings.Default.AllowSerialSearch)
                 enabledInterfaces |= SearchInterfaces.COM;
             if (Properties.Settings.Default.AllowUSBSearch)
