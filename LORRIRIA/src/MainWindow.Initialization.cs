@@ -285,7 +285,7 @@ namespace LORRIRIA
                     || Properties.Settings.Default.SMTPName.Equals("MAILSERVER.INTERNAL.EXAMPLE")
                     || Properties.Settings.Default.SMTPName.Equals("0.0.0.0"))
                 {
-                    Properties.Settings.Default.EmailConfigType = 1; //increment email config type from manual to auto
+                    Properties.Settings.Default.EmailConfigType = (int)EmailConfigType.Exchange; //increment email config type from manual to auto
                     Properties.Settings.Default.ExchangeURL = "https://mailserver.internal.example/EWS/Exchange.asmx";
                     Properties.Settings.Default.SMTPName = "MailServer.Internal.Example";
                     Properties.Settings.Default.SMTPPort = 25;

@@ -173,7 +173,7 @@ namespace LORRIRIA
             // The title format is forced to 0 only while the startup graph is built, then
             // restored. GenerateReportWindow must stay between these two lines.
             int format = Properties.Settings.Default.GraphTitleNamingMethod; //temporarily change graph title format
-            Properties.Settings.Default.GraphTitleNamingMethod = 0;
+            Properties.Settings.Default.GraphTitleNamingMethod = (int)GraphNamingMethod.None;
 
             if (Properties.Settings.Default.ShowGraphOnStartup)
             {
