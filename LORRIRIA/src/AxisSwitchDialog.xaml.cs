@@ -205,7 +205,7 @@ namespace LORRIRIA
         {
             int idx;
             Panel p;
-            int idx2;
+            int newIndex;
 
             //Get selected items
             IEnumerable<AxisInfo> selected = box.SelectedItems.OfType<AxisInfo>().OrderBy(a => box.Items.IndexOf(a)).ToArray();
@@ -215,27 +215,27 @@ namespace LORRIRIA
             if (direction == ExpandDirection.Down)
                 selected = selected.Reverse();
 
-            idx2 = 0;
+            newIndex = 0;
             idx = 0;
 
             //For each item selected...
             foreach (AxisInfo info in selected)
             {
                 //Get Index and move.
-                idx2 = list.IndexOf(info);
+                newIndex = list.IndexOf(info);
                 if (direction == ExpandDirection.Up)
-                    idx2--;
+                    newIndex--;
                 else
-                    idx2++;
+                    newIndex++;
 
                 //Move only if the index isn't the first or last, and isn't already selected
-                if (idx2 >= 0 && idx2 <= box.Items.Count - 1 && !selected.Contains(box.Items[idx2] as AxisInfo))
+                if (newIndex >= 0 && newIndex <= box.Items.Count - 1 && !selected.Contains(box.Items[newIndex] as AxisInfo))
                 {
                     // A move is skipped when the neighbour is also selected, which keeps a
                     // selected block together. With A and B selected and A already first, B stays
                     // where it is.
                     list.Remove(info);
-                    list.Insert(idx2, info);
+                    list.Insert(newIndex, info);
 
                     //Move items in chart
                     DependentPlotter plotter = info.Plotter;

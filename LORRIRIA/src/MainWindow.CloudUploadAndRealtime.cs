@@ -185,13 +185,13 @@ namespace LORRIRIA
                         else if (!HandleGenericCloudResult(result, true))
                         {
                             DebugOut.WriteLine(DebugCategories.Server, "UploadLoggersToCloud error: {0}: {1}", device.SerialNumber, result);
-                            string message2 = string.Empty;
+                            string description = string.Empty;
                             if (result == CloudResult.DeviceLimitReached)
                             {
-                                message2 = CloudRes.DeviceLimitExceeded;
+                                description = CloudRes.DeviceLimitExceeded;
                             }
 
-                            MTError error = new MTError(string.Format(CloudRes.UnableToEnableCloudFormat, device.ToDisplayString()).AddCloudResultCode(result), null, null, message2);
+                            MTError error = new MTError(string.Format(CloudRes.UnableToEnableCloudFormat, device.ToDisplayString()).AddCloudResultCode(result), null, null, description);
                             AppendLogError(error);
                         }
                     }

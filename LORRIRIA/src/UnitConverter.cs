@@ -147,7 +147,7 @@ namespace LORRIRIA
             if (channel.HasEngineeringUnits && engineeringUnitEnabled && channel.EngineeringUnit != null && !channel.EngineeringUnit.Equals(new VelleNix.Units.EngineeringUnit(channel.DisplayUnit.Base)))
                 return channel.EngineeringUnit;
 
-            VelleNix.Units.Unit preferenceUnit = null, preferenceUnit2;
+            VelleNix.Units.Unit preferenceUnit = null, candidateUnit;
             VelleNix.Units.Unit prefBaseUnit = channel.SensorUnit;
 
             var prefUnit = Preferences.Units.FirstOrDefault(a => a.Name == prefBaseUnit.Type.GetDescription());
@@ -157,15 +157,15 @@ namespace LORRIRIA
 
                 if (item != null)
                 {
-                    preferenceUnit2 = item as VelleNix.Units.Unit;
+                    candidateUnit = item as VelleNix.Units.Unit;
 
                     // On a thermocouple channel with a temperature display unit, only a
                     // temperature preference is accepted.
-                    if (preferenceUnit2.Type != VelleNix.Units.UnitType.Moisture && preferenceUnit2.Type != VelleNix.Units.UnitType.Current
-                        && (!channel.HasThermocouple || (channel.DisplayUnit.Type == preferenceUnit2.Type && preferenceUnit2.Type == VelleNix.Units.UnitType.Temperature) ||
+                    if (candidateUnit.Type != VelleNix.Units.UnitType.Moisture && candidateUnit.Type != VelleNix.Units.UnitType.Current
+                        && (!channel.HasThermocouple || (channel.DisplayUnit.Type == candidateUnit.Type && candidateUnit.Type == VelleNix.Units.UnitType.Temperature) ||
                         (!useDispUnit && channel.DisplayUnit.Type != VelleNix.Units.UnitType.Temperature) ||
-                        (useDispUnit && channel.DisplayUnit.Type != VelleNix.Units.UnitType.Temperature && preferenceUnit2.Type != VelleNix.Units.UnitType.Temperature)))
-                        preferenceUnit = preferenceUnit2;
+                        (useDispUnit && channel.DisplayUnit.Type != VelleNix.Units.UnitType.Temperature && candidateUnit.Type != VelleNix.Units.UnitType.Temperature)))
+                        preferenceUnit = candidateUnit;
                 }
             }
 

@@ -160,9 +160,9 @@ namespace LORRIRIA.Wizards
         {
             // The value is converted into the channel's display unit so it can be compared with
             // the channel's temperature range.
-            var value3 = valUnit.Convert(value, channel.DisplayUnit, TemperatureConversionMethod.ThermocoupleVoltage, channel.ThermocoupleType, ambient, ambientUnit);
+            var convertedValue = valUnit.Convert(value, channel.DisplayUnit, TemperatureConversionMethod.ThermocoupleVoltage, channel.ThermocoupleType, ambient, ambientUnit);
             // Both range ends count as in range.
-            return (value3 >= channel.TemperatureRange.Minimum && value3 <= channel.TemperatureRange.Maximum);
+            return (convertedValue >= channel.TemperatureRange.Minimum && convertedValue <= channel.TemperatureRange.Maximum);
         }
     }
 }
