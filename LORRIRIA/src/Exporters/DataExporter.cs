@@ -189,9 +189,9 @@ namespace LORRIRIA.Exporters {
             SetFontStyleSelectedCells(FontStyles.Bold);
 
             // Populate Stat Items
-            var visibleColumnsInOrder2 = statPopup.StatGrid.Columns.OfType<DataGridBoundColumn>().Where(column => column.Binding != null).OrderBy(column => column.DisplayIndex).ToArray();
-            var visibleRows2 = statPopup.StatGrid.Items.Cast<StatisticsGridRow>().Where(statRow => statRow.Visible).ToArray();
-            row = PopulateGrid(row, visibleColumnsInOrder2, visibleRows2, dtFormat, dtFormatXl);
+            var statColumnsInOrder = statPopup.StatGrid.Columns.OfType<DataGridBoundColumn>().Where(column => column.Binding != null).OrderBy(column => column.DisplayIndex).ToArray();
+            var visibleStatRows = statPopup.StatGrid.Items.Cast<StatisticsGridRow>().Where(statRow => statRow.Visible).ToArray();
+            row = PopulateGrid(row, statColumnsInOrder, visibleStatRows, dtFormat, dtFormatXl);
             AutofitAllColumns();
         }
 
@@ -319,12 +319,12 @@ namespace LORRIRIA.Exporters {
                 subLength = Math.Min(((data.Length - subStart) + rowStart), XlPlatfomMaxSize);
                 SelectCellRange(new Tuple<int, int>(subStart, column), new Tuple<int, int>(subLength, 1));
 
-                var data2 = new object[subLength, 1];
+                var block = new object[subLength, 1];
                 for (int i = 0; i < subLength; i++) {
-                    data2[i, 0] = data[(subStart - rowStart) + i, 0];
+                    block[i, 0] = data[(subStart - rowStart) + i, 0];
                 }
 
-                PopulateSelectedCells(data2);
+                PopulateSelectedCells(block);
                 subStart += subLength;
             }
         }
