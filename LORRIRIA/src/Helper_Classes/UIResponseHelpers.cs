@@ -180,11 +180,11 @@ namespace LORRIRIA.Helper_Classes
         /// Datasets that are part of any open report block the whole operation: the user is told
         /// which ones, and nothing is deleted, even the datasets that were confirmed.
         /// </summary>
-        public static void ConfirmDatasetDelete(IEnumerable<MTDB.Dataset> a, bool perm = false)
+        public static void ConfirmDatasetDelete(IEnumerable<MTDB.Dataset> datasets, bool perm = false)
         {
             List<MTDB.Dataset> delete = new List<MTDB.Dataset>();
             List<string> unableToDelete = new List<string>();
-            foreach (var set in a)
+            foreach (var set in datasets)
             {
                 // Compares the dataset ID with the database keys of datasets held by every open
                 // report.
@@ -202,8 +202,8 @@ namespace LORRIRIA.Helper_Classes
 
                     // Asks once per dataset that is referenced by stored reports; answering No
                     // skips only that dataset.
-                    var m = MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.ConfirmRemoveDatasetFromReportsFormat, set.GetFullString(), refstr), set.User_DeviceID, MessageBoxButton.YesNo);
-                    if (m != MessageBoxResult.Yes)
+                    var answer = MessageBox.Show(string.Format(LORRIRIA.Properties.Resources.ConfirmRemoveDatasetFromReportsFormat, set.GetFullString(), refstr), set.User_DeviceID, MessageBoxButton.YesNo);
+                    if (answer != MessageBoxResult.Yes)
                         continue;
                 }
                 delete.Add(set);
@@ -237,10 +237,10 @@ namespace LORRIRIA.Helper_Classes
         /// Open reports are reported one message at a time and skipped, while the remaining reports
         /// are still deleted or recycled.
         /// </summary>
-        public static void ConfirmReportDelete(IEnumerable<MTDB.Report> a, bool perm = false)
+        public static void ConfirmReportDelete(IEnumerable<MTDB.Report> reports, bool perm = false)
         {
             List<MTDB.Report> delete = new List<MTDB.Report>();
-            foreach (var report in a)
+            foreach (var report in reports)
             {
                 if (MainWindow.OpenReports.Count(u => u.DatabaseKey == report.ReportID) > 0)
                 {
