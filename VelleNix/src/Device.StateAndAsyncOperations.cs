@@ -25,9 +25,8 @@ namespace VelleNix
             protected set
             {
                 AddressConfigParameter paramValue = (AddressConfigParameter)(ConfigParameters[ConfigTypes.Address]);
-                int value2 = value;
                 // Stored as uint. A negative int is reinterpreted, not rejected.
-                paramValue.Value = (uint)value2;
+                paramValue.Value = (uint)value;
             }
         }
         #endregion
@@ -66,8 +65,7 @@ namespace VelleNix
                 }
 
                 TriggerSettingsConfigParameter temp = (TriggerSettingsConfigParameter)(ConfigParameters[ConfigTypes.TriggerSettings]);
-                TriggerSettings value2 = value;
-                temp.Settings = value2;
+                temp.Settings = value;
             }
         }
 
@@ -115,8 +113,7 @@ namespace VelleNix
                 if (parameter != null)
                 {
                     StopAddressConfigParameter stopAddressConfigParameter = (StopAddressConfigParameter)parameter;
-                    int value2 = value;
-                    stopAddressConfigParameter.Value = value2;
+                    stopAddressConfigParameter.Value = value;
                     ((SystemTimeConfigParameter)(ConfigParameters[ConfigTypes.StopDate])).Value = Extensions.MTEPOCH;
                 }
             }
@@ -180,8 +177,7 @@ namespace VelleNix
                 if (Features.HasEngineeringUnits)
                 {
                     EngineeringUnitStatusConfigParameter temp = (EngineeringUnitStatusConfigParameter)(ConfigParameters[ConfigTypes.EngineeringUnitsStatus]);
-                    EngineeringUnitStatus value2 = value;
-                    temp.Status = value2;
+                    temp.Status = value;
                 }
             }
         }
@@ -234,16 +230,13 @@ namespace VelleNix
             if (Features.HasWraparound)
             {
                 WrapConfigParameter temp = (WrapConfigParameter)(ConfigParameters[ConfigTypes.Wrap]);
-                int value2 = wraps;
-                temp.Value = value2;
+                temp.Value = wraps;
             }
         }
 
         internal void SetClockTime(DateTime time)
         {
-            ClockConfigParameter temp2 = Clock;
-            DateTime value = time;
-            temp2.Value = value;
+            Clock.Value = time;
         }
 
         internal void SetTimeZoneByKey(string key)
@@ -254,8 +247,7 @@ namespace VelleNix
         internal void SetStartDelay(double delay)
         {
             StartDelayConfigParameter temp = (StartDelayConfigParameter)(ConfigParameters[ConfigTypes.StartDelay]);
-            double value2 = delay;
-            temp.Value = value2;
+            temp.Value = delay;
         }
         #endregion
 
@@ -387,8 +379,7 @@ namespace VelleNix
         /// </summary>
         public void CancelAsync()
         {
-            object obj = SyncRoot;
-            lock (obj)
+            lock (SyncRoot)
             {
                 // Cancelling when no async operation is running does nothing.
                 AsyncOpContext?.Cancel();
