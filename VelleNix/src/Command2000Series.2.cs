@@ -161,8 +161,7 @@ namespace VelleNix
             int ByteReceiveTimeout = this.ByteReceiveTimeout;
             int ResponseRetries = DefaultRetries;
 
-            CommandStruct dRealtimeReading = new CommandStruct(Command, Value, Pause, ByteReceiveTimeout, ResponseRetries, RequiresValidation, true);
-            return dRealtimeReading;
+            return new CommandStruct(Command, Value, Pause, ByteReceiveTimeout, ResponseRetries, RequiresValidation, true);
         }
 
         #region Write Commands

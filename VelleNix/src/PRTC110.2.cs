@@ -72,9 +72,7 @@ namespace VelleNix
         /// </summary>
         protected virtual Channel InitializePressureChannel(int gainCode)
         {
-            int gain = gainCode;
-            Channel pressureChannel = new ExtendedSeries101Type4PressureChannel(gain, Endianness.BigEndian, new CalCalcTwoPoint());
-            return pressureChannel;
+            return new ExtendedSeries101Type4PressureChannel(gainCode, Endianness.BigEndian, new CalCalcTwoPoint());
         }
 
         protected override void DefineCalibration(int address)

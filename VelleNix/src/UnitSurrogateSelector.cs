@@ -22,8 +22,7 @@ namespace VelleNix
         {
             // Resolves the id back to the shared instance instead of filling in obj, so code that
             // compares units by reference keeps working after deserialization.
-            Unit o = Unit.GetUnitFromBase((UnitBase)info.GetValue("Base", typeof(UnitBase)));
-            return o;
+            return Unit.GetUnitFromBase((UnitBase)info.GetValue("Base", typeof(UnitBase)));
         }
     }
 

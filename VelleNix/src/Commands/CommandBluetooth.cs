@@ -160,8 +160,7 @@ namespace VelleNix.Commands
             tempCommand.PerformValidation = true;
             tempCommand.Retries = DefaultRetries;
             ApplyCommandOverrides(ref tempCommand);
-            CommandStruct c = tempCommand;
-            return c;
+            return tempCommand;
         }
 
         #region OVERRIDED METHODS
