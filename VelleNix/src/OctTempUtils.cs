@@ -254,7 +254,7 @@ namespace VelleNix
             // Keeps the upper nibble of the byte read from the device and replaces only the
             // exponent nibble, so ConfigBytes must already hold that data.
             bytes[0] = (byte)((ConfigBytes[0] & 0xF0) | ((byte)(expon & 0xF)));
-            bytes[1] = (byte)((byte)(mantissa));
+            bytes[1] = (byte)mantissa;
             ConfigBytes = bytes;
         }
     }
