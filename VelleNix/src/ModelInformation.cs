@@ -685,15 +685,15 @@ namespace VelleNix
 
         private uint TranslateMemoryByte(byte memByte)
         {
-            int b = (memByte & 0x80) >> 7; // memory present flag
-            int a = (memByte & 0x78) >> 3; // memory blocks
-            int c = memByte & 0x07; // block size exponent
+            int memoryPresent = (memByte & 0x80) >> 7; // memory present flag
+            int blocksMinusOne = (memByte & 0x78) >> 3; // memory blocks
+            int sizeExponent = memByte & 0x07; // block size exponent
 
             // Bit 7 is the memory-present flag, bits 3-6 hold the block count minus one, and bits
-            // 0-2 hold an exponent giving blocks of 2^(c+11) bytes. 0x85 gives 1 << 16 = 65536
-            // bytes (64 KB). 0x9D gives 4 << 16 = 256 KB. When bit 7 is clear the result is 0
+            // 0-2 hold an exponent giving blocks of 2^(sizeExponent+11) bytes. 0x85 gives 1 << 16 =
+            // 65536 bytes (64 KB). 0x9D gives 4 << 16 = 256 KB. When bit 7 is clear the result is 0
             // whatever the other bits hold.
-            uint memory = (uint)((b * (a + 1)) << (c + 11));
+            uint memory = (uint)((memoryPresent * (blocksMinusOne + 1)) << (sizeExponent + 11));
 
             return memory;
         }
