@@ -22,12 +22,10 @@ namespace VelleNix
 
 		protected override void InitializeIcon() => Icon = Resources.PRTC210;
 
-		protected override Channel InitializePressureChannel(int baseAddress)
+		protected override Channel InitializePressureChannel(int gainCode)
 		{
-			// The value passed as baseAddress is used as the pressure channel type, not as an
-			// address.
-			int type = baseAddress;
-			return new PR2000Type4PressureChannel(type, Endianness.BigEndian);
+			// The gain code is passed on as the pressure channel type.
+			return new PR2000Type4PressureChannel(gainCode, Endianness.BigEndian);
 		}
 
 	}
