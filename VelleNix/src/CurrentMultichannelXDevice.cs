@@ -14,15 +14,13 @@ namespace VelleNix
         {
             // DefaultID and Name both start as "Cur". Complete2000Name then appends the channel
             // count.
-            string defaultID = DefaultID = "Cur";
-            Name = defaultID;
+            Name = DefaultID = "Cur";
         }
         protected override void Complete2000Name()
         {
             // TotalChannels must already be set. With 8 channels and a display, the name becomes
             // "Cur-8+D".
-            int totalChannels = TotalChannels;
-            Name = $"{Name}-{totalChannels}";
+            Name = $"{Name}-{TotalChannels}";
             if (Features.HasDisplay)
             {
                 Name += "+D";
