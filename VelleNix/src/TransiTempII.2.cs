@@ -78,67 +78,67 @@ namespace VelleNix
             // through 0x0F (1800 s).
             if (0.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(5.0, new ReadingRateInfo((byte)0x00, 5.0));
+                SupportedReadingRatesDefinitions.Add(5.0, new ReadingRateInfo(0x00, 5.0));
             }
             if (1.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(10.0, new ReadingRateInfo((byte)0x01, 10.0));
+                SupportedReadingRatesDefinitions.Add(10.0, new ReadingRateInfo(0x01, 10.0));
             }
             if (2.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(15.0, new ReadingRateInfo((byte)0x02, 15.0));
+                SupportedReadingRatesDefinitions.Add(15.0, new ReadingRateInfo(0x02, 15.0));
             }
             if (3.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(30.0, new ReadingRateInfo((byte)0x03, 30.0));
+                SupportedReadingRatesDefinitions.Add(30.0, new ReadingRateInfo(0x03, 30.0));
             }
             if (4.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(60.0, new ReadingRateInfo((byte)0x04, 60.0));
+                SupportedReadingRatesDefinitions.Add(60.0, new ReadingRateInfo(0x04, 60.0));
             }
             if (5.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(120.0, new ReadingRateInfo((byte)0x05, 120.0));
+                SupportedReadingRatesDefinitions.Add(120.0, new ReadingRateInfo(0x05, 120.0));
             }
             if (6.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(180.0, new ReadingRateInfo((byte)0x06, 180.0));
+                SupportedReadingRatesDefinitions.Add(180.0, new ReadingRateInfo(0x06, 180.0));
             }
             if (7.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(240.0, new ReadingRateInfo((byte)0x07, 240.0));
+                SupportedReadingRatesDefinitions.Add(240.0, new ReadingRateInfo(0x07, 240.0));
             }
             if (8.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(300.0, new ReadingRateInfo((byte)0x08, 300.0));
+                SupportedReadingRatesDefinitions.Add(300.0, new ReadingRateInfo(0x08, 300.0));
             }
             if (9.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(360.0, new ReadingRateInfo((byte)0x09, 360.0));
+                SupportedReadingRatesDefinitions.Add(360.0, new ReadingRateInfo(0x09, 360.0));
             }
             if (10.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(420.0, new ReadingRateInfo((byte)0x0A, 420.0));
+                SupportedReadingRatesDefinitions.Add(420.0, new ReadingRateInfo(0x0A, 420.0));
             }
             if (11.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(480.0, new ReadingRateInfo((byte)0x0B, 480.0));
+                SupportedReadingRatesDefinitions.Add(480.0, new ReadingRateInfo(0x0B, 480.0));
             }
             if (12.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(540.0, new ReadingRateInfo((byte)0x0C, 540.0));
+                SupportedReadingRatesDefinitions.Add(540.0, new ReadingRateInfo(0x0C, 540.0));
             }
             if (13.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(600.0, new ReadingRateInfo((byte)0x0D, 600.0));
+                SupportedReadingRatesDefinitions.Add(600.0, new ReadingRateInfo(0x0D, 600.0));
             }
             if (14.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(900.0, new ReadingRateInfo((byte)0x0E, 900.0));
+                SupportedReadingRatesDefinitions.Add(900.0, new ReadingRateInfo(0x0E, 900.0));
             }
             if (15.0 >= maxRate)
             {
-                SupportedReadingRatesDefinitions.Add(1800.0, new ReadingRateInfo((byte)0x0F, 1800.0));
+                SupportedReadingRatesDefinitions.Add(1800.0, new ReadingRateInfo(0x0F, 1800.0));
             }
         }
 
