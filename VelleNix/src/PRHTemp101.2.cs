@@ -32,7 +32,7 @@ namespace VelleNix
 			// Bits 5 to 7 of the subtype feed the temperature channel and bits 0 to 4 the pressure
 			// channel. For example, 0xA3 gives 5 here and 3 below.
 			c = new DallasTemperatureChannel(((int)this.ModelInformation.Subtype & 0xff) >> 5 & 0x07, Endianness.BigEndian, pressureCalcChosen, "Temp");
-			c.SetSensorRange((double)-40, (double)80);
+			c.SetSensorRange(-40, 80);
 			// Assigning here rather than adding resets the reading length, so it counts only the
 			// channels defined below.
 			ReadingByteLength = c.Length;
@@ -40,7 +40,7 @@ namespace VelleNix
 
 			//2  HUMIDITY_LOW
 			c = new HoneywellHumidityChannel();
-			c.SetSensorRange((double)0, 95);
+			c.SetSensorRange(0, 95);
 			ReadingByteLength += c.Length;
 			MeasurementChannels.Add(c);
 

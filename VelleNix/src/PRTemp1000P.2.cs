@@ -26,7 +26,7 @@ namespace VelleNix
 		protected override void DefineChannels()
 		{
 			Channel ch = new PRTemp1000PType2RTDChannel();
-			ch.SetSensorRange((double)-40, (double)150);
+			ch.SetSensorRange(-40, 150);
 			// Base channels are not defined, and assignment resets the reading length, so only
 			// these two channels are counted.
 			ReadingByteLength = ch.Length;

@@ -25,12 +25,12 @@ namespace VelleNix
 			//1  TEMP_LOW
 			Channel c;
 			
-			CalCalc calcMethod = (CalCalc)(new CalCalcTwoPoint());
+			CalCalc calcMethod = new CalCalcTwoPoint();
 			
 			// This shifts before masking, while PRHTemp101 masks the low byte first. Both give
 			// bits 5 to 7, so 0xE5 yields 7 either way.
 			c = new DallasTemperatureChannel(((int)this.ModelInformation.Subtype >> 5) & 0x07, Endianness.BigEndian, calcMethod, "Temp");
-			c.SetSensorRange((double)-40, (double)80);
+			c.SetSensorRange(-40, 80);
 			ReadingByteLength = c.Length;
 			MeasurementChannels.Add(c);
 

@@ -30,7 +30,7 @@ namespace VelleNix
 			Channel c;
 
 			c = new RealTempRTDChannel("Temp");
-			c.SetSensorRange((double)-20, (double)140);
+			c.SetSensorRange(-20, 140);
 			ReadingByteLength = c.Length;
 			MeasurementChannels.Add(c);
 
