@@ -119,8 +119,8 @@ namespace VelleNix.Communications.Bluetooth.Smp
                  (byte)Length,
                  (byte)(groupId >> 8),
                  (byte)groupId,
-                 (byte)SequenceNumber,
-                 (byte)CommandId
+                 SequenceNumber,
+                 CommandId
             };
         }
 
