@@ -135,7 +135,7 @@ namespace VelleNix
             int len = 2;
             byte[] temp = new byte[len];
             Array.Copy(newConfig, destinationIndex, temp, 0, len);
-            return (UInt16)BitConverter.ToUInt16(temp, 0) * (86400d / TicksPerDay);
+            return BitConverter.ToUInt16(temp, 0) * (86400d / TicksPerDay);
         }
 
         protected override void TranslateDelayToBytes(int destinationIndex, double value)

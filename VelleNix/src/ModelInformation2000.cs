@@ -60,7 +60,7 @@ namespace VelleNix
         {
             // Memory is stored as a kilobyte count, and any remainder below 1024 bytes is dropped.
             // Example: 8388608 bytes gives 8192 = 0x2000, written as 00 20 00 00.
-            var memoryConfig = BitConverter.GetBytes((uint)(Memory / 1024));
+            var memoryConfig = BitConverter.GetBytes(Memory / 1024);
             // Bit 6 of byte 3 is bit 30 of the word, so the top two bits become 01, which
             // TranslateMemoryBytes reads as kilobytes: 0x2000 << 10 = 8388608 again. Bits 24-29
             // stay 0 for counts below 2^24, so the block count reads back as 1.

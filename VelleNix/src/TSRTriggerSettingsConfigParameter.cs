@@ -105,7 +105,7 @@ namespace VelleNix
             byte[] intBytes = new byte[3];
             Array.Copy(config, index, intBytes, 0, 3);
 
-            int sampleCountValue = (int)(intBytes[0] | intBytes[1] << 8 | intBytes[2] << 16);
+            int sampleCountValue = intBytes[0] | intBytes[1] << 8 | intBytes[2] << 16;
 
             if (sampleCountValue > 9999999)
                 sampleCountValue = 9999999;
