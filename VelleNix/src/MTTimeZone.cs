@@ -317,7 +317,7 @@ namespace VelleNix
             int minutes = Int32.Parse(split[0].Substring(3, 2));
             // Minutes are added before the sign is applied, so "-0330" gives -3.5 h and "+0545"
             // gives 5.75 h.
-            double bias = (double)hours + ((double)minutes / 60.0);
+            double bias = hours + (minutes / 60.0);
 
             if (split[0].Substring(0, 1) == "-")
                 bias = -bias; // West of Greenwich

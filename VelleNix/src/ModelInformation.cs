@@ -748,7 +748,7 @@ namespace VelleNix
             // Model numbers that are not defined members print as "Unknown model <n>" rather than
             // failing on the description lookup.
             if (Enum.IsDefined(typeof(Device.DeviceModel), Model))
-                result = ((Enum)Model).GetDescription();
+                result = Model.GetDescription();
             else
                 result = "Unknown model " + ((int)Model).ToString();
 

@@ -81,7 +81,7 @@ namespace VelleNix
             {
                 // Truncating the base-2 log gives the largest power of two not above Memory / 256.
                 // For example, Memory 1,048,576 gives 4096, and 1 << 12 = 4096.
-                double pow = Math.Log((double)(ModelInformation.Memory / 256)) / Math.Log(2);
+                double pow = Math.Log(ModelInformation.Memory / 256) / Math.Log(2);
                 dataBufferLength = 1 << ((int)pow);
             }
 

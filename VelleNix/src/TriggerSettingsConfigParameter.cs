@@ -264,7 +264,7 @@ namespace VelleNix
             }
 
             // Exponent = Ceil( Log_2( S ) - 8 ) = Ceil( Log_10( S ) / Log_10( 2 ) - 8 )
-            int exponent = (int)Math.Ceiling(Math.Log((double)samples) / Math.Log(2) - 8);
+            int exponent = (int)Math.Ceiling(Math.Log(samples) / Math.Log(2) - 8);
             // Counts under 256 give a negative exponent and are sent as exponent 0 with the count
             // less one as multiplier, so 200 becomes 0 and 199.
             if (exponent < 0)
