@@ -615,7 +615,7 @@ namespace VelleNix
                     throw new InvalidOperationException(ExceptionsRes.SettingsCannotBeChangedWhileRunning);
                 }
 
-                ((LaunchDateTimeZoneConfigParameter)ConfigParameters[ConfigTypes.LaunchDateTimeZone]).LaunchDate = value.Truncate(10000000L);
+                ((LaunchDateTimeZoneConfigParameter)ConfigParameters[ConfigTypes.LaunchDateTimeZone]).LaunchDate = value.Truncate(TimeSpan.TicksPerSecond);
                 ((TimeConfigParameter)ConfigParameters[ConfigTypes.StartDelay]).Value = 0;
                 OnPropertyChanged("StartDate");
             }
@@ -655,7 +655,7 @@ namespace VelleNix
 
                 // The stop address is cleared before the date is written, and the date is stored
                 // in UTC. This matches the getter's conversion back to local time.
-                var stopDateConfig = value.Truncate(10000000L);
+                var stopDateConfig = value.Truncate(TimeSpan.TicksPerSecond);
                 ((SystemTimeConfigParameter)ConfigParameters[ConfigTypes.StopDate]).Value = stopDateConfig.ToUniversalTime();
                 OnPropertyChanged("StopDate");
             }
