@@ -23,12 +23,12 @@ namespace LORRIRIA
         /// <summary>
         /// Reset's two steps: each puts one of the counters back to the given value.
         /// </summary>
-        private static void abs(Int32 value)
+        private static void SetCounter(Int32 value)
         {
             counter = value;
         }
 
-        private static void abr(Int32 value)
+        private static void SetLastID(Int32 value)
         {
             lastID = value;
         }

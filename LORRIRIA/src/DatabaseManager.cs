@@ -893,9 +893,9 @@ namespace LORRIRIA
 
         internal static void Reset()
         {
-            abs(0);
+            SetCounter(0);
 
-            abr(0);
+            SetLastID(0);
         }
 
         /// <summary>
