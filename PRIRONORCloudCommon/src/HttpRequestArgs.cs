@@ -264,12 +264,11 @@ namespace PRIRONOR.Cloud.Common
 
         public string SafeValue(string key, string dflt)
         {
-            // Value returns null for an absent key, so SafeValue yields null here, not dflt; the
-            // default is used only when the lookup throws.
+            // Value returns null for an absent key, which falls back to dflt as a throwing lookup does.
             string value = dflt;
             try
             {
-                value = Value(key);
+                value = Value(key) ?? dflt;
             }
             catch { }
             return value;
@@ -355,7 +354,7 @@ namespace PRIRONOR.Cloud.Common
         }
 
         /// <summary>
-        /// Unlike the request-based source, a null value falls back to dflt; with the base Value
+        /// As in the request-based source, a null value falls back to dflt; with the base Value
         /// that is always "".
         /// </summary>
         public string SafeValue(string key, string dflt)

@@ -43,5 +43,15 @@ namespace PRIRONORCloudCommon.Tests
             Assert.Equal(data, HttpRequestArgs.Base64.Decode(System.Net.WebUtility.UrlDecode(escaped)));
             Assert.Equal(Encoding.ASCII.GetBytes("xy"), HttpRequestArgs.Base64.Decode("eHk="));
         }
+
+        [Fact]
+        public void RequestSafeValueOfAbsentKeyGivesEmpty()
+        {
+            // built by reflection, as this test project has no System.Web reference
+            var request = System.Activator.CreateInstance(System.Type.GetType("System.Web.HttpRequest, System.Web, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a"), "", "http://host/api", "a=1");
+            var ps = (IParamSource)System.Activator.CreateInstance(typeof(HttpGetParamSource), request);
+            Assert.Equal("1", ps.SafeValue("a"));
+            Assert.Equal("", ps.SafeValue("fcn"));
+        }
     }
 }
