@@ -140,7 +140,7 @@ internal static class AppExtensions
     {
         byte[] inArray2;
         ICryptoTransform encryptor = new DESCryptoServiceProvider().CreateEncryptor(Key, Vector);
-        byte[] array = Encoding.ASCII.GetBytes(text);
+        byte[] array = Encoding.UTF8.GetBytes(text);
         byte[] inArray = array;
         inArray2 = encryptor.TransformFinalBlock(inArray, 0, inArray.Length);
         return Convert.ToBase64String(inArray2);
@@ -153,7 +153,7 @@ internal static class AppExtensions
         byte[] array = Convert.FromBase64String(text);
         byte[] outBytes = array;
         outBytes2 = decryptor.TransformFinalBlock(outBytes, 0, outBytes.Length);
-        return Encoding.ASCII.GetString(outBytes2);
+        return Encoding.UTF8.GetString(outBytes2);
     }
 
     internal static T GetTemplateChild<T>(this Control control, string name) where T : DependencyObject
