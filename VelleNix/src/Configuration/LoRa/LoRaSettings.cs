@@ -143,7 +143,7 @@ namespace VelleNix.Configuration.LoRa
     partial class LoRaAlarmStatusFlags : BitFlagSettings
     {
         internal LoRaAlarmStatusFlags()
-            : base(1)
+            : base(2)
         {
         }
 
