@@ -137,6 +137,16 @@ namespace VelleNix.Tests
 
             Assert.Equal(System.TimeSpan.FromHours(1), awake.AwakeTime);
         }
+
+        [Fact]
+        public void LoRaAlarmSettings_CloneHoldsAThresholdEditedSinceTheLastWrite()
+        {
+            var alarms = new VelleNix.Configuration.LoRa.LoRaAlarmSettingsConfigurationParameter(0);
+            alarms.Value[0].HighThreshold = 25f;
+
+            var clone = (VelleNix.Configuration.LoRa.LoRaAlarmSettingsConfigurationParameter)alarms.Clone();
+            Assert.Equal(25f, clone.Value[0].HighThreshold);
+        }
     }
 
     /// <summary>

@@ -133,8 +133,8 @@ namespace VelleNix.Configuration.LoRa
         internal override ConfigurationParameter Clone()
         {
             ConfigurationParameter clone = new LoRaAlarmSettingsConfigurationParameter(Location);
-            clone.Update(GetConfigClone());
             UpdateBytes();
+            clone.Update(GetConfigClone());
             return clone;
         }
 
