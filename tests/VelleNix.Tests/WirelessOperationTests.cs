@@ -186,6 +186,14 @@ namespace VelleNix.Tests
             Assert.Equal(new byte[] { 0x12, 0x11 }.Concat(manager.MyAddress.LongAddressBytes), denial.Skip(7).Take(10));
         }
 
+        // An address parsed from its short form ("short (PAN)") has no long address, so it names
+        // the node of that short address and PAN whatever its long address.
+        [Fact]
+        public void AnAddressParsedFromItsShortFormEqualsTheNodeOfThatShortAddressAndPan()
+        {
+            Assert.True(MiWiAddressStruct.Parse("1A00 (BEEF)") == new MiWiAddressStruct(0xBEEF, 0x1A00, 0xACE3480000000001UL));
+        }
+
         // The request as the radio hands it on: header, the sender's address, command, its long
         // address, then 0x12 0x10, its long address again, RSSI and LQI.
         static void ClockSetRequest(MiWiManager manager, MiWiAddressStruct sender)

@@ -197,10 +197,10 @@ namespace VelleNix.Communications.MiWi
             // The input must be hex short address, one space, then hex PANID in parentheses. For
             // example, "1A00 (BEEF)" gives short 0x1A00 and PANID 0xBEEF. A missing second token
             // throws IndexOutOfRangeException, bad hex throws FormatException, and null throws
-            // NullReferenceException. The long address is set to 0.
+            // NullReferenceException. The long address is set to ulong.MaxValue (none).
             String[] Tokens = LoggingAddresses.Split(' ');
             ushort ShortAddress = ushort.Parse(Tokens[0], NumberStyles.HexNumber);
-            return new MiWiAddressStruct(ushort.Parse(Tokens[1].TrimStart('(').TrimEnd(')'), NumberStyles.HexNumber), ShortAddress, 0);
+            return new MiWiAddressStruct(ushort.Parse(Tokens[1].TrimStart('(').TrimEnd(')'), NumberStyles.HexNumber), ShortAddress, ulong.MaxValue);
         }
         #endregion
 
