@@ -64,9 +64,9 @@ namespace VelleNix
         /// <returns>Clone of this instance.</returns>
         internal override ConfigurationParameter Clone()
         {
-            // Assigning Status runs TranslateToBytes on the clone, which applies the cleared
-            // SoftwareMapped flag to the copied bytes.
-            return new EngineeringUnitsStatus(Location, FullConfigurationBytes.Clone() as byte[]) { Status = _status };
+            // The status is copied to the field, so the copied bytes are not re-encoded and keep
+            // Prompt and SoftwareMapped.
+            return new EngineeringUnitsStatus(Location, FullConfigurationBytes.Clone() as byte[]) { _status = _status };
         }
 
         #endregion
