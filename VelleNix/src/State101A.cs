@@ -18,7 +18,7 @@ namespace VelleNix
         /// </summary>
         protected override void InitializeName()
         {
-            Name = ProductIDs.State101;
+            Name = ProductNames._101;
             Description = DescriptionResource101;
         }
         /// <summary>
