@@ -200,13 +200,13 @@ namespace LORRIRIA.Reports
             if(_datasetViewState == null)
                 return;
 
-            if (e.NewItems != null)
-                foreach (var c in e.NewItems.OfType<DatasetViewState>().Where(d => d.Dataset == _datasetViewState.Dataset))
-                    AddObserver(c);
-
             if (e.OldItems != null)
                 foreach (var c in e.OldItems.OfType<DatasetViewState>().Where(d => d.Dataset == _datasetViewState.Dataset))
                     RemoveObserver(c);
+
+            if (e.NewItems != null)
+                foreach (var c in e.NewItems.OfType<DatasetViewState>().Where(d => d.Dataset == _datasetViewState.Dataset))
+                    AddObserver(c);
 
             Recalculate();
         }
