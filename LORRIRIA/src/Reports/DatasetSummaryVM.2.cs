@@ -106,14 +106,14 @@ namespace LORRIRIA.Reports
             if (_datasetViewState == null)
                 return;
 
-            if (e.NewItems != null)
-                foreach (var ch in e.NewItems.OfType<DatasetViewState>().Where(d => d.Dataset == _datasetViewState.Dataset))
-                    AddObserver(ch);
-
             if (e.OldItems != null)
                 foreach (var ch in e.OldItems.OfType<DatasetViewState>()
                     .Where(d => d.Dataset == _datasetViewState.Dataset))
                     RemoveObserver(ch);
+
+            if (e.NewItems != null)
+                foreach (var ch in e.NewItems.OfType<DatasetViewState>().Where(d => d.Dataset == _datasetViewState.Dataset))
+                    AddObserver(ch);
 
             // Runs even when no matching child was added or removed.
             Recalculate();
