@@ -86,8 +86,8 @@ namespace LORRIRIA.Reports
         void _helper_ReportSaved(object sender, ReportSavedEventArgs e)
         {
             Console.WriteLine(sender + ": For Report: " + e.Report + " Name: " + e.Report.Title);
-            Save();
             _previews.First(a => a.ReportID == e.Report.DatabaseKey).Update(e.Report);
+            Save();
         }
 
         #region Serialization
