@@ -1188,11 +1188,11 @@ namespace LORRIRIA.Reports.Grid
 
                     switch (args.PropertyName)
                     {
+                        case "Unit":
                         case "Resolution":
-                            // A resolution change only rebuilds the header text here. The
-                            // binding's rounding parameter still holds the old resolution until
-                            // UpdateColumns runs.
-                            column.Header = GetColumnHeaderString(index);
+                            // A view sets its resolution and format anew when its unit changes,
+                            // so the columns' rounding, format and header are rebuilt with them.
+                            UpdateColumns();
                             break;
                         case "Visible":
                             // Aggregate any changes, in case the new visibility status has changed 
