@@ -137,6 +137,13 @@ namespace LORRIRIA.Wizards
                 {
                     RateSettingModel eu = this.Wizard.Tag as RateSettingModel;
 
+                    if (bGoingToNext && !ValidateInput())
+                    {
+                        e.Handled = true;
+                        e.Cancel = true;
+                        return;
+                    }
+
                     // In single mode the reference unit and rate conversion are applied only when
                     // moving forward.
                     if (bGoingToNext && comboRefUnit.SelectedItem is Unit refUnit)
