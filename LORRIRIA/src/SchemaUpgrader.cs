@@ -56,8 +56,8 @@ internal static partial class SchemaUpgrader
             tables = new { localTableNames = GetTableNames(remoteConn) };
             var localDbTables = GetTableNames(localConn);
 
-            //if the user's db holds any table the program's db does not have, continue the upgrade process
-            if (localDbTables.Any(s => !tables.localTableNames.Contains(s)))
+            //if either db holds a table the other does not have, continue the upgrade process
+            if (localDbTables.Any(s => !tables.localTableNames.Contains(s)) || tables.localTableNames.Any(s => !localDbTables.Contains(s)))
                 upgradeNeeded = true;
 
             if (!upgradeNeeded)
@@ -106,7 +106,8 @@ internal static partial class SchemaUpgrader
                 string values = string.Empty;
                 int tmpCount = 0;
 
-                foreach (string tableName in tables.localTableNames)
+                // A table the user's db lacks keeps what the shipped copy holds.
+                foreach (string tableName in tables.localTableNames.Intersect(localDbTables))
                 {
                     // da reads the user's rows and userDA writes them into the temp copy.
                     // AcceptChangesDuringFill = false leaves the filled rows in the Added state,

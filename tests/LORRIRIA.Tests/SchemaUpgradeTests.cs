@@ -68,6 +68,18 @@ namespace LORRIRIA.Tests
         }
 
         [Fact]
+        public void OlderFileGetsATableTheShippedSchemaAdds()
+        {
+            Query(user, "DROP TABLE Annotations");
+            Query(user, "UPDATE Properties SET PropertyValue = @p0 WHERE PropertyName = @p1", "0", "DBVersion");
+
+            CheckForUpgrade();
+
+            Assert.Equal(1L, Query(user, "SELECT COUNT(*) FROM sqlite_master WHERE type = 'table' AND name = @p0", "Annotations"));
+            Assert.Equal("1", Query(user, "SELECT PropertyValue FROM Properties WHERE PropertyName = @p0", "DBVersion"));
+        }
+
+        [Fact]
         public void FileAtTheShippedVersionIsLeftAlone()
         {
             Query(user, "ALTER TABLE Datasets DROP COLUMN DownloadTime");
