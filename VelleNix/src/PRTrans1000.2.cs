@@ -373,7 +373,7 @@ namespace VelleNix
                 // skip leaves 32 - 6 = 26 samples, so the first reading is stamped 26 periods
                 // before triggerTime.
                 var preTriggerSamples = Features.TriggerFeatures.PreTriggerLength - ((preTriggerStartIndex - preTriggerEndIndex) / ReadingByteLength);
-                var startTime = triggerTime.AddTicks((long)-(preTriggerSamples * ReadingRate.Seconds * 1e7));
+                var startTime = triggerTime.AddTicks((long)-(preTriggerSamples * device.ReadingRate.Seconds * 1e7));
 
                 // Trailing bytes shorter than one reading are left out.
                 for (int index = 0; index <= segmentBytes.Length - ReadingByteLength; index += ReadingByteLength)

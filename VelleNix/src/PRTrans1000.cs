@@ -465,7 +465,7 @@ namespace VelleNix
                 // ones skipped, 22 readings precede the trigger, so the first timestamp is 22
                 // periods before the start time.
                 int preTriggerSamples = Features.TriggerFeatures.PreTriggerLength - ((preTriggerStartIndex - indexOffset) / ReadingByteLength);
-                DateTime timestamp = startDateTime.AddTicks((long)(-(preTriggerSamples * ReadingRate.Seconds * 10000000)));
+                DateTime timestamp = startDateTime.AddTicks((long)(-(preTriggerSamples * device.ReadingRate.Seconds * 10000000)));
                 // Stops when fewer than ReadingByteLength bytes remain, so a trailing partial
                 // reading is dropped.
                 for (int currentIndex = 0; currentIndex <= dataContent.Length - ReadingByteLength; currentIndex += ReadingByteLength)

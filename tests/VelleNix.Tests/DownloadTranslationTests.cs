@@ -29,6 +29,25 @@ namespace VelleNix.Tests
         }
 
         [Fact]
+        public void APRTrans1000TriggerIsTimedAtTheRateOfTheSettingsItIsTranslatedWith()
+        {
+            // The record above, translated with settings whose reading rate is not the logger's own.
+            Device logger = Device.CreateVirtualDevice(Device.DeviceModel.PRTrans1000);
+            Device settings = Device.CreateVirtualDevice(Device.DeviceModel.PRTrans1000);
+            settings.TriggerCount = 1;
+            settings.ReadingRate = settings.SupportedReadingRates.First(r => r.Seconds != logger.ReadingRate.Seconds);
+            var data = new List<byte> { 0, 0, 0, 0 };
+            data.AddRange(new byte[4]);
+            data.AddRange(Enumerable.Repeat(new byte[] { 0x01, 0x00 }, 40).SelectMany(b => b));
+            data.AddRange(Enumerable.Repeat((byte)0xFF, 256 - data.Count));
+
+            Dataset dataset = logger.TranslateDataToReading(data.ToArray(), false, settings);
+
+            // The trigger record is 0 ms after the start, so the trigger reading is taken at the start.
+            Assert.Equal(settings.StartDate.ToUniversalTime().ToLocalTime(), dataset.Readings[30].TimeStamp);
+        }
+
+        [Fact]
         public void A2000SeriesSensorUnpluggedAndBackIsMarkedInTheDownload()
         {
             // Three QuadRTD2000 readings (four 3-byte channels); the first probe answers "unplugged" (1) in the second.
