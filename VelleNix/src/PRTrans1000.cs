@@ -476,7 +476,7 @@ namespace VelleNix
                     // on the reading.
                     temporaryReading.TimeStamp = timestamp.AddTicks((long)(sampleIndex * device.ReadingRate.Seconds * 10000000)).ToLocalTime();
                     TranslateReadingFromBytes(temporaryReading, data);
-                    if (currentIndex == preTriggerSamples)
+                    if (sampleIndex == preTriggerSamples)
                     {
                         temporaryReading.ChannelValues[0].Status = ReadingStatus.TriggerStart;
                     }
