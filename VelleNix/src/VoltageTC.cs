@@ -62,8 +62,9 @@ namespace VelleNix
 
             double result = 0;
 
+            // Millivolt modes have no temperature curve, so the measured value passes through.
             if (TCType == ThermocoupleTypes.Millivolts || TCType == ThermocoupleTypes.OneMV)
-                return Unit.ConvertLinear(result, TemperatureC.Instance, UnitTo);
+                return value;
             else
             {
                 // The reference temperature must be in Celsius for the converter, so it is
