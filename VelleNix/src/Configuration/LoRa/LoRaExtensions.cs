@@ -17,12 +17,13 @@ namespace VelleNix.Configuration.LoRa {
         }
 
         /// <summary>
-        /// Produces 16 bytes with the High half first, each half in BitConverter byte order.
+        /// Produces 16 bytes with the Low half first, each half in BitConverter byte order, the
+        /// inverse of ReadUInt128.
         /// </summary>
         internal static byte[] GetBytes(this UInt128 b) {
             List<byte> list = new List<byte>();
-            list.AddRange(BitConverter.GetBytes(b.High));
             list.AddRange(BitConverter.GetBytes(b.Low));
+            list.AddRange(BitConverter.GetBytes(b.High));
             byte[] ui8 = list.ToArray();
 
             return ui8;
