@@ -68,6 +68,19 @@ namespace PRIRONORCloudCommon.Tests
             Assert.StartsWith("Disconnected:", li.error);
         }
 
+        // A running logger behind a connected relay whose readings are long overdue is reported
+        // as NoReadings, not Disconnected.
+        [Fact]
+        public void AnOverdueLoggerBehindAConnectedRelayShowsNoReadings()
+        {
+            var li = new ServerResultData.LoggerInfo { rlysn = "R1", rlyname = "Relay 1", rlyconnected = true, rdgratesecs = 60, attached = true, dsage = 10, dvcstate = LoggerStates.Running };
+            li.lastreadingtimestamp = new DateTimeOffset(2024, 1, 1, 0, 0, 0, TimeSpan.Zero).ToUnixTimeMilliseconds();
+            li.relaylastbooted = new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+            Assert.Equal(LoggerStates.NoReadings, li.dvcstate);
+            Assert.StartsWith("Too much time", li.error);
+        }
+
         [Fact]
         public void NextRebootFollowsTheInterval()
         {

@@ -820,8 +820,8 @@ namespace PRIRONOR.Cloud.Common.DB
                 // This writes the backing field rather than the dvcstate property. Going through
                 // the property would call updateConnected again from inside itself. Once the state
                 // is Disconnected, this test fails, which ends the back-and-forth with
-                // updateDeviceState.
-                if (!connected && (byte)dvcstate != 0 && dvcstate != Mod.LoggerStates.Disconnected)
+                // updateDeviceState. NoReadings, set by updateDeviceState, is kept.
+                if (!connected && (byte)dvcstate != 0 && dvcstate != Mod.LoggerStates.Disconnected && dvcstate != Mod.LoggerStates.NoReadings)
                 {
                     _dvcstate = Mod.LoggerStates.Disconnected;
                     updateDeviceState();
