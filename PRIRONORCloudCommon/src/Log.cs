@@ -145,8 +145,8 @@ namespace PRIRONOR.Cloud.Common
         // add log entries
         public static void Add(params string[] entries)
         {
-            // Entries are queued even while Active is false; the flag is not checked here.
-            if (_folder != null)
+            // Nothing is queued while Active is false.
+            if (_active && _folder != null)
             {
 
                 lock (_queue)

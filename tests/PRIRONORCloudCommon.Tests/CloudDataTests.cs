@@ -115,6 +115,38 @@ namespace PRIRONORCloudCommon.Tests
             }
         }
 
+        // A line added while the server log is switched off never reaches the log file.
+        [Fact]
+        public void TheServerLogWritesNothingWhileInactive()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "cloudlog-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Log.Folder = dir;
+            string off = "off-" + Guid.NewGuid().ToString("N"), on = "on-" + Guid.NewGuid().ToString("N");
+            try
+            {
+                Log.Active = false;
+                Log.Add(off);
+                Log.Active = true;
+                Log.Add(on);
+                string text = "";
+                for (int i = 0; i < 100 && !text.Contains(on); i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                    text = "";
+                    foreach (string file in Directory.GetFiles(Log.Folder, "*.log"))
+                        using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)))
+                            text += reader.ReadToEnd();
+                }
+                Assert.Contains(on, text);
+                Assert.DoesNotContain(off, text);
+            }
+            finally
+            {
+                Log.Active = true;
+            }
+        }
+
         // A user whose e-mail address has an accented letter gets it back from their token.
         [Fact]
         public void AnAuthTokenKeepsAnAccentedEmail()

@@ -163,7 +163,7 @@ namespace PRIRONOR.Cloud.Common.Logging
 		/// </summary>
 		public void Add(params string[] entries)
 		{
-			if (_folder != null && entries != null)
+			if (_active && _folder != null && entries != null)
 			{
 				lock (_queue)
 				{
