@@ -271,8 +271,8 @@ namespace LORRIRIA
 
                             // The result is reshaped into a list of string rows, which is what the
                             // completed handler casts to.
-                            ie.Result = !ie.Cancel && report.Data != null ? report : CustomDetailedMemoryDialog.AnnotateData((LogFile)ie.Argument).Data;
-                            // The result stays null when the file dialog is not confirmed, so the
+                            ie.Result = !ie.Cancel && report.Data != null ? report : CustomDetailedMemoryDialog.AnnotateData(VelleNixFile.GetLogFiles(fileName).FirstOrDefault()).Data;
+                            // The result stays null when the file holds neither data nor a log, so the
                             // completed handler shows nothing.
                             if (ie.Result != null)
                                 ie.Result = ((LogFileReport)ie.Result).Data.ConvertAll(x => x.ToList());
