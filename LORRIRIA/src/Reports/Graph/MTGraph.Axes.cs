@@ -358,8 +358,9 @@ namespace LORRIRIA.Reports.Graph
             panel.Children.Remove(firstElement);
             panel.Children.Remove(secondElement);
 
-            // With previousIndices [0, 3] and index 2, the pair is inserted at child position 0 +
-            // 2 = 2. An equal index goes after the existing one.
+            // Each earlier pair takes two children, so with previousIndices [0, 1, 5] and index 3
+            // the pair is inserted at child position 2 * 2 = 4. An equal index goes after the
+            // existing one.
             foreach (int previousIndex in previousIndices)
             {
                 if (index < previousIndex)
@@ -371,8 +372,8 @@ namespace LORRIRIA.Reports.Graph
                     }
                     else
                     {
-                        panel.Children.Insert(lastIndex + 2, firstElement);
-                        panel.Children.Insert(lastIndex + 2, secondElement);
+                        panel.Children.Insert(2 * previousIndices.IndexOf(previousIndex), firstElement);
+                        panel.Children.Insert(2 * previousIndices.IndexOf(previousIndex), secondElement);
                     }
 
                     inserted = true;
