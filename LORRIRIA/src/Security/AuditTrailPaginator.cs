@@ -195,6 +195,8 @@ namespace LORRIRIA.Security
         public void RepaginateAll()
         {
             columnStartIndices = new List<int>();
+            sources.Clear();
+            rowHeights.Clear();
 
             int startIndex = 0;
             // With no rows, no column groups or row blocks are built, so PageCountHorizontal and
