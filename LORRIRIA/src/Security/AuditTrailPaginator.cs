@@ -420,7 +420,7 @@ namespace LORRIRIA.Security
         {
             InitializeColumns();
 
-            foreach (var column in columns)
+            foreach (var column in descriptions.Select(d => columns[_source.Properties.IndexOf(d)]))
             {
                 
                 view.Columns.Add(column);
