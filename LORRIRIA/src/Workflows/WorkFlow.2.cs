@@ -525,20 +525,20 @@ namespace LORRIRIA.Workflows
             if (!Enabled)
                 return;
 
-            // Don't perform any checks if any triggers are asynchronous since they are checked independently.
-            if (TriggerMode == WorkFlowTriggerMode.Or && Triggers.OfType<AsyncWorkFlowTrigger>().Any())
+            // In And mode, don't perform any checks if any triggers are asynchronous since they are checked when raised.
+            if (TriggerMode == WorkFlowTriggerMode.And && Triggers.OfType<AsyncWorkFlowTrigger>().Any())
                 return;
 
-            // In Or mode with any async trigger present, the timer path never runs actions; only
+            // In And mode with any async trigger present, the timer path never runs actions; only
             // trigger_Triggered does.
             var result = false;
 
             // Check all of the chained (synchronous) triggers to see if they're satisfied.  Get a result set for each one.
             TriggerExecutionResult[] results = Triggers.OfType<SyncWorkFlowTrigger>().Select(a => a.Test()).ToArray();
 
-            // If workflow trigger mode is or, then all sync trigger tests must pass
-            // if any pass, return result = true
-            if (TriggerMode == WorkFlowTriggerMode.Or)
+            // If workflow trigger mode is and, then all sync trigger tests must pass
+            // otherwise if any pass, return result = true
+            if (TriggerMode == WorkFlowTriggerMode.And)
             {
                 result = results.All(a => a.TriggerPassed);
             }
