@@ -302,8 +302,8 @@ namespace LORRIRIA.Workflows.WorkFlowTriggers
             DateTime firstTriggerDT = GetFirstTriggerTime();
 
             // Only hour and minute are compared, so every call during the matching minute returns
-            // true, and the seconds of Time are ignored.
-            if (!MatchTime(now, firstTriggerDT))
+            // true, and the seconds of Time are ignored. Nothing fires before the date of the first run.
+            if (!MatchTime(now, firstTriggerDT) || now.Date < firstTriggerDT.Date)
                 return false;
 
             switch (Recurrence)
