@@ -277,10 +277,10 @@ namespace LORRIRIA.Reports.Graph
                     }
                     else
                     {
-                        // Each earlier place takes two children, the axis and its title, hence the
-                        // +2 offset.
-                        panel.Children.Insert(prevIndex + 2, firstElement);
-                        panel.Children.Insert(prevIndex + 2, secondElement);
+                        // Each earlier place takes two children, the axis and its title, so the
+                        // pair goes in at twice the number of places before it.
+                        panel.Children.Insert(2 * previousIndices.IndexOf(curIndex), firstElement);
+                        panel.Children.Insert(2 * previousIndices.IndexOf(curIndex), secondElement);
                     }
                     found = true;
                     break;
