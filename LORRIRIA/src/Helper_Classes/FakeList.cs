@@ -28,17 +28,17 @@ namespace LORRIRIA.Helper_Classes
         #region IList<T> Members
 
         /// <summary>
-        /// Returns the index in the underlying list, not one relative to Start. With Start 10 and
-        /// the item at position 12, the result is 12. Throws IndexOutOfRangeException if the item
-        /// is missing or lies outside the window.
+        /// Returns the index relative to Start, as the indexer takes it. With Start 10 and the item
+        /// at position 12, the result is 2. Returns -1 if the item is missing or lies outside the
+        /// window.
         /// </summary>
         public int IndexOf(T item)
         {
             int pointIndex = points.IndexOf(item);
 
-            if ((pointIndex >= Start) && (pointIndex < End)) { return pointIndex; }
+            if ((pointIndex >= Start) && (pointIndex < End)) { return pointIndex - Start; }
 
-            throw (new IndexOutOfRangeException());
+            return -1;
         }
 
         public void Insert(int index, T item)
