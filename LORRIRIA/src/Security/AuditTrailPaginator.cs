@@ -331,11 +331,15 @@ namespace LORRIRIA.Security
             Stopwatch sw = Stopwatch.StartNew();
 
             // Starts at 2 for the border. Each column is capped at the width still left on the
-            // page.
+            // page; one that doesn't fit there starts the next page's group, as CanFitColumns
+            // splits them.
             double startWidth = 2;
             double width = 0;
             foreach (var c in _source.Properties.Select(val => new Tuple<PropertyDescription, double>(val, GetMaxColumnWidth(val))).ToList())
             {
+                if (startWidth > 2 && c.Item2 > maxWidth - startWidth)
+                    startWidth = 2;
+
                 // This column wraps its text (see InitializeColumns), so it is widened to fill the
                 // rest of the page rather than sized to its content. If startWidth has reached 400
                 // with maxWidth 600, it gets 200.
