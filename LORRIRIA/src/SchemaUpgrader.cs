@@ -120,9 +120,9 @@ internal static partial class SchemaUpgrader
                     da.Fill(data);
 
                     DataTable schema = new DataTable();
-                    // The insert column list comes from the target table's schema, restricted to
-                    // columns the user's data also has. A column that exists only in the new
-                    // schema takes its default value.
+                    // The insert column list comes from the user's data, restricted to columns the
+                    // target table's schema also has (ReadingType as Status). A column that exists
+                    // only in the new schema takes its default value.
                     schema = userDA.FillSchema(schema, SchemaType.Mapped);
 
                     columns = string.Empty;
@@ -130,9 +130,9 @@ internal static partial class SchemaUpgrader
                     tmpCount = 0;
 
                     command.Parameters.Clear();
-                    foreach (DataColumn column in schema.Columns)
+                    foreach (DataColumn column in data.Columns)
                     {
-                        if (data.Columns.Contains(column.ColumnName))
+                        if (schema.Columns.Contains(column.ColumnName.Equals("ReadingType") ? "Status" : column.ColumnName))
                         {
                             if (tmpCount > 0)
                             {

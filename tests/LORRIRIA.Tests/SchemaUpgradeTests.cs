@@ -80,6 +80,26 @@ namespace LORRIRIA.Tests
         }
 
         [Fact]
+        public void AnOlderReadingTypeColumnIsKeptAsTheShippedStatus()
+        {
+            string shipped = Preferences.PrefDir + "shipped" + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(shipped);
+            foreach (var file in new[] { shipped + "Data.sqlite", Preferences.PrefDir + "Data.sqlite" })
+            {
+                bool isShipped = file.StartsWith(shipped);
+                Query(file, "CREATE TABLE Properties (PropertyID INTEGER PRIMARY KEY, PropertyName TEXT, PropertyValue TEXT)");
+                Query(file, "INSERT INTO Properties (PropertyName, PropertyValue) VALUES (@p0, @p1)", "DBVersion", isShipped ? "1" : "0");
+                Query(file, "CREATE TABLE Reading (ReadingID INTEGER PRIMARY KEY, Value REAL, " + (isShipped ? "Status" : "ReadingType") + " INTEGER)");
+            }
+            Query(Preferences.PrefDir + "Data.sqlite", "INSERT INTO Reading (Value, ReadingType) VALUES (@p0, @p1)", 21.5, 3);
+
+            SchemaUpgrader.CheckForUpgrade("Data.sqlite", shipped, new byte[0]);
+            SQLiteConnection.ClearAllPools();
+
+            Assert.Equal(3L, Query(Preferences.PrefDir + "Data.sqlite", "SELECT Status FROM Reading WHERE Value = @p0", 21.5));
+        }
+
+        [Fact]
         public void FileAtTheShippedVersionIsLeftAlone()
         {
             Query(user, "ALTER TABLE Datasets DROP COLUMN DownloadTime");
